@@ -1,0 +1,631 @@
+	using QuaneniaSoftware.UI.WinForms.Controls.Commands;
+	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Configuration;
+	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Renderers;
+	using QuaneniaSoftware.UI.WinForms.Drawing;
+	using System;
+	using System.Collections;
+	using System.ComponentModel;
+	using System.ComponentModel.Design;
+	using System.Drawing;
+	using System.Linq;
+	using System.Windows.Forms;
+	using System.IO;
+	using System.Xml;
+	using Shortcut = System.Windows.Forms.Shortcut;
+	using System.Collections.Generic;
+	using QuaneniaSoftware.UI.WinForms.Controls.Docking.UI.Forms;
+	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Serialization.Xml;
+	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Serialization;
+
+	namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
+		/// <summary>Represents a manager that handles docking.</summary>
+		public partial class DockManager : Component, IDockObject, IMessageFilter, System.ComponentModel.ISupportInitialize, IWeakEventListener {
+			/// <summary>
+			/// Floats the given tool windows into a new floating container form; when bounds is
+			/// empty it falls back to the resolved floating bounds of toolWindowToActivate, then of
+			/// the first tool window. toolWindows is enumerated without a null check, so it must
+			/// not be null.
+			/// </summary>
+			internal void UndockTo(ToolWindow[] toolWindows, Rectangle bounds, bool allowBoundsCheck, ToolWindow toolWindowToActivate, bool boundsAreClientAreaOnly) {
+				if ( bounds.IsEmpty && toolWindowToActivate != null ) {
+					bounds = toolWindowToActivate.UndockedFloatingBoundsResolved;
+				}
+				if ( bounds.IsEmpty && toolWindows != null && toolWindows.Length != 0 ) {
+					bounds = toolWindows[0].UndockedFloatingBoundsResolved;
+				}
+				// The on-screen correction runs only when the caller allows it and the aQw setting
+				// is on; otherwise the bounds are used as given, even if off-screen.
+				if ( allowBoundsCheck && aQw ) {
+					bounds = EnsureBoundsOnScreen(bounds);
+				}
+				// Paired with kkn in the finally block so that the closing call runs even when
+				// undocking throws partway through.
+				wkM();
+				try {
+					// Activating events are raised before any window leaves its current container,
+					// and only for windows that are not yet active; the matching activated events
+					// are raised at the end.
+					foreach (ToolWindow toolWindow in toolWindows) {
+						if ( !toolWindow.Active ) {
+							RaiseWindowActivatingEvent(new TabbedMdiWindowEventArgs(toolWindow));
+						}
+					}
+					// Layout of wRx is suspended and the inner fill removed while the windows are
+					// detached; the finally block restores both so the host is not left without
+					// its fill if JkF throws.
+					this.wRx.SuspendLayout();
+					this.RemoveInnerFill();
+					try {
+						JkF(toolWindows, true);
+					}
+					finally {
+						this.AddInnerFill();
+						this.wRx.ResumeLayout();
+					}
+					ToolWindowContainer toolWindowContainer = CreateToolWindowContainer(toolWindows);
+					ToolWindowFloatingContainerForm floatingForm = new ToolWindowFloatingContainerForm(this);
+					// When the screen under the target location has a different DPI than the
+					// system DPI, the form is first shown at 0,0 and only moved and sized after
+					// Show, so the requested bounds are applied once the form is on the target
+					// screen.
+					bool flag = DpiHelper.GetScreenDeviceDpi(bounds.Location) != DpiHelper.GetSystemDeviceDpi();
+					floatingForm.SuspendLayout();
+					try {
+						if ( flag ) {
+							floatingForm.Location = new Point(0, 0);
+						}
+						else if ( boundsAreClientAreaOnly ) {
+							floatingForm.Location = bounds.Location;
+							floatingForm.ClientSize = bounds.Size;
+						}
+						else {
+							floatingForm.Location = bounds.Location;
+							floatingForm.Size = bounds.Size;
+						}
+						// The container is attached inside the suspended layout so that the form
+						// does a single layout pass with the container and its bounds together.
+						floatingForm.DockContainer = toolWindowContainer;
+					}
+					finally {
+						floatingForm.ResumeLayout();
+					}
+					floatingForm.Show();
+					if ( flag ) {
+						floatingForm.SuspendLayout();
+						try {
+							if ( boundsAreClientAreaOnly ) {
+								floatingForm.Location = bounds.Location;
+								floatingForm.ClientSize = bounds.Size;
+							}
+							else {
+								floatingForm.Location = bounds.Location;
+								floatingForm.Size = bounds.Size;
+							}
+						}
+						finally {
+							floatingForm.ResumeLayout();
+						}
+					}
+					else if ( boundsAreClientAreaOnly ) {
+						// Size is set again after Show only when it differs, because showing and
+						// attaching the container can change it; comparing first avoids an extra
+						// resize and layout pass.
+						if ( floatingForm.ClientSize != bounds.Size ) {
+							floatingForm.ClientSize = bounds.Size;
+						}
+					}
+					else if ( floatingForm.Size != bounds.Size ) {
+						floatingForm.Size = bounds.Size;
+					}
+					// The states are not rewritten for a single window already in the Floating
+					// state; every other case, including several windows, marks the container
+					// DockableOutsideHost and refreshes the dock-state info of all containers.
+					if ( toolWindows.Length != 1 || toolWindows[0].State != ToolWindowState.Floating ) {
+						toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
+						UpdateAllToolWindowDockStateInfo();
+					}
+					foreach (ToolWindow toolWindow2 in toolWindows) {
+						if ( !toolWindow2.Active ) {
+							toolWindow2.SetActive(true);
+							RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow2));
+						}
+					}
+					toolWindowToActivate?.Activate();
+				}
+				finally {
+					kkn();
+				}
+			}
+			/// <summary>
+			/// With a null form, every DockContainer directly under wRx is updated; with a form,
+			/// only that form's container is updated. A form without a container, or a null wRx,
+			/// leaves everything unchanged.
+			/// </summary>
+			internal void UpdateAllToolWindowDesiredSizes(ToolWindowFloatingContainerForm form, bool forceAll) {
+				if (form == null) {
+					if (wRx != null) {
+						foreach (Control control in wRx.Controls) {
+							if (control is DockContainer) {
+								((DockContainer)control).UpdateToolWindowDockedSizes(forceAll);
+							}
+						}
+					}
+				}
+				else if (form.DockContainer != null) {
+					form.DockContainer.UpdateToolWindowDockedSizes(forceAll);
+				}
+			}
+			/// <summary>
+			/// Refreshes state info for containers docked in wRx and for every floating tool window
+			/// form in GRo; floating forms with no container are skipped.
+			/// </summary>
+			internal void UpdateAllToolWindowDockStateInfo() {
+				if (wRx != null) {
+					using (IEnumerator<DockContainer> enumerator = wRx.Controls.OfType<DockContainer>().GetEnumerator()) {
+						while (enumerator.MoveNext()) {
+							enumerator.Current.UpdateToolWindowStateInfo();
+						}
+					}
+				}
+				using (IEnumerator<ToolWindowFloatingContainerForm> enumerator2 = GRo.OfType<ToolWindowFloatingContainerForm>().GetEnumerator()) {
+					while (enumerator2.MoveNext()) {
+						enumerator2.Current.DockContainer?.UpdateToolWindowStateInfo();
+					}
+				}
+			}
+			/// <summary>
+			/// Refreshes the UI of active tool windows in qQg only; inactive ones are skipped.
+			/// </summary>
+			private void UkN() {
+				if (qQg.GetEnumerator() is IEnumerator enumerator) {
+					try {
+						while (enumerator.MoveNext()) {
+							ToolWindow current = (ToolWindow)enumerator.Current;
+							if (current.Active) {
+								current.UpdateUI();
+							}
+						}
+					}
+					finally {
+						if (enumerator is IDisposable disposable) {
+							disposable.Dispose();
+						}
+					}
+				}
+				return;
+			}
+			/// <summary>Activates all inactive tool windows.</summary>
+			public void ActivateAllInactiveToolWindows() {
+				wkM();
+				try {
+					// The iteration runs over qQg directly, so Activate is expected not to add or
+					// remove items from qQg while this loop runs.
+					foreach (ToolWindow toolWindow in qQg) {
+						if (!toolWindow.Active) {
+							toolWindow.Activate();
+						}
+					}
+				}
+				finally {
+					kkn();
+				}
+			}
+			/// <summary>Gets the resolved list of active TabbedMdiWindow objects.</summary>
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			[Browsable(false)]
+			public TabbedMdiWindowCollection ActiveDocuments => IRf;
+			/// <summary>Gets or sets a value indicating whether to automatically create tool windows specified in a tool window layout that don't exist when the layout is loaded.</summary>
+			[DefaultValue(true)]
+			[Category("Behavior")]
+			[Description("Whether to automatically create tool windows specified in a tool window layout that don't exist when the layout is loaded.")]
+			public bool AutoCreateToolWindowsForLayoutLoad {
+				get => HRI;
+				set => HRI = value;
+			}
+			/// <summary>Gets the AutoHideTabStripPanel on the bottom of the control.</summary>
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			[Browsable(false)]
+			public AutoHideTabStripPanel AutoHideTabStripPanelBottom => CRV;
+			/// <summary>Gets the AutoHideTabStripPanel on the left side of the control.</summary>
+			[Browsable(false)]
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			public AutoHideTabStripPanel AutoHideTabStripPanelLeft => wR2;
+			/// <summary>Gets the AutoHideTabStripPanel on the right side of the control.</summary>
+			[Browsable(false)]
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			public AutoHideTabStripPanel AutoHideTabStripPanelRight => ARE;
+			/// <summary>Gets the AutoHideTabStripPanel on the top of the control.</summary>
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			[Browsable(false)]
+			public AutoHideTabStripPanel AutoHideTabStripPanelTop => XRY;
+			/// <summary>Auto-hides all tool windows currently docked inside the host.</summary>
+			public void AutoHideAllToolWindowsDockedInHost() {
+				wkM();
+				try {
+					foreach (ToolWindow toolWindow in qQg) {
+						// Only active windows docked inside the host are affected; floating,
+						// outside-host or already auto-hidden windows keep their state.
+						if (toolWindow.Active && toolWindow.State == ToolWindowState.DockableInsideHost) {
+							toolWindow.ToolWindowContainer.AutoHide();
+						}
+					}
+				}
+				finally {
+					kkn();
+				}
+			}
+			/// <summary>Gets or sets whether the pressing of the auto-hide button affects the selected tab only.</summary>
+			[Category("Behavior")]
+			[Description("Whether the pressing of the auto-hide button affects the selected tab only.")]
+			[DefaultValue(false)]
+			public bool AutoHideButtonAffectsSelectedTabOnly {
+				get => rRA;
+				set => rRA = value;
+			}
+			/// <summary>Gets or sets the delay (in milliseconds) to leave a visible auto-hide window open when the mouse moves away from it.</summary>
+			[DefaultValue(1000)]
+			[Description("The delay (in milliseconds) to leave a visible auto-hide window open when the mouse moves away from it.")]
+			[Category("Behavior")]
+			public int AutoHideCloseDelay {
+				get => iRG;
+				set => iRG = value;
+			}
+			/// <summary>Gets the command for the default auto hide operation.</summary>
+			[Browsable(false)]
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			public static Command AutoHideCommand => HQa;
+			/// <summary>Gets or sets the number of steps to use for animation when hiding auto-hide tool windows.</summary>
+			[Description("The number of steps to use for animation when hiding auto-hide tool windows.")]
+			[Category("Behavior")]
+			[DefaultValue(10)]
+			public int AutoHideHideSteps {
+				get => RR3;
+				set => RR3 = value;
+			}
+			/// <summary>Gets or sets whether to show auto-hidden tool windows when the mouse hovers over their tabs.</summary>
+			[Category("Behavior")]
+			[DefaultValue(true)]
+			[Description("Whether to show auto-hidden tool windows when the mouse hovers over their tabs.")]
+			public bool AutoHideShowOnMouseHover {
+				get => mRe;
+				set => mRe = value;
+			}
+			/// <summary>Gets or sets the number of steps to use for animation when showing auto-hide tool windows.</summary>
+			[DefaultValue(10)]
+			[Category("Behavior")]
+			[Description("The number of steps to use for animation when showing auto-hide tool windows.")]
+			public int AutoHideShowSteps {
+				get => RRD;
+				set => RRD = value;
+			}
+			/// <summary>Gets or sets whether to automatically select a TabbedMdiWindow when a drag operation is moved over its tab.</summary>
+			[Category("Behavior")]
+			[DefaultValue(true)]
+			[Description("Whether to automatically select a TabbedMdiWindow when a drag operation is moved over its tab.")]
+			public bool AutoSelectTabOnDragOver {
+				get => gRp;
+				set {
+					if ( gRp != value ) {
+						gRp = value;
+						// Changing the value refreshes the tab strips of docked containers,
+						// floating containers and tabbed MDI containers so the new drag-over
+						// behaviour takes effect at once; setting the same value does nothing.
+						IEnumerator enumerator = wRx.Controls.GetEnumerator();
+						using (enumerator as IDisposable) {
+							while (enumerator.MoveNext()) {
+								object obj = enumerator.Current;
+								if (obj is DockContainer) {
+									((DockContainer)obj).UpdateTabStrip();
+								}
+							}
+						}
+						IEnumerator enumerator2 = GRo.GetEnumerator();
+						using (enumerator2 as IDisposable) {
+							while (enumerator2.MoveNext()) {
+								ToolWindowFloatingContainerForm form = (Form)enumerator2.Current as ToolWindowFloatingContainerForm;
+								if (form != null) {
+									if (form.DockContainer != null) {
+										form.DockContainer.UpdateTabStrip();
+									}
+								}
+							}
+						}
+						if (TQI != null) {
+							IEnumerator enumerator3 = TQI.TabbedMdiContainers.GetEnumerator();
+							using (enumerator3 as IDisposable) {
+								while (enumerator3.MoveNext()) {
+									((TabbedMdiContainer)enumerator3.Current).UpdateTabStrip();
+								}
+							}
+						}
+					}
+				}
+			}
+			/// <summary>Arranges the MDI documents in a cascade layout.</summary>
+			public void CascadeDocuments() {
+				// Cascading applies only when PRa exists and is an MDI container; in any other
+				// case the call does nothing.
+				if (PRa != null && PRa.IsMdiContainer) {
+					PRa.LayoutMdi(MdiLayout.Cascade);
+				}
+			}
+			/// <summary>Closes all docked and floating document windows.</summary>
+			public void CloseAllActiveDocuments(bool force) {
+				// The close reason becomes DockManagerDisposing while the manager is being
+				// disposed, so handlers can tell shutdown closes apart from programmatic ones.
+				CloseAllActiveDocuments(force, ARd ? TabbedMdiWindowCloseReason.DockManagerDisposing : TabbedMdiWindowCloseReason.Programmatic);
+			}
+			/// <summary>Closes all docked and floating document windows for the specified reason.</summary>
+			public void CloseAllActiveDocuments(bool force, TabbedMdiWindowCloseReason reason) {
+				okK(force, reason, null);
+			}
+			/// <summary>Closes all active tool windows.</summary>
+			public void CloseAllActiveToolWindows(bool force) {
+				CloseAllActiveToolWindows(force, ARd ? TabbedMdiWindowCloseReason.DockManagerDisposing : TabbedMdiWindowCloseReason.Programmatic);
+			}
+			/// <summary>Closes all active tool windows for the specified reason.</summary>
+			public void CloseAllActiveToolWindows(bool force, TabbedMdiWindowCloseReason reason) {
+				wkM();
+				try {
+					// Iterates backwards because closing a window can remove it from qQg; a
+					// forward index would skip the item that moves into the closed slot. Each
+					// window is closed on its own call.
+					for (int index = qQg.Count - 1; index >= 0; index--) {
+						if (qQg[index].Active) {
+							CloseTabbedMdiWindows(new TabbedMdiWindow[] { qQg[index] }, force, reason);
+						}
+					}
+				}
+				finally {
+					kkn();
+				}
+			}
+			/// <summary>Closes all docked and floating document windows except for the selected one.</summary>
+			public void CloseAllButSelectedActiveDocuments() {
+				CloseAllButSelectedActiveDocuments(TabbedMdiWindowCloseReason.Programmatic);
+			}
+			/// <summary>Closes all docked and floating document windows except for the selected one, for the specified reason.</summary>
+			public void CloseAllButSelectedActiveDocuments(TabbedMdiWindowCloseReason reason) {
+				// The selected document is captured once before closing starts, so the predicate
+				// keeps comparing against that document even if the selection changes as windows
+				// close. These closes are never forced.
+				r closure = new r();
+				closure.dOM = SelectedDocument;
+				okK(false, reason, new Predicate<TabbedMdiWindow>(closure.KO4));
+			}
+			/// <summary>Gets or sets whether the pressing of the close button affects the selected tab only.</summary>
+			[Description("Whether the pressing of the close button affects the selected tab only.")]
+			[DefaultValue(true)]
+			[Category("Behavior")]
+			public bool CloseButtonAffectsSelectedTabOnly {
+				get => VRw;
+				set => VRw = value;
+			}
+			/// <summary>Gets the command for the default close operation.</summary>
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			[Browsable(false)]
+			public static Command CloseCommand => QQz;
+			/// <summary>Gets or sets the default FormWindowState to assign to MDI windows when they are created.</summary>
+			[DefaultValue(FormWindowState.Normal)]
+			[Description("The default FormWindowState to assign to MDI windows when they are created.")]
+			[Category("Behavior")]
+			public FormWindowState DefaultMdiWindowState {
+				get => bRW;
+				set => bRW = value;
+			}
+			protected override void Dispose(bool disposing) {
+				if ( disposing ) {
+					// ARd is set first so that the close calls below report DockManagerDisposing
+					// as their reason.
+					ARd = true;
+					KRZ = null;
+					vQk = null;
+					// Any drag in progress and the navigation forms are ended before windows are
+					// closed, so none of them keep a reference to a closing window.
+					TabbedMdiWindowDragTerminate(true);
+					ToolWindowDragTerminate(true);
+					ckH();
+					CloseNextWindowNavForm(true);
+					Cks();
+					// Documents and tool windows are closed with force set, so cancellable close
+					// handlers cannot keep the manager alive during disposal.
+					CloseAllActiveDocuments(true);
+					CloseAllActiveToolWindows(true);
+					// Leaving tabbed mode before the document windows are disposed tears down the
+					// tabbed containers while the windows still exist.
+					if (lRF == DocumentMdiStyle.Tabbed) {
+						DocumentMdiStyle = DocumentMdiStyle.None;
+					}
+					// Disposed in reverse order because disposing an item can remove it from its
+					// collection.
+					for (int index = VRC.Count - 1; index >= 0; index--) {
+						VRC[index].Dispose();
+					}
+					for (int index = qQg.Count - 1; index >= 0; index--) {
+						qQg[index].Dispose();
+					}
+					Ako(null);
+				}
+				// Renderer event handlers are detached only after the base dispose, so property
+				// changes raised during teardown still reach e9o.
+				base.Dispose(disposing);
+				if ( disposing ) {
+					if (GRr != null) {
+						GRr.PropertyChanged -= e9o;
+						GRr = null;
+					}
+					if (KQs != null) {
+						KQs.PropertyChanged -= e9o;
+						KQs = null;
+					}
+					if (bQ0 != null) {
+						bQ0.PropertyChanged -= e9o;
+						bQ0 = null;
+					}
+					wkh(typeof(IDockRenderer), false);
+					wkh(typeof(IToolWindowTabStripRenderer), false);
+					wkh(typeof(IDocumentWindowTabStripRenderer), false);
+				}
+			}
+			/// <summary>Gets or sets whether to automatically dispose DocumentWindow objects after they are closed.</summary>
+			[Category("Behavior")]
+			[Description("Whether to automatically dispose DocumentWindow objects after they are closed.")]
+			[DefaultValue(true)]
+			public bool DisposeDocumentWindowsAfterClose {
+				get => XRc;
+				set => XRc = value;
+			}
+			/// <summary>Gets or sets a DockGuideStyle indicating the style of dock guides to use.</summary>
+			[Category("Appearance")]
+			[Description("A DockGuideStyle indicating the style of dock guides to use.")]
+			[DefaultValue(DockGuideStyle.Modern)]
+			public DockGuideStyle DockGuideStyle {
+				get => PRX;
+				set => PRX = value;
+			}
+			/// <summary>Gets or sets a DockHintStyle indicating the style of docking hints to use.</summary>
+			[DefaultValue(DockHintStyle.Translucent)]
+			[Description("A DockHintStyle indicating the style of docking hints to use.")]
+			[Category("Appearance")]
+			public DockHintStyle DockHintStyle {
+				get => HRj;
+				set => HRj = value;
+			}
+			/// <summary>Gets the DockObjectType for this object.</summary>
+			public DockObjectType DockObjectType => DockObjectType.Manager;
+			/// <summary>Gets or sets the renderer used to render the dock controls.</summary>
+			[DefaultValue((string)null)]
+			[Category("Appearance")]
+			[Description("The renderer used to render the dock controls.")]
+			public IDockRenderer DockRenderer {
+				get => GRr;
+				set {
+					// Assigning the same renderer does nothing; otherwise the handler moves from
+					// the old renderer to the new one, and the controls are invalidated once
+					// either way, including when the renderer is cleared.
+					if ( GRr != value ) {
+						if (GRr != null) {
+							GRr.PropertyChanged -= e9o;
+						}
+						GRr = value;
+						if (GRr != null) {
+							wkh(typeof(IDockRenderer), false);
+							GRr.PropertyChanged += e9o;
+						}
+						vke(InvalidationTypes.ContentOrBorder | InvalidationTypes.TabStrip);
+					}
+				}
+			}
+			/// <summary>Gets the resolved IDockRenderer object to use.</summary>
+			[Browsable(false)]
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			public IDockRenderer DockRendererResolved {
+				get {
+					if (GRr != null) {
+						return GRr;
+					}
+					// When no renderer is assigned, the shared renderer from UIRendererManager is
+					// used; the lock makes the first-time wkh call and the lookup happen together
+					// for this manager.
+					lock (this) {
+						if (!JRM) {
+							wkh(typeof(IDockRenderer), true);
+						}
+						return (IDockRenderer)UIRendererManager.GetRendererData(typeof(IDockRenderer)).Renderer;
+					}
+				}
+			}
+			/// <summary>Gets or sets the data used to store the layout of the document container.</summary>
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			[Browsable(false)]
+			public XmlDocument DocumentLayoutData {
+				get {
+					// Each get serializes the current layout into a new XmlDocument, so changing
+					// the returned document has no effect until it is assigned back.
+					XmlDocument xmlDocument = new XmlDocument();
+					MemoryStream memoryStream = new MemoryStream();
+					try {
+						new DocumentLayoutXmlSerializer().Serialize(this, new XmlTextWriter(memoryStream, null));
+						memoryStream.Position = 0L;
+						xmlDocument.Load(memoryStream);
+					}
+					finally {
+						memoryStream.Close();
+					}
+					return xmlDocument;
+				}
+				set {
+					MemoryStream memoryStream = new MemoryStream();
+					try {
+						// The document is written to a memory stream and read back as a reader,
+						// because the serializer only reads from an XmlReader. A null value
+						// throws.
+						value.Save(new XmlTextWriter(memoryStream, null));
+						memoryStream.Position = 0L;
+						XmlTextReader reader = new XmlTextReader(memoryStream);
+						new DocumentLayoutXmlSerializer().Deserialize(this, reader);
+					}
+					finally {
+						memoryStream.Close();
+					}
+				}
+			}
+			/// <summary>Gets or sets the type of MDI to use for documents.</summary>
+			[DefaultValue(DocumentMdiStyle.None)]
+			[Description("The type of MDI to use for documents.")]
+			[Category("Appearance")]
+			public DocumentMdiStyle DocumentMdiStyle {
+				get => lRF;
+				set {
+					// Standard MDI requires the host wRx to be a Form; any other host throws
+					// before any state changes.
+					if ( value == DocumentMdiStyle.Standard && wRx != null && !(wRx is Form) ) {
+						throw new ApplicationException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7630));
+					}
+					// While bQ9 is set, only the field is stored and ckS does not run, so the
+					// style switch is not carried out at that point.
+					if ( bQ9 ) {
+						lRF = value;
+						return;
+					}
+					if ( lRF != value ) {
+						ckS(value);
+					}
+				}
+			}
+			/// <summary>Gets the list of DocumentWindow objects.</summary>
+			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+			[Browsable(false)]
+			public DocumentWindowCollection DocumentWindows => VRC;
+			/// <summary>Gets or sets the global setting for whether document windows can be closed.</summary>
+			[Category("Behavior")]
+			[Description("The global setting for whether document windows can be closed.")]
+			[DefaultValue(true)]
+			public bool DocumentWindowsCanClose {
+				get => hRn;
+				set {
+					if ( hRn != value ) {
+						hRn = value;
+						// Only tabbed MDI containers refresh, since that is where the document
+						// close buttons are shown.
+						if (TQI != null) {
+							IEnumerator enumerator = TQI.TabbedMdiContainers.GetEnumerator();
+							using (enumerator as IDisposable) {
+								while (enumerator.MoveNext()) {
+									((TabbedMdiContainer)enumerator.Current).UpdateTabStrip();
+								}
+							}
+						}
+					}
+				}
+			}
+			/// <summary>Gets or sets the global setting for whether document windows may be contained in a floating window.</summary>
+			[Category("Behavior")]
+			[Description("The global setting for whether document windows may be contained in a floating window.")]
+			[DefaultValue(false)]
+			public bool DocumentWindowsCanFloat {
+				get => cRS;
+				set => cRS = value;
+			}
+		}
+	}

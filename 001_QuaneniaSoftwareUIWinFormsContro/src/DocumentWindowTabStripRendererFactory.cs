@@ -1,0 +1,31 @@
+using QuaneniaSoftware.UI.WinForms.Drawing;
+
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
+{
+	/// <summary>
+	/// Picks the document tab strip renderer that matches the current colour scheme.
+	/// </summary>
+	internal class DocumentWindowTabStripRendererFactory : IUIRendererFactory
+	{
+		IUIRenderer IUIRendererFactory.CreateRenderer()
+		{
+			switch (UIRendererManager.ColorScheme.ColorSchemeType)
+			{
+				case WindowsColorSchemeType.WindowsClassic:
+					return (IUIRenderer)new WindowsClassicDocumentWindowTabStripRenderer();
+				case WindowsColorSchemeType.VisualStudioClassic:
+					return (IUIRenderer)new VisualStudioClassicDocumentWindowTabStripRenderer();
+				case WindowsColorSchemeType.VisualStudio:
+					return (IUIRenderer)new VisualStudioDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
+				// Metro and MetroDark share one renderer. It takes the scheme to get its colours.
+				case WindowsColorSchemeType.Metro:
+				case WindowsColorSchemeType.MetroDark:
+					return (IUIRenderer)new MetroDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
+				// Any other scheme type falls back to the Office classic renderer.
+				default:
+					return (IUIRenderer)new OfficeClassicDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
+			}
+		}
+	}
+}

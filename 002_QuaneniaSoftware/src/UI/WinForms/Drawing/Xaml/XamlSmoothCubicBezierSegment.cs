@@ -1,0 +1,65 @@
+namespace QuaneniaSoftware.UI.WinForms.Drawing.Xaml;
+
+using System.Diagnostics;
+using System.Drawing;
+
+/// <summary>Represents a smooth cubic bezier segment command.</summary>
+[DebuggerDisplay(@"Smooth Cubic Bezier Segment; ControlPoint2={ControlPoint2}, EndPoint={EndPoint}, IsRelative={IsRelative}")]
+internal class XamlSmoothCubicBezierSegment : XamlPathSegment
+{
+	private readonly PointF controlPoint2;
+	private readonly PointF endPoint;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="XamlSmoothCubicBezierSegment"/> class.
+	/// </summary>
+	/// <param name="argumentText">The arguments.</param>
+	/// <param name="isRelative">Whether the segment is relative.</param>
+	public XamlSmoothCubicBezierSegment(string argumentText, bool isRelative)
+		: base(isRelative)
+	{
+		var arguments = XamlGeometryCommandBase.ParsePathArguments(argumentText);
+
+		this.controlPoint2 = XamlGeometryCommandBase.ParsePoint(arguments[0], arguments[1]);
+		this.endPoint = XamlGeometryCommandBase.ParsePoint(arguments[2], arguments[3]);
+	}
+
+	/// <summary>
+	/// Chooses the first control point of this smooth curve from the previous command's second
+	/// control point; after any other command, or none, the current point is used.
+	/// </summary>
+	private PointF GetLastCommandControlPoint2(XamlGraphicsPathBuilder builder)
+	{
+		// Only cubic and smooth cubic predecessors contribute; lines and moves fall through to the
+		// current point.
+		if (builder.LastCommand is XamlBezierSegment xamlBezierSegmentCommand)
+			return xamlBezierSegmentCommand.ControlPoint2;
+		if (builder.LastCommand is XamlSmoothCubicBezierSegment xamlSmoothCubicBezierSegmentCommand)
+			return xamlSmoothCubicBezierSegmentCommand.ControlPoint2;
+		return builder.CurrentPoint;
+	}
+
+	/// <summary>
+	/// Adds the command to the specified graphics path.
+	/// </summary>
+	/// <param name="builder">The <see cref="XamlGraphicsPathBuilder"/> to use.</param>
+	public override void AddToPath(XamlGraphicsPathBuilder builder)
+	{
+		// The point is passed unchanged, not mirrored about the current point, and
+		// AddBezierSegment receives IsRelative along with it.
+		var controlPoint1 = this.GetLastCommandControlPoint2(builder);
+		XamlBezierSegment.AddBezierSegment(builder, controlPoint1, this.ControlPoint2, this.EndPoint, this.IsRelative);
+	}
+
+	/// <summary>
+	/// Gets the controlPoint2.
+	/// </summary>
+	/// <value>The controlPoint2. The default is <see cref="PointF.Empty"/>.</value>
+	public PointF ControlPoint2 => this.controlPoint2;
+
+	/// <summary>
+	/// Gets the endPoint.
+	/// </summary>
+	/// <value>The endPoint. The default is <see cref="PointF.Empty"/>.</value>
+	public PointF EndPoint => this.endPoint;
+}

@@ -1,0 +1,17 @@
+namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
+	using System.Diagnostics.CodeAnalysis;
+	using QuaneniaSoftware.Text.Implementation;
+
+	/// <summary>
+	/// Represents an Json syntax language.
+	/// </summary>
+	[SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
+	public partial class JsonSyntaxLanguage : SyntaxLanguage {
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="JsonSyntaxLanguage"/> class.
+		/// </summary>
+		public JsonSyntaxLanguage() : this(false) {
+		}
+	}
+}

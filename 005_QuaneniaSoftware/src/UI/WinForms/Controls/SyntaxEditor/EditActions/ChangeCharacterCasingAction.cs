@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using QuaneniaSoftware.Internal;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
+
+/// <summary>
+/// Represents the abstract base class for managing an edit action that changes the casing of the characters in a location.
+/// </summary>
+/// <seealso cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions.EditorViewCommand" />
+public abstract class ChangeCharacterCasingAction : EditActionBase
+{
+    /// <summary>
+    /// Gets the type of letter casing (or <c>null</c> to use language-specific letter casing).
+    /// </summary>
+    protected abstract CharacterCasing? Casing { get; }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions.ChangeCharacterCasingAction" /> class.
+    /// </summary>
+    /// <param name="text">The text.</param>
+    protected ChangeCharacterCasingAction(string text)
+        : base(text)
+    {
+        ruP.dUGw1h();
+    }
+
+    /// <summary>
+    /// Returns the recased text of the range, or null when no character changed so the caller can
+    /// skip the replacement. Lower and Upper touch only letters of the opposite case, Capitalize
+    /// upper-cases the first letter of each letter run, and any other value, null included, swaps
+    /// the case of every letter.
+    /// </summary>
+    private static string ChangeCasing(TextSnapshotRange rsnapshotRange, CharacterCasing? casing)
+    {
+        bool flag = false;
+        StringBuilder stringBuilder = new StringBuilder();
+        ITextSnapshotReader reader = rsnapshotRange.Snapshot.GetReader(rsnapshotRange.StartOffset);
+        bool flag2 = true;
+        // A range that starts inside a word must not capitalize its first letter. Selecting "llo"
+        // in "hello" and capitalizing leaves it unchanged.
+        if (rsnapshotRange.StartOffset > 0)
+        {
+            flag2 = !char.IsLetter(reader.PeekCharacterReverse());
+        }
+
+        while (reader.Offset < rsnapshotRange.EndOffset)
+        {
+            char c = reader.ReadCharacter();
+            if (char.IsLetter(c))
+            {
+                switch (casing)
+                {
+                    case CharacterCasing.Lower:
+                        {
+                            if (char.IsUpper(c))
+                            {
+                                // Case conversion follows the current culture, so results can
+                                // differ between cultures.
+                                c = char.ToLower(c, CultureInfo.CurrentCulture);
+                                flag = true;
+                            }
+
+                            break;
+                        }
+                    case CharacterCasing.Capitalize:
+                        {
+                            if (flag2)
+                            {
+                                flag2 = false;
+                                c = char.ToUpper(c, CultureInfo.CurrentCulture);
+                                flag = true;
+                            }
+
+                            break;
+                        }
+                    case CharacterCasing.Upper:
+                        {
+                            if (char.IsLower(c))
+                            {
+                                c = char.ToUpper(c, CultureInfo.CurrentCulture);
+                                flag = true;
+                            }
+
+                            break;
+                        }
+                    default:
+                        {
+                            if (char.IsUpper(c))
+                            {
+                                c = char.ToLower(c, CultureInfo.CurrentCulture);
+                                flag = true;
+                            }
+                            else if (char.IsLower(c))
+                            {
+                                c = char.ToUpper(c, CultureInfo.CurrentCulture);
+                                flag = true;
+                            }
+
+                            break;
+                        }
+                }
+            }
+            else
+            {
+                // Any non-letter, such as a space, digit or punctuation mark, starts a new word
+                // for Capitalize.
+                flag2 = true;
+            }
+
+            stringBuilder.Append(c);
+        }
+
+        if (!flag)
+        {
+            return null;
+        }
+
+        return stringBuilder.ToString();
+    }
+
+    /// <summary>
+    /// Returns a value indicating if the <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions.EditorViewCommand" /> instance can be executed on the specified view.
+    /// </summary>
+    /// <param name="view">The <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorView" /> instance to check.</param>
+    /// <returns>
+    /// <see langword="true" /> if the command can be executed on the specified view; otherwise, <see langword="false" />.
+    /// </returns>
+    public override bool CanExecute(IEditorView view)
+    {
+        if (view == null)
+        {
+            throw new ArgumentNullException(TuW.e4bM(534));
+        }
+        return !((ITextDocument)view.SyntaxEditor.Document).IsReadOnly;
+    }
+
+    /// <summary>
+    /// Executes the action on the specified view.
+    /// </summary>
+    /// <param name="view">The <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorView" /> instance that is the target of the execution.</param>
+    public override void Execute(IEditorView view)
+    {
+        if (view == null)
+        {
+            throw new ArgumentNullException(TuW.e4bM(534));
+        }
+        using (view.Selection.CreateBatch(EditorViewSelectionBatchOptions.None))
+        {
+            SelectionModes mode = view.Selection.Mode;
+            ITextSnapshot textSnapshot = view.CurrentSnapshot;
+            EditorViewTextChangeOptions options = new EditorViewTextChangeOptions(view)
+            {
+                CheckReadOnly = true,
+                VirtualCharacterFill = false,
+                IsBlock = mode == SelectionModes.Block
+            };
+            // All replacements go into one change so they are applied together.
+            ITextChange textChange = textSnapshot.CreateTextChange(TextChangeTypes.TrimTrailingWhitespace, options);
+            bool flag = false;
+            // The ranges are copied before any change is applied, so the positions restored below
+            // are the ones from before the edit.
+            TextPositionRange[] array = view.Selection.Ranges.ToArray();
+            if (mode == SelectionModes.Block)
+            {
+                IList<TextRange> textRanges = view.Selection.GetTextRanges();
+                for (int num2 = textRanges.Count - 1; num2 >= 0; num2--)
+                {
+                    TextRange textRange = textRanges[num2];
+                    if (!textRange.IsZeroLength)
+                    {
+                        TextSnapshotRange textSnapshotRange = new TextSnapshotRange(textSnapshot, textRange);
+                        string text = ChangeCasing(textSnapshotRange, Casing);
+                        if (text != null)
+                        {
+                            textChange.ReplaceText(textSnapshotRange, text);
+                        }
+                    }
+                }
+
+                if (textChange.Operations.Count > 0)
+                {
+                    textChange.Apply();
+                    view.Selection.SelectRange(array[0], SelectionModes.Block);
+                }
+
+                return;
+            }
+
+            TextPositionRange[] newRanges = new TextPositionRange[array.Length];
+            for (int num = array.Length - 1; num >= 0; num--)
+            {
+                TextPositionRange textPositionRange = array[num];
+                TextRange textRange2 = textSnapshot.PositionRangeToTextRange(textPositionRange);
+                // A non-empty range is recased in place and keeps its selection.
+                if (!textPositionRange.IsZeroLength)
+                {
+                    TextSnapshotRange textSnapshotRange2 = new TextSnapshotRange(textSnapshot, textRange2);
+                    string text3 = ChangeCasing(textSnapshotRange2, Casing);
+                    if (text3 != null)
+                    {
+                        textChange.ReplaceText(textSnapshotRange2, text3);
+                    }
+
+                    newRanges[num] = textPositionRange;
+                }
+                else if (!view.IsVirtualCharacter(textPositionRange.FirstPosition, true))
+                {
+                    TextSnapshotRange textSnapshot3 = new TextSnapshotRange(textSnapshot, textRange2.EndOffset, textRange2.EndOffset + 1);
+                    string text4 = ChangeCasing(textSnapshot3, Casing);
+                    if (text4 != null)
+                    {
+                        textChange.ReplaceText(textSnapshot3, text4);
+                    }
+
+                    TextPosition endPosition = textPositionRange.EndPosition;
+                    newRanges[num] = new TextPositionRange(endPosition.Line, endPosition.Character + 1, endPosition.Line, endPosition.Character + 1);
+                    // Set even when the character needed no change, so the caret still advances.
+                    flag = true;
+                }
+                else
+                {
+                    // A caret on a virtual character changes no text. It moves to the start of the
+                    // next line, or stays where it is once it is at or past the document end.
+                    bool flag3 = textRange2.EndOffset >= textSnapshot.Length;
+                    newRanges[num] = (flag3 ? textPositionRange : new TextPositionRange(new TextPosition(textPositionRange.EndPosition.Line + 1, 0, false)));
+                    flag |= !flag3;
+                }
+            }
+
+            // With replacements, the new caret positions travel with the change and the primary
+            // range index is kept; with none, the carets are set directly, and only if one of them
+            // moved.
+            if (textChange.Operations.Count > 0)
+            {
+                textChange.PostSelectionPositionRanges = TextPositionRange.CreateCollection(newRanges, view.Selection.Ranges.PrimaryIndex);
+                textChange.Apply();
+            }
+            else if (flag)
+            {
+                view.Selection.SelectRanges(newRanges);
+            }
+        }
+    }
+}

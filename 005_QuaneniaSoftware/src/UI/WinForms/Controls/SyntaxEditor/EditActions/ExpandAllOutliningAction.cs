@@ -1,0 +1,55 @@
+using System;
+using QuaneniaSoftware.Properties.Shared;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
+{
+	/// <summary>
+	/// Represents an edit action that performs a global expand all outlining function.
+	/// </summary>
+	public class ExpandAllOutliningAction : EditActionBase
+	{
+		/// <summary>
+		/// Determines whether this instance can execute in the specified view.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> that represents the view.</param>
+		/// <returns>
+		/// <b>true</b> if this instance can execute; otherwise, <b>false</b>.
+		/// </returns>
+		public override bool CanExecute(IEditorView view)
+		{
+			// Enabled whenever outlining is active in any mode, so expanding works for both
+			// automatic and manual nodes.
+			if (view == null)
+				throw new ArgumentNullException("view");
+
+			var document = view.SyntaxEditor.Document;
+			// A missing document or outlining manager disables the command instead of throwing.
+			return ((document != null) && (document.OutliningManager != null) && (document.OutliningManager.ActiveMode != OutliningMode.Off));
+		}
+
+		/// <summary>
+		/// Executes the specified view.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> that represents the view.</param>
+		public override void Execute(IEditorView view)
+		{
+			if (view == null)
+				throw new ArgumentNullException("view");
+
+			var outliningManager = view.SyntaxEditor.Document.OutliningManager;
+			if (outliningManager != null)
+			{
+				// Expanding can move the caret's line within the view, so the scroll below follows
+				// it.
+				outliningManager.ExpandAllOutlining();
+
+				// Since the action isn't recorded, scroll to the caret to pick up
+				//   changes as if it had been recorded
+				view.Scroller.ScrollToCaret();
+			}
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using System;
+using System.Linq;
+
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
+{
+	/// <summary>Moves cursor to the start of the previous word.</summary>
+	public class MoveToPreviousWordAction : EditActionBase
+	{
+		/// <summary>Executes the action.</summary>
+		/// <param name="view">The <see cref="IEditorView" /> object on which the action is executed.</param>
+		public override void Execute(IEditorView view)
+		{
+			if (view == null)
+				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+			TextPositionRange[] ranges = view.Selection.Ranges.ToArray();
+			IWordBreakFinder wordBreakFinder = view.SyntaxEditor.Document.Language.GetWordBreakFinder() ?? new DefaultWordBreakFinder();
+			for (var index = ranges.Length - 1; index >= 0; index--)
+			{
+				TextPosition position = ranges[index].EndPosition;
+				// Real lines use the word break finder. Virtual lines step one column left and
+				// stop at column 0.
+				if (!view.IsVirtualLine(position.Line))
+				{
+					var offset1 = view.PositionToOffset(position);
+					var offset2 = wordBreakFinder.FindPreviousWordStart(new TextSnapshotOffset(view.CurrentSnapshot, offset1));
+					// Offsets that fall inside collapsed text are moved to a visible offset, so
+					// the caret never lands in hidden text.
+					offset2 = view.CollapsedRegionManager.GetVisibleOffset(new TextSnapshotOffset(view.CurrentSnapshot, offset2), false);
+					ranges[index] = new TextPositionRange(view.OffsetToPosition(offset2));
+				}
+				else if (position.Character > 0)
+					ranges[index] = new TextPositionRange(new TextPosition(position.Line, position.Character - 1));
+			}
+			view.Selection.SelectRanges(ranges);
+		}
+	}
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
+	/// <summary>
+	/// Requests an IntelliPrompt completion session.
+	/// </summary>
+	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Intelli")]
+	public class RequestIntelliPromptCompletionSessionAction : EditActionBase {
+		/// <summary>
+		/// Returns a value indicating whether the action can execute on the specified view.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> to test.</param>
+		/// <returns>
+		/// A value indicating whether the action can execute on the specified view.
+		/// </returns>
+		public override bool CanExecute(IEditorView view) {
+			// Check arguments
+			if (view == null)
+				throw new ArgumentNullException(nameof(view));
+
+			// Ensure not read-only
+			if (view.SyntaxEditor.Document.IsReadOnly)
+				return false;
+
+			// Ensure a language
+			if (view.SyntaxEditor.Document.Language == null)
+				return false;
+
+			// A null result from the locator counts as no providers and disables the action. Any()
+			// needs only the first provider to enable it.
+			IEnumerable<ICompletionProvider>? completionProviders = view.SyntaxEditor.GetServiceLocator().GetServices<ICompletionProvider>(false, null);
+			if (completionProviders != null)
+				return completionProviders.Any();
+
+			return false;
+		}
+
+		/// <summary>
+		/// When implemented by a derived class, executes the action on the specified view.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> on which to execute the action.</param>
+		/// <exception cref="ArgumentNullException"><paramref name="view"/> is <see langword="null"/>.</exception>
+		public override void Execute(IEditorView view) {
+			// Check arguments
+			if (view == null)
+				throw new ArgumentNullException(nameof(view));
+
+			// Ensure a language
+			if (view.SyntaxEditor.Document.Language == null)
+				return;
+
+			// Ensure activation
+			view.Activate();
+
+			// The first provider that accepts the request stops the loop, so provider order
+			// decides which one opens the list. Passing false is the only difference from the
+			// auto-complete action's Execute.
+			IEnumerable<ICompletionProvider>? completionProviders = view.SyntaxEditor.GetServiceLocator().GetServices<ICompletionProvider>(true, null);
+			if (completionProviders != null)
+				foreach (ICompletionProvider completionProvider in completionProviders)
+					if (completionProvider.RequestSession(view, false))
+						break;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Resources.Implementation;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implementation{/// <summary>
+/// Represents a Light highlighting style color palette.
+/// </summary>
+public class LightHighlightingStyleColorPalette : HighlightingStyleColorPaletteBase
+{
+}}

@@ -1,0 +1,14 @@
+namespace QuaneniaSoftware.Internal
+{
+    internal class StartupHook
+    {
+        /// <summary>
+        /// Has an empty body, so calling it any number of times has no effect.
+        /// </summary>
+        internal static void Initialize()
+        {
+        }
+
+        private static bool initialized;
+    }
+}

@@ -1,0 +1,123 @@
+using QuaneniaSoftware.Internal;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Parsing;
+using QuaneniaSoftware.Text.Parsing.LLParser;
+using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+#pragma warning disable 1591
+
+namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
+	/// <summary>
+	/// Base for all tree-construction terms. The explicit EbnfTerm2 members expose grammar data
+	/// without adding to the public surface.
+	/// </summary>
+	public abstract class TreeConstructionNodeBase : EbnfTerm2, ITreeConstructionNode {
+		private TextPositionRange ebnfPositionRange;
+		private Grammar grammar;
+
+		public abstract IAstNode CreateNode(IAstNodeMatchCollection matches);
+
+		/// <summary>
+		/// Only children that are also EbnfTerm2 are yielded; other children and a null collection
+		/// are skipped.
+		/// </summary>
+		IEnumerable<EbnfTerm2> EbnfTerm2.Children {
+			get
+			{
+				if (Children != null) {
+					foreach (ITreeConstructionNode child in Children) {
+						EbnfTerm2 term = child as EbnfTerm2;
+						if (term != null) {
+							yield return term;
+						}
+					}
+				}
+			}
+		}
+
+		TextPositionRange EbnfTerm2.EbnfPositionRange {
+			get {
+				return ebnfPositionRange;
+			}
+			set {
+				ebnfPositionRange = value;
+			}
+		}
+
+		Grammar EbnfTerm2.Grammar {
+			get {
+				return grammar;
+			}
+			set {
+				grammar = value;
+			}
+		}
+
+		/// <summary>
+		/// Always false, so a tree-construction term is never marked reusable.
+		/// </summary>
+		bool EbnfTerm2.IsReusable {
+			get {
+				return false;
+			}
+		}
+
+		EbnfTermKind EbnfTerm2.Type {
+			get {
+				return EbnfTermKind.TreeConstruction;
+			}
+		}
+
+		public virtual IEnumerable<ITreeConstructionNode> Children {
+			get {
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// A node counts as compiled once a grammar has been assigned through EbnfTerm2.Grammar.
+		/// </summary>
+		public bool IsCompiled {
+			get {
+				return grammar != null;
+			}
+		}
+
+		public virtual bool IsList {
+			get {
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Default text: the children's text joined by "|" inside parentheses. A null child still
+		/// gets its separator but adds no text, and no children gives "()".
+		/// </summary>
+		public virtual string ToEbnfString() {
+			StringBuilder StringBuilder = new StringBuilder();
+			StringBuilder.Append("(");
+			if (Children != null) {
+				bool flag = true;
+				foreach (ITreeConstructionNode current in Children) {
+					if (!flag) {
+						StringBuilder.Append("|");
+					}
+					else {
+						flag = false;
+					}
+					if (current != null) {
+						StringBuilder.Append(current.ToEbnfString());
+					}
+				}
+			}
+			StringBuilder.Append(")");
+			return StringBuilder.ToString();
+		}
+
+		protected TreeConstructionNodeBase() : base() {
+		}
+	}
+}

@@ -1,0 +1,94 @@
+using QuaneniaSoftware.Text;
+using System;
+
+namespace QuaneniaSoftware.Internal;
+
+internal abstract class TextSegment : PX
+{
+    public abstract void CopyTo(int sourceIndex, char[] destination, int destinationIndex, int count);
+
+    public abstract int StartOffset();
+
+    public abstract int GetLineIndex(int offset);
+
+    public abstract TextRange GetLineTextRange(int lineIndex);
+
+    public abstract bool IsLeaf();
+
+    public abstract PX LeftChild();
+
+    public abstract int Length { get; }
+
+    public abstract int LineCount();
+
+    public abstract PX RightChild();
+
+    public abstract PX Substring(int startIndex, int endIndex);
+
+    public abstract char this[int index] { get; }
+
+    public abstract string ToString(int startIndex, int endIndex);
+
+    /// <summary>
+    /// Offsets are checked only against 0 and Length; startOffset &lt;= endOffset is not checked
+    /// here.
+    /// </summary>
+    public PX Replace(int startOffset, int endOffset, string text)
+    {
+        if (startOffset < 0)
+        {
+            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(5998));
+        }
+        if (endOffset > Length)
+        {
+            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(6024));
+        }
+        // The text before startOffset is passed as the first range and the text after endOffset as
+        // the second, so the text between them is dropped.
+        return ReplaceCore(0, startOffset, TextLeaf.BuildFromText(text), endOffset, Length);
+    }
+
+    private PX ReplaceCore(int currentStartOffset, int currentEndOffset, PX newText, int newStartOffset, int newEndOffset)
+    {
+        // num is the length of the kept prefix and num2 the length of the kept suffix.
+        int num = currentEndOffset - currentStartOffset;
+        int num2 = newEndOffset - newStartOffset;
+        if (newText == null || newText.Length == 0)
+        {
+            if (num == 0)
+            {
+                return Substring(newStartOffset, newEndOffset);
+            }
+            if (num2 == 0)
+            {
+                return Substring(currentStartOffset, currentEndOffset);
+            }
+            // When the two kept parts cover the whole segment, nothing was removed, so the segment
+            // is returned unchanged.
+            if (num + num2 == Length)
+            {
+                return this;
+            }
+            return yg.nT5(Substring(currentStartOffset, currentEndOffset), Substring(newStartOffset, newEndOffset));
+        }
+        if (num == 0)
+        {
+            if (num2 > 0)
+            {
+                return yg.nT5(newText, Substring(newStartOffset, newEndOffset));
+            }
+            return newText;
+        }
+        if (num2 == 0)
+        {
+            return yg.nT5(Substring(currentStartOffset, currentEndOffset), newText);
+        }
+        // The new text is grouped first with the shorter kept side. For example, a 10-character
+        // prefix and a 5000-character suffix give (prefix, new) before the suffix.
+        if (num < num2)
+        {
+            return yg.nT5(yg.nT5(Substring(currentStartOffset, currentEndOffset), newText), Substring(newStartOffset, newEndOffset));
+        }
+        return yg.nT5(Substring(currentStartOffset, currentEndOffset), yg.nT5(newText, Substring(newStartOffset, newEndOffset)));
+    }
+}

@@ -1,0 +1,9 @@
+namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
+/// <summary>
+/// DropDownList presumably limits input to the listed items.
+/// </summary>
+public enum BarComboBoxCommandStyle {
+Normal,
+DropDownList,
+}
+}

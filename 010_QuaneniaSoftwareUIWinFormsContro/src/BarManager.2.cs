@@ -1,0 +1,752 @@
+using QuaneniaSoftware.UI.WinForms;
+using QuaneniaSoftware.Win32;
+using System;
+using System.Collections;
+using System.Windows.Forms;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.Bars;
+
+public partial class BarManager {
+
+  /// <summary>Occurs after a control is removed from the form.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.Windows.Forms.ControlEventArgs" /> containing data about the control event.</param>
+  private void OnFormControlRemoved(object sender, ControlEventArgs e)
+  {
+    // When the MDI client leaves the form, its child Resize handlers are unhooked so they stop
+    // driving layout.
+    if (e.Control is MdiClient)
+      SetMdiClient(null);
+  }
+
+  /// <summary>Called when the MdiClient's active child window is changed.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.EventArgs" /> containing data about the event.</param>
+  private void OnFormMdiChildActivate(object sender, EventArgs e)
+  {
+    LayoutBars();
+  }
+
+  /// <summary>Called when the form is moved.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.EventArgs" /> containing data about the event.</param>
+  private void OnFormMove(object sender, EventArgs e) => BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
+
+  /// <summary>Called when the form is resized.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.EventArgs" /> containing data about the event.</param>
+  private void OnFormResize(object sender, EventArgs e)
+  {
+    BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
+    // Minimized and restored states are handled by separate paths. Popups are closed in both
+    // cases, because their screen positions would be stale.
+    if (sGH.WindowState != FormWindowState.Minimized)
+      p7N();
+    else
+      r7n();
+  }
+
+  /// <summary>Occurs after a control is added to the MDI client.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.Windows.Forms.ControlEventArgs" /> containing data about the control event.</param>
+  private void OnMdiClientControlAdded(object sender, ControlEventArgs e) => e.Control.Resize += OnMdiChildResize;
+
+  /// <summary>Occurs after a control is removed from the MDI client.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.Windows.Forms.ControlEventArgs" /> containing data about the control event.</param>
+  private void OnMdiClientControlRemoved(object sender, ControlEventArgs e) => e.Control.Resize -= OnMdiChildResize;
+
+  /// <summary>Occurs when an MDI child window is resized.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.EventArgs" /> containing the event data.</param>
+  private void OnMdiChildResize(object sender, EventArgs e) => LayoutBars();
+
+  /// <summary>Runs the deferred processing on the host control's thread.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.EventArgs" /> containing data about the event.</param>
+  private void OnHostControlEvent(object sender, EventArgs e)
+  {
+    // The host may be touched from another thread. In that case the work is marshaled to the
+    // host's UI thread asynchronously; otherwise it runs inline.
+    if (gG8?.InvokeRequired == true)
+      gG8.BeginInvoke(new Action(o7e));
+    else
+      o7e();
+  }
+
+  /// <summary>Called when a given popup closes.</summary>
+  /// <param name="sender">The sender.</param>
+  /// <param name="e">An <see cref="T:System.EventArgs" /> containing data about the event.</param>
+  private void OnShortcutPopupClosed(object sender, EventArgs e)
+  {
+    PopupMenu popupMenu = (PopupMenu) sender;
+    BarCommandLink tag = (BarCommandLink) popupMenu.Tag;
+    IEnumerator enumerator = popupMenu.CommandLinks.GetEnumerator();
+    try
+    {
+      while (enumerator.MoveNext())
+      {
+        BarCommandLink link = (BarCommandLink) enumerator.Current;
+        BarTextBoxLink current = link as BarTextBoxLink;
+        // Only the first shortcut-keys text box in the popup is read. The loop stops after it
+        // whether or not the text changed.
+        if (current != null && link.CommandCore.Name == "ShortcutKeysTextBox")
+        {
+          string controlValue = current.Command.ControlValue;
+          if (tag.GetText() != controlValue)
+          {
+            // Text that is empty, or that equals the command's own text, clears the override so
+            // the link falls back to the command text.
+            if (!string.IsNullOrEmpty(controlValue) && tag.CommandCore.Text != controlValue)
+              tag.Text = controlValue;
+            else
+              tag.Text = (string) null;
+          }
+          break;
+        }
+      }
+    }
+    finally
+    {
+      if (enumerator is IDisposable disposable)
+        disposable.Dispose();
+    }
+  }
+
+  /// <summary>Returns the hidden MDI client window.</summary>
+  /// <returns>The <see cref="T:System.Windows.Forms.MdiClient" />.</returns>
+  private MdiClient GetMdiClient()
+  {
+    if (sGH != null)
+    {
+      foreach (Control control in sGH.Controls)
+      {
+        if (control is MdiClient mdiClient)
+          return mdiClient;
+      }
+    }
+    return (MdiClient) null;
+  }
+
+  /// <summary>Reflows the bars on the form to account for possible client area changes.</summary>
+  private void LayoutBars()
+  {
+    if (RG1 == null)
+      return;
+    ((IBarControl) RG1).Process(new BarProcessEventArgs(BarProcessFlag.Layout, (object) null));
+  }
+
+  /// <summary>Called when the <see cref="P:System.Windows.Forms.Control.Parent" /> property changes.</summary>
+  internal void SetHostContainerControl(Control value, bool calledByUser)
+  {
+    // Detach from the previous form first. Otherwise old handlers would keep firing and popups
+    // would stay registered to a form no longer hosting this manager.
+    if (sGH != null)
+    {
+      SetMdiClient((MdiClient) null);
+      BarPopupManager.Instance.RegisterBarManagerHostForm(this, (Form) null);
+      sGH.ControlAdded -= k7C;
+      sGH.ControlRemoved -= OnFormControlRemoved;
+      sGH.MdiChildActivate -= OnFormMdiChildActivate;
+      sGH.Move -= OnFormMove;
+      sGH.Resize -= OnFormResize;
+    }
+    gG8 = value;
+    // The form can be an ancestor of the host control rather than the control itself, so
+    // form-level events are tracked separately from the host.
+    sGH = gG8?.FindForm();
+    if (gG8 != null)
+    {
+      // Reuse any dock areas already placed on the host, one per side. If two share a side, the
+      // last one found wins.
+      foreach (Control control in gG8.Controls)
+      {
+        if (control is BarDockArea barDockArea)
+        {
+          switch (control.Dock)
+          {
+            case DockStyle.Left:
+              WGC = barDockArea;
+              break;
+            case DockStyle.Top:
+              QGl = barDockArea;
+              break;
+            case DockStyle.Right:
+              uGy = barDockArea;
+              break;
+            case DockStyle.Bottom:
+              IGQ = barDockArea;
+              break;
+          }
+        }
+      }
+      // Create a missing dock area, or move an existing one onto the new host so all four sides
+      // always exist before they are reordered below.
+      if (WGC == null)
+        WGC = F7W(DockStyle.Left);
+      else if (WGC.Parent != gG8)
+        WGC.Parent = gG8;
+      if (QGl == null)
+        QGl = F7W(DockStyle.Top);
+      else if (QGl.Parent != gG8)
+        QGl.Parent = gG8;
+      if (uGy == null)
+        uGy = F7W(DockStyle.Right);
+      else if (uGy.Parent != gG8)
+        uGy.Parent = gG8;
+      if (IGQ == null)
+        IGQ = F7W(DockStyle.Bottom);
+      else if (IGQ.Parent != gG8)
+        IGQ.Parent = gG8;
+      // Walk the host's controls from the highest child index down to the first docked control
+      // that is not one of the four dock areas. Higher child indexes are docked first in WinForms,
+      // so this finds where the dock areas must sit to claim the outer edges.
+      int startIndex = gG8.Controls.Count - 1;
+      int num = 0;
+      for (int index = startIndex; index >= 0; --index)
+      {
+        Control control = gG8.Controls[index];
+        // Skip the manager's own dock areas. Skip an MdiClient unless it is the only child,
+        // because it fills the remaining space and must keep its place.
+        if ((!(control is BarDockArea) || control != WGC && control != QGl && control != uGy && control != IGQ) &&
+            (!(control is MdiClient) || gG8.Controls.Count <= 1))
+        {
+          // An ActiveX host is moved to the very end so it docks before the bars. num records that
+          // one slot is taken, and the four dock areas shift down by one.
+          if (control.GetType().Name.StartsWith("AxHost"))
+          {
+            gG8.Controls.SetChildIndex(control, startIndex);
+            ++num;
+            break;
+          }
+          if (control.Dock != DockStyle.None)
+            break;
+        }
+      }
+      // The order here decides which edges win. Top and bottom take the full width, and left and
+      // right fill the height between them. With five children and no ActiveX host, top goes to
+      // index 4, bottom to 3, left to 2 and right to 1.
+      gG8.Controls.SetChildIndex(QGl, startIndex - num);
+      gG8.Controls.SetChildIndex(IGQ, startIndex - num - 1);
+      gG8.Controls.SetChildIndex(WGC, startIndex - num - 2);
+      gG8.Controls.SetChildIndex(uGy, startIndex - num - 3);
+    }
+    else if (calledByUser)
+      s70();
+    // Form-level hooks are attached only when a form is found. A host with no form yet still gets
+    // dock areas, but no MDI or popup tracking.
+    if (sGH != null)
+    {
+      SetMdiClient(GetMdiClient());
+      BarPopupManager.Instance.RegisterBarManagerHostForm(this, sGH);
+      sGH.ControlAdded += k7C;
+      sGH.ControlRemoved += OnFormControlRemoved;
+      sGH.MdiChildActivate += OnFormMdiChildActivate;
+      sGH.Move += OnFormMove;
+      sGH.Resize += OnFormResize;
+    }
+  }
+
+  /// <summary>Sets the specified MDI client.</summary>
+  /// <param name="mdiClient">The MDI client.</param>
+  private void SetMdiClient(MdiClient mdiClient)
+  {
+    // Returning on the same client avoids unhooking and rehooking, which would otherwise attach
+    // handlers twice if the order changed.
+    if (EGY.MdiClient == mdiClient)
+      return;
+    if (EGY.MdiClient != null)
+    {
+      EGY.MdiClient.ControlAdded -= OnMdiClientControlAdded;
+      // Every child currently in the old client must lose its Resize handler. Children added later
+      // are hooked through ControlAdded, so both paths are undone together.
+      IEnumerator enumerator = EGY.MdiClient.Controls.GetEnumerator();
+      try
+      {
+        while (enumerator.MoveNext())
+        {
+          Control? current = (Control) enumerator.Current;
+          current.Resize -= OnMdiChildResize;
+        }
+      }
+      finally
+      {
+        if (enumerator is IDisposable disposable)
+          disposable.Dispose();
+      }
+      EGY.MdiClient.ControlRemoved -= OnMdiClientControlRemoved;
+    }
+    EGY.MdiClient = mdiClient;
+    if (EGY.MdiClient == null)
+      return;
+    EGY.MdiClient.ControlAdded += OnMdiClientControlAdded;
+    // Children that existed before this client was assigned are hooked here. ControlAdded only
+    // covers children added from now on.
+    IEnumerator enumerator1 = EGY.MdiClient.Controls.GetEnumerator();
+    try
+    {
+      while (enumerator1.MoveNext())
+        ((Control) enumerator1.Current).Resize += OnMdiChildResize;
+    }
+    finally
+    {
+      if (enumerator1 is IDisposable disposable)
+        disposable.Dispose();
+    }
+    EGY.MdiClient.ControlRemoved += OnMdiClientControlRemoved;
+  }
+
+  /// <summary>Assigns the specified command to the specified shortcut.</summary>
+  /// <param name="shortcut">The <see cref="T:QuaneniaSoftware.Products.Bars.BarKeyboardShortcut" /> to assign.</param>
+  /// <param name="command">The <see cref="T:QuaneniaSoftware.Products.Bars.BarCommand" /> to which the shortcut is assigned.</param>
+  private void BuildShortcut(BarKeyboardShortcut shortcut, BarCommand command)
+  {
+    // A plain F10 shortcut with no mode and no chord takes over the key, so F10 no longer toggles
+    // menu focus. Removing that shortcut restores the toggle.
+    if (shortcut.Mode == null && shortcut.ChordKey == Keys.None && shortcut.Key == Keys.F10)
+      RG4 = false;
+    // Shortcuts are stored in three levels: mode, then chord key, then key. A null mode is stored
+    // under the empty string so it can be a hashtable key. A shortcut without a chord sits under
+    // Keys.None.
+    string lowerInvariant = shortcut.Mode == null ? "" : shortcut.Mode;
+    Hashtable hashtable1 = (Hashtable) fGn[lowerInvariant];
+    if (hashtable1 == null)
+    {
+      hashtable1 = new Hashtable();
+      fGn[lowerInvariant] = hashtable1;
+    }
+    Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
+    if (hashtable2 == null)
+    {
+      hashtable2 = new Hashtable();
+      hashtable1[shortcut.ChordKey] = hashtable2;
+    }
+    // A later shortcut with the same mode, chord and key replaces the earlier command. The last
+    // one assigned wins.
+    hashtable2[shortcut.Key] = command;
+  }
+
+  /// <summary>
+  /// Builds the shortcut mapping hashtable from all the manager's commands.
+  /// </summary>
+  private void BuildShortcuts()
+  {
+    // A full rebuild discards every mapping first, so commands that were removed leave no stale
+    // entries.
+    fGn.Clear();
+    IEnumerator enumerator1 = xG7.GetEnumerator();
+    try
+    {
+      while (enumerator1.MoveNext())
+      {
+        BarCommand current1 = (BarCommand) enumerator1.Current;
+        IEnumerator enumerator2 = current1.KeyboardShortcuts.GetEnumerator();
+        try
+        {
+          while (enumerator2.MoveNext())
+          {
+            BarKeyboardShortcut current2 = (BarKeyboardShortcut) enumerator2.Current;
+            BuildShortcut(current2, current1);
+          }
+        }
+        finally
+        {
+          if (enumerator2 is IDisposable disposable)
+            disposable.Dispose();
+        }
+      }
+    }
+    finally
+    {
+      if (enumerator1 is IDisposable disposable)
+        disposable.Dispose();
+    }
+  }
+
+  /// <summary>
+  /// Gets the command for the passed-in keyboard shortcut (sequence of one or more keys).
+  /// </summary>
+  /// <param name="shortcut">The <see cref="T:QuaneniaSoftware.Products.Bars.BarKeyboardShortcut" /> defining the keys for which to search.</param>
+  /// <returns>
+  /// The <see cref="T:QuaneniaSoftware.Products.Bars.BarCommand" /> corresponding to the key sequence or <see langword="null" /> if one does not exist.
+  /// </returns>
+  internal BarCommand? GetCommandForShortcut(BarKeyboardShortcut shortcut)
+  {
+    string key = shortcut.Mode == null ? "" : shortcut.Mode;
+    Hashtable hashtable1 = (Hashtable) fGn[key];
+    if (hashtable1 == null)
+      return (BarCommand) null;
+    Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
+    return hashtable2 == null ? (BarCommand) null : (BarCommand) hashtable2[shortcut.Key];
+  }
+
+  /// <summary>Gets whether the F10 key toggles menu focus.</summary>
+  [System.ComponentModel.Description("Whether the F10 key toggles menu focus.")]
+  [System.ComponentModel.DefaultValue(true)]
+  [System.ComponentModel.Category("Behavior")]
+  internal bool KeyF10TogglesMenuFocus => RG4;
+
+  /// <summary>
+  /// Notifies the bar manager that a command has added a keyboard shortcut.
+  /// </summary>
+  /// <param name="shortcut">The <see cref="T:QuaneniaSoftware.Products.Bars.BarKeyboardShortcut" /> that has been added.</param>
+  /// <param name="command">The <see cref="T:QuaneniaSoftware.Products.Bars.BarCommand" /> to which the shortcut was added.</param>
+  internal void NotifyKeyboardShortcutAdded(BarKeyboardShortcut shortcut, BarCommand command)
+  {
+    // While QGv is set, incremental updates are skipped. The map is expected to be rebuilt as a
+    // whole through BuildShortcuts.
+    if (QGv)
+      return;
+    BuildShortcut(shortcut, command);
+  }
+
+  /// <summary>
+  /// Notifies the bar managed that a command has removed a previously added keyboard shortcut.
+  /// </summary>
+  /// <param name="shortcut">The <see cref="T:QuaneniaSoftware.Products.Bars.BarKeyboardShortcut" /> that has been removed.</param>
+  internal void NotifyKeyboardShortcutRemoved(BarKeyboardShortcut shortcut)
+  {
+    if (QGv)
+      return;
+    string key = shortcut.Mode == null ? "" : shortcut.Mode;
+    Hashtable hashtable1 = (Hashtable) fGn[key];
+    // Removing a shortcut that was never mapped does nothing.
+    if (hashtable1 == null || !(hashtable1[shortcut.ChordKey] is Hashtable hashtable2))
+      return;
+    if (shortcut.Mode == null && shortcut.ChordKey == Keys.None && shortcut.Key == Keys.F10)
+      RG4 = true;
+    hashtable2.Remove(shortcut.Key);
+    // Empty inner tables are pruned bottom-up, so a missing mode or chord entry always means
+    // nothing is mapped under it.
+    if (hashtable2.Count == 0)
+      hashtable1.Remove(shortcut.ChordKey);
+    if (hashtable1.Count != 0)
+      return;
+    fGn.Remove(key);
+  }
+
+  /// <summary>
+  /// Closes the specified popups and selects the specified command link.
+  /// </summary>
+  /// <param name="commandLink">The selected command link.</param>
+  /// <param name="invokeClick">
+  /// <see langword="true" /> to invoke the command.
+  /// </param>
+  private static void ProcessShortcutJump(BarCommandLink commandLink, bool invokeClick)
+  {
+    if (commandLink == null || !commandLink.GetEnabled())
+      return;
+    IBarControl sourceBarControl = commandLink.BarControl;
+    if (sourceBarControl == null)
+      return;
+    IBarControl topLevelBarControl = GetTopLevelBarControl(sourceBarControl);
+    // Buttons close every popup before the click event is raised, so the command runs with the
+    // menus already dismissed.
+    if (invokeClick && (commandLink is BarButtonLink || commandLink is BarSplitButtonLink))
+    {
+      sourceBarControl.SelectedCommandLink = null;
+      BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.ApplicationClicked, true);
+      if (topLevelBarControl == null)
+        return;
+      topLevelBarControl.Process(new BarProcessEventArgs(BarProcessFlag.RaiseCommandClickEvent, commandLink));
+      return;
+    }
+    // Combo boxes and text boxes only dismiss the menus on Enter. Their value is handled by the
+    // link itself.
+    if (invokeClick && (commandLink is BarComboBoxLink || commandLink is BarTextBoxLink))
+    {
+      sourceBarControl.SelectedCommandLink = null;
+      BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.ApplicationClicked, true);
+      return;
+    }
+    if (commandLink is IBarPopupCommandLink)
+    {
+      sourceBarControl.SelectedCommandLink = commandLink;
+      if (topLevelBarControl != null)
+        topLevelBarControl.Process(new BarProcessEventArgs(BarProcessFlag.RaiseCommandPopupEvent, commandLink));
+      // When a submenu opens by keyboard, its first item is selected so arrow navigation continues
+      // inside it.
+      IBarControl childPopup = BarPopupManager.Instance.GetChildPopup(sourceBarControl);
+      if (childPopup != null)
+        childPopup.SelectNextCommandLink();
+    }
+  }
+
+  /// <summary>
+  /// Processes keys for the active bar control when menu focus mode is not important.
+  /// </summary>
+  /// <param name="activeBarControl">The active <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.Bars.IBarControl" />.</param>
+  /// <param name="key">The key to process.</param>
+  /// <returns>
+  /// <see langword="false" /> to let the form process further; otherwise, <see langword="true" />.
+  /// </returns>
+  internal static bool ProcessMenuKeyDown(IBarControl? activeBarControl, Keys key)
+  {
+    // F10 toggles menu focus unless a plain F10 shortcut has been assigned. With no manager it
+    // always toggles.
+    if (key == Keys.F10 && (activeBarControl?.BarManager == null || activeBarControl.BarManager.KeyF10TogglesMenuFocus))
+    {
+      if (!activeBarControl.InCustomizeMode)
+        BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
+      return true;
+    }
+    Keys keyCode = key & Keys.KeyCode;
+    if (activeBarControl.SelectedCommandLink != null)
+    {
+      // The selected link sees the key first. False passes the key on to the form, True consumes
+      // it, and any other result falls through to navigation.
+      DefaultableBoolean keyDownHandled = activeBarControl.SelectedCommandLink.ProcessKeyDown(key);
+      if (keyDownHandled == DefaultableBoolean.False)
+        return false;
+      if (keyDownHandled == DefaultableBoolean.True)
+        return true;
+    }
+    switch (keyCode)
+    {
+      case Keys.Tab:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          switch (key & Keys.Modifiers)
+          {
+            case Keys.None:
+              activeBarControl.SelectNextCommandLink();
+              return true;
+            // Ctrl+Tab closes the menus and is not consumed, so the form can still switch windows.
+            case Keys.Control:
+              BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
+              break;
+            case Keys.Shift:
+              activeBarControl.SelectPreviousCommandLink();
+              return true;
+          }
+        }
+        return false;
+      case Keys.Escape:
+        BarCommandLink ownerCommandLink = activeBarControl.OwnerCommandLink;
+        activeBarControl.Close(BarPopupCloseReason.CloseCalled);
+        // After Escape closes a popup, focus returns to the parent bar. The item that opened the
+        // popup is reselected so navigation resumes from it.
+        activeBarControl = BarPopupManager.Instance.GetActiveBarControl();
+        if (ownerCommandLink != null && activeBarControl.CommandLinks?.Contains(ownerCommandLink) == true)
+          activeBarControl.SelectedCommandLink = ownerCommandLink;
+        return false;
+      case Keys.Return:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          if (activeBarControl.SelectedCommandLink != null)
+          {
+            ProcessShortcutJump(activeBarControl.SelectedCommandLink, true);
+            return true;
+          }
+          if (activeBarControl is BarMenuControl barMenuControl)
+          {
+            BarCommandLink mouseOverCommandLink = barMenuControl.GetMouseOverCommandLink();
+            if (mouseOverCommandLink != null)
+            {
+              ProcessShortcutJump(mouseOverCommandLink, true);
+              return true;
+            }
+          }
+        }
+        return true;
+      case Keys.Left:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          if (activeBarControl is BarMenuControl)
+          {
+            IBarControl? barControl = activeBarControl.OwnerCommandLink?.BarControl;
+            if (barControl != null)
+            {
+              IBarControl topLevelBarControl = GetTopLevelBarControl(activeBarControl);
+              // Left inside a nested submenu only closes that submenu. From a first-level menu it
+              // moves to the previous top-level item and opens that item's menu.
+              if (barControl.IsOnPopup)
+              {
+                activeBarControl.Close(BarPopupCloseReason.CloseCalled);
+              }
+              else
+              {
+                topLevelBarControl.CloseChildPopup(BarPopupCloseReason.CloseCalled);
+                if (topLevelBarControl.SelectPreviousCommandLink() != null)
+                  ProcessShortcutJump(topLevelBarControl.SelectedCommandLink, false);
+              }
+            }
+          }
+          else if (activeBarControl is DockableToolBar)
+            activeBarControl.SelectPreviousCommandLink();
+          return true;
+        }
+        return false;
+      case Keys.Up:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          if (activeBarControl is BarMenuControl)
+            activeBarControl.SelectPreviousCommandLink();
+          else if (activeBarControl is DockableToolBar)
+            ProcessShortcutJump(activeBarControl.SelectedCommandLink, false);
+          return true;
+        }
+        return false;
+      case Keys.Right:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          if (activeBarControl is BarMenuControl)
+          {
+            if (activeBarControl.SelectedCommandLink is IBarPopupCommandLink && activeBarControl.SelectedCommandLink.GetEnabled())
+            {
+              ProcessShortcutJump(activeBarControl.SelectedCommandLink, false);
+            }
+            else
+            {
+              IBarControl topLevelBarControl = GetTopLevelBarControl(activeBarControl);
+              // Right on a leaf item moves to the next top-level menu, but only when the top-level
+              // bar is a docked bar and not a popup.
+              if (!topLevelBarControl.IsOnPopup)
+              {
+                topLevelBarControl.CloseChildPopup(BarPopupCloseReason.CloseCalled);
+                if (topLevelBarControl.SelectNextCommandLink() != null)
+                  ProcessShortcutJump(topLevelBarControl.SelectedCommandLink, false);
+              }
+            }
+          }
+          else if (activeBarControl is DockableToolBar)
+            activeBarControl.SelectNextCommandLink();
+          return true;
+        }
+        return false;
+      case Keys.Down:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          switch (activeBarControl)
+          {
+            case BarMenuControl _:
+              activeBarControl.SelectNextCommandLink();
+              break;
+            case DockableToolBar _:
+              ProcessShortcutJump(activeBarControl.SelectedCommandLink, false);
+              break;
+          }
+          return true;
+        }
+        return false;
+      case Keys.Menu:
+      case Keys.LWin:
+      case Keys.RWin:
+      case Keys.Alt:
+        if (!activeBarControl.InCustomizeMode)
+          BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
+        // Alt and the Windows keys close the menus. Only the Menu key is consumed.
+        return keyCode == Keys.Menu;
+      default:
+        if (!activeBarControl.InCustomizeMode)
+        {
+          // Mnemonics answer only to a bare key or to Alt plus a key. Ctrl and Shift combinations
+          // are left to the form.
+          if ((key & Keys.Modifiers) == Keys.None || (key & Keys.Modifiers) == Keys.Alt)
+          {
+            // Mapping type 2 converts the virtual key to its character, which is upper-cased to
+            // match the stored mnemonic.
+            char upper = char.ToUpper((char) NativeMethods.MapVirtualKey((uint) keyCode, 2U));
+            if (activeBarControl is DockableToolBar dockableToolBar1)
+            {
+              BarManager barManager = dockableToolBar1.BarManager;
+              ArrayList arrayList = new ArrayList();
+              arrayList.AddRange(barManager.DockableToolBars.ToArray());
+              // The menu bar is checked first, so its mnemonics take priority over those on other
+              // toolbars.
+              if (barManager.MenuBar != null && arrayList.Contains(barManager.MenuBar))
+              {
+                arrayList.Remove(barManager.MenuBar);
+                arrayList.Insert(0, barManager.MenuBar);
+              }
+              BarCommandLink barCommandLink1 = (BarCommandLink) null;
+              BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, false);
+              foreach (DockableToolBar dockableToolBar2 in arrayList)
+              {
+                if (dockableToolBar2.Active)
+                {
+                  foreach (BarCommandLink commandLink in (IEnumerable) dockableToolBar2.CommandLinks)
+                  {
+                    if (commandLink.Mnemonic == upper && commandLink.VisibleCore && commandLink.ShouldDisplayText())
+                    {
+                      barCommandLinkCollection.Add(commandLink);
+                      if (dockableToolBar2 == activeBarControl && activeBarControl.SelectedCommandLink == commandLink)
+                        barCommandLink1 = commandLink;
+                    }
+                  }
+                }
+              }
+              if (barCommandLinkCollection.Count > 0)
+              {
+                activeBarControl.SelectedCommandLink = (BarCommandLink) null;
+                // Pressing a mnemonic again moves to the next match after the current one,
+                // wrapping to the first. With three matches and the last selected, index 2 plus
+                // one reaches the count and wraps back to 0.
+                int index = barCommandLink1 != null ? barCommandLinkCollection.IndexOf(barCommandLink1) : -1;
+                if (index + 1 >= ((LogicalTreeNodeCollection) barCommandLinkCollection).Count)
+                  index = -1;
+                IBarControl barControl = barCommandLinkCollection[index + 1].BarControl;
+                BarPopupManager.Instance.SetActiveBarControl((IBarControl) null, barControl);
+                barControl.SelectedCommandLink = barCommandLinkCollection[index + 1];
+                if (barCommandLinkCollection[index + 1] is IBarPopupCommandLink commandLink1)
+                  commandLink1.ShowPopup();
+              }
+            }
+            else if (activeBarControl.CommandLinks != null)
+            {
+              int num = 0;
+              foreach (BarCommandLink commandLink in (IEnumerable) activeBarControl.CommandLinks)
+              {
+                if (commandLink.VisibleCore && commandLink.Mnemonic != '\0' && commandLink.Mnemonic == upper)
+                  ++num;
+              }
+              // A single match runs at once. Several matches only move the selection, starting
+              // after the current item and wrapping around.
+              if (num == 1)
+              {
+                foreach (BarCommandLink commandLink in (IEnumerable) activeBarControl.CommandLinks)
+                {
+                  if (commandLink.Mnemonic == upper && commandLink.VisibleCore)
+                  {
+                    ProcessShortcutJump(commandLink, true);
+                    break;
+                  }
+                }
+              }
+              else if (num > 1)
+              {
+                int index = -1;
+                if (activeBarControl.SelectedCommandLink != null)
+                  index = activeBarControl.CommandLinks.IndexOf(activeBarControl.SelectedCommandLink);
+                bool flag = false;
+                for (int index1 = index + 1; index1 < ((LogicalTreeNodeCollection) activeBarControl.CommandLinks).Count; ++index1)
+                {
+                  if (activeBarControl.CommandLinks[index1].Mnemonic == upper)
+                  {
+                    activeBarControl.SelectedCommandLink = activeBarControl.CommandLinks[index1];
+                    flag = true;
+                    break;
+                  }
+                }
+                if (!flag)
+                {
+                  // The wrap-around search stops before the current item. If the selected item is
+                  // the only other match, the selection stays where it is.
+                  for (int index2 = 0; index2 < index; ++index2)
+                  {
+                    if (activeBarControl.CommandLinks[index2].Mnemonic == upper)
+                    {
+                      activeBarControl.SelectedCommandLink = activeBarControl.CommandLinks[index2];
+                      break;
+                    }
+                  }
+                }
+              }
+            }
+          }
+          return true;
+        }
+        return false;
+    }
+  }
+}

@@ -1,0 +1,560 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Windows.Forms;
+using QuaneniaSoftware.UI.WinForms;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
+{
+	public partial class BarManager
+	{
+		/// <summary>
+		/// Floating is handled entirely by ToolBarUndock, so the row and column arguments are
+		/// ignored for that position.
+		/// </summary>
+		internal void ToolBarDockTo(DockableToolBar toolBar, DockableToolBarPosition position, int dockedRow, int dockedColumn, bool requiresNewRow)
+		{
+			if (position == DockableToolBarPosition.Floating)
+			{
+				ToolBarUndock(toolBar);
+				return;
+			}
+			if (toolBar.Active)
+			{
+				// Detach from the current row or floating form before reinserting, so the toolbar
+				// never sits in two places at once.
+				ToolBarRemoveDockableToolBarFromDockArea(toolBar, true);
+			}
+			else
+			{
+				toolBar.SetActive(true);
+			}
+			BarDockArea barDockArea = GetDockAreaForDockableToolBarPosition(position);
+			// Clamp to 0..Rows.Count. Rows.Count itself is allowed and means "append a new row
+			// after the last one". For example, with 3 rows a request for row 7 becomes 3.
+			dockedRow = Math.Max(0, Math.Min(barDockArea.Rows.Count, dockedRow));
+			// A new row is forced when the toolbar needs a full row, when the row index is one
+			// past the last row (clamped above, so appending is allowed), or when the target row
+			// already holds a full-row toolbar. A caller passing true always gets a new row.
+			requiresNewRow |= toolBar.RequiresFullRow || dockedRow >= barDockArea.Rows.Count || barDockArea.Rows[dockedRow].HasFullRowToolBar;
+			if (!requiresNewRow)
+			{
+				barDockArea.Rows[dockedRow].ToolBars.AddInternal(toolBar);
+			}
+			else
+			{
+				DockableToolBarRow dockableToolBarRow = new DockableToolBarRow();
+				barDockArea.Rows.InsertInternal(dockedRow, dockableToolBarRow);
+				dockableToolBarRow.ToolBars.AddInternal(toolBar);
+			}
+			toolBar.SetDockedInfo(position, dockedRow, dockedColumn);
+			barDockArea.NotifyCommandLinksUseCachedMeasurement();
+			barDockArea.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+			// Re-records every docked toolbar's row and neighbours, because inserting or removing
+			// a row shifts the indexes of the others.
+			UpdateAllDockableToolBarDockedStates();
+		}
+
+		internal bool ToolBarDragInitialize(DockableToolBar toolBar, System.Windows.Forms.Control dragToolBarParentControl, DockableToolBar.DragInfo toolBarDragInfo)
+		{
+			// Any drag still in progress is cancelled first, so only one toolbar drag and one set
+			// of mouse handlers exist at a time.
+			ToolBarDragTerminate(cancel: true);
+			if (!toolBarDragInfo.CanDrag)
+			{
+				return false;
+			}
+			r7n();
+			cGe = toolBar;
+			eGi = dragToolBarParentControl;
+			XGZ = toolBarDragInfo;
+			dragToolBarParentControl.MouseDown += V7a;
+			dragToolBarParentControl.MouseMove += f7V;
+			dragToolBarParentControl.MouseUp += Q7Q;
+			return true;
+		}
+
+		internal bool ToolBarDragMouseMove()
+		{
+			XGZ.IsDragging = true;
+			// Holding Ctrl suppresses docking, so the toolbar stays floating while it is dragged.
+			XGZ.CanDrop = (Control.ModifierKeys & Keys.Control) != Keys.Control;
+			BarDockArea barDockArea = null;
+			BarDockArea barDockArea2 = null;
+			bool result = true;
+			Rectangle screenRect4 = QGl.RectangleToScreen(QGl.ClientRectangle);
+			if (XGZ.CanDrop)
+			{
+				if (XGZ.CanDockHostTop && screenRect4.Contains(Control.MousePosition))
+				{
+					barDockArea = QGl;
+				}
+				else
+				{
+					if (XGZ.CanDockHostTop && barDockArea2 == null)
+					{
+						// Records whether the pointer is before the area's leading edge, so a new
+						// row goes first rather than last. The value left by the last edge tested
+						// is the one used below.
+						result = Control.MousePosition.Y <= screenRect4.Top;
+						// A 30-pixel band outside the area counts as a near hit. An exact hit on a
+						// later area still wins over an earlier near hit.
+						screenRect4.Inflate(0, 30);
+						if (screenRect4.Contains(Control.MousePosition))
+						{
+							barDockArea2 = QGl;
+						}
+					}
+					screenRect4 = IGQ.RectangleToScreen(IGQ.ClientRectangle);
+					if (XGZ.CanDockHostBottom && screenRect4.Contains(Control.MousePosition))
+					{
+						barDockArea = IGQ;
+					}
+					else
+					{
+						if (XGZ.CanDockHostBottom && barDockArea2 == null)
+						{
+							result = Control.MousePosition.Y >= screenRect4.Bottom;
+							screenRect4.Inflate(0, 30);
+							if (screenRect4.Contains(Control.MousePosition))
+							{
+								barDockArea2 = IGQ;
+							}
+						}
+						screenRect4 = WGC.RectangleToScreen(WGC.ClientRectangle);
+						if (XGZ.CanDockHostLeft && screenRect4.Contains(Control.MousePosition))
+						{
+							barDockArea = WGC;
+						}
+						else
+						{
+							if (XGZ.CanDockHostLeft && barDockArea2 == null)
+							{
+								result = Control.MousePosition.X <= screenRect4.Left;
+								screenRect4.Inflate(30, 0);
+								if (screenRect4.Contains(Control.MousePosition))
+								{
+									barDockArea2 = WGC;
+								}
+							}
+							screenRect4 = uGy.RectangleToScreen(uGy.ClientRectangle);
+							if (XGZ.CanDockHostRight && screenRect4.Contains(Control.MousePosition))
+							{
+								barDockArea = uGy;
+							}
+							else if (XGZ.CanDockHostRight && barDockArea2 == null)
+							{
+								result = Control.MousePosition.X >= screenRect4.Right;
+								screenRect4.Inflate(30, 0);
+								if (screenRect4.Contains(Control.MousePosition))
+								{
+									barDockArea2 = uGy;
+								}
+							}
+						}
+					}
+				}
+				if (barDockArea == null)
+				{
+					// A near hit is used only when no area contains the pointer.
+					barDockArea = barDockArea2;
+				}
+			}
+			bool isRightToLeft = IsRightToLeft;
+			if (barDockArea != null)
+			{
+				BarDockArea barDockArea4 = null;
+				bool flag = true;
+				bool flag2 = false;
+				// True when the pointer is only in the band around the area, not inside it.
+				bool flag3 = barDockArea == barDockArea2;
+				int num2 = -1;
+				if (cGe.Row != null)
+				{
+					// A toolbar alone in its row leaves that row empty when it moves, which
+					// changes index arithmetic below.
+					flag = cGe.Row.ToolBars.Count == 1;
+					barDockArea4 = cGe.Row.DockArea;
+					if (barDockArea4 == barDockArea)
+					{
+						num2 = cGe.Row.Index;
+						flag2 = flag;
+					}
+				}
+				bool flag4 = false;
+				bool flag5 = cGe.RequiresFullRow;
+				int index2 = 0;
+				Point point = barDockArea.PointToClient(Control.MousePosition);
+				DockableToolBarRow dockableToolBarRow = (DockableToolBarRow)((HitTestResult)((IUIElement)barDockArea).HitTest(new PointHitTestParameters(point))).Element;
+				if (dockableToolBarRow != null)
+				{
+					index2 = dockableToolBarRow.Index;
+					// Within 4 pixels of a row's leading edge, the drop targets the previous row
+					// boundary. If the toolbar shares its row, it then needs a new row instead of
+					// joining one.
+					if (!flag2 && index2 > 0 && ((barDockArea == QGl && point.Y <= dockableToolBarRow.Bounds.Top + 4) || (barDockArea == WGC && point.X <= dockableToolBarRow.Bounds.Left + 4) || (barDockArea == IGQ && point.Y >= dockableToolBarRow.Bounds.Bottom - 4) || (barDockArea == uGy && point.X >= dockableToolBarRow.Bounds.Right - 4)))
+					{
+						index2--;
+						flag5 |= !flag;
+					}
+					flag4 = index2 != num2;
+					if (!flag5 && barDockArea.Rows[index2].HasFullRowToolBar)
+					{
+						flag5 = true;
+						// A lone toolbar dropped onto a full-row row directly below its own row
+						// would just reinsert at the same place, so no move happens.
+						if (num2 != -1 && flag && num2 == index2 - 1)
+						{
+							flag4 = false;
+						}
+					}
+				}
+				else if (cGe.Position == DockableToolBarPosition.Floating || (flag3 && !(flag2 && (result ? num2 == 0 : num2 == barDockArea.Rows.Count - 1))))
+				{
+					flag4 = true;
+					flag5 = true;
+					index2 = result ? 0 : barDockArea.Rows.Count;
+				}
+				if (flag4)
+				{
+					ToolBarRemoveDockableToolBarFromDockArea(cGe, false);
+					// Removing the toolbar's own single-toolbar row above the target shifts the
+					// target up by one. For example, moving from row 1 to row 3 becomes index 2.
+					if (num2 != -1 && flag && num2 < index2)
+					{
+						index2--;
+					}
+					if (flag5)
+					{
+						dockableToolBarRow = new DockableToolBarRow();
+						barDockArea.Rows.InsertInternal(Math.Min(index2, barDockArea.Rows.Count), dockableToolBarRow);
+						dockableToolBarRow.ToolBars.AddInternal(cGe);
+					}
+					else
+					{
+						dockableToolBarRow = barDockArea.Rows[Math.Min(index2, barDockArea.Rows.Count - 1)];
+						dockableToolBarRow.ToolBars.AddInternal(cGe);
+					}
+					DockableToolBarPosition positionForDockableToolBarDockArea = E7o(barDockArea);
+					// The column is the pointer offset minus the grab offset within the toolbar.
+					// It is measured from the right edge in right-to-left layout. For example,
+					// with the pointer at x=200, a grab at 25% and a width of 80, the column is
+					// 180.
+					cGe.SetDockedInfo(positionForDockableToolBarDockArea, dockableToolBarRow.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(XGZ.XOffsetPercentage * cGe.DesiredSize.Width)) : (point.Y - (int)(XGZ.YOffsetPercentage * cGe.DesiredSize.Height)));
+					if (barDockArea4 != null && barDockArea4 != barDockArea)
+					{
+						barDockArea4.NotifyCommandLinksUseCachedMeasurement();
+						barDockArea4.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+					}
+					else
+					{
+						// Same area: the toolbar's new row is refreshed together with the area
+						// invalidation below.
+						cGe.Row.NotifyCommandLinksUseCachedMeasurement();
+					}
+					barDockArea.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+					((Control)barDockArea).Parent.PerformLayout();
+				}
+				else
+				{
+					// Staying in the same row only updates the column, so only that row is
+					// invalidated.
+					DockableToolBarPosition positionForDockableToolBarDockArea2 = E7o(barDockArea);
+					cGe.SetDockedInfo(positionForDockableToolBarDockArea2, cGe.Row.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea2) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(XGZ.XOffsetPercentage * cGe.DesiredSize.Width)) : (point.Y - (int)(XGZ.YOffsetPercentage * cGe.DesiredSize.Height)));
+					cGe.Row.NotifyCommandLinksUseCachedMeasurement();
+					cGe.Row.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+				}
+			}
+			else if (XGZ.CanFloat)
+			{
+				// A form hidden when the toolbar left a floating state during this drag is reused,
+				// which avoids closing and recreating a window mid-drag.
+				DockableToolBarFloatingContainerForm dockableToolBarFloatingContainerForm = vGt;
+				if (dockableToolBarFloatingContainerForm != null)
+				{
+					vGt = null;
+				}
+				else
+				{
+					dockableToolBarFloatingContainerForm = cGe.FloatingContainerForm;
+				}
+				if (cGe.Active && cGe.Position != DockableToolBarPosition.Floating)
+				{
+					ToolBarRemoveDockableToolBarFromDockArea(cGe, true);
+				}
+				if (dockableToolBarFloatingContainerForm != null)
+				{
+					dockableToolBarFloatingContainerForm.ToolBar = cGe;
+				}
+				else
+				{
+					dockableToolBarFloatingContainerForm = new DockableToolBarFloatingContainerForm(this, cGe);
+					dockableToolBarFloatingContainerForm.Owner = sGH;
+					dockableToolBarFloatingContainerForm.RightToLeft = isRightToLeft ? RightToLeft.Yes : RightToLeft.No;
+				}
+				// Places the form so the grab point stays under the cursor. The horizontal
+				// fraction is mirrored in right-to-left layout.
+				dockableToolBarFloatingContainerForm.Location = new Point(Control.MousePosition.X - (int)((isRightToLeft ? (1.0 - XGZ.XOffsetPercentage) : XGZ.XOffsetPercentage) * dockableToolBarFloatingContainerForm.ClientRectangle.Width), Control.MousePosition.Y - (int)(XGZ.YOffsetPercentage * dockableToolBarFloatingContainerForm.ClientRectangle.Height));
+				if (!dockableToolBarFloatingContainerForm.Visible)
+				{
+					dockableToolBarFloatingContainerForm.Show();
+				}
+			}
+			// XGZ may have been cleared by handlers run during this move, for example when a form
+			// was closed.
+			return XGZ?.IsDragging ?? false;
+		}
+
+		private void EndToolBarDrag()
+		{
+			ToolBarDragTerminate(cancel: false);
+		}
+
+		internal void ToolBarDragTerminate(bool cancel)
+		{
+			if (XGZ == null)
+			{
+				return;
+			}
+			// Cleared first so that a re-entrant call returns immediately.
+			XGZ = null;
+			eGi.Capture = false;
+			if (eGi is IUIControl)
+			{
+				((IUIControl)eGi).MouseCaptureElement = null;
+			}
+			eGi.MouseDown -= V7a;
+			eGi.MouseMove -= f7V;
+			eGi.MouseUp -= Q7Q;
+			if (vGt != null)
+			{
+				if (!vGt.Visible)
+				{
+					// A reused form that was never shown again is no longer needed once the drag
+					// ends.
+					vGt.Close();
+				}
+				vGt = null;
+			}
+			if (!cancel)
+			{
+				// Docked state is recorded only when a drag completes, not when it is cancelled.
+				UpdateAllDockableToolBarDockedStates();
+			}
+			cGe = null;
+			eGi = null;
+			p7N();
+		}
+
+		internal bool ToolBarHide(DockableToolBar toolBar, bool force, bool fromUser)
+		{
+			ToolBarRemoveDockableToolBarFromDockArea(toolBar, invalidate: true);
+			toolBar.SetActive(false);
+			// Only temporary toolbars hidden by the user are discarded. Programmatic hides keep
+			// them for reuse.
+			if (fromUser && toolBar.CreationStyle == DockableToolBarCreationStyle.Temporary && XG3.Contains(toolBar))
+			{
+				XG3.Remove(toolBar);
+			}
+			return true;
+		}
+
+		private void ToolBarRemoveDockableToolBarFromDockArea(DockableToolBar toolBar, bool invalidate)
+		{
+			BarPopupManager.Instance.CloseChildPopup(toolBar, BarPopupCloseReason.CloseCalled, false, false);
+			DockableToolBarRow row = toolBar.Row;
+			if (row != null)
+			{
+				BarDockArea barDockArea = row.DockArea;
+				row.ToolBars.RemoveInternal(toolBar);
+				if (row.ToolBars.Count == 0)
+				{
+					// Empty rows are not kept, so every row always holds at least one toolbar.
+					barDockArea.Rows.RemoveInternal(row);
+				}
+				if (invalidate)
+				{
+					barDockArea.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+				}
+			}
+			else if (toolBar.FloatingContainerForm != null)
+			{
+				DockableToolBarFloatingContainerForm floatingContainerForm = toolBar.FloatingContainerForm;
+				if (!floatingContainerForm.IsClosing)
+				{
+					// During a drag the floating form is hidden and kept for reuse rather than
+					// closed.
+					if (cGe != null)
+					{
+						vGt = floatingContainerForm;
+						floatingContainerForm.Hide();
+						vGt.ToolBar = null;
+					}
+					else
+					{
+						floatingContainerForm.Close();
+					}
+					// Closing or hiding the form may mark the toolbar inactive, so it is
+					// reactivated here. Callers hiding it reset the flag afterwards.
+					toolBar.SetActive(true);
+				}
+			}
+		}
+
+		internal void ToolBarRestore(DockableToolBar toolBar)
+		{
+			if (toolBar.Position != DockableToolBarPosition.Floating)
+			{
+				ToolBarRestoreInsideHost(toolBar);
+			}
+			else
+			{
+				ToolBarUndock(toolBar);
+			}
+		}
+
+		internal void ToolBarRestoreInsideHost(DockableToolBar toolBar)
+		{
+			DockableToolBarDockedStateInfo toolBarDockedStateInfo = toolBar.DockedStateInfo;
+			if (toolBarDockedStateInfo != null)
+			{
+				// Tries neighbours in order of preference. First a recorded same-row neighbour
+				// that is still docked at the same position joins its row. Otherwise a
+				// different-row neighbour gets a new row beside it.
+				for (int index = toolBarDockedStateInfo.SameRowAfter.Count - 1; index >= 0; index--)
+				{
+					DockableToolBar dockableToolBar = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowAfter[index]);
+					if (dockableToolBar != null && dockableToolBar.Active && dockableToolBar.Row != null && dockableToolBar.Position == toolBarDockedStateInfo.Position)
+					{
+						// The column is pushed past the following neighbour's column.
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar.Row.Index, Math.Max(dockableToolBar.DockedColumn + 1, toolBarDockedStateInfo.DockedColumn), requiresNewRow: false);
+						return;
+					}
+				}
+				for (int index = 0; index < toolBarDockedStateInfo.SameRowBefore.Count; index++)
+				{
+					DockableToolBar dockableToolBar2 = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowBefore[index]);
+					if (dockableToolBar2 != null && dockableToolBar2.Active && dockableToolBar2.Row != null && dockableToolBar2.Position == toolBarDockedStateInfo.Position)
+					{
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar2.Row.Index, Math.Min(dockableToolBar2.DockedColumn - 1, toolBarDockedStateInfo.DockedColumn), requiresNewRow: false);
+						return;
+					}
+				}
+				for (int index = toolBarDockedStateInfo.DifferentRowAfter.Count - 1; index >= 0; index--)
+				{
+					DockableToolBar dockableToolBar3 = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowAfter[index]);
+					if (dockableToolBar3 != null && dockableToolBar3.Active && dockableToolBar3.Row != null && dockableToolBar3.Position == toolBarDockedStateInfo.Position)
+					{
+						// The toolbar is inserted after that neighbour's row.
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar3.Row.Index + 1, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
+						return;
+					}
+				}
+				for (int index = 0; index < toolBarDockedStateInfo.DifferentRowBefore.Count; index++)
+				{
+					DockableToolBar dockableToolBar4 = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowBefore[index]);
+					if (dockableToolBar4 != null && dockableToolBar4.Active && dockableToolBar4.Row != null && dockableToolBar4.Position == toolBarDockedStateInfo.Position)
+					{
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar4.Row.Index, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
+						return;
+					}
+				}
+			}
+			ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, toolBarDockedStateInfo.DockedRow, toolBarDockedStateInfo.DockedColumn, requiresNewRow: false);
+		}
+
+		internal void ToolBarTearOff(IBarPopupCommandLink ownerCommandLink)
+		{
+			string stringValue = "DockableToolBar";
+			if (ownerCommandLink.TearOffDockableToolBarKey != null && ownerCommandLink.TearOffDockableToolBarKey.Length > 0)
+			{
+				stringValue = ownerCommandLink.TearOffDockableToolBarKey;
+			}
+			string fullName = ((BarCommandLink)ownerCommandLink).CommandCore.FullName;
+			DockableToolBar x = null;
+			// A toolbar already torn off from this command is reused, searching from the end,
+			// rather than a duplicate being created.
+			for (int index = XG3.Count - 1; index >= 0; index--)
+			{
+				if (XG3[index].TearOffCommandFullName == fullName)
+				{
+					x = XG3[index];
+					if (x.Active)
+					{
+						ToolBarHide(x, force: true, fromUser: false);
+					}
+					break;
+				}
+			}
+			if (x == null)
+			{
+				x = new DockableToolBar(stringValue);
+				x.CreationStyle = DockableToolBarCreationStyle.Temporary;
+				x.TearOffCommandFullName = fullName;
+				x.CommandLinks.AddRange(ownerCommandLink.CommandLinks.CloneToArray());
+				x.DefaultCommandLinks.AddRange(ownerCommandLink.CommandLinks.CloneToArray());
+				XG3.Add(x);
+			}
+			x.Position = DockableToolBarPosition.Floating;
+			x.FloatingLocation = Control.MousePosition;
+			OnMenuTearOff(new BarControlEventArgs(x));
+			x.Active = true;
+			Size size = x.ScreenBounds.Size;
+			// The drag rectangle centres the toolbar horizontally on the pointer, 5 pixels above
+			// it.
+			DockableToolBar.DragInfo dragInfo = new DockableToolBar.DragInfo(x.BarManager.DesignModeInternal, true, false, false, false, false, true, new Rectangle(Control.MousePosition.X - size.Width / 2, Control.MousePosition.Y - 5, size.Width, size.Height), false);
+			ToolBarDragInitialize(x, x.FloatingContainerForm.Controls[0], dragInfo);
+			// Captures the mouse so the ongoing button press continues as the drag of the new
+			// floating form.
+			x.FloatingContainerForm.Controls[0].Capture = true;
+		}
+
+		internal void ToolBarUndock(DockableToolBar toolBar)
+		{
+			bool isRightToLeft = toolBar.IsRightToLeft;
+			if (toolBar.Active)
+			{
+				ToolBarRemoveDockableToolBarFromDockArea(toolBar, invalidate: true);
+			}
+			else
+			{
+				toolBar.SetActive(true);
+			}
+			DockableToolBarFloatingContainerForm x = new DockableToolBarFloatingContainerForm(this, toolBar);
+			x.Location = toolBar.FloatingLocation;
+			x.Owner = sGH;
+			x.RightToLeft = isRightToLeft ? RightToLeft.Yes : RightToLeft.No;
+			x.Show();
+		}
+
+		internal void UpdateAllDockableToolBarDockedStates()
+		{
+			// When this flag is set, recording is skipped entirely.
+			if (QGv)
+			{
+				return;
+			}
+			IEnumerator enumerator = XG3.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					DockableToolBar dockableToolBar = (DockableToolBar)enumerator.Current;
+					if (!dockableToolBar.Active || dockableToolBar.Position == DockableToolBarPosition.Floating || dockableToolBar.Row == null)
+					{
+						continue;
+					}
+					dockableToolBar.SetDockedInfo(dockableToolBar.Position, dockableToolBar.Row.Index, dockableToolBar.DockedColumn);
+					dockableToolBar.DockedStateInfo.Update(dockableToolBar);
+				}
+			}
+			finally
+			{
+				if (enumerator is IDisposable disposable)
+				{
+					disposable.Dispose();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
+/// <summary>
+/// Image position relative to text.
+/// </summary>
+public enum StatusBarPanelImageLayoutStyle {
+ImageBeforeText,
+ImageAfterText,
+}
+}
