@@ -9,6 +9,16 @@ namespace QuaneniaSoftware.Products.Logging
 	public abstract class Logger
 	{
 		/// <summary>
+		/// Gets a logger from the default <see cref="LoggerFactory"/>.
+		/// </summary>
+		/// <param name="categoryName">The category name for messages produced by the logger.</param>
+		/// <returns>The <see cref="Logger"/>.</returns>
+		public static Logger Get(string categoryName)
+		{
+			return LoggerFactory.DefaultInstance.CreateLogger(categoryName);
+		}
+
+		/// <summary>
 		/// Begins a logical operation scope.
 		/// </summary>
 		/// <param name="message">The message format.</param>

@@ -37,7 +37,7 @@ namespace QuaneniaSoftware.Products.Logging
 		/// </returns>
 		Logger ILoggerFactory.CreateLogger<TCategory>()
 		{
-			return default(Logger);
+			return new DebuggerLogger(typeof(TCategory).FullName);
 		}
 
 		/// <summary>
@@ -49,7 +49,7 @@ namespace QuaneniaSoftware.Products.Logging
 		/// </returns>
 		Logger ILoggerFactory.CreateLogger(Type categoryType)
 		{
-			return default(Logger);
+			return new DebuggerLogger(categoryType.FullName);
 		}
 
 		/// <summary>
@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.Products.Logging
 		/// </returns>
 		Logger ILoggerFactory.CreateLogger(string categoryName)
 		{
-			return default(Logger);
+			return new DebuggerLogger(categoryName);
 		}
 
 		/// <summary>

@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Shared;
 using System.Windows.Forms;
 
 namespace QuaneniaSoftware.Products.Shared

@@ -62,7 +62,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
             base.MaximizeBox = false;
             base.MinimizeBox = false;
             this.MinimumSize = new Size(1, 1);
-            base.Name = MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(11988);
+            base.Name = ResourceStrings.GetString(11988);
             base.ShowInTaskbar = false;
             base.SizeGripStyle = SizeGripStyle.Hide;
             base.StartPosition = FormStartPosition.Manual;
@@ -256,7 +256,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
             // The system shadow is an unowned window on the same thread. It is recognized by its
             // class name and by a top-left corner identical to the popup's.
-            if (className.ToString() != MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(12016))
+            if (className.ToString() != ResourceStrings.GetString(12016))
                 return false;
 
             NativeMethods.WINDOWINFO info = default(NativeMethods.WINDOWINFO);
@@ -439,7 +439,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
             set
             {
                 if (value == this)
-                    throw new ArgumentException(MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(12038), MYcw9uffxdYPAXmUtn.pyM1eVFCveMv9BuGJ6(676));
+                    throw new ArgumentException(ResourceStrings.GetString(12038), ResourceStrings.GetString(676));
 
                 if (this.parentPopup == value)
                     return;
