@@ -6,12 +6,12 @@ namespace QuaneniaSoftware.Internal
 	internal sealed class ConcatTextNode : TextSegment
 	{
 		private readonly int depth;
-		private readonly TextSegment2 leftChild;
+		private readonly TextSegment leftChild;
 		private readonly int length;
 		private readonly int subtreeLineCount;
-		private readonly TextSegment2 rightChild;
+		private readonly TextSegment rightChild;
 
-		private ConcatTextNode(TextSegment2 left, TextSegment2 right)
+		private ConcatTextNode(TextSegment left, TextSegment right)
 		{
 			this.leftChild = left;
 			this.rightChild = right;
@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.Internal
 			this.depth = Math.Max(left.StartOffset(), right.StartOffset()) + 1;
 		}
 		#region Join
-		private static TextSegment2 Join(TextSegment2 left, TextSegment2 right, bool isPartialRebalance)
+		private static TextSegment Join(TextSegment left, TextSegment right, bool isPartialRebalance)
 		{
 			// Rebalancing passes flatten any join under 500 characters into a single leaf, which
 			// cuts the depth these recursive joins build up.
@@ -41,7 +41,7 @@ namespace QuaneniaSoftware.Internal
 			}
 		}
 
-		internal static TextSegment2 Concatenate(TextSegment2 left, TextSegment2 right)
+		internal static TextSegment Concatenate(TextSegment left, TextSegment right)
 		{
 			if (left == null)
 				throw new ArgumentNullException("left");
@@ -57,10 +57,10 @@ namespace QuaneniaSoftware.Internal
 				return Join(left, right, false);
 		}
 		
-		private static TextSegment2 JoinT(TextSegment2 left, TextSegment2 right)
+		private static TextSegment JoinT(TextSegment left, TextSegment right)
 		{
-			TextSegment2 leftLeftChild = left.LeftChild();
-			TextSegment2 leftRightChild = left.RightChild();
+			TextSegment leftLeftChild = left.LeftChild();
+			TextSegment leftRightChild = left.RightChild();
 			// When the inner right grandchild is at least as deep, it is split across both halves;
 			// otherwise a single rotation is enough. Child order is kept, so the text is
 			// unchanged.
@@ -71,10 +71,10 @@ namespace QuaneniaSoftware.Internal
 			return Join(leftLeftChild, Join(leftRightChild, right, true), true);
 		}
 		
-		private static TextSegment2 JoinDeeperChildren(TextSegment2 high, TextSegment2 low)
+		private static TextSegment JoinDeeperChildren(TextSegment high, TextSegment low)
 		{
-			TextSegment2 highLeftChild = high.LeftChild();
-			TextSegment2 highRightChild = high.RightChild();
+			TextSegment highLeftChild = high.LeftChild();
+			TextSegment highRightChild = high.RightChild();
 			if (highLeftChild.StartOffset() > highRightChild.StartOffset())
 			{
 				// This mirrors JoinT for a deeper right side. low always comes first so it stays
@@ -156,7 +156,7 @@ namespace QuaneniaSoftware.Internal
 		/// Gets the left child.
 		/// </summary>
 		/// <value>The left child.</value>
-		public sealed override TextSegment2 LeftChild()
+		public sealed override TextSegment LeftChild()
 		{
 			return this.leftChild;
 		}
@@ -184,7 +184,7 @@ namespace QuaneniaSoftware.Internal
 		/// Gets the right child.
 		/// </summary>
 		/// <value>The right child.</value>
-		public sealed override TextSegment2 RightChild()
+		public sealed override TextSegment RightChild()
 		{
 			return this.rightChild;
 		}
@@ -194,9 +194,9 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="startIndex">The starting index for the substring.</param>
 		/// <param name="endIndex">The ending index for the substring.</param>
 		/// <returns>
-		/// A <see cref="T:QuaneniaSoftware.Internal.TextSegment2" />.
+		/// A <see cref="T:QuaneniaSoftware.Internal.TextSegment" />.
 		/// </returns>
-		public sealed override TextSegment2 Substring(int startIndex, int endIndex)
+		public sealed override TextSegment Substring(int startIndex, int endIndex)
 		{
 			if (startIndex < 0)
 				throw new ArgumentOutOfRangeException("index");

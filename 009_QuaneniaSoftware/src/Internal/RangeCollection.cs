@@ -85,7 +85,7 @@ namespace QuaneniaSoftware.Internal
 				// Only index 0 exists, matching Count and PrimaryIndex.
 				if (e != 0)
 				{
-					throw new System.ArgumentOutOfRangeException(ResourceStrings.yIl(5570));
+					throw new System.ArgumentOutOfRangeException(ResourceStrings.GetString(5570));
 				}
 				return range;
 			}

@@ -101,7 +101,7 @@ internal class SnapshotLineCollection : ITextSnapshotLineCollection, ICollection
 					return new SnapshotLine(buffer, lineIndex, GetLineTextRange(lineIndex));
 				}
 			}
-			throw new ArgumentOutOfRangeException(ResourceStrings.yIl(5570));
+			throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5570));
 		}
 	}
 }

@@ -48,11 +48,11 @@ internal class TextChangeTypeInfo : ITextChangeType, IKeyedObject
         // A null key or description throws, but empty strings are accepted.
         if (key == null)
         {
-            throw new ArgumentNullException(ResourceStrings.yIl(5240));
+            throw new ArgumentNullException(ResourceStrings.GetString(5240));
         }
         if (description == null)
         {
-            throw new ArgumentNullException(ResourceStrings.yIl(6372));
+            throw new ArgumentNullException(ResourceStrings.GetString(6372));
         }
         Key = key;
         Description = description;

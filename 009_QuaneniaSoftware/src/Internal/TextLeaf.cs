@@ -12,19 +12,19 @@ internal sealed class TextLeaf : TextSegment
 
     private int[] lineBreakOffsets;
 
-    private static readonly PX emptyText;
+    private static readonly TextSegment emptyText;
 
     private TextLeaf(string text)
     {
         this.text = text;
         length = text.Length;
-        lineBreakOffsets = StringHelper.OcM(text);
+        lineBreakOffsets = StringHelper.GetLineBreakOffsets(text);
     }
 
     /// <summary>
     /// Null or empty input always returns the one shared empty leaf.
     /// </summary>
-    internal static PX BuildFromText(string text)
+    internal static TextSegment BuildFromText(string text)
     {
         if (string.IsNullOrEmpty(text))
         {
@@ -37,18 +37,18 @@ internal sealed class TextLeaf : TextSegment
         {
             return new TextLeaf(text);
         }
-        PX result = new TextLeaf(text.Substring(0, 10000));
+        TextSegment result = new TextLeaf(text.Substring(0, 10000));
         int i = 10000;
         // Using strict less-than makes text of exactly 20000 characters produce two full leaves,
         // not a third, empty one.
         while (i + 10000 < textLength)
         {
-            result = yg.nT5(result, new TextLeaf(text.Substring(i, 10000)));
+            result = ConcatTextNode.Concatenate(result, new TextLeaf(text.Substring(i, 10000)));
             i += 10000;
         }
         if (i < textLength)
         {
-            result = yg.nT5(result, new TextLeaf(text.Substring(i, textLength - i)));
+            result = ConcatTextNode.Concatenate(result, new TextLeaf(text.Substring(i, textLength - i)));
         }
         return result;
     }
@@ -67,7 +67,7 @@ internal sealed class TextLeaf : TextSegment
     {
         if (offset < 0 || offset > length)
         {
-            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(6046));
+            throw new ArgumentOutOfRangeException(ResourceStrings.GetString(6046));
         }
         // An offset that falls on a break returns that break's index, so the break character
         // counts as part of the line it ends. With breaks at [3,7], offset 3 gives 0, offset 5
@@ -86,7 +86,7 @@ internal sealed class TextLeaf : TextSegment
         int num = pT.Length;
         // There is one more line than there are breaks, so lineIndex may equal the number of
         // breaks. Each line after the first starts one past the previous break.
-        int num2 = ((lineIndex < 0 || lineIndex > num) ? throw new ArgumentOutOfRangeException(ResourceStrings.yIl(5976)) : ((lineIndex != 0) ? (pT[lineIndex - 1] + 1) : 0));
+        int num2 = ((lineIndex < 0 || lineIndex > num) ? throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5976)) : ((lineIndex != 0) ? (pT[lineIndex - 1] + 1) : 0));
         // The range stops at the break character and leaves it out. The last line runs to the end
         // of the leaf.
         int endOffset = ((lineIndex < num) ? pT[lineIndex] : length);
@@ -98,7 +98,7 @@ internal sealed class TextLeaf : TextSegment
         return true;
     }
 
-    public sealed override PX LeftChild()
+    public sealed override TextSegment LeftChild()
     {
         return null;
     }
@@ -116,20 +116,20 @@ internal sealed class TextLeaf : TextSegment
         return lineBreakOffsets.Length;
     }
 
-    public sealed override PX RightChild()
+    public sealed override TextSegment RightChild()
     {
         return null;
     }
 
-    public sealed override PX Substring(int startIndex, int endIndex)
+    public sealed override TextSegment Substring(int startIndex, int endIndex)
     {
         if (startIndex < 0)
         {
-            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(5998));
+            throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5998));
         }
         if (endIndex > length)
         {
-            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(6024));
+            throw new ArgumentOutOfRangeException(ResourceStrings.GetString(6024));
         }
         // A range as long as the leaf covers all of it, so the leaf is shared rather than copied.
         if (endIndex - startIndex == length)

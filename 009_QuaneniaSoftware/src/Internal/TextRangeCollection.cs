@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.Internal
 		public TextRangeCollection(IEnumerable<TextPositionRange> ranges, int primaryIndex)
 		{
 			if (ranges == null) {
-				throw new ArgumentNullException(ResourceStrings.yIl(1470));
+				throw new ArgumentNullException(ResourceStrings.GetString(1470));
 			}
 			this.ranges = Enumerable.ToArray<TextPositionRange>(ranges);
 			// Clamps the primary index into the array bounds, so 5 with three ranges gives 2 and

@@ -3,7 +3,7 @@ using System;
 
 namespace QuaneniaSoftware.Internal;
 
-internal abstract class TextSegment : PX
+internal abstract class TextSegment
 {
     public abstract void CopyTo(int sourceIndex, char[] destination, int destinationIndex, int count);
 
@@ -15,15 +15,15 @@ internal abstract class TextSegment : PX
 
     public abstract bool IsLeaf();
 
-    public abstract PX LeftChild();
+    public abstract TextSegment LeftChild();
 
     public abstract int Length { get; }
 
     public abstract int LineCount();
 
-    public abstract PX RightChild();
+    public abstract TextSegment RightChild();
 
-    public abstract PX Substring(int startIndex, int endIndex);
+    public abstract TextSegment Substring(int startIndex, int endIndex);
 
     public abstract char this[int index] { get; }
 
@@ -33,22 +33,22 @@ internal abstract class TextSegment : PX
     /// Offsets are checked only against 0 and Length; startOffset &lt;= endOffset is not checked
     /// here.
     /// </summary>
-    public PX Replace(int startOffset, int endOffset, string text)
+    public TextSegment Replace(int startOffset, int endOffset, string text)
     {
         if (startOffset < 0)
         {
-            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(5998));
+            throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5998));
         }
         if (endOffset > Length)
         {
-            throw new ArgumentOutOfRangeException(ResourceStrings.yIl(6024));
+            throw new ArgumentOutOfRangeException(ResourceStrings.GetString(6024));
         }
         // The text before startOffset is passed as the first range and the text after endOffset as
         // the second, so the text between them is dropped.
         return ReplaceCore(0, startOffset, TextLeaf.BuildFromText(text), endOffset, Length);
     }
 
-    private PX ReplaceCore(int currentStartOffset, int currentEndOffset, PX newText, int newStartOffset, int newEndOffset)
+    private TextSegment ReplaceCore(int currentStartOffset, int currentEndOffset, TextSegment newText, int newStartOffset, int newEndOffset)
     {
         // num is the length of the kept prefix and num2 the length of the kept suffix.
         int num = currentEndOffset - currentStartOffset;
@@ -69,26 +69,26 @@ internal abstract class TextSegment : PX
             {
                 return this;
             }
-            return yg.nT5(Substring(currentStartOffset, currentEndOffset), Substring(newStartOffset, newEndOffset));
+            return ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), Substring(newStartOffset, newEndOffset));
         }
         if (num == 0)
         {
             if (num2 > 0)
             {
-                return yg.nT5(newText, Substring(newStartOffset, newEndOffset));
+                return ConcatTextNode.Concatenate(newText, Substring(newStartOffset, newEndOffset));
             }
             return newText;
         }
         if (num2 == 0)
         {
-            return yg.nT5(Substring(currentStartOffset, currentEndOffset), newText);
+            return ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), newText);
         }
         // The new text is grouped first with the shorter kept side. For example, a 10-character
         // prefix and a 5000-character suffix give (prefix, new) before the suffix.
         if (num < num2)
         {
-            return yg.nT5(yg.nT5(Substring(currentStartOffset, currentEndOffset), newText), Substring(newStartOffset, newEndOffset));
+            return ConcatTextNode.Concatenate(ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), newText), Substring(newStartOffset, newEndOffset));
         }
-        return yg.nT5(Substring(currentStartOffset, currentEndOffset), yg.nT5(newText, Substring(newStartOffset, newEndOffset)));
+        return ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), ConcatTextNode.Concatenate(newText, Substring(newStartOffset, newEndOffset)));
     }
 }

@@ -164,7 +164,7 @@ internal class UndoableTextChangeStack : IUndoableTextChangeStack, IEnumerable<I
 	public IUndoableTextChange GetTextChange(int index)
 	{
 		if (index < 0 || index >= changes.Count)
-			throw new ArgumentOutOfRangeException(ResourceStrings.yIl(5570));
+			throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5570));
 		return changes[index];
 	}
 

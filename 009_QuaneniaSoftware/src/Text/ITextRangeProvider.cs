@@ -1,0 +1,13 @@
+namespace QuaneniaSoftware.Text
+{
+	/// <summary>
+	/// Provides an object that covers a <see cref="Text.TextRange"/>.
+	/// </summary>
+	public interface ITextRangeProvider
+	{
+		/// <summary>
+		/// Gets the range the object covers.
+		/// </summary>
+		TextRange TextRange { get; }
+	}
+}
