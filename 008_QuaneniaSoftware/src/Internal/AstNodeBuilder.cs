@@ -219,7 +219,7 @@ internal class AstNodeBuilder : IAstNodeBuilder
 		currentMatches = matchLists[--stackIndex];
 		astNodeMatches.EndOffset = offset;
 		// The node is built by eO(), but IsList is still read from TreeConstructor below.
-		IAstNode astNode = production.eO().CreateNode(astNodeMatches);
+		IAstNode astNode = production.AutoCreateStandardTreeConstructor().CreateNode(astNodeMatches);
 		if (astNode == null)
 		{
 			lastMatch = null;

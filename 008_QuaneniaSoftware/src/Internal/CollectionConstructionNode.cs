@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.Internal;
 
+using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Text;
 using QuaneniaSoftware.Text.Parsing;
@@ -53,7 +55,7 @@ internal class CollectionConstructionNode<T, TCollectionPropertyItem, TChildItem
     }
 
     /// <inheritdoc />
-    public override void CollectMatches222(T targetAstNode, IAstNodeMatchCollection matches)
+    public override void ApplyMatches(T targetAstNode, IAstNodeMatchCollection matches)
     {
         // The wrapped value node reports no children, so as written this returns before the
         // collection is read and no item is set.
@@ -65,6 +67,6 @@ internal class CollectionConstructionNode<T, TCollectionPropertyItem, TChildItem
         // A null collection is skipped rather than treated as an error; an empty one sets nothing.
         if (targetCollection != null)
             foreach (var collectionItem in targetCollection)
-                this.constructItemWrapper.CollectMatches222(collectionItem, matches);
+                this.constructItemWrapper.ApplyMatches(collectionItem, matches);
     }
 }

@@ -22,9 +22,9 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Offsets are always present here, even though the interface types them as nullable.
 		/// </summary>
-		public int? EndOffset => new int?(this.node.EndOffset);
+		public int? EndOffset => this.node.EndOffset;
 
-		public int? StartOffset => new int?(this.node.StartOffset);
+		public int? StartOffset => this.node.StartOffset;
 
 		public string TreeString => this.node.ToTreeString(0);
 

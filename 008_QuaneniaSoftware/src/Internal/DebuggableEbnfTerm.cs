@@ -27,7 +27,7 @@ namespace QuaneniaSoftware.Internal
             // into the term unguarded.
             if (term == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(392));
+                throw new ArgumentNullException(ResourceStrings.GetString(392));
             }
             this.SetWrappedTerm(term);
         }

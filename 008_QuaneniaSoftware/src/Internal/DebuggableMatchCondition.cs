@@ -30,11 +30,11 @@ namespace QuaneniaSoftware.Internal
         {
             if (grammar == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(338));
+                throw new ArgumentNullException(ResourceStrings.GetString(338));
             }
             if (matchCondition == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(1840));
+                throw new ArgumentNullException(ResourceStrings.GetString(1840));
             }
             this.grammar = grammar;
             this.matchCondition = matchCondition;

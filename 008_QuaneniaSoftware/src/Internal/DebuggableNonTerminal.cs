@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Internal
             // Guarding here means the pass-through getters below need no null checks of their own.
             if (nonTerminal == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(1058));
+                throw new ArgumentNullException(ResourceStrings.GetString(1058));
             }
             this.NonTerminal = nonTerminal;
         }

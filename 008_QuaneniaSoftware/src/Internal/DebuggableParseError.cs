@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.Internal
             // Null is rejected once so each getter below can read through without checks.
             if (error == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(1862));
+                throw new ArgumentNullException(ResourceStrings.GetString(1862));
             }
             this.error = error;
         }

@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Internal
             // on the terminal.
             if (terminal == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(1084));
+                throw new ArgumentNullException(ResourceStrings.GetString(1084));
             }
             this.terminal = terminal;
         }

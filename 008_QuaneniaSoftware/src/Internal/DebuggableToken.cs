@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Internal
             // null check, fails fast on a null token.
             if (token == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(1876));
+                throw new ArgumentNullException(ResourceStrings.GetString(1876));
             }
             this.token = token;
         }

@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal
         {
             if (tokenReader == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(976));
+                throw new ArgumentNullException(ResourceStrings.GetString(976));
             }
             this.tokenReader = tokenReader;
         }

@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.Internal
 			this.TermStack = new Stack<IDebuggableEbnfTerm>();
 			// The runner is cloned so debugging state on this session stays off the grammar's
 			// shared runner.
-			this.SetSession(grammar.GetCompiledGrammar().GetRunner().Clone());
+			this.SetSession(grammar.GetCompiledGrammar().GetResult().Clone());
 			this.SetEbnfRepresentation(new EbnfRepresentation(grammar));
 			// Copies each term's position in the EBNF text onto the term so it can be located in
 			// the Ebnf string.

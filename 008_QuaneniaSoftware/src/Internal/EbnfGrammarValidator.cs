@@ -116,7 +116,7 @@ namespace QuaneniaSoftware.Internal {
 					AddLabel(((EbnfTerminal)node).Label);
 					break;
 
-				case EbnfTermKind.Var:
+				case EbnfTermKind.TNonTerminal:
 					// Balances the push made when the Var node was visited; skipping it would
 					// leave CurrentKey naming a finished rule.
 					this.nt.Pop();
@@ -185,14 +185,14 @@ namespace QuaneniaSoftware.Internal {
 						throw new InvalidGrammarException(SR.GetString(SRName.ExEbnfTerminalNoTerminal, this.CurrentKey));
 					break;
 
-				case EbnfTermKind.Terminal2:
+				case EbnfTermKind.TTerminal:
 					Terminal terminal = (Terminal)node;
 					// A terminal needs an Id or a Key; either one is enough.
 					if (!terminal.Id.HasValue && (terminal.Key == null))
 						throw new InvalidGrammarException(SR.GetString(SRName.ExGrammarNodeNoPropertyValue, terminal.GetType().Name, "Key"));
 					break;
 
-				case EbnfTermKind.Var:
+				case EbnfTermKind.TNonTerminal:
 					NonTerminal nonTerminal = (NonTerminal)node;
 					if (nonTerminal.Key == null)
 						throw new InvalidGrammarException(SR.GetString(SRName.ExGrammarNodeNoPropertyValue, nonTerminal.GetType().Name, "Key"));

@@ -145,7 +145,7 @@ namespace QuaneniaSoftware.Internal
                 bool hasPhrase = this.HasPhrase(ebnfProduction.PatternExpression);
                 // A bare symbol, or a production whose rh() is true, is written without its own
                 // parentheses.
-                bool isBracing = !ebnfProduction.rh() && (!(ebnfProduction.PatternExpression is EbnfSymbol));
+                bool isBracing = !ebnfProduction.HasDefaultTreeConstructor() && (!(ebnfProduction.PatternExpression is EbnfSymbol));
                 string treeConstructorText = ebnfProduction.TreeConstructor == null ? "<unknown>" : ebnfProduction.TreeConstructor.ToEbnfString() ?? string.Empty;
                 // Only compound contents (sequences, alternatives, or quantified ones) get the
                 // multi-line layout; simple ones stay on one line.
@@ -159,7 +159,7 @@ namespace QuaneniaSoftware.Internal
                     }
 
                     // Content
-                    this.RenderTerm(depth, ebnfProduction.PatternExpression, !ebnfProduction.rh());
+                    this.RenderTerm(depth, ebnfProduction.PatternExpression, !ebnfProduction.HasDefaultTreeConstructor());
 
                     // Tree construction
                     if (!String.IsNullOrEmpty(treeConstructorText))
@@ -167,7 +167,7 @@ namespace QuaneniaSoftware.Internal
                         this.AppendLine();
                         // Productions without braces sit one tab shallower, so the arrow lines up
                         // with their content.
-                        this.Append(new string('\t', depth + (ebnfProduction.rh() ? 1 : 2)));
+                        this.Append(new string('\t', depth + (ebnfProduction.HasDefaultTreeConstructor() ? 1 : 2)));
                         this.Append("\t-> ");
                         this.Append(treeConstructorText);
                     }
@@ -187,7 +187,7 @@ namespace QuaneniaSoftware.Internal
                         this.Append("(");
 
                     // Content
-                    this.RenderTerm(depth, ebnfProduction.PatternExpression, !ebnfProduction.rh());
+                    this.RenderTerm(depth, ebnfProduction.PatternExpression, !ebnfProduction.HasDefaultTreeConstructor());
 
                     // Tree construction
                     if (!String.IsNullOrEmpty(treeConstructorText))
@@ -258,25 +258,25 @@ namespace QuaneniaSoftware.Internal
             TextPosition start = new TextPosition(_line, _column, false);
             switch (term.Type)
             {
-                case EbnfTermKind.NonTerminal:
+                case EbnfTermKind.TNonTerminal:
                     this.Render(depth, (NonTerminal)term);
                     break;
-                case EbnfTermKind.EbnfTerminal:
+                case EbnfTermKind.Terminal:
                     this.Render((EbnfTerminal)term);
                     break;
-                case EbnfTermKind.EbnfNonTerminal:
+                case EbnfTermKind.NonTerminal:
                     this.Render(depth, (EbnfNonTerminal)term);
                     break;
-                case EbnfTermKind.EbnfConcatenation:
+                case EbnfTermKind.Concatenation:
                     this.Render(depth, (EbnfConcatenation)term, isInternal);
                     break;
-                case EbnfTermKind.EbnfAlternation:
+                case EbnfTermKind.Alternation:
                     this.Render(depth, (EbnfAlternation)term, isInternal);
                     break;
-                case EbnfTermKind.EbnfQuantifier:
+                case EbnfTermKind.Quantifier:
                     this.Render(depth, (EbnfQuantifier)term);
                     break;
-                case EbnfTermKind.EbnfProduction:
+                case EbnfTermKind.Production:
                     this.Render(depth, (EbnfProduction)term);
                     break;
             }
@@ -326,12 +326,12 @@ namespace QuaneniaSoftware.Internal
             EbnfTermKind type = ebnfTerm.Type;
             switch (type)
             {
-                case EbnfTermKind.EbnfConcatenation:
-                case EbnfTermKind.EbnfAlternation:
+                case EbnfTermKind.Concatenation:
+                case EbnfTermKind.Alternation:
                     return true;
-                case EbnfTermKind.EbnfProduction:
+                case EbnfTermKind.Production:
                     return this.HasPhrase(((EbnfProduction)ebnfTerm).PatternExpression);
-                case EbnfTermKind.EbnfQuantifier:
+                case EbnfTermKind.Quantifier:
                     return this.HasPhrase(((EbnfQuantifier)ebnfTerm).Child);
                 default:
                     return false;

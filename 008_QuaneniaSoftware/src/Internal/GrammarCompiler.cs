@@ -112,7 +112,7 @@ namespace QuaneniaSoftware.Internal
         {
             if(body == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(858));
+                throw new ArgumentNullException(ResourceStrings.GetString(858));
             }
             // The start address has to be captured before Emit, because the patch offset is taken
             // relative to it.
@@ -176,7 +176,7 @@ namespace QuaneniaSoftware.Internal
             context.term = term;
             // These break markers carry the node index and wrap the whole term. The matching -91
             // at the end of this method closes the marker.
-            if(this.state.oYa())
+            if(this.state.Active)
             {
                 Emit(-90, new int[] {nodeInfos[context.term].GetIndex()});
                 Emit(-92, new int[] {});
@@ -200,7 +200,7 @@ namespace QuaneniaSoftware.Internal
                         AlternativeContext alternativeContext = new AlternativeContext();
                         alternativeContext.alternationContext = alternationContext;
                         alternativeContext.term = production;
-                        if(this.state.oYa())
+                        if(this.state.Active)
                         {
                             Emit(-90, new int[] {nodeInfos[alternativeContext.term].GetIndex()});
                             Emit(-93, new int[] {});
@@ -214,7 +214,7 @@ namespace QuaneniaSoftware.Internal
                     {
                         this.instructions[fixup] = this.codeLength;
                     }
-                    if(this.state.tYE() != ParseStage.None)
+                    if(this.state.Stage != ParseStage.None)
                     {
                         EmitBlock(-41, null, new EmitAction(alternationContext.EmitLabel), null);
                     }
@@ -251,7 +251,7 @@ namespace QuaneniaSoftware.Internal
                     // emitted later. ResolveNonTerminalAddresses rewrites it to -51 with the real
                     // address.
                     Emit(-50, new int[] {nodeInfos[nonTerminalContext.nonTerminal.NonTerminal].GetIndex()});
-                    if(this.state.tYE() != ParseStage.None)
+                    if(this.state.Stage != ParseStage.None)
                     {
                         EmitBlock(-41, null, new EmitAction(nonTerminalContext.EmitLabel), null);
                     }
@@ -264,7 +264,7 @@ namespace QuaneniaSoftware.Internal
                     quantifierContext.quantifier = (EbnfQuantifier)quantifierContext.termContext.term;
                     // The -75 here and the -79/-80 after the quantifier bracket the quantifier's
                     // output only when tree building is on and an empty match is allowed.
-                    if((this.state.tYE() != ParseStage.None) && (quantifierContext.quantifier.AllowsEmptyMatch()))
+                    if((this.state.Stage != ParseStage.None) && (quantifierContext.quantifier.AllowsEmptyMatch()))
                     {
                         Emit(-75, new int[] {});
                     }
@@ -272,7 +272,7 @@ namespace QuaneniaSoftware.Internal
                     // compiled as a counted loop.
                     if((quantifierContext.quantifier.Minimum == 0) && (quantifierContext.quantifier.Maximum == 1))
                     {
-                        if(this.state.oYa())
+                        if(this.state.Active)
                         {
                             Emit(-90, new int[] {nodeInfos[quantifierContext.quantifier.Child].GetIndex()});
                             Emit(-93, new int[] {});
@@ -303,7 +303,7 @@ namespace QuaneniaSoftware.Internal
                         // down, or those patches would overwrite instructions[1].
                         repetitionContext.startFixup = 0;
                         repetitionContext.endFixup = 0;
-                        if(this.state.oYa())
+                        if(this.state.Active)
                         {
                             Emit(-90, new int[] {nodeInfos[repetitionContext.quantifierContext.quantifier.Child].GetIndex()});
                             Emit(-93, new int[] {});
@@ -324,7 +324,7 @@ namespace QuaneniaSoftware.Internal
                         this.instructions[repetitionContext.startFixup + 1] = this.codeLength;
                         this.instructions[repetitionContext.endFixup + 1] = this.codeLength;
                     }
-                    if((this.state.tYE() != ParseStage.None) && (quantifierContext.quantifier.AllowsEmptyMatch()))
+                    if((this.state.Stage != ParseStage.None) && (quantifierContext.quantifier.AllowsEmptyMatch()))
                     {
                         if(!string.IsNullOrEmpty(quantifierContext.quantifier.Label))
                         {
@@ -345,7 +345,7 @@ namespace QuaneniaSoftware.Internal
                     // A production gets tree-building wrapping only when a stage is active and
                     // ns() returns false. When it is wrapped, -75 opens it and the -40 block
                     // chooses between building the node and the -45/-76 end marker.
-                    if((this.state.tYE() == ParseStage.None) || (productionContext.production.ns()))
+                    if((this.state.Stage == ParseStage.None) || (productionContext.production.HasNoTreeConstructor()))
                     {
                         EmitTerm(productionContext.production.PatternExpression);
                     }
@@ -372,24 +372,24 @@ namespace QuaneniaSoftware.Internal
                 default:
                     throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, SR.GetString(SRName.ExGrammarNodeInvalid), context.term));
             }
-            // When there are no callbacks, the recovery-like handling from uYD applies: a
+            // When there are no callbacks, the recovery-like handling from Enabled applies: a
             // terminal, or a non-terminal whose IsTerminal is true, gets a -43 block holding just
             // its fallback match. Any other case with callbacks gets a -41 success/error pair.
-            if((context.term.SuccessCallback == null) && (context.term.ErrorCallback == null) && (this.state.uYD()) && (context.term.Type == EbnfTermKind.Terminal))
+            if((context.term.SuccessCallback == null) && (context.term.ErrorCallback == null) && (this.state.Enabled) && (context.term.Type == EbnfTermKind.Terminal))
             {
                 EmitBlock(-43, null, new EmitAction(context.EmitTerminalMatch), null);
             }
             else
             {
-                if((context.term.SuccessCallback == null) && (context.term.ErrorCallback == null) && (this.state.uYD()) && (context.term.Type == EbnfTermKind.NonTerminal) && (context.term.IsTerminal()))
+                if((context.term.SuccessCallback == null) && (context.term.ErrorCallback == null) && (this.state.Enabled) && (context.term.Type == EbnfTermKind.NonTerminal) && (context.term.IsTerminal()))
                 {
                     EmitBlock(-43, null, new EmitAction(context.EmitNonTerminalMatch), null);
                 }
                 else
                 {
                     // Because && binds tighter than ||, this reads as: success callback, or error
-                    // callback, or (uYD and IsTerminal).
-                    if((context.term.SuccessCallback != null) || (context.term.ErrorCallback != null) || (this.state.uYD()) && (context.term.IsTerminal()))
+                    // callback, or (Enabled and IsTerminal).
+                    if((context.term.SuccessCallback != null) || (context.term.ErrorCallback != null) || (this.state.Enabled) && (context.term.IsTerminal()))
                     {
                         EmitBlock(-41, null, new EmitAction(context.EmitSuccessHandler), new EmitAction(context.EmitErrorHandler));
                     }
@@ -399,7 +399,7 @@ namespace QuaneniaSoftware.Internal
             {
                 EmitCompleteCallback(context.term.CompleteCallback);
             }
-            if(this.state.oYa())
+            if(this.state.Active)
             {
                 Emit(-91, new int[] {nodeInfos[context.term].GetIndex()});
             }
@@ -456,15 +456,15 @@ namespace QuaneniaSoftware.Internal
         {
             if(parserState == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(890));
+                throw new ArgumentNullException(ResourceStrings.GetString(890));
             }
             if(grammarNodes == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(920));
+                throw new ArgumentNullException(ResourceStrings.GetString(920));
             }
             if(root == null)
             {
-                throw new ArgumentNullException(ResourceStrings.umV(940));
+                throw new ArgumentNullException(ResourceStrings.GetString(940));
             }
             this.state = parserState;
             RegisterNodes(grammarNodes);
@@ -501,7 +501,7 @@ namespace QuaneniaSoftware.Internal
                 }
             }
             LLParserRunner runner = new LLParserRunner(this.instructions.ToArray(), this.strings.ToArray(), this.nodes.ToArray(), conditions.ToArray(), this.callbacks.ToArray(), this.errorCallbacks.ToArray());
-            runner.BreakRequested = this.state.oYa();
+            runner.BreakRequested = this.state.Active;
             // Reset comes last, because the runner's arrays are built from these tables above.
             Reset();
             return runner;
@@ -577,7 +577,7 @@ namespace QuaneniaSoftware.Internal
             /// </summary>
             internal void EmitErrorHandler()
             {
-                bool emitFallback = (this.compiler.state.uYD()) && ((this.term.Type == EbnfTermKind.Terminal) || (this.term.Type == EbnfTermKind.NonTerminal) && (this.term.IsTerminal()));
+                bool emitFallback = (this.compiler.state.Enabled) && ((this.term.Type == EbnfTermKind.Terminal) || (this.term.Type == EbnfTermKind.NonTerminal) && (this.term.IsTerminal()));
                 if(this.term.ErrorCallback != null)
                 {
                     this.compiler.EmitErrorCallback(this.term.ErrorCallback, emitFallback);
@@ -635,7 +635,7 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitAlternative()
             {
-                if(this.alternationContext.termContext.compiler.state.oYa())
+                if(this.alternationContext.termContext.compiler.state.Active)
                 {
                     this.alternationContext.termContext.compiler.Emit(-91, new int[] {this.alternationContext.termContext.compiler.nodeInfos[this.term].GetIndex()});
                 }
@@ -648,7 +648,7 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitAlternativeEnd()
             {
-                if(this.alternationContext.termContext.compiler.state.oYa())
+                if(this.alternationContext.termContext.compiler.state.Active)
                 {
                     this.alternationContext.termContext.compiler.Emit(-91, new int[] {this.alternationContext.termContext.compiler.nodeInfos[this.term].GetIndex()});
                 }
@@ -689,7 +689,7 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitQuantifierBody()
             {
-                if(this.termContext.compiler.state.oYa())
+                if(this.termContext.compiler.state.Active)
                 {
                     this.termContext.compiler.Emit(-91, new int[] {this.termContext.compiler.nodeInfos[this.quantifier.Child].GetIndex()});
                 }
@@ -701,7 +701,7 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitQuantifierLabel()
             {
-                if(this.termContext.compiler.state.tYE() != ParseStage.None)
+                if(this.termContext.compiler.state.Stage != ParseStage.None)
                 {
                     if(!string.IsNullOrEmpty(this.quantifier.Label))
                     {
@@ -716,11 +716,11 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitQuantifierEnd()
             {
-                if(this.termContext.compiler.state.oYa())
+                if(this.termContext.compiler.state.Active)
                 {
                     this.termContext.compiler.Emit(-91, new int[] {this.termContext.compiler.nodeInfos[this.quantifier.Child].GetIndex()});
                 }
-                if(this.termContext.compiler.state.tYE() != ParseStage.None)
+                if(this.termContext.compiler.state.Stage != ParseStage.None)
                 {
                     if(!string.IsNullOrEmpty(this.quantifier.Label))
                     {
@@ -747,7 +747,7 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitRepeatBody()
             {
-                if(this.quantifierContext.termContext.compiler.state.oYa())
+                if(this.quantifierContext.termContext.compiler.state.Active)
                 {
                     this.quantifierContext.termContext.compiler.Emit(-91, new int[] {this.quantifierContext.termContext.compiler.nodeInfos[this.quantifierContext.quantifier.Child].GetIndex()});
                 }
@@ -772,7 +772,7 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitRepeatEnd()
             {
-                if(this.quantifierContext.termContext.compiler.state.oYa())
+                if(this.quantifierContext.termContext.compiler.state.Active)
                 {
                     this.quantifierContext.termContext.compiler.Emit(-91, new int[] {this.quantifierContext.termContext.compiler.nodeInfos[this.quantifierContext.quantifier.Child].GetIndex()});
                 }
@@ -799,7 +799,7 @@ namespace QuaneniaSoftware.Internal
             {
                 // DefaultTree always builds a default node for the production. Otherwise the
                 // production's own TreeConstructor is used when present, else -76.
-                if(this.termContext.compiler.state.tYE() == ParseStage.DefaultTree)
+                if(this.termContext.compiler.state.Stage == ParseStage.DefaultTree)
                 {
                     this.termContext.compiler.Emit(-78, new int[] {this.termContext.compiler.nodeInfos[this.production].GetIndex()});
                 }
@@ -827,7 +827,7 @@ namespace QuaneniaSoftware.Internal
             {
                 // Label markers are only emitted when a parse stage is active. Otherwise -62 is
                 // emitted as the plain consume.
-                if(this.termContext.compiler.state.tYE() != ParseStage.None)
+                if(this.termContext.compiler.state.Stage != ParseStage.None)
                 {
                     if(!string.IsNullOrEmpty(this.terminal.Label))
                     {

@@ -107,7 +107,7 @@ namespace QuaneniaSoftware.Internal
 
 			builder.Append("\"-");
 			builder.Append(this.parentNode.ToEbnfString());
-			builder.Append(ResourceStrings.umV(1604));
+			builder.Append(ResourceStrings.GetString(1604));
 
 
 			if (this.nodes != null) {

@@ -672,7 +672,7 @@ internal class LLParserRunner
 	{
 		if (context == null)
 		{
-			throw new global::System.ArgumentNullException(ResourceStrings.umV(806));
+			throw new global::System.ArgumentNullException(ResourceStrings.GetString(806));
 		}
 		lock (syncRoot)
 		{

@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.Internal {
 						// reach nodes bound to other labels.
 						foreach (ConstructionAction<T> action in actions) {
 							if (action != null) {
-								action.AddOtherNodeNavigators(t, matches);
+								action.ApplyMatches(t, matches);
 							}
 						}
 					}

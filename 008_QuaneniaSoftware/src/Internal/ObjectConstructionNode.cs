@@ -31,7 +31,7 @@ namespace QuaneniaSoftware.Internal {
 				if (actions != null) {
 					foreach (ConstructionAction<TNode> action in actions) {
 						if (action != null)
-							action.CollectMatches222(node, data);
+							action.ApplyMatches(node, data);
 					}
 				}
 
@@ -50,7 +50,7 @@ namespace QuaneniaSoftware.Internal {
 			// The EBNF form starts with the produced type's name, followed by each action's own
 			// notation.
 			builder.Append(typeof(TNode).Name);
-			builder.Append(ResourceStrings.umV(1550));
+			builder.Append(ResourceStrings.GetString(1550));
 
 			IEnumerable<ConstructionAction<TNode>> actions = GetCollectionItems();
 			if (actions != null) {

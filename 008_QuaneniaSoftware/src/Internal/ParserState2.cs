@@ -12,7 +12,7 @@ internal class ParserState2 : ParserStateBase
 
 	private ParseStage stage;
 
-	public bool Active
+	public override bool Active
 	{
 		get
 		{
@@ -24,7 +24,7 @@ internal class ParserState2 : ParserStateBase
 		}
 	}
 
-	public bool Enabled
+	public override bool Enabled
 	{
 		get
 		{
@@ -36,7 +36,7 @@ internal class ParserState2 : ParserStateBase
 		}
 	}
 
-	public ParseStage Stage
+	public override ParseStage Stage
 	{
 		get
 		{

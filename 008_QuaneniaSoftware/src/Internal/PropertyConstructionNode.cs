@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.Internal;
 
+using System;
+using System.Collections.Generic;
 using QuaneniaSoftware.Products.Text.LLParser;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -149,7 +151,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
     }
 
     /// <inheritdoc />
-    public override void CollectMatches222(T targetAstNode, IAstNodeMatchCollection matches)
+    public override void ApplyMatches(T targetAstNode, IAstNodeMatchCollection matches)
     {
         // With no children there is nothing to read, so the property keeps its current value.
         if (this.Children != null)

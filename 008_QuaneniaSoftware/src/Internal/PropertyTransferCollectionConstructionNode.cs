@@ -13,11 +13,11 @@ namespace QuaneniaSoftware.Internal {
 	/// <typeparam name="TAstNode">The type of AST node.</typeparam>
 	/// <typeparam name="TSourceItem">The type of item being sourced.</typeparam>
 	/// <typeparam name="TTargetItem">The type of item being gathered and added to the target collection.</typeparam>
-	internal class PropertyTransferCollectionConstructionNode<TAstNode, TSourceItem, TTargetItem> : TreeConstructionNode<TAstNode> where TAstNode : IAstNode where TSourceItem : IAstNode, new() {
+	internal class PropertyTransferCollectionConstructionNode<TAstNode, TSourceItem, TTargetItem> : TreeConstructionNodeBase2<TAstNode> where TAstNode : IAstNode where TSourceItem : IAstNode, new() {
 
 		private string propertyName;
 		private Func<TAstNode, ICollection<TSourceItem>> targetCollectionCallBack;
-		private CollectionItemTransferConstructionNode<TSourceItem, TTargetItem> sourceItemNode;
+		private PropertyTransferConstructionNode<TSourceItem, TTargetItem> sourceItemNode;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PropertyTransferCollectionConstructionNode&lt;TAstNode, TSourceItem, TTargetItem&gt;"/> class.
@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.Internal {
 			// Compiles the expression once so the collection getter is not rebuilt on every call
 			// to ApplyMatches.
 			this.targetCollectionCallBack = e.Compile();
-			this.sourceItemNode = new CollectionItemTransferConstructionNode<TSourceItem, TTargetItem>(bindingExpression, children);
+			this.sourceItemNode = new PropertyTransferConstructionNode<TSourceItem, TTargetItem>(bindingExpression, children);
 			// Disables AlwaysParse on the per-item node for every item this node applies.
 			this.sourceItemNode.AlwaysParse = false;
 

@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal {
 	/// </summary>
 	/// <typeparam name="TAstNode">The type of AST node.</typeparam>
 	/// <typeparam name="TProperty">The type of property being bound to.</typeparam>
-	internal class PropertyTransferConstructionNode<TAstNode, TProperty> : TreeConstructionNode<TAstNode> where TAstNode : IAstNode {
+	internal class PropertyTransferConstructionNode<TAstNode, TProperty> : TreeConstructionNodeBase2<TAstNode> where TAstNode : IAstNode {
 
 		private IEnumerable<ITreeConstructionNode> children;
 		private string propertyName;
@@ -94,6 +94,12 @@ namespace QuaneniaSoftware.Internal {
 		public override IEnumerable<ITreeConstructionNode> Children {
 			get { return children; }
 		}
+
+		/// <summary>
+		/// Gets or sets whether the node is applied on every parse; a collection node that applies it
+		/// to each of its items turns this off.
+		/// </summary>
+		public bool AlwaysParse { get; set; }
 
 		/// <summary>
 		/// Gets the name of the target property.

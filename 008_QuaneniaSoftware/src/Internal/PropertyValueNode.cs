@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.Internal;
 
+using System;
+using System.Collections.Generic;
 using QuaneniaSoftware.Products.Text.LLParser;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -99,7 +101,7 @@ internal class PropertyValueNode<T, TPropertyType> : TreeConstructionNodeBase2<T
     }
 
     /// <inheritdoc />
-    public override void CollectMatches222(T targetAstNode, IAstNodeMatchCollection matches)
+    public override void ApplyMatches(T targetAstNode, IAstNodeMatchCollection matches)
     {
         // The same stored value is written on every match; no matched text is read.
         this.propertySetter!(targetAstNode, this.explicitValue!);

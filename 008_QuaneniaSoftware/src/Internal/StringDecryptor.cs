@@ -223,7 +223,6 @@ namespace QuaneniaSoftware.Internal
 				internal static object Instance;
 				public Holder()
 				{
-					rcu.Q68BI7();
 				}
 				internal static bool IsEmpty()
 				{

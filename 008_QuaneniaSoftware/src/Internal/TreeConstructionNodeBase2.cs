@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.Internal;
 
+using System;
+using System.Collections.Generic;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Parsing;
 using QuaneniaSoftware.Text.Parsing.LLParser;
@@ -16,7 +18,7 @@ internal abstract class TreeConstructionNodeBase2<T> : EbnfTerm2, ConstructionAc
 
     public abstract string ToEbnfString();
 
-    public abstract void CollectMatches222(T targetAstNode, IAstNodeMatchCollection matches);
+    public abstract void ApplyMatches(T targetAstNode, IAstNodeMatchCollection matches);
 
     /// <summary>
     /// Only children that are also grammar terms are exposed, so others are skipped when the

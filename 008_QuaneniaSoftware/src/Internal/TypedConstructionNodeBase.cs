@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.Internal
             if (basicAssignmentsProviders == null)
                 basicAssignmentsProviders = new List<ConstructionAction<T>>();
 
-            basicAssignmentsProviders.Add(new AppendPropertyAction<T, TV>(property, children));
+            basicAssignmentsProviders.Add(new PropertyTransferConstructionNode<T, TV>(property, children));
 
             return this;
         }
@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.Internal
             if (basicAssignmentsProviders == null)
                 basicAssignmentsProviders = new List<ConstructionAction<T>>();
 
-            basicAssignmentsProviders.Add(new SetItemPropertiesAction<T, TI, TV>(property, itemProperty, children));
+            basicAssignmentsProviders.Add(new PropertyTransferCollectionConstructionNode<T, TI, TV>(property, itemProperty, children));
 
             return this;
         }

@@ -65,7 +65,7 @@ namespace QuaneniaSoftware.Internal {
 						IEnumerable<ConstructionAction<T>> customNodeInitializers = GetCollectionItems();
 						if (customNodeInitializers != null) {
 							foreach (ConstructionAction<T> nclassItem in customNodeInitializers) {
-								if (nclassItem != null) nclassItem.InitializeNode(typedNode, label);
+								if (nclassItem != null) nclassItem.ApplyMatches(typedNode, label);
 							}
 						}
 						

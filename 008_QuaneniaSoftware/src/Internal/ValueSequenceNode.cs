@@ -89,7 +89,7 @@ namespace QuaneniaSoftware.Internal
 			// Add the EBNF string for the tokens
 			builder.Append("\"-");
 			builder.Append(parentNode.ToEbnfString());
-			builder.Append(ResourceStrings.umV(1604));
+			builder.Append(ResourceStrings.GetString(1604));
 
 			
 			if (this.nodes != null) {

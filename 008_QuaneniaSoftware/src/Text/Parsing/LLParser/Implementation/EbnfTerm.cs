@@ -1,6 +1,5 @@
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Products.Text.LLParser;
-using QuaneniaSoftware.Text.TextBuffers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -1,5 +1,4 @@
 using QuaneniaSoftware.Internal;
-using QuaneniaSoftware.Text.TextBuffers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

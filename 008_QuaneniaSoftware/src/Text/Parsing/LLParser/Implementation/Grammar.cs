@@ -55,9 +55,9 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
                 // Compile does nothing if a context already exists. The validity check below
                 // therefore runs against whatever context is stored.
                 this.Compile();
-                // An invalid strict compile is replaced by the lenient context. After this call
-                // the grammar always holds a context, valid or lenient.
-                if (!this.compiledContext.GetResult().IsValid())
+                // A strict compile has no debugger break markers, so it is replaced by the lenient
+                // context, which has them. After this call the grammar always holds a context.
+                if (!this.compiledContext.GetResult().BreakRequested)
                 {
                     this.compiledContext = GrammarCompiler2.BuildLenientContext(this);
                 }

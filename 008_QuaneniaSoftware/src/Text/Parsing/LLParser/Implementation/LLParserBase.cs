@@ -130,7 +130,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
         this.InitializeParserState(parserState, request);
 
       // Throws if Grammar is null; the only setter is private.
-      this.Grammar.GetCompiledGrammar().GetInterpreter().Parse(parserState, astNodeBuilder);
+      this.Grammar.GetCompiledGrammar().GetResult().Parse(parserState, astNodeBuilder);
 
       return this.CreateParseData(request, parserState);
     }

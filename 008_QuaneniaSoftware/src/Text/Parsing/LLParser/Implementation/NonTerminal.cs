@@ -63,7 +63,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 
 		internal override EbnfTermKind Type {
 			get {
-				return EbnfTermKind.NonTerminal;
+				return EbnfTermKind.TNonTerminal;
 			}
 		}
 

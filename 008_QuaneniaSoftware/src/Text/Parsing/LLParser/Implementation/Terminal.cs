@@ -30,7 +30,7 @@ public class Terminal : Symbol
     /// <value>
     /// An <see cref="EbnfTermKind"/> indicating the kind of grammar node.
     /// </value>
-    internal override EbnfTermKind Type { get => EbnfTermKind.TerminalRef; }
+    internal override EbnfTermKind Type { get => EbnfTermKind.TTerminal; }
 
     /// <summary>
     /// Gets or sets an id that should be used for the symbol to match the token id being parsed.

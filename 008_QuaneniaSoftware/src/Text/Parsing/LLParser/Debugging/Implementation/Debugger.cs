@@ -133,7 +133,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Debugging.Implementation
 						{
 							// Compilation is skipped only when a compiled runner already has a
 							// break pending, so that pending break is not lost.
-							if (!illParser.Grammar.IsCompiled || !illParser.Grammar.GetCompiledGrammar().GetRunner().BreakRequested)
+							if (!illParser.Grammar.IsCompiled || !illParser.Grammar.GetCompiledGrammar().GetResult().BreakRequested)
 							{
 								illParser.Grammar.EnsureCompiled();
 							}

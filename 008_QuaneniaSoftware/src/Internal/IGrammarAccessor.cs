@@ -1,11 +1,12 @@
 using QuaneniaSoftware.Text.Parsing.LLParser;
 using QuaneniaSoftware.Text.Parsing.LLParser.Debugging;
+using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace QuaneniaSoftware.Internal
 {
 	[EditorBrowsableAttribute(EditorBrowsableState.Never), BrowsableAttribute(false)]
-	internal interface IInternalDebuggerState : IDebuggerState
+	internal interface IGrammarAccessor : IDebuggerState
 	{
 		/// <summary>
 		/// Term stack level at which the debugger should break.
@@ -27,6 +28,27 @@ namespace QuaneniaSoftware.Internal
 		{
 			get;
 			set;
+		}
+		/// <summary>
+		/// Breakpoints to test while the parser runs.
+		/// </summary>
+		IList<IBreakpoint> Breakpoints
+		{
+			get;
+		}
+		/// <summary>
+		/// Non-terminals being parsed, innermost on top.
+		/// </summary>
+		Stack<IDebuggableNonTerminal> NonTerminalStack
+		{
+			get;
+		}
+		/// <summary>
+		/// Terms being parsed, innermost on top.
+		/// </summary>
+		Stack<IDebuggableEbnfTerm> TermStack
+		{
+			get;
 		}
 	}
 }

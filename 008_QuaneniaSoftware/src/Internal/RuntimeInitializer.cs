@@ -1,6 +1,6 @@
 namespace QuaneniaSoftware.Internal
 {
-    internal class StartupHook
+    internal class RuntimeInitializer
     {
         /// <summary>
         /// Has an empty body, so calling it any number of times has no effect.
