@@ -41,6 +41,43 @@ public class UIElementCollectionConverter : TypeConverter {
 }
 
 /////////////////////////////////////////////////////////////////////////////////////////////////
+// UIElementCollection
+/////////////////////////////////////////////////////////////////////////////////////////////////
+
+/// <summary>
+/// Represents a collection of child elements of an <see cref="IUIElement"/>.
+/// </summary>
+[TypeConverter(typeof(UIElementCollectionConverter))]
+public class UIElementCollection : LogicalTreeNodeCollection {
+  /// <summary>
+  /// Initializes a new instance of the <see cref="UIElementCollection"/> class.
+  /// </summary>
+  /// <param name="owner">The element that owns the collection.</param>
+  public UIElementCollection(IUIElement owner) : base(owner) {
+  }
+
+  /// <summary>
+  /// Called after an element was added; the owner is measured again.
+  /// </summary>
+  /// <param name="index">The index of the element.</param>
+  /// <param name="value">The element.</param>
+  protected override void OnObjectAdded(int index, ILogicalTreeNode value) {
+    base.OnObjectAdded(index, value);
+    (OwnerCore as IUIElement)?.InvalidateMeasure();
+  }
+
+  /// <summary>
+  /// Called before an element is removed; the owner is measured again.
+  /// </summary>
+  /// <param name="index">The index of the element.</param>
+  /// <param name="value">The element.</param>
+  protected override void OnObjectRemoving(int index, ILogicalTreeNode value) {
+    (OwnerCore as IUIElement)?.InvalidateMeasure();
+    base.OnObjectRemoving(index, value);
+  }
+}
+
+/////////////////////////////////////////////////////////////////////////////////////////////////
 // UIElementComponent
 /////////////////////////////////////////////////////////////////////////////////////////////////
 

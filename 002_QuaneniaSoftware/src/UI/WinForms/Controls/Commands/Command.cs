@@ -1,3 +1,5 @@
+using System;
+
 namespace QuaneniaSoftware.UI.WinForms.Controls.Commands;
 
 /// <summary>

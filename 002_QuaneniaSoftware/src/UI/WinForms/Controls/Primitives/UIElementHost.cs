@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
+{
+	/// <summary>
+	/// Carries the element-hosting work of <see cref="UIControl"/> and <see cref="UIContainerControl"/>: it routes the
+	/// control's mouse input to the element under the pointer (or to the element holding the capture), keeps the
+	/// mouse-over state of the elements, applies their cursors and tracks whether the layout is valid.
+	/// </summary>
+	internal sealed class UIElementHost
+	{
+		/// <summary>The host control, which is also the root <see cref="IUIElement"/>.</summary>
+		private readonly Control control;
+
+		/// <summary>The element that holds the mouse capture.</summary>
+		private IUIElement captureElement;
+
+		/// <summary>The cursor of the control before an element changed it.</summary>
+		private Cursor defaultCursor;
+
+		/// <summary>The elements under the mouse, from the outermost to the innermost.</summary>
+		private List<UIElement> mouseOverElements = new List<UIElement>();
+
+		/// <summary>The nesting depth of <see cref="Suspend"/>.</summary>
+		private int paintSuspendCount;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="UIElementHost"/> class.
+		/// </summary>
+		/// <param name="control">The host control; it must implement <see cref="IUIElement"/>.</param>
+		internal UIElementHost(Control control)
+		{
+			this.control = control;
+		}
+
+		/// <summary>Gets or sets whether the element layout is up to date.</summary>
+		internal bool IsLayoutValid { get; set; }
+
+		/// <summary>Gets whether painting is suspended.</summary>
+		internal bool IsPaintingSuspended => paintSuspendCount > 0;
+
+		/// <summary>Gets whether the mouse is over the control and over none of its elements.</summary>
+		internal bool IsMouseDirectlyOver { get; private set; }
+
+		/// <summary>Gets or sets the element that holds the mouse capture.</summary>
+		internal IUIElement MouseCaptureElement
+		{
+			get { return captureElement; }
+			set
+			{
+				if (captureElement == value)
+					return;
+
+				var oldElement = captureElement;
+				captureElement = value;
+				control.Capture = (value != null);
+				if (oldElement is UIElement oldUIElement)
+					oldUIElement.RaiseMouseCaptureLost();
+			}
+		}
+
+		private IUIElement Root => (IUIElement)control;
+
+		/// <summary>Returns the element that receives a mouse event at a location.</summary>
+		/// <param name="location">The location, in client coordinates.</param>
+		/// <returns>The element, or <c>null</c> when the control itself is under the mouse.</returns>
+		private UIElement GetTarget(Point location)
+		{
+			if (captureElement != null)
+				return captureElement as UIElement;
+
+			return UIElementTree.HitTestChildren(Root.Children, new PointHitTestParameters(location), true, null) as UIElement;
+		}
+
+		/// <summary>Returns the chain of elements at a location, from the outermost to the innermost.</summary>
+		/// <param name="location">The location, in client coordinates.</param>
+		/// <returns>The chain.</returns>
+		private List<UIElement> GetElementsAt(Point location)
+		{
+			var chain = new List<UIElement>();
+			var parameters = new PointHitTestParameters(location);
+			var children = Root.Children;
+			while (UIElementTree.HitTestChildren(children, parameters, false, null) is UIElement element)
+			{
+				chain.Add(element);
+				parameters = (PointHitTestParameters)parameters.Clone();
+				parameters.Offset(-element.Bounds.X, -element.Bounds.Y);
+				children = element.Children;
+			}
+			return chain;
+		}
+
+		/// <summary>Sends enter and leave notices for the elements that the mouse entered or left.</summary>
+		/// <param name="e">The mouse data.</param>
+		/// <param name="newElements">The elements now under the mouse.</param>
+		private void UpdateMouseOver(MouseEventArgs e, List<UIElement> newElements)
+		{
+			var oldElements = mouseOverElements;
+			mouseOverElements = newElements;
+
+			for (int index = oldElements.Count - 1; index >= 0; index--)
+			{
+				if (!newElements.Contains(oldElements[index]))
+					oldElements[index].RaiseMouseLeave(e);
+			}
+
+			for (int index = 0; index < newElements.Count; index++)
+			{
+				bool directlyOver = (index == newElements.Count - 1);
+				if (!oldElements.Contains(newElements[index]))
+					newElements[index].RaiseMouseEnter(e, directlyOver);
+				else
+					newElements[index].SetMouseDirectlyOver(directlyOver);
+			}
+
+			IsMouseDirectlyOver = (newElements.Count == 0);
+		}
+
+		/// <summary>Applies the cursor of the element under the mouse.</summary>
+		/// <param name="target">The element under the mouse.</param>
+		/// <param name="location">The location, in client coordinates.</param>
+		/// <param name="controlCursor">The cursor that the control asks for at the location, or <c>null</c>.</param>
+		private void UpdateCursor(UIElement target, Point location, Cursor controlCursor)
+		{
+			var cursor = target?.GetCursor(location) ?? controlCursor;
+			if (cursor != null)
+			{
+				if (defaultCursor == null)
+					defaultCursor = control.Cursor;
+				if (control.Cursor != cursor)
+					control.Cursor = cursor;
+			}
+			else if (defaultCursor != null)
+			{
+				control.Cursor = defaultCursor;
+				defaultCursor = null;
+			}
+		}
+
+		internal void OnMouseCaptureChanged()
+		{
+			// The window lost the capture, for example to another window, so the element loses it too.
+			if (!control.Capture && (captureElement != null))
+				MouseCaptureElement = null;
+		}
+
+		internal void OnMouseDoubleClick(MouseEventArgs e) => GetTarget(e.Location)?.RaiseDoubleClick(e);
+
+		internal void OnMouseDown(MouseEventArgs e) => GetTarget(e.Location)?.RaiseMouseDown(e);
+
+		internal void OnMouseHover()
+		{
+			if (mouseOverElements.Count == 0)
+				return;
+
+			var location = control.PointToClient(Control.MousePosition);
+			mouseOverElements[mouseOverElements.Count - 1].RaiseMouseHover(new MouseEventArgs(MouseButtons.None, 0, location.X, location.Y, 0));
+		}
+
+		internal void OnMouseLeave()
+		{
+			var location = control.PointToClient(Control.MousePosition);
+			UpdateMouseOver(new MouseEventArgs(MouseButtons.None, 0, location.X, location.Y, 0), new List<UIElement>());
+			IsMouseDirectlyOver = false;
+			UpdateCursor(null, location, null);
+		}
+
+		internal void OnMouseMove(MouseEventArgs e, Cursor controlCursor)
+		{
+			UpdateMouseOver(e, GetElementsAt(e.Location));
+			var target = GetTarget(e.Location);
+			UpdateCursor(target, e.Location, controlCursor);
+			target?.RaiseMouseMove(e);
+		}
+
+		internal void OnMouseUp(MouseEventArgs e) => GetTarget(e.Location)?.RaiseMouseUp(e);
+
+		internal void OnMouseWheel(MouseEventArgs e) => GetTarget(e.Location)?.RaiseMouseWheel(e);
+
+		/// <summary>Renders the elements of the control; the graphics are in client coordinates.</summary>
+		/// <param name="e">The paint data.</param>
+		internal static void RenderChildren(IUIElement root, PaintEventArgs e) => UIElementTree.RenderChildren(root.Children, e);
+
+		internal void Resume()
+		{
+			if (paintSuspendCount > 0)
+				paintSuspendCount--;
+			if (paintSuspendCount == 0)
+				control.Invalidate();
+		}
+
+		internal void Suspend() => paintSuspendCount++;
+
+		/// <summary>Carries out an invalidation of the control.</summary>
+		/// <param name="levels">The parts that are invalid.</param>
+		/// <param name="types">How the invalidation is performed.</param>
+		internal void Invalidate(InvalidationLevels levels, InvalidationTypes types)
+		{
+			if ((levels & InvalidationLevels.Children) != 0)
+				UIElementTree.InvalidateChildren(Root, levels, types & ~InvalidationTypes.Parent);
+			if (UIElementTree.RequiresLayout(levels, types))
+				IsLayoutValid = false;
+			control.Invalidate();
+		}
+
+		/// <summary>Returns the result of a hit test at a point in client coordinates.</summary>
+		internal PointHitTestResult HitTest(PointHitTestParameters hitTestParameters, bool recursive, Func<IUIElement, PointHitTestParameters, bool> filter)
+		{
+			if (hitTestParameters == null)
+				throw new ArgumentNullException(nameof(hitTestParameters));
+
+			IUIElement element = null;
+			if (control.ClientRectangle.Contains(hitTestParameters.Point))
+				element = UIElementTree.HitTestChildren(Root.Children, hitTestParameters, recursive, filter);
+			return new PointHitTestResult(element, hitTestParameters.Point);
+		}
+	}
+}
