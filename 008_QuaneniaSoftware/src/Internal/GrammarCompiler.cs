@@ -663,8 +663,10 @@ namespace QuaneniaSoftware.Internal
 
             internal void EmitConcatenationEnd()
             {
-                // Same pattern: this records the -10's operand slot for the concatenation's shared
-                // exit.
+                // The -42 before this has taken the failed term's result, so 0 (failure) is pushed
+                // as the concatenation's result; then the -10's operand slot is recorded for the
+                // concatenation's shared exit.
+                this.termContext.compiler.Emit(-45, new int[] {});
                 this.jumpFixups.Add(this.termContext.compiler.codeLength + 1);
                 this.termContext.compiler.Emit(-10, new int[] {-1});
             }

@@ -25,6 +25,16 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
 		}
 
 		/// <summary>
+		/// Gets whether this term is reported as one unit when it fails to match, as a terminal is: a
+		/// reference to a non-terminal always is.
+		/// </summary>
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override bool IsTerminal()
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// Gets the children of this instance.
 		/// </summary>
 		internal override IEnumerable<EbnfTerm2> Children

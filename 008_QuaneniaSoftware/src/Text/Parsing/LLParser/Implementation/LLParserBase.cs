@@ -14,6 +14,18 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
     private Grammar grammar;
 
     /// <summary>
+    /// Initializes a new instance of the <see cref="LLParserBase"/> class.
+    /// </summary>
+    /// <param name="grammar">The grammar that the parser parses; it is compiled here if it is not yet.</param>
+    /// <exception cref="ArgumentNullException"><i>grammar</i> is <see langword="null"/> (<b>Nothing</b> in Visual Basic).</exception>
+    protected LLParserBase(Grammar grammar) {
+      if (grammar == null)
+        throw new ArgumentNullException("grammar");
+      grammar.Compile();
+      this.Grammar = grammar;
+    }
+
+    /// <summary>
     /// Creates a token reader.
     /// </summary>
     /// <param name="reader">An <see cref="ITextBufferReader"/> for reading the <see cref="ITextBuffer"/> to parse.</param>
