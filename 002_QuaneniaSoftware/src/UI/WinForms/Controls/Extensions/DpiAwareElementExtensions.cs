@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
