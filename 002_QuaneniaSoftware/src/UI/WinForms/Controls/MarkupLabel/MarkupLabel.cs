@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Xml;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Drawing.Text;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 

@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 
 using System.Collections;

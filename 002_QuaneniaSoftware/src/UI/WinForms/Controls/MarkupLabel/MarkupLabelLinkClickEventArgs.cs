@@ -1,3 +1,4 @@
+using System;
 namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 
 /// <summary>Provides data for the markup label link click events.</summary>

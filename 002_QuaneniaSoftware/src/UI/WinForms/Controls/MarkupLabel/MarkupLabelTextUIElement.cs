@@ -1,3 +1,6 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
 namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 
 using QuaneniaSoftware.UI.WinForms.Drawing;
