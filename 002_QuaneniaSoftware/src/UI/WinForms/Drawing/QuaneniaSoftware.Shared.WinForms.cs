@@ -326,6 +326,8 @@ namespace QuaneniaSoftware.UI.WinForms.Input {
         Extended1 = 3,
         Extended2 = 4,
         Other = 5,
+        Left = Primary,
+        Right = Secondary,
     }
     [System.Flags]
     public enum ModifierKeys {

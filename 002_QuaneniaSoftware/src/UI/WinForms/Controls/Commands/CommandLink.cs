@@ -23,6 +23,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Commands
 		public CommandLink(Command command, KeyBinding keyBinding) : this(command, keyBinding, null)
 		{
 		}
+		/// <summary>
+		/// Initializes a new instance of the <see cref="CommandLink"/> class that binds a command to a key gesture.
+		/// </summary>
+		/// <param name="command">The command.</param>
+		/// <param name="key">The key.</param>
+		/// <param name="modifiers">The modifier keys held with the key.</param>
+		public CommandLink(Command command, Keys key, ModifierKeys modifiers) : this(command, new KeyBinding(modifiers, key), null)
+		{
+		}
 		public CommandLink(Command command, KeyBinding keyBinding, MouseBinding mouseBinding) : base()
 		{
 			this.command = command;
