@@ -76,11 +76,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		#region Layout
 
-		/// <summary>Arranges the child elements within the specified client rectangle.</summary>
-		/// <param name="finalBounds">The rectangle, in client coordinates.</param>
+		/// <summary>Places the control at the specified bounds within its parent and arranges its child elements.</summary>
+		/// <param name="finalBounds">The bounds, in the parent's client coordinates.</param>
 		public void Arrange(Rectangle finalBounds)
 		{
-			ArrangeOverride(finalBounds.Size);
+			if (Bounds != finalBounds)
+				Bounds = finalBounds;
+			host.IsLayoutValid = true;
+			ArrangeOverride(ClientSize);
 		}
 
 		/// <summary>
@@ -150,7 +153,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			host.IsLayoutValid = true;
 			using (var g = CreateGraphics())
 				Measure(g, ClientSize);
-			Arrange(ClientRectangle);
+			ArrangeOverride(ClientSize);
 		}
 
 		/// <summary>Redoes the layout if an invalidation asked for it.</summary>
