@@ -67,7 +67,7 @@ internal class SnapshotLineCollection : ITextSnapshotLineCollection, ICollection
 
 	object ICollection.SyncRoot => null;
 
-	public int Count => buffer.QND().tKf() + 1;
+	public int Count => buffer.Rope.LineCount() + 1;
 
 	internal SnapshotLineCollection(TextBuffer tsb)
 	{
@@ -76,7 +76,7 @@ internal class SnapshotLineCollection : ITextSnapshotLineCollection, ICollection
 
 	public TextRange GetLineTextRange(int lineIndex)
 	{
-		return buffer.QND().GetLineTextRange(lineIndex);
+		return buffer.Rope.GetLineTextRange(lineIndex);
 	}
 
 	public virtual IEnumerator GetEnumerator()
@@ -86,7 +86,7 @@ internal class SnapshotLineCollection : ITextSnapshotLineCollection, ICollection
 
 	public int IndexOf(int offset)
 	{
-		return buffer.QND().GC2(offset);
+		return buffer.Rope.GetLineIndex(offset);
 	}
 
 	public ITextSnapshotLine this[int lineIndex]

@@ -97,6 +97,17 @@ internal class UndoableTextChangeStack : IUndoableTextChangeStack, IEnumerable<I
 		OnStackChanged(EventArgs.Empty);
 	}
 
+	/// <summary>
+	/// Gets the distance of the saved state from the top of the stack, or -1 when it cannot be reached.
+	/// </summary>
+	internal int SavePointIndex
+	{
+		get
+		{
+			return savePointIndex;
+		}
+	}
+
 	internal bool IsSavePointReachable()
 	{
 		return savePointIndex >= 0;

@@ -100,7 +100,7 @@ namespace QuaneniaSoftware.Text
 		bool ReplaceText(ITextChangeType type, TextRange textRange, string text, ITextChangeOptions options);
 
 		/// <summary>
-		/// Replaces all the text, clearing the undo history.
+		/// Replaces all the text as one undoable change.
 		/// </summary>
 		bool SetText(string text);
 

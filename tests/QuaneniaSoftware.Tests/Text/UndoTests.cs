@@ -1,0 +1,76 @@
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Undo;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.Text
+{
+	public class UndoTests
+	{
+		[Fact]
+		public void ChangesAreUndoneAndRedoneInOrder()
+		{
+			var document = new CodeDocument("one\ntwo");
+			document.InsertText(TextChangeTypes.Custom, 3, " more");
+			document.DeleteText(TextChangeTypes.Delete, 0, 4);
+			document.ReplaceText(TextChangeTypes.Replace, new TextRange(0, 4), "ONE");
+			document.SetText("all new");
+			string[] texts = { "one\ntwo", "one more\ntwo", "more\ntwo", "ONE\ntwo", "all new" };
+
+			for (int index = texts.Length - 2; index >= 0; index--)
+			{
+				Assert.True(document.UndoHistory.Undo());
+				Assert.Equal(texts[index], document.CurrentSnapshot.Text);
+			}
+			Assert.False(document.UndoHistory.CanUndo);
+			Assert.False(document.UndoHistory.Undo());
+			for (int index = 1; index < texts.Length; index++)
+			{
+				Assert.True(document.UndoHistory.Redo());
+				Assert.Equal(texts[index], document.CurrentSnapshot.Text);
+			}
+			Assert.False(document.UndoHistory.CanRedo);
+		}
+
+		[Fact]
+		public void NewChangeClearsRedoAndMergedChangesUndoTogether()
+		{
+			var document = new CodeDocument("ab");
+			var merge = new TextChangeOptions { CanMergeIntoPreviousChange = true };
+			document.InsertText(TextChangeTypes.Custom, 2, "c", merge);
+			document.InsertText(TextChangeTypes.Custom, 3, "d", merge);
+			document.DeleteText(TextChangeTypes.Delete, 0, 1, merge);
+			Assert.Equal("bcd", document.CurrentSnapshot.Text);
+			Assert.Equal(2, document.UndoHistory.UndoStack.Count);
+
+			document.UndoHistory.Undo();
+			document.UndoHistory.Undo();
+			Assert.Equal("ab", document.CurrentSnapshot.Text);
+			Assert.Equal(2, document.UndoHistory.RedoStack.Count);
+			document.UndoHistory.Redo();
+			document.InsertText(TextChangeTypes.Custom, 0, "x");
+			Assert.False(document.UndoHistory.CanRedo);
+			Assert.Equal("xabcd", document.CurrentSnapshot.Text);
+		}
+
+		[Fact]
+		public void LinesReportChangesAgainstTheSavePoint()
+		{
+			var document = new CodeDocument("a\nb\nc\nd");
+			document.InsertText(TextChangeTypes.Custom, 2, "B");
+			Assert.Equal(SavePointChangeType.UnsavedChanges, document.UndoHistory.GetChangeTypeForLineRange(1, 1));
+			Assert.Equal(SavePointChangeType.None, document.UndoHistory.GetChangeTypeForLineRange(2, 3));
+
+			document.UndoHistory.SetSavePoint();
+			Assert.Equal(SavePointChangeType.SavedChanges, document.UndoHistory.GetChangeTypeForLineRange(1, 1));
+			document.InsertText(TextChangeTypes.Custom, document.CurrentSnapshot.Length, "D");
+			Assert.Equal(SavePointChangeType.UnsavedChanges, document.UndoHistory.GetChangeTypeForLineRange(3, 3));
+			Assert.Equal(SavePointChangeType.SavedChanges, document.UndoHistory.GetChangeTypeForLineRange(0, 2));
+
+			document.UndoHistory.Undo();
+			document.UndoHistory.Undo();
+			Assert.Equal(SavePointChangeType.RevertedChanges, document.UndoHistory.GetChangeTypeForLineRange(1, 1));
+			Assert.Equal(SavePointChangeType.None, document.UndoHistory.GetChangeTypeForLineRange(3, 3));
+		}
+	}
+}
