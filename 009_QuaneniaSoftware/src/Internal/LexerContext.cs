@@ -5,7 +5,7 @@ namespace QuaneniaSoftware.Internal
 	/// <summary>
 	/// Implements a <see cref="ILexerContext"/> that is aware of its character position, current token, and lexical scope state.
 	/// </summary>
-	internal class LexerContext : CachedLine, ILexerContext
+	internal class LexerContext : ILexerContext
 	{
 		/// <summary>
 		/// Together with the token and the scope state, this position decides equality in Equals.
@@ -95,7 +95,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		/// <returns>An <see cref="Int32"/> that is the hash code for this instance.</returns>
 		public override int GetHashCode()
-			=> (this.ScopeState != null ? this.ScopeState.GetHashCode() : (this.GetCurrentToken() != null ? this.GetCurrentToken().GetHashCode() : 0)) ^ base.GetHashCode();
+			=> (this.ScopeState != null ? this.ScopeState.GetHashCode() : (this.GetCurrentToken() != null ? this.GetCurrentToken().GetHashCode() : 0)) ^ this.Character.GetHashCode();
 
 		/// <summary>
 		/// Gets the lexical scope state node associated with the lexer context.

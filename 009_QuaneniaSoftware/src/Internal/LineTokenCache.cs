@@ -16,7 +16,7 @@ internal class LineTokenCache : DisposableObject
 	/// </summary>
 	private class ResumePoint
 	{
-		public CachedLine Line;
+		public LexerContext Line;
 		public int StartOffset;
 	}
 
@@ -31,7 +31,7 @@ internal class LineTokenCache : DisposableObject
 		private int _endOffset;
 		private int _startOffset;
 		private ResumePoint _resumePoint;
-		private CachedLine _resumeLine;
+		private LexerContext _resumeLine;
 		private int _minimumEndOffset;
 		private List<IToken> _tokens;
 		private ITextSnapshot _snapshot;
@@ -88,7 +88,7 @@ internal class LineTokenCache : DisposableObject
 			// offset, walking back to the nearest cached line that is not inside a multi-line
 			// token; -1 yields a fresh context and line 0.
 			_currentLine = Math.Max(-1, _snapshot.Lines.IndexOf(offset) - 1);
-			CachedLine context = _owner.FindValidContext(ref _currentLine);
+			LexerContext context = _owner.FindValidContext(ref _currentLine);
 			_currentLine = Math.Max(0, _currentLine);
 			// The context's character gives the column on that line where its token began.
 			offset = _snapshot.Lines.GetLineTextRange(_currentLine).StartOffset + context.Character;
@@ -166,7 +166,7 @@ internal class LineTokenCache : DisposableObject
 			_isFinished = value;
 		}
 
-		internal CachedLine GetResumeLine()
+		internal LexerContext GetResumeLine()
 		{
 			return _resumeLine;
 		}
@@ -189,7 +189,7 @@ internal class LineTokenCache : DisposableObject
 
 	private ICodeDocument _document;
 	private int _lastValidLine;
-	private List<CachedLine> _lines;
+	private List<LexerContext> _lines;
 	private object _syncLock;
 
 	/// <summary>
@@ -198,7 +198,7 @@ internal class LineTokenCache : DisposableObject
 	public LineTokenCache(ICodeDocument document)
 	{
 		_lastValidLine = -1;
-		_lines = new List<CachedLine>();
+		_lines = new List<LexerContext>();
 		_syncLock = new object();
 
 		if (document == null)
@@ -209,7 +209,7 @@ internal class LineTokenCache : DisposableObject
 		document.AddTextChangedEventHandler(new EventHandler<TextSnapshotChangedEventArgs>(this.OnTextChanged), EventHandlerPriority.High);
 	}
 
-	private static ResumePoint CreateResumePoint(IList<IToken> tokens, CachedLine line)
+	private static ResumePoint CreateResumePoint(IList<IToken> tokens, LexerContext line)
 	{
 		// The resume point starts at the last collected token, so a later request re-lexes that
 		// token from its stored context.
@@ -221,10 +221,10 @@ internal class LineTokenCache : DisposableObject
 	private void EnsureCapacity(int index)
 	{
 		if (index >= _lines.Count)
-			_lines.AddRange(new CachedLine[index - _lines.Count + 1]);
+			_lines.AddRange(new LexerContext[index - _lines.Count + 1]);
 	}
 
-	private CachedLine FindValidContext(ref int lineIndex)
+	private LexerContext FindValidContext(ref int lineIndex)
 	{
 		if (lineIndex >= 0)
 		{
@@ -235,7 +235,7 @@ internal class LineTokenCache : DisposableObject
 
 			while (lineIndex >= 0)
 			{
-				CachedLine line = _lines[lineIndex];
+				LexerContext line = _lines[lineIndex];
 				// Lines inside a multi-line token cannot be resumed from, because the lexer would
 				// start mid-token.
 				if ((line != null) && (line.GetCurrentToken() == null))
@@ -277,7 +277,7 @@ internal class LineTokenCache : DisposableObject
 				// Shift the character of a context on the same line
 				if (operation.LinesDelta == 0)
 				{
-					CachedLine cachedLine = _lines[line];
+					LexerContext cachedLine = _lines[line];
 					if ((cachedLine != null) && (cachedLine.GetCurrentToken() == null) && (operation.StartPosition.Character <= cachedLine.Character))
 						cachedLine.SetCharacter(cachedLine.Character + operation.LengthDelta);
 				}
@@ -292,7 +292,7 @@ internal class LineTokenCache : DisposableObject
 					_lines.RemoveRange(line + 1, Math.Min(operation.LinesDeleted, _lines.Count - line - 1));
 
 				if ((operation.LinesInserted > 0) && (line + 1 < _lines.Count))
-					_lines.InsertRange(line + 1, new CachedLine[operation.LinesInserted]);
+					_lines.InsertRange(line + 1, new LexerContext[operation.LinesInserted]);
 			}
 		}
 	}
@@ -303,7 +303,7 @@ internal class LineTokenCache : DisposableObject
 		_lastValidLine = -1;
 	}
 
-	private bool StoreLine(int index, CachedLine line)
+	private bool StoreLine(int index, LexerContext line)
 	{
 		EnsureCapacity(index);
 		ILexerContext existing = _lines[index];
@@ -406,7 +406,7 @@ internal class LineTokenCache : DisposableObject
 				// that token without lexing.
 				if ((positionRange.Lines == 1) && (positionRange.StartPosition.Line <= _lastValidLine))
 				{
-					CachedLine line = _lines[positionRange.StartPosition.Line];
+					LexerContext line = _lines[positionRange.StartPosition.Line];
 					if (line != null)
 					{
 						IToken token = line.GetCurrentToken();

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using QuaneniaSoftware;
-using QuaneniaSoftware.Properties;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Lexing;
@@ -26,7 +25,7 @@ namespace QuaneniaSoftware.Internal
 				return null;
 			}
 			// The collection passes itself in, so the node is built against the macros held here.
-			return dynamicLexicalMacro.bL2(this);
+			return dynamicLexicalMacro.GetRegexNode(this);
 		}
 
 		/// <summary>

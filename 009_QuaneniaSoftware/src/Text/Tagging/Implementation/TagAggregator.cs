@@ -1,0 +1,149 @@
+namespace QuaneniaSoftware.Text.Tagging.Implementation
+{
+	using System;
+	using System.Collections.Generic;
+
+	/// <summary>
+	/// Gathers the tags of one type from every tagger that the language of a code document provides, and from any
+	/// tagger added to it.
+	/// </summary>
+	/// <typeparam name="T">The type of tag.</typeparam>
+	public class TagAggregator<T> : ITagAggregator<T>
+		where T : ITag
+	{
+		private ICodeDocument document;
+		private List<ITagger<T>> languageTaggers = new List<ITagger<T>>();
+		private List<ITagger<T>> otherTaggers = new List<ITagger<T>>();
+
+		/// <summary>
+		/// Occurs when the tags of a range of text have changed in any of the aggregated taggers.
+		/// </summary>
+		public event EventHandler<TagsChangedEventArgs> TagsChanged;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TagAggregator{T}"/> class.
+		/// </summary>
+		/// <param name="document">The <see cref="ICodeDocument"/> whose taggers are aggregated.</param>
+		public TagAggregator(ICodeDocument document)
+		{
+			if (document == null)
+				throw new ArgumentNullException("document");
+
+			this.document = document;
+			this.document.LanguageChanged += this.OnDocumentLanguageChanged;
+			this.AttachLanguageTaggers();
+		}
+
+		/// <summary>
+		/// Adds a tagger that the document's language does not provide, such as one of a view.
+		/// </summary>
+		/// <param name="tagger">The <see cref="ITagger{T}"/> to add.</param>
+		public void AddTagger(ITagger<T> tagger)
+		{
+			if (tagger == null)
+				throw new ArgumentNullException("tagger");
+			this.otherTaggers.Add(tagger);
+			this.Attach(tagger);
+		}
+
+		private void Attach(ITagger<T> tagger)
+		{
+			tagger.TagsChanged += this.OnTaggerTagsChanged;
+			tagger.Closed += this.OnTaggerClosed;
+			tagger.NotifyTagAggregatorAttached(this);
+		}
+
+		/// <summary>
+		/// Asks every <see cref="ICodeDocumentTaggerProvider"/> service of the document's language for its tagger.
+		/// </summary>
+		private void AttachLanguageTaggers()
+		{
+			ISyntaxLanguage language = this.document.Language;
+			if (language == null)
+				return;
+
+			foreach (Type serviceType in language.GetAllServiceTypes())
+			{
+				if (language.GetService(serviceType) is ICodeDocumentTaggerProvider provider)
+				{
+					ITagger<T> tagger = provider.GetTagger<T>(this.document);
+					if ((tagger != null) && !this.languageTaggers.Contains(tagger))
+					{
+						this.languageTaggers.Add(tagger);
+						this.Attach(tagger);
+					}
+				}
+			}
+		}
+
+		private void Detach(ITagger<T> tagger)
+		{
+			tagger.TagsChanged -= this.OnTaggerTagsChanged;
+			tagger.Closed -= this.OnTaggerClosed;
+			tagger.NotifyTagAggregatorDetached(this);
+		}
+
+		private void DetachLanguageTaggers()
+		{
+			foreach (ITagger<T> tagger in this.languageTaggers)
+				this.Detach(tagger);
+			this.languageTaggers.Clear();
+		}
+
+		/// <summary>
+		/// Detaches the aggregator from its document and taggers.
+		/// </summary>
+		public void Dispose()
+		{
+			if (this.document == null)
+				return;
+
+			this.document.LanguageChanged -= this.OnDocumentLanguageChanged;
+			this.DetachLanguageTaggers();
+			foreach (ITagger<T> tagger in this.otherTaggers)
+				this.Detach(tagger);
+			this.otherTaggers.Clear();
+			this.document = null;
+		}
+
+		/// <inheritdoc/>
+		public IEnumerable<TagSnapshotRange<T>> GetTags(NormalizedTextSnapshotRangeCollection snapshotRanges, object parameter)
+		{
+			List<ITagger<T>> taggers = new List<ITagger<T>>(this.languageTaggers);
+			taggers.AddRange(this.otherTaggers);
+			foreach (ITagger<T> tagger in taggers)
+			{
+				IEnumerable<TagSnapshotRange<T>> tagRanges = tagger.GetTags(snapshotRanges, parameter);
+				if (tagRanges == null)
+					continue;
+				foreach (TagSnapshotRange<T> tagRange in tagRanges)
+					yield return tagRange;
+			}
+		}
+
+		/// <inheritdoc/>
+		public IEnumerable<TagSnapshotRange<T>> GetTags(IEnumerable<TextSnapshotRange> snapshotRanges)
+			=> this.GetTags(new NormalizedTextSnapshotRangeCollection(snapshotRanges), null);
+
+		private void OnDocumentLanguageChanged(object sender, SyntaxLanguageChangedEventArgs e)
+		{
+			// The language's taggers close themselves; those of the new language take their place.
+			this.DetachLanguageTaggers();
+			this.AttachLanguageTaggers();
+			this.TagsChanged?.Invoke(this, new TagsChangedEventArgs(this.document.CurrentSnapshot.SnapshotRange));
+		}
+
+		private void OnTaggerClosed(object sender, EventArgs e)
+		{
+			if (sender is ITagger<T> tagger)
+			{
+				this.Detach(tagger);
+				this.languageTaggers.Remove(tagger);
+				this.otherTaggers.Remove(tagger);
+			}
+		}
+
+		private void OnTaggerTagsChanged(object sender, TagsChangedEventArgs e)
+			=> this.TagsChanged?.Invoke(this, e);
+	}
+}
