@@ -14,6 +14,17 @@ namespace QuaneniaSoftware.Text.Utility
 		public delegate T Creator<T>();
 
 		/// <summary>
+		/// Gets a copy of the keys, so that entries may be removed while the keys are enumerated.
+		/// </summary>
+		public new ICollection<object> Keys
+		{
+			get
+			{
+				return new List<object>(base.Keys);
+			}
+		}
+
+		/// <summary>
 		/// Returns the object stored under the key, first storing the one the creator makes when there is none.
 		/// </summary>
 		/// <typeparam name="T">The type of the object.</typeparam>
@@ -22,7 +33,7 @@ namespace QuaneniaSoftware.Text.Utility
 		public T GetOrCreateSingleton<T>(object key, Creator<T> creator) where T : class
 		{
 			object value;
-			if (TryGetValue(key, out value) && value is T)
+			if (base.TryGetValue(key, out value) && value is T)
 				return (T)value;
 			T created = creator();
 			this[key] = created;
@@ -38,7 +49,7 @@ namespace QuaneniaSoftware.Text.Utility
 		public bool TryGetValue<T>(object key, out T value)
 		{
 			object stored;
-			if (TryGetValue(key, out stored) && stored is T)
+			if (base.TryGetValue(key, out stored) && stored is T)
 			{
 				value = (T)stored;
 				return true;
