@@ -134,6 +134,12 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <inheritdoc/>
+		public ITextSnapshotReader GetReader(int offset)
+		{
+			return new TextSnapshotReader(this, offset);
+		}
+
+		/// <inheritdoc/>
 		public string GetText(LineTerminator lineTerminator)
 		{
 			return ReplaceLineTerminators(Text, lineTerminator);

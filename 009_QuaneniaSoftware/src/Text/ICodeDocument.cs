@@ -1,4 +1,5 @@
 using System;
+using QuaneniaSoftware.Text.Parsing;
 using QuaneniaSoftware.Text.Utility;
 
 namespace QuaneniaSoftware.Text
@@ -6,12 +7,17 @@ namespace QuaneniaSoftware.Text
 	/// <summary>
 	/// Provides a text document that has a syntax language, which lexes and parses it.
 	/// </summary>
-	public interface ICodeDocument : ITextDocument
+	public interface ICodeDocument : ITextDocument, IParseTarget
 	{
 		/// <summary>
 		/// Gets or sets the syntax language of the document.
 		/// </summary>
 		ISyntaxLanguage Language { get; set; }
+
+		/// <summary>
+		/// Gets the data the language's parser made from the current text, or <c>null</c>.
+		/// </summary>
+		IParseData ParseData { get; }
 
 		/// <summary>
 		/// Gets the properties that services attach to the document.

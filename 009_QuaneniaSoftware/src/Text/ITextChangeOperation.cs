@@ -26,6 +26,21 @@ namespace QuaneniaSoftware.Text
 		bool IsTextReplacement { get; }
 
 		/// <summary>
+		/// Gets the number of line breaks inserted less the number deleted.
+		/// </summary>
+		int LinesDelta { get; }
+
+		/// <summary>
+		/// Gets the number of line breaks deleted.
+		/// </summary>
+		int LinesDeleted { get; }
+
+		/// <summary>
+		/// Gets the number of line breaks inserted.
+		/// </summary>
+		int LinesInserted { get; }
+
+		/// <summary>
 		/// Gets the position where the operation starts.
 		/// </summary>
 		TextPosition StartPosition { get; }

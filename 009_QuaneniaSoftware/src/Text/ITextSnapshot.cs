@@ -61,6 +61,11 @@ namespace QuaneniaSoftware.Text
 		string GetSubstring(TextRange textRange, LineTerminator lineTerminator);
 
 		/// <summary>
+		/// Returns a reader of the snapshot's characters and tokens, at the offset.
+		/// </summary>
+		ITextSnapshotReader GetReader(int offset);
+
+		/// <summary>
 		/// Returns the text of the snapshot with each line ended by the terminator.
 		/// </summary>
 		string GetText(LineTerminator lineTerminator);

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Parsing;
+using QuaneniaSoftware.Text.Parsing.Implementation;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Text
@@ -36,6 +38,38 @@ namespace QuaneniaSoftware.Tests.Text
 			document.Language = language;
 			Assert.Same(defaultLanguage, changed.OldLanguage);
 			Assert.Same(language, changed.NewLanguage);
+		}
+
+		private class TextParseData : IParseData
+		{
+			public string Text;
+		}
+
+		private class ReadingParser : ParserBase
+		{
+			public override IParseData Parse(IParseRequest request)
+			{
+				var text = new System.Text.StringBuilder();
+				while (!request.TextBufferReader.IsAtEnd)
+					text.Append(request.TextBufferReader.Read());
+				return new TextParseData { Text = text.ToString() };
+			}
+		}
+
+		[Fact]
+		public void DocumentParsesWithItsLanguageParser()
+		{
+			var language = new SyntaxLanguage("Test");
+			language.RegisterParser(new ReadingParser());
+			var document = new CodeDocument("a\nb");
+			Assert.Null(document.ParseData);
+
+			document.Language = language;
+			Assert.Equal("a\nb", ((TextParseData)document.ParseData).Text);
+			document.InsertText(TextChangeTypes.Custom, 1, "c");
+			Assert.Equal("ac\nb", ((TextParseData)document.ParseData).Text);
+			document.Language = null;
+			Assert.Null(document.ParseData);
 		}
 
 		[Fact]

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using QuaneniaSoftware.Internal;
+using QuaneniaSoftware.Text.Parsing;
+using QuaneniaSoftware.Text.Parsing.Implementation;
 using QuaneniaSoftware.Text.Utility;
 
 namespace QuaneniaSoftware.Text.Implementation
 {
 	/// <summary>
-	/// Represents a text document that has a syntax language, which lexes and parses it.
+	/// Represents a text document that has a syntax language, which lexes and parses it. The language's parser, when it
+	/// has one, parses the text each time the text or the language changes.
 	/// </summary>
 	public partial class CodeDocument : TextDocument, ICodeDocument
 	{
@@ -14,6 +17,8 @@ namespace QuaneniaSoftware.Text.Implementation
 		private readonly List<KeyValuePair<EventHandler<SyntaxLanguageChangedEventArgs>, EventHandlerPriority>> languageChangedHandlers = new List<KeyValuePair<EventHandler<SyntaxLanguageChangedEventArgs>, EventHandlerPriority>>();
 		private readonly PropertyDictionary properties = new PropertyDictionary();
 		private ISyntaxLanguage language = defaultLanguage;
+		private IParseData parseData;
+		private readonly string uniqueId = Guid.NewGuid().ToString();
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CodeDocument"/> class with no text.
@@ -47,6 +52,25 @@ namespace QuaneniaSoftware.Text.Implementation
 				ISyntaxLanguage oldLanguage = language;
 				language = newLanguage;
 				OnLanguageChanged(new SyntaxLanguageChangedEventArgs(oldLanguage, newLanguage));
+				Parse();
+			}
+		}
+
+		/// <inheritdoc/>
+		public IParseData ParseData
+		{
+			get
+			{
+				return parseData;
+			}
+		}
+
+		/// <inheritdoc/>
+		public string UniqueId
+		{
+			get
+			{
+				return uniqueId;
 			}
 		}
 
@@ -77,6 +101,45 @@ namespace QuaneniaSoftware.Text.Implementation
 		{
 			if (handler != null)
 				languageChangedHandlers.Add(new KeyValuePair<EventHandler<SyntaxLanguageChangedEventArgs>, EventHandlerPriority>(handler, priority));
+		}
+
+		/// <inheritdoc/>
+		public void NotifyParseComplete(IParseRequest request, IParseData parseData)
+		{
+			if (request == null)
+				throw new ArgumentNullException(nameof(request));
+			this.parseData = parseData;
+			OnParseDataChanged(EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Called after <see cref="ParseData"/> changed.
+		/// </summary>
+		protected virtual void OnParseDataChanged(EventArgs e)
+		{
+		}
+
+		/// <inheritdoc/>
+		protected override void OnTextChanged(ITextChange change)
+		{
+			base.OnTextChanged(change);
+			Parse();
+		}
+
+		private void Parse()
+		{
+			IParser parser = language.GetParser();
+			if (parser == null)
+			{
+				if (parseData != null)
+				{
+					parseData = null;
+					OnParseDataChanged(EventArgs.Empty);
+				}
+				return;
+			}
+			ParseRequest request = new ParseRequest(uniqueId, CurrentSnapshot, parser, this);
+			NotifyParseComplete(request, parser.Parse(request));
 		}
 
 		/// <summary>

@@ -37,6 +37,47 @@ namespace QuaneniaSoftware.Text.Implementation
 		}
 
 		/// <inheritdoc/>
+		public int LinesDelta
+		{
+			get
+			{
+				return LinesInserted - LinesDeleted;
+			}
+		}
+
+		/// <inheritdoc/>
+		public int LinesDeleted
+		{
+			get
+			{
+				return CountLineBreaks(DeletedText);
+			}
+		}
+
+		/// <inheritdoc/>
+		public int LinesInserted
+		{
+			get
+			{
+				return CountLineBreaks(InsertedText);
+			}
+		}
+
+		/// <inheritdoc/>
 		public TextPosition StartPosition { get; internal set; }
+
+		private static int CountLineBreaks(string text)
+		{
+			int count = 0;
+			if (text != null)
+			{
+				foreach (char character in text)
+				{
+					if (character == '\n')
+						count++;
+				}
+			}
+			return count;
+		}
 	}
 }
