@@ -25,15 +25,15 @@ namespace QuaneniaSoftware
 						switch (c)
 						{
 						case '?':
-							stringBuilder.Append(ResourceStrings.yIl(6672));
+							stringBuilder.Append(ResourceStrings.GetString(6672));
 							continue;
 						case '#':
-							stringBuilder.Append(ResourceStrings.yIl(6682));
+							stringBuilder.Append(ResourceStrings.GetString(6682));
 							continue;
 						case ' ':
 						case '\t':
 						case '\n':
-							stringBuilder.Append(ResourceStrings.yIl(6660));
+							stringBuilder.Append(ResourceStrings.GetString(6660));
 							continue;
 						case '[':
 						{
@@ -72,7 +72,7 @@ namespace QuaneniaSoftware
 						// Any other regex-special character gets a prefix so it matches itself.
 						if (RegexHelper.IsPatternSpecialChar(c))
 						{
-							stringBuilder.Append(ResourceStrings.yIl(6194) + c);
+							stringBuilder.Append(ResourceStrings.GetString(6194) + c);
 						}
 						else
 						{
@@ -81,7 +81,7 @@ namespace QuaneniaSoftware
 					}
 					else
 					{
-						stringBuilder.Append(ResourceStrings.yIl(6694));
+						stringBuilder.Append(ResourceStrings.GetString(6694));
 					}
 				}
 				return stringBuilder.ToString();

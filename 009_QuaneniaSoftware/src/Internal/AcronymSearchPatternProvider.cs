@@ -26,18 +26,18 @@ namespace QuaneniaSoftware.Internal
 			// case.
 			if (Char.IsLetter(pattern[0]))
 			{
-				sb.Append(ResourceStrings.yIl(6122) +
+				sb.Append(ResourceStrings.GetString(6122) +
 					RegexHelper.Escape(Char.ToLowerInvariant(pattern[0]).ToString()) +
 					RegexHelper.Escape(Char.ToUpperInvariant(pattern[0]).ToString()) +
-					ResourceStrings.yIl(6134));
+					ResourceStrings.GetString(6134));
 			}
 			else if (Char.IsWhiteSpace(pattern[0]))
 			{
-				sb.Append(ResourceStrings.yIl(6142));
+				sb.Append(ResourceStrings.GetString(6142));
 			}
 			else
 			{
-				sb.Append(ResourceStrings.yIl(6176) + RegexHelper.Escape(pattern[0].ToString()) + ResourceStrings.yIl(6188));
+				sb.Append(ResourceStrings.GetString(6176) + RegexHelper.Escape(pattern[0].ToString()) + ResourceStrings.GetString(6188));
 			}
 
 			// Each later character adds two parts: a piece built around its escaped form, then the
@@ -49,16 +49,16 @@ namespace QuaneniaSoftware.Internal
 				if (Char.IsLetter(pattern[i]))
 					escaped = RegexHelper.Escape(pattern[i].ToString());
 				else if (!Char.IsWhiteSpace(pattern[i]))
-					escaped = ResourceStrings.yIl(6194) + RegexHelper.Escape(pattern[i].ToString());
+					escaped = ResourceStrings.GetString(6194) + RegexHelper.Escape(pattern[i].ToString());
 
-				sb.Append(ResourceStrings.yIl(6200) + escaped + ResourceStrings.yIl(6250));
+				sb.Append(ResourceStrings.GetString(6200) + escaped + ResourceStrings.GetString(6250));
 
 				if (Char.IsLetter(pattern[i]))
 					sb.Append(RegexHelper.Escape(pattern[i].ToString()));
 				else if (Char.IsWhiteSpace(pattern[i]))
-					sb.Append(ResourceStrings.yIl(6258));
+					sb.Append(ResourceStrings.GetString(6258));
 				else
-					sb.Append(ResourceStrings.yIl(6290) + RegexHelper.Escape(pattern[i].ToString()) + ResourceStrings.yIl(6188));
+					sb.Append(ResourceStrings.GetString(6290) + RegexHelper.Escape(pattern[i].ToString()) + ResourceStrings.GetString(6188));
 			}
 			return sb.ToString();
 		}

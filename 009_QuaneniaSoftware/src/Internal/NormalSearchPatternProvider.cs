@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.Internal
 {
+	using QuaneniaSoftware.Text.RegularExpressions;
+
 	/// <summary>
 	/// Represents a provider for regular search pattern processing.
 	/// </summary>
@@ -12,8 +14,8 @@ namespace QuaneniaSoftware.Internal
 		/// <returns>The modified pattern.</returns>
 		public override string GetFindPattern(string pattern)
 		{
-			// The typed text is returned unchanged and used as the find pattern as is.
-			return pattern;
+			// The typed text is matched literally, so each pattern special character is escaped.
+			return RegexHelper.Escape(pattern);
 		}
 	}
 }

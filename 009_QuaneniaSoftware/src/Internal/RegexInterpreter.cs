@@ -354,14 +354,14 @@ internal class RegexInterpreter {
 				case 40:
 					// Tests whether the next character appears in a resource string, ignoring
 					// case.
-					if ( this.GetRemainingLength() > 0 && ResourceStrings.yIl( 7146 ).IndexOf( this.PeekChar().ToString(), StringComparison.OrdinalIgnoreCase ) != -1 ) {
+					if ( this.GetRemainingLength() > 0 && ResourceStrings.GetString( 7146 ).IndexOf( this.PeekChar().ToString(), StringComparison.OrdinalIgnoreCase ) != -1 ) {
 						this.MoveNext();
 						this.Advance(1);
 						continue;
 					}
 					break;
 				case 41:
-					if ( this.GetRemainingLength() > 0 && ResourceStrings.yIl( 7146 ).IndexOf( this.PeekChar().ToString(), StringComparison.OrdinalIgnoreCase ) == -1 ) {
+					if ( this.GetRemainingLength() > 0 && ResourceStrings.GetString( 7146 ).IndexOf( this.PeekChar().ToString(), StringComparison.OrdinalIgnoreCase ) == -1 ) {
 						this.MoveNext();
 						this.Advance(1);
 						continue;
@@ -569,7 +569,7 @@ internal class RegexInterpreter {
 	}
 
 	private bool MatchCharSet( string charSet ) {
-		if ( this.GetRemainingLength() <= 0 || !CharClass.JS6( charSet, this.PeekChar() ) )
+		if ( this.GetRemainingLength() <= 0 || !CharClass.CharInClass( charSet, this.PeekChar() ) )
 			return false;
 		this.MoveNext();
 		return true;
@@ -648,8 +648,8 @@ internal class RegexInterpreter {
 		int offset = this.reader.Offset;
 		if ( this.rightToLeft ) {
 			int index = text.Length;
-			while ( index > 0 && char.ToUpperInvariant( this.reader.ReadReverse() ) == char.ToUpperInvariant( text[ --index ] ) ) {
-			}
+			while ( index > 0 && char.ToUpperInvariant( this.reader.ReadReverse() ) == char.ToUpperInvariant( text[ index - 1 ] ) )
+				--index;
 			if ( index > 0 ) {
 				this.reader.Offset = offset;
 				return false;
@@ -672,8 +672,8 @@ internal class RegexInterpreter {
 		int offset = this.reader.Offset;
 		if ( this.rightToLeft ) {
 			int index = text.Length;
-			while ( index > 0 && this.reader.ReadReverse() == text[ --index ] ) {
-			}
+			while ( index > 0 && this.reader.ReadReverse() == text[ index - 1 ] )
+				--index;
 			if ( index > 0 ) {
 				this.reader.Offset = offset;
 				return false;

@@ -25,25 +25,25 @@ namespace QuaneniaSoftware.Internal
     /// </summary>
     private void AppendNode(PatternNode parent, PatternNode node)
     {
-      if (parent.YuN().Count > 0)
+      if (parent.Children.Count > 0)
       {
-        PatternNode lastNode = parent.YuN()[parent.YuN().Count - 1];
-        if (lastNode.Eub == 16 && lastNode.YuN().Count > 0)
+        PatternNode lastNode = parent.Children[parent.Children.Count - 1];
+        if (lastNode.Type == RegexNodeType.Alternation && lastNode.Children.Count > 0)
         {
-          PatternNode lastChild = lastNode.YuN()[lastNode.YuN().Count - 1];
-          if (lastChild.Eub != 17)
+          PatternNode lastChild = lastNode.Children[lastNode.Children.Count - 1];
+          if (lastChild.Type != RegexNodeType.Concatenate)
           {
             PatternNode sequence = new PatternNode((byte) 17);
-            sequence.YuN().Add(lastChild);
-            sequence.YuN().Add(this.ParseQuantifier(node));
-            lastNode.YuN()[lastNode.YuN().Count - 1] = sequence;
+            sequence.Children.Add(lastChild);
+            sequence.Children.Add(this.ParseQuantifier(node));
+            lastNode.Children[lastNode.Children.Count - 1] = sequence;
             return;
           }
-          lastChild.YuN().Add(this.ParseQuantifier(node));
+          lastChild.Children.Add(this.ParseQuantifier(node));
           return;
         }
       }
-      parent.YuN().Add(this.ParseQuantifier(node));
+      parent.Children.Add(this.ParseQuantifier(node));
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ namespace QuaneniaSoftware.Internal
     {
       if (char.IsNumber(ch))
         return byte.Parse(ch.ToString(), (IFormatProvider) CultureInfo.InvariantCulture);
-      if (ResourceStrings.yIl(7636).IndexOf(ch.ToString(), StringComparison.OrdinalIgnoreCase) != -1)
+      if (ResourceStrings.GetString(7636).IndexOf(ch.ToString(), StringComparison.OrdinalIgnoreCase) != -1)
         return (byte) (10 + (ch.ToString().ToUpperInvariant()[0] - 65));
       throw new InvalidRegexPatternException(SR.GetString(SRName.ExInvalidEncodedCharacter));
     }
@@ -147,16 +147,16 @@ namespace QuaneniaSoftware.Internal
       int value = 0;
       for (int index = 0; index < text.Length; ++index)
       {
-        if (ResourceStrings.yIl(7652).IndexOf(text[index]) == -1)
+        if (ResourceStrings.GetString(7652).IndexOf(text[index]) == -1)
           return -1;
         value |= RegexParser.ParseHexDigit(text[index]) << (text.Length - 1 - index) * 3;
       }
       return value;
     }
 
-    internal PatternNode ParsePattern(string pattern, bool noMacros, bool isReplacement, CaseSensitivity caseSensitivity) => this.ParseRoot(pattern, noMacros, isReplacement, caseSensitivity).duD();
+    internal PatternNode ParsePattern(string pattern, bool noMacros, bool isReplacement, CaseSensitivity caseSensitivity) => this.ParseRoot(pattern, noMacros, isReplacement, caseSensitivity).Reduce();
 
-    internal PatternNode ParsePatternWithTransform(string pattern, bool noMacros, bool isReplacement, IDynamicLexicalMacroCollectionMarker macros, CaseSensitivity caseSensitivity) => this.ParseRoot(pattern, noMacros, isReplacement, caseSensitivity).KuL(macros).duD();
+    internal PatternNode ParsePatternWithTransform(string pattern, bool noMacros, bool isReplacement, IDynamicLexicalMacroCollectionMarker macros, CaseSensitivity caseSensitivity) => this.ParseRoot(pattern, noMacros, isReplacement, caseSensitivity).ExpandMacros(macros).Reduce();
 
     /// <summary>
     /// Resets all per-parse state, so a single instance can be reused but not shared by concurrent
@@ -368,9 +368,9 @@ namespace QuaneniaSoftware.Internal
         if (this.isReplacement)
         {
           if (ch == '$' && !escaped)
-            sequence.YuN().Add(this.ParseSubstitution());
+            sequence.Children.Add(this.ParseSubstitution());
           else
-            sequence.YuN().Add(new PatternNode((byte) 1, ch, this.caseSensitivity));
+            sequence.Children.Add(new PatternNode((byte) 1, ch, this.caseSensitivity));
         }
         else if (escaped)
         {
@@ -462,7 +462,7 @@ namespace QuaneniaSoftware.Internal
               {
                 // Plain groups get a different node type depending on whether macros are disabled.
                 PatternNode group = new PatternNode(this.noMacros ? (byte) 18 : (byte) 19);
-                group.YuN().Add(this.ParseExpression(this.position, false));
+                group.Children.Add(this.ParseExpression(this.position, false));
                 this.AppendNode(sequence, group);
               }
               break;
@@ -490,30 +490,30 @@ namespace QuaneniaSoftware.Internal
                 this.AppendNode(sequence, this.ParseMacroReference());
               break;
             case '|':
-              if (sequence.YuN().Count == 0)
+              if (sequence.Children.Count == 0)
                 throw new InvalidRegexPatternException(SR.GetString(SRName.ExRegexParserNoLeftExpressionForBarOperand));
-              PatternNode lastNode = sequence.YuN()[sequence.YuN().Count - 1];
-              if (lastNode.Eub == 16)
+              PatternNode lastNode = sequence.Children[sequence.Children.Count - 1];
+              if (lastNode.Type == RegexNodeType.Alternation)
               {
                 // A further '|' right after an alternation adds another branch to that node
                 // instead of nesting a new one.
-                lastNode.YuN().Add(this.ParseExpression(this.position, true));
+                lastNode.Children.Add(this.ParseExpression(this.position, true));
                 break;
               }
               // Searches back for the nearest earlier type 16 node. Everything after it becomes
               // the left side of the new node. With no such node the index ends at -1, so the
               // whole sequence moves to the left side.
-              int alternationIndex = sequence.YuN().Count - 1;
-              while (alternationIndex >= 0 && sequence.YuN()[alternationIndex].Eub != 16)
+              int alternationIndex = sequence.Children.Count - 1;
+              while (alternationIndex >= 0 && sequence.Children[alternationIndex].Type != RegexNodeType.Alternation)
                 --alternationIndex;
               PatternNode leftSequence = new PatternNode((byte) 17);
-              for (int index = alternationIndex + 1; index < sequence.YuN().Count; ++index)
-                leftSequence.YuN().Add(sequence.YuN()[index]);
-              sequence.YuN().RemoveRange(alternationIndex + 1, sequence.YuN().Count - (alternationIndex + 1));
+              for (int index = alternationIndex + 1; index < sequence.Children.Count; ++index)
+                leftSequence.Children.Add(sequence.Children[index]);
+              sequence.Children.RemoveRange(alternationIndex + 1, sequence.Children.Count - (alternationIndex + 1));
               PatternNode alternation = new PatternNode((byte) 16);
-              alternation.YuN().Add(leftSequence);
-              alternation.YuN().Add(this.ParseExpression(this.position, true));
-              sequence.YuN().Add(alternation);
+              alternation.Children.Add(leftSequence);
+              alternation.Children.Add(this.ParseExpression(this.position, true));
+              sequence.Children.Add(alternation);
               break;
             default:
               this.AppendNode(sequence, new PatternNode((byte) 1, ch, this.caseSensitivity));
@@ -523,10 +523,10 @@ namespace QuaneniaSoftware.Internal
         if (done)
           break;
       }
-      if (sequence.YuN().Count == 0)
+      if (sequence.Children.Count == 0)
         throw new InvalidRegexPatternException(SR.GetString(SRName.ExRegexParserNoRegularExpression));
-      if (sequence.Eub == 17 && sequence.YuN().Count == 1)
-        return sequence.YuN()[0];
+      if (sequence.Type == RegexNodeType.Concatenate && sequence.Children.Count == 1)
+        return sequence.Children[0];
       return sequence;
     }
 
@@ -540,13 +540,13 @@ namespace QuaneniaSoftware.Internal
       {
         case '*':
           this.ReadNext();
-          return node.Luk(0, int.MaxValue);
+          return node.Repeat(0, int.MaxValue);
         case '+':
           this.ReadNext();
-          return node.Luk(1, int.MaxValue);
+          return node.Repeat(1, int.MaxValue);
         case '?':
           this.ReadNext();
-          return node.Luk(0, 1);
+          return node.Repeat(0, 1);
         case '{':
           break;
         default:
@@ -578,10 +578,10 @@ namespace QuaneniaSoftware.Internal
       if (minimum.Length == 0)
         throw new InvalidRegexPatternException(SR.GetString(SRName.ExRegexParserNoRangeMinimum));
       if (maximum.Length != 0)
-        return node.Luk(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.Parse(maximum, (IFormatProvider) CultureInfo.InvariantCulture));
+        return node.Repeat(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.Parse(maximum, (IFormatProvider) CultureInfo.InvariantCulture));
       if (hasComma)
-        return node.Luk(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.MaxValue);
-      return node.Luk(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture));
+        return node.Repeat(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.MaxValue);
+      return node.Repeat(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -633,7 +633,7 @@ namespace QuaneniaSoftware.Internal
               case '&':
               case '0':
                 this.ReadNext();
-                return new PatternNode((byte) 26, ResourceStrings.yIl(6578));
+                return new PatternNode((byte) 26, ResourceStrings.GetString(6578));
             }
           }
           break;

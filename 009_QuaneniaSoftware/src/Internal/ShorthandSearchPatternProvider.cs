@@ -42,9 +42,9 @@ namespace QuaneniaSoftware.Internal
             if (char.IsLetter(text[0]))
                 sb.Append(RegexHelper.Escape(text[0].ToString()));
             else if (char.IsWhiteSpace(text[0]))
-                sb.Append(ResourceStrings.yIl(6506));
+                sb.Append(ResourceStrings.GetString(6506));
             else
-                sb.Append(ResourceStrings.yIl(6536) + RegexHelper.Escape(text[0].ToString()) + ResourceStrings.yIl(6544));
+                sb.Append(ResourceStrings.GetString(6536) + RegexHelper.Escape(text[0].ToString()) + ResourceStrings.GetString(6544));
 
             for (int i = 1; i < text.Length; i++)
             {
@@ -55,16 +55,16 @@ namespace QuaneniaSoftware.Internal
                 if (char.IsLetter(text[i]))
                     letter = RegexHelper.Escape(text[i].ToString());
                 else if (!char.IsWhiteSpace(text[i]))
-                    letter = ResourceStrings.yIl(6194) + RegexHelper.Escape(text[i].ToString());
+                    letter = ResourceStrings.GetString(6194) + RegexHelper.Escape(text[i].ToString());
 
-                sb.Append(ResourceStrings.yIl(6552) + letter + ResourceStrings.yIl(6250));
+                sb.Append(ResourceStrings.GetString(6552) + letter + ResourceStrings.GetString(6250));
 
                 if (char.IsLetter(text[i]))
                     sb.Append(RegexHelper.Escape(text[i].ToString()));
                 else if (char.IsWhiteSpace(text[i]))
-                    sb.Append(ResourceStrings.yIl(6258));
+                    sb.Append(ResourceStrings.GetString(6258));
                 else
-                    sb.Append(ResourceStrings.yIl(6536) + RegexHelper.Escape(text[i].ToString()) + ResourceStrings.yIl(6544));
+                    sb.Append(ResourceStrings.GetString(6536) + RegexHelper.Escape(text[i].ToString()) + ResourceStrings.GetString(6544));
             }
 
             return sb.ToString();

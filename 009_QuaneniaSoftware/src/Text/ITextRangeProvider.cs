@@ -6,8 +6,8 @@ namespace QuaneniaSoftware.Text
 	public interface ITextRangeProvider
 	{
 		/// <summary>
-		/// Gets the range the object covers.
+		/// Gets or sets the range the object covers.
 		/// </summary>
-		TextRange TextRange { get; }
+		TextRange TextRange { get; set; }
 	}
 }

@@ -171,6 +171,14 @@ namespace QuaneniaSoftware.Text
 		}
 
 		/// <summary>
+		/// Returns whether the offset lies in this range or on one of its edges.
+		/// </summary>
+		public bool IntersectsWith(int offset)
+		{
+			return offset >= FirstOffset && offset <= LastOffset;
+		}
+
+		/// <summary>
 		/// Swaps the offsets if the start offset is after the end offset.
 		/// </summary>
 		public void Normalize()

@@ -118,7 +118,7 @@ namespace QuaneniaSoftware.Text.Searching.Implementation
 					break;
 			}
 
-			sb.Append(ResourceStrings.yIl(5564));
+			sb.Append(ResourceStrings.GetString(5564));
 			// Only the text before the first CR or LF is shown, so "foo\r\nbar" shows as "foo".
 			// Split always returns at least one element, so [0] exists even for empty text.
 			sb.Append(this.options.FindText.Split(new char[] { '\r', '\n' })[0]);
@@ -128,7 +128,7 @@ namespace QuaneniaSoftware.Text.Searching.Implementation
 				sb.Append("  >>  ");
 				sb.Append(this.options.ReplaceText.Split(new char[] { '\r', '\n' })[0]);
 			}
-			sb.Append(ResourceStrings.yIl(5564));
+			sb.Append(ResourceStrings.GetString(5564));
 
 			// Wrapped
 			if (this.Wrapped)

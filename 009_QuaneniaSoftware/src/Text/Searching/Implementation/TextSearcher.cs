@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.Text.Searching.Implementation {
 			// Case sensitivity is forced when the provider requires it, whatever MatchCase says.
 			var regex = parser.ParsePattern(findPattern, true, false, (options.MatchCase || patternProvider.RequiresCaseSensitivity) ? CaseSensitivity.Sensitive : CaseSensitivity.Insensitive);
 			var compiler = new PatternCompiler();
-			return compiler.Mp0(regex, false);
+			return compiler.Compile(regex, false);
 		}
 
 		/// <summary>
