@@ -1,5 +1,6 @@
 using System.Linq;
 using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Parsing;
 using QuaneniaSoftware.Text.Parsing.LLParser;
 using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
@@ -11,19 +12,14 @@ namespace QuaneniaSoftware.Tests.LLParser
 	public class ParserTests
 	{
 
-		// ParseRequest needs ITextSnapshot.GetReader, which 009 does not have yet.
-		private sealed class TextParseRequest : IParseRequest
+		private static LLParseData Parse(CalcParser parser, string text)
 		{
-			public IParser Parser { get; set; }
-			public IParseTarget ParseTarget => null;
-			public ITextSnapshot Snapshot => null;
-			public ITextBufferReader TextBufferReader { get; set; }
-			public string UniqueId => "test";
-		}
-
-		internal static LLParseData Parse(CalcParser parser, string text)
-		{
-			return (LLParseData)parser.Parse(new TextParseRequest { Parser = parser, TextBufferReader = new StringTextBufferReader(text) });
+			var language = new SyntaxLanguage("Calc");
+			language.RegisterParser(parser);
+			var document = new CodeDocument(text) { Language = language };
+			var data = (LLParseData)document.ParseData;
+			Assert.Same(document.CurrentSnapshot, data.Snapshot);
+			return data;
 		}
 
 		[Fact]
