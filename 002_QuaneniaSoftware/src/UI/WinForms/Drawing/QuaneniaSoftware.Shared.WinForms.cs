@@ -206,6 +206,7 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing {
     }
     [System.Flags]
     public enum Sides {
+        None = 0,
         Top = 1,
         Right = 2,
         Bottom = 4,
@@ -236,6 +237,25 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing {
         SunkenInner = 11,
         Bump = 12,
         Etched = 13,
+        /// <summary>
+        /// The names below are other names of the styles above: the one-pixel flat and thin
+        /// styles draw as Solid, the two-pixel flat style as DoubleSolid, the thin 3D styles as
+        /// RaisedInner and the shadow as SunkenInner. ArrangeTopAndLeftSides adds nothing when
+        /// combined with a style.
+        /// </summary>
+        Flat = Solid,
+        Flat1Pixel = Solid,
+        Single = Solid,
+        Thin = Solid,
+        ThinLine = Solid,
+        ThinSolid = Solid,
+        Custom = Solid,
+        Flat2Pixel = DoubleSolid,
+        RaisedFlat = Raised,
+        RaisedThin = RaisedInner,
+        Thin3DRaised = RaisedInner,
+        Shadow = SunkenInner,
+        ArrangeTopAndLeftSides = None,
     }
     /// <summary>
     /// Normal is 0 and therefore the default. The two bump styles describe curve shapes for a
@@ -245,6 +265,16 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing {
         Normal = 0,
         TriangleBump = 1,
         SigmaBellBump = 2,
+        /// <summary>
+        /// Other names of the styles above. The direction of a gradient comes from its angle, so
+        /// the linear, solid and directional names all blend like Normal; the centered one peaks
+        /// in the middle like TriangleBump.
+        /// </summary>
+        Linear = Normal,
+        Solid = Normal,
+        Vertical = Normal,
+        TopLeftToBottomRight = Normal,
+        VerticalCentered = TriangleBump,
     }
     /// <summary>
     /// Top is 0, so an unset field aligns to the top.

@@ -149,7 +149,7 @@ internal readonly struct XyzColor : IEquatable<XyzColor> {
 			// to 1.0.
 			return (Y < epsilon
 				? mu * Y
-				: 116 * Math.Cbrt(Y) - 16)
+				: 116 * Math.Pow(Y, 1d / 3d) - 16)
 				/ 100d;
 		}
 	}
