@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using QuaneniaSoftware.UI.WinForms.Designers;
 
 namespace QuaneniaSoftware.UI.WinForms.Drawing;
 
