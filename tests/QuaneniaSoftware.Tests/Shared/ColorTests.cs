@@ -14,8 +14,12 @@ namespace QuaneniaSoftware.Tests.Shared
 		private static object CallTransform(string typeName, string method, params object[] args)
 		{
 			var type = typeof(UIColor).Assembly.GetType("QuaneniaSoftware.UI.WinForms.Drawing." + typeName, true);
-			var types = Array.ConvertAll(args, a => a.GetType());
-			return type.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, types, null).Invoke(null, args);
+			foreach (var candidate in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if ((candidate.Name == method) && (candidate.GetParameters().Length == args.Length) && ((args.Length < 2) || (candidate.GetParameters()[1].ParameterType != typeof(double))))
+					return candidate.Invoke(null, args);
+			}
+			throw new MissingMethodException(typeName, method);
 		}
 
 		[Fact]
@@ -71,7 +75,8 @@ namespace QuaneniaSoftware.Tests.Shared
 			Assert.Equal(Color.FromArgb(200, 76, 76, 76).ToArgb(), gray.ToArgb());
 
 			var args = new object[] { Color.FromArgb(128, 1, 2, 3), Color.FromArgb(1, 2, 3), Color.Lime, Color.Empty };
-			Assert.True((bool)CallTransform("ColorReplacementTransform", "TryApply", args[0], args[1], args[2], args[3]));
+			Assert.True((bool)CallTransform("ColorReplacementTransform", "TryApply", args));
+			Assert.Equal(Color.FromArgb(128, 0, 255, 0).ToArgb(), ((Color)args[3]).ToArgb());
 
 			// A pure white icon on a dark background turns dark, on a white background it stays white.
 			var onDark = (Color)CallTransform("ChromaticAdaptationTransform", "Apply", Color.White, Color.FromArgb(30, 30, 30), false);

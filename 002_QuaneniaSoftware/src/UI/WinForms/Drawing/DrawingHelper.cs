@@ -65,8 +65,9 @@ public static class DrawingHelper
 			var bounds = RectangleF.Empty;
 			foreach (var drawing in drawings)
 			{
-				var pathBounds = drawing.Path.GetBounds();
-				bounds = bounds.IsEmpty ? pathBounds : RectangleF.Union(bounds, pathBounds);
+				var drawingBounds = drawing.Bounds;
+				if (!drawingBounds.IsEmpty)
+					bounds = bounds.IsEmpty ? drawingBounds : RectangleF.Union(bounds, drawingBounds);
 			}
 
 			var canvas = new RectangleF(0, 0, Math.Max(1, defaultSize.Width), Math.Max(1, defaultSize.Height));
@@ -89,7 +90,7 @@ public static class DrawingHelper
 		finally
 		{
 			foreach (var drawing in drawings)
-				drawing.Path.Dispose();
+				drawing.Dispose();
 		}
 		return bitmap;
 	}
@@ -376,56 +377,71 @@ public static class DrawingHelper
 	}
 
 	/// <summary>
-	/// One <c>GeometryDrawing</c> of a XAML image: a geometry with a fill brush and an outline pen.
+	/// One <c>GeometryDrawing</c> of a XAML image: its geometries with a fill brush and an outline pen.
 	/// </summary>
-	private sealed class XamlDrawing
+	private sealed class XamlDrawing : IDisposable
 	{
-		private XamlDrawing(GraphicsPath path, Color fill, Color stroke, float thickness)
+		private XamlDrawing(List<GraphicsPath> paths, Color fill, Color stroke, float thickness)
 		{
-			Path = path;
+			Paths = paths;
 			Fill = fill;
 			Stroke = stroke;
 			Thickness = thickness;
 		}
 
+		internal RectangleF Bounds
+		{
+			get
+			{
+				var bounds = RectangleF.Empty;
+				foreach (var path in Paths)
+				{
+					var pathBounds = path.GetBounds();
+					bounds = bounds.IsEmpty ? pathBounds : RectangleF.Union(bounds, pathBounds);
+				}
+				return bounds;
+			}
+		}
+
 		internal Color Fill { get; }
 
-		internal GraphicsPath Path { get; }
+		internal List<GraphicsPath> Paths { get; }
 
 		internal Color Stroke { get; }
 
 		internal float Thickness { get; }
 
+		public void Dispose()
+		{
+			foreach (var path in Paths)
+				path.Dispose();
+		}
+
 		internal void Draw(Graphics g)
 		{
-			if (!Fill.IsEmpty)
+			foreach (var path in Paths)
 			{
-				using var brush = new SolidBrush(Fill);
-				g.FillPath(brush, Path);
-			}
-			if (!Stroke.IsEmpty && (Thickness > 0))
-			{
-				using var pen = new Pen(Stroke, Thickness);
-				g.DrawPath(pen, Path);
+				if (!Fill.IsEmpty)
+				{
+					using var brush = new SolidBrush(Fill);
+					g.FillPath(brush, path);
+				}
+				if (!Stroke.IsEmpty && (Thickness > 0))
+				{
+					using var pen = new Pen(Stroke, Thickness);
+					g.DrawPath(pen, path);
+				}
 			}
 		}
 
 		internal static XamlDrawing Parse(XElement drawing)
 		{
-			var path = new GraphicsPath();
-			foreach (var geometry in GetPropertyElements(drawing, "Geometry").DefaultIfEmpty(null))
-			{
-				if (geometry == null)
-				{
-					var text = (string?)drawing.Attribute("Geometry");
-					if (text != null)
-						path.AddPath(ParseXamlGeometry(text), false);
-				}
-				else
-				{
-					AddGeometry(path, geometry);
-				}
-			}
+			var paths = new List<GraphicsPath>();
+			var text = (string?)drawing.Attribute("Geometry");
+			if (text != null)
+				paths.Add(ParseXamlGeometry(text));
+			foreach (var geometry in GetPropertyElements(drawing, "Geometry"))
+				AddGeometry(paths, geometry);
 
 			var fill = ParseBrush((string?)drawing.Attribute("Brush"), GetPropertyElements(drawing, "Brush").FirstOrDefault());
 			var pen = GetPropertyElements(drawing, "Pen").FirstOrDefault();
@@ -437,39 +453,45 @@ public static class DrawingHelper
 				if (float.TryParse((string?)pen.Attribute("Thickness"), NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
 					thickness = value;
 			}
-			return new XamlDrawing(path, fill, stroke, thickness);
+			return new XamlDrawing(paths, fill, stroke, thickness);
 		}
 
-		private static void AddGeometry(GraphicsPath path, XElement geometry)
+		private static void AddGeometry(List<GraphicsPath> paths, XElement geometry)
 		{
+			GraphicsPath? path = null;
 			switch (geometry.Name.LocalName)
 			{
 				case "PathGeometry":
 				case "StreamGeometry":
-					using (var figures = ParseXamlGeometry((string?)geometry.Attribute("Figures") ?? geometry.Value))
-					{
-						if (string.Equals((string?)geometry.Attribute("FillRule"), "Nonzero", StringComparison.OrdinalIgnoreCase))
-							path.FillMode = FillMode.Winding;
-						path.AddPath(figures, false);
-					}
+					path = ParseXamlGeometry((string?)geometry.Attribute("Figures") ?? geometry.Value);
+					if (string.Equals((string?)geometry.Attribute("FillRule"), "Nonzero", StringComparison.OrdinalIgnoreCase))
+						path.FillMode = FillMode.Winding;
 					break;
 				case "RectangleGeometry":
 					var rect = ParseNumbers((string?)geometry.Attribute("Rect"));
 					if (rect.Length == 4)
+					{
+						path = new GraphicsPath();
 						path.AddRectangle(new RectangleF(rect[0], rect[1], rect[2], rect[3]));
+					}
 					break;
 				case "EllipseGeometry":
 					var center = ParseNumbers((string?)geometry.Attribute("Center"));
 					var radiusX = ParseNumbers((string?)geometry.Attribute("RadiusX"));
 					var radiusY = ParseNumbers((string?)geometry.Attribute("RadiusY"));
 					if ((center.Length == 2) && (radiusX.Length == 1) && (radiusY.Length == 1))
+					{
+						path = new GraphicsPath();
 						path.AddEllipse(center[0] - radiusX[0], center[1] - radiusY[0], radiusX[0] * 2, radiusY[0] * 2);
+					}
 					break;
 				case "GeometryGroup":
 					foreach (var child in geometry.Elements())
-						AddGeometry(path, child);
+						AddGeometry(paths, child);
 					break;
 			}
+			if (path != null)
+				paths.Add(path);
 		}
 
 		/// <summary>

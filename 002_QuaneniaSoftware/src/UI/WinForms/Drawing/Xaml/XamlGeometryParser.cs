@@ -40,6 +40,27 @@ internal class XamlGeometryParser
     /// Any letter except e or E starts a command. The e is kept inside a number as its exponent, so
     /// "1e-3" is not split into a command. Letters from other scripts also count as commands.
     /// </summary>
+    /// <summary>
+    /// Returns the commands for one command character. Coordinates beyond the command's own
+    /// arguments repeat the command, as in "L 0,0 4,0 4,4"; after a move they draw lines.
+    /// </summary>
+    private static IEnumerable<IXamlGeometryCommand> GetCommands(char command, string? commandText)
+    {
+        int count = char.ToUpperInvariant(command) switch { 'M' or 'L' => 2, 'H' or 'V' => 1, 'C' => 6, 'Q' => 4, 'A' => 7, _ => 0 };
+        var arguments = (commandText ?? string.Empty).Replace(',', ' ').Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if ((count == 0) || (arguments.Length <= count))
+        {
+            yield return GetCommand(command, commandText!);
+            yield break;
+        }
+
+        for (int i = 0; i + count <= arguments.Length; i += count)
+        {
+            var repeated = ((i > 0) && (char.ToUpperInvariant(command) == 'M')) ? (char)(command + ('L' - 'M')) : command;
+            yield return GetCommand(repeated, string.Join(" ", arguments, i, count));
+        }
+    }
+
     private static bool IsCommandCharacter(char c)
     {
         if (!(char.IsLetter(c) && c != 'e' && c != 'E'))
@@ -72,7 +93,8 @@ internal class XamlGeometryParser
                 {
                     // A command with no arguments gets null rather than an empty string.
                     var commandText = (commandTextLength > 0) ? xamlGeometry.Substring(commandTextIndex, commandTextLength) : null;
-                    yield return GetCommand(commandCharacter.Value, commandText);
+                    foreach (var command in GetCommands(commandCharacter.Value, commandText))
+                        yield return command;
                 }
 
                 commandCharacter = c;
@@ -104,7 +126,8 @@ internal class XamlGeometryParser
             {
                 commandText = xamlGeometry.Substring(commandTextIndex, commandTextLength);
             }
-            yield return GetCommand(commandCharacter.Value, commandText);
+            foreach (var command in GetCommands(commandCharacter.Value, commandText))
+                yield return command;
         }
     }
 }
