@@ -32,7 +32,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
             try
             {
                 ushort NOBASELINEOFFSET;
-                short OLDRESERVED;
+                short OLDRESERVED = 0;
                 bool successful = TryGetFontTableUInt16(0x322F534Fu, 0x4au, out NOBASELINEOFFSET, ref textMetric) &&
                     ascent != NOBASELINEOFFSET && TryGetFontTableInt16(0x322F534Fu, 0x44u, out OLDRESERVED, ref textMetric);
                 if (successful)

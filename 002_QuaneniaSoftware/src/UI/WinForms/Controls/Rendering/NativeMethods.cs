@@ -230,6 +230,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
 		/// </summary>
 		public const uint E_OUTOFMEMORY = 0x8007000E;
 		public const uint E_PENDING = 0x8000000A;
+		public const int HOLLOW_BRUSH = 5;
 		public const int MWT_IDENTITY = 1;
 		public const int NULL_BRUSH = 5;
 		public const int NULL_PEN = 8;
@@ -238,6 +239,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
 		public const int PS_DASHDOT = 3;
 		public const int PS_ALTERNATE = 8;
 		public const uint S_OK = 0;
+		public const int SRCCOPY = 0x00CC0020;
 		/// <summary>
 		/// Returned by shaping when the selected font lacks the script; a caller can then choose
 		/// another font from a fallback set or shape with an undefined script.

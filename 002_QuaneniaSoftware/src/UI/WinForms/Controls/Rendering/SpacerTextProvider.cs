@@ -44,7 +44,7 @@ internal class SpacerTextProvider : ITextProvider {
 		else {
 			// Each addition copies the whole array, so adding n spacers costs quadratic time.
 			Array.Resize<ITextSpacer>(ref _spacers, _spacers.Length + 1);
-			_spacers[^1] = spacer;
+			_spacers[_spacers.Length - 1] = spacer;
 		}
 		
 		// Order the spacers
