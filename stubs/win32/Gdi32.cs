@@ -324,6 +324,16 @@ namespace QuaneniaSoftware.Win32.StandIn
 			return AddObject(new Bitmap(header[1], Math.Abs(header[2]), PixelFormat.Format32bppArgb));
 		}
 
+		public delegate IntPtr CreateCompatibleBitmapHandler(IntPtr hdc, int cx, int cy);
+
+		/// <summary>
+		/// Creates a 32-bit bitmap of a size, to select into a memory DC.
+		/// </summary>
+		public static IntPtr CreateCompatibleBitmap(IntPtr hdc, int cx, int cy)
+		{
+			return cx > 0 && cy > 0 ? AddObject(new Bitmap(cx, cy, PixelFormat.Format32bppArgb)) : IntPtr.Zero;
+		}
+
 		public delegate IntPtr CreatePenHandler(int style, int width, int color);
 
 		/// <summary>

@@ -108,6 +108,18 @@ namespace QuaneniaSoftware.Win32.StandIn
 			bool wasVisible = control.Visible;
 			bool activate = cmd != SW_SHOWNOACTIVATE && cmd != SW_SHOWNA && cmd != SW_HIDE;
 			CallXplatUI("SetVisible", new[] { typeof(IntPtr), typeof(bool), typeof(bool) }, control.Handle, cmd != SW_HIDE, activate);
+			if (cmd == SW_SHOWNOACTIVATE || cmd == SW_SHOWNA)
+			{
+				// Mono's Form focuses itself when it is shown, whatever the show command; once the show is done, the
+				// focus goes back to the window that had it, so the shown window is not activated.
+				Control focused = ControlOf(GetFocus());
+				if (focused != null && !control.Contains(focused) && focused != control)
+					control.BeginInvoke((MethodInvoker)(() =>
+					{
+						if (!focused.IsDisposed && focused.CanFocus && control.ContainsFocus)
+							focused.Focus();
+					}));
+			}
 			return wasVisible ? 1 : 0;
 		}
 
@@ -185,7 +197,11 @@ namespace QuaneniaSoftware.Win32.StandIn
 		/// </summary>
 		public static IntPtr GetForegroundWindow()
 		{
-			return (IntPtr)CallXplatUI("GetActive", Type.EmptyTypes);
+			// Without a window manager X reports no active window; the form holding the focus is then the active one.
+			IntPtr active = (IntPtr)CallXplatUI("GetActive", Type.EmptyTypes);
+			Control focused = active == IntPtr.Zero ? ControlOf(GetFocus()) : null;
+			Control form = focused != null ? focused.TopLevelControl : null;
+			return form != null ? form.Handle : active;
 		}
 
 		public delegate IntPtr GetActiveWindowHandler();
@@ -333,11 +349,13 @@ namespace QuaneniaSoftware.Win32.StandIn
 		/// </summary>
 		public static bool EnumThreadWindows(int thread, IntPtr callback, IntPtr lParam)
 		{
-			EnumWindowsCallback enumCallback = (EnumWindowsCallback)Marshal.GetDelegateForFunctionPointer(callback, typeof(EnumWindowsCallback));
+			// Mono hands back the caller's own delegate when the pointer came from one, so it is called by its signature
+			// rather than by its type.
+			Delegate enumCallback = Marshal.GetDelegateForFunctionPointer(callback, typeof(EnumWindowsCallback));
 			Form[] forms = new Form[Application.OpenForms.Count];
 			((System.Collections.ICollection)Application.OpenForms).CopyTo(forms, 0);
 			foreach (Form form in forms)
-				if (form.IsHandleCreated && !enumCallback(form.Handle, lParam))
+				if (form.IsHandleCreated && !(bool)enumCallback.DynamicInvoke(form.Handle, lParam))
 					return false;
 			return true;
 		}
