@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Parsing;
+using QuaneniaSoftware.Text.Parsing.Implementation;
 using QuaneniaSoftware.Text.Parsing.LLParser;
 using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
 using Xunit;
@@ -11,6 +13,14 @@ namespace QuaneniaSoftware.Tests.LLParser
 
 	public class ParserTests
 	{
+
+		public class AssignNode : DefaultAstNode
+		{
+			public string Name { get; set; }
+			public int Total { get; set; }
+			public string Text { get; set; }
+			public ICollection<IAstNode> Operands { get; } = new List<IAstNode>();
+		}
 
 		private static LLParseData Parse(CalcParser parser, string text)
 		{
@@ -39,6 +49,30 @@ namespace QuaneniaSoftware.Tests.LLParser
 			Assert.Equal(new[] { "1", "+", "b" }, first.Children[1].Children.Select(n => n.Value));
 			Assert.Equal(0, first.StartOffset);
 			Assert.Equal(10, first.EndOffset);
+		}
+
+		[Fact]
+		public void TypedTreeConstructorsFillNodeProperties()
+		{
+			var id = new Terminal(CalcGrammar.Identifier, "Identifier");
+			var number = new Terminal(CalcGrammar.Number, "Number");
+			var plus = new Terminal(CalcGrammar.Plus, "Plus");
+			var statement = new NonTerminal("Statement");
+			statement.Production = id["name"] + new Terminal(CalcGrammar.EqualsSign, "Equals") + number["n"] + (plus + number).ZeroOrMore().SetLabel("more")
+				> Grammar.Ast<AssignNode>()
+					.SetProperty(a => a.Name, Grammar.AstFrom("name"))
+					.SetProperty(a => a.Total, Grammar.AstFrom("n"), Grammar.AstChildrenFrom("more"))
+					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"), Grammar.AstFrom("n"))
+					.AddToCollectionProperty(a => a.Operands, Grammar.AstFrom("n"), Grammar.AstChildrenFrom("more"));
+
+			var node = (AssignNode)Parse(new CalcParser(new Grammar("Typed") { Root = statement }), "x = 1 + 2 + 4").Ast;
+
+			Assert.Equal("x", node.Name);
+			Assert.Equal(7, node.Total);
+			Assert.Equal("x1", node.Text);
+			Assert.Equal(new[] { "1", "+", "2", "+", "4" }, node.Operands.Select(n => n.Value));
+			Assert.Equal(0, node.StartOffset);
+			Assert.Equal(13, node.EndOffset);
 		}
 
 		[Fact]
