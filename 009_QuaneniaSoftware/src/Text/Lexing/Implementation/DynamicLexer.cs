@@ -86,9 +86,9 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 				}
 
 				// The start of a child state
-				foreach (ILexicalState childState in state.ChildLexicalStates)
+				foreach (DynamicLexicalState child in (IEnumerable<DynamicLexicalState>)state.ChildLexicalStates)
 				{
-					if (childState is not DynamicLexicalState child)
+					if (child == null)
 						continue;
 					foreach (DynamicLexicalScope childScope in child.LexicalScopes)
 					{
@@ -204,9 +204,9 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 				return true;
 			if ((scope != null) && scope.IsAncestorEndScopeCheckEnabled && (this.FindEndingAncestor(scopeState, reader) != null))
 				return true;
-			foreach (ILexicalState childState in state.ChildLexicalStates)
+			foreach (DynamicLexicalState child in (IEnumerable<DynamicLexicalState>)state.ChildLexicalStates)
 			{
-				if (childState is not DynamicLexicalState child)
+				if (child == null)
 					continue;
 				foreach (DynamicLexicalScope childScope in child.LexicalScopes)
 				{
