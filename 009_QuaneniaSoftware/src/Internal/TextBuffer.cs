@@ -2,6 +2,8 @@ using System;
 using System.Text;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Searching;
+using QuaneniaSoftware.Text.Searching.Implementation;
 
 namespace QuaneniaSoftware.Internal
 {
@@ -116,6 +118,18 @@ namespace QuaneniaSoftware.Internal
 		public ITextChange CreateTextChange(ITextChangeType type, ITextChangeOptions options)
 		{
 			return new TextChange(this, type, options);
+		}
+
+		/// <inheritdoc/>
+		public ISearchResultSet FindAll(ISearchOptions options, TextSnapshotRange snapshotRange)
+		{
+			return TextSearcher.FindAll(this, options, snapshotRange.TextRange);
+		}
+
+		/// <inheritdoc/>
+		public ISearchResultSet FindNext(ISearchOptions options, int startOffset, bool canWrap, TextRange searchTextRange)
+		{
+			return TextSearcher.FindNext(this, options, startOffset, canWrap, searchTextRange);
 		}
 
 		/// <inheritdoc/>

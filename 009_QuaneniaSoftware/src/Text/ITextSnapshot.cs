@@ -1,3 +1,5 @@
+using QuaneniaSoftware.Text.Searching;
+
 namespace QuaneniaSoftware.Text
 {
 	/// <summary>
@@ -49,6 +51,16 @@ namespace QuaneniaSoftware.Text
 		/// Creates a text change to apply to the document, based on this snapshot.
 		/// </summary>
 		ITextChange CreateTextChange(ITextChangeType type, ITextChangeOptions options);
+
+		/// <summary>
+		/// Finds all matches of the search options in the range.
+		/// </summary>
+		ISearchResultSet FindAll(ISearchOptions options, TextSnapshotRange snapshotRange);
+
+		/// <summary>
+		/// Finds the first match of the search options in the range, starting at the offset and going the way the options say.
+		/// </summary>
+		ISearchResultSet FindNext(ISearchOptions options, int startOffset, bool canWrap, TextRange searchTextRange);
 
 		/// <summary>
 		/// Returns the text in the range.

@@ -1,7 +1,6 @@
 using System.Linq;
 using QuaneniaSoftware.Text.RegularExpressions;
 using QuaneniaSoftware.Text.Searching;
-using QuaneniaSoftware.Text.Searching.Implementation;
 using Xunit;
 using static QuaneniaSoftware.Tests.Text.SearchTestHelper;
 
@@ -63,13 +62,13 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.Equal(new[] { "2:dog", "9:cat", "16:bird" }, Regex("a dog, a cat, a bird", "cat|dog|bird"));
 			// Branches are tried in order, and a later failure backtracks into the next branch.
 			var snapshot = CreateDocument("abcd").CurrentSnapshot;
-			var result = TextSearcher.FindAll(snapshot, Options("(a|ab)(c|bcd)", SearchPatternProviders.RegularExpression), snapshot.SnapshotRange.TextRange).Results.Single();
+			var result = snapshot.FindAll(Options("(a|ab)(c|bcd)", SearchPatternProviders.RegularExpression), snapshot.SnapshotRange).Results.Single();
 			Assert.Equal("abcd", result.Captures["0"].Text);
 			Assert.Equal("a", result.Captures["1"].Text);
 			Assert.Equal("bcd", result.Captures["2"].Text);
 			// A group that took no part in the match has no capture; a repeated group keeps its last pass.
 			snapshot = CreateDocument("xy xaby").CurrentSnapshot;
-			var results = TextSearcher.FindAll(snapshot, Options("x(a|b)*y", SearchPatternProviders.RegularExpression), snapshot.SnapshotRange.TextRange).Results;
+			var results = snapshot.FindAll(Options("x(a|b)*y", SearchPatternProviders.RegularExpression), snapshot.SnapshotRange).Results;
 			Assert.Null(results[0].Captures["1"]);
 			Assert.Equal("b", results[1].Captures["1"].Text);
 			// Unescaped whitespace is ignored; quoted strings and escapes keep it.

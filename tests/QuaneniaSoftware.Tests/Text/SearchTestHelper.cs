@@ -2,7 +2,6 @@ using System.Linq;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Searching;
-using QuaneniaSoftware.Text.Searching.Implementation;
 
 namespace QuaneniaSoftware.Tests.Text
 {
@@ -42,7 +41,7 @@ namespace QuaneniaSoftware.Tests.Text
 		internal static string[] FindAll(string text, TestSearchOptions options)
 		{
 			var snapshot = CreateDocument(text).CurrentSnapshot;
-			var resultSet = TextSearcher.FindAll(snapshot, options, snapshot.SnapshotRange.TextRange);
+			var resultSet = snapshot.FindAll(options, snapshot.SnapshotRange);
 			return resultSet.Results.Select(r => r.TextRange.StartOffset + ":" + r.FindSnapshotRange.Text).ToArray();
 		}
 

@@ -48,22 +48,22 @@ namespace QuaneniaSoftware.Tests.Text
 			var range = snapshot.SnapshotRange.TextRange;
 			var options = Options("one", SearchPatternProviders.Normal);
 
-			var resultSet = TextSearcher.FindNext(snapshot, options, 1, false, range);
+			var resultSet = snapshot.FindNext(options, 1, false, range);
 			Assert.Equal(SearchOperationType.FindNext, resultSet.OperationType);
 			Assert.Equal(8, resultSet.Results.Single().TextRange.StartOffset);
 			Assert.False(resultSet.Wrapped);
 
-			Assert.Empty(TextSearcher.FindNext(snapshot, options, 17, false, range).Results);
-			resultSet = TextSearcher.FindNext(snapshot, options, 17, true, range);
+			Assert.Empty(snapshot.FindNext(options, 17, false, range).Results);
+			resultSet = snapshot.FindNext(options, 17, true, range);
 			Assert.Equal(0, resultSet.Results.Single().TextRange.StartOffset);
 			Assert.True(resultSet.Wrapped);
 
 			options.SearchUp = true;
-			Assert.Equal(0, TextSearcher.FindNext(snapshot, options, 8, false, range).Results.Single().TextRange.StartOffset);
+			Assert.Equal(0, snapshot.FindNext(options, 8, false, range).Results.Single().TextRange.StartOffset);
 
 			// Find next matches the normal text literally, spaces and pattern characters included.
-			Assert.Equal(2, TextSearcher.FindNext(snapshot, Options("e t", SearchPatternProviders.Normal), 0, false, range).Results.Single().TextRange.StartOffset);
-			Assert.Empty(TextSearcher.FindNext(snapshot, Options("o.e", SearchPatternProviders.Normal), 0, false, range).Results);
+			Assert.Equal(2, snapshot.FindNext(Options("e t", SearchPatternProviders.Normal), 0, false, range).Results.Single().TextRange.StartOffset);
+			Assert.Empty(snapshot.FindNext(Options("o.e", SearchPatternProviders.Normal), 0, false, range).Results);
 		}
 
 		[Fact]
@@ -99,6 +99,13 @@ namespace QuaneniaSoftware.Tests.Text
 			options = Options("cat", SearchPatternProviders.Normal, true, true);
 			TextSearcher.ReplaceAll(document, null, options);
 			Assert.Equal("Cat  concat", document.CurrentSnapshot.Text);
+
+			// Only the given ranges are searched.
+			document = CreateDocument("a a a a");
+			options = Options("a", SearchPatternProviders.Normal);
+			options.ReplaceText = "bb";
+			TextSearcher.ReplaceAll(document, null, options, new TextRange(0, 1), new TextRange(4, 7));
+			Assert.Equal("bb a bb bb", document.CurrentSnapshot.Text);
 		}
 
 	}
