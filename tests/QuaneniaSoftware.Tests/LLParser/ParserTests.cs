@@ -76,6 +76,27 @@ namespace QuaneniaSoftware.Tests.LLParser
 		}
 
 		[Fact]
+		public void ErrorCallbacksDecideWhetherErrorsAreReportedAndParsingGoesOn()
+		{
+			var id = new Terminal(CalcGrammar.Identifier, "Identifier");
+			var number = new Terminal(CalcGrammar.Number, "Number");
+			var semicolon = new Terminal(CalcGrammar.Semicolon, "Semicolon") { ErrorAlias = "';'" };
+			var statement = new NonTerminal("Statement");
+			statement.Production = id + new Terminal(CalcGrammar.EqualsSign, "Equals") + number.OnErrorIgnore() + semicolon.OnErrorNoReport() + id
+				> Grammar.Ast("Statement");
+			var grammar = new Grammar("Callbacks") { Root = statement };
+
+			// The missing number is ignored and the statement goes on to the identifier.
+			LLParseData data = Parse(new CalcParser(grammar), "a = ; b");
+			Assert.Empty(data.Errors);
+			Assert.Equal("Statement", data.Ast.Value);
+
+			// The missing ';' is not reported itself, but it fails the statement, which is.
+			data = Parse(new CalcParser(grammar), "a = 1 b");
+			Assert.Equal(new[] { "Expected a Statement." }, data.Errors.Select(e => e.Description));
+		}
+
+		[Fact]
 		public void BadInputIsReportedAndParsingGoesOn()
 		{
 			LLParseData data = Parse(new CalcParser(new CalcGrammar()), "a = ;\nb = 2 c = 3;");
