@@ -58,6 +58,32 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.Equal("a\r\nb", new CodeDocument("a\r\nb").CurrentSnapshot.GetText(LineTerminator.CarriageReturnNewline));
 		}
 
+		[Fact]
+		public void EditsAcrossRopeLeavesKeepTextAndLines()
+		{
+			// Edits on a text of several rope leaves, checked against a plain string after each one.
+			string model = string.Join("\n", Enumerable.Range(0, 4000).Select(i => new string((char)('a' + i % 26), i % 7)));
+			var document = new CodeDocument(model);
+			var random = new System.Random(4);
+			for (int step = 0; step < 200; step++)
+			{
+				int offset = random.Next(model.Length);
+				int length = System.Math.Min(random.Next(40), model.Length - offset);
+				string text = step % 3 == 0 ? "x\ny" : new string('z', random.Next(600));
+				document.ReplaceText(TextChangeTypes.Replace, new TextRange(offset, offset + length), text);
+				model = model.Substring(0, offset) + text + model.Substring(offset + length);
+			}
+			ITextSnapshot snapshot = document.CurrentSnapshot;
+			Assert.Equal(model, snapshot.Text);
+			string[] lines = model.Split('\n');
+			Assert.Equal(lines.Length, snapshot.Lines.Count);
+			for (int index = 0, start = 0; index < lines.Length; start += lines[index].Length + 1, index++)
+			{
+				Assert.Equal(new TextRange(start, start + lines[index].Length), snapshot.Lines[index].TextRange);
+				Assert.Equal(index, snapshot.Lines.IndexOf(start + lines[index].Length));
+			}
+		}
+
 		[Theory]
 		[InlineData(TextRangeTrackingModes.Default, "X[bcd]X")]
 		[InlineData(TextRangeTrackingModes.ExpandBothEdges, "[XbcdX]")]
