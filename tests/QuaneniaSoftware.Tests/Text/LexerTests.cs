@@ -129,6 +129,12 @@ namespace QuaneniaSoftware.Tests.Text
 
 			Assert.Equal(Keyword, token.Id);
 			Assert.True(((IMergableToken)token).HasFlag(MergableLexerFlags.CaseInsensitive));
+			Assert.Null(((IMergableToken)token).AutoCaseCorrectText);
+
+			// Only an auto-correcting group names the case to correct its matches to.
+			((DynamicLexicalState)lexer.DefaultLexicalState).LexicalPatternGroups["Keyword"].CaseSensitivity = CaseSensitivity.AutoCorrect;
+			document = CreateDocument("ELSE", lexer);
+			Assert.Equal("else", ((IMergableToken)document.CurrentSnapshot.GetReader(0).Token).AutoCaseCorrectText);
 		}
 
 		[Fact]

@@ -6,6 +6,11 @@ namespace QuaneniaSoftware.Text.Lexing
 	public interface IMergableToken : IToken
 	{
 		/// <summary>
+		/// Gets the text with the case to which the token's text is corrected, or <c>null</c> when it is not corrected.
+		/// </summary>
+		string AutoCaseCorrectText { get; }
+
+		/// <summary>
 		/// Determines whether the token carries the specified flag.
 		/// </summary>
 		/// <param name="flag">The <see cref="MergableLexerFlags"/> value to check.</param>

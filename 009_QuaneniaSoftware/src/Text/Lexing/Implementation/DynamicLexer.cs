@@ -142,11 +142,27 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 		/// </summary>
 		private IMergableToken CreateToken(ITextBufferReader reader, int startOffset, TextPosition startPosition, int length, DynamicLexicalPatternGroup group, DynamicLexicalState state, bool isCaseInsensitive)
 		{
+			// Explicit patterns of an auto-correcting group give the case their matches are corrected to.
+			string autoCaseCorrectText = null;
+			if ((group.Type == DynamicLexicalPatternType.Explicit) && ((group.CaseSensitivity ?? state.DefaultCaseSensitivity) == CaseSensitivity.AutoCorrect))
+			{
+				string text = reader.GetSubstring(startOffset, length);
+				foreach (DynamicLexicalPattern pattern in group.Patterns)
+				{
+					if (string.Equals(pattern.Pattern, text, StringComparison.OrdinalIgnoreCase))
+					{
+						autoCaseCorrectText = pattern.Pattern;
+						break;
+					}
+				}
+			}
+
 			reader.Offset = startOffset + length;
 			TextPosition endPosition = reader.Position;
 			return new MergableToken(startOffset, length, new TextPositionRange(startPosition, endPosition), group.TokenId, group.Key, this, state,
 				isCaseInsensitive ? MergableLexerFlags.CaseInsensitive : MergableLexerFlags.None)
 			{
+				AutoCaseCorrectText = autoCaseCorrectText,
 				ClassificationType = group.ClassificationType ?? state.DefaultClassificationType,
 			};
 		}

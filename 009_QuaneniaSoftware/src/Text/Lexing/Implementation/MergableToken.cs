@@ -33,6 +33,11 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 		}
 
 		/// <summary>
+		/// Gets or sets the text with the case to which the token's text is corrected, or <c>null</c>.
+		/// </summary>
+		public string AutoCaseCorrectText { get; set; }
+
+		/// <summary>
 		/// Gets or sets the classification type that the lexer gave the token, or <c>null</c>.
 		/// </summary>
 		public IClassificationType ClassificationType { get; set; }
