@@ -560,7 +560,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls
 
         private SizeF GetAutoScaleFactor()
         {
-            return DpiHelper.GetDpiScale(DpiHelper.GetDeviceDpi(this));
+            // A menu item has no window of its own; the DPI is that of the form or control that shows its menu.
+            Control owner = (Control)GetMainMenu()?.GetForm() ?? GetContextMenu()?.SourceControl;
+            return (owner != null) ? DpiHelper.GetDpiScale(owner) : DpiHelper.GetSystemDpiScale();
         }
 
         private Image GetImage()
