@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Drawing;
 
 namespace QuaneniaSoftware.Example
 {
@@ -19,6 +21,13 @@ namespace QuaneniaSoftware.Example
 			this.Text = "Quanenia WinForms Controls";
 			this.ClientSize = new Size(800, 600);
 			this.StartPosition = FormStartPosition.CenterScreen;
+
+			// A color picker, as a host shows one: the picked color is reported when the user picks it.
+			var colorPicker = new StandardColorPicker { Location = new Point(12, 12), Name = "colorPicker" };
+			var pickedColorLabel = new Label { Location = new Point(12, 192), AutoSize = true, Name = "pickedColorLabel", Text = "Picked color: none" };
+			colorPicker.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPicker.SelectedColor).ToWebColor();
+			this.Controls.Add(colorPicker);
+			this.Controls.Add(pickedColorLabel);
 		}
 
 	}
