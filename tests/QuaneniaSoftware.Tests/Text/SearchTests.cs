@@ -93,6 +93,9 @@ namespace QuaneniaSoftware.Tests.Text
 
 			Assert.Equal("host.me $, there.you $", document.CurrentSnapshot.Text);
 			Assert.Equal(new[] { "host.me $", "there.you $" }, resultSet.Results.Select(r => r.ReplaceSnapshotRange.Text).ToArray());
+			// All replacements are one change, undone in one step.
+			Assert.True(document.UndoHistory.Undo());
+			Assert.Equal("me@host, you@there", document.CurrentSnapshot.Text);
 
 			// Whole word and match case limit what is replaced; an empty replacement deletes the matches.
 			document = CreateDocument("Cat cat concat");
