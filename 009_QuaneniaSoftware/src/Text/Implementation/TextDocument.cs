@@ -58,8 +58,6 @@ namespace QuaneniaSoftware.Text.Implementation
 			}
 			set
 			{
-				if (value < 1)
-					throw new ArgumentOutOfRangeException(nameof(value));
 				tabSize = value;
 			}
 		}
