@@ -153,5 +153,35 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.False(document.InsertText(TextChangeTypes.Custom, 0, "x"));
 			Assert.Equal(">a12be", document.CurrentSnapshot.Text);
 		}
+			[Fact]
+		public void BufferReaderMovesBothWaysAndStopsAtEnds()
+		{
+			ITextBufferReader reader = new CodeDocument("ab\ncd").CurrentSnapshot.GetReader(0).BufferReader;
+			Assert.Equal('\0', reader.ReadReverse());
+			Assert.True(reader.ReadThrough('\n', 5));
+			Assert.Equal(new TextPosition(1, 0), reader.Position);
+			reader.Push();
+			Assert.False(reader.ReadThrough('x', 4));
+			Assert.Equal(4, reader.Offset);
+			reader.Pop();
+			Assert.Equal('c', reader.Read());
+			Assert.Equal('c', reader.PeekReverse());
+			reader.Offset = 99;
+			Assert.True(reader.IsAtEnd);
+			Assert.Equal('\0', reader.Read());
+		}
+
+		[Fact]
+		public void NormalizedRangesMergeAndInvert()
+		{
+			ITextSnapshot snapshot = new CodeDocument("0123456789").CurrentSnapshot;
+			var ranges = new[] { new TextSnapshotRange(snapshot, 6, 4), new TextSnapshotRange(snapshot, 1, 2), new TextSnapshotRange(snapshot, 5, 7), new TextSnapshotRange(snapshot, 2, 3) };
+
+			Assert.Equal(new[] { new TextRange(1, 3), new TextRange(4, 7) }, new NormalizedTextSnapshotRangeCollection(ranges).Select(r => r.TextRange));
+			var separate = new NormalizedTextSnapshotRangeCollection(ranges, false);
+			Assert.Equal(new[] { new TextRange(1, 2), new TextRange(2, 3), new TextRange(4, 7) }, separate.Select(r => r.TextRange));
+			Assert.Equal(new[] { new TextRange(0, 1), new TextRange(3, 4), new TextRange(7, 8) },
+				separate.GetInverse(new TextSnapshotRange(snapshot, 0, 8)).Select(r => r.TextRange));
+		}
 	}
 }
