@@ -153,7 +153,8 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.False(document.InsertText(TextChangeTypes.Custom, 0, "x"));
 			Assert.Equal(">a12be", document.CurrentSnapshot.Text);
 		}
-			[Fact]
+
+		[Fact]
 		public void BufferReaderMovesBothWaysAndStopsAtEnds()
 		{
 			ITextBufferReader reader = new CodeDocument("ab\ncd").CurrentSnapshot.GetReader(0).BufferReader;
