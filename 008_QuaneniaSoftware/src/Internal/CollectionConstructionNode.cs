@@ -57,11 +57,7 @@ internal class CollectionConstructionNode<T, TCollectionPropertyItem, TChildItem
     /// <inheritdoc />
     public override void ApplyMatches(T targetAstNode, IAstNodeMatchCollection matches)
     {
-        // The wrapped value node reports no children, so as written this returns before the
-        // collection is read and no item is set.
-        if (this.Children == null)
-            return;
-
+        // The wrapped value node has no children to read: it writes its fixed value to each item.
         var targetCollection = this.collectionPropertyGetter.Invoke(targetAstNode);
 
         // A null collection is skipped rather than treated as an error; an empty one sets nothing.

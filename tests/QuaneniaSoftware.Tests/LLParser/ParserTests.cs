@@ -14,12 +14,17 @@ namespace QuaneniaSoftware.Tests.LLParser
 	public class ParserTests
 	{
 
+		public class OperandNode : DefaultAstNode
+		{
+			public int Number { get; set; }
+			public string Tag { get; set; }
+		}
+
 		public class AssignNode : DefaultAstNode
 		{
 			public string Name { get; set; }
-			public int Total { get; set; }
 			public string Text { get; set; }
-			public ICollection<IAstNode> Operands { get; } = new List<IAstNode>();
+			public ICollection<OperandNode> Operands { get; } = new List<OperandNode>();
 		}
 
 		private static LLParseData Parse(CalcParser parser, string text)
@@ -56,21 +61,24 @@ namespace QuaneniaSoftware.Tests.LLParser
 		{
 			var id = new Terminal(CalcGrammar.Identifier, "Identifier");
 			var number = new Terminal(CalcGrammar.Number, "Number");
-			var plus = new Terminal(CalcGrammar.Plus, "Plus");
+			var operand = new NonTerminal("Operand");
+			operand.Production = number["value"] > Grammar.Ast<OperandNode>().SetProperty(o => o.Number, Grammar.AstFrom("value"));
 			var statement = new NonTerminal("Statement");
-			statement.Production = id["name"] + new Terminal(CalcGrammar.EqualsSign, "Equals") + number["n"] + (plus + number).ZeroOrMore().SetLabel("more")
+			statement.Production = id["name"] + new Terminal(CalcGrammar.EqualsSign, "Equals") + operand["first"]
+				+ (new Terminal(CalcGrammar.Plus, "Plus") + operand).ZeroOrMore().SetLabel("more")
 				> Grammar.Ast<AssignNode>()
 					.SetProperty(a => a.Name, Grammar.AstFrom("name"))
-					.SetProperty(a => a.Total, Grammar.AstFrom("n"), Grammar.AstChildrenFrom("more"))
-					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"), Grammar.AstFrom("n"))
-					.AddToCollectionProperty(a => a.Operands, Grammar.AstFrom("n"), Grammar.AstChildrenFrom("more"));
+					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"))
+					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"))
+					.AddToCollectionProperty(a => a.Operands, Grammar.AstFrom("first"), Grammar.AstChildrenFrom("more"))
+					.SetCollectionItemProperties(a => a.Operands, o => o.Tag, (object)"operand");
 
 			var node = (AssignNode)Parse(new CalcParser(new Grammar("Typed") { Root = statement }), "x = 1 + 2 + 4").Ast;
 
 			Assert.Equal("x", node.Name);
-			Assert.Equal(7, node.Total);
-			Assert.Equal("x1", node.Text);
-			Assert.Equal(new[] { "1", "+", "2", "+", "4" }, node.Operands.Select(n => n.Value));
+			Assert.Equal("xx", node.Text);
+			Assert.Equal(new[] { 1, 2, 4 }, node.Operands.Select(o => o.Number));
+			Assert.All(node.Operands, o => Assert.Equal("operand", o.Tag));
 			Assert.Equal(0, node.StartOffset);
 			Assert.Equal(13, node.EndOffset);
 		}
