@@ -36,10 +36,7 @@ namespace QuaneniaSoftware.Internal
 			get
 			{
 				if (this.bufferReader == null)
-				{
-					this.bufferReader = new StringTextBufferReader(this.snapshot.Text);
-					this.bufferReader.Offset = this.offset;
-				}
+					this.bufferReader = new SnapshotTextBufferReader(this.snapshot, this.offset);
 				return this.bufferReader;
 			}
 		}
@@ -233,9 +230,11 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		private void LoadTokens(int tokenOffset)
 		{
+			// The first load goes the primary scan direction; later ones go the way the reader has moved.
 			int length = Math.Max(1, this.hasLoadedTokens ? this.Options.DefaultTokenLoadBufferLength : this.Options.InitialTokenLoadBufferLength);
-			int start = (this.Options.PrimaryScanDirection == TextScanDirection.Backward) ? tokenOffset - length : tokenOffset;
-			int end = (this.Options.PrimaryScanDirection == TextScanDirection.Backward) ? tokenOffset + 1 : tokenOffset + length;
+			TextScanDirection direction = !this.hasLoadedTokens ? this.Options.PrimaryScanDirection : ((tokenOffset >= this.loadedEndOffset) ? TextScanDirection.Forward : TextScanDirection.Backward);
+			int start = (direction == TextScanDirection.Backward) ? tokenOffset - length : tokenOffset;
+			int end = (direction == TextScanDirection.Backward) ? tokenOffset + 1 : tokenOffset + length;
 			ITextSnapshotLineCollection lines = this.snapshot.Lines;
 			start = lines[lines.IndexOf(Math.Max(0, start))].StartOffset;
 			end = lines[lines.IndexOf(Math.Min(this.snapshot.Length, end))].EndOffsetIncludingLineTerminator;

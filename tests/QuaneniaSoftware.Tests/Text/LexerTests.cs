@@ -111,6 +111,26 @@ namespace QuaneniaSoftware.Tests.Text
 		}
 
 		[Fact]
+		public void ReaderLoadingFewTokensAtATimeWalksTheSameTokensBothWays()
+		{
+			CodeDocument document = CreateDocument("if a\n{ b /* c\nd */ }\nelse 12\n\nx", CreateLexer());
+			List<string> expected = ReadAll(document.CurrentSnapshot);
+
+			ITextSnapshotReader reader = document.CurrentSnapshot.GetReader(0);
+			reader.Options.InitialTokenLoadBufferLength = 1;
+			reader.Options.DefaultTokenLoadBufferLength = 1;
+			var forward = new List<string>();
+			for (IToken token = reader.ReadToken(); token != null; token = reader.ReadToken())
+				forward.Add(token.Id + "@" + token.LexicalStateId + ":" + document.CurrentSnapshot.GetSubstring(token.TextRange));
+			var backward = new List<string>();
+			for (IToken token = reader.ReadTokenReverse(); token != null; token = reader.ReadTokenReverse())
+				backward.Insert(0, token.Id + "@" + token.LexicalStateId + ":" + document.CurrentSnapshot.GetSubstring(token.TextRange));
+
+			Assert.Equal(expected, forward);
+			Assert.Equal(expected, backward);
+		}
+
+		[Fact]
 		public void LongestMatchWinsAndEqualLengthsGoToTheFirstGroup()
 		{
 			CodeDocument document = CreateDocument("iffy if", CreateLexer());
