@@ -1,3 +1,5 @@
+using System;
+using System.Windows.Forms;
 namespace QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 
 /// <summary>Represents extension methods for the <see cref="Control"/> class.</summary>
