@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 
 namespace QuaneniaSoftware.Example
 {
@@ -19,6 +20,12 @@ namespace QuaneniaSoftware.Example
 			this.Text = "Quanenia WinForms Controls";
 			this.ClientSize = new Size(800, 600);
 			this.StartPosition = FormStartPosition.CenterScreen;
+
+			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
+			var markupLabel = new MarkupLabel { Dock = DockStyle.Top, Height = 40 };
+			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
+			markupLabel.LinkClick += (sender, e) => this.Text = e.Element.HRef;
+			this.Controls.Add(markupLabel);
 		}
 
 	}

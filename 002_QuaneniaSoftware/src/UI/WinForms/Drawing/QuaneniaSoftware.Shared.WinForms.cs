@@ -312,6 +312,9 @@ namespace QuaneniaSoftware.UI.WinForms.Input {
         bool CanExecute(object parameter);
         void Execute(object parameter);
     }
+    // Rival copy of ICommand<T>: Input/CommandTypes.cs holds the same interface and is the one built
+    // (DECISIONS.md section 2), so this copy stays out of the build.
+#if SHARED_RIVAL_COPIES
     /// <summary>
     /// The typed overloads sit beside the object overloads inherited from ICommand, so an
     /// implementer provides both pairs. A call whose argument is statically a T binds to the typed
@@ -321,6 +324,10 @@ namespace QuaneniaSoftware.UI.WinForms.Input {
         bool CanExecute(T parameter);
         void Execute(T parameter);
     }
+#endif
+    // Rival copy of InputAdapterEventKinds: Input/InputAdapter.cs holds the fuller enum (with Any) and is the one
+    // built (DECISIONS.md section 2), so this copy stays out of the build.
+#if SHARED_RIVAL_COPIES
     [System.Flags]
     public enum InputAdapterEventKinds {
         None = 0,
@@ -337,6 +344,7 @@ namespace QuaneniaSoftware.UI.WinForms.Input {
         /// </summary>
         All = 127,
     }
+#endif
     /// <summary>
     /// Mouse is 0 and is the value an unset device kind takes.
     /// </summary>

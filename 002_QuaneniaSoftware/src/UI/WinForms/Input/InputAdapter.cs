@@ -440,7 +440,7 @@ public class InputAdapter
 
         // Only mouse pointers can be captured; other device kinds return false without touching
         // capture.
-        if (e.DeviceKind != InputPointerDeviceKind.Mouse)
+        if (e.DeviceKind != InputDeviceKind.Mouse)
             return false;
 
         // The result of CaptureMouse is not checked, so true means only that capture was

@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Drawing;

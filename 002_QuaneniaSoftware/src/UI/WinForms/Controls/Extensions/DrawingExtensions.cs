@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;

@@ -291,9 +291,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			base.OnHandleCreated(e);
 			using (var g = CreateGraphics())
 			{
-				var scaleFactor = new SizeF(g.DpiX / 96f, g.DpiY / 96f);
-				if (scaleFactor != dpiScaleFactor)
-					DpiScaleChanged(scaleFactor);
+				// The scale is handed on even when it is the default, so that elements and derived controls that keep
+				// scaled values set them up once.
+				DpiScaleChanged(new SizeF(g.DpiX / 96f, g.DpiY / 96f));
 			}
 		}
 
