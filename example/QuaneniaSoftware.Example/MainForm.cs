@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
+using QuaneniaSoftware.UI.WinForms.Drawing;
 
 namespace QuaneniaSoftware.Example
 {
@@ -21,8 +23,15 @@ namespace QuaneniaSoftware.Example
 			this.ClientSize = new Size(800, 600);
 			this.StartPosition = FormStartPosition.CenterScreen;
 
+			// A color picker, as a host shows one: the picked color is reported when the user picks it.
+			var colorPicker = new StandardColorPicker { Location = new Point(12, 12), Name = "colorPicker" };
+			var pickedColorLabel = new Label { Location = new Point(12, 192), AutoSize = true, Name = "pickedColorLabel", Text = "Picked color: none" };
+			colorPicker.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPicker.SelectedColor).ToWebColor();
+			this.Controls.Add(colorPicker);
+			this.Controls.Add(pickedColorLabel);
+
 			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
-			var markupLabel = new MarkupLabel { Dock = DockStyle.Top, Height = 40 };
+			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
 			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
 			markupLabel.LinkClick += (sender, e) => this.Text = e.Element.HRef;
 			this.Controls.Add(markupLabel);
