@@ -25,6 +25,18 @@ namespace QuaneniaSoftware.Tests.Shared
 
 			public int Presses { get; private set; }
 
+			public int Releases { get; private set; }
+
+			public bool Captures { get; set; }
+
+			protected override bool CaptureMouseWhenPressed => Captures;
+
+			protected override void OnMouseUp(MouseEventArgs e)
+			{
+				Releases++;
+				base.OnMouseUp(e);
+			}
+
 			protected override Size MeasureOverride(Graphics g, Size availableSize) => size;
 
 			protected override void OnRender(PaintEventArgs e)
@@ -63,6 +75,14 @@ namespace QuaneniaSoftware.Tests.Shared
 				OnMouseDown(e);
 				OnMouseUp(e);
 			}
+
+			public void Drag(Point from, Point to)
+			{
+				OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, from.X, from.Y, 0));
+				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+			}
 		}
 
 		[Fact]
@@ -92,6 +112,39 @@ namespace QuaneniaSoftware.Tests.Shared
 				Assert.Equal(1, blue.Presses);
 				Assert.Same(blue, control.HitTestRecursive(new PointHitTestParameters(new Point(35, 5))).Element);
 				Assert.Null(control.HitTestRecursive(new PointHitTestParameters(new Point(90, 5))).Element);
+			}
+		}
+
+		[Fact]
+		public void CaptureCollapseAndScaleChangesReachTheElements()
+		{
+			using (var form = new Form())
+			using (var control = new RowControl { Size = new Size(100, 40) })
+			{
+				form.Controls.Add(control);
+				form.Show();
+				var red = new BoxElement(Color.Red, new Size(30, 20)) { Captures = true };
+				var blue = new BoxElement(Color.Blue, new Size(40, 30));
+				control.Children.Add(red);
+				control.Children.Add(blue);
+				control.UpdateLayout();
+
+				// A press on an element that captures the mouse sends the release to it even off its bounds.
+				control.Drag(new Point(10, 10), new Point(50, 10));
+				Assert.Equal(1, red.Releases);
+				Assert.Equal(0, blue.Releases);
+				Assert.False(red.IsMouseCaptured);
+
+				// A collapsed element is skipped by hit tests and takes no room.
+				red.Visibility = Visibility.Collapsed;
+				control.UpdateLayout();
+				Assert.Equal(new Rectangle(0, 0, 40, 30), blue.Bounds);
+				Assert.Null(control.HitTestRecursive(new PointHitTestParameters(new Point(50, 10))).Element);
+
+				// The control hands a new scale on to its elements.
+				control.DpiScaleChanged(new SizeF(2f, 2f));
+				Assert.Equal(new SizeF(2f, 2f), blue.DpiScaleFactor);
+				form.Close();
 			}
 		}
 

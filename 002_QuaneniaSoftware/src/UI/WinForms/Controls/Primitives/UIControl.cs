@@ -168,7 +168,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		{
 			base.OnLayout(levent);
 			host.IsLayoutValid = false;
-			EnsureLayout();
+			// Before the window exists the layout waits for the first paint, so that measuring creates no window.
+			if (IsHandleCreated)
+				EnsureLayout();
 		}
 
 		/// <inheritdoc/>
