@@ -90,6 +90,9 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.Equal(new[] { "2:x", "5:x" }, Regex("abx cx bx", "(?<=ab|c)x"));
 			Assert.Equal(new[] { "2:x" }, Regex("abx bx", "(?<=\"ab\")x"));
 			Assert.Equal(new[] { "2:x" }, Regex("aax bx", "(?<=a+)x"));
+			// A group in a lookbehind captures what it matched there.
+			var snapshot = CreateDocument("abx").CurrentSnapshot;
+			Assert.Equal("a", snapshot.FindAll(Options("(?<=(a)b)x", SearchPatternProviders.RegularExpression), snapshot.SnapshotRange).Results.Single().Captures["1"].Text);
 		}
 
 	}

@@ -84,14 +84,14 @@ namespace QuaneniaSoftware.Text.Searching.Implementation {
 				// A start of -1 marks a group that did not take part in the match, so it produces
 				// no capture and later group names are not renumbered.
 				if (captureData[i] != -1) {
-					// Capture data holds start and end offsets in pairs; Math.Abs keeps the length
-					// positive when a capture was recorded with the end before the start, as a
-					// reverse read could give.
+					// Capture data holds start and end offsets in pairs; a capture made by a reverse
+					// read (in a lookbehind) has its end before its start, so the lower offset starts it.
 					int captureLength = Math.Abs(captureData[i + 1] - captureData[i]);
+					int captureStart = Math.Min(captureData[i], captureData[i + 1]);
 					// Group names are the pair index as invariant-culture text, so "$1"-style
 					// substitution finds them by number; pair 0 is the whole match.
 					string captureName = (i == 0) ? "0" : (i / 2).ToString(CultureInfo.InvariantCulture);
-					captures.Add(new CaptureItem(captureName, TextRange.FromSpan(captureData[i], captureLength), reader.GetSubstring(captureData[i], captureLength)));
+					captures.Add(new CaptureItem(captureName, TextRange.FromSpan(captureStart, captureLength), reader.GetSubstring(captureStart, captureLength)));
 				}
 			}
 			return captures;
