@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
 namespace QuaneniaSoftware.Example
@@ -28,6 +29,12 @@ namespace QuaneniaSoftware.Example
 			colorPicker.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPicker.SelectedColor).ToWebColor();
 			this.Controls.Add(colorPicker);
 			this.Controls.Add(pickedColorLabel);
+
+			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
+			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
+			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
+			markupLabel.LinkClick += (sender, e) => this.Text = e.Element.HRef;
+			this.Controls.Add(markupLabel);
 		}
 
 	}
