@@ -111,6 +111,8 @@ namespace QuaneniaSoftware.Internal
           for (int index = 0; index < 2; ++index)
             hexValue |= RegexParser.ParseHexDigit(this.ReadNext()) << (1 - index) * 4;
           ch = Convert.ToChar(hexValue);
+          // A coded letter or digit is a plain character, not a letter escape such as "\A".
+          escaped = !char.IsLetterOrDigit(ch);
           return;
         case 'u':
           int unicodeValue = 0;
@@ -118,6 +120,7 @@ namespace QuaneniaSoftware.Internal
           for (int index = 0; index < 4; ++index)
             unicodeValue |= RegexParser.ParseHexDigit(this.ReadNext()) << (3 - index) * 4;
           ch = Convert.ToChar(unicodeValue);
+          escaped = !char.IsLetterOrDigit(ch);
           return;
       }
       // Tried only after the named escapes. Exactly three octal digits are needed, and fewer leave

@@ -27,6 +27,8 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.Equal(new[] { "2:CD" }, Regex("abCDe", @"\p{Lu}+"));
 			Assert.Equal(new[] { "2:12" }, Regex("ab12cd", @"\P{L}+"));
 			Assert.Equal(new[] { "1:]" }, Regex("a]", @"[\]]"));
+			// Coded characters match themselves, letters included.
+			Assert.Equal(new[] { "1:AB\t" }, Regex("xAB\t", @"\x41\u0042\x09"));
 			// '.' matches anything but a line feed.
 			Assert.Equal(new[] { "0:abc" }, Regex("abc a\nc", "a.c"));
 		}
