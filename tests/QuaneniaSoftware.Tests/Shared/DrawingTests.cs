@@ -47,6 +47,23 @@ namespace QuaneniaSoftware.Tests.Shared
 		}
 
 		[Fact]
+		public void GlyphRepositoryDrawsItsRegisteredGlyphs()
+		{
+			var repository = QuaneniaSoftware.UI.WinForms.Drawing.Xaml.XamlGlyphImageRepository.Global;
+			// The repository caches its images, so the test does not dispose this one.
+			var image = (Bitmap)repository.GetImage(QuaneniaSoftware.UI.WinForms.Drawing.Xaml.XamlGlyphImageRepository.GlobalKeys.ContextReadOnlyGlyph, Size.Empty, new SizeF(2, 2), Color.Red, Color.Empty);
+			{
+				Assert.Equal(new Size(14, 10), image.Size);
+				bool hasForeground = false;
+				for (int x = 0; x < image.Width; x++)
+					for (int y = 0; y < image.Height; y++)
+						hasForeground |= (image.GetPixel(x, y).R > 200) && (image.GetPixel(x, y).A > 200);
+				Assert.True(hasForeground);
+			}
+			Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => repository.GetImage("NoSuchGlyph", Size.Empty, new SizeF(1, 1), Color.Red, Color.Empty));
+		}
+
+		[Fact]
 		public void FillsAndGradientsPaintTheirBounds()
 		{
 			using (var bitmap = CreateWhiteBitmap(100, 20))
