@@ -46,6 +46,19 @@ namespace QuaneniaSoftware.Tests.LLParser
 			grammar = new Grammar("Ambiguous") { Root = ambiguous };
 			Assert.Contains("'x'", Assert.Throws<InvalidGrammarException>(() => grammar.Compile()).Message);
 			Assert.False(grammar.IsCompiled);
+
+			// A label used twice in one production; the same label in two rules is fine.
+			var twice = new NonTerminal("C");
+			twice.Production = x["name"] + y["name"] > Grammar.Ast("C", Grammar.AstFrom("name"));
+			grammar = new Grammar("DuplicateLabel") { Root = twice };
+			Assert.Contains("'name'", Assert.Throws<InvalidGrammarException>(() => grammar.Compile()).Message);
+			var first = new NonTerminal("D");
+			first.Production = x["name"] + y > Grammar.Ast("D", Grammar.AstFrom("name"));
+			var second = new NonTerminal("E");
+			second.Production = y["name"] + x > Grammar.Ast("E", Grammar.AstFrom("name"));
+			var list = new NonTerminal("F");
+			list.Production = (first | second).ZeroOrMore().SetLabel("items") > Grammar.Ast("F", Grammar.AstChildrenFrom("items"));
+			new Grammar("SameLabelInTwoRules") { Root = list }.Compile();
 		}
 
 	}

@@ -38,6 +38,17 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
 		}
 
 		/// <summary>
+		/// Gets whether the term gathers its matches in a list of its own, as a quantifier that may
+		/// match nothing does: a production does, and its tree constructor sees only those matches, so
+		/// the labels of its pattern belong to it alone.
+		/// </summary>
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override bool AllowsEmptyMatch()
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// Gets the standard tree constructor, which builds a node holding every match, creating it when
 		/// needed.
 		/// </summary>
