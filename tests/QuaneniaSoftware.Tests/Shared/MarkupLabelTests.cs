@@ -44,6 +44,11 @@ namespace QuaneniaSoftware.Tests.Shared
 				string clicked = null;
 				label.LinkClick += (sender, e) => clicked = e.Element.HRef;
 
+				// The preferred size is known as soon as the text is set, before the label has a window.
+				var preferredSize = label.GetPreferredSize();
+				Assert.True(preferredSize.Width > Word(label, "bold").Bounds.Width * 4);
+				Assert.True(preferredSize.Height > 2 * Word(label, "link").Bounds.Height);
+
 				using (var bitmap = new Bitmap(400, 80))
 				{
 					label.DrawToBitmap(bitmap, new Rectangle(0, 0, 400, 80));

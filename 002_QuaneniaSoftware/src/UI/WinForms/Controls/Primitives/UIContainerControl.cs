@@ -158,7 +158,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public virtual void UpdateLayout()
 		{
 			host.IsLayoutValid = true;
-			if (UseControlGraphicsForMeasure)
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (UseControlGraphicsForMeasure && IsHandleCreated)
 			{
 				using (var g = CreateGraphics())
 					Measure(g, ClientSize);
@@ -184,9 +185,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		{
 			base.OnLayout(levent);
 			host.IsLayoutValid = false;
-			// Before the window exists the layout waits for the first paint, so that measuring creates no window.
-			if (IsHandleCreated)
-				EnsureLayout();
+			EnsureLayout();
 		}
 
 		/// <inheritdoc/>

@@ -151,8 +151,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public virtual void UpdateLayout()
 		{
 			host.IsLayoutValid = true;
-			using (var g = CreateGraphics())
-				Measure(g, ClientSize);
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (IsHandleCreated)
+			{
+				using (var g = CreateGraphics())
+					Measure(g, ClientSize);
+			}
+			else
+			{
+				using (var bitmap = new Bitmap(1, 1))
+				using (var g = Graphics.FromImage(bitmap))
+					Measure(g, ClientSize);
+			}
 			ArrangeOverride(ClientSize);
 		}
 
@@ -168,9 +178,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		{
 			base.OnLayout(levent);
 			host.IsLayoutValid = false;
-			// Before the window exists the layout waits for the first paint, so that measuring creates no window.
-			if (IsHandleCreated)
-				EnsureLayout();
+			EnsureLayout();
 		}
 
 		/// <inheritdoc/>

@@ -201,9 +201,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		{
 			if ((levels & InvalidationLevels.Children) != 0)
 				UIElementTree.InvalidateChildren(Root, levels, types & ~InvalidationTypes.Parent);
-			if (UIElementTree.RequiresLayout(levels, types))
-				IsLayoutValid = false;
 			control.Invalidate();
+			if (UIElementTree.RequiresLayout(levels, types))
+			{
+				// The layout is redone now (or when a suspended layout resumes), so that sizes read next are current.
+				IsLayoutValid = false;
+				control.PerformLayout();
+			}
 		}
 
 		/// <summary>Returns the result of a hit test at a point in client coordinates.</summary>
