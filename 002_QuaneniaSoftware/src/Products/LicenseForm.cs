@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using Padding = System.Windows.Forms.Padding;
 
 namespace QuaneniaSoftware.Products
 {

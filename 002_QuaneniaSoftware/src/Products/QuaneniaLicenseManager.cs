@@ -63,7 +63,7 @@ namespace QuaneniaSoftware.Products
 		}
 
 		/// <summary>
-		/// Shows the license form where a user can see it, then throws a <see cref="LicenseException"/>.
+		/// Shows the license form, then throws a <see cref="LicenseException"/>.
 		/// </summary>
 		/// <param name="license">The license that does not license the product.</param>
 		/// <param name="type">The <see cref="Type"/> of the component that requested the license.</param>
@@ -72,6 +72,10 @@ namespace QuaneniaSoftware.Products
 		{
 			if (license == null)
 				throw new ArgumentNullException(nameof(license));
+
+			// The user sees why the product is refused, and may register an evaluation key there
+			using (var form = new LicenseForm(license))
+				form.ShowDialog();
 
 			throw new LicenseException(type ?? instance?.GetType(), instance, license.GetQuickInfo());
 		}

@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
