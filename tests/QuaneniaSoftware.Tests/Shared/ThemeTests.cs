@@ -98,6 +98,8 @@ namespace QuaneniaSoftware.Tests.Shared
 			var light = WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.MetroLight);
 			Assert.Equal(WindowsColorSchemeIntent.Light, light.Intent);
 			Assert.Equal(SystemColors.ControlText.ToArgb(), light.GetKnownColor(KnownColor.ControlText).ToArgb());
+			Assert.Equal(SystemColors.Window.ToArgb(), light.GetKnownColor(KnownColor.Control).ToArgb());
+			Assert.Equal(SystemColors.Control.ToArgb(), WindowsColorScheme.WindowsClassic.GetKnownColor(KnownColor.Control).ToArgb());
 
 			var dark = WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.MetroDark);
 			Assert.Equal(WindowsColorSchemeIntent.Dark, dark.Intent);

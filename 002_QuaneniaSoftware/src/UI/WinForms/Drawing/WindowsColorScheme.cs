@@ -578,7 +578,11 @@ public class WindowsColorScheme : IWindowsColorScheme
 	{
 		var systemColor = Color.FromKnownColor(color);
 		if (Intent == WindowsColorSchemeIntent.Light)
-			return systemColor;
+		{
+			// A light scheme keeps the system colors but for its own control surface, such as the
+			// white of Metro or a tinted one.
+			return ((color == KnownColor.Control) || (color == KnownColor.ButtonFace)) ? surface : systemColor;
+		}
 
 		// A dark scheme swaps the light system surfaces and dark system texts for its own.
 		switch (color)
