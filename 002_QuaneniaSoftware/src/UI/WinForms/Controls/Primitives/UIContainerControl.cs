@@ -158,7 +158,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public virtual void UpdateLayout()
 		{
 			host.IsLayoutValid = true;
-			if (UseControlGraphicsForMeasure)
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (UseControlGraphicsForMeasure && IsHandleCreated)
 			{
 				using (var g = CreateGraphics())
 					Measure(g, ClientSize);
@@ -307,9 +308,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			base.OnHandleCreated(e);
 			using (var g = CreateGraphics())
 			{
-				var scaleFactor = new SizeF(g.DpiX / 96f, g.DpiY / 96f);
-				if (scaleFactor != dpiScaleFactor)
-					DpiScaleChanged(scaleFactor);
+				// The scale is handed on even when it is the default, so that elements and derived controls that keep
+				// scaled values set them up once.
+				DpiScaleChanged(new SizeF(g.DpiX / 96f, g.DpiY / 96f));
 			}
 		}
 

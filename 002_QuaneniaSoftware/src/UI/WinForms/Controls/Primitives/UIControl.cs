@@ -151,8 +151,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public virtual void UpdateLayout()
 		{
 			host.IsLayoutValid = true;
-			using (var g = CreateGraphics())
-				Measure(g, ClientSize);
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (IsHandleCreated)
+			{
+				using (var g = CreateGraphics())
+					Measure(g, ClientSize);
+			}
+			else
+			{
+				using (var bitmap = new Bitmap(1, 1))
+				using (var g = Graphics.FromImage(bitmap))
+					Measure(g, ClientSize);
+			}
 			ArrangeOverride(ClientSize);
 		}
 
@@ -291,9 +301,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			base.OnHandleCreated(e);
 			using (var g = CreateGraphics())
 			{
-				var scaleFactor = new SizeF(g.DpiX / 96f, g.DpiY / 96f);
-				if (scaleFactor != dpiScaleFactor)
-					DpiScaleChanged(scaleFactor);
+				// The scale is handed on even when it is the default, so that elements and derived controls that keep
+				// scaled values set them up once.
+				DpiScaleChanged(new SizeF(g.DpiX / 96f, g.DpiY / 96f));
 			}
 		}
 
