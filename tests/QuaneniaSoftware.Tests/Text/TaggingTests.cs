@@ -5,6 +5,7 @@ using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Text.Tagging.Implementation;
+using QuaneniaSoftware.Text.Utility;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Text
@@ -20,6 +21,17 @@ namespace QuaneniaSoftware.Tests.Text
 		{
 			public HighlightTagger(ICodeDocument document)
 				: base("Highlight", null, document, true)
+			{
+			}
+		}
+
+		/// <summary>
+		/// A second tagger that asks to come before the highlight tagger.
+		/// </summary>
+		public class MarkTagger : CollectionTagger<IClassificationTag>
+		{
+			public MarkTagger(ICodeDocument document)
+				: base("Mark", new[] { new Ordering("Highlight", OrderPlacement.Before) }, document, true)
 			{
 			}
 		}
@@ -61,6 +73,21 @@ namespace QuaneniaSoftware.Tests.Text
 				// The tag follows its text when text is inserted before it.
 				document.InsertText(TextChangeTypes.Custom, 0, "zero ");
 				Assert.Equal(new[] { new TextRange(9, 12) }, GetRanges(aggregator, document.CurrentSnapshot, 0, document.CurrentSnapshot.Length));
+			}
+		}
+
+		[Fact]
+		public void AggregatorAsksTaggersInTheOrderTheirOrderingsGive()
+		{
+			CodeDocument document = CreateDocument("one two three");
+			document.Language.RegisterService(new CodeDocumentTaggerProvider<MarkTagger>(typeof(MarkTagger)));
+			var mark = new ClassificationType("Mark", "Mark");
+			using (var aggregator = new TagAggregator<IClassificationTag>(document))
+			{
+				GetTagger(document).Add(new TextSnapshotRange(document.CurrentSnapshot, 0, 3), new ClassificationTag(Highlight));
+				((MarkTagger)document.Language.GetService<CodeDocumentTaggerProvider<MarkTagger>>().GetTagger<IClassificationTag>(document)).Add(new TextSnapshotRange(document.CurrentSnapshot, 0, 3), new ClassificationTag(mark));
+
+				Assert.Equal(new[] { mark, Highlight }, aggregator.GetTags(new[] { document.CurrentSnapshot.SnapshotRange }).Select(t => t.Tag.ClassificationType));
 			}
 		}
 

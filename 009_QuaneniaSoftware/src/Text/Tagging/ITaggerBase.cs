@@ -1,13 +1,12 @@
 namespace QuaneniaSoftware.Text.Tagging
 {
 	using System;
-	using System.Collections.Generic;
 	using QuaneniaSoftware.Text.Utility;
 
 	/// <summary>
 	/// Provides the requirements that every tagger meets, whatever its tag type.
 	/// </summary>
-	public interface ITaggerBase : IKeyedObject
+	public interface ITaggerBase : IOrderable
 	{
 		/// <summary>
 		/// Occurs when the tagger is closed.
@@ -30,10 +29,5 @@ namespace QuaneniaSoftware.Text.Tagging
 		/// </summary>
 		/// <param name="tagAggregator">The <see cref="ITagAggregatorBase"/> detached from.</param>
 		void NotifyTagAggregatorDetached(ITagAggregatorBase tagAggregator);
-
-		/// <summary>
-		/// Gets the <see cref="Ordering"/> values that place the tagger among the others.
-		/// </summary>
-		IEnumerable<Ordering> Orderings { get; }
 	}
 }

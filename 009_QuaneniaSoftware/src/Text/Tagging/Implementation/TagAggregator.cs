@@ -2,6 +2,7 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 {
 	using System;
 	using System.Collections.Generic;
+	using QuaneniaSoftware.Text.Utility;
 
 	/// <summary>
 	/// Gathers the tags of one type from every tagger that the language of a code document provides, and from any
@@ -109,9 +110,10 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 		/// <inheritdoc/>
 		public IEnumerable<TagSnapshotRange<T>> GetTags(NormalizedTextSnapshotRangeCollection snapshotRanges, object parameter)
 		{
+			// Taggers answer in the order their orderings give.
 			List<ITagger<T>> taggers = new List<ITagger<T>>(this.languageTaggers);
 			taggers.AddRange(this.otherTaggers);
-			foreach (ITagger<T> tagger in taggers)
+			foreach (ITagger<T> tagger in OrderableHelper.Sort(taggers))
 			{
 				IEnumerable<TagSnapshotRange<T>> tagRanges = tagger.GetTags(snapshotRanges, parameter);
 				if (tagRanges == null)
