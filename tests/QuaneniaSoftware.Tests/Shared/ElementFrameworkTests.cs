@@ -39,8 +39,16 @@ namespace QuaneniaSoftware.Tests.Shared
 
 			protected override Size MeasureOverride(Graphics g, Size availableSize) => size;
 
+			public bool Inverted { get; set; }
+
 			protected override void OnRender(PaintEventArgs e)
 			{
+				// An inverted element asks its host to invert its area, as an inverted caret does.
+				if (Inverted)
+				{
+					AddPendingGraphicsInversion(Bounds);
+					return;
+				}
 				using (var brush = new SolidBrush(color))
 					e.Graphics.FillRectangle(brush, Bounds);
 			}
@@ -116,7 +124,7 @@ namespace QuaneniaSoftware.Tests.Shared
 		}
 
 		[Fact]
-		public void CaptureCollapseAndScaleChangesReachTheElements()
+		public void CaptureCollapseInversionAndScaleChangesReachTheElements()
 		{
 			using (var form = new Form())
 			using (var control = new RowControl { Size = new Size(100, 40) })
@@ -140,6 +148,16 @@ namespace QuaneniaSoftware.Tests.Shared
 				control.UpdateLayout();
 				Assert.Equal(new Rectangle(0, 0, 40, 30), blue.Bounds);
 				Assert.Null(control.HitTestRecursive(new PointHitTestParameters(new Point(50, 10))).Element);
+
+				// An inversion asked for while rendering is drawn over the elements, in the inverse of the background.
+				blue.Inverted = true;
+				control.BackColor = Color.White;
+				using (var bitmap = new Bitmap(100, 40))
+				{
+					control.DrawToBitmap(bitmap, new Rectangle(0, 0, 100, 40));
+					Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(20, 20).ToArgb());
+					Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(60, 20).ToArgb());
+				}
 
 				// The control hands a new scale on to its elements.
 				control.DpiScaleChanged(new SizeF(2f, 2f));

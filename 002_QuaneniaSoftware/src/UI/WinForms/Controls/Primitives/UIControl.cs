@@ -24,6 +24,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		private SizeF dpiScaleFactor = new SizeF(1f, 1f);
 		private readonly UIElementHost host;
 
+		/// <summary>Gets the element-hosting work of the control.</summary>
+		internal UIElementHost Host => host;
+
 		#endregion
 
 		/// <summary>
@@ -208,8 +211,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 				return;
 
 			EnsureLayout();
-			OnRender(e);
-			OnRenderChildElements(e);
+			host.BeginPaint();
+			try
+			{
+				OnRender(e);
+				OnRenderChildElements(e);
+			}
+			finally
+			{
+				host.EndPaint(e.Graphics, BackColor);
+			}
 		}
 
 		/// <summary>Draws the control, before its elements.</summary>

@@ -283,11 +283,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		#region Rendering and invalidation
 
-		/// <summary>Queues an inverted rectangle, in the element's parent coordinates, by repainting that area.</summary>
+		/// <summary>Asks the host control to invert a rectangle, given in the element's parent coordinates, once the
+		/// elements are painted; called outside a paint, it repaints that area.</summary>
 		/// <param name="bounds">The rectangle.</param>
 		public void AddPendingGraphicsInversion(Rectangle bounds)
 		{
-			InvalidateRectangle(bounds);
+			var host = GetHostControl();
+			var elementHost = (host as UIControl)?.Host ?? (host as UIContainerControl)?.Host;
+			if (elementHost == null)
+				return;
+
+			var offset = (parent is IUIElement parentElement) ? UIElementTree.GetOffsetToHost(parentElement) : Point.Empty;
+			bounds.Offset(offset);
+			elementHost.AddInversion(bounds);
 		}
 
 		/// <summary>Creates a <see cref="Graphics"/> for the host control.</summary>

@@ -24,6 +24,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <summary>The elements under the mouse, from the outermost to the innermost.</summary>
 		private List<UIElement> mouseOverElements = new List<UIElement>();
 
+		/// <summary>The rectangles, in client coordinates, that elements asked to invert during the current paint.</summary>
+		private readonly List<Rectangle> pendingInversions = new List<Rectangle>();
+
+		/// <summary>Whether the control is painting its elements.</summary>
+		private bool isPainting;
+
 		/// <summary>The nesting depth of <see cref="Suspend"/>.</summary>
 		private int paintSuspendCount;
 
@@ -183,6 +189,42 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <summary>Renders the elements of the control; the graphics are in client coordinates.</summary>
 		/// <param name="e">The paint data.</param>
 		internal static void RenderChildren(IUIElement root, PaintEventArgs e) => UIElementTree.RenderChildren(root.Children, e);
+
+		/// <summary>Queues a rectangle to invert once the elements are painted; outside a paint the area is repainted.</summary>
+		/// <param name="bounds">The rectangle, in client coordinates.</param>
+		internal void AddInversion(Rectangle bounds)
+		{
+			if (isPainting)
+				pendingInversions.Add(bounds);
+			else
+				control.Invalidate(bounds);
+		}
+
+		/// <summary>Starts the paint of the elements.</summary>
+		internal void BeginPaint()
+		{
+			isPainting = true;
+			pendingInversions.Clear();
+		}
+
+		/// <summary>Ends the paint of the elements and draws the queued inversions over them.</summary>
+		/// <param name="g">The graphics of the paint, in client coordinates.</param>
+		/// <param name="backColor">The background color of the control, whose inverse the inverted areas show.</param>
+		internal void EndPaint(Graphics g, Color backColor)
+		{
+			isPainting = false;
+			if (pendingInversions.Count == 0)
+				return;
+
+			// GDI+ cannot invert the pixels it drew, so an inverted area takes the inverse of the background color,
+			// which is what inverting the background gives.
+			using (var brush = new SolidBrush(Color.FromArgb(255 - backColor.R, 255 - backColor.G, 255 - backColor.B)))
+			{
+				foreach (var bounds in pendingInversions)
+					g.FillRectangle(brush, bounds);
+			}
+			pendingInversions.Clear();
+		}
 
 		internal void Resume()
 		{
