@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.UI.WinForms.Services;
+using QuaneniaSoftware.UI.WinForms.Services.Implementation;
 
 namespace QuaneniaSoftware.Example
 {
@@ -29,6 +31,18 @@ namespace QuaneniaSoftware.Example
 			colorPicker.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPicker.SelectedColor).ToWebColor();
 			this.Controls.Add(colorPicker);
 			this.Controls.Add(pickedColorLabel);
+
+			// A host asks the user for a file through the prompt service, which the suite's controls use as well.
+			var openButton = new Button { Location = new Point(12, 220), AutoSize = true, Name = "openButton", Text = "Open File..." };
+			var openedFileLabel = new Label { Location = new Point(120, 226), AutoSize = true, Name = "openedFileLabel", Text = "Opened file: none" };
+			openButton.Click += (sender, e) =>
+			{
+				IOpenFileResult result = UserPromptService.Default.BuildOpenFilePrompt().WithTitle("Open File").WithFilterForAllFiles(select: true).Show();
+				if (result.DialogResult == DialogResult.OK)
+					openedFileLabel.Text = "Opened file: " + result.Options.FileName;
+			};
+			this.Controls.Add(openButton);
+			this.Controls.Add(openedFileLabel);
 
 			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
 			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
