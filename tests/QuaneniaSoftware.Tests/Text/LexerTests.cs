@@ -131,6 +131,35 @@ namespace QuaneniaSoftware.Tests.Text
 		}
 
 		[Fact]
+		public void TransitionHandsTheTextOverToAnotherLanguagesLexerUntilItsEndPattern()
+		{
+			// The outer language: plain text, in which "<s>" starts a script state that moves into the inner lexer.
+			var outer = new DynamicLexer();
+			var text = new DynamicLexicalState(20, "Text") { DefaultTokenId = Other };
+			outer.LexicalStates.Add(text);
+			var script = new DynamicLexicalState(21, "Script");
+			outer.LexicalStates.Add(script);
+			text.ChildLexicalStates.Add(script);
+
+			var innerLanguage = new SyntaxLanguage("Inner");
+			DynamicLexer inner = CreateLexer();
+			innerLanguage.RegisterService<ILexer>(inner);
+			var transitionScope = new DynamicLexicalScope { EndLexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, "ScriptEnd", null) { TokenId = 31 } };
+			transitionScope.EndLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern("</s>"));
+			var scope = new DynamicLexicalScope
+			{
+				StartLexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, "ScriptStart", null) { TokenId = 30 },
+				Transition = new LexicalStateTransition(innerLanguage, inner.DefaultLexicalState, transitionScope),
+			};
+			scope.StartLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern("<s>"));
+			script.LexicalScopes.Add(scope);
+
+			CodeDocument document = CreateDocument("a <s>if x</s> b", outer);
+
+			Assert.Equal(new[] { "9@20:a ", "30@21:<s>", "3@1:if", "1@1: ", "2@1:x", "31@1:</s>", "9@20: b" }, ReadAll(document.CurrentSnapshot));
+		}
+
+		[Fact]
 		public void LongestMatchWinsAndEqualLengthsGoToTheFirstGroup()
 		{
 			CodeDocument document = CreateDocument("iffy if", CreateLexer());
