@@ -95,9 +95,15 @@ namespace QuaneniaSoftware.Products
 				registryKey.SetValue("Started", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture));
 			}
 
-			// The next validation reads the new key
+			// The next validation reads the new key in place of an evaluation found before
 			lock (licenses)
-				licenses.Clear();
+			{
+				foreach (var pair in new List<KeyValuePair<string, QuaneniaLicense>>(licenses))
+				{
+					if (pair.Value.SourceLocation == QuaneniaLicenseSourceLocation.Registry)
+						licenses.Remove(pair.Key);
+				}
+			}
 		}
 
 		/// <summary>

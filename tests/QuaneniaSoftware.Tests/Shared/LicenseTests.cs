@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using QuaneniaSoftware.Products;
+using Microsoft.Win32;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Shared
@@ -11,12 +13,20 @@ namespace QuaneniaSoftware.Tests.Shared
 	public class LicenseTests
 	{
 
-		[Fact]
-		public void UnlicensedProductIsRefusedUntilALicenseIsStored()
+		/// <summary>
+		/// A product that no test licenses.
+		/// </summary>
+		private class UnlicensedProductInfo : AssemblyInfo
 		{
-			var product = QuaneniaSoftware.Products.Shared.AssemblyInfo.Instance;
+			public override AssemblyLicenseType LicenseType => AssemblyLicenseType.Full;
+			public override AssemblyPlatform Platform => AssemblyPlatform.WindowsForms;
+			public override string ProductCode => "TESTS.UNLICENSED";
+			public override int ProductId => 0;
+		}
 
-			// No licence: the validator refuses as the controls call it (the licence form, if it shows, is closed here)
+		private static LicenseException Refusal(AssemblyInfo product)
+		{
+			// The licence form shows before the refusal; it is closed here
 			using (var closer = new Timer { Interval = 200 })
 			{
 				closer.Tick += (s, e) =>
@@ -25,8 +35,17 @@ namespace QuaneniaSoftware.Tests.Shared
 						form.Close();
 				};
 				closer.Start();
-				Assert.Throws<LicenseException>(() => QuaneniaLicenseValidator.ValidateLicense(product, typeof(LicenseTests), this));
+				return Assert.Throws<LicenseException>(() => QuaneniaLicenseValidator.ValidateLicense(product, typeof(LicenseTests), null));
 			}
+		}
+
+		[Fact]
+		public void UnlicensedProductIsRefusedUntilALicenseIsStored()
+		{
+			var product = QuaneniaSoftware.Products.Shared.AssemblyInfo.Instance;
+
+			// No licence: the validator refuses as the controls call it
+			Refusal(product);
 			// The design-time token is refused by the licence provider as well
 			Assert.Throws<LicenseException>(() => new QuaneniaLicenseToken());
 
@@ -34,6 +53,25 @@ namespace QuaneniaSoftware.Tests.Shared
 
 			Assert.Equal(AssemblyLicenseType.Full, QuaneniaLicenseValidator.ValidateLicense(product, typeof(LicenseTests), this));
 			new QuaneniaLicenseToken();
+		}
+
+		[Fact]
+		public void EvaluationKeyIsStoredButDoesNotLicense()
+		{
+			var product = new UnlicensedProductInfo();
+			MethodInfo startEvaluation = typeof(AssemblyInfo).Assembly.GetType("QuaneniaSoftware.Products.QuaneniaLicenseManager").GetMethod("StartEvaluationInRegistry", BindingFlags.NonPublic | BindingFlags.Static);
+			try
+			{
+				// What the licence form's evaluation button does with the key the user typed
+				startEvaluation.Invoke(null, new object[] { " EVAL-1234-5678 " });
+
+				Assert.Contains("Evaluation license key of", Refusal(product).Message);
+				Assert.Equal("EVAL-1234-5678", (string)Registry.CurrentUser.OpenSubKey(@"Software\Quanenia Software\Evaluation").GetValue("LicenseKey"));
+			}
+			finally
+			{
+				Registry.CurrentUser.DeleteSubKeyTree(@"Software\Quanenia Software\Evaluation", false);
+			}
 		}
 
 	}
