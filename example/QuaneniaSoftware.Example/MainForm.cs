@@ -30,6 +30,19 @@ namespace QuaneniaSoftware.Example
 			this.Controls.Add(colorPicker);
 			this.Controls.Add(pickedColorLabel);
 
+			// A color drop-down, as a host opens one from a button: it shows below the button without taking the focus and
+			// closes when a color is picked from it.
+			var colorPopup = new StandardColorPickerPopup();
+			var colorButton = new Button { Location = new Point(220, 12), AutoSize = true, Name = "colorButton", Text = "More colors..." };
+			colorButton.Click += (sender, e) =>
+			{
+				colorPopup.NegotiateLocation(colorButton.RectangleToScreen(colorButton.ClientRectangle), 0);
+				colorPopup.ShowPopup(colorButton, false);
+			};
+			colorPopup.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPopup.SelectedColor).ToWebColor();
+			this.Disposed += (sender, e) => colorPopup.Dispose();
+			this.Controls.Add(colorButton);
+
 			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
 			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
 			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";

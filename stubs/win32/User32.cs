@@ -106,6 +106,8 @@ namespace QuaneniaSoftware.Win32.StandIn
 			if (control == null)
 				return 0;
 			bool wasVisible = control.Visible;
+			if (cmd != SW_HIDE)
+				PlaceOnScreen(control);
 			bool activate = cmd != SW_SHOWNOACTIVATE && cmd != SW_SHOWNA && cmd != SW_HIDE;
 			CallXplatUI("SetVisible", new[] { typeof(IntPtr), typeof(bool), typeof(bool) }, control.Handle, cmd != SW_HIDE, activate);
 			if (cmd == SW_SHOWNOACTIVATE || cmd == SW_SHOWNA)
@@ -121,6 +123,39 @@ namespace QuaneniaSoftware.Win32.StandIn
 					}));
 			}
 			return wasVisible ? 1 : 0;
+		}
+
+		/// <summary>
+		/// Puts a top-level form that was created with a parent window on the screen, owned by that window.
+		/// </summary>
+		/// <remarks>
+		/// A Win32 window without WS_CHILD is a top-level window, and the parent named when it is created is its owner; Mono's
+		/// X11 layer creates it inside the parent's window instead, where it is clipped and placed in the parent's
+		/// coordinates. Its X window is moved to the root window, where Win32 has it, and owned by that parent.
+		/// </remarks>
+		private static void PlaceOnScreen(Control control)
+		{
+			Form form = control as Form;
+			Type hwndType = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
+			Type x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			if (form == null || !form.TopLevel)
+				return;
+			const BindingFlags Internal = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			const BindingFlags InternalStatic = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+			object hwnd = hwndType.GetMethod("ObjectFromHandle", InternalStatic).Invoke(null, new object[] { form.Handle });
+			PropertyInfo parentProperty = hwndType.GetProperty("Parent", Internal);
+			object parent = hwnd != null ? parentProperty.GetValue(hwnd, null) : null;
+			if (parent == null || x11.GetField("DisplayHandle", InternalStatic) == null)
+				return;
+			IntPtr owner = (IntPtr)hwndType.GetProperty("Handle", Internal).GetValue(parent, null);
+			parentProperty.SetValue(hwnd, null, null);
+			lock (x11.GetField("XlibLock", InternalStatic).GetValue(null))
+				x11.GetMethod("XReparentWindow", InternalStatic).Invoke(null, new object[]
+				{
+					x11.GetField("DisplayHandle", InternalStatic).GetValue(null), hwndType.GetField("whole_window", Internal).GetValue(hwnd),
+					x11.GetField("RootWindow", InternalStatic).GetValue(null), form.Left, form.Top
+				});
+			CallXplatUI("SetOwner", new[] { typeof(IntPtr), typeof(IntPtr) }, form.Handle, owner);
 		}
 
 		public delegate IntPtr SetWindowLongHandler(IntPtr hwnd, int index, IntPtr value);
