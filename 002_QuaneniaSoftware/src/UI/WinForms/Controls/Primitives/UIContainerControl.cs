@@ -24,6 +24,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		private SizeF dpiScaleFactor = new SizeF(1f, 1f);
 		private readonly UIElementHost host;
 
+		/// <summary>Gets the element-hosting work of the control.</summary>
+		internal UIElementHost Host => host;
+
 		#endregion
 
 		/// <summary>
@@ -158,7 +161,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public virtual void UpdateLayout()
 		{
 			host.IsLayoutValid = true;
-			if (UseControlGraphicsForMeasure)
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (UseControlGraphicsForMeasure && IsHandleCreated)
 			{
 				using (var g = CreateGraphics())
 					Measure(g, ClientSize);
@@ -214,8 +218,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 				return;
 
 			EnsureLayout();
-			OnRender(e);
-			OnRenderChildElements(e);
+			host.BeginPaint();
+			try
+			{
+				OnRender(e);
+				OnRenderChildElements(e);
+			}
+			finally
+			{
+				host.EndPaint(e.Graphics, BackColor);
+			}
 		}
 
 		/// <summary>Draws the control, before its elements.</summary>
