@@ -193,6 +193,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		#endregion
 
+		/// <summary>Releases the control and its child elements.</summary>
+		/// <param name="disposing">Whether managed resources are released.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (children != null))
+			{
+				host.MouseCaptureElement = null;
+				foreach (object child in children)
+				{
+					if (child is IDisposable disposable)
+						disposable.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
+
 		#region Rendering and invalidation
 
 		/// <summary>Invalidates the control and its elements.</summary>
