@@ -77,7 +77,7 @@ internal class WizardCommandButton : Button
         base.OnMouseEnter(e);
         // Enter and leave both build a fresh args object carrying this button's type; the same
         // null-parent rule as the click applies.
-        Wizard.Sj(new WizardButtonEventArgs(buttonType));
+        Wizard.DoButtonMouseEnter(new WizardButtonEventArgs(buttonType));
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ internal class WizardCommandButton : Button
     protected override void OnMouseLeave(EventArgs e)
     {
         base.OnMouseLeave(e);
-        Wizard.Ym(new WizardButtonEventArgs(buttonType));
+        Wizard.DoButtonMouseLeave(new WizardButtonEventArgs(buttonType));
     }
 
     /// <summary>

@@ -36,7 +36,7 @@ internal class WizardControlCollection : Control.ControlCollection
         // rather than its Controls collection; any other control is added normally.
         if (value is WizardPage)
         {
-            throw new ArgumentException(QN.W6m(1048));
+            throw new ArgumentException(ResourceStrings.GetString(1048));
         }
         base.Add(value);
     }

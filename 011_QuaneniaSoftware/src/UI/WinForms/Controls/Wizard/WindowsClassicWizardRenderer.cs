@@ -51,6 +51,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// <summary>The default BackgroundFill for the watermark area of a welcome page in a Wizard.</summary>
 		private BackgroundFill wizardWelcomePageWatermarkDefaultBackgroundFill;
 
+		/// <summary>
+		/// Initializes a new instance of the <see cref="WindowsClassicWizardRenderer"/> class with the color scheme of the
+		/// <see cref="UIRendererManager"/>.
+		/// </summary>
+		public WindowsClassicWizardRenderer()
+			: this(UIRendererManager.ColorScheme) {
+		}
+
 		/// <summary>Initializes a new instance of the <see cref="WindowsClassicWizardRenderer" /> class.</summary>
 		/// <param name="colorScheme">An <see cref="IWindowsColorScheme" /> that will be associated with the renderer.</param>
 		protected WindowsClassicWizardRenderer(IWindowsColorScheme colorScheme)
@@ -778,9 +786,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 					return;
 				}
 				
-				// The dashed outline appears only when there is no header image and Pr() returns
+				// The dashed outline appears only when there is no header image and IsInDesignModeInternal is
 				// true for the wizard.
-				if (header.Wizard.Pr()) {
+				if (header.Wizard.IsInDesignModeInternal) {
 
 					// Draw the image placeholder in designer
 					using (Pen dummyImagePen = new Pen(this.ColorScheme.GetKnownColor(KnownColor.ControlDark))) {
@@ -825,13 +833,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 			// separately.
 			BackgroundFill backgroundFill = page.WatermarkBackgroundFill ?? this.WizardWelcomePageWatermarkDefaultBackgroundFill;
 			if (backgroundFill != null) {
-				backgroundFill.DrawScaled(e.Graphics, page.LC9(), dpiScaleFactor);
+				backgroundFill.DrawScaled(e.Graphics, page.GetWatermarkBounds(), dpiScaleFactor);
 			}
 			
 			// The rest of the welcome page uses the exterior page fill, not the interior one.
 			backgroundFill = page.BackgroundFill ?? this.WizardExteriorPageDefaultBackgroundFill;
 			if (backgroundFill != null) {
-				backgroundFill.DrawScaled(e.Graphics, page.IC2(), dpiScaleFactor);
+				backgroundFill.DrawScaled(e.Graphics, page.GetPageBounds(), dpiScaleFactor);
 			}
 
 			if (page.WatermarkImage != null) {
@@ -844,7 +852,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 				// Draw the Watermark Image
 				DrawingHelper.DrawImage(e.Graphics, page.WatermarkImage, scaledWatermarkImageLocation.X, scaledWatermarkImageLocation.Y, scaledWatermarkImageSize.Width, scaledWatermarkImageSize.Height, 1f, RotateFlipType.RotateNoneFlipNone);
 			}
-			else if (page.Wizard.Pr()) {
+			else if (page.Wizard.IsInDesignModeInternal) {
 
 				// Draw the watermark image placeholder in designer
 				using (Pen placeholderPen = new Pen(this.ColorScheme.GetKnownColor(KnownColor.ControlDark))) {
@@ -1104,7 +1112,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// <remarks>This method may be necessary for object initializers to correctly serialize property values. See http://msdn.microsoft.com/en-us/library/aa302339.aspx for additional information. Note that Visual Studio 2005 does not fully support this feature.</remarks>
 		public virtual void ResetWizardPageCaptionFont() {
 			// The caption default is 9 point bold, in the same family as the description font.
-			this.WizardPageCaptionFont = new Font(QuaneniaSoftware.Internal.QN.W6m(22840), 9f, FontStyle.Bold);
+			this.WizardPageCaptionFont = new Font(QuaneniaSoftware.Internal.ResourceStrings.GetString(22840), 9f, FontStyle.Bold);
 		}
 
 		/// <summary>Returns a value indicating whether the <c>WizardPageCaptionFont</c> should be serialized.</summary>
@@ -1113,7 +1121,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		public virtual bool ShouldSerializeWizardPageCaptionFont() {
 			// This assumes the font has been assigned. Its Equals is a value comparison against a
 			// freshly built default.
-			return !this.WizardPageCaptionFont.Equals(new Font(QuaneniaSoftware.Internal.QN.W6m(22840), 9f, FontStyle.Bold));
+			return !this.WizardPageCaptionFont.Equals(new Font(QuaneniaSoftware.Internal.ResourceStrings.GetString(22840), 9f, FontStyle.Bold));
 		}
 
 		/// <summary>Resets the <c>WizardPageCaptionForeColor</c> to its default value.</summary>
@@ -1150,7 +1158,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// <remarks>This method may be necessary for object initializers to correctly serialize property values. See http://msdn.microsoft.com/en-us/library/aa302339.aspx for additional information. Note that Visual Studio 2005 does not fully support this feature.</remarks>
 		public virtual void ResetWizardPageDescriptionFont() {
 			// The description default is 9 point regular, in the same family as the caption font.
-			this.WizardPageDescriptionFont = new Font(QuaneniaSoftware.Internal.QN.W6m(22840), 9f);
+			this.WizardPageDescriptionFont = new Font(QuaneniaSoftware.Internal.ResourceStrings.GetString(22840), 9f);
 		}
 
 		/// <summary>Returns a value indicating whether the <c>WizardPageDescriptionFont</c> should be serialized.</summary>
@@ -1158,7 +1166,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// <remarks>This method may be necessary for object initializers to correctly serialize property values. See http://msdn.microsoft.com/en-us/library/aa302339.aspx for additional information. Note that Visual Studio 2005 does not fully support this feature.</remarks>
 		public virtual bool ShouldSerializeWizardPageDescriptionFont() {
 			// This assumes the font has been assigned, as with the caption font check.
-			return !this.WizardPageDescriptionFont.Equals(new Font(QuaneniaSoftware.Internal.QN.W6m(22840), 9f));
+			return !this.WizardPageDescriptionFont.Equals(new Font(QuaneniaSoftware.Internal.ResourceStrings.GetString(22840), 9f));
 		}
 
 		/// <summary>Resets the <c>WizardPageDescriptionForeColor</c> to its default value.</summary>

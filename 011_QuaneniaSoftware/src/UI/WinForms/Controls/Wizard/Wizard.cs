@@ -51,7 +51,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// </summary>
 		private int _interiorPageGuideLineCount = 2;
 		private bool _isInitialized;
-		private readonly v8 _pagePanel;
+		private readonly WizardPageContainer _pagePanel;
 		private readonly WizardPageCollection _pages;
 		private WizardPageSequenceType _pageSequenceType = WizardPageSequenceType.Normal;
 		/// <summary>
@@ -144,17 +144,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// Initializes the <see cref="Wizard"/> class.
 		/// </summary>
 		static Wizard() {
-			Ho.s8U4Cz();
+			RuntimeHelper.Initialize();
 			// A single renderer shared by all instances. Each wizard starts with it and replaces
 			// it with its own instance in EndInitialization.
 			_defaultRenderer = new WindowsClassicWizardRenderer();
 			// The commands are static and shared by every wizard. OnCommandLinkCommandExecute
 			// tells them apart by reference.
-			BackCommand = new Command(QN.W6m(20));
-			CancelCommand = new Command(QN.W6m(32));
-			FinishCommand = new Command(QN.W6m(48));
-			HelpCommand = new Command(QN.W6m(64));
-			NextCommand = new Command(QN.W6m(76));
+			BackCommand = new Command(ResourceStrings.GetString(20));
+			CancelCommand = new Command(ResourceStrings.GetString(32));
+			FinishCommand = new Command(ResourceStrings.GetString(48));
+			HelpCommand = new Command(ResourceStrings.GetString(64));
+			NextCommand = new Command(ResourceStrings.GetString(76));
 			QuaneniaSoftware.UI.WinForms.FallbackParentControlDesignerProvider.Register(typeof(QuaneniaSoftware.UI.WinForms.Controls.Wizard.Wizard));
 		}
 
@@ -162,11 +162,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// Initializes a new instance of the <see cref="Wizard"/> class.
 		/// </summary>
 		public Wizard() : this(false) {
-			Ho.s8U4Cz();
+			RuntimeHelper.Initialize();
 		}
 
 		internal Wizard(bool skipLicenseCheck) {
-			Ho.s8U4Cz();
+			RuntimeHelper.Initialize();
 			
 			// Have to call SuspendLayout at the very beginning to prevent layout from happening pre-maturely by adding the below command links
 			this.SuspendLayout();
@@ -185,17 +185,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 			this.CommandLinks.Add(linkNext);
 
 			// Initialize buttons
-			_backButton = new YW(WizardButtonType.Back, linkBack, false, 1, QN.W6m(88));
-			_cancelButton = new YW(WizardButtonType.Cancel, linkCancel, false, 4, QN.W6m(32));
-			_finishButton = new YW(WizardButtonType.Finish, linkFinish, true, 3, QN.W6m(48));
-			_helpButton = new YW(WizardButtonType.Help, linkHelp, false, 5, QN.W6m(64));
-			_nextButton = new YW(WizardButtonType.Next, linkNext, true, 2, QN.W6m(104));
+			_backButton = new WizardCommandButton(WizardButtonType.Back, linkBack, false, 1, ResourceStrings.GetString(88));
+			_cancelButton = new WizardCommandButton(WizardButtonType.Cancel, linkCancel, false, 4, ResourceStrings.GetString(32));
+			_finishButton = new WizardCommandButton(WizardButtonType.Finish, linkFinish, true, 3, ResourceStrings.GetString(48));
+			_helpButton = new WizardCommandButton(WizardButtonType.Help, linkHelp, false, 5, ResourceStrings.GetString(64));
+			_nextButton = new WizardCommandButton(WizardButtonType.Next, linkNext, true, 2, ResourceStrings.GetString(104));
 
 			// Assign the default renderer
 			this.Renderer = _defaultRenderer;
 
 			// Create the page panel to house the wizard pages
-			_pagePanel = new v8();
+			_pagePanel = new WizardPageContainer();
 			this.Controls.Add(_pagePanel);
 			this.Controls.Add(_backButton);
 			this.Controls.Add(_cancelButton);
@@ -538,7 +538,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// <summary>
 		/// Gets the panel that hosts the wizard pages.
 		/// </summary>
-		internal v8 SynchronizablePanel {
+		internal WizardPageContainer SynchronizablePanel {
 			get { return _pagePanel; }
 		}
 
@@ -559,7 +559,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 					// then the wizard's BackButtonClick. A true result from the page or a
 					// cancelled event stops processing before any page change.
 					if (!this.ValidateSelectedPage(this.BackButtonCausesValidation)) return;
-					if (_selectedPage.RaiseBackButtonClick(e)) return;
+					if (_selectedPage.InternalOnBackButtonClick(e)) return;
 				}
 
 				OnBackButtonClick(e);
@@ -591,7 +591,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		private void DoCancelButtonClick(EventArgs e) {
 			if (_selectedPage != null) {
 				if (!this.ValidateSelectedPage(this.CancelButtonCausesValidation)) return;
-				if (_selectedPage.RaiseCancelButtonClick(e)) return;
+				if (_selectedPage.InternalOnCancelButtonClick(e)) return;
 			}
 			// Cancel, Finish and Help only raise events and never change the selected page.
 			this.OnCancelButtonClick(e);
@@ -603,7 +603,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		private void DoFinishButtonClick(EventArgs e) {
 			if (_selectedPage != null) {
 				if (!this.ValidateSelectedPage(this.FinishButtonCausesValidation)) return;
-				if (_selectedPage.RaiseFinishButtonClick(e)) return;
+				if (_selectedPage.InternalOnFinishButtonClick(e)) return;
 			}
 			this.OnFinishButtonClick(e);
 		}
@@ -614,7 +614,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		private void DoHelpButtonClick(EventArgs e) {
 			if (_selectedPage != null) {
 				if (!this.ValidateSelectedPage(this.HelpButtonCausesValidation)) return;
-				if (_selectedPage.RaiseHelpButtonClick(e)) return;
+				if (_selectedPage.InternalOnHelpButtonClick(e)) return;
 			}
 			this.OnHelpButtonClick(e);
 		}
@@ -626,7 +626,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 			if (!this.DesignMode) {
 				if (_selectedPage != null) {
 					if (!this.ValidateSelectedPage(this.NextButtonCausesValidation)) return;
-					if (_selectedPage.RaiseNextButtonClick(e)) return;
+					if (_selectedPage.InternalOnNextButtonClick(e)) return;
 				}
 
 				this.OnNextButtonClick(e);
@@ -737,7 +737,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 			// Validate that the page belongs to the current wizard
 			if (value != null)
 				if (!_pages.Contains(value))
-					throw new ApplicationException(QN.W6m(120));
+					throw new ApplicationException(ResourceStrings.GetString(120));
 
 			// Fire SelectionChanging
 			if (!this.Disposing) {
@@ -757,7 +757,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 				if (_selectedPage != null) {
 					if ((!this.IsDisposed)) {
 						if (_fakeButtonToFocus == null) {
-							_fakeButtonToFocus = new Button { Text = QN.W6m(346), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+							_fakeButtonToFocus = new Button { Text = ResourceStrings.GetString(346), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
 							// The location is just past the wizard's bottom-right corner. The
 							// button is never made visible: it is hidden here and detached again
 							// once the new page is in place.
@@ -1255,7 +1255,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// </summary>
 		/// <returns>A new <see cref="Control.ControlCollection" /> for the control.</returns>
 		protected override Control.ControlCollection CreateControlsInstance() {
-			return new LC(this);
+			return new WizardControlCollection(this);
 		}
 
 		/// <summary>
@@ -2068,7 +2068,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		public void PerformBackButtonClick() {
 			// A disabled button throws instead of ignoring the request. The same applies to the
 			// other Perform methods.
-			if (!_backButton.Enabled) throw new ApplicationException(QN.W6m(364));
+			if (!_backButton.Enabled) throw new ApplicationException(ResourceStrings.GetString(364));
 			_backButton.PerformClick();
 		}
 
@@ -2076,7 +2076,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// Performs a Cancel button click.
 		/// </summary>
 		public void PerformCancelButtonClick() {
-			if (!_cancelButton.Enabled) throw new ApplicationException(QN.W6m(480));
+			if (!_cancelButton.Enabled) throw new ApplicationException(ResourceStrings.GetString(480));
 			_cancelButton.PerformClick();
 		}
 
@@ -2084,7 +2084,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// Performs a Finish button click.
 		/// </summary>
 		public void PerformFinishButtonClick() {
-			if (!_finishButton.Enabled) throw new ApplicationException(QN.W6m(600));
+			if (!_finishButton.Enabled) throw new ApplicationException(ResourceStrings.GetString(600));
 			_finishButton.PerformClick();
 		}
 
@@ -2092,7 +2092,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// Performs a Help button click.
 		/// </summary>
 		public void PerformHelpButtonClick() {
-			if (!_helpButton.Enabled) throw new ApplicationException(QN.W6m(720));
+			if (!_helpButton.Enabled) throw new ApplicationException(ResourceStrings.GetString(720));
 			_helpButton.PerformClick();
 		}
 
@@ -2100,7 +2100,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 		/// Performs a Next button click.
 		/// </summary>
 		public void PerformNextButtonClick() {
-			if (!_nextButton.Enabled) throw new ApplicationException(QN.W6m(836));
+			if (!_nextButton.Enabled) throw new ApplicationException(ResourceStrings.GetString(836));
 			_nextButton.PerformClick();
 		}
 
@@ -2167,7 +2167,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 			get { return _renderer; }
 			set {
 				// Null is rejected, so after construction _renderer is never null.
-				if (value == null) throw new ArgumentNullException(QN.W6m(952));
+				if (value == null) throw new ArgumentNullException(ResourceStrings.GetString(952));
 				if (_renderer == value) return;
 				if (_renderer != null) this._renderer.PropertyChanged -= this.OnRendererPropertyChanged;
 				this._renderer = value;

@@ -63,12 +63,12 @@ public class WizardButtonContainer : UIElement
         // Unlike measuring, rendering does not check for a null wizard, so it assumes the
         // container is only drawn while attached to one.
         Wizard.Renderer.DrawWizardButtonContainerBackground(e, base.Bounds, this);
-        if (Wizard.Pr())
+        if (Wizard.IsInDesignModeInternal)
         {
             // Text is drawn left-aligned and vertically centred, offset 7 pixels from the left
             // edge; the format is disposed right after drawing.
             global::System.Drawing.StringFormat @default = DrawingHelper.GetStringFormat(StringAlignment.Near, StringAlignment.Center, StringTrimming.None, false, false);
-            DrawingHelper.DrawString(e.Graphics, QN.W6m(966), Wizard.Font, SystemColors.ControlDarkDark, new Rectangle(base.Bounds.Left + 7, base.Bounds.Top, base.Bounds.Width, base.Bounds.Height), @default);
+            DrawingHelper.DrawString(e.Graphics, ResourceStrings.GetString(966), Wizard.Font, SystemColors.ControlDarkDark, new Rectangle(base.Bounds.Left + 7, base.Bounds.Top, base.Bounds.Width, base.Bounds.Height), @default);
             @default.Dispose();
         }
     }

@@ -92,7 +92,7 @@ public class WizardDialogForm : DpiAwareForm
     {
         // Set before InitializeComponent so a title rebuild raised while the wizard is being set
         // up already has a base text to use.
-        titleBarText = QuaneniaSoftware.Internal.QN.W6m(1454);
+        titleBarText = QuaneniaSoftware.Internal.ResourceStrings.GetString(1454);
         InitializeComponent();
     }
 
@@ -261,7 +261,7 @@ public class WizardDialogForm : DpiAwareForm
                     // or page text never leaves a dangling separator.
                     if (e.TitleBarText.Length > 0 && text2.Length > 0)
                     {
-                        e.TitleBarText += QuaneniaSoftware.Internal.QN.W6m(1470);
+                        e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
                     e.TitleBarText += text2;
                     break;
@@ -275,7 +275,7 @@ public class WizardDialogForm : DpiAwareForm
                     string text = ((Wizard.SelectedIndex != -1) ? ((Wizard.SelectedPage.PageDescription != null) ? Wizard.SelectedPage.PageDescription : string.Empty) : string.Empty);
                     if (e.TitleBarText.Length > 0 && text.Length > 0)
                     {
-                        e.TitleBarText += QuaneniaSoftware.Internal.QN.W6m(1470);
+                        e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
                     e.TitleBarText += text;
                     break;
@@ -289,7 +289,7 @@ public class WizardDialogForm : DpiAwareForm
                     string text3 = ((Wizard.SelectedIndex != -1) ? ((Wizard.SelectedPage.PageTitleBarText != null) ? Wizard.SelectedPage.PageTitleBarText : string.Empty) : string.Empty);
                     if (e.TitleBarText.Length > 0 && text3.Length > 0)
                     {
-                        e.TitleBarText += QuaneniaSoftware.Internal.QN.W6m(1470);
+                        e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
                     e.TitleBarText += text3;
                     break;
@@ -298,10 +298,10 @@ public class WizardDialogForm : DpiAwareForm
                 {
                     // The step is 1-based; the third of five pages gives 3 and 5. Unlike the other
                     // styles, this one runs even with no selection, which shows step 0.
-                    string text4 = QuaneniaSoftware.Internal.QN.W6m(1480) + (Wizard.SelectedIndex + 1) + QuaneniaSoftware.Internal.QN.W6m(1494) + Wizard.Pages.Count;
+                    string text4 = QuaneniaSoftware.Internal.ResourceStrings.GetString(1480) + (Wizard.SelectedIndex + 1) + QuaneniaSoftware.Internal.ResourceStrings.GetString(1494) + Wizard.Pages.Count;
                     if (e.TitleBarText.Length > 0 && text4.Length > 0)
                     {
-                        e.TitleBarText += QuaneniaSoftware.Internal.QN.W6m(1470);
+                        e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
                     e.TitleBarText += text4;
                     break;
@@ -316,12 +316,12 @@ public class WizardDialogForm : DpiAwareForm
     private void InitializeComponent()
     {
         WindowsClassicWizardRenderer renderer = new WindowsClassicWizardRenderer();
-        Wizard = new global::QuaneniaSoftware.UI.WinForms.Controls.Wizard.Wizard(GetType().FullName == QuaneniaSoftware.Internal.QN.W6m(1506));
+        Wizard = new global::QuaneniaSoftware.UI.WinForms.Controls.Wizard.Wizard(GetType().FullName == QuaneniaSoftware.Internal.ResourceStrings.GetString(1506));
         ((System.ComponentModel.ISupportInitialize)Wizard).BeginInit();
         SuspendLayout();
         Wizard.Dock = DockStyle.Fill;
         Wizard.Location = new Point(0, 0);
-        Wizard.Name = QuaneniaSoftware.Internal.QN.W6m(1454);
+        Wizard.Name = QuaneniaSoftware.Internal.ResourceStrings.GetString(1454);
         Wizard.Renderer = renderer;
         Wizard.Size = new Size(534, 361);
         Wizard.TabIndex = 0;
@@ -331,13 +331,13 @@ public class WizardDialogForm : DpiAwareForm
         Wizard.HelpButtonClick += wizard_HelpButtonClick;
         Wizard.LayoutButtons += wizard_LayoutButtons;
         Wizard.NextButtonClick += wizard_NextButtonClick;
-        Wizard.Ig(wizard_TitleBarTextSourceChanged);
+        Wizard.PageSelectionChanged += wizard_TitleBarTextSourceChanged;
         Wizard.SelectionChanged += wizard_SelectionChanged;
         Wizard.SelectionChanging += wizard_SelectionChanging;
         base.ClientSize = new Size(534, 361);
         base.Controls.Add(Wizard);
-        base.Name = QuaneniaSoftware.Internal.QN.W6m(1614);
-        Text = QuaneniaSoftware.Internal.QN.W6m(1650);
+        base.Name = QuaneniaSoftware.Internal.ResourceStrings.GetString(1614);
+        Text = QuaneniaSoftware.Internal.ResourceStrings.GetString(1650);
         ((System.ComponentModel.ISupportInitialize)Wizard).EndInit();
         ResumeLayout(false);
     }

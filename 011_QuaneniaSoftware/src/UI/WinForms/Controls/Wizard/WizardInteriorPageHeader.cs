@@ -24,7 +24,7 @@ public class WizardInteriorPageHeader : UIElement
         {
             // The header is reached through an intermediate host control: its logical parent is
             // the host, and the wizard is that host's control parent.
-            QuaneniaSoftware.Internal.v8 host = ((ILogicalTreeNode)this).Parent as QuaneniaSoftware.Internal.v8;
+            QuaneniaSoftware.Internal.WizardPageContainer host = ((ILogicalTreeNode)this).Parent as QuaneniaSoftware.Internal.WizardPageContainer;
             if (host != null)
             {
                 return ((Control)host).Parent as global::QuaneniaSoftware.UI.WinForms.Controls.Wizard.Wizard;

@@ -7,6 +7,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 	using System.Drawing.Design;
 	using System.Windows.Forms;
 	using System.Windows.Forms.Design;
+	using QuaneniaSoftware.Internal;
 	using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 
@@ -142,7 +143,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 				wizard.Invalidate(InvalidationLevels.VisualStyle, InvalidationTypes.All);
 				if (this.Visible && (wizard.SelectedPage == this))
 				{
-					Control wizardHeader = (wizard.HeaderControl as Control);
+					Control wizardHeader = (wizard.SynchronizablePanel as Control);
 					if (wizardHeader != null)
 						wizardHeader.PerformLayout();
 				}
@@ -183,7 +184,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 				var wizard = this.Wizard;
 				// The page may not sit inside a wizard, for example while it is detached. In that
 				// case the click is handled without navigating.
-				wizard?.OnBackButtonClick();
+				wizard?.PerformBackCommand();
 
 				return true;
 			}
@@ -242,7 +243,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 				// 2 < 2 is false, so the last page stays selected, but the click still counts as
 				// handled.
 				if ((wizard != null) && (wizard.SelectedIndex < wizard.Pages.Count - 1))
-					wizard.InternalSelectPage(wizard.Pages[wizard.SelectedIndex + 1], false, true, WizardPageEventReason.NextButtonClick);
+					wizard.SelectPageInternal(wizard.Pages[wizard.SelectedIndex + 1], false, true, WizardPageEventReason.NextButtonClick);
 				
 				return true;
 			}
@@ -257,7 +258,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 		{
 			Wizard wizard = this.Wizard;
 			if (wizard != null)
-				wizard.OnPagePropertyChanged(e);
+				wizard.DoSelectionChanged(e);
 		}
 
 		/// <summary>Determines the anchoring behavior of the control.</summary>
