@@ -32,6 +32,19 @@ namespace QuaneniaSoftware.Example
 			this.Controls.Add(colorPicker);
 			this.Controls.Add(pickedColorLabel);
 
+			// A color drop-down, as a host opens one from a button: it shows below the button without taking the focus and
+			// closes when a color is picked from it.
+			var colorPopup = new StandardColorPickerPopup();
+			var colorButton = new Button { Location = new Point(220, 12), AutoSize = true, Name = "colorButton", Text = "More colors..." };
+			colorButton.Click += (sender, e) =>
+			{
+				colorPopup.NegotiateLocation(colorButton.RectangleToScreen(colorButton.ClientRectangle), 0);
+				colorPopup.ShowPopup(colorButton, false);
+			};
+			colorPopup.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPopup.SelectedColor).ToWebColor();
+			this.Disposed += (sender, e) => colorPopup.Dispose();
+			this.Controls.Add(colorButton);
+
 			// A host asks the user for a file through the prompt service, which the suite's controls use as well.
 			var openButton = new Button { Location = new Point(12, 220), AutoSize = true, Name = "openButton", Text = "Open File..." };
 			var openedFileLabel = new Label { Location = new Point(120, 226), AutoSize = true, Name = "openedFileLabel", Text = "Opened file: none" };
