@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Text;
@@ -267,6 +268,27 @@ namespace QuaneniaSoftware.Tests.Text
 
 				Assert.Equal(new TextRange(2, 4), tags.Single().SnapshotRange.TextRange);
 				Assert.Same(keywordType, tags.Single().Tag.ClassificationType);
+			}
+		}
+
+		[Fact]
+		public void TokenTaggerReportsLaterLinesThatAnEditLexesDifferently()
+		{
+			CodeDocument document = CreateDocument("a\nb\nc", CreateLexer());
+			document.Language.RegisterService(new TokenTaggerProvider<TokenTagger>());
+			using (var aggregator = new TagAggregator<ITokenTag>(document))
+			{
+				var changes = new List<TextRange>();
+				aggregator.TagsChanged += (sender, e) => changes.Add(e.SnapshotRange.TextRange);
+				Func<int, List<ITokenTag>> tagsOfLine = line => aggregator.GetTags(new[] { document.CurrentSnapshot.Lines[line].SnapshotRange }).Select(t => t.Tag).ToList();
+				Assert.Equal(Identifier, tagsOfLine(2).Single().Token.Id);
+
+				// Opening a comment on the first line changes how the lines after it lex.
+				document.InsertText(TextChangeTypes.Custom, 0, "/*");
+				tagsOfLine(0);
+
+				Assert.Contains(changes, range => range.Contains(document.CurrentSnapshot.Lines[2].StartOffset));
+				Assert.Equal(CommentText, tagsOfLine(2).Single().Token.Id);
 			}
 		}
 
