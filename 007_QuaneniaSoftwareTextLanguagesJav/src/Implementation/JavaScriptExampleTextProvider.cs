@@ -9,12 +9,12 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         
         public string ExampleText {
             get {
-                return QuaneniaSoftware.Internal.N0.evI(0);
+                return QuaneniaSoftware.Internal.ResourceStrings.GetString(0);
             }
         }
         
         public JavaScriptExampleTextProvider() {
-            QuaneniaSoftware.Internal.pT.sA1W6S();
+            QuaneniaSoftware.Internal.RuntimeInitializer.Initialize();
         }
         
         internal static bool IsInstanceNull() {

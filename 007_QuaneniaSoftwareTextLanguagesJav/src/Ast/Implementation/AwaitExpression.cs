@@ -7,7 +7,6 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 	using QuaneniaSoftware.Text.Parsing;
 	using QuaneniaSoftware.Text.Parsing.Implementation;
 	using JavaScriptParser = QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptParser;
-	using TokenKind = QuaneniaSoftware.Text.Languages.JavaScript.Implementation.TokenKind;
 
 	/// <summary>Represents an <c>AwaitExpression</c> node in the AST.</summary>
 	/// <remarks>

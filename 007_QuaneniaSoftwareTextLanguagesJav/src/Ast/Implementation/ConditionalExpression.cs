@@ -5,13 +5,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;
 	using QuaneniaSoftware.Text;
-	using QuaneniaSoftware.Text.Ast;
 	using QuaneniaSoftware.Text.Implementation;
 	using QuaneniaSoftware.Text.Languages.JavaScript;
 	using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
 	using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
 	using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
-	using QuaneniaSoftware.Text.Languages.JavaScript.Resources;
 	using QuaneniaSoftware.Text.Parsing;
 	using QuaneniaSoftware.Text.Parsing.Implementation;
 	using System.CodeDom.Compiler;
@@ -28,7 +26,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// <summary>Returns the unique node identifier for this node type.</summary>
 		/// <value>-1 indicates it's an abstract node type.</value>
 		public override int Id {
-			get { return (int)(JSParser.Node.ConditionalExpression); }
+			get { return (int)(JavaScriptAstNodeId.ConditionalExpression); }
 		}
 
 		/// <summary>Returns the child <see cref="IExpression"/> node or null if it is missing.</summary>

@@ -6,14 +6,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
     using QuaneniaSoftware.Text;
     using QuaneniaSoftware.Text.Implementation;
     using QuaneniaSoftware.Text.Languages.JavaScript;
-    using QuaneniaSoftware.Text.Languages.JavaScript.Text.Implementation;
     using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
     using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
     using QuaneniaSoftware.Text.Parsing;
     using QuaneniaSoftware.Text.Parsing.Implementation;
-    using QuaneniaSoftware.Text.RegularExpressions.Implementation;
     using QuaneniaSoftware.Text.Utility;
-    using QuaneniaSoftware.Utility;
     
     /// <summary>
     /// Represents a return statement.

@@ -8,7 +8,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
   public class VariableDeclarationExpression : Expression
   {
     #region Fields
-    private IList<QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration> listDeclarations;
+    private IList<QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration> listDeclarations;
     #endregion
     
     #region Id
@@ -22,20 +22,20 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
     #endregion
     
     #region Declarations
-    /// <summary>Gets the collection of <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration">VariableDeclaration</see> nodes.</summary>
-    /// <value>The collection of <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration">VariableDeclaration</see> nodes.</value>
-    public IList<QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration> Declarations
+    /// <summary>Gets the collection of <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration">VariableDeclaration</see> nodes.</summary>
+    /// <value>The collection of <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration">VariableDeclaration</see> nodes.</value>
+    public IList<QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration> Declarations
     {
       get
       {
         if (this.listDeclarations == null) 
-          this.listDeclarations = new List<QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration>();
+          this.listDeclarations = new List<QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration>();
         return this.listDeclarations;
       }
     }
     
-    /// <summary>Gets whether there are any <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration">VariableDeclaration</see> items.</summary>
-    /// <value>Whether there are any <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.VariableDeclaration">VariableDeclaration</see> items.</value>
+    /// <summary>Gets whether there are any <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration">VariableDeclaration</see> items.</summary>
+    /// <value>Whether there are any <see cref="QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation.VariableDeclaration">VariableDeclaration</see> items.</value>
     public bool HasDeclarations
     {
       get
