@@ -41,7 +41,7 @@ namespace QuaneniaSoftware.Internal {
 		protected override void AddAdornment(AdornmentChangeReason reason, ITextViewLine viewLine, TagSnapshotRange<hp.kQe> tag, TextBounds bounds) {
 			// The tag supplies the text, baseline and key used below, so a null tag is rejected
 			// before any adornment is added.
-			if(tag == null) throw new ArgumentNullException(iOO.gYP(27272));
+			if(tag == null) throw new ArgumentNullException(EncodedStrings.Get(27272));
 
 			// Create arguments
 			int x = bounds.X;
@@ -243,7 +243,7 @@ namespace QuaneniaSoftware.Internal {
 						default: {
 							// Unknown placements throw rather than draw a guide at a guessed
 							// position.
-							throw new NotImplementedException(string.Format(iOO.gYP(35662), columnGuide.Placement));
+							throw new NotImplementedException(string.Format(EncodedStrings.Get(35662), columnGuide.Placement));
 						}
 					}
 

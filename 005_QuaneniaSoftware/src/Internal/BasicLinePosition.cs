@@ -1,6 +1,5 @@
 namespace QuaneniaSoftware.Internal;
 
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using System;

@@ -1,4 +1,3 @@
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
@@ -82,11 +81,11 @@ namespace QuaneniaSoftware.Internal
 			}
 			if (textViewLine == null)
 			{
-				throw new ArgumentNullException(FZA.eaF(36392));
+				throw new ArgumentNullException(EncodedStrings.Get(36392));
 			}
 			if (tagSnapshotRange == null)
 			{
-				throw new ArgumentNullException(FZA.eaF(27412));
+				throw new ArgumentNullException(EncodedStrings.Get(27412));
 			}
 			Rectangle rect = textBounds.Rect;
 			// ExpandBothEdges lets the squiggle's range grow when text is typed at either end of

@@ -7,8 +7,6 @@ namespace QuaneniaSoftware.Internal {
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Rendering;
-	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Utility;
 
 	/// <summary>
 	/// Represents an artifact that draws highlighting styles based on bounds.

@@ -54,10 +54,10 @@ namespace QuaneniaSoftware.Internal
 		{
 			// The theme name is a prefix followed by the suffix, and a dark prefix replaces the
 			// light one when isDark is set.
-			string themeName = TuW.e4bM(64) + themeSuffix;
+			string themeName = EncodedStrings.Get(64) + themeSuffix;
 			if (isDark)
 			{
-				themeName = TuW.e4bM(88) + themeSuffix;
+				themeName = EncodedStrings.Get(88) + themeSuffix;
 			}
 			SetWindowTheme(hwnd, themeName, null);
 			// A one-element int array whose value is 1 for dark and 0 for light; the byte size
@@ -108,23 +108,23 @@ namespace QuaneniaSoftware.Internal
 			// is a separate window with its own handle.
 			if (control is ComboBox)
 			{
-				ApplyWindowTheme(control.Handle, isDark, TuW.e4bM(110));
+				ApplyWindowTheme(control.Handle, isDark, EncodedStrings.Get(110));
 				ComboBoxInfo comboBoxInfo = default(ComboBoxInfo);
 				comboBoxInfo.Size = Marshal.SizeOf<ComboBoxInfo>(comboBoxInfo);
 				// The list is themed only when the query succeeds and returns a non-zero list
 				// handle.
 				if (GetComboBoxInfo(control.Handle, ref comboBoxInfo) && comboBoxInfo.ListHandle != IntPtr.Zero)
 				{
-					ApplyWindowTheme(comboBoxInfo.ListHandle, isDark, TuW.e4bM(120));
+					ApplyWindowTheme(comboBoxInfo.ListHandle, isDark, EncodedStrings.Get(120));
 				}
 			}
 			else if (control is NumericUpDown)
 			{
-				ApplyWindowTheme(control.Handle, isDark, TuW.e4bM(140));
+				ApplyWindowTheme(control.Handle, isDark, EncodedStrings.Get(140));
 			}
 			else
 			{
-				ApplyWindowTheme(control.Handle, isDark, TuW.e4bM(120));
+				ApplyWindowTheme(control.Handle, isDark, EncodedStrings.Get(120));
 			}
 			if (!includeChildren)
 			{

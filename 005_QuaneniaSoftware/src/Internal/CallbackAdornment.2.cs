@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.Internal {
 			// A draw callback is required, because the callback is the only way this adornment
 			// renders.
 			if (drawCallback == null)
-				throw new ArgumentNullException(J00.Osp(35528));
+				throw new ArgumentNullException(EncodedStrings.Get(35528));
 			this.drawCallback = drawCallback;
 			this.size = size;
 		}

@@ -86,7 +86,7 @@ namespace QuaneniaSoftware.Internal
 			// without checking it.
 			if (drawCallback == null)
 			{
-				throw new System.ArgumentNullException(JpR.tX4o(223286));
+				throw new System.ArgumentNullException(EncodedStrings.Get(223286));
 			}
 			this.drawCallback = drawCallback;
 			this.size = size;

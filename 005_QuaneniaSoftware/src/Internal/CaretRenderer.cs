@@ -38,10 +38,10 @@ namespace QuaneniaSoftware.Internal
 		{
 			YUf.PhxN4z();
 			// The editor is required because the blink timer and all caret settings come from it.
-			this.editor = editor ?? throw new ArgumentNullException(PUT.gzo(29572));
+			this.editor = editor ?? throw new ArgumentNullException(EncodedStrings.Get(29572));
 			
 			// Create the blink timer
-			this.blinkTimer = editor.HmI().EdY(PUT.gzo(218966), this.OnBlinkTimerTick);
+			this.blinkTimer = editor.HmI().EdY(EncodedStrings.Get(218966), this.OnBlinkTimerTick);
 		}
 		
 		#region Properties
@@ -62,11 +62,11 @@ namespace QuaneniaSoftware.Internal
 			// Lookup order is the registered style, then the current palette, then a built-in
 			// default.
 			Color? primaryForeground = highlightingStyleRegistry[xm.CaretPrimary]?.Foreground ??
-				(highlightingStyleRegistry.CurrentColorPalette.GetForeground(PUT.gzo(23030)) ??
-				DisplayItemClassificationTypeProvider.jTj(PUT.gzo(23030), isDarkPaletteActive));
+				(highlightingStyleRegistry.CurrentColorPalette.GetForeground(EncodedStrings.Get(23030)) ??
+				DisplayItemClassificationTypeProvider.jTj(EncodedStrings.Get(23030), isDarkPaletteActive));
 			Color? secondaryForeground = highlightingStyleRegistry[xm.CaretSecondary]?.Foreground ??
-				(highlightingStyleRegistry.CurrentColorPalette.GetForeground(PUT.gzo(23076)) ??
-				DisplayItemClassificationTypeProvider.jTj(PUT.gzo(23076), isDarkPaletteActive));
+				(highlightingStyleRegistry.CurrentColorPalette.GetForeground(EncodedStrings.Get(23076)) ??
+				DisplayItemClassificationTypeProvider.jTj(EncodedStrings.Get(23076), isDarkPaletteActive));
 
 			// Custom colors are used only when both are found; otherwise the primary and secondary
 			// fields keep their earlier values.

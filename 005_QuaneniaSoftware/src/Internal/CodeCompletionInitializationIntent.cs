@@ -92,7 +92,7 @@ namespace QuaneniaSoftware.Internal
 		public override string ToString()
 		{
 			// Text is built from the two offsets only.
-			return PUT.gzo(223600) + GetStartOffset().ToString() + PUT.gzo(223618) + GetCursorOffset().ToString() + PUT.gzo(4718);
+			return EncodedStrings.Get(223600) + GetStartOffset().ToString() + EncodedStrings.Get(223618) + GetCursorOffset().ToString() + EncodedStrings.Get(4718);
 		}
 	}
 }

@@ -9,7 +9,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 using QuaneniaSoftware.Text;
-using U8;
 
 namespace QuaneniaSoftware.Internal
 {
@@ -19,7 +18,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (tagRange == null)
 			{
-				throw new ArgumentNullException(aIC.wCI(27412));
+				throw new ArgumentNullException(EncodedStrings.Get(27412));
 			}
 			int x = bounds.X;
 			int Y = bounds.Y;

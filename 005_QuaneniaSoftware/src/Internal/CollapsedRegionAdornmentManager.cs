@@ -9,7 +9,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementati
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
-using fL;
 
 namespace QuaneniaSoftware.Internal {
 internal partial class CollapsedRegionAdornmentManager : IntraTextAdornmentManagerBase<ITextView, XNt> {
@@ -19,7 +18,7 @@ internal partial class CollapsedRegionAdornmentManager : IntraTextAdornmentManag
     /// </summary>
     protected override void AddAdornment(AdornmentChangeReason reason, ITextViewLine viewLine, TagSnapshotRange<XNt> tagRange, TextBounds bounds) {
         if (tagRange == null) {
-            throw new ArgumentNullException(PUT.gzo(29254));
+            throw new ArgumentNullException(EncodedStrings.Get(29254));
         }
         int x = bounds.X;
         int y = bounds.Y;

@@ -9,7 +9,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementati
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
-using KJ;
 
 namespace QuaneniaSoftware.Internal
 

@@ -245,7 +245,7 @@ namespace QuaneniaSoftware.Internal
       flags = new FlagSet();
       if (a == null)
       {
-        throw new ArgumentNullException(hWQ.pOy(366));
+        throw new ArgumentNullException(EncodedStrings.Get(366));
       }
       View = a;
       flags.Set(StateFlag.IsOpen, true);

@@ -267,7 +267,7 @@ internal class CollapsedRegionManager : ICollapsedRegionManager
 		state = new StateFlagSet();
 		if (view == null)
 		{
-			throw new ArgumentNullException(yTL.obj(366));
+			throw new ArgumentNullException(EncodedStrings.Get(366));
 		}
 		View = view;
 		state.Set(ManagerStates.IsActive, value: true);

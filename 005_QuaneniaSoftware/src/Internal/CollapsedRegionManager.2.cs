@@ -292,7 +292,7 @@ namespace QuaneniaSoftware.Internal
 			this.state = new StateFlags();
 			if (A_0 == null)
 			{
-				throw new ArgumentNullException(Ug3.p2Yw(572));
+				throw new ArgumentNullException(EncodedStrings.Get(572));
 			}
 			this.View = A_0;
 			this.state.Set(ManagerStates.IsActive, true);

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Helpers;
 
 namespace QuaneniaSoftware.Internal;
 

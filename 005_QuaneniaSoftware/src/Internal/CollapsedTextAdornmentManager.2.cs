@@ -108,7 +108,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (tagRange == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(29234));
+				throw new ArgumentNullException(EncodedStrings.Get(29234));
 			}
 
 			int x = tagMarginBounds.X;

@@ -40,7 +40,7 @@ namespace QuaneniaSoftware.Internal {
 							offset = guide.PlacementValue;
 							break;
 						default:
-							throw new NotImplementedException(string.Format(J00.Osp(35662), guide.Placement));
+							throw new NotImplementedException(string.Format(EncodedStrings.Get(35662), guide.Placement));
 					}
 					// Subtracting the horizontal scroll keeps each guide fixed to its text column
 					// while the view scrolls.
@@ -60,7 +60,7 @@ namespace QuaneniaSoftware.Internal {
 		}
 
 		private IAdornment adornment;
-		private readonly Logger logger = Logger.Get(J00.Osp(35517));
+		private readonly Logger logger = Logger.Get(EncodedStrings.Get(35517));
 
 		private void OnTextAreaLayout(object sender, TextViewTextAreaLayoutEventArgs e) {
 			this.UpdateIsActive();

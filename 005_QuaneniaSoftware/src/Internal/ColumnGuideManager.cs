@@ -41,7 +41,7 @@ internal partial class ColumnGuideManager : AdornmentManagerBase<ITextView> {
                 offset = columnGuide.PlacementValue;
             } else {
                 // Any other placement value throws.
-                throw new NotImplementedException(string.Format(PUT.gzo(223446), columnGuide.Placement));
+                throw new NotImplementedException(string.Format(EncodedStrings.Get(223446), columnGuide.Placement));
             }
             Padding padding = view.TextAreaPadding;
             double x = left + padding.Left + offset;

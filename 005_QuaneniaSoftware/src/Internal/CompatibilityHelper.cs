@@ -24,9 +24,9 @@ namespace QuaneniaSoftware.Internal {
 		/// <param name="parameter">The parameter to pass to the method.</param>
 		public static void BeginInvokeIfHandleCreated<T>(System.Windows.Forms.Control control, System.Action<T> method, T parameter) {
 			if (control == null)
-				throw new ArgumentNullException(Ug3.p2Yw(223706));
+				throw new ArgumentNullException(EncodedStrings.Get(223706));
 			if (method == null)
-				throw new ArgumentNullException(Ug3.p2Yw(223724));
+				throw new ArgumentNullException(EncodedStrings.Get(223724));
 			// With a handle, the call is always queued and runs later on the handle's thread, even
 			// when already on it; without a handle it runs at once on the caller's thread.
 			if (control.IsHandleCreated) control.BeginInvoke((Delegate)method, new object[] { parameter });
@@ -42,9 +42,9 @@ namespace QuaneniaSoftware.Internal {
 		/// <param name="parameter">The parameter to pass to the method.</param>
 		public static void BeginInvokeIfRequired<T>(System.Windows.Forms.Control control, System.Action<T> method, T parameter) {
 			if (control == null)
-				throw new ArgumentNullException(Ug3.p2Yw(223706));
+				throw new ArgumentNullException(EncodedStrings.Get(223706));
 			if (method == null)
-				throw new ArgumentNullException(Ug3.p2Yw(223724));
+				throw new ArgumentNullException(EncodedStrings.Get(223724));
 			// Runs inline on the caller's thread when no marshalling is required, so the method
 			// may finish before this returns; otherwise it is queued.
 			if (control.InvokeRequired) control.BeginInvoke((Delegate)method, new object[] { parameter });
@@ -125,7 +125,7 @@ namespace QuaneniaSoftware.Internal {
 				var assemblyName = typeName.Substring(commaIndex + 1).Trim();
 				// A bare assembly name without a comma gets a fixed suffix appended before the
 				// prefix match below.
-				if (assemblyName.IndexOf(',') == -1) assemblyName += Ug3.p2Yw(956);
+				if (assemblyName.IndexOf(',') == -1) assemblyName += EncodedStrings.Get(956);
 				var assemblies = System.AppDomain.CurrentDomain.GetAssemblies();
 				for (int index = 0; index < assemblies.Length; index++)
 				{
@@ -219,7 +219,7 @@ namespace QuaneniaSoftware.Internal {
 		/// </returns>
 		public static bool HasFocus(System.Windows.Forms.Control control) {
 			if (control == null)
-				throw new ArgumentNullException(Ug3.p2Yw(219900));
+				throw new ArgumentNullException(EncodedStrings.Get(219900));
 			// ContainsFocus is also true when a child control holds focus.
 			return control.ContainsFocus;
 		}
@@ -233,7 +233,7 @@ namespace QuaneniaSoftware.Internal {
 		/// </returns>
 		public static bool IsActiveView(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorView editorView) {
 			if (editorView == null)
-				throw new ArgumentNullException(Ug3.p2Yw(572));
+				throw new ArgumentNullException(EncodedStrings.Get(572));
 			// Both the editor control's focus and the view's own active flag must hold; a view
 			// reported active is still not active while the editor lacks focus.
 			return editorView.SyntaxEditor.Focused ? editorView.IsActive : false;

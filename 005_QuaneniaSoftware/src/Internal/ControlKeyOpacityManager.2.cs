@@ -34,7 +34,7 @@ namespace QuaneniaSoftware.Internal
 				YUf.PhxN4z();
 				if (control == null)
 				{
-					throw new ArgumentNullException(PUT.gzo(219766));
+					throw new ArgumentNullException(EncodedStrings.Get(219766));
 				}
 				controlReference = new WeakReference(control);
 				ControlKeyDownOpacity = opacity;
@@ -66,9 +66,9 @@ namespace QuaneniaSoftware.Internal
 			YUf.PhxN4z();
 			if (syntaxEditor == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(29572));
+				throw new ArgumentNullException(EncodedStrings.Get(29572));
 			}
-			timer = syntaxEditor.HmI().EdY(PUT.gzo(219710), new Action(OnTimerTick));
+			timer = syntaxEditor.HmI().EdY(EncodedStrings.Get(219710), new Action(OnTimerTick));
 		}
 
 		private void OnTimerTick()

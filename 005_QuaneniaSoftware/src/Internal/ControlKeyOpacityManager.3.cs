@@ -77,9 +77,9 @@ namespace QuaneniaSoftware.Internal
         {
             if (syntaxEditor == null)
             {
-                throw new ArgumentNullException(egn.ktI(27372));
+                throw new ArgumentNullException(EncodedStrings.Get(27372));
             }
-            this.timer = syntaxEditor.O8O().WV2(egn.ktI(32518), new Action(this.OnTimerTick));
+            this.timer = syntaxEditor.O8O().WV2(EncodedStrings.Get(32518), new Action(this.OnTimerTick));
         }
 
         private static bool IsControlOnlyDown()

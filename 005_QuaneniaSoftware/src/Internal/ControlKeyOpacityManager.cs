@@ -12,9 +12,9 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (syntaxEditor == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(29552));
+				throw new ArgumentNullException(EncodedStrings.Get(29552));
 			}
-			this.timer = syntaxEditor.Q1k().flp(JpR.tX4o(219684), new Action(this.OnTimerTick));
+			this.timer = syntaxEditor.Q1k().flp(EncodedStrings.Get(219684), new Action(this.OnTimerTick));
 		}
 
 		private static bool IsFadeModifierPressed()
@@ -229,7 +229,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				if (control == null)
 				{
-					throw new ArgumentNullException(JpR.tX4o(219740));
+					throw new ArgumentNullException(EncodedStrings.Get(219740));
 				}
 				// A weak reference lets registered popups be collected; dead entries are removed
 				// lazily when the list is walked.

@@ -18,9 +18,9 @@ namespace QuaneniaSoftware.Internal
 		{
             if (aEditor == null)
             {
-                throw new ArgumentNullException(TuW.e4bM(29668));
+                throw new ArgumentNullException(EncodedStrings.Get(29668));
             }
-            this.timer = aEditor.uOo().ETi(TuW.e4bM(219800), new Action(this.OnTimerTick));
+            this.timer = aEditor.uOo().ETi(EncodedStrings.Get(219800), new Action(this.OnTimerTick));
 		}
 
 		private static bool IsControlOnlyPressed()
@@ -274,7 +274,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				if (aControl == null)
 				{
-					throw new ArgumentNullException(TuW.e4bM(219856));
+					throw new ArgumentNullException(EncodedStrings.Get(219856));
 				}
 
 				this.controlReference = new WeakReference(aControl);

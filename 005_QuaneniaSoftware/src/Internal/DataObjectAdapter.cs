@@ -15,7 +15,7 @@ internal class DataObjectAdapter : fWq
 
 	internal DataObjectAdapter(IDataObject dataObject)
 	{
-		this.dataObject = dataObject ?? throw new ArgumentNullException(yTL.obj(32350));
+		this.dataObject = dataObject ?? throw new ArgumentNullException(EncodedStrings.Get(32350));
 	}
 
 	[SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]

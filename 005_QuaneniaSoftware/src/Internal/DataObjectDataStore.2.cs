@@ -14,7 +14,7 @@ internal class DataObjectDataStore : DataStoreBase
     internal DataObjectDataStore(System.Windows.Forms.IDataObject dataObject)
     {
         rIB.GJd6Uz();
-        this.dataObject = dataObject ?? throw new ArgumentNullException(aIC.wCI(217332));
+        this.dataObject = dataObject ?? throw new ArgumentNullException(EncodedStrings.Get(217332));
     }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]

@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Exporters;
 using QuaneniaSoftware.Text.Parsing;

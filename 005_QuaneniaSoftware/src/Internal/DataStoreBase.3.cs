@@ -28,17 +28,17 @@ internal abstract class DataStoreBase : IDataStore
     {
         if (editor == null)
         {
-            throw new ArgumentNullException(aIC.wCI(27730));
+            throw new ArgumentNullException(EncodedStrings.Get(27730));
         }
 
         if (snapshot == null)
         {
-            throw new ArgumentNullException(aIC.wCI(3800));
+            throw new ArgumentNullException(EncodedStrings.Get(3800));
         }
 
         if (ranges == null)
         {
-            throw new ArgumentNullException(aIC.wCI(3820));
+            throw new ArgumentNullException(EncodedStrings.Get(3820));
         }
 
         if (ranges.Count <= 0)
@@ -167,7 +167,7 @@ internal abstract class DataStoreBase : IDataStore
     /// </summary>
     internal Tuple<TextPositionRange, List<TextRange>> GetSelection()
     {
-        ParseSelection(GetData(aIC.wCI(217356)) as string, out TextPositionRange positionRange, out List<TextRange> ranges);
+        ParseSelection(GetData(EncodedStrings.Get(217356)) as string, out TextPositionRange positionRange, out List<TextRange> ranges);
         if (positionRange.IsEmpty)
         {
             return null;
@@ -187,7 +187,7 @@ internal abstract class DataStoreBase : IDataStore
             return null;
         }
 
-        string text = string.Format(aIC.wCI(217414), positionRange.StartPosition.Line, positionRange.StartPosition.Character, positionRange.EndPosition.Line, positionRange.EndPosition.Character);
+        string text = string.Format(EncodedStrings.Get(217414), positionRange.StartPosition.Line, positionRange.StartPosition.Character, positionRange.EndPosition.Line, positionRange.EndPosition.Character);
         if (ranges == null || ranges.Count == 0)
         {
             return text;
@@ -212,7 +212,7 @@ internal abstract class DataStoreBase : IDataStore
             return null;
         }
 
-        return string.Format(aIC.wCI(217448), range.FirstOffset, range.EndOffset);
+        return string.Format(EncodedStrings.Get(217448), range.FirstOffset, range.EndOffset);
     }
 
     /// <summary>
@@ -221,10 +221,10 @@ internal abstract class DataStoreBase : IDataStore
     /// </summary>
     internal void SetViewData(IEditorView view)
     {
-        SetDataCore(aIC.wCI(217466), view.UniqueId.ToString(), false);
-        SetDataCore(aIC.wCI(217506), ((IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString(), false);
+        SetDataCore(EncodedStrings.Get(217466), view.UniqueId.ToString(), false);
+        SetDataCore(EncodedStrings.Get(217506), ((IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString(), false);
         string selection = FormatSelection(view.Selection.PositionRange, view.Selection.GetTextRanges());
-        SetDataCore(aIC.wCI(217356), selection, false);
+        SetDataCore(EncodedStrings.Get(217356), selection, false);
     }
 
     public void SetData(string format, object data)
@@ -280,11 +280,11 @@ internal abstract class DataStoreBase : IDataStore
             // Default kind stores no marker, so TextKind reads back Default.
             if (kind == DataStoreTextKind.Block)
             {
-                SetDataCore(aIC.wCI(217554), true, false);
+                SetDataCore(EncodedStrings.Get(217554), true, false);
             }
             else if (kind == DataStoreTextKind.FullLine)
             {
-                SetDataCore(aIC.wCI(217592), true, false);
+                SetDataCore(EncodedStrings.Get(217592), true, false);
             }
         }
         catch
@@ -300,12 +300,12 @@ internal abstract class DataStoreBase : IDataStore
             try
             {
                 // Block is checked first, so if both markers are present Block wins.
-                if (GetDataPresent(aIC.wCI(217554)))
+                if (GetDataPresent(EncodedStrings.Get(217554)))
                 {
                     return DataStoreTextKind.Block;
                 }
 
-                if (GetDataPresent(aIC.wCI(217592)))
+                if (GetDataPresent(EncodedStrings.Get(217592)))
                 {
                     return DataStoreTextKind.FullLine;
                 }

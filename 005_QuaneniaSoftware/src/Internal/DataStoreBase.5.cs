@@ -56,13 +56,13 @@ namespace QuaneniaSoftware.Internal {
 
 		internal void ExportFormattedText(SyntaxEditor syntaxEditor, ITextSnapshot snapshot, IList<TextRange> textRanges) {
 			if (syntaxEditor == null) {
-				throw new ArgumentNullException(EncryptedStrings.Get(27590));
+				throw new ArgumentNullException(EncodedStrings.Get(27590));
 			}
 			if (snapshot == null) {
-				throw new ArgumentNullException(EncryptedStrings.Get(3710));
+				throw new ArgumentNullException(EncodedStrings.Get(3710));
 			}
 			if (textRanges == null) {
-				throw new ArgumentNullException(EncryptedStrings.Get(3730));
+				throw new ArgumentNullException(EncodedStrings.Get(3730));
 			}
 			// An empty range list exports nothing, so no HTML or RTF format is added.
 			if (textRanges.Count <= 0) {
@@ -146,7 +146,7 @@ namespace QuaneniaSoftware.Internal {
 		}
 		
 		internal Tuple<QuaneniaSoftware.Text.TextPositionRange, List<TextRange>?>? GetSelection() {
-			ParseSelection(GetData(EncryptedStrings.Get(32406)) as string, out QuaneniaSoftware.Text.TextPositionRange e, out List<TextRange>? f);
+			ParseSelection(GetData(EncodedStrings.Get(32406)) as string, out QuaneniaSoftware.Text.TextPositionRange e, out List<TextRange>? f);
 			// An empty position range discards the whole selection, even when text ranges were
 			// parsed.
 			if (e.IsEmpty) {
@@ -160,7 +160,7 @@ namespace QuaneniaSoftware.Internal {
 				return null;
 			}
 
-			string arg = string.Format(EncryptedStrings.Get(32464), a.StartPosition.Line, a.StartPosition.Character, a.EndPosition.Line, a.EndPosition.Character); // "{0};{1};{2};{3}"
+			string arg = string.Format(EncodedStrings.Get(32464), a.StartPosition.Line, a.StartPosition.Character, a.EndPosition.Line, a.EndPosition.Character); // "{0};{1};{2};{3}"
 			// With no text ranges, only the single position-range line is stored.
 			if (e == null || e.Count == 0) {
 				return arg;
@@ -184,7 +184,7 @@ namespace QuaneniaSoftware.Internal {
 			}
 			// "{0};{1}"
 
-			string text = EncryptedStrings.Get(32498);
+			string text = EncodedStrings.Get(32498);
 			int firstOffset = a.FirstOffset;
 			int endOffset = a.EndOffset;
 			return string.Format(text, firstOffset, endOffset);
@@ -194,10 +194,10 @@ namespace QuaneniaSoftware.Internal {
 			// The view id, document id and selection are stored as separate formats without
 			// auto-conversion, so they stay private to this store and do not spill into other
 			// standard formats.
-			SetDataCore(EncryptedStrings.Get(32516), view.UniqueId.ToString(), autoConvert: false);
+			SetDataCore(EncodedStrings.Get(32516), view.UniqueId.ToString(), autoConvert: false);
 			string? value = FormatSelection(view.Selection.PositionRange, view.Selection.GetTextRanges());
-			SetDataCore(EncryptedStrings.Get(32556), ((QuaneniaSoftware.Text.Parsing.IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString(), autoConvert: false);
-			SetDataCore(EncryptedStrings.Get(32406), value, autoConvert: false);
+			SetDataCore(EncodedStrings.Get(32556), ((QuaneniaSoftware.Text.Parsing.IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString(), autoConvert: false);
+			SetDataCore(EncodedStrings.Get(32406), value, autoConvert: false);
 		}
 
 		/// <summary>
@@ -254,10 +254,10 @@ namespace QuaneniaSoftware.Internal {
 				// reports Default when neither marker is present.
 				switch (textKind) {
 				case DataStoreTextKind.FullLine:
-					SetDataCore(EncryptedStrings.Get(32642), true, autoConvert: false);
+					SetDataCore(EncodedStrings.Get(32642), true, autoConvert: false);
 					break;
 				case DataStoreTextKind.Block:
-					SetDataCore(EncryptedStrings.Get(32604), true, autoConvert: false);
+					SetDataCore(EncodedStrings.Get(32604), true, autoConvert: false);
 					break;
 				}
 			}
@@ -275,10 +275,10 @@ namespace QuaneniaSoftware.Internal {
 				try {
 					// Block is checked before FullLine, so a store carrying both markers reads
 					// back as Block. Any failure while probing falls through to Default.
-					if (GetDataPresent(EncryptedStrings.Get(32604))) {
+					if (GetDataPresent(EncodedStrings.Get(32604))) {
 						return DataStoreTextKind.Block;
 					}
-					if (GetDataPresent(EncryptedStrings.Get(32642))) {
+					if (GetDataPresent(EncodedStrings.Get(32642))) {
 						return DataStoreTextKind.FullLine;
 					}
 				}

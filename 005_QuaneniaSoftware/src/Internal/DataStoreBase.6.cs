@@ -30,11 +30,11 @@ namespace QuaneniaSoftware.Internal {
     public abstract IDataObject ToDataObject ();
     internal void AddExportedData (QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor, ITextSnapshot snapshot, IList<TextRange> lineSelection) {
       if (editor == null)
-        throw new ArgumentNullException (yTL.obj(27558));
+        throw new ArgumentNullException (EncodedStrings.Get(27558));
       if (snapshot == null)
-        throw new ArgumentNullException (yTL.obj(3710));
+        throw new ArgumentNullException (EncodedStrings.Get(3710));
       if (lineSelection == null)
-        throw new ArgumentNullException (yTL.obj(3730));
+        throw new ArgumentNullException (EncodedStrings.Get(3730));
       // With no ranges there is nothing to export, so no HTML or RTF copies are added and only
       // formats set elsewhere remain.
       if (lineSelection.Count > 0) {
@@ -109,7 +109,7 @@ namespace QuaneniaSoftware.Internal {
       // The stored value is the output of FormatEditedRanges: a first line of four numbers for the
       // selection position range, then one line of two offsets per selected text range, all split
       // on newlines.
-      ParseEditedRanges (GetData (yTL.obj(32374)) as string, out TextPositionRange editedRange, out List<TextRange> editedLineOffsetRanges);
+      ParseEditedRanges (GetData (EncodedStrings.Get(32374)) as string, out TextPositionRange editedRange, out List<TextRange> editedLineOffsetRanges);
       if (editedRange.IsEmpty)
         return null;
       return new Tuple<TextPositionRange, List<TextRange>> (editedRange, editedLineOffsetRanges);
@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.Internal {
       // text ranges were passed.
       if (editedRange.IsEmpty)
         return null;
-      string value = string.Format (yTL.obj(32432), editedRange.StartPosition.Line, editedRange.StartPosition.Character, editedRange.EndPosition.Line, editedRange.EndPosition.Character);
+      string value = string.Format (EncodedStrings.Get(32432), editedRange.StartPosition.Line, editedRange.StartPosition.Character, editedRange.EndPosition.Line, editedRange.EndPosition.Character);
       if ((editedLineOffsetRanges == null) || (editedLineOffsetRanges.Count == 0))
         return value;
       StringBuilder sb = new StringBuilder (value);
@@ -134,17 +134,17 @@ namespace QuaneniaSoftware.Internal {
     private static string FormatTextRange (TextRange lineOffsetRange) {
       if (lineOffsetRange.IsDeleted)
         return null;
-      return string.Format (yTL.obj(32466), lineOffsetRange.FirstOffset, lineOffsetRange.EndOffset);
+      return string.Format (EncodedStrings.Get(32466), lineOffsetRange.FirstOffset, lineOffsetRange.EndOffset);
     }
     internal void SetEditorViewData (IEditorView editorView) {
       // These identifiers are stored with autoConvert off so they stay under their own formats
       // only, letting a drop or paste tell which view and document the data came from.
-      SetDataCore(yTL.obj(32484), editorView.UniqueId.ToString (), false);
-      SetDataCore(yTL.obj(32524), ((IParseTarget) editorView.SyntaxEditor.Document).UniqueId.ToString (), false);
+      SetDataCore(EncodedStrings.Get(32484), editorView.UniqueId.ToString (), false);
+      SetDataCore(EncodedStrings.Get(32524), ((IParseTarget) editorView.SyntaxEditor.Document).UniqueId.ToString (), false);
       // The position range and the per-range offsets are both stored so a reader can rebuild a
       // multi-range or block selection, not just one span.
       string edited = FormatEditedRanges (editorView.Selection.PositionRange, editorView.Selection.GetTextRanges ());
-      SetDataCore(yTL.obj(32374), edited, false);
+      SetDataCore(EncodedStrings.Get(32374), edited, false);
     }
     ///<summary>Sets the actual data object for an item in the data store.</summary>
     ///<param name="format">The format type of the data.</param>
@@ -190,9 +190,9 @@ namespace QuaneniaSoftware.Internal {
 
                       // Set relevant text kind
                       if (kind == DataStoreTextKind.Block)
-                          SetData (yTL.obj(32572), true);
+                          SetData (EncodedStrings.Get(32572), true);
                       else if (kind == DataStoreTextKind.FullLine)
-                          SetData (yTL.obj(32610), true);
+                          SetData (EncodedStrings.Get(32610), true);
                   } catch {
                 }
               }
@@ -205,10 +205,10 @@ namespace QuaneniaSoftware.Internal {
                       // A failing presence check falls through to Default instead of throwing out
                       // of the getter.
                       try {
-                          if (GetDataPresent(yTL.obj(32572)))
+                          if (GetDataPresent(EncodedStrings.Get(32572)))
                               return DataStoreTextKind.Block;
                           else
-                              if (GetDataPresent(yTL.obj(32610)))
+                              if (GetDataPresent(EncodedStrings.Get(32610)))
                               return DataStoreTextKind.FullLine;
                       } catch {
                       }

@@ -140,9 +140,9 @@ namespace QuaneniaSoftware.Internal
       {
         ruP.dUGw1h();
         if (owner == null)
-          throw new ArgumentNullException(TuW.e4bM(219038));
+          throw new ArgumentNullException(EncodedStrings.Get(219038));
         if (callback == null)
-          throw new ArgumentNullException(TuW.e4bM(224146));
+          throw new ArgumentNullException(EncodedStrings.Get(224146));
         this.owner = owner;
         this.Key = key;
         this.Callback = callback;

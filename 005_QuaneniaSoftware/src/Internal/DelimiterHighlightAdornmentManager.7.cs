@@ -1,15 +1,12 @@
 using System.Security.Permissions;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
-using QuaneniaSoftware.UI.WinForms.Capture;
-using QuaneniaSoftware.ComponentModel.Implementation;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Resources;

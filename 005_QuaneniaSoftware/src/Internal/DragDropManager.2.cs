@@ -282,7 +282,7 @@ namespace QuaneniaSoftware.Internal {
       // The source document's unique id is stored in the data under a string-table key. A missing
       // value, for example text dragged from another application, never equals the id, so such a
       // drag counts as coming from another document.
-      return (dataStore.GetData(StringTable.Get(217480)) as string) != dropIdentifier;
+      return (dataStore.GetData(EncodedStrings.Get(217480)) as string) != dropIdentifier;
     }
 
     private void DoDragOver(EditorView editorView, DragEventArgs e) {

@@ -41,7 +41,7 @@ namespace QuaneniaSoftware.Internal
 			YUf.PhxN4z();
 			if (drawCallback == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(223312));
+				throw new ArgumentNullException(EncodedStrings.Get(223312));
 			}
 			this.drawCallback = drawCallback;
 			this.size = size;

@@ -37,7 +37,7 @@ namespace QuaneniaSoftware.Internal {
 			// The callback is the only way this adornment draws, so it is required; the other
 			// arguments go to the base unchecked.
 			if (drawCallback == null)
-				throw new ArgumentNullException(iOO.gYP(35528));
+				throw new ArgumentNullException(EncodedStrings.Get(35528));
 			this.drawCallback = drawCallback;
 			this.size = size;
 		}

@@ -23,7 +23,7 @@ namespace QuaneniaSoftware.Internal
 			rIB.GJd6Uz();
 			if (drawCallback == null)
 			{
-				throw new ArgumentNullException(aIC.wCI(220478));
+				throw new ArgumentNullException(EncodedStrings.Get(220478));
 			}
 			this.drawCallback = drawCallback;
 			this.size = size;

@@ -66,7 +66,7 @@ namespace QuaneniaSoftware.Internal
 
 		public override string ToString()
 		{
-			return FZA.eaF(220766) + TilededCloseBraceCharCode.ToString() + FZA.eaF(220784) + TilededOpenBraceCharCode.ToString() + FZA.eaF(4696);
+			return EncodedStrings.Get(220766) + TilededCloseBraceCharCode.ToString() + EncodedStrings.Get(220784) + TilededOpenBraceCharCode.ToString() + EncodedStrings.Get(4696);
 		}
 	}
 }

@@ -426,7 +426,7 @@ namespace QuaneniaSoftware.Internal
 			// The new end must be past the node's start, or the range would be empty or reversed.
 			if (currentNode.puU() >= relativeOffset)
 			{
-				throw new ArgumentOutOfRangeException(TuW.e4bM(38944), TuW.e4bM(38960));
+				throw new ArgumentOutOfRangeException(EncodedStrings.Get(38944), EncodedStrings.Get(38960));
 			}
 			// Children only have to move out when some child reaches or passes the new end; an
 			// open last child (-1) always does.

@@ -139,7 +139,7 @@ namespace QuaneniaSoftware.Internal {
 		private QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives.EditorView currentView;
 
 		public EditorDragDropController(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor) {
-			syntaxEditor = editor ?? throw new System.ArgumentNullException(J00.Osp(27590));
+			syntaxEditor = editor ?? throw new System.ArgumentNullException(EncodedStrings.Get(27590));
 			((System.Windows.Forms.Control)editor).AllowDrop = true;
 			AttachEvents();
 		}
@@ -230,7 +230,7 @@ namespace QuaneniaSoftware.Internal {
 
 		private static bool IsFromOtherDocument(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorView view, QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IDataStore e) {
 			string documentId = ((QuaneniaSoftware.Text.Parsing.IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString();
-			return e.GetData(J00.Osp(32556)) as string != documentId;
+			return e.GetData(EncodedStrings.Get(32556)) as string != documentId;
 		}
 
 		private void OnViewDragEnter(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives.EditorView view, System.Windows.Forms.DragEventArgs e) {

@@ -57,7 +57,7 @@ internal class EditorServiceLocator
 		{
 			// The editor is stored only after the dictionaries exist, so a null argument throws
 			// before any field refers to it.
-			throw new ArgumentNullException(IcS.Jwx(27710));
+			throw new ArgumentNullException(EncodedStrings.Get(27710));
 		}
 		this.syntaxEditor = syntaxEditor;
 	}

@@ -27,9 +27,9 @@ namespace QuaneniaSoftware.Internal {
     {
       ruP.dUGw1h();
       if (rangeTracker == null)
-        throw new System.ArgumentNullException(TuW.e4bM(220262));
+        throw new System.ArgumentNullException(EncodedStrings.Get(220262));
       if (innerLayout == null)
-        throw new System.ArgumentNullException(TuW.e4bM(220298));
+        throw new System.ArgumentNullException(EncodedStrings.Get(220298));
       this.rangeTracker = rangeTracker;
       this.innerLayout = innerLayout;
       this.spacerTagRanges = spacerTagRanges;
@@ -66,7 +66,7 @@ namespace QuaneniaSoftware.Internal {
           this.firstNonWhitespaceIndexes[length] = -1;
       }
       if (lineIndex < 0 || lineIndex >= this.firstNonWhitespaceIndexes.Length)
-        throw new ArgumentOutOfRangeException(TuW.e4bM(220328));
+        throw new ArgumentOutOfRangeException(EncodedStrings.Get(220328));
       if (this.firstNonWhitespaceIndexes[lineIndex] == -1)
       {
         ITextLayoutLine line = this.Lines[lineIndex];

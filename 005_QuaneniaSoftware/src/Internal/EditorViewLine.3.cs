@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Properties;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Text.Tagging.Implementation;

@@ -112,7 +112,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if ((object)view == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(366));
+				throw new ArgumentNullException(EncodedStrings.Get(366));
 			}
 			EditorView editorView = view.SyntaxEditor.ActiveView as EditorView;
 			// Activating the view that is already active does nothing and raises no change event.
@@ -179,7 +179,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if ((object)editor == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(27590));
+				throw new ArgumentNullException(EncodedStrings.Get(27590));
 			}
 			HorizontalSplitPercentage = editor.HorizontalSplitPercentage;
 			if (!HasAnyView())
@@ -224,7 +224,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if ((object)editor == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(27590));
+				throw new ArgumentNullException(EncodedStrings.Get(27590));
 			}
 			// Unless the lower view is kept, the two views swap first, so the upper view's content
 			// survives as the default view when the split closes.
@@ -239,7 +239,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if ((object)editor == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(27590));
+				throw new ArgumentNullException(EncodedStrings.Get(27590));
 			}
 			// With no views, only the default view is created, and not on a disposed editor.
 			if (!HasAnyView())

@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Internal {
 			VlX.mTH7Jz();
 			if (view == null)
 			{
-				throw new ArgumentNullException(all.wmW(366));
+				throw new ArgumentNullException(EncodedStrings.Get(366));
 			}
 			this.view = view;
 			view.Closed += this.OnViewClosed;
@@ -95,7 +95,7 @@ namespace QuaneniaSoftware.Internal {
 		protected override void InsertItem(int index, IOverlayPane item) {
 			if (item == null)
 			{
-				throw new ArgumentNullException(all.wmW(29726));
+				throw new ArgumentNullException(EncodedStrings.Get(29726));
 			}
 			item.Closed += this.OnOverlayPaneClosed;
 			// The editor-wide close listener is attached only while the collection holds panes.

@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Internal
 		public EditorViewOverlayPaneCollection(EditorView view)
 		{
 			if (view == null) {
-				throw new ArgumentNullException(Kkm.vfgF(534));
+				throw new ArgumentNullException(EncodedStrings.Get(534));
 			}
 			this.view = view;
 			view.Closed += new EventHandler(OnViewClosed);
@@ -96,7 +96,7 @@ namespace QuaneniaSoftware.Internal
 		protected override void InsertItem(int index, IOverlayPane item)
 		{
 			if (item == null) {
-				throw new ArgumentNullException(Kkm.vfgF(39254));
+				throw new ArgumentNullException(EncodedStrings.Get(39254));
 			}
 			item.Closed += new EventHandler(OnOverlayPaneClosed);
 			// The first pane added attaches the close-request listener.

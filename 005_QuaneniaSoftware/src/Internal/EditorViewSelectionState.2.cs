@@ -23,11 +23,11 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (view == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(436));
+				throw new ArgumentNullException(EncodedStrings.Get(436));
 			}
 			if (ranges == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(219668));
+				throw new ArgumentNullException(EncodedStrings.Get(219668));
 			}
 			this.view = view;
 			this.Ranges = ranges;

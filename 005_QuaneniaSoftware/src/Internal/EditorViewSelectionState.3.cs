@@ -39,11 +39,11 @@ namespace QuaneniaSoftware.Internal
 			YUf.PhxN4z();
 			if (view == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(456));
+				throw new ArgumentNullException(EncodedStrings.Get(456));
 			}
 			if (ranges == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(219694));
+				throw new ArgumentNullException(EncodedStrings.Get(219694));
 			}
 			this.view = view;
 			Ranges = ranges;

@@ -15,11 +15,11 @@ namespace QuaneniaSoftware.Internal
         {
             if (view == null)
             {
-                throw new ArgumentNullException(IcS.Jwx(436));
+                throw new ArgumentNullException(EncodedStrings.Get(436));
             }
             if (ranges == null)
             {
-                throw new ArgumentNullException(IcS.Jwx(217844));
+                throw new ArgumentNullException(EncodedStrings.Get(217844));
             }
             this.view = view;
             this.Ranges = ranges;

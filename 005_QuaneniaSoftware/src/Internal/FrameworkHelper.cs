@@ -34,11 +34,11 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (control == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(223554));
+				throw new ArgumentNullException(EncodedStrings.Get(223554));
 			}
 			if (action == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(223572));
+				throw new ArgumentNullException(EncodedStrings.Get(223572));
 			}
 			// Without a window handle, BeginInvoke cannot post the call, so the action runs at
 			// once on the calling thread.
@@ -61,11 +61,11 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (control == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(223554));
+				throw new ArgumentNullException(EncodedStrings.Get(223554));
 			}
 			if (action == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(223572));
+				throw new ArgumentNullException(EncodedStrings.Get(223572));
 			}
 			// Already on the UI thread: run synchronously. Otherwise the call is queued and this
 			// method returns before it runs.
@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.Internal
 			// against loaded assembly full names.
 			if (assemblyName.IndexOf(',') == -1)
 			{
-				assemblyName += PUT.gzo(840);
+				assemblyName += EncodedStrings.Get(840);
 			}
 			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
 			{
@@ -236,7 +236,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (control == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(219766));
+				throw new ArgumentNullException(EncodedStrings.Get(219766));
 			}
 			return control.ContainsFocus;
 		}
@@ -250,7 +250,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (view == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(456));
+				throw new ArgumentNullException(EncodedStrings.Get(456));
 			}
 			// True only when the editor control itself holds focus and this view is its active
 			// view; a focused child control does not count.

@@ -1,9 +1,7 @@
 using System;
 using System.Reflection;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Design;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 

@@ -1,11 +1,6 @@
 namespace QuaneniaSoftware.Internal;
 
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Adornments;
-using QuaneniaSoftware.Text.Bookmarks;
-using QuaneniaSoftware.Text.Bookmarks.Implementation;
-using QuaneniaSoftware.Text.Layout;
-using QuaneniaSoftware.Text.Search;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Commands;

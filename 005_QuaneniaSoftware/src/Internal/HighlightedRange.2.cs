@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Internal
             Ipu.OMe2Pq();
             if (style == null)
             {
-                throw new global::System.ArgumentNullException(Ppn.Qw7(218410));
+                throw new global::System.ArgumentNullException(EncodedStrings.Get(218410));
             }
             Range = range;
             Style = style;

@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Internal {
     public HighlightedRange(TextRange range, IHighlightingStyle style, double? weight) {
       ruP.dUGw1h();
       if (style == null)
-        throw new ArgumentNullException(TuW.e4bM(220350));
+        throw new ArgumentNullException(EncodedStrings.Get(220350));
       this.SetRange(range);
       this.style = style;
       this.weight = weight;

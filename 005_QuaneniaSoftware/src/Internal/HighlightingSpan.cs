@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Internal {
 		public HighlightingSpan(TextRange textRange, IHighlightingStyle highlightingStyle) {
 			// The range is a value and is not checked; only the style must be present.
 			if (highlightingStyle == null)
-				throw new ArgumentNullException(StringTable.Get(218410));
+				throw new ArgumentNullException(EncodedStrings.Get(218410));
 
 			this.TextRange = textRange;
 			this.HighlightingStyle = highlightingStyle;

@@ -20,9 +20,9 @@ namespace QuaneniaSoftware.Internal {
 		/// </summary>
 		public HighlightingTextLayout(DecoratedBuffer decoratedBuffer, ITextLayout textLayout, IList<TagSnapshotRange<IIntraLineSpacerTag>> spacerTagRanges) {
 			if (decoratedBuffer == null)
-				throw new ArgumentNullException(StringTable.Get(218322));
+				throw new ArgumentNullException(EncodedStrings.Get(218322));
 			if (textLayout == null)
-				throw new ArgumentNullException(StringTable.Get(218358));
+				throw new ArgumentNullException(EncodedStrings.Get(218358));
 
 			_decoratedBuffer = decoratedBuffer;
 			_textLayout = textLayout;
@@ -58,7 +58,7 @@ namespace QuaneniaSoftware.Internal {
 			// The range check runs after the cache exists, so it is measured against the cached
 			// line count.
 			if ((lineIndex < 0) || (lineIndex >= _firstNonWhitespaceCharacterIndexOffsets.Length))
-				throw new ArgumentOutOfRangeException(StringTable.Get(218388));
+				throw new ArgumentOutOfRangeException(EncodedStrings.Get(218388));
 
 			if (_firstNonWhitespaceCharacterIndexOffsets[lineIndex] == -1) {
 				ITextLayoutLine line = this.Lines[lineIndex];

@@ -62,7 +62,7 @@ namespace QuaneniaSoftware.Internal
 
         public override string ToString()
         {
-            return all.wmW(35782) + this.GetFirst().ToString() + all.wmW(35800) + this.GetSecond().ToString() + all.wmW(4606);
+            return EncodedStrings.Get(35782) + this.GetFirst().ToString() + EncodedStrings.Get(35800) + this.GetSecond().ToString() + EncodedStrings.Get(4606);
         }
 
         internal static bool IsDefaultMissing()

@@ -124,7 +124,7 @@ namespace QuaneniaSoftware.Internal {
 				Orientation = Forms::Orientation.Horizontal,
 				SmallChange = 10,
 				LargeChange = 100,
-				AccessibleName = egn.ktI(32362),
+				AccessibleName = EncodedStrings.Get(32362),
 			};
 		}
 
@@ -137,7 +137,7 @@ namespace QuaneniaSoftware.Internal {
 				Orientation = Forms::Orientation.Vertical,
 				SmallChange = 1,
 				LargeChange = 3,
-				AccessibleName = egn.ktI(32404),
+				AccessibleName = EncodedStrings.Get(32404),
 			};
 		}
 

@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Internal
 			// A null manager is rejected here so every member below can forward to it without
 			// checking.
 			if (manager == null)
-				throw new ArgumentNullException(PUT.gzo(218948));
+				throw new ArgumentNullException(EncodedStrings.Get(218948));
 
 			this.manager = manager;
 		}

@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				if (lineSS == null)
 				{
-					throw new ArgumentNullException(O4t.ScR(31922));
+					throw new ArgumentNullException(EncodedStrings.Get(31922));
 				}
 				this.SetLine(lineSS);
 				this.SetWidth(width);

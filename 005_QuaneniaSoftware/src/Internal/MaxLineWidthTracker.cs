@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				if (line == null)
 				{
-					throw new ArgumentNullException(J00.Osp(32146));
+					throw new ArgumentNullException(EncodedStrings.Get(32146));
 				}
 				this.Line = line;
 				this.Width = width;

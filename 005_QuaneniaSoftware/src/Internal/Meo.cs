@@ -275,7 +275,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				if (characterIndex >= EndCharacterIndex || characterIndex <= CharacterIndex)
 				{
-					throw new ArgumentOutOfRangeException(PUT.gzo(223998));
+					throw new ArgumentOutOfRangeException(EncodedStrings.Get(223998));
 				}
 				// Text segments map one character to one offset, so the split offset is the start
 				// plus the distance in characters.
@@ -385,11 +385,11 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (displaySnapshotRanges == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(220274));
+				throw new ArgumentNullException(EncodedStrings.Get(220274));
 			}
 			if (canvas == null)
 			{
-				throw new ArgumentNullException(PUT.gzo(220320));
+				throw new ArgumentNullException(EncodedStrings.Get(220320));
 			}
 			snapshot = virtualSnapshotRange.Snapshot;
 			virtualTextRange = virtualSnapshotRange.TextRange;
@@ -741,7 +741,7 @@ namespace QuaneniaSoftware.Internal
 					// Every spacer, including virtual space, contributes one placeholder character
 					// so that string positions match character indexes.
 					count = segment.CharacterCount;
-					text = PUT.gzo(25466);
+					text = EncodedStrings.Get(25466);
 				}
 				// With a single segment, its text is returned directly, with no builder.
 				if (stringBuilder == null && segments.Count <= 1)

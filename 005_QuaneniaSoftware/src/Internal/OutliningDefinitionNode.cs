@@ -122,7 +122,7 @@ internal class OutliningDefinitionNode
 
 	public override string ToString()
 	{
-		return TuW.e4bM(38864) + definition.Key + TuW.e4bM(38912) + IsMarked.ToString() + TuW.e4bM(5148);
+		return EncodedStrings.Get(38864) + definition.Key + EncodedStrings.Get(38912) + IsMarked.ToString() + EncodedStrings.Get(5148);
 	}
 
 	private bool GetFlag(NodeFlags flag)

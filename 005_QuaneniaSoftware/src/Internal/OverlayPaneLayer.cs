@@ -7,7 +7,6 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.PopupCompletion;
 
 namespace QuaneniaSoftware.Internal {
   internal class OverlayPaneLayer : TextViewLayerBase {

@@ -25,11 +25,11 @@ internal static class PlatformHelper
 	{
 		if (control == null)
 		{
-			throw new ArgumentNullException(Kkm.vfgF(223660));
+			throw new ArgumentNullException(EncodedStrings.Get(223660));
 		}
 		if (action == null)
 		{
-			throw new ArgumentNullException(Kkm.vfgF(223678));
+			throw new ArgumentNullException(EncodedStrings.Get(223678));
 		}
 		// BeginInvoke needs a window handle, so before one exists the action runs synchronously on
 		// the calling thread.
@@ -47,11 +47,11 @@ internal static class PlatformHelper
 	{
 		if (control == null)
 		{
-			throw new ArgumentNullException(Kkm.vfgF(223660));
+			throw new ArgumentNullException(EncodedStrings.Get(223660));
 		}
 		if (action == null)
 		{
-			throw new ArgumentNullException(Kkm.vfgF(223678));
+			throw new ArgumentNullException(EncodedStrings.Get(223678));
 		}
 		if (!control.InvokeRequired)
 		{
@@ -108,7 +108,7 @@ internal static class PlatformHelper
 		// before the prefix match.
 		if (text2.IndexOf(',') == -1)
 		{
-			text2 += Kkm.vfgF(918);
+			text2 += EncodedStrings.Get(918);
 		}
 		Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
 		for (int i = 0; i < assemblies.Length; i++)
@@ -159,14 +159,14 @@ internal static class PlatformHelper
 		{
 			return control.ContainsFocus;
 		}
-		throw new ArgumentNullException(Kkm.vfgF(219856));
+		throw new ArgumentNullException(EncodedStrings.Get(219856));
 	}
 
 	public static bool IsViewFocused(IEditorView view)
 	{
 		if (view == null)
 		{
-			throw new ArgumentNullException(Kkm.vfgF(534));
+			throw new ArgumentNullException(EncodedStrings.Get(534));
 		}
 		// True only when the editor control has focus and this view is the active one.
 		if (!view.SyntaxEditor.Focused)

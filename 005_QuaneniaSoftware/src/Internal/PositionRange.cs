@@ -65,7 +65,7 @@ namespace QuaneniaSoftware.Internal
 		public override string ToString()
 		{
 			// The start and end values appear in order, separated by fixed text pieces.
-			return hWQ.pOy(35782) + GetStartPosition().ToString() + hWQ.pOy(35800) + GetEndPosition().ToString() + hWQ.pOy(4606);
+			return EncodedStrings.Get(35782) + GetStartPosition().ToString() + EncodedStrings.Get(35800) + GetEndPosition().ToString() + EncodedStrings.Get(4606);
 		}
 
 		/// <summary>Gets the start position in the range.</summary>

@@ -33,9 +33,9 @@ namespace QuaneniaSoftware.Internal
 		internal PrimarySelectionState(IEditorView view, ITextPositionRangeCollection ranges, SelectionModes mode, ITextSnapshot snapshot, TextRangeTrackingModes trackingModes)
 		{
 			if (view == null)
-				throw new ArgumentNullException(FZA.eaF(456));
+				throw new ArgumentNullException(EncodedStrings.Get(456));
 			if (ranges == null)
-				throw new ArgumentNullException(FZA.eaF(217870));
+				throw new ArgumentNullException(EncodedStrings.Get(217870));
 			this.view = view;
 			this.Ranges = ranges;
 			this.originalMode = mode;

@@ -55,7 +55,7 @@ namespace QuaneniaSoftware.Internal
 				}
 				default:
 					// Unknown placements fail loudly rather than drawing a guide at a wrong spot.
-					throw new NotImplementedException(string.Format(dh9.SFL(35662), item.Placement));
+					throw new NotImplementedException(string.Format(EncodedStrings.Get(35662), item.Placement));
 				}
 				TextViewScrollState scrollState = View.ScrollState;
 				// Guides scroll horizontally with the text.

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Rendering;
 
 namespace QuaneniaSoftware.Internal
 {

@@ -154,7 +154,7 @@ internal class QDg
 	{
 		if (textRangeProvider == null)
 		{
-			throw new ArgumentNullException(Kkm.vfgF(220220));
+			throw new ArgumentNullException(EncodedStrings.Get(220220));
 		}
 		TextRange normalizedTextRange = textRangeProvider.TextRange.NormalizedTextRange;
 		if (normalizedTextRange.IsZeroLength)
@@ -216,9 +216,9 @@ internal class QDg
 				}
 				return;
 			}
-			throw new ArgumentNullException(Kkm.vfgF(220248));
+			throw new ArgumentNullException(EncodedStrings.Get(220248));
 		}
-		throw new ArgumentNullException(Kkm.vfgF(382));
+		throw new ArgumentNullException(EncodedStrings.Get(382));
 	}
 
 	internal static bool AES()

@@ -269,7 +269,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (textView == null)
 			{
-				throw new ArgumentNullException(iOO.gYP(366));
+				throw new ArgumentNullException(EncodedStrings.Get(366));
 			}
 			collapsedRanges = new TQv();
 			flags = new StateFlags();

@@ -35,11 +35,11 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (view == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(366));
+				throw new ArgumentNullException(EncodedStrings.Get(366));
 			}
 			if (ranges == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(32886));
+				throw new ArgumentNullException(EncodedStrings.Get(32886));
 			}
 			this.view = view;
 			Ranges = ranges;

@@ -208,9 +208,9 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (syntaxEditor == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(27590));
+				throw new ArgumentNullException(EncodedStrings.Get(27590));
 			}
-			this.keyUpTimer = syntaxEditor.tc7().iPR(hWQ.pOy(32902), new Action(this.OnKeyUpTimerElapsed));
+			this.keyUpTimer = syntaxEditor.tc7().iPR(EncodedStrings.Get(32902), new Action(this.OnKeyUpTimerElapsed));
 		}
 
         private class FadedControlEntry
@@ -226,7 +226,7 @@ namespace QuaneniaSoftware.Internal
             {
                 if (control == null)
                 {
-                    throw new ArgumentNullException(hWQ.pOy(32958));
+                    throw new ArgumentNullException(EncodedStrings.Get(32958));
                 }
                 this.controlReference = new WeakReference(control);
                 ControlKeyDownOpacity = controlKeyDownOpacity;

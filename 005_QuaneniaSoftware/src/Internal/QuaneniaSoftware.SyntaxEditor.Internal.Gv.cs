@@ -44,7 +44,7 @@ namespace QuaneniaSoftware.Internal
     public SyntaxEditorFocusTracker(SyntaxEditor syntaxEditor)
     {
       if (syntaxEditor == null)
-        throw new ArgumentNullException(TuW.e4bM(29668));
+        throw new ArgumentNullException(EncodedStrings.Get(29668));
       this.syntaxEditor = syntaxEditor;
     }
 

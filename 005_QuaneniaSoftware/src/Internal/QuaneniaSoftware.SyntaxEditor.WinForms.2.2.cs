@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.Internal
 			LOk.D2aDwz();
 			if ((a == null))
 			{
-				throw new ArgumentNullException(iOO.gYP(29266));
+				throw new ArgumentNullException(EncodedStrings.Get(29266));
 			}
 			Key = a;
 			Orderings = e;

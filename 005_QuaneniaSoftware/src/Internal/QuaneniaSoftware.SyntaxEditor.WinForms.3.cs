@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.Internal
     public LineIndicatorManager(IIndicatorManager indicatorManager)
     {
       if (indicatorManager == null)
-        throw new ArgumentNullException(aIC.wCI(217124));
+        throw new ArgumentNullException(EncodedStrings.Get(217124));
       this.indicatorManager = indicatorManager;
     }
 
@@ -131,7 +131,7 @@ namespace QuaneniaSoftware.Internal
     public SingleTextRangeIndicatorManager(IIndicatorManager indicatorManager)
     {
       if (indicatorManager == null)
-        throw new ArgumentNullException(aIC.wCI(217124));
+        throw new ArgumentNullException(EncodedStrings.Get(217124));
       this.indicatorManager = indicatorManager;
     }
 
@@ -195,7 +195,7 @@ namespace QuaneniaSoftware.Internal
     public TextRangeIndicatorManager(IIndicatorManager indicatorManager)
     {
       if (indicatorManager == null)
-        throw new ArgumentNullException(aIC.wCI(217124));
+        throw new ArgumentNullException(EncodedStrings.Get(217124));
       this.indicatorManager = indicatorManager;
     }
 
@@ -307,9 +307,9 @@ namespace QuaneniaSoftware.Internal
       this.caretOverwriteKind = CaretKind.Block;
       this.caretOverwriteWidth = 1;
       if (view == null)
-        throw new ArgumentNullException(aIC.wCI(27730));
+        throw new ArgumentNullException(EncodedStrings.Get(27730));
       this.view = view;
-      this.timer = view.vF9().rgh(aIC.wCI(217142), new Action(() =>
+      this.timer = view.vF9().rgh(EncodedStrings.Get(217142), new Action(() =>
       {
         // FreezeCaret sets this flag, so the next tick stops the timer instead of toggling, and a
         // frozen caret keeps the visibility it was given.

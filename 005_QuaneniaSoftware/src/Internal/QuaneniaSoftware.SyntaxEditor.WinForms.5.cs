@@ -16,7 +16,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementati
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
-using XS;
 namespace QuaneniaSoftware.Internal
 {
 	internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
@@ -399,7 +398,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (range == null)
 			{
-				throw new ArgumentNullException(hWQ.pOy(27272));
+				throw new ArgumentNullException(EncodedStrings.Get(27272));
 			}
 			int x = textBounds.X;
 			int y = textBounds.Y;
@@ -539,7 +538,7 @@ namespace QuaneniaSoftware.Internal
 				default:
 					// Any placement kind not handled here throws, so a new placement value needs
 					// its own case.
-					throw new NotImplementedException(string.Format(hWQ.pOy(35628), item.Placement));
+					throw new NotImplementedException(string.Format(EncodedStrings.Get(35628), item.Placement));
 				}
 				int x = (int)(viewportLeft + view.TextAreaPadding.Left + offset - view.ScrollState.HorizontalAmount);
 				Point point = new Point(x, bounds.Top);

@@ -233,11 +233,11 @@ namespace QuaneniaSoftware.Internal
 			LOk.D2aDwz();
 			if ((a == null))
 			{
-				throw new ArgumentNullException(iOO.gYP(33398));
+				throw new ArgumentNullException(EncodedStrings.Get(33398));
 			}
 			if ((e == null))
 			{
-				throw new ArgumentNullException(iOO.gYP(33434));
+				throw new ArgumentNullException(EncodedStrings.Get(33434));
 			}
 			lineSource = a;
 			textLayout = e;
@@ -286,7 +286,7 @@ namespace QuaneniaSoftware.Internal
 			}
 			if ((lineIndex < 0) || (lineIndex >= indentEndIndexes.Length))
 			{
-				throw new ArgumentOutOfRangeException(iOO.gYP(33464));
+				throw new ArgumentOutOfRangeException(EncodedStrings.Get(33464));
 			}
 
 			if ((indentEndIndexes[lineIndex] == -1))

@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Internal
         public bool ToggleEnabledState(QuaneniaSoftware.Text.Tagging.Implementation.BookmarkIndicatorTag bookmarkIndicatorTag)
         {
             if (bookmarkIndicatorTag is null)
-                throw new System.ArgumentNullException(TuW.e4bM(219000));
+                throw new System.ArgumentNullException(EncodedStrings.Get(219000));
 
             QuaneniaSoftware.Text.IEditorDocument _document = this.IndicatorManager.Document;
             // The tagger is only looked up here, never created, so toggling a tag on a document
@@ -59,7 +59,7 @@ namespace QuaneniaSoftware.Internal
         public bool ToggleEnabledState(QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTag breakpointIndicatorTag)
         {
             if (breakpointIndicatorTag is null)
-                throw new System.ArgumentNullException(TuW.e4bM(219000));
+                throw new System.ArgumentNullException(EncodedStrings.Get(219000));
 
             QuaneniaSoftware.Text.IEditorDocument _document = this.IndicatorManager.Document;
             if (_document != null &&
@@ -105,7 +105,7 @@ namespace QuaneniaSoftware.Internal
         public IndicatorManager(QuaneniaSoftware.Text.IEditorDocument document)
         {
             if (document is null)
-                throw new System.ArgumentNullException(TuW.e4bM(622));
+                throw new System.ArgumentNullException(EncodedStrings.Get(622));
 
             _document = document;
         }
@@ -239,7 +239,7 @@ namespace QuaneniaSoftware.Internal
                                                                                                                                                                           where TG : QuaneniaSoftware.Text.Tagging.IIndicatorTag
         {
             if (line is null)
-                throw new System.ArgumentNullException(TuW.e4bM(219010));
+                throw new System.ArgumentNullException(EncodedStrings.Get(219010));
             // A line is searched by its full snapshot range, so an indicator anywhere on the line
             // is matched.
             return this.GetInstances<T, TG>(line.SnapshotRange);
@@ -251,7 +251,7 @@ namespace QuaneniaSoftware.Internal
             // A deleted range has no snapshot to translate stored ranges into, so it is rejected
             // before any tagger is read.
             if (snapshotRange.IsDeleted)
-                throw new System.ArgumentNullException(TuW.e4bM(224026));
+                throw new System.ArgumentNullException(EncodedStrings.Get(224026));
 
             // Each stored range is translated into the caller's snapshot first, so ranges recorded
             // against an older document version are compared at their current positions.
@@ -316,7 +316,7 @@ namespace QuaneniaSoftware.Internal
         public LineIndicatorManager(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators.IIndicatorManager indicatorManager)
         {
             if (indicatorManager is null)
-                throw new System.ArgumentNullException(TuW.e4bM(219038));
+                throw new System.ArgumentNullException(EncodedStrings.Get(219038));
 
             _indicatorManager = indicatorManager;
         }

@@ -160,7 +160,7 @@ internal class RangeRectangles
 	{
 		if (range == null)
 		{
-			throw new System.ArgumentNullException(IcS.Jwx(218280));
+			throw new System.ArgumentNullException(EncodedStrings.Get(218280));
 		}
 		TextRange normalizedTextRange = range.TextRange.NormalizedTextRange;
 		if (normalizedTextRange.IsZeroLength)
@@ -235,11 +235,11 @@ internal class RangeRectangles
 	{
 		if (context == null)
 		{
-			throw new System.ArgumentNullException(IcS.Jwx(284));
+			throw new System.ArgumentNullException(EncodedStrings.Get(284));
 		}
 		if (brush == null)
 		{
-			throw new System.ArgumentNullException(IcS.Jwx(218308));
+			throw new System.ArgumentNullException(EncodedStrings.Get(218308));
 		}
 		foreach (Rectangle item in rectangles)
 		{

@@ -51,7 +51,7 @@ namespace QuaneniaSoftware.Internal
 			/// <param name="controlKeyDownOpacity">The opacity to use when control key is pressed.</param>
 			public RecentControl(Control control, double controlKeyDownOpacity)
 			{
-				if (control == null) throw new ArgumentNullException(FZA.eaF(217942));
+				if (control == null) throw new ArgumentNullException(EncodedStrings.Get(217942));
 
 				this.controlReference = new WeakReference(control);
 				this.ControlKeyDownOpacity = controlKeyDownOpacity;
@@ -117,10 +117,10 @@ namespace QuaneniaSoftware.Internal
 		public RecentControlOpacityHandler(SyntaxEditor view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(FZA.eaF(27730));
+				throw new ArgumentNullException(EncodedStrings.Get(27730));
 
 			// The timer callback decides, after the delay, whether the Ctrl state still holds.
-			this.checkTimer = view.HAL().I4K(FZA.eaF(217886), new Action(this.OnCheckTimerCallback));
+			this.checkTimer = view.HAL().I4K(EncodedStrings.Get(217886), new Action(this.OnCheckTimerCallback));
 		}
 
 		#endregion

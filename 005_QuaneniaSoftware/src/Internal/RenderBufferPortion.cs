@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Internal {
 		protected RenderBufferPortion(string key, IEnumerable<Ordering> orderings) {
 			// Only the key is validated; orderings may be null and are stored as given.
 			if (key == null)
-				throw new ArgumentNullException(StringTable.Get(36882));
+				throw new ArgumentNullException(EncodedStrings.Get(36882));
 
 			this.Key = key;
 			// Key and orderings are fixed at construction because both setters are private.

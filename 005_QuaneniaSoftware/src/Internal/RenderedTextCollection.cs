@@ -1,7 +1,6 @@
 namespace QuaneniaSoftware.Internal
 {
 
-	using QuaneniaSoftware.Compatibility;
 	using QuaneniaSoftware.Text;
     using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
     using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;

@@ -37,7 +37,7 @@ namespace QuaneniaSoftware.Internal {
 		protected RenderingPaneBase(string key, IEnumerable<Ordering> orderings) {
 			// The key identifies the pane, so it is required; orderings may be null.
 			if (key == null)
-				throw new ArgumentNullException(hWQ.pOy(29266));
+				throw new ArgumentNullException(EncodedStrings.Get(29266));
 
 			this.Key = key;
 			this.Orderings = orderings;
@@ -510,9 +510,9 @@ namespace QuaneniaSoftware.Internal {
 		/// <param name="spacers">The intra-line spacer tag ranges.</param>
 		public CombinedTextLayout(OQ2 combinedTextProvider, ITextLayout baseTextLayout, IList<TagSnapshotRange<IIntraLineSpacerTag>> spacers) {
 			if (combinedTextProvider == null)
-				throw new ArgumentNullException(hWQ.pOy(33364));
+				throw new ArgumentNullException(EncodedStrings.Get(33364));
 			if (baseTextLayout == null)
-				throw new ArgumentNullException(hWQ.pOy(33400));
+				throw new ArgumentNullException(EncodedStrings.Get(33400));
 
 			this.combinedTextProvider = combinedTextProvider;
 			this.baseTextLayout = baseTextLayout;
@@ -573,7 +573,7 @@ namespace QuaneniaSoftware.Internal {
             // The index is checked against the cache length, not against Lines directly, so any
             // out-of-range index throws before any work is done.
             if ((virtualWhitespaceLineIndex < 0) || (virtualWhitespaceLineIndex >= this.firstNonWhitespaceIndexes.Length))
-                throw new ArgumentOutOfRangeException(hWQ.pOy(33430));
+                throw new ArgumentOutOfRangeException(EncodedStrings.Get(33430));
 
             if (this.firstNonWhitespaceIndexes[virtualWhitespaceLineIndex] == -1) {
                 ITextLayoutLine line = this.Lines[virtualWhitespaceLineIndex];

@@ -31,16 +31,16 @@ namespace QuaneniaSoftware.Internal {
 					case '\r':
 						continue;
 					case '\n':
-						builder.Append(TuW.e4bM(4468));
+						builder.Append(EncodedStrings.Get(4468));
 						break;
 					case '\\':
-						builder.Append(TuW.e4bM(4444));
+						builder.Append(EncodedStrings.Get(4444));
 						break;
 					case '{':
-						builder.Append(TuW.e4bM(4452));
+						builder.Append(EncodedStrings.Get(4452));
 						break;
 					case '}':
-						builder.Append(TuW.e4bM(4460));
+						builder.Append(EncodedStrings.Get(4460));
 						break;
 					default:
 						// Characters below 0x80 pass through. Others are written as the decimal
@@ -50,9 +50,9 @@ namespace QuaneniaSoftware.Internal {
 							builder.Append(ch);
 							break;
 						}
-						builder.Append(TuW.e4bM(4484));
+						builder.Append(EncodedStrings.Get(4484));
 						builder.Append(((int)ch).ToString(CultureInfo.InvariantCulture));
-						builder.Append(TuW.e4bM(4492));
+						builder.Append(EncodedStrings.Get(4492));
 						break;
 				}
 			}
@@ -73,15 +73,15 @@ namespace QuaneniaSoftware.Internal {
 				if ((previousStyle != null) && !previousStyle.HasDefaultFormatting) {
 					// Close tag
 					if (previousStyle.Background.HasValue && (previousStyle.Background.Value.A > 0))
-						builder.Append(TuW.e4bM(4498));
+						builder.Append(EncodedStrings.Get(4498));
 					if (previousStyle.Bold == true)
-						builder.Append(TuW.e4bM(4546));
+						builder.Append(EncodedStrings.Get(4546));
 					if (previousStyle.Italic == true)
-						builder.Append(TuW.e4bM(4556));
+						builder.Append(EncodedStrings.Get(4556));
 					if (previousStyle.UnderlineKind != LineKind.None)
-						builder.Append(TuW.e4bM(4566));
-					builder.Append(TuW.e4bM(4578));
-					builder.Append(TuW.e4bM(4492));
+						builder.Append(EncodedStrings.Get(4566));
+					builder.Append(EncodedStrings.Get(4578));
+					builder.Append(EncodedStrings.Get(4492));
 				}
 				if ((highlightingStyle != null) && !highlightingStyle.HasDefaultFormatting) {
 					// Write foreground color escape sequence
@@ -95,7 +95,7 @@ namespace QuaneniaSoftware.Internal {
 						colors.Add(foreColor);
 						foreColorIndex = colors.Count;
 					}
-					builder.Append(TuW.e4bM(4590) + foreColorIndex.ToString());
+					builder.Append(EncodedStrings.Get(4590) + foreColorIndex.ToString());
 
 					// Write background color escape sequence
 					if (highlightingStyle.Background.HasValue && (highlightingStyle.Background.Value.A > 0)) {
@@ -105,17 +105,17 @@ namespace QuaneniaSoftware.Internal {
 							colors.Add(backColor);
 							backColorIndex = colors.Count;
 						}
-						builder.Append(TuW.e4bM(4600) + backColorIndex.ToString() + TuW.e4bM(4638) + backColorIndex.ToString());
+						builder.Append(EncodedStrings.Get(4600) + backColorIndex.ToString() + EncodedStrings.Get(4638) + backColorIndex.ToString());
 					}
 
 					// Write other escape sequences
 					if (highlightingStyle.Bold == true)
-						builder.Append(TuW.e4bM(4648));
+						builder.Append(EncodedStrings.Get(4648));
 					if (highlightingStyle.Italic == true)
-						builder.Append(TuW.e4bM(4656));
+						builder.Append(EncodedStrings.Get(4656));
 					if (highlightingStyle.UnderlineKind != LineKind.None)
-						builder.Append(TuW.e4bM(4664));
-					builder.Append(TuW.e4bM(4492));
+						builder.Append(EncodedStrings.Get(4664));
+					builder.Append(EncodedStrings.Get(4492));
 				}
 			}
 			return highlightingStyle;
@@ -153,9 +153,9 @@ namespace QuaneniaSoftware.Internal {
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
 		public override string? Export(ITextSnapshot snapshot, ICollection<TextRange> ranges) {
 			if (snapshot == null)
-				throw new ArgumentNullException(TuW.e4bM(3900));
+				throw new ArgumentNullException(EncodedStrings.Get(3900));
 			if (ranges == null)
-				throw new ArgumentNullException(TuW.e4bM(3920));
+				throw new ArgumentNullException(EncodedStrings.Get(3920));
 			// An empty collection yields null rather than an empty document.
 			if (ranges.Count == 0)
 				return null;
@@ -181,7 +181,7 @@ namespace QuaneniaSoftware.Internal {
 				var normalizedTextRange = textRange.NormalizedTextRange;
 				// The separator goes between ranges, never before the first.
 				if (bodyBuilder.Length > 0)
-					AppendEscapedText(bodyBuilder, TuW.e4bM(3944));
+					AppendEscapedText(bodyBuilder, EncodedStrings.Get(3944));
 
 				IEnumerable<TagSnapshotRange<IClassificationTag>>? tags = null;
 				if (tagger != null)
@@ -222,31 +222,31 @@ namespace QuaneniaSoftware.Internal {
 
 			StringBuilder fontTableBuilder = new StringBuilder();
 			if (!string.IsNullOrEmpty(FontFamily)) {
-				fontTableBuilder.Append(TuW.e4bM(4674));
+				fontTableBuilder.Append(EncodedStrings.Get(4674));
 				AppendEscapedText(fontTableBuilder, FontFamily.Trim());
-				fontTableBuilder.Append(TuW.e4bM(4706));
+				fontTableBuilder.Append(EncodedStrings.Get(4706));
 			}
 
 			StringBuilder colorTableBuilder = new StringBuilder();
-			colorTableBuilder.Append(TuW.e4bM(4716));
+			colorTableBuilder.Append(EncodedStrings.Get(4716));
 			foreach (var color in colors)
-				colorTableBuilder.AppendFormat(CultureInfo.InvariantCulture, TuW.e4bM(4742), color.R, color.G, color.B);
-			colorTableBuilder.Append(TuW.e4bM(4796));
+				colorTableBuilder.AppendFormat(CultureInfo.InvariantCulture, EncodedStrings.Get(4742), color.R, color.G, color.B);
+			colorTableBuilder.Append(EncodedStrings.Get(4796));
 
 			// The size is written in half-points. For example, 10.5 pt rounds to even as 10 and
 			// becomes 20. Sizes of 0.1 or less are omitted.
-			string result = string.Format(CultureInfo.InvariantCulture, TuW.e4bM(4802), TuW.e4bM(4870), fontTableBuilder, colorTableBuilder, (FontFamily != null ? TuW.e4bM(4894) : string.Empty), ((FontSizeInPoints > 0.1) ? TuW.e4bM(4904) + (Math.Round(FontSizeInPoints) * 2).ToString() : string.Empty), bodyBuilder, TuW.e4bM(4796));
+			string result = string.Format(CultureInfo.InvariantCulture, EncodedStrings.Get(4802), EncodedStrings.Get(4870), fontTableBuilder, colorTableBuilder, (FontFamily != null ? EncodedStrings.Get(4894) : string.Empty), ((FontSizeInPoints > 0.1) ? EncodedStrings.Get(4904) + (Math.Round(FontSizeInPoints) * 2).ToString() : string.Empty), bodyBuilder, EncodedStrings.Get(4796));
 
 			// Line endings in the built text are replaced according to LineTerminator.
 			// CarriageReturnNewline keeps the text as built, and any other value falls through to
 			// the final replacement.
 			switch (LineTerminator) {
 				case LineTerminator.CarriageReturn:
-					return result.Replace(TuW.e4bM(4430), TuW.e4bM(4438));
+					return result.Replace(EncodedStrings.Get(4430), EncodedStrings.Get(4438));
 				case LineTerminator.CarriageReturnNewline:
 					return result;
 			}
-			return result.Replace(TuW.e4bM(4430), TuW.e4bM(3944));
+			return result.Replace(EncodedStrings.Get(4430), EncodedStrings.Get(3944));
 		}
 
 		/// <summary>

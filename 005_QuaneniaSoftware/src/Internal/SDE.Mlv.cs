@@ -9,7 +9,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
-using QuaneniaSoftware.Text.Outlining;
 using QuaneniaSoftware.Text.Searching;
 using QuaneniaSoftware.Text.Tagging;
 
@@ -38,10 +37,10 @@ namespace QuaneniaSoftware.Internal {
       AssemblyInitializer.Initialize();
       if ((parser == null)) {
         // The parser and the inner layout are required; the spacer tag ranges may be null.
-        throw new ArgumentNullException(StringTable.Get(33398));
+        throw new ArgumentNullException(EncodedStrings.Get(33398));
       }
       if ((innerTextLayout == null)) {
-        throw new ArgumentNullException(StringTable.Get(33434));
+        throw new ArgumentNullException(EncodedStrings.Get(33434));
       }
       this.parser = parser;
       this.innerTextLayout = innerTextLayout;
@@ -82,7 +81,7 @@ namespace QuaneniaSoftware.Internal {
       }
       if (((index < 0) 
             || (index >= this.firstNonWhitespaceIndexes.Length))) {
-        throw new ArgumentOutOfRangeException(StringTable.Get(33464));
+        throw new ArgumentOutOfRangeException(EncodedStrings.Get(33464));
       }
       if ((this.firstNonWhitespaceIndexes[index] == -1)) {
         ITextLayoutLine line = this.Lines[index];

@@ -2,8 +2,6 @@ namespace QuaneniaSoftware.Internal {
 	using QuaneniaSoftware.Text;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Rendering;
-	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Utility;
 
 	/// <summary>
 	/// Represents an artifact that draws the selection highlighting.

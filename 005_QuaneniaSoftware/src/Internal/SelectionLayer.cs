@@ -6,7 +6,6 @@ using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.PopupCompletion;
 
 namespace QuaneniaSoftware.Internal {
   internal class SelectionLayer : TextViewLayerBase {

@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.Internal
 			YUf.PhxN4z();
 			// A null manager is rejected so the forwarding members never need to check it.
 			if (manager == null)
-				throw new ArgumentNullException(PUT.gzo(218948));
+				throw new ArgumentNullException(EncodedStrings.Get(218948));
 
 			this.manager = manager;
 		}

@@ -89,12 +89,12 @@ namespace QuaneniaSoftware.Internal
 
 			if (viewLine == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(38154));
+				throw new ArgumentNullException(EncodedStrings.Get(38154));
 			}
 
 			if (tagRange == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(29234));
+				throw new ArgumentNullException(EncodedStrings.Get(29234));
 			}
 
 			Rectangle rect = tagMarginBounds.Rect;

@@ -7,8 +7,6 @@ using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using DM = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 #else
-using QuaneniaSoftware.UI.Xaml.Controls.SyntaxEditor.IntelliPrompt;
-using DM = QuaneniaSoftware.UI.Xaml.Controls.SyntaxEditor;
 #endif
 
 namespace QuaneniaSoftware.Internal {

@@ -8,7 +8,6 @@ using QuaneniaSoftware.Text.Parsing;
 #if WINFORMS
 using DMW = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 #else
-using DMW = QuaneniaSoftware.UI.Xaml.Controls.SyntaxEditor;
 #endif
 
 namespace QuaneniaSoftware.Internal {

@@ -3,7 +3,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Internal;
 
 #endregion
 

@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.Internal
 		/// </exception>
 		public SyntaxEditorDragDropHandler(SyntaxEditor editor)
 		{
-			this.editor = editor ?? throw new ArgumentNullException(iOO.gYP(27590));
+			this.editor = editor ?? throw new ArgumentNullException(EncodedStrings.Get(27590));
 			((Control)editor).AllowDrop = true;
 			AttachEvents();
 		}
@@ -180,7 +180,7 @@ namespace QuaneniaSoftware.Internal
 		private static bool IsFromOtherDocument(IEditorView view, IDataStore dataStore)
 		{
 			string documentId = ((IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString();
-			return (dataStore.GetData(iOO.gYP(32556)) as string) != documentId;
+			return (dataStore.GetData(EncodedStrings.Get(32556)) as string) != documentId;
 		}
 
 		/// <summary>

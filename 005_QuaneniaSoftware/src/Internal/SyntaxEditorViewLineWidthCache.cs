@@ -182,7 +182,7 @@ namespace QuaneniaSoftware.Internal
 				LOk.D2aDwz();
 				if (line == null)
 				{
-					throw new ArgumentNullException(iOO.gYP(32146));
+					throw new ArgumentNullException(EncodedStrings.Get(32146));
 				}
 				this.Line = line;
 				this.ViewLineWidth = viewLineWidth;

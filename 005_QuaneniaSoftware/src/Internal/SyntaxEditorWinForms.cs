@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal {
         #region Constructors and Destructor
         
         public SyntaxEditorWinForms(SyntaxEditor textBox) {
-            if (textBox == null) throw new ArgumentNullException(TuW.e4bM(29668));
+            if (textBox == null) throw new ArgumentNullException(EncodedStrings.Get(29668));
             this.textBox = textBox;
             
             ((Control)textBox).AllowDrop = true;
@@ -145,7 +145,7 @@ namespace QuaneniaSoftware.Internal {
             string documentId = ((IParseTarget)view.SyntaxEditor.Document).UniqueId.ToString();
             // A data store without this entry, or with a non-string value, yields null and so
             // always counts as cross-document.
-            return dataStore.GetData(TuW.e4bM(219420)) as string != documentId;
+            return dataStore.GetData(EncodedStrings.Get(219420)) as string != documentId;
         }
         
         private void OnDragEnter(EditorView view, DragEventArgs drgevent) {

@@ -29,11 +29,11 @@ namespace QuaneniaSoftware.Internal
 				LOk.D2aDwz();
 				if (owner == null)
 				{
-					throw new ArgumentNullException(iOO.gYP(32174));
+					throw new ArgumentNullException(EncodedStrings.Get(32174));
 				}
 				if (tick == null)
 				{
-					throw new ArgumentNullException(iOO.gYP(36256));
+					throw new ArgumentNullException(EncodedStrings.Get(36256));
 				}
 				this.owner = owner;
 				this.Key = key;

@@ -16,11 +16,11 @@ namespace QuaneniaSoftware.Internal
             Ipu.OMe2Pq();
             if (source == null)
             {
-                throw new global::System.ArgumentNullException(Ppn.Qw7(218322));
+                throw new global::System.ArgumentNullException(EncodedStrings.Get(218322));
             }
             if (layout == null)
             {
-                throw new global::System.ArgumentNullException(Ppn.Qw7(218358));
+                throw new global::System.ArgumentNullException(EncodedStrings.Get(218358));
             }
             textSource = source;
             innerLayout = layout;
@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.Internal
             }
             if (lineIndex < 0 || lineIndex >= indentEndIndexes.Length)
             {
-                throw new global::System.ArgumentOutOfRangeException(Ppn.Qw7(218388));
+                throw new global::System.ArgumentOutOfRangeException(EncodedStrings.Get(218388));
             }
             if (indentEndIndexes[lineIndex] == -1)
             {

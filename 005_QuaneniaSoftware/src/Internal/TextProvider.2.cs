@@ -26,8 +26,8 @@ namespace QuaneniaSoftware.Internal {
     /// #param name="spacerTags">A sorted list of <see cref="IIntraTextSpacerTag" /> objects marking the location
     /// where spacers should be inserted.</param>
         public TextProvider(TextSnapshotRange textSnapshotRange, NormalizedTextSnapshotRangeCollection excludedRanges, NormalizedTextSnapshotRangeCollection exclusionRanges, ICanvas canvas, List<TagSnapshotRange<IIntraTextSpacerTag>> spacerTags) {
-            if (exclusionRanges == null) throw new ArgumentNullException(iOO.gYP(33500));
-            if (canvas == null) throw new ArgumentNullException(iOO.gYP(33546));
+            if (exclusionRanges == null) throw new ArgumentNullException(EncodedStrings.Get(33500));
+            if (canvas == null) throw new ArgumentNullException(EncodedStrings.Get(33546));
 
             this.textSnapshot = textSnapshotRange.Snapshot;
             this.textRange = textSnapshotRange.TextRange;
@@ -218,7 +218,7 @@ namespace QuaneniaSoftware.Internal {
                     // A spacer block contributes its placeholder character in full, even if count
                     // would stop partway through it.
                     blockCount = block.CharacterCount;
-                    sourceText = iOO.gYP(23634);
+                    sourceText = EncodedStrings.Get(23634);
                 }
                 else {
                     var blockBeginIndex = block.StartOffset + (concatenatedLength - beginResultOffset);
@@ -714,7 +714,7 @@ namespace QuaneniaSoftware.Internal {
                 // Splitting at either edge would leave an empty block, so the split point must lie
                 // strictly inside the block.
                 if ((resultOffset <= this.BeginResultOffset) || (resultOffset >= this.EndResultOffset))
-                    throw new ArgumentOutOfRangeException(iOO.gYP(36214));
+                    throw new ArgumentOutOfRangeException(EncodedStrings.Get(36214));
 
                 var newBlockBeginOffset = this.StartOffset + (resultOffset - this.BeginResultOffset);
 

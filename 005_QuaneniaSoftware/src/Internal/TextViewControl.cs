@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Internal {
     /// </summary>
     /// <param name="textView">The <see cref="TextView" /> to display.</param>
     public TextViewControl(TextView textView) : base(textView is IPrinterView) {
-      if (textView == null) throw new ArgumentNullException(iOO.gYP(366));
+      if (textView == null) throw new ArgumentNullException(EncodedStrings.Get(366));
       this.textView = textView;
     }
 

@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.Internal
             // A key is required because the layer is looked up by it. Orderings may be null.
             if (key == null)
             {
-                throw new global::System.ArgumentNullException(Ppn.Qw7(36882));
+                throw new global::System.ArgumentNullException(EncodedStrings.Get(36882));
             }
             Key = key;
             Orderings = orderings;

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.PopupCompletion;
 
 namespace QuaneniaSoftware.Internal {
   /// <summary>
@@ -18,7 +17,7 @@ namespace QuaneniaSoftware.Internal {
       ruP.dUGw1h();
       // Key is required, but orderings may be null and are stored as given.
       if (key == null)
-        throw new System.ArgumentNullException(TuW.e4bM(38794));
+        throw new System.ArgumentNullException(EncodedStrings.Get(38794));
       this.Key = key;
       this.Orderings = orderings;
     }

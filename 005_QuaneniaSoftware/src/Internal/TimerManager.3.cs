@@ -27,11 +27,11 @@ namespace QuaneniaSoftware.Internal
 			{
 				if (manager == null)
 				{
-					throw new ArgumentNullException(O4t.ScR(31950));
+					throw new ArgumentNullException(EncodedStrings.Get(31950));
 				}
 				if (callback == null)
 				{
-					throw new ArgumentNullException(O4t.ScR(35706));
+					throw new ArgumentNullException(EncodedStrings.Get(35706));
 				}
 				this.manager = manager;
 				this.Key = key;

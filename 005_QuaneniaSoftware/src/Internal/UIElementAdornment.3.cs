@@ -2,19 +2,15 @@ using System;
 using System.Security.Permissions;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
-using QuaneniaSoftware.UI.WinForms.Capture;
-using QuaneniaSoftware.ComponentModel.Implementation;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Resources;
-using QuaneniaSoftware.Internal.Implementation;
 using System.Drawing;
 
 #pragma warning disable 1591

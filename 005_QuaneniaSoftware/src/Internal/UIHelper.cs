@@ -17,11 +17,11 @@ namespace QuaneniaSoftware.Internal
         {
             if (control == null)
             {
-                throw new ArgumentNullException(all.wmW(35736));
+                throw new ArgumentNullException(EncodedStrings.Get(35736));
             }
             if (action == null)
             {
-                throw new ArgumentNullException(all.wmW(35754));
+                throw new ArgumentNullException(EncodedStrings.Get(35754));
             }
             // Without a handle there is no message loop target, so the action runs synchronously
             // on the calling thread instead.
@@ -37,11 +37,11 @@ namespace QuaneniaSoftware.Internal
         {
             if (control == null)
             {
-                throw new ArgumentNullException(all.wmW(35736));
+                throw new ArgumentNullException(EncodedStrings.Get(35736));
             }
             if (action == null)
             {
-                throw new ArgumentNullException(all.wmW(35754));
+                throw new ArgumentNullException(EncodedStrings.Get(35754));
             }
             // On the owning thread the action runs at once; from any other thread it is queued and
             // this call returns before it runs.
@@ -99,7 +99,7 @@ namespace QuaneniaSoftware.Internal
             // appended before the prefix match.
             if (assemblyName.IndexOf(',') == -1)
             {
-                assemblyName += all.wmW(750);
+                assemblyName += EncodedStrings.Get(750);
             }
             // The first loaded assembly whose full name starts with the assembly part is the only
             // one searched, even if it lacks the type. Type.GetType runs only when no loaded
@@ -144,7 +144,7 @@ namespace QuaneniaSoftware.Internal
         {
             if (control == null)
             {
-                throw new ArgumentNullException(all.wmW(32958));
+                throw new ArgumentNullException(EncodedStrings.Get(32958));
             }
             return control.ContainsFocus;
         }
@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.Internal
         {
             if (view == null)
             {
-                throw new ArgumentNullException(all.wmW(366));
+                throw new ArgumentNullException(EncodedStrings.Get(366));
             }
             // Both the editor control focus and the view's own active flag must hold.
             return ((Control)view.SyntaxEditor).Focused && view.IsActive;

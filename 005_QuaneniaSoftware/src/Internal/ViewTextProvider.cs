@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.Internal
 					// than snapshot text. This keeps the substring length in step with the view
 					// indices.
 					count = textSourceRange.CharacterCount;
-					text = WEC.pbi(23704);
+					text = EncodedStrings.Get(23704);
 				}
 
 				// With a single range there is nothing to join, so the text is returned without
@@ -914,7 +914,7 @@ namespace QuaneniaSoftware.Internal
 				// Splitting at either edge would create an empty range, so only strictly interior
 				// view offsets are accepted.
 				if ((viewOffset <= this.GetStartViewOffset()) || (viewOffset >= this.GetEndViewOffset()))
-					throw new ArgumentOutOfRangeException(WEC.pbi(221136));
+					throw new ArgumentOutOfRangeException(EncodedStrings.Get(221136));
 
 				// This range and the new tail share the boundary at sourceOffset, so no source
 				// character is lost or duplicated.

@@ -92,7 +92,7 @@ namespace QuaneniaSoftware.Internal
 			Gpi.nKaJ6i();
 			if (uiElement == null)
 			{
-				throw new ArgumentNullException(JpR.tX4o(223256));
+				throw new ArgumentNullException(EncodedStrings.Get(223256));
 			}
 			this.visualElement = uiElement;
 		}

@@ -149,7 +149,7 @@ namespace QuaneniaSoftware.Internal
 		public void  S5Z( EditorView view, bool focusSyntaxEditor = true)
 		{
 			if (view == null)
-				throw new ArgumentNullException(WEC.pbi(436));
+				throw new ArgumentNullException(EncodedStrings.Get(436));
 
 			EditorView lActiveView = view.SyntaxEditor.ActiveView as EditorView;
 			if (view == lActiveView)
@@ -249,7 +249,7 @@ namespace QuaneniaSoftware.Internal
 		public void  v55( SyntaxEditor syntaxEditor)
 		{
 			if (syntaxEditor == null)
-				throw new ArgumentNullException((WEC.pbi(27710)));
+				throw new ArgumentNullException((EncodedStrings.Get(27710)));
 			 this.HorizontalSplitPercentage = syntaxEditor.HorizontalSplitPercentage;
 
 			// With no views there is nothing to split or unsplit; the clamped percentage is still
@@ -298,7 +298,7 @@ namespace QuaneniaSoftware.Internal
 		public void  v5R( SyntaxEditor syntaxEditor,  bool defaultViewIsPrimary)
 		{
 			if (syntaxEditor == null)
-				throw new ArgumentNullException((WEC.pbi(27710)));
+				throw new ArgumentNullException((EncodedStrings.Get(27710)));
 
 			// When the upper view is to be kept, it is swapped into the default slot first, so
 			// clearing the split then removes the former default view.
@@ -319,7 +319,7 @@ namespace QuaneniaSoftware.Internal
 		public void  r5O( SyntaxEditor syntaxEditor)
 		{
 			if (syntaxEditor == null)
-				throw new ArgumentNullException((WEC.pbi(27710)));
+				throw new ArgumentNullException((EncodedStrings.Get(27710)));
 
 			if (!HasAnyView)
 			{

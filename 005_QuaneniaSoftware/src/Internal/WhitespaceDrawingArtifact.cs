@@ -4,7 +4,6 @@ namespace QuaneniaSoftware.Internal {
 	using QuaneniaSoftware.Text;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Rendering;
 
 	/// <summary>
 	/// Represents an artifact that draws the text lines and visible whitespace.

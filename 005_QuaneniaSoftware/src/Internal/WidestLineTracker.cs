@@ -150,7 +150,7 @@ namespace QuaneniaSoftware.Internal
       {
         ruP.dUGw1h();
         if (line == null)
-          throw new ArgumentNullException(TuW.e4bM(219010));
+          throw new ArgumentNullException(EncodedStrings.Get(219010));
         this.Line = line;
         this.Width = width;
       }

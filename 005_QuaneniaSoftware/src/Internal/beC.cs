@@ -1,4 +1,3 @@
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
@@ -48,7 +47,7 @@ namespace QuaneniaSoftware.Internal
 			// half-set instance.
 			if (drawCallback == null)
 			{
-				throw new ArgumentNullException(FZA.eaF(220478));
+				throw new ArgumentNullException(EncodedStrings.Get(220478));
 			}
 			this.drawCallback = drawCallback;
 			this.size = size;

@@ -6,7 +6,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
-using QuaneniaSoftware.Text.Outlining;
 using QuaneniaSoftware.Text.Searching;
 using QuaneniaSoftware.Text.Tagging;
 
@@ -27,7 +26,7 @@ namespace QuaneniaSoftware.Internal {
     public StyledTextRange(TextRange textRange, IHighlightingStyle highlightingStyle) {
       AssemblyInitializer.Initialize();
       if ((highlightingStyle == null)) {
-        throw new ArgumentNullException(StringTable.Get(33486));
+        throw new ArgumentNullException(EncodedStrings.Get(33486));
       }
       this.SetTextRange(textRange);
       this.SetStyle(highlightingStyle);

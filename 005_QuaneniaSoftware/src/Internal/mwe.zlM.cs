@@ -9,7 +9,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
-using QuaneniaSoftware.Text.Outlining;
 using QuaneniaSoftware.Text.Searching;
 using QuaneniaSoftware.Text.Tagging;
 

@@ -8,7 +8,6 @@ using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Utility;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;

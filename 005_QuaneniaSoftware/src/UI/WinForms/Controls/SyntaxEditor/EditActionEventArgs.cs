@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Shared;
 using System;
 using System.ComponentModel;
 

@@ -9,16 +9,11 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using QuaneniaSoftware;
-using QuaneniaSoftware.Collections;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Products.SyntaxEditor;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Lexing;
-using QuaneniaSoftware.Text.Outlining;
-using QuaneniaSoftware.Text.Outlining.Implementation;
-using QuaneniaSoftware.Text.Rendering.Implementation;
 using QuaneniaSoftware.UI;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
@@ -26,9 +21,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Layout;
-using QuaneniaSoftware.UI.WinForms.Rendering;
-using QuaneniaSoftware.UI.WinForms.Theming;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 

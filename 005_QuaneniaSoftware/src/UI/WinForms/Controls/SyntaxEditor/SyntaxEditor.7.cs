@@ -7,12 +7,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Configuration;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Text;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
   /// <summary>

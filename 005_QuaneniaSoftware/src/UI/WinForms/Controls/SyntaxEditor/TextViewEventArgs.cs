@@ -18,7 +18,7 @@ public class TextViewEventArgs : EventArgs
 		// Rejecting null here means the View property is never null for any event handler.
 		if (view == null)
 		{
-			throw new ArgumentNullException(QuaneniaSoftware.Internal.TuW.e4bM(534));
+			throw new ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(534));
 		}
 		View = view;
 	}

@@ -134,7 +134,7 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         return !((ITextDocument)view.SyntaxEditor.Document).IsReadOnly;
     }
@@ -147,7 +147,7 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         using (view.Selection.CreateBatch(EditorViewSelectionBatchOptions.None))
         {

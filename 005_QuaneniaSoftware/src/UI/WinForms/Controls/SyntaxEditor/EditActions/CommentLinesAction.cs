@@ -15,7 +15,7 @@ public class CommentLinesAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         IEditorDocument editorDocument = view.SyntaxEditor.Document;
         if (editorDocument != null && ((ITextDocument)editorDocument).IsReadOnly == false && ((ICodeDocument)editorDocument).Language != null)
@@ -29,7 +29,7 @@ public class CommentLinesAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         IEditorDocument document = view.SyntaxEditor.Document;
         // Execute repeats these checks because it can be called without going through CanExecute

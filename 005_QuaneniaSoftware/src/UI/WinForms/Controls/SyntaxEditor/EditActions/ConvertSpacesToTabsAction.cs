@@ -75,7 +75,7 @@ public class ConvertSpacesToTabsAction : EditActionBase
                 // is reached after three spaces, so they stay.
                 if (spaceCount > 0 && spaceCount == column)
                 {
-                    textChange.ReplaceText(reader.Offset - spaceCount, spaceCount, TuW.e4bM(29512));
+                    textChange.ReplaceText(reader.Offset - spaceCount, spaceCount, EncodedStrings.Get(29512));
                 }
 
                 spaceCount = 0;
@@ -109,7 +109,7 @@ public class ConvertSpacesToTabsAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         return !((ITextDocument)view.SyntaxEditor.Document).IsReadOnly;
     }
@@ -122,7 +122,7 @@ public class ConvertSpacesToTabsAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         // With no selection, the caret's whole line is converted and the caret position is carried
         // through the change.

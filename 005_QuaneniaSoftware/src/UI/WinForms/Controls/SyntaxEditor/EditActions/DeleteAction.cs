@@ -1,5 +1,4 @@
 using QuaneniaSoftware.Internal;
-using QuaneniaSoftware.Properties;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using System;

@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 					else if (whitespaceLength > 1)
 					{
 						// Collapse inner whitespace
-						textChange.ReplaceText(selectionStart, whitespaceLength, QuaneniaSoftware.Internal.TuW.e4bM(4492));
+						textChange.ReplaceText(selectionStart, whitespaceLength, QuaneniaSoftware.Internal.EncodedStrings.Get(4492));
 					}
 				}
 

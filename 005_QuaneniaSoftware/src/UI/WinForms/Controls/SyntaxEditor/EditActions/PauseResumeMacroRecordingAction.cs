@@ -13,7 +13,7 @@ public class PauseResumeMacroRecordingAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         MacroRecordingState state = view.SyntaxEditor.MacroRecording.State;
         // Enabled only while a recording is under way; a stopped recorder has nothing to pause or
@@ -31,7 +31,7 @@ public class PauseResumeMacroRecordingAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         switch (view.SyntaxEditor.MacroRecording.State)
         {

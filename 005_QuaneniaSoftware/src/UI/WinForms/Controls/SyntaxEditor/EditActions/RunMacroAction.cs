@@ -13,7 +13,7 @@ public class RunMacroAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         // Replay needs the recorder stopped and a macro already captured.
         if (view.SyntaxEditor.MacroRecording.State == MacroRecordingState.Stopped)
@@ -29,7 +29,7 @@ public class RunMacroAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         IMacroAction lastMacroAction = view.SyntaxEditor.MacroRecording.LastMacroAction;
         if (lastMacroAction != null)

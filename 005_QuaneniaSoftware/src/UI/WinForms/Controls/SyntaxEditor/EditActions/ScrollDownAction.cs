@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using QuaneniaSoftware.Properties.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;

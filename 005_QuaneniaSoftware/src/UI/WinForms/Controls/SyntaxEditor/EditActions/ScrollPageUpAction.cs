@@ -1,5 +1,4 @@
 using System;
-using QuaneniaSoftware.Properties.Shared;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions

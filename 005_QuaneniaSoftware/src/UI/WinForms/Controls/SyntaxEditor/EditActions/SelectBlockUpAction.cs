@@ -1,25 +1,14 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
 
 using System;
-using QuaneniaSoftware.ComponentModel;
-using QuaneniaSoftware.Drawing;
-using QuaneniaSoftware.Properties.Shared;
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Collections;
 using QuaneniaSoftware.Text.Implementation;
-using QuaneniaSoftware.Text.Logging;
 using QuaneniaSoftware.Text.Searching;
 using QuaneniaSoftware.Text.Utility;
-using QuaneniaSoftware.UI.Drawing;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IO;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Printing;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Utility;
-using QuaneniaSoftware.WinForms.Controls;
-using QuaneniaSoftware.WinForms.Utility;
 
 /// <summary>
 /// Adjusts the current block selection by one line up.

@@ -11,7 +11,7 @@ public class ToggleMacroRecordingAction : EditActionBase
     {
         if (view == null)
         {
-            throw new ArgumentNullException(TuW.e4bM(534));
+            throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         // Starts recording from the stopped state; from recording or paused it stops, ending a
         // paused session as well.

@@ -1,5 +1,4 @@
 using System;
-using QuaneniaSoftware.Properties.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;

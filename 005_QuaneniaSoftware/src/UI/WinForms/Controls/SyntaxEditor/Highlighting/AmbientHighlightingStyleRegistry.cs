@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Products.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implementation;

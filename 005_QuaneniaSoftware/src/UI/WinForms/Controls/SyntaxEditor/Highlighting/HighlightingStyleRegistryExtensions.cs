@@ -1,6 +1,5 @@
 using System.Drawing;
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Highlighting;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implementation;
 using HighlightingStyle = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implementation.HighlightingStyle;

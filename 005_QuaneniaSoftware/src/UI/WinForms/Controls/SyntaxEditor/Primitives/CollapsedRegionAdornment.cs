@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.Internal;
-using QuaneniaSoftware.Internal.KJ;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
@@ -52,7 +51,7 @@ public class CollapsedRegionAdornment : UIElement
 		m_LastPress = DateTime.Today;
 		if (tagRange == null)
 		{
-			throw new ArgumentNullException(QuaneniaSoftware.Internal.TuW.e4bM(29350));
+			throw new ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(29350));
 		}
 		m_TagRange = tagRange;
 		AttachInputAdapter();

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Projection;
-using QuaneniaSoftware.Text.Adornments;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI;
 using QuaneniaSoftware.UI.WinForms;

@@ -2,15 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Projection;
-using QuaneniaSoftware.Text.Adornments;
 using QuaneniaSoftware.UI;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Input;
-using QuaneniaSoftware.UI.WinForms.Utility;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 {

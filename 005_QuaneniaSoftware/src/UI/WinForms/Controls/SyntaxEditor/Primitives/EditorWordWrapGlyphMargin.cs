@@ -6,8 +6,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Projection;
-using QuaneniaSoftware.Text.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives

@@ -75,7 +75,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			itemWidthCache = new Dictionary<ICompletionItem, int>();
 			lastMouseDownTime = DateTime.Today;
 			if (session == null)
-				throw new ArgumentNullException(TuW.e4bM(29966));
+				throw new ArgumentNullException(EncodedStrings.Get(29966));
 
 			Session = session;
 			// Events are attached before InitializeChildControls, whose RefreshItems fills the

@@ -8,7 +8,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
-using Kl;
 using System;
 using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
@@ -44,7 +43,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		{
 			// The tag range is needed for both the print and the screen adornment, so it is
 			// checked before branching.
-			if (tagRange == null) throw new ArgumentNullException(FZA.eaF(27412));
+			if (tagRange == null) throw new ArgumentNullException(EncodedStrings.Get(27412));
 
 			int x = bounds.X, y = bounds.Y, width = bounds.Width, height = bounds.Height;
 

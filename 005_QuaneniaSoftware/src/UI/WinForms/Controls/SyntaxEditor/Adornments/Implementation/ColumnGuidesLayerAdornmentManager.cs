@@ -99,7 +99,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 							offset = charWidth * columnIndex;
 							break;
 						default:
-							throw new NotImplementedException(string.Format(FZA.eaF(220612), columnGuide.Placement));
+							throw new NotImplementedException(string.Format(EncodedStrings.Get(220612), columnGuide.Placement));
 					}
 
 					// Subtracting the horizontal scroll keeps guides attached to text columns; a

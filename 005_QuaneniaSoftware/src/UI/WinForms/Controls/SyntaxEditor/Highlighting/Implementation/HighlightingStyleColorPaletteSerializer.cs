@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 		}
 
 		private static System.Xml.XmlWriterSettings CreateWriterSettings() {
-			return new System.Xml.XmlWriterSettings(){OmitXmlDeclaration = true, Indent = true, IndentChars = QuaneniaSoftware.Internal.TuW.e4bM(29512)};
+			return new System.Xml.XmlWriterSettings(){OmitXmlDeclaration = true, Indent = true, IndentChars = QuaneniaSoftware.Internal.EncodedStrings.Get(29512)};
 		}
 
 		private static void ReadColor(System.Xml.Linq.XAttribute colorAttribute, System.Action<System.Nullable<System.Drawing.Color>> setter) {
@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 
 		private static void ReadPalette(System.Xml.Linq.XElement paletteElement, PaletteReference reference) {
 			foreach (System.Xml.Linq.XElement element in paletteElement.Elements()) {
-				if (element.Name.LocalName == QuaneniaSoftware.Internal.TuW.e4bM(221968)) {
+				if (element.Name.LocalName == QuaneniaSoftware.Internal.EncodedStrings.Get(221968)) {
 					ReadStyle(element, reference);
 				}
 			}
@@ -49,7 +49,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 			// A style is skipped entirely when it has no key attribute, so its color attributes
 			// are never applied. If the key attribute appears more than once, only the first
 			// counts.
-			string key = System.Linq.Enumerable.FirstOrDefault<System.Xml.Linq.XAttribute>(styleElement.Attributes(), x => x.Name.LocalName == QuaneniaSoftware.Internal.TuW.e4bM(1062))?.Value;
+			string key = System.Linq.Enumerable.FirstOrDefault<System.Xml.Linq.XAttribute>(styleElement.Attributes(), x => x.Name.LocalName == QuaneniaSoftware.Internal.EncodedStrings.Get(1062))?.Value;
 			if (key == null) {
 				return;
 			}
@@ -59,19 +59,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 			// color from loading; unknown attribute names are ignored.
 			foreach (System.Xml.Linq.XAttribute attribute in styleElement.Attributes()) {
 				string name = attribute.Name.LocalName;
-				if (name == QuaneniaSoftware.Internal.TuW.e4bM(2344)) {
+				if (name == QuaneniaSoftware.Internal.EncodedStrings.Get(2344)) {
 					ReadColor(attribute, color => palette.SetForeground(key, color, true));
 				}
-				else if (name == QuaneniaSoftware.Internal.TuW.e4bM(2368)) {
+				else if (name == QuaneniaSoftware.Internal.EncodedStrings.Get(2368)) {
 					ReadColor(attribute, color => palette.SetBackground(key, color, true));
 				}
-				else if (name == QuaneniaSoftware.Internal.TuW.e4bM(221988)) {
+				else if (name == QuaneniaSoftware.Internal.EncodedStrings.Get(221988)) {
 					ReadColor(attribute, color => palette.SetBorder(key, color, true));
 				}
-				else if (name == QuaneniaSoftware.Internal.TuW.e4bM(222004)) {
+				else if (name == QuaneniaSoftware.Internal.EncodedStrings.Get(222004)) {
 					ReadColor(attribute, color => palette.SetStrikethrough(key, color, true));
 				}
-				else if (name == QuaneniaSoftware.Internal.TuW.e4bM(222034)) {
+				else if (name == QuaneniaSoftware.Internal.EncodedStrings.Get(222034)) {
 					ReadColor(attribute, color => palette.SetUnderline(key, color, true));
 				}
 			}
@@ -87,16 +87,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 		}
 
 		private static void WritePalette(System.Xml.XmlWriter writer, PaletteReference reference) {
-			writer.WriteStartElement(QuaneniaSoftware.Internal.TuW.e4bM(222056));
+			writer.WriteStartElement(QuaneniaSoftware.Internal.EncodedStrings.Get(222056));
 
 			// Format version stamped on the root element.
 			int version = 1;
-			writer.WriteAttributeString(QuaneniaSoftware.Internal.TuW.e4bM(222118), version.ToString());
+			writer.WriteAttributeString(QuaneniaSoftware.Internal.EncodedStrings.Get(222118), version.ToString());
 
 			// The name attribute is left off for a null, empty or whitespace name, so loading
 			// never sees a blank name.
 			if (!string.IsNullOrWhiteSpace(reference.Palette.Name)) {
-				writer.WriteAttributeString(QuaneniaSoftware.Internal.TuW.e4bM(222136), reference.Palette.Name);
+				writer.WriteAttributeString(QuaneniaSoftware.Internal.EncodedStrings.Get(222136), reference.Palette.Name);
 			}
 
 			// Keys are sorted ordinally-by-default string comparer so the same palette always
@@ -122,24 +122,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 
 			IHighlightingStyleColorPalette palette = reference.Palette;
 
-			writer.WriteStartElement(QuaneniaSoftware.Internal.TuW.e4bM(221968));
-			writer.WriteAttributeString(QuaneniaSoftware.Internal.TuW.e4bM(1062), key);
-			WriteColor(writer, QuaneniaSoftware.Internal.TuW.e4bM(2344), () => palette.GetForeground(key));
-			WriteColor(writer, QuaneniaSoftware.Internal.TuW.e4bM(2368), () => palette.GetBackground(key));
-			WriteColor(writer, QuaneniaSoftware.Internal.TuW.e4bM(221988), () => palette.GetBorder(key));
-			WriteColor(writer, QuaneniaSoftware.Internal.TuW.e4bM(222004), () => palette.GetStrikethrough(key));
-			WriteColor(writer, QuaneniaSoftware.Internal.TuW.e4bM(222034), () => palette.GetUnderline(key));
+			writer.WriteStartElement(QuaneniaSoftware.Internal.EncodedStrings.Get(221968));
+			writer.WriteAttributeString(QuaneniaSoftware.Internal.EncodedStrings.Get(1062), key);
+			WriteColor(writer, QuaneniaSoftware.Internal.EncodedStrings.Get(2344), () => palette.GetForeground(key));
+			WriteColor(writer, QuaneniaSoftware.Internal.EncodedStrings.Get(2368), () => palette.GetBackground(key));
+			WriteColor(writer, QuaneniaSoftware.Internal.EncodedStrings.Get(221988), () => palette.GetBorder(key));
+			WriteColor(writer, QuaneniaSoftware.Internal.EncodedStrings.Get(222004), () => palette.GetStrikethrough(key));
+			WriteColor(writer, QuaneniaSoftware.Internal.EncodedStrings.Get(222034), () => palette.GetUnderline(key));
 			writer.WriteEndElement();
 		}
 
 
 		public static void Deserialize(IHighlightingStyleColorPalette colorPalette, string xml) {
 			if (colorPalette == null) {
-				throw new System.ArgumentNullException(QuaneniaSoftware.Internal.TuW.e4bM(222148));
+				throw new System.ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(222148));
 			}
 
 			if (xml == null) {
-				throw new System.ArgumentNullException(QuaneniaSoftware.Internal.TuW.e4bM(222176));
+				throw new System.ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(222176));
 			}
 
 			PaletteReference reference = new PaletteReference(colorPalette);
@@ -149,7 +149,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 				System.Xml.Linq.XDocument document = System.Xml.Linq.XDocument.Load(reader);
 				// A document whose root element is not the palette element loads without error and
 				// changes nothing. The version attribute is written but never checked here.
-				if (document?.Root?.Name.LocalName == QuaneniaSoftware.Internal.TuW.e4bM(222056)) {
+				if (document?.Root?.Name.LocalName == QuaneniaSoftware.Internal.EncodedStrings.Get(222056)) {
 					ReadPalette(document.Root, reference);
 				}
 			}
@@ -158,7 +158,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 
 		public static string Serialize(IHighlightingStyleColorPalette colorPalette) {
 			if (colorPalette == null) {
-				throw new System.ArgumentNullException(QuaneniaSoftware.Internal.TuW.e4bM(222148));
+				throw new System.ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(222148));
 			}
 
 			PaletteReference reference = new PaletteReference(colorPalette);
@@ -167,7 +167,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 			string result;
 			using (System.Xml.XmlWriter writer = CreateWriter(output)) {
 				writer.WriteStartDocument();
-				writer.WriteComment(QuaneniaSoftware.Internal.TuW.e4bM(222186));
+				writer.WriteComment(QuaneniaSoftware.Internal.EncodedStrings.Get(222186));
 				WritePalette(writer, reference);
 				writer.WriteEndDocument();
 				writer.Flush();
@@ -187,7 +187,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 
 			public PaletteReference(IHighlightingStyleColorPalette palette) {
 				QuaneniaSoftware.Internal.ruP.dUGw1h();
-				this.palette = palette ?? throw new System.ArgumentNullException(QuaneniaSoftware.Internal.TuW.e4bM(222148));
+				this.palette = palette ?? throw new System.ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(222148));
 			}
 
 			public IHighlightingStyleColorPalette Palette {

@@ -1,5 +1,4 @@
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Resources.Implementation;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implementation{/// <summary>
 /// Represents a Light highlighting style color palette.

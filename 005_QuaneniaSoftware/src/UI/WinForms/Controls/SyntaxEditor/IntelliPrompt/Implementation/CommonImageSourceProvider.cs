@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Text;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using TT = QuaneniaSoftware.Internal.TuW;
+using EncodedStrings = QuaneniaSoftware.Internal.EncodedStrings;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation {
 	/// <summary>
@@ -121,218 +121,218 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			// Every image string is the same opening fragment, then one per-kind body from the
 			// switch, then the same closing fragment appended after it. GetXamlImageLight uses the
 			// same opening and closing fragments.
-			StringBuilder sb = new StringBuilder(TT.e4bM(41130));
+			StringBuilder sb = new StringBuilder(EncodedStrings.Get(41130));
 			switch (kind) {
 				case CommonImageKind.Assembly:
-					sb.Append(TT.e4bM(41560));
+					sb.Append(EncodedStrings.Get(41560));
 					break;
 				case CommonImageKind.ClassInternal:
-					sb.Append(TT.e4bM(44386));
+					sb.Append(EncodedStrings.Get(44386));
 					break;
 				case CommonImageKind.ClassPrivate:
-					sb.Append(TT.e4bM(42648));
+					sb.Append(EncodedStrings.Get(42648));
 
 					break;
 				case CommonImageKind.ClassProtected:
-					sb.Append(TT.e4bM(46196));
+					sb.Append(EncodedStrings.Get(46196));
 					break;
 				case CommonImageKind.ClassPublic:
-					sb.Append(TT.e4bM(47500));
+					sb.Append(EncodedStrings.Get(47500));
 					break;
 				case CommonImageKind.CodeSnippet:
-					sb.Append(TT.e4bM(48228));
+					sb.Append(EncodedStrings.Get(48228));
 					break;
 				case CommonImageKind.ConstantInternal:
-					sb.Append(TT.e4bM(51790));
+					sb.Append(EncodedStrings.Get(51790));
 
 					break;
 				case CommonImageKind.ConstantPrivate:
-					sb.Append(TT.e4bM(49934));
+					sb.Append(EncodedStrings.Get(49934));
 
 					break;
 				case CommonImageKind.ConstantPublic:
-					sb.Append(TT.e4bM(55140));
+					sb.Append(EncodedStrings.Get(55140));
 
 					break;
 				case CommonImageKind.ConstantProtected:
-					sb.Append(TT.e4bM(53718));
+					sb.Append(EncodedStrings.Get(53718));
 					break;
 				case CommonImageKind.DelegateInternal:
-					sb.Append(TT.e4bM(57790));
+					sb.Append(EncodedStrings.Get(57790));
 
 					break;
 				case CommonImageKind.DelegatePrivate:
-					sb.Append(TT.e4bM(56022));
+					sb.Append(EncodedStrings.Get(56022));
 
 					break;
 				case CommonImageKind.DelegatePublic:
-					sb.Append(TT.e4bM(60964));
+					sb.Append(EncodedStrings.Get(60964));
 
 					break;
 				case CommonImageKind.DelegateProtected:
-					sb.Append(TT.e4bM(59630));
+					sb.Append(EncodedStrings.Get(59630));
 					break;
 				case CommonImageKind.EnumerationInternal:
-					sb.Append(TT.e4bM(65066));
+					sb.Append(EncodedStrings.Get(65066));
 
 					break;
 				case CommonImageKind.EnumerationPrivate:
-					sb.Append(TT.e4bM(62816));
+					sb.Append(EncodedStrings.Get(62816));
 
 					break;
 				case CommonImageKind.EnumerationPublic:
-					sb.Append(TT.e4bM(69204));
+					sb.Append(EncodedStrings.Get(69204));
 
 					break;
 				case CommonImageKind.EnumerationProtected:
-					sb.Append(TT.e4bM(67388));
+					sb.Append(EncodedStrings.Get(67388));
 					break;
 				case CommonImageKind.EnumerationItem:
-					sb.Append(TT.e4bM(61774));
+					sb.Append(EncodedStrings.Get(61774));
 					break;
 				case CommonImageKind.EventInternal:
-					sb.Append(TT.e4bM(71972));
+					sb.Append(EncodedStrings.Get(71972));
 					break;
 				case CommonImageKind.EventPrivate:
-					sb.Append(TT.e4bM(70496));
+					sb.Append(EncodedStrings.Get(70496));
 					break;
 				case CommonImageKind.EventPublic:
-					sb.Append(TT.e4bM(74562));
+					sb.Append(EncodedStrings.Get(74562));
 					break;
 				case CommonImageKind.EventProtected:
-					sb.Append(TT.e4bM(73520));
+					sb.Append(EncodedStrings.Get(73520));
 					break;
 				// All four extension method visibilities share one image.
 				case CommonImageKind.ExtensionMethodInternal:
 				case CommonImageKind.ExtensionMethodPrivate:
 				case CommonImageKind.ExtensionMethodPublic:
 				case CommonImageKind.ExtensionMethodProtected:
-					sb.Append(TT.e4bM(75068));
+					sb.Append(EncodedStrings.Get(75068));
 					break;
 				case CommonImageKind.FieldInternal:
-					sb.Append(TT.e4bM(78584));
+					sb.Append(EncodedStrings.Get(78584));
 
 					break;
 				case CommonImageKind.FieldPrivate:
-					sb.Append(TT.e4bM(77004));
+					sb.Append(EncodedStrings.Get(77004));
 					break;
 				case CommonImageKind.FieldPublic:
-					sb.Append(TT.e4bM(81382));
+					sb.Append(EncodedStrings.Get(81382));
 
 					break;
 				case CommonImageKind.FieldProtected:
-					sb.Append(TT.e4bM(80236));
+					sb.Append(EncodedStrings.Get(80236));
 					break;
 				case CommonImageKind.FolderClosed:
-					sb.Append(TT.e4bM(81942));
+					sb.Append(EncodedStrings.Get(81942));
 
 					break;
 				case CommonImageKind.GenericArgument:
-					sb.Append(TT.e4bM(82418));
+					sb.Append(EncodedStrings.Get(82418));
 					break;
 				case CommonImageKind.InterfaceInternal:
-					sb.Append(TT.e4bM(86102));
+					sb.Append(EncodedStrings.Get(86102));
 
 					break;
 				case CommonImageKind.InterfacePrivate:
-					sb.Append(TT.e4bM(83348));
+					sb.Append(EncodedStrings.Get(83348));
 					break;
 				case CommonImageKind.InterfacePublic:
-					sb.Append(TT.e4bM(91248));
+					sb.Append(EncodedStrings.Get(91248));
 					break;
 				case CommonImageKind.InterfaceProtected:
-					sb.Append(TT.e4bM(88928));
+					sb.Append(EncodedStrings.Get(88928));
 					break;
 				case CommonImageKind.Keyword:
-					sb.Append(TT.e4bM(93048));
+					sb.Append(EncodedStrings.Get(93048));
 					break;
 				case CommonImageKind.MethodInternal:
-					sb.Append(TT.e4bM(96426));
+					sb.Append(EncodedStrings.Get(96426));
 					break;
 				case CommonImageKind.MethodPrivate:
-					sb.Append(TT.e4bM(94316));
+					sb.Append(EncodedStrings.Get(94316));
 					break;
 				case CommonImageKind.MethodPublic:
-					sb.Append(TT.e4bM(100284));
+					sb.Append(EncodedStrings.Get(100284));
 					break;
 				case CommonImageKind.MethodProtected:
-					sb.Append(TT.e4bM(98608));
+					sb.Append(EncodedStrings.Get(98608));
 					break;
 				case CommonImageKind.Namespace:
-					sb.Append(TT.e4bM(101428));
+					sb.Append(EncodedStrings.Get(101428));
 
 					break;
 				case CommonImageKind.Operator:
-					sb.Append(TT.e4bM(104170));
+					sb.Append(EncodedStrings.Get(104170));
 
 					break;
 				case CommonImageKind.Parameter:
-					sb.Append(TT.e4bM(105176));
+					sb.Append(EncodedStrings.Get(105176));
 
 					break;
 				case CommonImageKind.PropertyInternal:
-					sb.Append(TT.e4bM(108852));
+					sb.Append(EncodedStrings.Get(108852));
 					break;
 				case CommonImageKind.PropertyPrivate:
-					sb.Append(TT.e4bM(106448));
+					sb.Append(EncodedStrings.Get(106448));
 					break;
 				case CommonImageKind.PropertyPublic:
-					sb.Append(TT.e4bM(113298));
+					sb.Append(EncodedStrings.Get(113298));
 					break;
 				case CommonImageKind.PropertyProtected:
-					sb.Append(TT.e4bM(111328));
+					sb.Append(EncodedStrings.Get(111328));
 					break;
 				case CommonImageKind.StandardModuleInternal:
-					sb.Append(TT.e4bM(114754));
+					sb.Append(EncodedStrings.Get(114754));
 					break;
 				case CommonImageKind.StandardModulePublic:
-					sb.Append(TT.e4bM(116328));
+					sb.Append(EncodedStrings.Get(116328));
 					break;
 				case CommonImageKind.StructureInternal:
-					sb.Append(TT.e4bM(118294));
+					sb.Append(EncodedStrings.Get(118294));
 					break;
 				case CommonImageKind.StructurePrivate:
-					sb.Append(TT.e4bM(116856));
+					sb.Append(EncodedStrings.Get(116856));
 					break;
 				case CommonImageKind.StructurePublic:
-					sb.Append(TT.e4bM(120808));
+					sb.Append(EncodedStrings.Get(120808));
 
 					break;
 				case CommonImageKind.StructureProtected:
-					sb.Append(TT.e4bM(119804));
+					sb.Append(EncodedStrings.Get(119804));
 					break;
 				case CommonImageKind.Warning:
-					sb.Append(TT.e4bM(128592));
+					sb.Append(EncodedStrings.Get(128592));
 					break;
 				// This uses the same body as FieldPublic, so XML attributes and public fields get
 				// the same image.
 				case CommonImageKind.XmlAttribute:
-					sb.Append(TT.e4bM(81382));
+					sb.Append(EncodedStrings.Get(81382));
 					break;
 				case CommonImageKind.XmlCDataSection:
-					sb.Append(TT.e4bM(121272));
+					sb.Append(EncodedStrings.Get(121272));
 
 					break;
 				case CommonImageKind.XmlComment:
-					sb.Append(TT.e4bM(122622));
+					sb.Append(EncodedStrings.Get(122622));
 					break;
 				case CommonImageKind.XmlDeclaration:
-					sb.Append(TT.e4bM(124182));
+					sb.Append(EncodedStrings.Get(124182));
 
 					break;
 				case CommonImageKind.XmlTag:
-					sb.Append(TT.e4bM(127268));
+					sb.Append(EncodedStrings.Get(127268));
 
 					break;
 				case CommonImageKind.XmlProcessingInstruction:
-					sb.Append(TT.e4bM(125474));
+					sb.Append(EncodedStrings.Get(125474));
 					break;
 				// Any kind without a case throws here. A new CommonImageKind member therefore
 				// needs a case in this method and in GetXamlImageLight.
 				default:
-					throw new ArgumentOutOfRangeException(TT.e4bM(129950));
+					throw new ArgumentOutOfRangeException(EncodedStrings.Get(129950));
 			}
-			sb.Append(TT.e4bM(129964));
+			sb.Append(EncodedStrings.Get(129964));
 
 			return sb.ToString();
 		}
@@ -347,192 +347,192 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			// This mirrors GetXamlImageDark case for case, with bodies for the light set.
 			// XmlAttribute again reuses the FieldPublic body, and every kind without a case
 			// throws.
-			StringBuilder sb = new StringBuilder(TT.e4bM(41130));
+			StringBuilder sb = new StringBuilder(EncodedStrings.Get(41130));
 			switch (kind) {
 				case CommonImageKind.Assembly:
-					sb.Append(TT.e4bM(130074));
+					sb.Append(EncodedStrings.Get(130074));
 					break;
 				case CommonImageKind.ClassInternal:
-					sb.Append(TT.e4bM(132900));
+					sb.Append(EncodedStrings.Get(132900));
 					break;
 				case CommonImageKind.ClassPrivate:
-					sb.Append(TT.e4bM(131162));
+					sb.Append(EncodedStrings.Get(131162));
 					break;
 				case CommonImageKind.ClassProtected:
-					sb.Append(TT.e4bM(134710));
+					sb.Append(EncodedStrings.Get(134710));
 					break;
 				case CommonImageKind.ClassPublic:
-					sb.Append(TT.e4bM(136014));
+					sb.Append(EncodedStrings.Get(136014));
 					break;
 				case CommonImageKind.CodeSnippet:
-					sb.Append(TT.e4bM(136742));
+					sb.Append(EncodedStrings.Get(136742));
 					break;
 				case CommonImageKind.ConstantInternal:
-					sb.Append(TT.e4bM(140304));
+					sb.Append(EncodedStrings.Get(140304));
 					break;
 				case CommonImageKind.ConstantPrivate:
-					sb.Append(TT.e4bM(138448));
+					sb.Append(EncodedStrings.Get(138448));
 					break;
 				case CommonImageKind.ConstantPublic:
-					sb.Append(TT.e4bM(143654));
+					sb.Append(EncodedStrings.Get(143654));
 					break;
 				case CommonImageKind.ConstantProtected:
-					sb.Append(TT.e4bM(142232));
+					sb.Append(EncodedStrings.Get(142232));
 					break;
 				case CommonImageKind.DelegateInternal:
-					sb.Append(TT.e4bM(146304));
+					sb.Append(EncodedStrings.Get(146304));
 					break;
 				case CommonImageKind.DelegatePrivate:
-					sb.Append(TT.e4bM(144536));
+					sb.Append(EncodedStrings.Get(144536));
 					break;
 				case CommonImageKind.DelegatePublic:
-					sb.Append(TT.e4bM(149478));
+					sb.Append(EncodedStrings.Get(149478));
 					break;
 				case CommonImageKind.DelegateProtected:
-					sb.Append(TT.e4bM(148144));
+					sb.Append(EncodedStrings.Get(148144));
 					break;
 				case CommonImageKind.EnumerationInternal:
-					sb.Append(TT.e4bM(153580));
+					sb.Append(EncodedStrings.Get(153580));
 					break;
 				case CommonImageKind.EnumerationPrivate:
-					sb.Append(TT.e4bM(151330));
+					sb.Append(EncodedStrings.Get(151330));
 					break;
 				case CommonImageKind.EnumerationPublic:
-					sb.Append(TT.e4bM(157718));
+					sb.Append(EncodedStrings.Get(157718));
 					break;
 				case CommonImageKind.EnumerationProtected:
-					sb.Append(TT.e4bM(155902));
+					sb.Append(EncodedStrings.Get(155902));
 					break;
 				case CommonImageKind.EnumerationItem:
-					sb.Append(TT.e4bM(150288));
+					sb.Append(EncodedStrings.Get(150288));
 					break;
 				case CommonImageKind.EventInternal:
-					sb.Append(TT.e4bM(160486));
+					sb.Append(EncodedStrings.Get(160486));
 					break;
 				case CommonImageKind.EventPrivate:
-					sb.Append(TT.e4bM(159010));
+					sb.Append(EncodedStrings.Get(159010));
 					break;
 				case CommonImageKind.EventPublic:
-					sb.Append(TT.e4bM(163076));
+					sb.Append(EncodedStrings.Get(163076));
 					break;
 				case CommonImageKind.EventProtected:
-					sb.Append(TT.e4bM(162034));
+					sb.Append(EncodedStrings.Get(162034));
 					break;
 				case CommonImageKind.ExtensionMethodInternal:
 				case CommonImageKind.ExtensionMethodPrivate:
 				case CommonImageKind.ExtensionMethodPublic:
 				case CommonImageKind.ExtensionMethodProtected:
-					sb.Append(TT.e4bM(163582));
+					sb.Append(EncodedStrings.Get(163582));
 					break;
 				case CommonImageKind.FieldInternal:
-					sb.Append(TT.e4bM(167098));
+					sb.Append(EncodedStrings.Get(167098));
 					break;
 				case CommonImageKind.FieldPrivate:
-					sb.Append(TT.e4bM(165518));
+					sb.Append(EncodedStrings.Get(165518));
 					break;
 				case CommonImageKind.FieldPublic:
-					sb.Append(TT.e4bM(169896));
+					sb.Append(EncodedStrings.Get(169896));
 					break;
 				case CommonImageKind.FieldProtected:
-					sb.Append(TT.e4bM(168750));
+					sb.Append(EncodedStrings.Get(168750));
 					break;
 				case CommonImageKind.FolderClosed:
-					sb.Append(TT.e4bM(170456));
+					sb.Append(EncodedStrings.Get(170456));
 					break;
 				case CommonImageKind.GenericArgument:
-					sb.Append(TT.e4bM(170932));
+					sb.Append(EncodedStrings.Get(170932));
 					break;
 				case CommonImageKind.InterfaceInternal:
-					sb.Append(TT.e4bM(174616));
+					sb.Append(EncodedStrings.Get(174616));
 					break;
 				case CommonImageKind.InterfacePrivate:
-					sb.Append(TT.e4bM(171862));
+					sb.Append(EncodedStrings.Get(171862));
 					break;
 				case CommonImageKind.InterfacePublic:
-					sb.Append(TT.e4bM(179762));
+					sb.Append(EncodedStrings.Get(179762));
 					break;
 				case CommonImageKind.InterfaceProtected:
-					sb.Append(TT.e4bM(177442));
+					sb.Append(EncodedStrings.Get(177442));
 					break;
 				case CommonImageKind.Keyword:
-					sb.Append(TT.e4bM(181562));
+					sb.Append(EncodedStrings.Get(181562));
 					break;
 				case CommonImageKind.MethodInternal:
-					sb.Append(TT.e4bM(184940));
+					sb.Append(EncodedStrings.Get(184940));
 					break;
 				case CommonImageKind.MethodPrivate:
-					sb.Append(TT.e4bM(182830));
+					sb.Append(EncodedStrings.Get(182830));
 					break;
 				case CommonImageKind.MethodPublic:
-					sb.Append(TT.e4bM(188798));
+					sb.Append(EncodedStrings.Get(188798));
 					break;
 				case CommonImageKind.MethodProtected:
-					sb.Append(TT.e4bM(187122));
+					sb.Append(EncodedStrings.Get(187122));
 					break;
 				case CommonImageKind.Namespace:
-					sb.Append(TT.e4bM(189942));
+					sb.Append(EncodedStrings.Get(189942));
 					break;
 				case CommonImageKind.Operator:
-					sb.Append(TT.e4bM(192684));
+					sb.Append(EncodedStrings.Get(192684));
 					break;
 				case CommonImageKind.Parameter:
-					sb.Append(TT.e4bM(193690));
+					sb.Append(EncodedStrings.Get(193690));
 					break;
 				case CommonImageKind.PropertyInternal:
-					sb.Append(TT.e4bM(197366));
+					sb.Append(EncodedStrings.Get(197366));
 					break;
 				case CommonImageKind.PropertyPrivate:
-					sb.Append(TT.e4bM(194962));
+					sb.Append(EncodedStrings.Get(194962));
 					break;
 				case CommonImageKind.PropertyPublic:
-					sb.Append(TT.e4bM(201812));
+					sb.Append(EncodedStrings.Get(201812));
 					break;
 				case CommonImageKind.PropertyProtected:
-					sb.Append(TT.e4bM(199842));
+					sb.Append(EncodedStrings.Get(199842));
 					break;
 				case CommonImageKind.StandardModuleInternal:
-					sb.Append(TT.e4bM(203268));
+					sb.Append(EncodedStrings.Get(203268));
 					break;
 				case CommonImageKind.StandardModulePublic:
-					sb.Append(TT.e4bM(204842));
+					sb.Append(EncodedStrings.Get(204842));
 					break;
 				case CommonImageKind.StructureInternal:
-					sb.Append(TT.e4bM(206808));
+					sb.Append(EncodedStrings.Get(206808));
 					break;
 				case CommonImageKind.StructurePrivate:
-					sb.Append(TT.e4bM(205370));
+					sb.Append(EncodedStrings.Get(205370));
 					break;
 				case CommonImageKind.StructurePublic:
-					sb.Append(TT.e4bM(209322));
+					sb.Append(EncodedStrings.Get(209322));
 					break;
 				case CommonImageKind.StructureProtected:
-					sb.Append(TT.e4bM(208318));
+					sb.Append(EncodedStrings.Get(208318));
 					break;
 				case CommonImageKind.Warning:
-					sb.Append(TT.e4bM(217106));
+					sb.Append(EncodedStrings.Get(217106));
 					break;
 				case CommonImageKind.XmlAttribute:
-					sb.Append(TT.e4bM(169896));
+					sb.Append(EncodedStrings.Get(169896));
 					break;
 				case CommonImageKind.XmlCDataSection:
-					sb.Append(TT.e4bM(209786));
+					sb.Append(EncodedStrings.Get(209786));
 					break;
 				case CommonImageKind.XmlComment:
-					sb.Append(TT.e4bM(211136));
+					sb.Append(EncodedStrings.Get(211136));
 					break;
 				case CommonImageKind.XmlDeclaration:
-					sb.Append(TT.e4bM(212696));
+					sb.Append(EncodedStrings.Get(212696));
 					break;
 				case CommonImageKind.XmlTag:
-					sb.Append(TT.e4bM(215782));
+					sb.Append(EncodedStrings.Get(215782));
 					break;
 				case CommonImageKind.XmlProcessingInstruction:
-					sb.Append(TT.e4bM(213988));
+					sb.Append(EncodedStrings.Get(213988));
 					break;
 				default:
-					throw new ArgumentOutOfRangeException(TT.e4bM(129950));
+					throw new ArgumentOutOfRangeException(EncodedStrings.Get(129950));
 			}
-			sb.Append(TT.e4bM(129964));
+			sb.Append(EncodedStrings.Get(129964));
 
 			return sb.ToString();
 		}

@@ -1,7 +1,7 @@
 using System;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Input;
-using TT = QuaneniaSoftware.Internal.TuW;
+using EncodedStrings = QuaneniaSoftware.Internal.EncodedStrings;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation{
 	/// <summary>
@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		    // A null key is rejected because Key is the filter's identity and cannot be set later.
 		    // A null predicate is allowed and makes Filter include every item.
 		    if (key == null)
-		        throw new ArgumentNullException(TT.e4bM(38794));    this.Key = key;			this.predicate = predicate;
+		        throw new ArgumentNullException(EncodedStrings.Get(38794));    this.Key = key;			this.predicate = predicate;
 		}
 
 		#endregion

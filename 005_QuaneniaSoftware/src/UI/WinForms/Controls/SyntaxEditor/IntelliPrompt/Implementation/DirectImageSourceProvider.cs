@@ -1,7 +1,6 @@
 #region Using Directives
 using System.Windows;
 using QuaneniaSoftware.UI.WinForms;
-using QuaneniaSoftware.UI.WinForms.Utility;
 #endregion
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation {

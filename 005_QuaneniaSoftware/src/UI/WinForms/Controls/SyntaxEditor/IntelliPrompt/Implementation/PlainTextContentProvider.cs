@@ -87,7 +87,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				}
 				else if (ch == '\n')
 				{
-					builder.Append(QuaneniaSoftware.Internal.TuW.e4bM(4430));
+					builder.Append(QuaneniaSoftware.Internal.EncodedStrings.Get(4430));
 					column = 0;
 					// Each following line drops up to the first line's indent amount, measured in
 					// columns.
@@ -117,7 +117,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			// The marker follows any cut, including the newline that pushed the count past
 			// maxLines.
 			if ((lineCount > maxLines) || (range.Length > maxLength))
-				builder.Append(QuaneniaSoftware.Internal.TuW.e4bM(38684));
+				builder.Append(QuaneniaSoftware.Internal.EncodedStrings.Get(38684));
 
 			return new PlainTextContentProvider(builder.ToString());
 		}
