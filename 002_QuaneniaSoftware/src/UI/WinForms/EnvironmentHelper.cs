@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Win32;
 
 namespace QuaneniaSoftware.UI.WinForms
 {
@@ -57,7 +58,25 @@ namespace QuaneniaSoftware.UI.WinForms
 		private static bool IsWindowsVersion(Version version)
 		{
 			OperatingSystem os = Environment.OSVersion;
-			return (os.Platform == PlatformID.Win32NT) && (os.Version >= version);
+			if (os.Platform != PlatformID.Win32NT)
+				return false;
+
+			// Without a manifest that names them, Windows reports releases after 8 to the program as 8 (6.2), so the
+			// release is read where Windows 10 and later record it
+			Version windowsVersion = os.Version;
+			try
+			{
+				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+				{
+					if ((key?.GetValue("CurrentMajorVersionNumber") is int major) && (key.GetValue("CurrentMinorVersionNumber") is int minor)
+						&& int.TryParse(key.GetValue("CurrentBuildNumber") as string, out int build))
+						windowsVersion = new Version(major, minor, build);
+				}
+			}
+			catch (System.Security.SecurityException)
+			{
+			}
+			return windowsVersion >= version;
 		}
 	}
 }
