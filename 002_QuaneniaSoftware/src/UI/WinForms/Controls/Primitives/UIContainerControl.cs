@@ -24,6 +24,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		private SizeF dpiScaleFactor = new SizeF(1f, 1f);
 		private readonly UIElementHost host;
 
+		/// <summary>Gets the element-hosting work of the control.</summary>
+		internal UIElementHost Host => host;
+
 		#endregion
 
 		/// <summary>
@@ -158,7 +161,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public virtual void UpdateLayout()
 		{
 			host.IsLayoutValid = true;
-			if (UseControlGraphicsForMeasure)
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (UseControlGraphicsForMeasure && IsHandleCreated)
 			{
 				using (var g = CreateGraphics())
 					Measure(g, ClientSize);
@@ -184,9 +188,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		{
 			base.OnLayout(levent);
 			host.IsLayoutValid = false;
-			// Before the window exists the layout waits for the first paint, so that measuring creates no window.
-			if (IsHandleCreated)
-				EnsureLayout();
+			EnsureLayout();
 		}
 
 		/// <inheritdoc/>
@@ -197,6 +199,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		#endregion
+
+		/// <summary>Releases the control and its child elements.</summary>
+		/// <param name="disposing">Whether managed resources are released.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (children != null))
+			{
+				host.MouseCaptureElement = null;
+				foreach (object child in children)
+				{
+					if (child is IDisposable disposable)
+						disposable.Dispose();
+				}
+			}
+			base.Dispose(disposing);
+		}
 
 		#region Rendering and invalidation
 
@@ -216,8 +234,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 				return;
 
 			EnsureLayout();
-			OnRender(e);
-			OnRenderChildElements(e);
+			host.BeginPaint();
+			try
+			{
+				OnRender(e);
+				OnRenderChildElements(e);
+			}
+			finally
+			{
+				host.EndPaint(e.Graphics, BackColor);
+			}
 		}
 
 		/// <summary>Draws the control, before its elements.</summary>
