@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using QuaneniaSoftware.ComponentModel;
 using System.Xml;
 using System.Diagnostics.CodeAnalysis;
 

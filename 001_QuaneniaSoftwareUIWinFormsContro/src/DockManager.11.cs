@@ -1,6 +1,4 @@
 	using QuaneniaSoftware.UI.WinForms.Controls.Commands;
-	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Configuration;
-	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Renderers;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 	using System;
 	using System.Collections;
@@ -13,9 +11,6 @@
 	using System.Xml;
 	using Shortcut = System.Windows.Forms.Shortcut;
 	using System.Collections.Generic;
-	using QuaneniaSoftware.UI.WinForms.Controls.Docking.UI.Forms;
-	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Serialization.Xml;
-	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Serialization;
 
 	namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <summary>Represents a manager that handles docking.</summary>
@@ -580,7 +575,7 @@
 					// Standard MDI requires the host wRx to be a Form; any other host throws
 					// before any state changes.
 					if ( value == DocumentMdiStyle.Standard && wRx != null && !(wRx is Form) ) {
-						throw new ApplicationException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7630));
+						throw new ApplicationException(SR.GetString(7630));
 					}
 					// While bQ9 is set, only the field is stored and ckS does not run, so the
 					// style switch is not carried out at that point.

@@ -2,9 +2,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {
 	using QuaneniaSoftware.UI.WinForms;
 	using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
-	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Serialization;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
-	using QuaneniaSoftware.UI.WinForms.Serialization;
 	using System;
 	using System.ComponentModel;
 	using System.Collections;

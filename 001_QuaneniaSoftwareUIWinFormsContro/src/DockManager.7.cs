@@ -6,13 +6,10 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using QuaneniaSoftware.Drawing.Design;
-using QuaneniaSoftware.ComponentModel;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.Utilities;
 
 #endregion
 

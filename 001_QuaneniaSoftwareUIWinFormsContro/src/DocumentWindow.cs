@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using QuaneniaSoftware.UI.WinForms.Controls.Shell;
 using QuaneniaSoftware.Win32;
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {

@@ -21,10 +21,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 		public DocumentWindowFloatingContainerForm(DockManager dockManager)
 		{
-			this.Text = dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(9920);
+			this.Text = SR.GetString(9920);
 			this._dockManager = dockManager;
 			this.MinimumSize = new Size(10, 10);
-			this.Name = dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(9846);
+			this.Name = SR.GetString(9846);
 			this.ControlBox = true;
 			this.FormBorderStyle = FormBorderStyle.Sizable;
 			this.MaximizeBox = true;

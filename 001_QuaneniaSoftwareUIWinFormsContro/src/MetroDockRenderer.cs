@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 /// <summary>Renderer designed to emulate the docking mechanics and aesthetics of the Metro style.</summary>
-public class MetroDockRenderer : VisualStudioClassicDockRenderer {
+public partial class MetroDockRenderer : VisualStudioClassicDockRenderer {
 	private Color	dockContainerTitleBarActiveGripperColor;
 	private Color	dockContainerTitleBarInactiveGripperColor;
 
@@ -21,17 +21,6 @@ public class MetroDockRenderer : VisualStudioClassicDockRenderer {
 
 	/// <summary>Gets the auto-hide tab underline thickness.</summary>
 	internal int AutoHideTabUnderlineThickness => 6;
-
-	/// <summary>Returns the background color used by the <see cref="DockContainer"/> and <see cref="AutoHideTabStripPanel"/> given an <see cref="IWindowsColorScheme"/>.</summary>
-	internal static Color CalculatedDockContainerBackColor(IWindowsColorScheme colorScheme)
-		=> colorScheme.GetKnownColor(KnownColor.AppWorkspace);
-
-	/// <summary>Returns the border color used by the <see cref="DockContainer"/> and <see cref="AutoHideTabStripPanel"/> given an <see cref="IWindowsColorScheme"/>.</summary>
-	internal static Color CalculatedDockContainerBorderColor(IWindowsColorScheme colorScheme) {
-		// The result is a blend of ControlDark and Window, using a weight of 0.35.
-		var	color = UIColor.FromMix(colorScheme.GetKnownColor(KnownColor.ControlDark), colorScheme.GetKnownColor(KnownColor.Window), 0.35f);
-		return color.ToColor();
-	}
 
 	/// <summary>Creates the default <see cref="BackgroundFill"/> of an auto-hide tab when in the selected state.</summary>
 	/// <returns>The default background fill.</returns>

@@ -1,7 +1,6 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using System.Drawing;
 	using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-	using QuaneniaSoftware.UI.WinForms.Controls.Tabs;
 	using System.Windows.Forms;
 	using QuaneniaSoftware.UI.WinForms;
 

@@ -1,5 +1,4 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
-	using QuaneniaSoftware.UI.WinForms.Controls.Tabs;
 
 	/// <summary>
 	/// Provides modifiable information about a next window navigation change event.

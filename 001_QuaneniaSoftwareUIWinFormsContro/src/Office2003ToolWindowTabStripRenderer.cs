@@ -4,10 +4,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms.VisualStyles;
-using QuaneniaSoftware.Shared;
-using QuaneniaSoftware.Shared.Drawing;
-using QuaneniaSoftware.Shared.Standard;
-using QuaneniaSoftware.UI.WinForms.Controls.Docking.Providers;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {

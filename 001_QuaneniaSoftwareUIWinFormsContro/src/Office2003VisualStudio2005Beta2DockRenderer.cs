@@ -6,7 +6,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using System.Drawing.Drawing2D;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 	using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-	using QuaneniaSoftware.UI.WinForms.Controls.Tabs;
 	using QuaneniaSoftware.UI.WinForms;
 
 	/// <summary>

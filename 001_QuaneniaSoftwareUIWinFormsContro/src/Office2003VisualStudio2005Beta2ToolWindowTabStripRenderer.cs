@@ -5,7 +5,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using System.Windows.Forms;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 	using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-	using QuaneniaSoftware.UI.WinForms.Controls.Tabs;
 	using QuaneniaSoftware.UI.WinForms;
 
 	/// <summary>

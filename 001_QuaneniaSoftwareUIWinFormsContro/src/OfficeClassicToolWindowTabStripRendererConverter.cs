@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
-using QuaneniaSoftware.Shared;
-using QuaneniaSoftware.Shared.Standard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {

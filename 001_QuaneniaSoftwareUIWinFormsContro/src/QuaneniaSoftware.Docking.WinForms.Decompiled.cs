@@ -165,6 +165,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Initializes a new instance of the <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.Docking.TabStrip" /> class.</summary>
 		public TabStrip()
 		{
+			// Layout waits until the pages exist, since adding the containers asks for a new layout.
+			SuspendLayout();
 			((ILogicalTreeNode)this).Children.Add(tabContainer);
 			((ILogicalTreeNode)this).Children.Add(buttonContainer);
 			// Links are added for all four commands up front, so buttons created later by the
@@ -184,6 +186,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// The tooltip starts inactive; OnMouseMove turns it on only over a tab with text or
 			// over a visible button.
 			toolTip.Active = false;
+			ResumeLayout(false);
 			// The license check is skipped when the constructor is called from inside this
 			// assembly and runs for outside callers.
 			if (Assembly.GetCallingAssembly() != Assembly.GetExecutingAssembly())

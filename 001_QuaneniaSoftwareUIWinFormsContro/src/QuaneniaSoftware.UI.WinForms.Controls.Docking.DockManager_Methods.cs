@@ -1,4 +1,3 @@
-using dg3ypDAonQcOidMs0w;
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
@@ -47,7 +46,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal void DisplayTabbedMdiWindowAsDocument(TabbedMdiWindow tabbedMdiWindow) {
 			if (tabbedMdiWindow == null)
-				throw new ArgumentNullException((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x145C))));
+				throw new ArgumentNullException(SR.GetString(0x145C));
 			
 			// Only the tabbed and standard-MDI styles can show a window as a document. The
 			// child-form and inner-fill styles throw before any state has changed.
@@ -55,7 +54,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				case DocumentMdiStyle.MdiChildForms:
 				case DocumentMdiStyle.ToolWindowInnerFill:
 				
-					throw new ApplicationException((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x147E))));
+					throw new ApplicationException(SR.GetString(0x147E));
 				
 			}
 			
@@ -162,27 +161,27 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				case DockObjectType.DockContainerContainer:
 					
 					if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore)
-						throw new ApplicationException(string.Format((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x158E))), dockOperationType, targetDockObject.DockObjectType));
+						throw new ApplicationException(string.Format(SR.GetString(0x158E), dockOperationType, targetDockObject.DockObjectType));
 					
 					goto default;
 				case DockObjectType.AutoHideContainer:
 					
 					if (dockOperationType != DockOperationType.Attach && dockOperationType != DockOperationType.AttachBefore)
-						throw new ApplicationException(string.Format((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x158E))), dockOperationType, targetDockObject.DockObjectType));
+						throw new ApplicationException(string.Format(SR.GetString(0x158E), dockOperationType, targetDockObject.DockObjectType));
 					
 					goto default;
 				case DockObjectType.TabbedMdiRootContainer:
 				case DockObjectType.TabbedMdiContainer:
 				case DockObjectType.DocumentWindow:
 					
-					throw new ApplicationException(string.Format((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x158E))), dockOperationType, targetDockObject.DockObjectType));
+					throw new ApplicationException(string.Format(SR.GetString(0x158E), dockOperationType, targetDockObject.DockObjectType));
 				default:
 					
 					if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore) {
 						// Attaching next to a tool window is only allowed when that window is
 						// active.
 						if (targetDockObject.DockObjectType == DockObjectType.ToolWindow && ! ((ToolWindow)targetDockObject).Active)
-							throw new ApplicationException((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x161A))));
+							throw new ApplicationException(SR.GetString(0x161A));
 						
 					}
 					
@@ -307,25 +306,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				case DockObjectType.DockContainerContainer:
 					
 					if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore)
-						throw new ApplicationException(string.Format((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x158E))), dockOperationType, targetDockObject.DockObjectType));
+						throw new ApplicationException(string.Format(SR.GetString(0x158E), dockOperationType, targetDockObject.DockObjectType));
 					
 					goto default;
 				case DockObjectType.AutoHideContainer:
 					
 					if (dockOperationType != DockOperationType.Attach && dockOperationType != DockOperationType.AttachBefore)
-						throw new ApplicationException(string.Format((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x158E))), dockOperationType, targetDockObject.DockObjectType));
+						throw new ApplicationException(string.Format(SR.GetString(0x158E), dockOperationType, targetDockObject.DockObjectType));
 					
 					goto default;
 				case DockObjectType.TabbedMdiRootContainer:
 				case DockObjectType.TabbedMdiContainer:
 				case DockObjectType.DocumentWindow:
 					
-					throw new ApplicationException(string.Format((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x158E))), dockOperationType, targetDockObject.DockObjectType));
+					throw new ApplicationException(string.Format(SR.GetString(0x158E), dockOperationType, targetDockObject.DockObjectType));
 				default:
 					
 					if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore) {
 						if (targetDockObject.DockObjectType == DockObjectType.ToolWindow && ! ((ToolWindow)targetDockObject).Active)
-							throw new ApplicationException((((string)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6((int)0x161A))));
+							throw new ApplicationException(SR.GetString(0x161A));
 						
 					}
 					

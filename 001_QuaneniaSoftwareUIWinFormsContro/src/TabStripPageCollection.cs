@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
+using QuaneniaSoftware.Products.Docking;
 
 /// <summary>Represents a collection of <see cref="TabStripPage" /> objects.</summary>
 [TypeConverter(typeof(TabStripPageCollectionConverter))]
@@ -30,7 +31,7 @@ public class TabStripPageCollection : IList
 		if (page is TabStripPage)
 			return this.Add((TabStripPage)page);
 
-		throw new ArgumentException(Localization.GetString("InvalidValue"));
+		throw new ArgumentException(SR.GetString("InvalidValue"));
 	}
 
 	bool IList.Contains(object page)
@@ -76,7 +77,7 @@ public class TabStripPageCollection : IList
 				return;
 			}
 
-			throw new ArgumentException(Localization.GetString("InvalidValue"));
+			throw new ArgumentException(SR.GetString("InvalidValue"));
 		}
 	}
 

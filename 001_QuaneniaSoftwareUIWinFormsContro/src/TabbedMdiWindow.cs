@@ -6,7 +6,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
     using System.Windows.Forms;
     using System.ComponentModel;
     using System.ComponentModel.Design;
-    using QuaneniaSoftware.Drawing;
     using QuaneniaSoftware.UI.WinForms;
     using QuaneniaSoftware.UI.WinForms.Drawing;
     using QuaneniaSoftware.UI.WinForms.Controls.Primitives;

@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.Utilities;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {

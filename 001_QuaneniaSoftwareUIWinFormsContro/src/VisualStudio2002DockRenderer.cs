@@ -2,10 +2,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Drawing.Design;
-using QuaneniaSoftware.UI.WinForms.Themes;
 
 /// <summary>
 /// Represents a Microsoft Visual Basic .NET 2002-inspired renderer.

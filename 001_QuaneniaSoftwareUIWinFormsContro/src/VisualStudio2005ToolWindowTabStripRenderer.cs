@@ -1,5 +1,4 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
-	using QuaneniaSoftware.UI.WinForms.Diagnostics;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 	using System;
 	using System.ComponentModel;

@@ -16,6 +16,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking;
 public class VisualStudioClassicDocumentWindowTabStripRenderer : VisualStudioClassicToolWindowTabStripRenderer, IDocumentWindowTabStripRenderer
 {
 	/// <summary>
+	/// Initializes a new instance of the <see cref="VisualStudioClassicDocumentWindowTabStripRenderer"/> class with the VisualStudioClassic color scheme.
+	/// </summary>
+	public VisualStudioClassicDocumentWindowTabStripRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.VisualStudioClassic))
+	{
+	}
+
+	/// <summary>
 	/// Initializes a new instance of the <see cref="VisualStudioClassicDocumentWindowTabStripRenderer"/> class.
 	/// </summary>
 	/// <param name="colorScheme">An <see cref="IWindowsColorScheme"/> object identifying the color scheme.</param>

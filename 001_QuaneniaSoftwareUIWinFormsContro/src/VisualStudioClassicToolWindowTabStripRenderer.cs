@@ -2,7 +2,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 	using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Extensions;
-	using QuaneniaSoftware.UI.WinForms.Diagnostics;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 	using System;
 	using System.ComponentModel;
@@ -12,8 +11,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using System.Security.Permissions;
 	using System.Windows.Forms;
 	using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
-	using P = QuaneniaSoftware.UI.WinForms.Controls.Docking.Localization.DotNetResources.PropertyCategory;
-	using R = QuaneniaSoftware.UI.WinForms.Controls.Docking.Localization.DotNetResources.Resources;
 
 	/// <summary>
 	/// Represents a renderer for the classic Visual Studio 2005 tool window <see cref="TabStrip"/>.
@@ -24,6 +21,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private Color tabStripTabUnselectedBorderColor;
 
 		#region Constructor
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="VisualStudioClassicToolWindowTabStripRenderer"/> class with the VisualStudioClassic color scheme.
+		/// </summary>
+		public VisualStudioClassicToolWindowTabStripRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.VisualStudioClassic)) {
+		}
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="VisualStudioClassicToolWindowTabStripRenderer" /> class.

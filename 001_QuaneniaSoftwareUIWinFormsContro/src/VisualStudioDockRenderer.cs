@@ -1,10 +1,8 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 	using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
-	using QuaneniaSoftware.UI.WinForms.Diagnostics;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 
-	using P = QuaneniaSoftware.UI.WinForms.Controls.Docking.Localization.DotNetResources.PropertyCategory;
 	using System.ComponentModel;
 	using System.Diagnostics.CodeAnalysis;
 	using System.Security.Permissions;

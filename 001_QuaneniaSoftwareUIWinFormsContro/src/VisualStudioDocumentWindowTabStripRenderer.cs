@@ -2,7 +2,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 	using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 	using QuaneniaSoftware.UI.WinForms.Controls.Docking.Extensions;
-	using QuaneniaSoftware.UI.WinForms.Diagnostics;
 	using QuaneniaSoftware.UI.WinForms.Drawing;
 	using System.ComponentModel;
 	using System.Diagnostics.CodeAnalysis;
@@ -10,8 +9,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using System.Security.Permissions;
 	using System.Windows.Forms;
 	using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
-	using P = Localization.DotNetResources.PropertyCategory;
-	using R = Localization.DotNetResources.Resources;
 
 	/// <summary>
 	/// Represents a renderer for a Visual Studio document window <see cref="TabStrip"/>.

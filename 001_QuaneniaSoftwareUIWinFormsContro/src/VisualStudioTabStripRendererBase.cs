@@ -511,7 +511,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			TabStripPage tabStripPage = tabStripTab?.TabStripPage;
 			TabStrip tabStrip = tabStripPage?.TabStrip;
 
-			var scaleFactor = VisualStudioTabStripRendererBase.ResolveScaleFactor(tabStrip);
+			var scaleFactor = this.ResolveScaleFactor(tabStrip);
 			var primaryImage = (allowPageImages ? tabStripPage.GetImage() : null);
 
 			bool isRightToLeft = (tabStrip.RightToLeft == RightToLeft.Yes);
@@ -754,7 +754,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			bool isRightToLeft = (tabStrip.RightToLeft == RightToLeft.Yes);
 			bool isVertical = (tabStrip.Orientation == Orientation.Vertical);
 
-			var scaleFactor = VisualStudioTabStripRendererBase.ResolveScaleFactor(tabStripTab);
+			var scaleFactor = this.ResolveScaleFactor(tabStripTab);
 
 			// Right and Bottom are exclusive, so one is subtracted to keep the separator line
 			// inside the bounds.

@@ -2,10 +2,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Drawing.Design;
-using QuaneniaSoftware.UI.WinForms.Themes;
 
 /// <summary>
 /// Represents a Microsoft Visual Basic .NET 2002-inspired document window tab strip renderer.
@@ -37,10 +34,15 @@ public class VisualStudio2002DocumentWindowTabStripRenderer : WindowsClassicDocu
 /// </summary>
 public class WindowsClassicDocumentWindowTabStripRenderer : WindowsClassicToolWindowTabStripRenderer, IDocumentWindowTabStripRenderer {
 	/// <summary>
-	/// Not read in the code shown. Any shared instance would be created through the color-scheme
-	/// constructor, since no public constructor exists here.
+	/// Not read in the code shown.
 	/// </summary>
 	private static WindowsClassicDocumentWindowTabStripRenderer _instance;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="WindowsClassicDocumentWindowTabStripRenderer"/> class with the WindowsClassic color scheme.
+	/// </summary>
+	public WindowsClassicDocumentWindowTabStripRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.WindowsClassic)) {
+	}
 
 	/// <summary>
 	/// Initializes a new instance of the WindowsClassicDocumentWindowTabStripRenderer class.

@@ -4,10 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Drawing.Design;
-using QuaneniaSoftware.UI.WinForms.Themes;
 
 /// <summary>
 /// Represents a Microsoft Visual Basic .NET 2002-inspired tool window tab strip renderer.
@@ -44,6 +41,12 @@ public class WindowsClassicToolWindowTabStripRenderer : VisualStudioTabStripRend
 	private Color _tabStripTabLightBorderColor;
 
 	internal static WindowsClassicToolWindowTabStripRenderer _instance;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="WindowsClassicToolWindowTabStripRenderer"/> class with the WindowsClassic color scheme.
+	/// </summary>
+	public WindowsClassicToolWindowTabStripRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.WindowsClassic)) {
+	}
 
 	/// <summary>
 	/// Initializes a new instance of the WindowsClassicToolWindowTabStripRenderer class.

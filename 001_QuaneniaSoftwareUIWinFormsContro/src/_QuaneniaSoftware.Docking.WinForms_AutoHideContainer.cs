@@ -3,11 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-using QuaneniaSoftware.UI.WinForms.Controls.Docking.Resources;
-using T = QuaneniaSoftware.Internal.TranslationStrings;
 
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {

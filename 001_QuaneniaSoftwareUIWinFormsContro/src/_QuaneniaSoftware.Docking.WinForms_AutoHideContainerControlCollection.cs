@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using T = QuaneniaSoftware.Internal.TranslationStrings;
 
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
@@ -35,7 +34,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Everything added through the public collection goes to AddToolWindow, which gets its
 			// own tab group; non-tool windows are rejected.
 			if (value is ToolWindow) this.autoHideContainer.AddToolWindow((ToolWindow)value, null);
-			else throw new System.ArgumentException(T._("Only ToolWindows can be added into the AutoHideContainer container."));
+			else throw new System.ArgumentException("Only ToolWindows can be added into the AutoHideContainer container.");
 		}
 
 		/// <summary>Removes the specified control from the control collection.</summary>
@@ -44,7 +43,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Public removal runs the full detach logic; AddInternal and RemoveInternal exist so
 			// the container can change the base collection without coming back here.
 			if (value is ToolWindow) this.autoHideContainer.RemoveToolWindow((ToolWindow)value);
-			else throw new System.ArgumentException(T._("Only ToolWindows can be added into the AutoHideContainer container."));
+			else throw new System.ArgumentException("Only ToolWindows can be added into the AutoHideContainer container.");
 		}
 
 		#endregion

@@ -1,10 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-using QuaneniaSoftware.UI.WinForms.Controls.Docking.ApplicationServices;
-using T = QuaneniaSoftware.Internal.TranslationStrings;
 
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {

@@ -1,7 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Services;
@@ -56,6 +58,29 @@ namespace QuaneniaSoftware.Example
 			};
 			this.Controls.Add(openButton);
 			this.Controls.Add(openedFileLabel);
+
+			// A TabStrip with three pages; its close button closes the selected page. The TabStrip checks the Docking
+			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
+			try
+			{
+				var tabStrip = new TabStrip { Location = new Point(320, 60), Size = new Size(460, 200), Name = "tabStrip", CloseButtonVisible = true, TabOverflowStyle = TabStripTabOverflowStyle.ScrollButtons };
+				foreach (string name in new[] { "Start", "Colors", "Notes" })
+				{
+					var page = new TabStripPage(name.ToLowerInvariant(), name, null);
+					page.Controls.Add(new Label { Location = new Point(8, 8), AutoSize = true, Text = "The " + name + " page." });
+					tabStrip.Pages.Add(page);
+				}
+				tabStrip.Command += (sender, e) =>
+				{
+					if ((e.Command == TabStrip.CloseCommand) && (tabStrip.SelectedPage != null))
+						tabStrip.Pages.Remove(tabStrip.SelectedPage);
+				};
+				this.Controls.Add(tabStrip);
+			}
+			catch (LicenseException ex)
+			{
+				this.Controls.Add(new Label { Location = new Point(320, 60), Size = new Size(460, 40), Name = "tabStripRefusal", Text = ex.Message });
+			}
 
 			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
 			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };

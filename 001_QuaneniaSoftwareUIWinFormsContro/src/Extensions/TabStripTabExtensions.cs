@@ -1,9 +1,7 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking.Extensions {
 using System;
 using System.Windows.Forms;
-using QuaneniaSoftware.Drawing;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Drawing.Text;
 
 /// <summary>
 /// Contains extension methods for the <see cref="TabStripTabAlignment"/> enumeration. This class cannot be inherited.

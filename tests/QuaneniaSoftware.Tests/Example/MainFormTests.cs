@@ -1,5 +1,7 @@
 using System.Windows.Forms;
 using QuaneniaSoftware.Example;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Example
@@ -11,11 +13,14 @@ namespace QuaneniaSoftware.Tests.Example
 		[Fact]
 		public void MainFormOpensAndCloses()
 		{
+			// The example's TabStrip checks the Docking licence when the form is created.
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
 				Application.DoEvents();
 				Assert.True(form.Visible);
+				Assert.Equal(3, ((TabStrip)form.Controls["tabStrip"]).Pages.Count);
 				form.Close();
 			}
 		}

@@ -42,6 +42,8 @@ namespace QuaneniaSoftware.Tests.Shared
 		[Fact]
 		public void StandardColorPickerOnTheMainFormReportsThePickedColor()
 		{
+			// The example's TabStrip checks the Docking licence when the form is created.
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using QuaneniaSoftware.Example;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.Tests.Shared;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Win32
@@ -35,6 +36,8 @@ namespace QuaneniaSoftware.Tests.Win32
 		[Fact]
 		public void ColorDropDownShowsOnTheScreenWithoutTakingTheFocusAndClosesWhenAColorIsPicked()
 		{
+			// The example's TabStrip checks the Docking licence when the form is created.
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();

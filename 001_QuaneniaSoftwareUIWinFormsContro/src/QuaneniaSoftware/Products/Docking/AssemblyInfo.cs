@@ -29,7 +29,7 @@ public sealed class AssemblyInfo : QuaneniaSoftware.Products.AssemblyInfo {
 		System.Drawing.Image bitmap;
 		switch (image) {
 			case ImageResource.ContextReadOnly:
-				bitmap = LoadXamlGlyph("Readonly");
+				bitmap = LoadXamlGlyph("ContextReadOnlyGlyph");
 				break;
 			default:
 				bitmap = null;

@@ -200,7 +200,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			if (disposing && (children != null))
 			{
 				host.MouseCaptureElement = null;
-				foreach (object child in children)
+				// A child control leaves the collection when it is disposed, so a copy is walked.
+				foreach (object child in new ArrayList(children))
 				{
 					if (child is IDisposable disposable)
 						disposable.Dispose();

@@ -131,7 +131,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			// Later children are drawn on top of earlier ones, so they are tested first.
 			for (int index = children.Count - 1; index >= 0; index--)
 			{
-				if (!(children[index] is IUIElement child) || (child.Visibility != Visibility.Visible) || !child.ContainsLocation(hitTestParameters.Point))
+				if (!(children[index] is IUIElement child) || (child.Visibility != Visibility.Visible))
+					continue;
+
+				// A child control tests locations in its own client coordinates.
+				var location = hitTestParameters.Point;
+				if (child is Control)
+					location.Offset(-child.Bounds.X, -child.Bounds.Y);
+				if (!child.ContainsLocation(location))
 					continue;
 
 				if (recursive)
