@@ -145,7 +145,7 @@ namespace QuaneniaSoftware.Win32.StandIn
 			object hwnd = hwndType.GetMethod("ObjectFromHandle", InternalStatic).Invoke(null, new object[] { form.Handle });
 			PropertyInfo parentProperty = hwndType.GetProperty("Parent", Internal);
 			object parent = hwnd != null ? parentProperty.GetValue(hwnd, null) : null;
-			if (parent == null || x11.GetField("DisplayHandle", InternalStatic) == null)
+			if (parent == null || !x11.IsInstanceOfType(xplatUI.GetField("driver", InternalStatic).GetValue(null)))
 				return;
 			IntPtr owner = (IntPtr)hwndType.GetProperty("Handle", Internal).GetValue(parent, null);
 			parentProperty.SetValue(hwnd, null, null);
