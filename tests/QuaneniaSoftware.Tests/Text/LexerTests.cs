@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Text;
@@ -131,6 +132,35 @@ namespace QuaneniaSoftware.Tests.Text
 		}
 
 		[Fact]
+		public void TransitionHandsTheTextOverToAnotherLanguagesLexerUntilItsEndPattern()
+		{
+			// The outer language: plain text, in which "<s>" starts a script state that moves into the inner lexer.
+			var outer = new DynamicLexer();
+			var text = new DynamicLexicalState(20, "Text") { DefaultTokenId = Other };
+			outer.LexicalStates.Add(text);
+			var script = new DynamicLexicalState(21, "Script");
+			outer.LexicalStates.Add(script);
+			text.ChildLexicalStates.Add(script);
+
+			var innerLanguage = new SyntaxLanguage("Inner");
+			DynamicLexer inner = CreateLexer();
+			innerLanguage.RegisterService<ILexer>(inner);
+			var transitionScope = new DynamicLexicalScope { EndLexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, "ScriptEnd", null) { TokenId = 31 } };
+			transitionScope.EndLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern("</s>"));
+			var scope = new DynamicLexicalScope
+			{
+				StartLexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, "ScriptStart", null) { TokenId = 30 },
+				Transition = new LexicalStateTransition(innerLanguage, inner.DefaultLexicalState, transitionScope),
+			};
+			scope.StartLexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern("<s>"));
+			script.LexicalScopes.Add(scope);
+
+			CodeDocument document = CreateDocument("a <s>if x</s> b", outer);
+
+			Assert.Equal(new[] { "9@20:a ", "30@21:<s>", "3@1:if", "1@1: ", "2@1:x", "31@1:</s>", "9@20: b" }, ReadAll(document.CurrentSnapshot));
+		}
+
+		[Fact]
 		public void LongestMatchWinsAndEqualLengthsGoToTheFirstGroup()
 		{
 			CodeDocument document = CreateDocument("iffy if", CreateLexer());
@@ -238,6 +268,27 @@ namespace QuaneniaSoftware.Tests.Text
 
 				Assert.Equal(new TextRange(2, 4), tags.Single().SnapshotRange.TextRange);
 				Assert.Same(keywordType, tags.Single().Tag.ClassificationType);
+			}
+		}
+
+		[Fact]
+		public void TokenTaggerReportsLaterLinesThatAnEditLexesDifferently()
+		{
+			CodeDocument document = CreateDocument("a\nb\nc", CreateLexer());
+			document.Language.RegisterService(new TokenTaggerProvider<TokenTagger>());
+			using (var aggregator = new TagAggregator<ITokenTag>(document))
+			{
+				var changes = new List<TextRange>();
+				aggregator.TagsChanged += (sender, e) => changes.Add(e.SnapshotRange.TextRange);
+				Func<int, List<ITokenTag>> tagsOfLine = line => aggregator.GetTags(new[] { document.CurrentSnapshot.Lines[line].SnapshotRange }).Select(t => t.Tag).ToList();
+				Assert.Equal(Identifier, tagsOfLine(2).Single().Token.Id);
+
+				// Opening a comment on the first line changes how the lines after it lex.
+				document.InsertText(TextChangeTypes.Custom, 0, "/*");
+				tagsOfLine(0);
+
+				Assert.Contains(changes, range => range.Contains(document.CurrentSnapshot.Lines[2].StartOffset));
+				Assert.Equal(CommentText, tagsOfLine(2).Single().Token.Id);
 			}
 		}
 
