@@ -8,19 +8,21 @@ namespace QuaneniaSoftware.Text.Languages.CSharp.Implementation {
     [SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
     public partial class CSharpSyntaxLanguage : DotNetSyntaxLanguageBase {
 
+        private static CSharpSyntaxLanguage defaultInstance;
+
         /// <summary>
         /// True until the shared instance is assigned; callers can test this before GetInstance,
         /// which otherwise returns null rather than creating an instance.
         /// </summary>
         internal static bool IsInstanceNull() {
-            return LcR == null;
+            return defaultInstance == null;
         }
 
         /// <summary>
         /// Returns the shared instance as stored, without creating one.
         /// </summary>
         internal static CSharpSyntaxLanguage GetInstance() {
-            return LcR;
+            return defaultInstance;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using QuaneniaSoftware.Text.Languages.DotNet.Implementation;
-using QuaneniaSoftware.Text.Languages.VB.Parsing.Ast;
 
 namespace QuaneniaSoftware.Text.Languages.VB.Implementation {
 	/// <summary>
@@ -8,6 +7,8 @@ namespace QuaneniaSoftware.Text.Languages.VB.Implementation {
 	/// </summary>
 	[SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
 	public partial class VBSyntaxLanguage : DotNetSyntaxLanguageBase {
+		private static VBSyntaxLanguage instance;
+
 		internal static bool IsInstanceNull()
 		{
 			// Casting to object forces a reference comparison, so any overloaded equality operator
