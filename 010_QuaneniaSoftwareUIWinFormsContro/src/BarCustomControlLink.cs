@@ -4,8 +4,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using QuaneniaSoftware.UI.WinForms;
-	using QuaneniaSoftware.Shared;
-	using QuaneniaSoftware.Shared.Reporting;
 
 /// <summary>Represents a linked user interface (UI) element that contains a custom <see cref="Control"/> instance.</summary>
 [TypeConverter(typeof(BarTextBoxLinkConverter))]

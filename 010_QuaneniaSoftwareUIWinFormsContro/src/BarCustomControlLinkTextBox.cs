@@ -2,8 +2,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 {
 	using System;
 	using System.Windows.Forms;
-	using QuaneniaSoftware.Shared;
-	using QuaneniaSoftware.Shared.Reporting;
 
 /// <summary>Represents a <see cref="TextBox"/> that hosts within a <see cref="BarTextBoxLink"/> and exposes additional features not otherwise available via a <see cref="TextBox"/> instance.</summary>
 internal class BarCustomControlLinkTextBox : TextBox, IBarCustomControlControl

@@ -1,9 +1,4 @@
-using QuaneniaSoftware.Drawing;
-using QuaneniaSoftware.Internal;
-using QuaneniaSoftware.Shared;
-using QuaneniaSoftware.Shared.Resources;
 using QuaneniaSoftware.Win32;
-using QuaneniaSoftware.Win32.Controls;
 using System;
 using System.Collections;
 using System.ComponentModel;

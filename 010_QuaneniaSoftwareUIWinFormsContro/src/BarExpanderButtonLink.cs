@@ -3,7 +3,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 	using System;
 	using System.ComponentModel;
 	using System.ComponentModel.Design.Serialization;
-	using QuaneniaSoftware.Drawing;
 	using QuaneniaSoftware.UI.WinForms;
 	using System.Diagnostics;
     using Forms = System.Windows.Forms;

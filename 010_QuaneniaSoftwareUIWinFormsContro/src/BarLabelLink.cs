@@ -5,7 +5,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 	using System.ComponentModel.Design.Serialization;
 	using System.Diagnostics;
 	using System.Windows.Forms;
-	using QuaneniaSoftware.Drawing;
 	using QuaneniaSoftware.UI.WinForms;
 
 /// <summary>Represents a linked user interface (UI) element that is usually a corresponding <see cref="BarLabelCommand.Text"/> that exists beside it when it is displayed.</summary>

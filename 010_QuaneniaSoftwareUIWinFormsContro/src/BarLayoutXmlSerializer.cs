@@ -33,7 +33,7 @@ public class BarLayoutXmlSerializer
     {
         // Constructor is internal; outside code reaches an instance only through
         // GetDefaultInstance.
-        rE4lpnT863QnijKQK5.hHEYokUTtehNq5ji0d.jSYskz();
+        ModuleSupport.ModuleGuard.Initialize();
     }
 
     private static XmlTextReader CreateReader(Stream stream)
@@ -50,13 +50,13 @@ public class BarLayoutXmlSerializer
     {
         // The root element's version attribute must match the value the writer emits in Serialize.
         // Any other value, including a missing one, aborts the load.
-        if (reader.GetAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5374)) != dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5392))
+        if (reader.GetAttribute(ResourceStrings.GetString(5374)) != ResourceStrings.GetString(5392))
         {
-            ThrowException(string.Format(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5402), (object)dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5392)));
+            ThrowException(string.Format(ResourceStrings.GetString(5402), (object)ResourceStrings.GetString(5392)));
         }
         // A missing or empty attribute means differential. In the two-pass load this is read again
         // on each pass and gives the same result.
-        isComplete = ReadBooleanAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5482), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5504), false);
+        isComplete = ReadBooleanAttribute(ResourceStrings.GetString(5482), ResourceStrings.GetString(5504), false);
         if (reader.IsEmptyElement)
         {
             return;
@@ -72,11 +72,11 @@ public class BarLayoutXmlSerializer
             if (reader.NodeType == XmlNodeType.Element)
             {
                 string localName = reader.Name;
-                if (localName == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(2508))
+                if (localName == ResourceStrings.GetString(2508))
                 {
                     DeserializeCommands();
                 }
-                else if (localName == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5524))
+                else if (localName == ResourceStrings.GetString(5524))
                 {
                     // On the first pass of a complete load, the user interface is skipped because
                     // its command links need the final command list. The second pass reads it.
@@ -91,7 +91,7 @@ public class BarLayoutXmlSerializer
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5482));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(5482));
                 }
             }
             reader.Read();
@@ -101,11 +101,11 @@ public class BarLayoutXmlSerializer
     internal BarCommand DeserializeCommandCompleteLoop1()
     {
         BarCommand result = default(BarCommand);
-        string attribute = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5566));
-        string attribute2 = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5578));
-        string attribute3 = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5598));
-        string attribute4 = ReadStringAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5610), null);
-        int attribute5 = ReadIntegerAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5622), -1);
+        string attribute = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5566));
+        string attribute2 = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5578));
+        string attribute3 = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5598));
+        string attribute4 = ReadStringAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5610), null);
+        int attribute5 = ReadIntegerAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5622), -1);
         // A type name without a comma is a short name that SerializeCommand wrote for types in
         // this assembly. It is rebuilt as a fixed prefix, the name, the separator and this
         // assembly's simple name. For example, with an assembly full name "Asm, Version=..." the
@@ -118,7 +118,7 @@ public class BarLayoutXmlSerializer
             {
                 fullName = fullName.Substring(0, num4);
             }
-            attribute = dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5646) + attribute + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5734) + fullName;
+            attribute = ResourceStrings.GetString(5646) + attribute + ResourceStrings.GetString(5734) + fullName;
         }
         Type type = null;
         // Failures from type lookup and construction are reported through ThrowException, which
@@ -130,7 +130,7 @@ public class BarLayoutXmlSerializer
         }
         catch
         {
-            ThrowException(string.Format(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5742), (object)attribute));
+            ThrowException(string.Format(ResourceStrings.GetString(5742), (object)attribute));
         }
         try
         {
@@ -141,7 +141,7 @@ public class BarLayoutXmlSerializer
         }
         catch
         {
-            ThrowException(string.Format(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5842), (object)attribute));
+            ThrowException(string.Format(ResourceStrings.GetString(5842), (object)attribute));
         }
         result.ReadAttributesFromXml(this);
         // Child elements are skipped on the first pass; DeserializeCommandCompleteLoop2 reads them
@@ -160,11 +160,11 @@ public class BarLayoutXmlSerializer
 
     internal BarCommand DeserializeCommandCompleteLoop2()
     {
-        string attribute = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5578));
-        string attribute2 = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5598));
+        string attribute = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5578));
+        string attribute2 = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5598));
         // The command is looked up by category, a fixed separator, and name. This key must match
         // how the command collection indexes full names, or the lookup finds nothing.
-        BarCommand barCommand = barManager.Commands[attribute + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5944) + attribute2];
+        BarCommand barCommand = barManager.Commands[attribute + ResourceStrings.GetString(5944) + attribute2];
         if (!reader.IsEmptyElement)
         {
             int depth = reader.Depth;
@@ -183,9 +183,9 @@ public class BarLayoutXmlSerializer
 
     private void DeserializeCommandDifferential()
     {
-        string attribute = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5578));
-        string attribute2 = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5598));
-        BarCommand barCommand = barManager.Commands[attribute + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5944) + attribute2];
+        string attribute = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5578));
+        string attribute2 = ReadRequiredAttribute(ResourceStrings.GetString(5548), ResourceStrings.GetString(5598));
+        BarCommand barCommand = barManager.Commands[attribute + ResourceStrings.GetString(5944) + attribute2];
         if (reader.IsEmptyElement)
         {
             return;
@@ -196,13 +196,13 @@ public class BarLayoutXmlSerializer
         {
             if (reader.NodeType == XmlNodeType.Element)
             {
-                if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5950))
+                if (reader.Name == ResourceStrings.GetString(5950))
                 {
                     DeserializeKeyboardShortcuts(barCommand);
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(5548));
                 }
             }
             reader.Read();
@@ -216,7 +216,7 @@ public class BarLayoutXmlSerializer
             // A link with no instance passed in is created from the command named in its required
             // attribute. If no such command exists, the link's attributes and children are still
             // consumed but nothing is applied, and null is returned.
-            string attribute = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5988), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548));
+            string attribute = ReadRequiredAttribute(ResourceStrings.GetString(5988), ResourceStrings.GetString(5548));
             BarCommand barCommand = barManager.Commands[attribute];
             if (barCommand != null)
             {
@@ -272,7 +272,7 @@ public class BarLayoutXmlSerializer
         {
             if (reader.NodeType == XmlNodeType.Element)
             {
-                if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548))
+                if (reader.Name == ResourceStrings.GetString(5548))
                 {
                     // Three modes. Differential only patches shortcuts. The second complete pass
                     // fills existing commands. The first complete pass creates and adds them.
@@ -296,7 +296,7 @@ public class BarLayoutXmlSerializer
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(2508));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(2508));
                 }
             }
             reader.Read();
@@ -305,7 +305,7 @@ public class BarLayoutXmlSerializer
 
     private DockableToolBar DeserializeDockableToolBar()
     {
-        string attribute = ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6014), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6048));
+        string attribute = ReadRequiredAttribute(ResourceStrings.GetString(6014), ResourceStrings.GetString(6048));
         DockableToolBar dockableToolBar;
         // A complete load always creates a new toolbar, as a MenuBar when the type attribute
         // carries the menu bar value. A differential load resets and reuses an existing toolbar
@@ -313,7 +313,7 @@ public class BarLayoutXmlSerializer
         // interface removes it again.
         if (isComplete)
         {
-            dockableToolBar = ((!(ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6014), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5566)) == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6058))) ? new DockableToolBar(attribute) : new MenuBar(attribute));
+            dockableToolBar = ((!(ReadRequiredAttribute(ResourceStrings.GetString(6014), ResourceStrings.GetString(5566)) == ResourceStrings.GetString(6058))) ? new DockableToolBar(attribute) : new MenuBar(attribute));
         }
         else if (barManager.DockableToolBars.Contains(attribute))
         {
@@ -327,10 +327,10 @@ public class BarLayoutXmlSerializer
         }
         // The position is parsed case-insensitively. An unknown name makes Enum.Parse throw, and
         // that exception is not wrapped by ThrowException.
-        dockableToolBar.Position = (DockableToolBarPosition)Enum.Parse(typeof(DockableToolBarPosition), ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6014), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6076)), true);
+        dockableToolBar.Position = (DockableToolBarPosition)Enum.Parse(typeof(DockableToolBarPosition), ReadRequiredAttribute(ResourceStrings.GetString(6014), ResourceStrings.GetString(6076)), true);
         // A missing Guid attribute keeps the toolbar's current Guid; an empty one replaces it with
         // the empty string.
-        dockableToolBar.Guid = ReadStringAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6014), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6096), dockableToolBar.Guid);
+        dockableToolBar.Guid = ReadStringAttribute(ResourceStrings.GetString(6014), ResourceStrings.GetString(6096), dockableToolBar.Guid);
         dockableToolBar.ReadAttributesFromXml(this);
         // The docked state is updated from the toolbar's attributes before any saved docked-state
         // element is read, so saved docked state overrides the computed one.
@@ -343,7 +343,7 @@ public class BarLayoutXmlSerializer
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6108))
+                    if (reader.Name == ResourceStrings.GetString(6108))
                     {
                         dockableToolBar.DockedStateInfo.Deserialize(reader);
                     }
@@ -370,7 +370,7 @@ public class BarLayoutXmlSerializer
         {
             if (reader.NodeType == XmlNodeType.Element)
             {
-                if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6014))
+                if (reader.Name == ResourceStrings.GetString(6014))
                 {
                     DockableToolBar dockableToolBar = DeserializeDockableToolBar();
                     if (dockableToolBar != null)
@@ -406,7 +406,7 @@ public class BarLayoutXmlSerializer
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6142));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(6142));
                 }
             }
             reader.Read();
@@ -417,10 +417,10 @@ public class BarLayoutXmlSerializer
     {
         // The defaults here match what SerializeKeyboardShortcut omits: chord key 0 and enabled
         // true are never written, and the mode is written only when not null.
-        string stringAttribute = ReadStringAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6214), null);
-        int integerAttribute = ReadIntegerAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6226), 0);
-        int integerAttribute2 = ReadIntegerAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6048), 0);
-        bool booleanAttribute = ReadBooleanAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6246), true);
+        string stringAttribute = ReadStringAttribute(ResourceStrings.GetString(6178), ResourceStrings.GetString(6214), null);
+        int integerAttribute = ReadIntegerAttribute(ResourceStrings.GetString(6178), ResourceStrings.GetString(6226), 0);
+        int integerAttribute2 = ReadIntegerAttribute(ResourceStrings.GetString(6178), ResourceStrings.GetString(6048), 0);
+        bool booleanAttribute = ReadBooleanAttribute(ResourceStrings.GetString(6178), ResourceStrings.GetString(6246), true);
         BarKeyboardShortcut result = new BarKeyboardShortcut(stringAttribute, integerAttribute, integerAttribute2, booleanAttribute);
         // A shortcut element may not have child elements. Any child element raises an
         // unrecognized-tag error.
@@ -432,7 +432,7 @@ public class BarLayoutXmlSerializer
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(6178));
                 }
                 reader.Read();
             }
@@ -449,7 +449,7 @@ public class BarLayoutXmlSerializer
     private void DeserializeKeyboardShortcutEntry(BarCommand command)
     {
         BarKeyboardShortcut barKeyboardShortcut;
-        if (reader.GetAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6264)) == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(4632))
+        if (reader.GetAttribute(ResourceStrings.GetString(6264)) == ResourceStrings.GetString(4632))
         {
             barKeyboardShortcut = DeserializeKeyboardShortcut();
             if (command != null && command.KeyboardShortcuts.Contains(barKeyboardShortcut))
@@ -479,13 +479,13 @@ public class BarLayoutXmlSerializer
         {
             if (reader.NodeType == XmlNodeType.Element)
             {
-                if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178))
+                if (reader.Name == ResourceStrings.GetString(6178))
                 {
                     DeserializeKeyboardShortcutEntry(command);
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5950));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(5950));
                 }
             }
             reader.Read();
@@ -520,17 +520,17 @@ public class BarLayoutXmlSerializer
             if (reader.NodeType == XmlNodeType.Element)
             {
                 string name = reader.Name;
-                if (name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6142))
+                if (name == ResourceStrings.GetString(6142))
                 {
                     DeserializeToolBars();
                 }
-                else if (name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6280))
+                else if (name == ResourceStrings.GetString(6280))
                 {
                     DeserializePopupMenus();
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5524));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(5524));
                 }
             }
             reader.Read();
@@ -543,7 +543,7 @@ public class BarLayoutXmlSerializer
     /// </summary>
     private PopupMenu DeserializePopupMenu()
     {
-        PopupMenu popupMenu = new PopupMenu(ReadRequiredAttribute(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6304), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6048)));
+        PopupMenu popupMenu = new PopupMenu(ReadRequiredAttribute(ResourceStrings.GetString(6304), ResourceStrings.GetString(6048)));
         popupMenu.ReadAttributesFromXml(this);
         if (!reader.IsEmptyElement)
         {
@@ -573,7 +573,7 @@ public class BarLayoutXmlSerializer
         {
             if (reader.NodeType == XmlNodeType.Element)
             {
-                if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6304))
+                if (reader.Name == ResourceStrings.GetString(6304))
                 {
                     PopupMenu popupMenu = DeserializePopupMenu();
                     if (popupMenu != null)
@@ -583,7 +583,7 @@ public class BarLayoutXmlSerializer
                 }
                 else
                 {
-                    ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6280));
+                    ThrowUnrecognizedTagException(ResourceStrings.GetString(6280));
                 }
             }
             reader.Read();
@@ -608,7 +608,7 @@ public class BarLayoutXmlSerializer
         string assemblyName = typeFullName.Substring(commaIndex + 1).Trim().ToLower();
         if (assemblyName.IndexOf(',') == -1)
         {
-            assemblyName += dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6326);
+            assemblyName += ResourceStrings.GetString(6326);
         }
         Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
         for (int i = 0; i < assemblies.Length; i++)
@@ -635,15 +635,15 @@ public class BarLayoutXmlSerializer
         {
             fullName = fullName.Substring(0, num);
         }
-        string text = command.GetType().FullName + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5734) + fullName;
+        string text = command.GetType().FullName + ResourceStrings.GetString(5734) + fullName;
         if (command.GetType().Assembly == Assembly.GetExecutingAssembly())
         {
             text = command.GetType().Name;
         }
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548));
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5566), text);
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5578), command.Category);
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5598), command.Name);
+        writer.WriteStartElement(ResourceStrings.GetString(5548));
+        writer.WriteAttributeString(ResourceStrings.GetString(5566), text);
+        writer.WriteAttributeString(ResourceStrings.GetString(5578), command.Category);
+        writer.WriteAttributeString(ResourceStrings.GetString(5598), command.Name);
         // In differential mode the command element is left open. The caller writes the shortcuts
         // inside it and closes it, which is why Serialize writes two end elements there.
         if (!isDifferential)
@@ -666,26 +666,26 @@ public class BarLayoutXmlSerializer
     /// </summary>
     private void SerializeCommandLink(BarCommandLink commandLink, BarCommandLink defaultCommandLink, bool isDefault, int index)
     {
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5988));
+        writer.WriteStartElement(ResourceStrings.GetString(5988));
         if (!isComplete)
         {
             if (isDefault)
             {
-                writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6264), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(4632));
+                writer.WriteAttributeString(ResourceStrings.GetString(6264), ResourceStrings.GetString(4632));
             }
             else if (defaultCommandLink == null)
             {
-                writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6264), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6332));
+                writer.WriteAttributeString(ResourceStrings.GetString(6264), ResourceStrings.GetString(6332));
             }
             else
             {
-                writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6264), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6342));
+                writer.WriteAttributeString(ResourceStrings.GetString(6264), ResourceStrings.GetString(6342));
             }
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6358), index.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString(ResourceStrings.GetString(6358), index.ToString(CultureInfo.InvariantCulture));
         }
         // The command's full name is written so the reader can find the command by the same key it
         // uses when creating links.
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5548), commandLink.CommandCore.FullName);
+        writer.WriteAttributeString(ResourceStrings.GetString(5548), commandLink.CommandCore.FullName);
         if (!isDefault)
         {
             commandLink.WriteAttributesToXml(this, defaultCommandLink);
@@ -693,7 +693,7 @@ public class BarLayoutXmlSerializer
         }
         else if (commandLink.ShouldSerializeDefaultText())
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6372), commandLink.DefaultText);
+            writer.WriteAttributeString(ResourceStrings.GetString(6372), commandLink.DefaultText);
         }
         writer.WriteEndElement();
     }
@@ -769,7 +769,7 @@ public class BarLayoutXmlSerializer
         {
             return;
         }
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6398));
+        writer.WriteStartElement(ResourceStrings.GetString(6398));
         // Removed links are written from last to first, each with its index in the default list.
         // Changed and added links follow in current order, each with its current index. Added
         // links carry no default to compare against.
@@ -788,19 +788,19 @@ public class BarLayoutXmlSerializer
 
     private void SerializeDockableToolBar(DockableToolBar dockableToolBar)
     {
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6014));
+        writer.WriteStartElement(ResourceStrings.GetString(6014));
         if (isComplete)
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5566), (dockableToolBar is MenuBar) ? dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6058) : dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6426));
+            writer.WriteAttributeString(ResourceStrings.GetString(5566), (dockableToolBar is MenuBar) ? ResourceStrings.GetString(6058) : ResourceStrings.GetString(6426));
         }
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6048), dockableToolBar.Key);
+        writer.WriteAttributeString(ResourceStrings.GetString(6048), dockableToolBar.Key);
         DockableToolBarPosition position = dockableToolBar.Position;
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6076), position.ToString());
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6096), dockableToolBar.Guid);
+        writer.WriteAttributeString(ResourceStrings.GetString(6076), position.ToString());
+        writer.WriteAttributeString(ResourceStrings.GetString(6096), dockableToolBar.Guid);
         dockableToolBar.WriteAttributesToXml(this);
         // The docked state is written as its own child element before the other child elements.
         // The reader tells it apart by name.
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6108));
+        writer.WriteStartElement(ResourceStrings.GetString(6108));
         dockableToolBar.DockedStateInfo.Serialize(writer);
         writer.WriteEndElement();
         dockableToolBar.WriteElementsToXml(this);
@@ -813,36 +813,36 @@ public class BarLayoutXmlSerializer
     /// </summary>
     internal void SerializeKeyboardShortcut(BarKeyboardShortcut shortcut, bool isAdded, bool isRemoved)
     {
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6178));
+        writer.WriteStartElement(ResourceStrings.GetString(6178));
         if (isAdded)
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6264), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6332));
+            writer.WriteAttributeString(ResourceStrings.GetString(6264), ResourceStrings.GetString(6332));
         }
         if (isRemoved)
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6264), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(4632));
+            writer.WriteAttributeString(ResourceStrings.GetString(6264), ResourceStrings.GetString(4632));
         }
         if (shortcut.Mode != null)
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6214), shortcut.Mode);
+            writer.WriteAttributeString(ResourceStrings.GetString(6214), shortcut.Mode);
         }
         if ((int)shortcut.ChordKey != 0)
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6226), ((int)shortcut.ChordKey).ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString(ResourceStrings.GetString(6226), ((int)shortcut.ChordKey).ToString(CultureInfo.InvariantCulture));
         }
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6048), ((int)shortcut.Key).ToString(CultureInfo.InvariantCulture));
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(4648), shortcut.Description);
+        writer.WriteAttributeString(ResourceStrings.GetString(6048), ((int)shortcut.Key).ToString(CultureInfo.InvariantCulture));
+        writer.WriteAttributeString(ResourceStrings.GetString(4648), shortcut.Description);
         if (!shortcut.Enabled)
         {
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6246), shortcut.Enabled.ToString(CultureInfo.InvariantCulture));
+            writer.WriteAttributeString(ResourceStrings.GetString(6246), shortcut.Enabled.ToString(CultureInfo.InvariantCulture));
         }
         writer.WriteEndElement();
     }
 
     private void SerializePopupMenu(PopupMenu popup)
     {
-        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6304));
-        writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6048), popup.Key);
+        writer.WriteStartElement(ResourceStrings.GetString(6304));
+        writer.WriteAttributeString(ResourceStrings.GetString(6048), popup.Key);
         popup.WriteAttributesToXml(this);
         popup.WriteElementsToXml(this);
         writer.WriteEndElement();
@@ -867,13 +867,13 @@ public class BarLayoutXmlSerializer
                 reader.Read();
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5482))
+                    if (reader.Name == ResourceStrings.GetString(5482))
                     {
                         DeserializeLayout();
                     }
                     else
                     {
-                        ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6444));
+                        ThrowUnrecognizedTagException(ResourceStrings.GetString(6444));
                     }
                 }
             }
@@ -889,13 +889,13 @@ public class BarLayoutXmlSerializer
                     reader.Read();
                     if (reader.NodeType == XmlNodeType.Element)
                     {
-                        if (reader.Name == dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5482))
+                        if (reader.Name == ResourceStrings.GetString(5482))
                         {
                             DeserializeLayout();
                         }
                         else
                         {
-                            ThrowUnrecognizedTagException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6444));
+                            ThrowUnrecognizedTagException(ResourceStrings.GetString(6444));
                         }
                     }
                 }
@@ -927,16 +927,16 @@ public class BarLayoutXmlSerializer
             writer.Indentation = 1;
             writer.IndentChar = '\t';
             writer.WriteStartDocument();
-            writer.WriteComment(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6460));
-            writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5482));
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5374), dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5392));
-            writer.WriteAttributeString(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5504), isComplete.ToString(CultureInfo.InvariantCulture));
+            writer.WriteComment(ResourceStrings.GetString(6460));
+            writer.WriteStartElement(ResourceStrings.GetString(5482));
+            writer.WriteAttributeString(ResourceStrings.GetString(5374), ResourceStrings.GetString(5392));
+            writer.WriteAttributeString(ResourceStrings.GetString(5504), isComplete.ToString(CultureInfo.InvariantCulture));
             // A complete save writes every command in full. A differential save writes only
             // commands whose shortcuts differ from their defaults, with removals before additions.
             // Loading mirrors this by resetting shortcuts first.
             if (isComplete)
             {
-                writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(2508));
+                writer.WriteStartElement(ResourceStrings.GetString(2508));
                 foreach (BarCommand command in barManager.Commands)
                 {
                     SerializeCommand(command, isDifferential: false);
@@ -945,14 +945,14 @@ public class BarLayoutXmlSerializer
             }
             else
             {
-                writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(2508));
+                writer.WriteStartElement(ResourceStrings.GetString(2508));
                 foreach (BarCommand command2 in barManager.Commands)
                 {
                     command2.GetDifferentialKeyboardShortcuts(out var addedList, out var removedList);
                     if (addedList.Count + removedList.Count > 0)
                     {
                         SerializeCommand(command2, isDifferential: true);
-                        writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5950));
+                        writer.WriteStartElement(ResourceStrings.GetString(5950));
                         foreach (BarKeyboardShortcut item in removedList)
                         {
                             SerializeKeyboardShortcut(item, isAdded: false, isRemoved: true);
@@ -970,8 +970,8 @@ public class BarLayoutXmlSerializer
             // Docked toolbars are written dock area by dock area (Left, Top, Right, Bottom) and
             // row by row, in display order. Loading restores them in file order, which sets their
             // arrangement.
-            writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(5524));
-            writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6142));
+            writer.WriteStartElement(ResourceStrings.GetString(5524));
+            writer.WriteStartElement(ResourceStrings.GetString(6142));
             BarDockArea dockArea = null;
             dockArea = barManager.GetDockAreaForDockableToolBarPosition(DockableToolBarPosition.Left);
             if (dockArea != null)
@@ -1031,7 +1031,7 @@ public class BarLayoutXmlSerializer
             // that recreates them.
             if (isComplete)
             {
-                writer.WriteStartElement(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6280));
+                writer.WriteStartElement(ResourceStrings.GetString(6280));
                 foreach (PopupMenu popupMenu in barManager.PopupMenus)
                 {
                     SerializePopupMenu(popupMenu);
@@ -1219,7 +1219,7 @@ public class BarLayoutXmlSerializer
         // attribute names in the message.
         if (attribute == null || attribute.Length == 0)
         {
-            ThrowException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6744) + attributeName + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6756) + tagName + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6822));
+            ThrowException(ResourceStrings.GetString(6744) + attributeName + ResourceStrings.GetString(6756) + tagName + ResourceStrings.GetString(6822));
         }
         return attribute;
     }
@@ -1273,14 +1273,14 @@ public class BarLayoutXmlSerializer
     {
         // The message includes the reader's current line and position, so this needs an active
         // reader.
-        throw new ApplicationException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6830) + message + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(6934) + reader.LineNumber.ToString() + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7004) + reader.LinePosition.ToString());
+        throw new ApplicationException(ResourceStrings.GetString(6830) + message + ResourceStrings.GetString(6934) + reader.LineNumber.ToString() + ResourceStrings.GetString(7004) + reader.LinePosition.ToString());
     }
 
     /// <summary>Throws an exception that indicates the currently read tag is unrecognized.</summary>
     /// <param name="parentTagName">The name of the parent tag containing the unrecognized tag.</param>
     public void ThrowUnrecognizedTagException(string parentTagName)
     {
-        ThrowException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7030) + parentTagName + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7052) + reader.Name + dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7108));
+        ThrowException(ResourceStrings.GetString(7030) + parentTagName + ResourceStrings.GetString(7052) + reader.Name + ResourceStrings.GetString(7108));
     }
 
     /// <summary>Gets a reference to the current writer.</summary>

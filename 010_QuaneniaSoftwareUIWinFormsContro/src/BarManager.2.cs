@@ -40,7 +40,7 @@ public partial class BarManager {
     BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
     // Minimized and restored states are handled by separate paths. Popups are closed in both
     // cases, because their screen positions would be stale.
-    if (sGH.WindowState != FormWindowState.Minimized)
+    if (mdiClientForm.WindowState != FormWindowState.Minimized)
       p7N();
     else
       r7n();
@@ -68,8 +68,8 @@ public partial class BarManager {
   {
     // The host may be touched from another thread. In that case the work is marshaled to the
     // host's UI thread asynchronously; otherwise it runs inline.
-    if (gG8?.InvokeRequired == true)
-      gG8.BeginInvoke(new Action(o7e));
+    if (hostContainerControl?.InvokeRequired == true)
+      hostContainerControl.BeginInvoke(new Action(o7e));
     else
       o7e();
   }
@@ -117,9 +117,9 @@ public partial class BarManager {
   /// <returns>The <see cref="T:System.Windows.Forms.MdiClient" />.</returns>
   private MdiClient GetMdiClient()
   {
-    if (sGH != null)
+    if (mdiClientForm != null)
     {
-      foreach (Control control in sGH.Controls)
+      foreach (Control control in mdiClientForm.Controls)
       {
         if (control is MdiClient mdiClient)
           return mdiClient;
@@ -131,9 +131,9 @@ public partial class BarManager {
   /// <summary>Reflows the bars on the form to account for possible client area changes.</summary>
   private void LayoutBars()
   {
-    if (RG1 == null)
+    if (mainMenuBar == null)
       return;
-    ((IBarControl) RG1).Process(new BarProcessEventArgs(BarProcessFlag.Layout, (object) null));
+    ((IBarControl) mainMenuBar).Process(new BarProcessEventArgs(BarProcessFlag.Layout, (object) null));
   }
 
   /// <summary>Called when the <see cref="P:System.Windows.Forms.Control.Parent" /> property changes.</summary>
@@ -141,81 +141,81 @@ public partial class BarManager {
   {
     // Detach from the previous form first. Otherwise old handlers would keep firing and popups
     // would stay registered to a form no longer hosting this manager.
-    if (sGH != null)
+    if (mdiClientForm != null)
     {
       SetMdiClient((MdiClient) null);
       BarPopupManager.Instance.RegisterBarManagerHostForm(this, (Form) null);
-      sGH.ControlAdded -= k7C;
-      sGH.ControlRemoved -= OnFormControlRemoved;
-      sGH.MdiChildActivate -= OnFormMdiChildActivate;
-      sGH.Move -= OnFormMove;
-      sGH.Resize -= OnFormResize;
+      mdiClientForm.ControlAdded -= OnMdiClientControlControlAdded;
+      mdiClientForm.ControlRemoved -= OnFormControlRemoved;
+      mdiClientForm.MdiChildActivate -= OnFormMdiChildActivate;
+      mdiClientForm.Move -= OnFormMove;
+      mdiClientForm.Resize -= OnFormResize;
     }
-    gG8 = value;
+    hostContainerControl = value;
     // The form can be an ancestor of the host control rather than the control itself, so
     // form-level events are tracked separately from the host.
-    sGH = gG8?.FindForm();
-    if (gG8 != null)
+    mdiClientForm = hostContainerControl?.FindForm();
+    if (hostContainerControl != null)
     {
       // Reuse any dock areas already placed on the host, one per side. If two share a side, the
       // last one found wins.
-      foreach (Control control in gG8.Controls)
+      foreach (Control control in hostContainerControl.Controls)
       {
         if (control is BarDockArea barDockArea)
         {
           switch (control.Dock)
           {
             case DockStyle.Left:
-              WGC = barDockArea;
+              leftBarDockArea = barDockArea;
               break;
             case DockStyle.Top:
-              QGl = barDockArea;
+              topBarDockArea = barDockArea;
               break;
             case DockStyle.Right:
-              uGy = barDockArea;
+              rightBarDockArea = barDockArea;
               break;
             case DockStyle.Bottom:
-              IGQ = barDockArea;
+              bottomBarDockArea = barDockArea;
               break;
           }
         }
       }
       // Create a missing dock area, or move an existing one onto the new host so all four sides
       // always exist before they are reordered below.
-      if (WGC == null)
-        WGC = F7W(DockStyle.Left);
-      else if (WGC.Parent != gG8)
-        WGC.Parent = gG8;
-      if (QGl == null)
-        QGl = F7W(DockStyle.Top);
-      else if (QGl.Parent != gG8)
-        QGl.Parent = gG8;
-      if (uGy == null)
-        uGy = F7W(DockStyle.Right);
-      else if (uGy.Parent != gG8)
-        uGy.Parent = gG8;
-      if (IGQ == null)
-        IGQ = F7W(DockStyle.Bottom);
-      else if (IGQ.Parent != gG8)
-        IGQ.Parent = gG8;
+      if (leftBarDockArea == null)
+        leftBarDockArea = CreateDockArea(DockStyle.Left);
+      else if (leftBarDockArea.Parent != hostContainerControl)
+        leftBarDockArea.Parent = hostContainerControl;
+      if (topBarDockArea == null)
+        topBarDockArea = CreateDockArea(DockStyle.Top);
+      else if (topBarDockArea.Parent != hostContainerControl)
+        topBarDockArea.Parent = hostContainerControl;
+      if (rightBarDockArea == null)
+        rightBarDockArea = CreateDockArea(DockStyle.Right);
+      else if (rightBarDockArea.Parent != hostContainerControl)
+        rightBarDockArea.Parent = hostContainerControl;
+      if (bottomBarDockArea == null)
+        bottomBarDockArea = CreateDockArea(DockStyle.Bottom);
+      else if (bottomBarDockArea.Parent != hostContainerControl)
+        bottomBarDockArea.Parent = hostContainerControl;
       // Walk the host's controls from the highest child index down to the first docked control
       // that is not one of the four dock areas. Higher child indexes are docked first in WinForms,
       // so this finds where the dock areas must sit to claim the outer edges.
-      int startIndex = gG8.Controls.Count - 1;
+      int startIndex = hostContainerControl.Controls.Count - 1;
       int num = 0;
       for (int index = startIndex; index >= 0; --index)
       {
-        Control control = gG8.Controls[index];
+        Control control = hostContainerControl.Controls[index];
         // Skip the manager's own dock areas. Skip an MdiClient unless it is the only child,
         // because it fills the remaining space and must keep its place.
-        if ((!(control is BarDockArea) || control != WGC && control != QGl && control != uGy && control != IGQ) &&
-            (!(control is MdiClient) || gG8.Controls.Count <= 1))
+        if ((!(control is BarDockArea) || control != leftBarDockArea && control != topBarDockArea && control != rightBarDockArea && control != bottomBarDockArea) &&
+            (!(control is MdiClient) || hostContainerControl.Controls.Count <= 1))
         {
           // An ActiveX host is moved to the very end so it docks before the bars. num records that
           // one slot is taken, and the four dock areas shift down by one.
           if (control.GetType().Name.StartsWith("AxHost"))
           {
-            gG8.Controls.SetChildIndex(control, startIndex);
+            hostContainerControl.Controls.SetChildIndex(control, startIndex);
             ++num;
             break;
           }
@@ -226,24 +226,24 @@ public partial class BarManager {
       // The order here decides which edges win. Top and bottom take the full width, and left and
       // right fill the height between them. With five children and no ActiveX host, top goes to
       // index 4, bottom to 3, left to 2 and right to 1.
-      gG8.Controls.SetChildIndex(QGl, startIndex - num);
-      gG8.Controls.SetChildIndex(IGQ, startIndex - num - 1);
-      gG8.Controls.SetChildIndex(WGC, startIndex - num - 2);
-      gG8.Controls.SetChildIndex(uGy, startIndex - num - 3);
+      hostContainerControl.Controls.SetChildIndex(topBarDockArea, startIndex - num);
+      hostContainerControl.Controls.SetChildIndex(bottomBarDockArea, startIndex - num - 1);
+      hostContainerControl.Controls.SetChildIndex(leftBarDockArea, startIndex - num - 2);
+      hostContainerControl.Controls.SetChildIndex(rightBarDockArea, startIndex - num - 3);
     }
     else if (calledByUser)
       s70();
     // Form-level hooks are attached only when a form is found. A host with no form yet still gets
     // dock areas, but no MDI or popup tracking.
-    if (sGH != null)
+    if (mdiClientForm != null)
     {
       SetMdiClient(GetMdiClient());
-      BarPopupManager.Instance.RegisterBarManagerHostForm(this, sGH);
-      sGH.ControlAdded += k7C;
-      sGH.ControlRemoved += OnFormControlRemoved;
-      sGH.MdiChildActivate += OnFormMdiChildActivate;
-      sGH.Move += OnFormMove;
-      sGH.Resize += OnFormResize;
+      BarPopupManager.Instance.RegisterBarManagerHostForm(this, mdiClientForm);
+      mdiClientForm.ControlAdded += OnMdiClientControlControlAdded;
+      mdiClientForm.ControlRemoved += OnFormControlRemoved;
+      mdiClientForm.MdiChildActivate += OnFormMdiChildActivate;
+      mdiClientForm.Move += OnFormMove;
+      mdiClientForm.Resize += OnFormResize;
     }
   }
 
@@ -253,14 +253,14 @@ public partial class BarManager {
   {
     // Returning on the same client avoids unhooking and rehooking, which would otherwise attach
     // handlers twice if the order changed.
-    if (EGY.MdiClient == mdiClient)
+    if (mdiClientNativeWindow.MdiClient == mdiClient)
       return;
-    if (EGY.MdiClient != null)
+    if (mdiClientNativeWindow.MdiClient != null)
     {
-      EGY.MdiClient.ControlAdded -= OnMdiClientControlAdded;
+      mdiClientNativeWindow.MdiClient.ControlAdded -= OnMdiClientControlAdded;
       // Every child currently in the old client must lose its Resize handler. Children added later
       // are hooked through ControlAdded, so both paths are undone together.
-      IEnumerator enumerator = EGY.MdiClient.Controls.GetEnumerator();
+      IEnumerator enumerator = mdiClientNativeWindow.MdiClient.Controls.GetEnumerator();
       try
       {
         while (enumerator.MoveNext())
@@ -274,15 +274,15 @@ public partial class BarManager {
         if (enumerator is IDisposable disposable)
           disposable.Dispose();
       }
-      EGY.MdiClient.ControlRemoved -= OnMdiClientControlRemoved;
+      mdiClientNativeWindow.MdiClient.ControlRemoved -= OnMdiClientControlRemoved;
     }
-    EGY.MdiClient = mdiClient;
-    if (EGY.MdiClient == null)
+    mdiClientNativeWindow.MdiClient = mdiClient;
+    if (mdiClientNativeWindow.MdiClient == null)
       return;
-    EGY.MdiClient.ControlAdded += OnMdiClientControlAdded;
+    mdiClientNativeWindow.MdiClient.ControlAdded += OnMdiClientControlAdded;
     // Children that existed before this client was assigned are hooked here. ControlAdded only
     // covers children added from now on.
-    IEnumerator enumerator1 = EGY.MdiClient.Controls.GetEnumerator();
+    IEnumerator enumerator1 = mdiClientNativeWindow.MdiClient.Controls.GetEnumerator();
     try
     {
       while (enumerator1.MoveNext())
@@ -293,7 +293,7 @@ public partial class BarManager {
       if (enumerator1 is IDisposable disposable)
         disposable.Dispose();
     }
-    EGY.MdiClient.ControlRemoved += OnMdiClientControlRemoved;
+    mdiClientNativeWindow.MdiClient.ControlRemoved += OnMdiClientControlRemoved;
   }
 
   /// <summary>Assigns the specified command to the specified shortcut.</summary>
@@ -304,16 +304,16 @@ public partial class BarManager {
     // A plain F10 shortcut with no mode and no chord takes over the key, so F10 no longer toggles
     // menu focus. Removing that shortcut restores the toggle.
     if (shortcut.Mode == null && shortcut.ChordKey == Keys.None && shortcut.Key == Keys.F10)
-      RG4 = false;
+      isKeyF10TogglesMenuFocus = false;
     // Shortcuts are stored in three levels: mode, then chord key, then key. A null mode is stored
     // under the empty string so it can be a hashtable key. A shortcut without a chord sits under
     // Keys.None.
     string lowerInvariant = shortcut.Mode == null ? "" : shortcut.Mode;
-    Hashtable hashtable1 = (Hashtable) fGn[lowerInvariant];
+    Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[lowerInvariant];
     if (hashtable1 == null)
     {
       hashtable1 = new Hashtable();
-      fGn[lowerInvariant] = hashtable1;
+      keyboardShortcutMap[lowerInvariant] = hashtable1;
     }
     Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
     if (hashtable2 == null)
@@ -333,8 +333,8 @@ public partial class BarManager {
   {
     // A full rebuild discards every mapping first, so commands that were removed leave no stale
     // entries.
-    fGn.Clear();
-    IEnumerator enumerator1 = xG7.GetEnumerator();
+    keyboardShortcutMap.Clear();
+    IEnumerator enumerator1 = commands.GetEnumerator();
     try
     {
       while (enumerator1.MoveNext())
@@ -373,7 +373,7 @@ public partial class BarManager {
   internal BarCommand? GetCommandForShortcut(BarKeyboardShortcut shortcut)
   {
     string key = shortcut.Mode == null ? "" : shortcut.Mode;
-    Hashtable hashtable1 = (Hashtable) fGn[key];
+    Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[key];
     if (hashtable1 == null)
       return (BarCommand) null;
     Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
@@ -384,7 +384,7 @@ public partial class BarManager {
   [System.ComponentModel.Description("Whether the F10 key toggles menu focus.")]
   [System.ComponentModel.DefaultValue(true)]
   [System.ComponentModel.Category("Behavior")]
-  internal bool KeyF10TogglesMenuFocus => RG4;
+  internal bool KeyF10TogglesMenuFocus => isKeyF10TogglesMenuFocus;
 
   /// <summary>
   /// Notifies the bar manager that a command has added a keyboard shortcut.
@@ -393,9 +393,9 @@ public partial class BarManager {
   /// <param name="command">The <see cref="T:QuaneniaSoftware.Products.Bars.BarCommand" /> to which the shortcut was added.</param>
   internal void NotifyKeyboardShortcutAdded(BarKeyboardShortcut shortcut, BarCommand command)
   {
-    // While QGv is set, incremental updates are skipped. The map is expected to be rebuilt as a
+    // While isLoading is set, incremental updates are skipped. The map is expected to be rebuilt as a
     // whole through BuildShortcuts.
-    if (QGv)
+    if (isLoading)
       return;
     BuildShortcut(shortcut, command);
   }
@@ -406,15 +406,15 @@ public partial class BarManager {
   /// <param name="shortcut">The <see cref="T:QuaneniaSoftware.Products.Bars.BarKeyboardShortcut" /> that has been removed.</param>
   internal void NotifyKeyboardShortcutRemoved(BarKeyboardShortcut shortcut)
   {
-    if (QGv)
+    if (isLoading)
       return;
     string key = shortcut.Mode == null ? "" : shortcut.Mode;
-    Hashtable hashtable1 = (Hashtable) fGn[key];
+    Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[key];
     // Removing a shortcut that was never mapped does nothing.
     if (hashtable1 == null || !(hashtable1[shortcut.ChordKey] is Hashtable hashtable2))
       return;
     if (shortcut.Mode == null && shortcut.ChordKey == Keys.None && shortcut.Key == Keys.F10)
-      RG4 = true;
+      isKeyF10TogglesMenuFocus = true;
     hashtable2.Remove(shortcut.Key);
     // Empty inner tables are pruned bottom-up, so a missing mode or chord entry always means
     // nothing is mapped under it.
@@ -422,7 +422,7 @@ public partial class BarManager {
       hashtable1.Remove(shortcut.ChordKey);
     if (hashtable1.Count != 0)
       return;
-    fGn.Remove(key);
+    keyboardShortcutMap.Remove(key);
   }
 
   /// <summary>

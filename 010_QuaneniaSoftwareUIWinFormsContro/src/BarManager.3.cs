@@ -25,13 +25,13 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			if (c != 0)
 			{
 				ArrayList arrayList = new ArrayList();
-				arrayList.AddRange(XG3.ToArray());
-				// RG1 is moved to the front so that, when several bars share a mnemonic, a link on
-				// RG1 is the one that gets selected.
-				if (RG1 != null && arrayList.Contains(RG1))
+				arrayList.AddRange(dockableToolBars.ToArray());
+				// mainMenuBar is moved to the front so that, when several bars share a mnemonic, a link on
+				// mainMenuBar is the one that gets selected.
+				if (mainMenuBar != null && arrayList.Contains(mainMenuBar))
 				{
-					arrayList.Remove(RG1);
-					arrayList.Insert(0, RG1);
+					arrayList.Remove(mainMenuBar);
+					arrayList.Insert(0, mainMenuBar);
 				}
 				BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, isReadOnly: false);
 				for (int i = 0; i < arrayList.Count; i++)
@@ -58,7 +58,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				// one, so the user can tell them apart.
 				if (barCommandLinkCollection.Count == 1)
 				{
-					p7h(barCommandLinkCollection[0], true);
+					ProcessShortcutJump(barCommandLinkCollection[0], true);
 					return true;
 				}
 				if (barCommandLinkCollection.Count > 0)
@@ -79,22 +79,22 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		case Keys.Alt | Keys.ShiftKey | Keys.RButton:
 			return false;
 		case Keys.F10:
-			// When RG4 is set, F10 is passed on unhandled.
-			if (RG4)
+			// When isKeyF10TogglesMenuFocus is set, F10 is passed on unhandled.
+			if (isKeyF10TogglesMenuFocus)
 			{
 				return false;
 			}
 			break;
 		}
-		// wGN holds the first key of a pending chord. It is None when no chord is in progress.
-		if (wGN == Keys.None)
+		// lastKeyDown holds the first key of a pending chord. It is None when no chord is in progress.
+		if (lastKeyDown == Keys.None)
 		{
-			// fGn is keyed first by scope (uGo or a fixed default scope), then by first key. A
+			// keyboardShortcutMap is keyed first by scope (selectedMode or a fixed default scope), then by first key. A
 			// match here means key starts a chord, so it is stored and the next press completes
 			// it.
-			if (uGo != null)
+			if (selectedMode != null)
 			{
-				Hashtable hashtable = (Hashtable)fGn[uGo];
+				Hashtable hashtable = (Hashtable)keyboardShortcutMap[selectedMode];
 				if (hashtable != null && hashtable[key] != null)
 				{
 					BarKeyTypedEventArgs e = new BarKeyTypedEventArgs(key, Keys.None, null);
@@ -103,35 +103,35 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					// is reported as unhandled.
 					if (!e.Cancel)
 					{
-						wGN = key;
+						lastKeyDown = key;
 						return true;
 					}
 					return false;
 				}
 			}
-			Hashtable hashtable2 = (Hashtable)fGn[dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7140)];
+			Hashtable hashtable2 = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
 			if (hashtable2 != null && hashtable2[key] != null)
 			{
 				BarKeyTypedEventArgs e2 = new BarKeyTypedEventArgs(key, Keys.None, null);
 				OnKeyTyped(e2);
 				if (!e2.Cancel)
 				{
-					wGN = key;
+					lastKeyDown = key;
 					return true;
 				}
 				return false;
 			}
 		}
-		// The uGo scope is looked up before the default scope, so a shortcut defined in both
-		// scopes runs the uGo command.
-		if (uGo != null)
+		// The selectedMode scope is looked up before the default scope, so a shortcut defined in both
+		// scopes runs the selectedMode command.
+		if (selectedMode != null)
 		{
-			Hashtable hashtable3 = (Hashtable)fGn[uGo];
+			Hashtable hashtable3 = (Hashtable)keyboardShortcutMap[selectedMode];
 			if (hashtable3 != null)
 			{
-				// The inner table is keyed by wGN, which is None for a single-key shortcut. The
+				// The inner table is keyed by lastKeyDown, which is None for a single-key shortcut. The
 				// same lookup therefore serves both plain shortcuts and the second key of a chord.
-				Hashtable hashtable4 = (Hashtable)hashtable3[wGN];
+				Hashtable hashtable4 = (Hashtable)hashtable3[lastKeyDown];
 				if (hashtable4 != null)
 				{
 					BarCommand barCommand = (BarCommand)hashtable4[key];
@@ -141,7 +141,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 						// The shortcut is rebuilt from the scope and both keys so its Enabled flag
 						// can be found in the command's own list. If it is not in the list, the
 						// flag stays false and the command is not run.
-						BarKeyboardShortcut barKeyboardShortcut = new BarKeyboardShortcut(uGo, (int)wGN, (int)key, conditional: false);
+						BarKeyboardShortcut barKeyboardShortcut = new BarKeyboardShortcut(selectedMode, (int)lastKeyDown, (int)key, conditional: false);
 						if (barCommand.KeyboardShortcuts != null)
 						{
 							int num2 = barCommand.KeyboardShortcuts.IndexOf(barKeyboardShortcut);
@@ -153,12 +153,12 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 						// The command update is raised before the check on Enabled, so handlers
 						// can refresh the command's state for this key press.
 						RaiseCommandUpdateEvent(new BarCommandLinkEventArgs(this, barCommand));
-						BarKeyTypedEventArgs barKeyTypedEventArgs = new BarKeyTypedEventArgs(wGN, key, barCommand);
+						BarKeyTypedEventArgs barKeyTypedEventArgs = new BarKeyTypedEventArgs(lastKeyDown, key, barCommand);
 						barKeyTypedEventArgs.Cancel = !barCommand.Enabled || !flag;
 						OnKeyTyped(barKeyTypedEventArgs);
 						// The chord is cleared before the return, whether or not the command runs,
 						// so a cancelled chord never carries over to the next key.
-						wGN = Keys.None;
+						lastKeyDown = Keys.None;
 						if (barKeyTypedEventArgs.Cancel)
 						{
 							// When cancelled, the key still counts as handled if the shortcut
@@ -172,17 +172,17 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				}
 			}
 		}
-		Hashtable hashtable5 = (Hashtable)fGn[dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7140)];
+		Hashtable hashtable5 = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
 		if (hashtable5 != null)
 		{
-			Hashtable hashtable6 = (Hashtable)hashtable5[wGN];
+			Hashtable hashtable6 = (Hashtable)hashtable5[lastKeyDown];
 			if (hashtable6 != null)
 			{
 				BarCommand barCommand2 = (BarCommand)hashtable6[key];
 				if (barCommand2 != null)
 				{
 					bool flag2 = false;
-					BarKeyboardShortcut barKeyboardShortcut2 = new BarKeyboardShortcut((string)null, (int)wGN, (int)key, conditional: false);
+					BarKeyboardShortcut barKeyboardShortcut2 = new BarKeyboardShortcut((string)null, (int)lastKeyDown, (int)key, conditional: false);
 					if (barCommand2.KeyboardShortcuts != null)
 					{
 						int num3 = barCommand2.KeyboardShortcuts.IndexOf(barKeyboardShortcut2);
@@ -192,10 +192,10 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 						}
 					}
 					RaiseCommandUpdateEvent(new BarCommandLinkEventArgs(this, barCommand2));
-					BarKeyTypedEventArgs barKeyTypedEventArgs2 = new BarKeyTypedEventArgs(wGN, key, barCommand2);
+					BarKeyTypedEventArgs barKeyTypedEventArgs2 = new BarKeyTypedEventArgs(lastKeyDown, key, barCommand2);
 					barKeyTypedEventArgs2.Cancel = !barCommand2.Enabled || !flag2;
 					OnKeyTyped(barKeyTypedEventArgs2);
-					wGN = Keys.None;
+					lastKeyDown = Keys.None;
 					if (barKeyTypedEventArgs2.Cancel)
 					{
 						return flag2;
@@ -207,10 +207,10 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		}
 		// The second key of a chord matched nothing. It is still reported through KeyTyped and
 		// consumed, and the chord is reset.
-		if (wGN != Keys.None)
+		if (lastKeyDown != Keys.None)
 		{
-			OnKeyTyped(new BarKeyTypedEventArgs(wGN, key, null));
-			wGN = Keys.None;
+			OnKeyTyped(new BarKeyTypedEventArgs(lastKeyDown, key, null));
+			lastKeyDown = Keys.None;
 			return true;
 		}
 		return false;
@@ -240,7 +240,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		// rejected.
 		if (sourceCommandLinks == targetCommandLinks)
 		{
-			throw new ApplicationException(dg3ypDAonQcOidMs0w.WP6RZJql8gZrNhVA9v.L3hoFlcqP6(7160));
+			throw new ApplicationException(ResourceStrings.GetString(7160));
 		}
 		BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, isReadOnly: false);
 		// Target links marked Remove are hidden before the source links are processed. Hidden
@@ -430,11 +430,11 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 
 	/// <summary>
 	/// Finishes a customize drag. A move takes the link out of its old place first, then inserts it
-	/// at HG2. Dropping onto the source link itself does nothing.
+	/// at customizeDropTarget. Dropping onto the source link itself does nothing.
 	/// </summary>
 	internal void CustomizeCompleteDrop(BarCommandLink commandLink, bool move)
 	{
-		if (HG2 != null && HG2.OverSourceCommandLink)
+		if (customizeDropTarget != null && customizeDropTarget.OverSourceCommandLink)
 		{
 			return;
 		}
@@ -461,7 +461,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			IBarPopupCommandLink barPopupCommandLink = commandLink.OwnerCommandLink as IBarPopupCommandLink;
 			barPopupCommandLink?.CommandLinks.Remove(commandLink);
 		}
-		if (HG2 == null)
+		if (customizeDropTarget == null)
 		{
 			if (barControl != null)
 			{
@@ -470,12 +470,12 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			return;
 		}
 		int num3 = 0;
-		if (HG2.CommandLink != null)
+		if (customizeDropTarget.CommandLink != null)
 		{
 			// The insert index is computed after the removal, because removing from the same
 			// control shifts the indices. With no target link the insert index is 0.
-			num3 = HG2.BarControl.CommandLinks.IndexOf(HG2.CommandLink);
-			if (!HG2.Before)
+			num3 = customizeDropTarget.BarControl.CommandLinks.IndexOf(customizeDropTarget.CommandLink);
+			if (!customizeDropTarget.Before)
 			{
 				num3++;
 			}
@@ -484,58 +484,58 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		{
 			OnCustomizeCommandLinkCreated(new BarCommandLinkEventArgs(this, commandLink));
 		}
-		IBarPopupCommandLink barPopupCommandLink2 = HG2.BarControl.OwnerCommandLink as IBarPopupCommandLink;
+		IBarPopupCommandLink barPopupCommandLink2 = customizeDropTarget.BarControl.OwnerCommandLink as IBarPopupCommandLink;
 		barPopupCommandLink2?.CommandLinks.Insert(num3, commandLink);
-		HG2.BarControl.CommandLinks.Insert(num3, commandLink);
+		customizeDropTarget.BarControl.CommandLinks.Insert(num3, commandLink);
 		// A drop before a group start takes over that group's separator, so the new link opens the
 		// group.
-		if (HG2.Before && (HG2.CommandLink?.BeginAGroup ?? false))
+		if (customizeDropTarget.Before && (customizeDropTarget.CommandLink?.BeginAGroup ?? false))
 		{
 			commandLink.BeginAGroup = true;
-			HG2.CommandLink.BeginAGroup = false;
+			customizeDropTarget.CommandLink.BeginAGroup = false;
 		}
 		else
 		{
 			commandLink.BeginAGroup = false;
 		}
-		HG2.BarControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
-		if (barControl != null && HG2.BarControl != barControl)
+		customizeDropTarget.BarControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
+		if (barControl != null && customizeDropTarget.BarControl != barControl)
 		{
 			barControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
 		}
 		SetCustomizeSelectedCommandLink(commandLink);
-		HG2 = null;
+		customizeDropTarget = null;
 	}
 
 	internal BarCustomizeDropTarget CustomizeDropTarget
 	{
 		get
 		{
-			return HG2;
+			return customizeDropTarget;
 		}
 		set
 		{
 			// Invalidation happens only when the target actually changes. If both controls are the
 			// same, it is repainted once.
-			if ((value == null && HG2 == null) || (HG2 != null && HG2.Equals(value)))
+			if ((value == null && customizeDropTarget == null) || (customizeDropTarget != null && customizeDropTarget.Equals(value)))
 			{
 				return;
 			}
-			BarCustomizeDropTarget previousDropTarget = HG2;
-			HG2 = value;
+			BarCustomizeDropTarget previousDropTarget = customizeDropTarget;
+			customizeDropTarget = value;
 			if (previousDropTarget != null)
 			{
-				if (HG2 == null || previousDropTarget.BarControl == HG2.BarControl)
+				if (customizeDropTarget == null || previousDropTarget.BarControl == customizeDropTarget.BarControl)
 				{
 					previousDropTarget.BarControl.Invalidate(InvalidationLevels.All, InvalidationTypes.Display);
 					return;
 				}
 				previousDropTarget.BarControl.Invalidate(InvalidationLevels.All, InvalidationTypes.Display);
-				HG2.BarControl.Invalidate(InvalidationLevels.All, InvalidationTypes.Display);
+				customizeDropTarget.BarControl.Invalidate(InvalidationLevels.All, InvalidationTypes.Display);
 			}
 			else
 			{
-				HG2.BarControl.Invalidate(InvalidationLevels.All, InvalidationTypes.Display);
+				customizeDropTarget.BarControl.Invalidate(InvalidationLevels.All, InvalidationTypes.Display);
 			}
 		}
 	}
@@ -692,25 +692,25 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			return false;
 		}
 		CustomizeDropTarget = barControl.HitTestForCustomizeDropTarget(sourceCommandLink, mousePosition);
-		if (HG2 == null)
+		if (customizeDropTarget == null)
 		{
 			CustomizeDropTarget = null;
 			return false;
 		}
 		// Hovering over a popup link opens it in customize mode, so a link can be dropped inside
 		// it.
-		if (HG2.CommandLink != null && !HG2.CommandLink.HasActivePopup && HG2.CommandLink != sourceCommandLink)
+		if (customizeDropTarget.CommandLink != null && !customizeDropTarget.CommandLink.HasActivePopup && customizeDropTarget.CommandLink != sourceCommandLink)
 		{
-			if (HG2.CommandLink is IBarPopupCommandLink barPopupCommandLink && barPopupCommandLink.CanPopupInCustomizeMode)
+			if (customizeDropTarget.CommandLink is IBarPopupCommandLink barPopupCommandLink && barPopupCommandLink.CanPopupInCustomizeMode)
 			{
-				Rectangle screenBounds = HG2.CommandLink.ScreenBounds;
+				Rectangle screenBounds = customizeDropTarget.CommandLink.ScreenBounds;
 				if (screenBounds.Contains(mousePosition))
 				{
 					barPopupCommandLink.ShowPopup();
 					return true;
 				}
 			}
-			IBarControl barControl2 = HG2.CommandLink.BarControl;
+			IBarControl barControl2 = customizeDropTarget.CommandLink.BarControl;
 			if (!BarPopupManager.Instance.IsActiveBarControl(barControl2))
 			{
 				BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, immediateClose: true);
@@ -722,7 +722,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 
 	internal void CustomizeMenuControlCommandLinkDrag(BarCommandLink commandLink)
 	{
-		QGl?.CustomizeCommandLinkDrag(commandLink);
+		topBarDockArea?.CustomizeCommandLinkDrag(commandLink);
 	}
 
 	internal void NotifyPopupMenuAdded(PopupMenu popupMenu)
@@ -735,13 +735,13 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 
 	internal void NotifyDockableToolBarAdded(DockableToolBar toolBar)
 	{
-		// The first MenuBar added becomes RG1, unless QGv is set or RG1 is already assigned.
-		if (!QGv && RG1 == null)
+		// The first MenuBar added becomes mainMenuBar, unless isLoading is set or mainMenuBar is already assigned.
+		if (!isLoading && mainMenuBar == null)
 		{
 			MenuBar menuBar = toolBar as MenuBar;
 			if (menuBar != null)
 			{
-				RG1 = menuBar;
+				mainMenuBar = menuBar;
 			}
 		}
 	}
@@ -749,25 +749,25 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 	internal void NotifyDockableToolBarRemoved(DockableToolBar toolBar)
 	{
 		ToolBarHide(toolBar, true, false);
-		if (RG1 == toolBar)
+		if (mainMenuBar == toolBar)
 		{
-			RG1 = null;
+			mainMenuBar = null;
 		}
 	}
 
 	internal void NotifyStandaloneToolBarAdded(ToolBar toolBar)
 	{
-		if (!CG6.Contains(toolBar))
+		if (!toolBars.Contains(toolBar))
 		{
-			CG6.Add(toolBar);
+			toolBars.Add(toolBar);
 		}
 	}
 
 	internal void NotifyStandaloneToolBarRemoved(ToolBar toolBar)
 	{
-		if (CG6.Contains(toolBar))
+		if (toolBars.Contains(toolBar))
 		{
-			CG6.Remove(toolBar);
+			toolBars.Remove(toolBar);
 		}
 	}
 }

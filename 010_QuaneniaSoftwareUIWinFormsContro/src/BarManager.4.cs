@@ -65,33 +65,33 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				return false;
 			}
 			r7n();
-			cGe = toolBar;
-			eGi = dragToolBarParentControl;
-			XGZ = toolBarDragInfo;
-			dragToolBarParentControl.MouseDown += V7a;
-			dragToolBarParentControl.MouseMove += f7V;
-			dragToolBarParentControl.MouseUp += Q7Q;
+			dragToolBar = toolBar;
+			dragControl = dragToolBarParentControl;
+			dragInfo = toolBarDragInfo;
+			dragToolBarParentControl.MouseDown += OnToolBarMouseDown;
+			dragToolBarParentControl.MouseMove += OnToolBarDragMouseMove;
+			dragToolBarParentControl.MouseUp += OnToolBarDragMouseUp;
 			return true;
 		}
 
 		internal bool ToolBarDragMouseMove()
 		{
-			XGZ.IsDragging = true;
+			dragInfo.IsDragging = true;
 			// Holding Ctrl suppresses docking, so the toolbar stays floating while it is dragged.
-			XGZ.CanDrop = (Control.ModifierKeys & Keys.Control) != Keys.Control;
+			dragInfo.CanDrop = (Control.ModifierKeys & Keys.Control) != Keys.Control;
 			BarDockArea barDockArea = null;
 			BarDockArea barDockArea2 = null;
 			bool result = true;
-			Rectangle screenRect4 = QGl.RectangleToScreen(QGl.ClientRectangle);
-			if (XGZ.CanDrop)
+			Rectangle screenRect4 = topBarDockArea.RectangleToScreen(topBarDockArea.ClientRectangle);
+			if (dragInfo.CanDrop)
 			{
-				if (XGZ.CanDockHostTop && screenRect4.Contains(Control.MousePosition))
+				if (dragInfo.CanDockHostTop && screenRect4.Contains(Control.MousePosition))
 				{
-					barDockArea = QGl;
+					barDockArea = topBarDockArea;
 				}
 				else
 				{
-					if (XGZ.CanDockHostTop && barDockArea2 == null)
+					if (dragInfo.CanDockHostTop && barDockArea2 == null)
 					{
 						// Records whether the pointer is before the area's leading edge, so a new
 						// row goes first rather than last. The value left by the last edge tested
@@ -102,53 +102,53 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 						screenRect4.Inflate(0, 30);
 						if (screenRect4.Contains(Control.MousePosition))
 						{
-							barDockArea2 = QGl;
+							barDockArea2 = topBarDockArea;
 						}
 					}
-					screenRect4 = IGQ.RectangleToScreen(IGQ.ClientRectangle);
-					if (XGZ.CanDockHostBottom && screenRect4.Contains(Control.MousePosition))
+					screenRect4 = bottomBarDockArea.RectangleToScreen(bottomBarDockArea.ClientRectangle);
+					if (dragInfo.CanDockHostBottom && screenRect4.Contains(Control.MousePosition))
 					{
-						barDockArea = IGQ;
+						barDockArea = bottomBarDockArea;
 					}
 					else
 					{
-						if (XGZ.CanDockHostBottom && barDockArea2 == null)
+						if (dragInfo.CanDockHostBottom && barDockArea2 == null)
 						{
 							result = Control.MousePosition.Y >= screenRect4.Bottom;
 							screenRect4.Inflate(0, 30);
 							if (screenRect4.Contains(Control.MousePosition))
 							{
-								barDockArea2 = IGQ;
+								barDockArea2 = bottomBarDockArea;
 							}
 						}
-						screenRect4 = WGC.RectangleToScreen(WGC.ClientRectangle);
-						if (XGZ.CanDockHostLeft && screenRect4.Contains(Control.MousePosition))
+						screenRect4 = leftBarDockArea.RectangleToScreen(leftBarDockArea.ClientRectangle);
+						if (dragInfo.CanDockHostLeft && screenRect4.Contains(Control.MousePosition))
 						{
-							barDockArea = WGC;
+							barDockArea = leftBarDockArea;
 						}
 						else
 						{
-							if (XGZ.CanDockHostLeft && barDockArea2 == null)
+							if (dragInfo.CanDockHostLeft && barDockArea2 == null)
 							{
 								result = Control.MousePosition.X <= screenRect4.Left;
 								screenRect4.Inflate(30, 0);
 								if (screenRect4.Contains(Control.MousePosition))
 								{
-									barDockArea2 = WGC;
+									barDockArea2 = leftBarDockArea;
 								}
 							}
-							screenRect4 = uGy.RectangleToScreen(uGy.ClientRectangle);
-							if (XGZ.CanDockHostRight && screenRect4.Contains(Control.MousePosition))
+							screenRect4 = rightBarDockArea.RectangleToScreen(rightBarDockArea.ClientRectangle);
+							if (dragInfo.CanDockHostRight && screenRect4.Contains(Control.MousePosition))
 							{
-								barDockArea = uGy;
+								barDockArea = rightBarDockArea;
 							}
-							else if (XGZ.CanDockHostRight && barDockArea2 == null)
+							else if (dragInfo.CanDockHostRight && barDockArea2 == null)
 							{
 								result = Control.MousePosition.X >= screenRect4.Right;
 								screenRect4.Inflate(30, 0);
 								if (screenRect4.Contains(Control.MousePosition))
 								{
-									barDockArea2 = uGy;
+									barDockArea2 = rightBarDockArea;
 								}
 							}
 						}
@@ -169,20 +169,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				// True when the pointer is only in the band around the area, not inside it.
 				bool flag3 = barDockArea == barDockArea2;
 				int num2 = -1;
-				if (cGe.Row != null)
+				if (dragToolBar.Row != null)
 				{
 					// A toolbar alone in its row leaves that row empty when it moves, which
 					// changes index arithmetic below.
-					flag = cGe.Row.ToolBars.Count == 1;
-					barDockArea4 = cGe.Row.DockArea;
+					flag = dragToolBar.Row.ToolBars.Count == 1;
+					barDockArea4 = dragToolBar.Row.DockArea;
 					if (barDockArea4 == barDockArea)
 					{
-						num2 = cGe.Row.Index;
+						num2 = dragToolBar.Row.Index;
 						flag2 = flag;
 					}
 				}
 				bool flag4 = false;
-				bool flag5 = cGe.RequiresFullRow;
+				bool flag5 = dragToolBar.RequiresFullRow;
 				int index2 = 0;
 				Point point = barDockArea.PointToClient(Control.MousePosition);
 				DockableToolBarRow dockableToolBarRow = (DockableToolBarRow)((HitTestResult)((IUIElement)barDockArea).HitTest(new PointHitTestParameters(point))).Element;
@@ -192,7 +192,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					// Within 4 pixels of a row's leading edge, the drop targets the previous row
 					// boundary. If the toolbar shares its row, it then needs a new row instead of
 					// joining one.
-					if (!flag2 && index2 > 0 && ((barDockArea == QGl && point.Y <= dockableToolBarRow.Bounds.Top + 4) || (barDockArea == WGC && point.X <= dockableToolBarRow.Bounds.Left + 4) || (barDockArea == IGQ && point.Y >= dockableToolBarRow.Bounds.Bottom - 4) || (barDockArea == uGy && point.X >= dockableToolBarRow.Bounds.Right - 4)))
+					if (!flag2 && index2 > 0 && ((barDockArea == topBarDockArea && point.Y <= dockableToolBarRow.Bounds.Top + 4) || (barDockArea == leftBarDockArea && point.X <= dockableToolBarRow.Bounds.Left + 4) || (barDockArea == bottomBarDockArea && point.Y >= dockableToolBarRow.Bounds.Bottom - 4) || (barDockArea == rightBarDockArea && point.X >= dockableToolBarRow.Bounds.Right - 4)))
 					{
 						index2--;
 						flag5 |= !flag;
@@ -209,7 +209,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 						}
 					}
 				}
-				else if (cGe.Position == DockableToolBarPosition.Floating || (flag3 && !(flag2 && (result ? num2 == 0 : num2 == barDockArea.Rows.Count - 1))))
+				else if (dragToolBar.Position == DockableToolBarPosition.Floating || (flag3 && !(flag2 && (result ? num2 == 0 : num2 == barDockArea.Rows.Count - 1))))
 				{
 					flag4 = true;
 					flag5 = true;
@@ -217,7 +217,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				}
 				if (flag4)
 				{
-					ToolBarRemoveDockableToolBarFromDockArea(cGe, false);
+					ToolBarRemoveDockableToolBarFromDockArea(dragToolBar, false);
 					// Removing the toolbar's own single-toolbar row above the target shifts the
 					// target up by one. For example, moving from row 1 to row 3 becomes index 2.
 					if (num2 != -1 && flag && num2 < index2)
@@ -228,19 +228,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					{
 						dockableToolBarRow = new DockableToolBarRow();
 						barDockArea.Rows.InsertInternal(Math.Min(index2, barDockArea.Rows.Count), dockableToolBarRow);
-						dockableToolBarRow.ToolBars.AddInternal(cGe);
+						dockableToolBarRow.ToolBars.AddInternal(dragToolBar);
 					}
 					else
 					{
 						dockableToolBarRow = barDockArea.Rows[Math.Min(index2, barDockArea.Rows.Count - 1)];
-						dockableToolBarRow.ToolBars.AddInternal(cGe);
+						dockableToolBarRow.ToolBars.AddInternal(dragToolBar);
 					}
-					DockableToolBarPosition positionForDockableToolBarDockArea = E7o(barDockArea);
+					DockableToolBarPosition positionForDockableToolBarDockArea = GetDockableToolBarPositionForDockArea(barDockArea);
 					// The column is the pointer offset minus the grab offset within the toolbar.
 					// It is measured from the right edge in right-to-left layout. For example,
 					// with the pointer at x=200, a grab at 25% and a width of 80, the column is
 					// 180.
-					cGe.SetDockedInfo(positionForDockableToolBarDockArea, dockableToolBarRow.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(XGZ.XOffsetPercentage * cGe.DesiredSize.Width)) : (point.Y - (int)(XGZ.YOffsetPercentage * cGe.DesiredSize.Height)));
+					dragToolBar.SetDockedInfo(positionForDockableToolBarDockArea, dockableToolBarRow.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(dragInfo.XOffsetPercentage * dragToolBar.DesiredSize.Width)) : (point.Y - (int)(dragInfo.YOffsetPercentage * dragToolBar.DesiredSize.Height)));
 					if (barDockArea4 != null && barDockArea4 != barDockArea)
 					{
 						barDockArea4.NotifyCommandLinksUseCachedMeasurement();
@@ -250,7 +250,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					{
 						// Same area: the toolbar's new row is refreshed together with the area
 						// invalidation below.
-						cGe.Row.NotifyCommandLinksUseCachedMeasurement();
+						dragToolBar.Row.NotifyCommandLinksUseCachedMeasurement();
 					}
 					barDockArea.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
 					((Control)barDockArea).Parent.PerformLayout();
@@ -259,50 +259,50 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				{
 					// Staying in the same row only updates the column, so only that row is
 					// invalidated.
-					DockableToolBarPosition positionForDockableToolBarDockArea2 = E7o(barDockArea);
-					cGe.SetDockedInfo(positionForDockableToolBarDockArea2, cGe.Row.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea2) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(XGZ.XOffsetPercentage * cGe.DesiredSize.Width)) : (point.Y - (int)(XGZ.YOffsetPercentage * cGe.DesiredSize.Height)));
-					cGe.Row.NotifyCommandLinksUseCachedMeasurement();
-					cGe.Row.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+					DockableToolBarPosition positionForDockableToolBarDockArea2 = GetDockableToolBarPositionForDockArea(barDockArea);
+					dragToolBar.SetDockedInfo(positionForDockableToolBarDockArea2, dragToolBar.Row.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea2) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(dragInfo.XOffsetPercentage * dragToolBar.DesiredSize.Width)) : (point.Y - (int)(dragInfo.YOffsetPercentage * dragToolBar.DesiredSize.Height)));
+					dragToolBar.Row.NotifyCommandLinksUseCachedMeasurement();
+					dragToolBar.Row.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
 				}
 			}
-			else if (XGZ.CanFloat)
+			else if (dragInfo.CanFloat)
 			{
 				// A form hidden when the toolbar left a floating state during this drag is reused,
 				// which avoids closing and recreating a window mid-drag.
-				DockableToolBarFloatingContainerForm dockableToolBarFloatingContainerForm = vGt;
+				DockableToolBarFloatingContainerForm dockableToolBarFloatingContainerForm = floatingContainerForm;
 				if (dockableToolBarFloatingContainerForm != null)
 				{
-					vGt = null;
+					floatingContainerForm = null;
 				}
 				else
 				{
-					dockableToolBarFloatingContainerForm = cGe.FloatingContainerForm;
+					dockableToolBarFloatingContainerForm = dragToolBar.FloatingContainerForm;
 				}
-				if (cGe.Active && cGe.Position != DockableToolBarPosition.Floating)
+				if (dragToolBar.Active && dragToolBar.Position != DockableToolBarPosition.Floating)
 				{
-					ToolBarRemoveDockableToolBarFromDockArea(cGe, true);
+					ToolBarRemoveDockableToolBarFromDockArea(dragToolBar, true);
 				}
 				if (dockableToolBarFloatingContainerForm != null)
 				{
-					dockableToolBarFloatingContainerForm.ToolBar = cGe;
+					dockableToolBarFloatingContainerForm.ToolBar = dragToolBar;
 				}
 				else
 				{
-					dockableToolBarFloatingContainerForm = new DockableToolBarFloatingContainerForm(this, cGe);
-					dockableToolBarFloatingContainerForm.Owner = sGH;
+					dockableToolBarFloatingContainerForm = new DockableToolBarFloatingContainerForm(this, dragToolBar);
+					dockableToolBarFloatingContainerForm.Owner = mdiClientForm;
 					dockableToolBarFloatingContainerForm.RightToLeft = isRightToLeft ? RightToLeft.Yes : RightToLeft.No;
 				}
 				// Places the form so the grab point stays under the cursor. The horizontal
 				// fraction is mirrored in right-to-left layout.
-				dockableToolBarFloatingContainerForm.Location = new Point(Control.MousePosition.X - (int)((isRightToLeft ? (1.0 - XGZ.XOffsetPercentage) : XGZ.XOffsetPercentage) * dockableToolBarFloatingContainerForm.ClientRectangle.Width), Control.MousePosition.Y - (int)(XGZ.YOffsetPercentage * dockableToolBarFloatingContainerForm.ClientRectangle.Height));
+				dockableToolBarFloatingContainerForm.Location = new Point(Control.MousePosition.X - (int)((isRightToLeft ? (1.0 - dragInfo.XOffsetPercentage) : dragInfo.XOffsetPercentage) * dockableToolBarFloatingContainerForm.ClientRectangle.Width), Control.MousePosition.Y - (int)(dragInfo.YOffsetPercentage * dockableToolBarFloatingContainerForm.ClientRectangle.Height));
 				if (!dockableToolBarFloatingContainerForm.Visible)
 				{
 					dockableToolBarFloatingContainerForm.Show();
 				}
 			}
-			// XGZ may have been cleared by handlers run during this move, for example when a form
+			// dragInfo may have been cleared by handlers run during this move, for example when a form
 			// was closed.
-			return XGZ?.IsDragging ?? false;
+			return dragInfo?.IsDragging ?? false;
 		}
 
 		private void EndToolBarDrag()
@@ -312,37 +312,37 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
 		internal void ToolBarDragTerminate(bool cancel)
 		{
-			if (XGZ == null)
+			if (dragInfo == null)
 			{
 				return;
 			}
 			// Cleared first so that a re-entrant call returns immediately.
-			XGZ = null;
-			eGi.Capture = false;
-			if (eGi is IUIControl)
+			dragInfo = null;
+			dragControl.Capture = false;
+			if (dragControl is IUIControl)
 			{
-				((IUIControl)eGi).MouseCaptureElement = null;
+				((IUIControl)dragControl).MouseCaptureElement = null;
 			}
-			eGi.MouseDown -= V7a;
-			eGi.MouseMove -= f7V;
-			eGi.MouseUp -= Q7Q;
-			if (vGt != null)
+			dragControl.MouseDown -= OnToolBarMouseDown;
+			dragControl.MouseMove -= OnToolBarDragMouseMove;
+			dragControl.MouseUp -= OnToolBarDragMouseUp;
+			if (floatingContainerForm != null)
 			{
-				if (!vGt.Visible)
+				if (!floatingContainerForm.Visible)
 				{
 					// A reused form that was never shown again is no longer needed once the drag
 					// ends.
-					vGt.Close();
+					floatingContainerForm.Close();
 				}
-				vGt = null;
+				floatingContainerForm = null;
 			}
 			if (!cancel)
 			{
 				// Docked state is recorded only when a drag completes, not when it is cancelled.
 				UpdateAllDockableToolBarDockedStates();
 			}
-			cGe = null;
-			eGi = null;
+			dragToolBar = null;
+			dragControl = null;
 			p7N();
 		}
 
@@ -352,9 +352,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			toolBar.SetActive(false);
 			// Only temporary toolbars hidden by the user are discarded. Programmatic hides keep
 			// them for reuse.
-			if (fromUser && toolBar.CreationStyle == DockableToolBarCreationStyle.Temporary && XG3.Contains(toolBar))
+			if (fromUser && toolBar.CreationStyle == DockableToolBarCreationStyle.Temporary && dockableToolBars.Contains(toolBar))
 			{
-				XG3.Remove(toolBar);
+				dockableToolBars.Remove(toolBar);
 			}
 			return true;
 		}
@@ -384,11 +384,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				{
 					// During a drag the floating form is hidden and kept for reuse rather than
 					// closed.
-					if (cGe != null)
+					if (dragToolBar != null)
 					{
-						vGt = floatingContainerForm;
+						floatingContainerForm = floatingContainerForm;
 						floatingContainerForm.Hide();
-						vGt.ToolBar = null;
+						floatingContainerForm.ToolBar = null;
 					}
 					else
 					{
@@ -423,7 +423,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				// different-row neighbour gets a new row beside it.
 				for (int index = toolBarDockedStateInfo.SameRowAfter.Count - 1; index >= 0; index--)
 				{
-					DockableToolBar dockableToolBar = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowAfter[index]);
+					DockableToolBar dockableToolBar = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowAfter[index]);
 					if (dockableToolBar != null && dockableToolBar.Active && dockableToolBar.Row != null && dockableToolBar.Position == toolBarDockedStateInfo.Position)
 					{
 						// The column is pushed past the following neighbour's column.
@@ -433,7 +433,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				}
 				for (int index = 0; index < toolBarDockedStateInfo.SameRowBefore.Count; index++)
 				{
-					DockableToolBar dockableToolBar2 = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowBefore[index]);
+					DockableToolBar dockableToolBar2 = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowBefore[index]);
 					if (dockableToolBar2 != null && dockableToolBar2.Active && dockableToolBar2.Row != null && dockableToolBar2.Position == toolBarDockedStateInfo.Position)
 					{
 						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar2.Row.Index, Math.Min(dockableToolBar2.DockedColumn - 1, toolBarDockedStateInfo.DockedColumn), requiresNewRow: false);
@@ -442,7 +442,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				}
 				for (int index = toolBarDockedStateInfo.DifferentRowAfter.Count - 1; index >= 0; index--)
 				{
-					DockableToolBar dockableToolBar3 = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowAfter[index]);
+					DockableToolBar dockableToolBar3 = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowAfter[index]);
 					if (dockableToolBar3 != null && dockableToolBar3.Active && dockableToolBar3.Row != null && dockableToolBar3.Position == toolBarDockedStateInfo.Position)
 					{
 						// The toolbar is inserted after that neighbour's row.
@@ -452,7 +452,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				}
 				for (int index = 0; index < toolBarDockedStateInfo.DifferentRowBefore.Count; index++)
 				{
-					DockableToolBar dockableToolBar4 = XG3.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowBefore[index]);
+					DockableToolBar dockableToolBar4 = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowBefore[index]);
 					if (dockableToolBar4 != null && dockableToolBar4.Active && dockableToolBar4.Row != null && dockableToolBar4.Position == toolBarDockedStateInfo.Position)
 					{
 						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar4.Row.Index, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
@@ -474,11 +474,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			DockableToolBar x = null;
 			// A toolbar already torn off from this command is reused, searching from the end,
 			// rather than a duplicate being created.
-			for (int index = XG3.Count - 1; index >= 0; index--)
+			for (int index = dockableToolBars.Count - 1; index >= 0; index--)
 			{
-				if (XG3[index].TearOffCommandFullName == fullName)
+				if (dockableToolBars[index].TearOffCommandFullName == fullName)
 				{
-					x = XG3[index];
+					x = dockableToolBars[index];
 					if (x.Active)
 					{
 						ToolBarHide(x, force: true, fromUser: false);
@@ -493,7 +493,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				x.TearOffCommandFullName = fullName;
 				x.CommandLinks.AddRange(ownerCommandLink.CommandLinks.CloneToArray());
 				x.DefaultCommandLinks.AddRange(ownerCommandLink.CommandLinks.CloneToArray());
-				XG3.Add(x);
+				dockableToolBars.Add(x);
 			}
 			x.Position = DockableToolBarPosition.Floating;
 			x.FloatingLocation = Control.MousePosition;
@@ -522,7 +522,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			}
 			DockableToolBarFloatingContainerForm x = new DockableToolBarFloatingContainerForm(this, toolBar);
 			x.Location = toolBar.FloatingLocation;
-			x.Owner = sGH;
+			x.Owner = mdiClientForm;
 			x.RightToLeft = isRightToLeft ? RightToLeft.Yes : RightToLeft.No;
 			x.Show();
 		}
@@ -530,11 +530,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		internal void UpdateAllDockableToolBarDockedStates()
 		{
 			// When this flag is set, recording is skipped entirely.
-			if (QGv)
+			if (isLoading)
 			{
 				return;
 			}
-			IEnumerator enumerator = XG3.GetEnumerator();
+			IEnumerator enumerator = dockableToolBars.GetEnumerator();
 			try
 			{
 				while (enumerator.MoveNext())

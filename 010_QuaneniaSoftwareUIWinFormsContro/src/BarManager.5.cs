@@ -415,12 +415,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
             // Visible toolbars are hidden before the lists are cleared, so that none is left shown
             // without being tracked.
-            foreach (DockableToolBar toolBar in this.XG3)
+            foreach (DockableToolBar toolBar in this.dockableToolBars)
                 if (toolBar.Active)
                     this.ToolBarHide(toolBar, true, false);
 
-            this.XG3.Clear();
-            this.vGg.Clear();
+            this.dockableToolBars.Clear();
+            this.popupMenus.Clear();
 		}
 		/// <summary>
 		/// Clones <see cref="BarCommand"/> to a specified type.
@@ -431,8 +431,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		internal BarCommand CloneCommandToType(BarCommand oldCommand, Type targetType) {
             // The clone takes the place of the old command in the command collection.
             BarCommand newCommand = oldCommand.CloneToType(targetType);
-            this.xG7.Remove(oldCommand);
-            this.xG7.Add(newCommand);
+            this.commands.Remove(oldCommand);
+            this.commands.Add(newCommand);
             return newCommand;
         }
 		private void UpdateDesignModeRendererRegistration(bool isDesignMode) {
@@ -440,8 +440,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             // and decrements stay paired.
             lock (this) {
                 if (isDesignMode) {
-                    if (!this.zGd) {
-                        this.zGd = true;
+                    if (!this.isDesignModeRendererRegistered) {
+                        this.isDesignModeRendererRegistered = true;
                         UIRendererManager.IncrementUsageCount(typeof(IBarRenderer), new BarRendererFactory());
                         UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IBarRenderer));
                         if (rendererData != null)
@@ -449,8 +449,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     }
                 }
                 else {
-                    if (this.zGd) {
-                        this.zGd = false;
+                    if (this.isDesignModeRendererRegistered) {
+                        this.isDesignModeRendererRegistered = false;
                         UIRendererManager.RendererData currentRendererData = UIRendererManager.GetRendererData(typeof(IBarRenderer));
                         if (currentRendererData != null)
                             currentRendererData.RemoveRendererPropertyChangedListener(this);
@@ -471,8 +471,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			barDockArea.BarManager = this;
 			barDockArea.Dock = dock;
 
-			if (barDockArea.Parent != this.gG8)
-				this.gG8.Controls.Add(barDockArea);
+			if (barDockArea.Parent != this.hostContainerControl)
+				this.hostContainerControl.Controls.Add(barDockArea);
 			
 			return barDockArea;
 		}
@@ -481,54 +481,54 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// </summary>
 		internal IBarDesignModeCustomizeFormManager DesignModeCustomizeFormManager {
 			get {
-				if ((this.DesignMode) && (this.hGI == null))
-					this.hGI = (IBarDesignModeCustomizeFormManager)this.GetService(typeof(IBarDesignModeCustomizeFormManager));
-				return this.hGI;
+				if ((this.DesignMode) && (this.designModeCustomizeFormManager == null))
+					this.designModeCustomizeFormManager = (IBarDesignModeCustomizeFormManager)this.GetService(typeof(IBarDesignModeCustomizeFormManager));
+				return this.designModeCustomizeFormManager;
 			}
 		}
 		private void DestroyDockAreas() {
-			this.XG3.Clear();
+			this.dockableToolBars.Clear();
 			IDesignerHost serviceDesigner = (IDesignerHost)this.GetService(typeof(IDesignerHost));
 			// Designer-created areas are destroyed through the host. Runtime areas are detached
 			// from their parent before they are disposed.
 			if (serviceDesigner != null) {
-				if (this.WGC != null)
-					serviceDesigner.DestroyComponent(this.WGC);
-				if (this.QGl != null)
-					serviceDesigner.DestroyComponent(this.QGl);
-				if (this.uGy != null)
-					serviceDesigner.DestroyComponent(this.uGy);
-				if (this.IGQ != null)
-					serviceDesigner.DestroyComponent(this.IGQ);
+				if (this.leftBarDockArea != null)
+					serviceDesigner.DestroyComponent(this.leftBarDockArea);
+				if (this.topBarDockArea != null)
+					serviceDesigner.DestroyComponent(this.topBarDockArea);
+				if (this.rightBarDockArea != null)
+					serviceDesigner.DestroyComponent(this.rightBarDockArea);
+				if (this.bottomBarDockArea != null)
+					serviceDesigner.DestroyComponent(this.bottomBarDockArea);
 			}
 			else {
-				if (this.WGC != null) {
-					this.WGC.Parent = null;
-					this.WGC.Dispose();
+				if (this.leftBarDockArea != null) {
+					this.leftBarDockArea.Parent = null;
+					this.leftBarDockArea.Dispose();
 				}
-				if (this.QGl != null) {
-					this.QGl.Parent = null;
-					this.QGl.Dispose();
+				if (this.topBarDockArea != null) {
+					this.topBarDockArea.Parent = null;
+					this.topBarDockArea.Dispose();
 				}
-				if (this.uGy != null) {
-					this.uGy.Parent = null;
-					this.uGy.Dispose();
+				if (this.rightBarDockArea != null) {
+					this.rightBarDockArea.Parent = null;
+					this.rightBarDockArea.Dispose();
 				}
-				if (this.IGQ != null) {
-					this.IGQ.Parent = null;
-					this.IGQ.Dispose();
+				if (this.bottomBarDockArea != null) {
+					this.bottomBarDockArea.Parent = null;
+					this.bottomBarDockArea.Dispose();
 				}
 			}
-			this.WGC = null;
-			this.QGl = null;
-			this.uGy = null;
-			this.IGQ = null;
+			this.leftBarDockArea = null;
+			this.topBarDockArea = null;
+			this.rightBarDockArea = null;
+			this.bottomBarDockArea = null;
 		}
 		/// <summary>
 		/// Adds a new toolbar while in design mode.
 		/// </summary>
 		internal void DesignModeAddToolBar() {
-			if ((this.gG8 == null) || (!this.HasDockAreas)) {
+			if ((this.hostContainerControl == null) || (!this.HasDockAreas)) {
 				this.UserPromptService.ShowWarning("String7316", "String7446");
 				return;
 			}
@@ -563,12 +563,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		internal void EndInitialization() {
             // Initialization is marked as finished before the host container is set and the
             // processing runs, so the steps below are not deferred as if still initializing.
-            this.QGv = false;
+            this.isLoading = false;
 
             this.o7M();
 
-            if (this.gG8 != null)
-                this.SetHostContainerControl(this.gG8, true);
+            if (this.hostContainerControl != null)
+                this.SetHostContainerControl(this.hostContainerControl, true);
 
             // Update mnemonics
             this.Process(new BarProcessEventArgs(BarProcessFlag.UpdateCommandLinkMnemonics, null));
@@ -576,7 +576,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             // Update command link designer defaults
             this.Process(new BarProcessEventArgs(BarProcessFlag.UpdateCommandLinkDesignerDefaults, null));
 
-            DockableToolBar[] toolBarArray = this.XG3.ToArray();
+            DockableToolBar[] toolBarArray = this.dockableToolBars.ToArray();
             // Toolbars are restored in dock-position order so that each one takes its saved slot
             // relative to the others.
             Array.Sort(toolBarArray, new DockableToolBar.DockableToolBarDockPositionComparer());
@@ -587,7 +587,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     // An active toolbar that auto-shows for modes, and whose mode list lacks the
                     // current mode, is deactivated instead of restored. An empty mode list means
                     // it is always shown.
-                    if ((toolBar.AutoShowForMode) && (toolBar.Modes.Count > 0) && (!toolBar.Modes.Contains(this.uGo))) {
+                    if ((toolBar.AutoShowForMode) && (toolBar.Modes.Count > 0) && (!toolBar.Modes.Contains(this.selectedMode))) {
                         toolBar.SetActive(false);
                     }
                     else
@@ -596,10 +596,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
                 // The first MenuBar found in dock order becomes the main menu, unless one was
                 // already set.
-                if (this.RG1 == null) {
+                if (this.mainMenuBar == null) {
                     MenuBar menuBar;
                     if ((menuBar = toolBar as MenuBar) != null)
-                        this.RG1 = menuBar;
+                        this.mainMenuBar = menuBar;
                 }
 
             }
@@ -614,13 +614,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		internal BarDockArea GetDockAreaForDockableToolBarPosition(DockableToolBarPosition position) {
 			switch (position) {
 				case DockableToolBarPosition.Left:
-					return this.WGC;
+					return this.leftBarDockArea;
 				case DockableToolBarPosition.Top:
-					return this.QGl;
+					return this.topBarDockArea;
 				case DockableToolBarPosition.Right:
-					return this.uGy;
+					return this.rightBarDockArea;
 				case DockableToolBarPosition.Bottom:
-					return this.IGQ;
+					return this.bottomBarDockArea;
 				default:
 					return null;
 			}
@@ -631,13 +631,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// <param name="dock">The <see cref="BarDockArea" /> whose <see cref="DockableToolBarPosition" /> value is being requested.</param>
 		/// <returns>The <see cref="DockableToolBarPosition" /> value for <i>dock</i>.</returns>
 		private DockableToolBarPosition GetDockableToolBarPositionForDockArea(BarDockArea dock) {
-			if (dock == this.WGC)
+			if (dock == this.leftBarDockArea)
 				return DockableToolBarPosition.Left;
-			if (dock == this.QGl)
+			if (dock == this.topBarDockArea)
 				return DockableToolBarPosition.Top;
-			if (dock == this.uGy)
+			if (dock == this.rightBarDockArea)
 				return DockableToolBarPosition.Right;
-			return dock == this.IGQ ? DockableToolBarPosition.Bottom : DockableToolBarPosition.Floating;
+			return dock == this.bottomBarDockArea ? DockableToolBarPosition.Bottom : DockableToolBarPosition.Floating;
 		}
 		/// <summary>
 		/// Returns a <see cref="System.Windows.Forms.Orientation" /> value for a <see cref="DockableToolBarPosition" />.
@@ -653,27 +653,27 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// Gets whether the <see cref="BarDockArea" />s have been created.
 		/// </summary>
 		internal bool HasDockAreas =>
-			this.WGC != null && this.QGl != null && this.uGy != null && 
-			this.IGQ != null;
+			this.leftBarDockArea != null && this.topBarDockArea != null && this.rightBarDockArea != null && 
+			this.bottomBarDockArea != null;
 		/// <summary>
 		/// Gets whether initialization has begun.
 		/// </summary>
-		internal bool Initializing => this.QGv;
+		internal bool Initializing => this.isLoading;
 		/// <summary>
 		/// Gets the notification user window to process Windows messages.
 		/// </summary>
-		internal NotificationNativeWindow NotificationWindow => this.pGK;
+		internal NotificationNativeWindow NotificationWindow => this.notificationWindow;
 		/// <summary>
 		/// Notifies the <see cref="BarManager" /> that a <see cref="BarCommand" /> was added to it.
 		/// </summary>
 		/// <param name="command">The <see cref="BarCommand" /> added to the <see cref="BarManager" />.</param>
-		internal void NotifyBarCommandAdded(BarCommand command) => command.ProcessingRequested += new BarProcessEventHandler(this.W7J);
+		internal void NotifyBarCommandAdded(BarCommand command) => command.ProcessingRequested += new BarProcessEventHandler(this.Process);
 		/// <summary>
 		/// Notifies the <see cref="BarManager" /> that a <see cref="BarCommand" /> was removed from it.
 		/// </summary>
 		/// <param name="command">The <see cref="BarCommand" /> removed from the <see cref="BarManager" />.</param>
 		internal void NotifyBarCommandRemoved(BarCommand command) {
-			command.ProcessingRequested -= new BarProcessEventHandler(this.W7J);
+			command.ProcessingRequested -= new BarProcessEventHandler(this.Process);
 			this.Process(new BarProcessEventArgs(BarProcessFlag.RemoveCommandLinksForCommand, command));
 		}
 		/// <summary>
@@ -686,25 +686,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// second list only collects categories from commands that allow customize-create.
 			bool flag1 = command.CanCustomizeCreate;
 			bool flag2 = true;
-			foreach (string str in this.W7s)
+			foreach (string str in this.commandCategories)
 				if (str.ToUpper() == category.ToUpper()) {
 					flag2 = false;
 					break;
 				}
 			if (flag1) {
-				foreach (string str in this.i7f)
+				foreach (string str in this.customizeCreateCategories)
 					if (str.ToUpper() == category.ToUpper()) {
 						flag1 = false;
 						break;
 					}
 			}
 			if (flag2) {
-				this.W7s.Add(category);
-				this.W7s.Sort();
+				this.commandCategories.Add(category);
+				this.commandCategories.Sort();
 			}
 			if (flag1) {
-				this.i7f.Add(category);
-				this.i7f.Sort();
+				this.customizeCreateCategories.Add(category);
+				this.customizeCreateCategories.Sort();
 			}
 			// The designer drop-down is rebound only when the main category list gained an entry.
 			if (!flag2)
@@ -720,7 +720,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			bool flag2 = true;
 			// Stops early once the category is known to be still in use, both in general and by a
 			// command that allows customize-create.
-			foreach (BarCommand command in this.xG7) {
+			foreach (BarCommand command in this.commands) {
 				if (command.Category.ToUpper() == category.ToUpper()) {
 					flag1 = false;
 					if (command.CanCustomizeCreate)
@@ -730,10 +730,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					break;
 			}
 			if (flag1)
-				this.W7s.Remove(category);
+				this.commandCategories.Remove(category);
 			
 			if (flag2)
-				this.i7f.Remove(category);
+				this.customizeCreateCategories.Remove(category);
 
             this.DesignModeCustomizeFormManager?.RebindCommandCategoryDropDownList();
 		}

@@ -81,8 +81,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public System.Windows.Forms.Form ActiveMdiChildForm {
       get {
-        if (sGH != null)
-          return sGH.ActiveMdiChild;
+        if (mdiClientForm != null)
+          return mdiClientForm.ActiveMdiChild;
         return null;
       }
     }
@@ -93,11 +93,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DefaultValue(true)]
     public bool AutoUpdateCheckGroups {
       get {
-        return w7t;
+        return autoUpdateCheckGroups;
       }
       set {
-        if (w7t != value) {
-          w7t = value;
+        if (autoUpdateCheckGroups != value) {
+          autoUpdateCheckGroups = value;
         }
       }
     }
@@ -108,11 +108,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether to toggle single checkable buttons when they are clicked.")]
     public bool AutoUpdateChecks {
       get {
-        return d7i;
+        return autoUpdateChecks;
       }
       set {
-        if (d7i != value) {
-          d7i = value;
+        if (autoUpdateChecks != value) {
+          autoUpdateChecks = value;
         }
       }
     }
@@ -123,11 +123,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether to automatically display the built-in run-time Customize dialog when dialog-customize mode is entered.")]
     public bool BuiltInCustomizeDialogEnabled {
       get {
-        return F7Z;
+        return builtInCustomizeDialogEnabled;
       }
       set {
-        if (F7Z != value) {
-          F7Z = value;
+        if (builtInCustomizeDialogEnabled != value) {
+          builtInCustomizeDialogEnabled = value;
         }
       }
     }
@@ -139,7 +139,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("A string dictionary that can be used to provide UI localizations for category names.")]
     public StringDictionary CategoryLocalization {
       get {
-        return g75;
+        return categoryLocalization;
       }
     }
     
@@ -149,24 +149,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether the manager tracks clipboard changes and fires the ClipboardChanged event.")]
     public bool ClipboardChangedNotificationEnabled {
       get {
-        return DGq;
+        return clipboardChangedNotificationEnabled;
       }
       set {
-        if (DGq != value) {
-          DGq = value;
+        if (clipboardChangedNotificationEnabled != value) {
+          clipboardChangedNotificationEnabled = value;
           // The notifier is created only outside design mode, so turning this on in the designer
           // sets the flag without any listener; turning it off unhooks and disposes the notifier
           // only if one exists.
-          if (DGq) {
+          if (clipboardChangedNotificationEnabled) {
             if (!(DesignMode)) {
-              W7z = new ClipboardNotification();
-              W7z.ClipboardChanged += new EventHandler(this.OnClipboardChangedImpl);
+              preClipboardNotification = new ClipboardNotification();
+              preClipboardNotification.ClipboardChanged += new EventHandler(this.OnClipboardChanged);
             }
           } else {
-            if (W7z != null) {
-              W7z.ClipboardChanged -= new EventHandler(this.OnClipboardChangedImpl);
-              W7z.Dispose();
-              W7z = null;
+            if (preClipboardNotification != null) {
+              preClipboardNotification.ClipboardChanged -= new EventHandler(this.OnClipboardChanged);
+              preClipboardNotification.Dispose();
+              preClipboardNotification = null;
             }
           }
         }
@@ -178,7 +178,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     public BarCommandCollection Commands {
       get {
-        return xG7;
+        return commands;
       }
     }
 
@@ -188,11 +188,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The delay, in milliseconds, between when rounds of the CommandUpdate event fires.")]
     public int CommandUpdateEventDelay {
       get {
-        return DGG;
+        return commandUpdateEventDelay;
       }
       set {
-        if (DGG != value) {
-          DGG = value;
+        if (commandUpdateEventDelay != value) {
+          commandUpdateEventDelay = value;
           // Applied immediately whenever the delay changes.
           UpdateCommandUpdateTimerFromEventDelay();
         }
@@ -205,10 +205,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether customization (via a Customize dialog) is enabled.")]
     public bool CustomizeEnabled {
       get {
-        return tGu;
+        return customizeEnabled;
       }
       set {
-        tGu = value;
+        customizeEnabled = value;
       }
     }
 
@@ -217,15 +217,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public BarCustomizeMode CustomizeMode {
       set {
-        if (lGL != value) {
+        if (customizeMode != value) {
           // Runs while the old mode is still current, before the new value is stored.
           PrepareForCustomizeModeChange();
 
-          lGL = value;
+          customizeMode = value;
           // The selected link cleared here is what CustomizeSelectedCommandLink returns, so no
           // selection survives a mode change.
-          QGm = null;
-          HG2 = null;
+          customizeSelectedCommandLink = null;
+          customizeDropTarget = null;
           // Close popups
           BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
           // Popups are closed and selection dropped before layout, so layout runs without open
@@ -235,39 +235,39 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
           this.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
 
           if (!(DesignMode)) {
-            if (lGL == BarCustomizeMode.DialogCustomize) {
+            if (customizeMode == BarCustomizeMode.DialogCustomize) {
               // With the built-in dialog disabled, entering dialog-customize mode shows nothing;
               // the form is still disposed when leaving the mode if one exists.
-              if (F7Z) {
+              if (builtInCustomizeDialogEnabled) {
                 // Auto-run the customize dialog if necessary
-                if (FGp == null)
-                  FGp = new BarCustomizeForm(this);
+                if (customizeForm == null)
+                  customizeForm = new BarCustomizeForm(this);
                 // An owner makes the dialog stay above the main form; without one it is made
                 // TopMost so it cannot be lost behind the application.
-                FGp.Owner = sGH;
-                if (FGp.Owner == null)
-                  FGp.TopMost = true;
+                customizeForm.Owner = mdiClientForm;
+                if (customizeForm.Owner == null)
+                  customizeForm.TopMost = true;
                 // The form is reused when still alive, so entering the mode again does not create
                 // a second dialog.
-                FGp.Show();
+                customizeForm.Show();
               }
-            } else if (FGp != null) {
-              FGp.Dispose();
-              FGp = null;
+            } else if (customizeForm != null) {
+              customizeForm.Dispose();
+              customizeForm = null;
             }
             // The changed event fires only at run time, after the dialog has been shown or
             // disposed.
             OnCustomizeModeChanged(EventArgs.Empty);
             // Command update timing is reapplied when customization ends.
-            if (lGL == BarCustomizeMode.Off)
+            if (customizeMode == BarCustomizeMode.Off)
               UpdateCommandUpdateTimerFromEventDelay();
           } else {
             // In design mode the designer's own customize form manager replaces the run-time
             // dialog; when none is available, only the mode and layout change.
             IBarDesignModeCustomizeFormManager designModeCustomizeFormManager = this.DesignModeCustomizeFormManager;
             if (designModeCustomizeFormManager != null) {
-              if (lGL == BarCustomizeMode.DialogCustomize)
-                designModeCustomizeFormManager.Show(sGH);
+              if (customizeMode == BarCustomizeMode.DialogCustomize)
+                designModeCustomizeFormManager.Show(mdiClientForm);
               else
                 designModeCustomizeFormManager.Close();
             }
@@ -277,8 +277,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
             // is set.
             if ((formManager != null) && (formManager.IsBarManagerInteractiveModeSupported)) {
               // Show quick toolboxes only while in dialog-customize mode
-              foreach (DockableToolBar toolBar in XG3)
-                toolBar.QuickAddVisible = (lGL == BarCustomizeMode.DialogCustomize);
+              foreach (DockableToolBar toolBar in dockableToolBars)
+                toolBar.QuickAddVisible = (customizeMode == BarCustomizeMode.DialogCustomize);
               // Process layout for controls
               this.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
             }
@@ -286,7 +286,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
         }
       }
       get {
-        return lGL;
+        return customizeMode;
       }
     }
     
@@ -295,7 +295,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public BarCommandLink CustomizeSelectedCommandLink {
       get {
-        return QGm;
+        return customizeSelectedCommandLink;
       }
     }
 
@@ -306,8 +306,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     public int DefaultToolBarStyledMenuWrapWidth {
       // Values below 50 are raised to 50, so setting 0 or a negative width yields 50; larger
       // values are kept as given.
-      set { this.gGx = System.Math.Max(50, value); }
-      get { return this.gGx; }
+      set { this.defaultToolBarStyledMenuWrapWidth = System.Math.Max(50, value); }
+      get { return this.defaultToolBarStyledMenuWrapWidth; }
     }
 
     /// <summary>Gets or sets the differential bar layout data as an XML document.</summary>
@@ -347,7 +347,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     public BarManagerDockableToolBarCollection DockableToolBars {
       get {
-        return XG3;
+        return dockableToolBars;
       }
     }
     
@@ -357,11 +357,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars can be closed.")]
     public bool DockableToolBarsCanClose {
       get {
-        return hGT;
+        return dockableToolBarsCanClose;
       }
       set {
-        if (hGT != value) {
-          hGT = value;
+        if (dockableToolBarsCanClose != value) {
+          dockableToolBarsCanClose = value;
           this.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
         }
       }
@@ -373,10 +373,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars may be docked to the bottom of the host container control.")]
     public bool DockableToolBarsCanDockHostBottom {
       get {
-        return SGr;
+        return dockableToolBarsCanDockHostBottom;
       }
       set {
-        SGr = value;
+        dockableToolBarsCanDockHostBottom = value;
       }
     }
     
@@ -386,11 +386,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars may be docked to the left of the host container control.")]
     public bool DockableToolBarsCanDockHostLeft {
       get {
-        return oGD;
+        return dockableToolBarsCanDockHostLeft;
       }
       set {
-        if (oGD != value) {
-          oGD = value;
+        if (dockableToolBarsCanDockHostLeft != value) {
+          dockableToolBarsCanDockHostLeft = value;
         }
       }
     }
@@ -401,11 +401,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars may be docked to the right of the host container control.")]
     public bool DockableToolBarsCanDockHostRight {
       get {
-        return SGA;
+        return dockableToolBarsCanDockHostRight;
       }
       set {
-        if (SGA != value) {
-          SGA = value;
+        if (dockableToolBarsCanDockHostRight != value) {
+          dockableToolBarsCanDockHostRight = value;
         }
       }
     }
@@ -416,11 +416,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars may be docked to the top of the host container control.")]
     public bool DockableToolBarsCanDockHostTop {
       get {
-        return OGJ;
+        return dockableToolBarsCanDockHostTop;
       }
       set {
-        if (OGJ != value) {
-          OGJ = value;
+        if (dockableToolBarsCanDockHostTop != value) {
+          dockableToolBarsCanDockHostTop = value;
         }
       }
     }
@@ -431,11 +431,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars may be dragged to another location.")]
     public bool DockableToolBarsCanDrag {
       get {
-        return PGF;
+        return dockableToolBarsCanDrag;
       }
       set {
-        if (PGF != value) {
-          PGF = value;
+        if (dockableToolBarsCanDrag != value) {
+          dockableToolBarsCanDrag = value;
         }
       }
     }
@@ -446,10 +446,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars may be contained in a floating window.")]
     public bool DockableToolBarsCanFloat {
       get {
-        return pGk;
+        return dockableToolBarsCanFloat;
       }
       set {
-        pGk = value;
+        dockableToolBarsCanFloat = value;
       }
     }
 
@@ -459,11 +459,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The global setting for whether dockable toolbars have options buttons.")]
     public bool DockableToolBarsHaveOptionsButtons {
       get {
-        return QGa;
+        return dockableToolBarsHaveOptionsButtons;
       }
       set {
-        if (QGa != value) {
-          QGa = value;
+        if (dockableToolBarsHaveOptionsButtons != value) {
+          dockableToolBarsHaveOptionsButtons = value;
           this.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
         }
       }
@@ -475,11 +475,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether dockable toolbars hide when the application loses focus.")]
     public bool DockableToolBarsHideOnApplicationFocusLoss {
       get {
-        return NGV;
+        return dockableToolBarsHideOnApplicationFocusLoss;
       }
       set {
-        if (NGV != value) {
-          NGV = value;
+        if (dockableToolBarsHideOnApplicationFocusLoss != value) {
+          dockableToolBarsHideOnApplicationFocusLoss = value;
         }
       }
     }
@@ -489,10 +489,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public ICommandTarget ForwardCommandsTo {
       get {
-        return EGU;
+        return lastCommandTarget;
       }
       set {
-        EGU = value;
+        lastCommandTarget = value;
       }
     }
 
@@ -500,13 +500,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     /// <returns>A string array representing all the categories known by the Bar Manager.</returns>
     public string[] GetAllCategories() {
       // Returns the categories in the order they are held, without sorting.
-      return (string[])W7s.ToArray(typeof(string));
+      return (string[])commandCategories.ToArray(typeof(string));
     }
 
     /// <summary>Returns a string array representing all the customizable categories known by the Bar Manager.</summary>
     /// <returns>A string array representing all the customizable categories known by the Bar Manager.</returns>
     public string[] GetCustomizableCategories() {
-      return (string[])i7f.ToArray(typeof(string));
+      return (string[])customizeCreateCategories.ToArray(typeof(string));
     }
     
     /// <summary>Returns a string array representing all the known check group names.</summary>
@@ -517,7 +517,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
       checkGroupNames = new System.Collections.ArrayList();
       // Every checkable command with a non-null group name adds an entry, so a group shared by
       // several commands appears once per command; the result is sorted but not made unique.
-      foreach (BarCommand barCommand in xG7) {
+      foreach (BarCommand barCommand in commands) {
         IBarCheckableCommand checkableCommand = barCommand as IBarCheckableCommand;
         if ((checkableCommand != null) && (checkableCommand.Checkable)) {
           // Add the name to the array
@@ -535,7 +535,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     /// <returns>The checked command within a check group (if any).</returns>
     public IBarCheckableCommand GetCheckGroupValue(string checkGroupName) {
       // Walk all the commands looking for a matching check group
-      foreach (BarCommand barCommand in xG7) {
+      foreach (BarCommand barCommand in commands) {
         IBarCheckableCommand checkableCommand = barCommand as IBarCheckableCommand;
         if ((checkableCommand != null) && (checkableCommand.Checkable)) {
           // Return the command if the name matches and it is checked
@@ -567,14 +567,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The Control that should be used as the topmost parent for docking.")]
     public System.Windows.Forms.Control HostContainerControl {
       get {
-        return gG8;
+        return hostContainerControl;
       }
       set {
-        if (gG8 != value) {
+        if (hostContainerControl != value) {
           // In quiet mode the field is simply replaced, with no prompt and no setup; otherwise a
           // non-null value goes through the full setup path.
-          if (QGv) {
-            gG8 = value;
+          if (isLoading) {
+            hostContainerControl = value;
           } else if (value != null) {
             SetHostContainerControlCore(value);
           } else {
@@ -605,11 +605,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("The ImageList control used by the control.")]
     public System.Windows.Forms.ImageList ImageList {
       get {
-        return WGO;
+        return imageList;
       }
       set {
-        if (WGO != value) {
-          WGO = value;
+        if (imageList != value) {
+          imageList = value;
           Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
         }
       }
@@ -622,7 +622,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     public bool IsKeyAChordStart(string mode, System.Windows.Forms.Keys key) {
       // A null mode means the "Normal" mode; the table for a mode is keyed by chord key, and a key
       // counts as a chord start when it has an entry there.
-      Hashtable keyTable = fGn[mode == null ? "Normal" : mode] as Hashtable;
+      Hashtable keyTable = keyboardShortcutMap[mode == null ? "Normal" : mode] as Hashtable;
       if (keyTable != null)
         return (keyTable[key] != null);
       return false;
@@ -633,7 +633,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     /// <param name="key">The key to identify as a chord start.</param>
     /// <returns><see langword="true" /> if the specified key is standalone for the specified mode; otherwise <see langword="false" />.</returns>
     public bool IsKeyStandalone(string mode, System.Windows.Forms.Keys key) {
-      Hashtable keyTable = fGn[mode == null ? "Normal" : mode] as Hashtable;
+      Hashtable keyTable = keyboardShortcutMap[mode == null ? "Normal" : mode] as Hashtable;
       if (keyTable != null) {
         // Standalone shortcuts are stored under the Keys.None chord entry, keyed by their second
         // key.
@@ -649,7 +649,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public bool IsRightToLeft {
       get {
-        return ((gG8 != null) && (gG8.RightToLeft == System.Windows.Forms.RightToLeft.Yes));
+        return ((hostContainerControl != null) && (hostContainerControl.RightToLeft == System.Windows.Forms.RightToLeft.Yes));
       }
     }
     
@@ -659,7 +659,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     public bool IsShortcutProtected(BarKeyboardShortcut shortcut) {
       // See if a disabled shortcut is registered within the shortcut's own mode
       if (shortcut.Mode != null) {
-        Hashtable keyTable = (Hashtable)fGn[shortcut.Mode];
+        Hashtable keyTable = (Hashtable)keyboardShortcutMap[shortcut.Mode];
         if (keyTable != null) {
           Hashtable commandTable = (Hashtable)keyTable[shortcut.ChordKey];
           if (commandTable != null) {
@@ -678,7 +678,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
       }
       
       // See if a disabled shortcut is registered within the Normal mode
-      Hashtable normalKeyTable = (Hashtable)fGn["Normal"];
+      Hashtable normalKeyTable = (Hashtable)keyboardShortcutMap["Normal"];
       if (normalKeyTable != null) {
         Hashtable normalCommandTable = (Hashtable)normalKeyTable[shortcut.ChordKey];
         if (normalCommandTable != null) {
@@ -699,9 +699,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
       }
 
       // Lastly, see whether the keys themselves are protected
-      if (((int)shortcut.ChordKey != 0) && (xG0.Contains(shortcut.ChordKey)))
+      if (((int)shortcut.ChordKey != 0) && (shortcuts.Contains(shortcut.ChordKey)))
         return true;
-      return (xG0.Contains(shortcut.Key));
+      return (shortcuts.Contains(shortcut.Key));
     }
 
     /// <summary>Gets or sets whether keyboard shortcuts are enabled.</summary>
@@ -710,11 +710,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether keyboard shortcuts are enabled.")]
     public bool KeyboardShortcutsEnabled {
       get {
-        return NG9;
+        return keyboardShortcutsEnabled;
       }
       set {
-        if (NG9 != value) {
-          NG9 = value;
+        if (keyboardShortcutsEnabled != value) {
+          keyboardShortcutsEnabled = value;
         }
       }
     }
@@ -725,11 +725,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether keyboard shortcuts should be visible in tooltips.")]
     public bool KeyboardShortcutsVisibleInToolTips {
       get {
-        return iGb;
+        return keyboardShortcutsVisibleInToolTips;
       }
       set {
-        if (iGb != value) {
-          iGb = value;
+        if (keyboardShortcutsVisibleInToolTips != value) {
+          keyboardShortcutsVisibleInToolTips = value;
         }
       }
     }
@@ -752,7 +752,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public MenuBar MenuBar {
       get {
-        return RG1;
+        return mainMenuBar;
       }
     }
 
@@ -762,11 +762,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether maximized MDI child windows (in standard MDI mode) display a close button on the menubar.")]
     public bool MdiChildCloseButtonVisible {
       get {
-        return hGM;
+        return mdiChildCloseButtonVisible;
       }
       set {
-        if (hGM != value) {
-          hGM = value;
+        if (mdiChildCloseButtonVisible != value) {
+          mdiChildCloseButtonVisible = value;
           this.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
         }
       }
@@ -778,11 +778,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [Description("Whether maximized MDI child windows (in standard MDI mode) display a minimize button on the menubar.")]
     public bool MdiChildMinimizeButtonVisible {
       get {
-        return CGh;
+        return mdiChildMinimizeButtonVisible;
       }
       set {
-        if (CGh != value) {
-          CGh = value;
+        if (mdiChildMinimizeButtonVisible != value) {
+          mdiChildMinimizeButtonVisible = value;
           this.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
         }
       }

@@ -5,13 +5,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Xml;
 using QuaneniaSoftware.UI.WinForms.Controls.Commands;
-using QuaneniaSoftware.UI.WinForms.Controls.Commands.Implementations;
-using QuaneniaSoftware.UI.WinForms.Controls.Docking;
-using QuaneniaSoftware.UI.WinForms.Controls.Docking.Implementations;
-using QuaneniaSoftware.UI.WinForms.Controls.HostContainers;
-using QuaneniaSoftware.UI.WinForms.Design;
-using QuaneniaSoftware.Utilities;
-using Designers = QuaneniaSoftware.UI.WinForms.Design.Designers;
+using QuaneniaSoftware.Products.Bars;
 
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
@@ -29,7 +23,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarCommandLinkEventArgs that contains the event data.</param>
         protected virtual void OnCommandClick(BarCommandLinkEventArgs e)
         {
-            if (EGf != null) EGf.Invoke(this, e);
+            if (CommandClick != null) CommandClick.Invoke(this, e);
         }
 
         /// <summary>
@@ -38,9 +32,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarCommandLinkEventArgs that contains the event data.</param>
         protected virtual void OnCommandPopup(BarCommandLinkEventArgs e)
         {
-            if (zG5 == null)
+            if (CommandPopup == null)
                 return;
-            zG5.Invoke(this, e);
+            CommandPopup.Invoke(this, e);
         }
 
         /// <summary>
@@ -49,7 +43,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarCommandLinkEventArgs that contains the event data.</param>
         protected virtual void OnCommandUpdate(BarCommandLinkEventArgs e)
         {
-            if (iGw != null) iGw.Invoke(this, e);
+            if (CommandUpdate != null) CommandUpdate.Invoke(this, e);
         }
 
         /// <summary>
@@ -58,7 +52,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarCommandLinkEventArgs that contains the event data.</param>
         protected virtual void OnCustomizeCommandLinkCreated(BarCommandLinkEventArgs e)
         {
-            if (WGz != null) WGz.Invoke(this, e);
+            if (CustomizeCommandLinkCreated != null) CustomizeCommandLinkCreated.Invoke(this, e);
         }
 
         /// <summary>
@@ -67,7 +61,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">An EventArgs that contains the event data.</param>
         protected virtual void OnCustomizeModeChanged(EventArgs e)
         {
-            if (OXq != null) OXq.Invoke(this, e);
+            if (CustomizeModeChanged != null) CustomizeModeChanged.Invoke(this, e);
         }
 
         /// <summary>
@@ -76,9 +70,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarCommandLinkEventArgs that contains the event data.</param>
         protected virtual void OnCustomizeSelectedCommandLinkChanged(BarCommandLinkEventArgs e)
         {
-            if (GXj == null)
+            if (CustomizeSelectedCommandLinkChanged == null)
                 return;
-            GXj.Invoke(this, e);
+            CustomizeSelectedCommandLinkChanged.Invoke(this, e);
         }
 
         /// <summary>
@@ -87,7 +81,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarKeyTypedEventArgs that contains the event data.</param>
         protected virtual void OnKeyTyped(BarKeyTypedEventArgs e)
         {
-            if (FX7 != null) FX7.Invoke(this, e);
+            if (KeyTyped != null) KeyTyped.Invoke(this, e);
         }
 
         /// <summary>
@@ -96,7 +90,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">A BarControlEventArgs that contains the event data.</param>
         protected virtual void OnMenuTearOff(BarControlEventArgs e)
         {
-            if (oXG != null) oXG.Invoke(this, e);
+            if (MenuTearOff != null) MenuTearOff.Invoke(this, e);
         }
 
         /// <summary>
@@ -105,7 +99,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// <param name="e">An EventArgs that contains the event data.</param>
         protected virtual void OnSelectedModeChanged(EventArgs e)
         {
-            if (vXX != null) vXX.Invoke(this, e);
+            if (SelectedModeChanged != null) SelectedModeChanged.Invoke(this, e);
         }
 
         #endregion
@@ -134,25 +128,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         /// </summary>
         public void ResetDockableToolBarLayout()
         {
-            if (WGC != null)
+            if (leftBarDockArea != null)
             {
-                WGC.SuspendLayout();
-                WGC.SuspendPainting();
+                leftBarDockArea.SuspendLayout();
+                leftBarDockArea.SuspendPainting();
             }
-            if (QGl != null)
+            if (topBarDockArea != null)
             {
-                QGl.SuspendLayout();
-                QGl.SuspendPainting();
+                topBarDockArea.SuspendLayout();
+                topBarDockArea.SuspendPainting();
             }
-            if (uGy != null)
+            if (rightBarDockArea != null)
             {
-                uGy.SuspendLayout();
-                uGy.SuspendPainting();
+                rightBarDockArea.SuspendLayout();
+                rightBarDockArea.SuspendPainting();
             }
-            if (IGQ != null)
+            if (bottomBarDockArea != null)
             {
-                IGQ.SuspendLayout();
-                IGQ.SuspendPainting();
+                bottomBarDockArea.SuspendLayout();
+                bottomBarDockArea.SuspendPainting();
             }
 
             // Layout and painting of all four containers stay suspended across the hide, reset and
@@ -165,7 +159,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 var visibleToolBars = new ArrayList();
                 // Only active, non-floating toolbars are hidden and remembered; floating and
                 // inactive ones are reset but not shown again by this method.
-                foreach (DockableToolBar dockableToolBar in XG3)
+                foreach (DockableToolBar dockableToolBar in dockableToolBars)
                 {
                     //
                     // Hide the toolbar if it is active and not floating
@@ -191,7 +185,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 //
                 // Show all DockableToolBar controls in the collection
                 //
-                Array.Sort(XG3.ToArray(), new DockableToolBar.DockableToolBarDockPositionComparer());
+                Array.Sort(dockableToolBars.ToArray(), new DockableToolBar.DockableToolBarDockPositionComparer());
                 // Toolbars are restored in the order they were hidden, which is their current
                 // order in the collection, as the summary promises.
                 foreach (DockableToolBar dockableToolBar in visibleToolBars)
@@ -201,25 +195,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             }
             finally
             {
-                if (WGC != null)
+                if (leftBarDockArea != null)
                 {
-                    WGC.ResumeLayout();
-                    WGC.ResumePainting();
+                    leftBarDockArea.ResumeLayout();
+                    leftBarDockArea.ResumePainting();
                 }
-                if (QGl != null)
+                if (topBarDockArea != null)
                 {
-                    QGl.ResumeLayout();
-                    QGl.ResumePainting();
+                    topBarDockArea.ResumeLayout();
+                    topBarDockArea.ResumePainting();
                 }
-                if (uGy != null)
+                if (rightBarDockArea != null)
                 {
-                    uGy.ResumeLayout();
-                    uGy.ResumePainting();
+                    rightBarDockArea.ResumeLayout();
+                    rightBarDockArea.ResumePainting();
                 }
-                if (IGQ != null)
+                if (bottomBarDockArea != null)
                 {
-                    IGQ.ResumeLayout();
-                    IGQ.ResumePainting();
+                    bottomBarDockArea.ResumeLayout();
+                    bottomBarDockArea.ResumePainting();
                 }
             }
 
@@ -263,7 +257,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         public void SetAsBaselineLayout()
         {
             //Set the current look as the look to revert to
-            var enumerator = XG3.GetEnumerator();
+            var enumerator = dockableToolBars.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
@@ -308,7 +302,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             if (checkGroupName == null)
                 return;
             
-            var enumerator = xG7.GetEnumerator();
+            var enumerator = commands.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
@@ -417,13 +411,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("Whether maximized MDI child windows (in standard MDI mode) display a restore button on the menubar.")]
         public bool MdiChildRestoreButtonVisible
         {
-            get { return WGS; }
+            get { return mdiChildRestoreButtonVisible; }
             set
             {
                 // An unchanged value skips the relayout.
-                if (WGS == value)
+                if (mdiChildRestoreButtonVisible == value)
                     return;
-                WGS = value;
+                mdiChildRestoreButtonVisible = value;
             
                 Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
             }
@@ -438,13 +432,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("Whether maximized MDI child windows (in standard MDI mode) display a system button on the menubar.")]
         public bool MdiChildSystemButtonVisible
         {
-            get { return rGB; }
+            get { return mdiChildSystemButtonVisible; }
             set
             {
                 // An unchanged value skips the relayout.
-                if (rGB == value)
+                if (mdiChildSystemButtonVisible == value)
                     return;
-                rGB = value;
+                mdiChildSystemButtonVisible = value;
             
                 Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
             }
@@ -459,7 +453,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("A BarModeCollection containing the names of the modes in which the manager may be placed.")]
         public BarModeCollection Modes
         {
-            get { return EGP; }
+            get { return modes; }
         }
 
         /// <summary>
@@ -469,7 +463,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Browsable(false)]
         public PopupMenuCollection PopupMenus
         {
-            get { return vGg; }
+            get { return popupMenus; }
         }
 
         /// <summary>
@@ -480,8 +474,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("Whether to display popups from DockableToolBar controls towards the center of the host container control.")]
         public bool PopupTowardsCenter
         {
-            get { return zGW; }
-            set { zGW = value; }
+            get { return popupTowardsCenter; }
+            set { popupTowardsCenter = value; }
         }
 
         /// <summary>
@@ -492,7 +486,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Browsable(false)]
         public KeysCollection ProtectedKeys
         {
-            get { return xG0; }
+            get { return shortcuts; }
         }
 
         /// <summary>
@@ -503,8 +497,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("Whether quick customization (started by holding Alt and clicking on a toolbar button) is enabled.")]
         public bool QuickCustomizeEnabled
         {
-            get { return JGE; }
-            set { JGE = value; }
+            get { return quickCustomizeEnabled; }
+            set { quickCustomizeEnabled = value; }
         }
 
         /// <summary>
@@ -515,27 +509,27 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("The control-specific IBarRenderer used to render the bar controls.")]
         public IBarRenderer Renderer
         {
-            get { return eGR; }
+            get { return renderer; }
             set
             {
                 // Assigning the same instance does nothing, which avoids subscribing twice and
                 // running an extra layout.
-                if (object.ReferenceEquals(eGR, value))
+                if (object.ReferenceEquals(renderer, value))
                     return;
                 // The old renderer is unsubscribed before it is replaced, so it no longer triggers
                 // measurement updates on this manager.
-                if (eGR != null)
-                    eGR.PropertyChanged -= this.HandleMeasurementPropertyChanged;
+                if (renderer != null)
+                    renderer.PropertyChanged -= this.OnRendererPropertyChanged;
 
-                eGR = value;
+                renderer = value;
 
-                if (eGR != null)
-                    UpdateRendererState(false);
+                if (renderer != null)
+                    UpdateDesignModeRendererRegistration(false);
 
                 // The new renderer is subscribed only after its state has been updated, so changes
                 // made during that update do not raise the measurement handler.
-                if (eGR != null)
-                    eGR.PropertyChanged += this.HandleMeasurementPropertyChanged;
+                if (renderer != null)
+                    renderer.PropertyChanged += this.OnRendererPropertyChanged;
 
                 // A relayout always follows a renderer change, including a change to null, which
                 // falls back to the resolved global renderer.
@@ -554,16 +548,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             {
                 // An explicitly assigned renderer always wins; the shared renderer is used only
                 // when none is set.
-                if (eGR != null)
-                    return eGR;
+                if (renderer != null)
+                    return renderer;
                 
                 // The lock keeps the one-time state update and the shared lookup from running
                 // twice when called from several threads.
                 lock (this)
                 {
-                    if (!zGd)
+                    if (!isDesignModeRendererRegistered)
                     {
-                        UpdateRendererState(true);
+                        UpdateDesignModeRendererRegistration(true);
                     }
                     return (IBarRenderer)UIRendererManager.GetRendererData(typeof(IBarRenderer)).Renderer;
                 }
@@ -578,7 +572,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [Description("The name of the mode that the application is currently in.")]
         public string SelectedMode
         {
-            get { return uGo; }
+            get { return selectedMode; }
             set
             {
                 //No empty string allowed
@@ -586,7 +580,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     value = null;
 
                 //Only update if different
-                if (uGo == value)
+                if (selectedMode == value)
                     return;
 
                 //Allow blank mode, if present
@@ -594,36 +588,36 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 {
                     // A non-null mode must already be in Modes; otherwise an exception is thrown
                     // before any state changes.
-                    if (!EGP.Contains(value))
+                    if (!modes.Contains(value))
                         throw new ApplicationException(string.Format(SR.Bars.Exception.BarModeCollectionInvalidMode, value));
                 }
 
                 // The new mode is stored before the toolbars are toggled because the loops below
                 // test membership against it.
-                uGo = value;
+                selectedMode = value;
 
                 //
                 // Temporarily turn off layout and painting
                 //
-                if (WGC != null)
+                if (leftBarDockArea != null)
                 {
-                    WGC.SuspendLayout();
-                    WGC.SuspendPainting();
+                    leftBarDockArea.SuspendLayout();
+                    leftBarDockArea.SuspendPainting();
                 }
-                if (QGl != null)
+                if (topBarDockArea != null)
                 {
-                    QGl.SuspendLayout();
-                    QGl.SuspendPainting();
+                    topBarDockArea.SuspendLayout();
+                    topBarDockArea.SuspendPainting();
                 }
-                if (uGy != null)
+                if (rightBarDockArea != null)
                 {
-                    uGy.SuspendLayout();
-                    uGy.SuspendPainting();
+                    rightBarDockArea.SuspendLayout();
+                    rightBarDockArea.SuspendPainting();
                 }
-                if (IGQ != null)
+                if (bottomBarDockArea != null)
                 {
-                    IGQ.SuspendLayout();
-                    IGQ.SuspendPainting();
+                    bottomBarDockArea.SuspendLayout();
+                    bottomBarDockArea.SuspendPainting();
                 }
 
                 // The resume calls sit in finally so a failing hide or restore cannot leave the
@@ -633,7 +627,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     //
                     // Toggle docking management to hide toolbars that are not for the current mode
                     //
-                    DockableToolBar[] dockableToolBars = XG3.ToArray();
+                    DockableToolBar[] dockableToolBars = dockableToolBars.ToArray();
                     // Toolbars are handled in dock-position order so that restores rebuild rows
                     // and columns in their original sequence.
                     Array.Sort(dockableToolBars, new DockableToolBar.DockableToolBarDockPositionComparer());
@@ -646,7 +640,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                             // Only toolbars that are active but not listed for the new mode are
                             // hidden here. All hides run before any restore, so restored toolbars
                             // are placed after the freed space is known.
-                            if ((dockableToolBar.Active != dockableToolBar.Modes.Contains(uGo)) && (dockableToolBar.Active))
+                            if ((dockableToolBar.Active != dockableToolBar.Modes.Contains(selectedMode)) && (dockableToolBar.Active))
                             {
                                 ToolBarHide(dockableToolBar, false, false);
                             }
@@ -660,7 +654,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     {
                         if ((dockableToolBar.AutoShowForMode) && (dockableToolBar.Modes.Count > 0))
                         {
-                            if (dockableToolBar.Active != dockableToolBar.Modes.Contains(uGo))
+                            if (dockableToolBar.Active != dockableToolBar.Modes.Contains(selectedMode))
                             {
                                 // Only inactive toolbars that belong to the new mode are restored;
                                 // already active ones are left in place.
@@ -680,25 +674,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     //
                     // Restore layout and update painting
                     //
-                    if (WGC != null)
+                    if (leftBarDockArea != null)
                     {
-                        WGC.ResumeLayout();
-                        WGC.ResumePainting();
+                        leftBarDockArea.ResumeLayout();
+                        leftBarDockArea.ResumePainting();
                     }
-                    if (QGl != null)
+                    if (topBarDockArea != null)
                     {
-                        QGl.ResumeLayout();
-                        QGl.ResumePainting();
+                        topBarDockArea.ResumeLayout();
+                        topBarDockArea.ResumePainting();
                     }
-                    if (uGy != null)
+                    if (rightBarDockArea != null)
                     {
-                        uGy.ResumeLayout();
-                        uGy.ResumePainting();
+                        rightBarDockArea.ResumeLayout();
+                        rightBarDockArea.ResumePainting();
                     }
-                    if (IGQ != null)
+                    if (bottomBarDockArea != null)
                     {
-                        IGQ.ResumeLayout();
-                        IGQ.ResumePainting();
+                        bottomBarDockArea.ResumeLayout();
+                        bottomBarDockArea.ResumePainting();
                     }
                 }
                 // The event is raised after layout and painting resume, so handlers see the final
@@ -716,8 +710,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         [TypeConverter(typeof(StringConverter))]
         public object Tag
         {
-            get { return tGc; }
-            set { tGc = value; }
+            get { return tag; }
+            set { tag = value; }
         }
 
         #endregion

@@ -121,6 +121,42 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		private DockableToolBarFloatingContainerForm floatingContainerForm;
 		private System.Windows.Forms.Control dragControl;
 		private DockableToolBar.DragInfo dragInfo;
+		private System.Windows.Forms.Control hostContainerControl;
+		private string selectedMode;
+		/// <summary>
+		/// Keyboard shortcuts by mode (lower case), then by chord key, then by key.
+		/// </summary>
+		private System.Collections.Hashtable keyboardShortcutMap = new System.Collections.Hashtable();
+		private bool isKeyF10TogglesMenuFocus;
+		private System.Collections.ArrayList commandCategories = new System.Collections.ArrayList();
+		private System.Collections.ArrayList customizeCreateCategories = new System.Collections.ArrayList();
+		private bool isDesignModeRendererRegistered;
+		private int defaultToolBarStyledMenuWrapWidth = 200;
+		private bool autoUpdateCheckGroups = true;
+		private bool autoUpdateChecks = true;
+		private bool builtInCustomizeDialogEnabled = true;
+		private System.Collections.Specialized.StringDictionary categoryLocalization = new System.Collections.Specialized.StringDictionary();
+		private bool clipboardChangedNotificationEnabled;
+		private int commandUpdateEventDelay;
+		private bool customizeEnabled = true;
+		private bool dockableToolBarsCanClose = true;
+		private bool dockableToolBarsCanDockHostBottom = true;
+		private bool dockableToolBarsCanDockHostLeft = true;
+		private bool dockableToolBarsCanDockHostRight = true;
+		private bool dockableToolBarsCanDockHostTop = true;
+		private bool dockableToolBarsCanDrag = true;
+		private bool dockableToolBarsCanFloat = true;
+		private bool dockableToolBarsHaveOptionsButtons = true;
+		private bool dockableToolBarsHideOnApplicationFocusLoss = true;
+		private bool keyboardShortcutsEnabled = true;
+		private bool keyboardShortcutsVisibleInToolTips = true;
+		private bool mdiChildCloseButtonVisible = true;
+		private bool mdiChildMinimizeButtonVisible = true;
+		private bool mdiChildRestoreButtonVisible = true;
+		private bool mdiChildSystemButtonVisible = true;
+		private bool popupTowardsCenter;
+		private bool quickCustomizeEnabled = true;
+		private object tag;
 
 		/// <summary>
 		/// Occurs when the contents of the clipboard are changed.
@@ -329,11 +365,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				{
 					// Unsubscribing from PropertyChanged keeps a longer-lived renderer from
 					// holding a reference to this disposed manager.
-					renderer.PropertyChanged -= new System.EventHandler(OnStylePropertyChanged);
+					renderer.PropertyChanged -= new System.EventHandler(OnRendererPropertyChanged);
 					renderer = null;
 				}
 
-				SetRendererChangedListener(false);
+				UpdateDesignModeRendererRegistration(false);
 			}
 		}
 

@@ -2,7 +2,6 @@ using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.Utility;
 using System;
 using System.Collections;
 using System.Drawing;

@@ -57,6 +57,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             this.ResetAll(true);
         }
 
+        /// <summary>
+        /// Handles a change of a fill, border or other object the renderer holds by raising its own
+        /// property change.
+        /// </summary>
+        /// <param name="sender">The object that changed.</param>
+        /// <param name="e">The event data.</param>
+        protected void OnRendererPropertyChanged(object sender, EventArgs e)
+        {
+            this.OnPropertyChanged(EventArgs.Empty);
+        }
+
         public abstract void ArrangeComboBoxChildControl(PaintEventArgs e, Rectangle bounds, BarComboBoxLink link);
         public abstract void ArrangeTextBoxChildControl(PaintEventArgs e, Rectangle bounds, BarTextBoxLink link);
         public abstract void DrawButtonLink(PaintEventArgs e, Rectangle bounds, BarButtonLink link);

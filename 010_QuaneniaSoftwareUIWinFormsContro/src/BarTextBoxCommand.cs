@@ -5,9 +5,7 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using QuaneniaSoftware.Shared.WinForms.Drawing;
 using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
-using VerticalAlignment = System.Windows.Forms.VerticalAlignment;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Bars;
 

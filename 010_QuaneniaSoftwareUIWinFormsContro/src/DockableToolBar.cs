@@ -12,8 +12,6 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Drawing.Mouse;
-using QuaneniaSoftware.UI.WinForms.Drawing.Theme;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 

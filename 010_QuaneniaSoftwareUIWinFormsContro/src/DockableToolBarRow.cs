@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
-using QuaneniaSoftware.UI.WinForms.Mathematics;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 

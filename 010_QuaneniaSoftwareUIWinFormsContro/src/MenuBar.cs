@@ -1,5 +1,4 @@
 using QuaneniaSoftware.Products.Bars;
-using QuaneniaSoftware.UI.WinForms.Controls.Bars.Elements;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using System;
 using System.ComponentModel;

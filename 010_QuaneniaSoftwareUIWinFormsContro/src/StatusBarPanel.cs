@@ -1,6 +1,5 @@
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
-using QuaneniaSoftware.UI.WinForms.Utility;
 using System;
 using System.ComponentModel;
 using System.Drawing;

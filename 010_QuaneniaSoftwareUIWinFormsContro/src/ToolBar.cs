@@ -1,4 +1,5 @@
 using QuaneniaSoftware.Products;
+using QuaneniaSoftware.Products.Bars;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;

@@ -33,7 +33,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			bool isRightToLeft = barControl.IsRightToLeft;
 
 			// Resolve the SplitButtonPopupExtent as DPI-aware value.
-			int splitButtonPopupExtent = link.ScaleLogicalValue(BarRenderer.ToolBarSplitButtonPopupExtent);
+			int splitButtonPopupExtent = link.ScaleLogicalValue(this.ToolBarSplitButtonPopupExtent);
 
 			//
 			// Draw the border
@@ -202,15 +202,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			var dpiScaleFactor = link.DpiScaleFactor;
 
 			// Resolve the sizes as DPI-aware values.
-			var popupArrowSize = DpiHelper.ScaleSize(BarRenderer.PopupArrowSize, dpiScaleFactor);
-			int columnWidth = DpiHelper.ScaleInt32(BarRenderer.MenuDefaultColumnWidth, dpiScaleFactor);
+			var popupArrowSize = DpiHelper.ScaleSize(this.PopupArrowSize, dpiScaleFactor);
+			int columnWidth = DpiHelper.ScaleInt32(this.MenuDefaultColumnWidth, dpiScaleFactor);
 			int checkIconMargin = DpiHelper.ScaleInt32(4, dpiScaleFactor);
-			int splitButtonPopupExtent = DpiHelper.ScaleInt32(BarRenderer.MenuSplitButtonPopupExtent, dpiScaleFactor);
-			int menuTextMarginHorizontal = DpiHelper.ScaleInt32(BarRenderer.MenuTextMarginHorizontal, dpiScaleFactor);
+			int splitButtonPopupExtent = DpiHelper.ScaleInt32(this.MenuSplitButtonPopupExtent, dpiScaleFactor);
+			int menuTextMarginHorizontal = DpiHelper.ScaleInt32(this.MenuTextMarginHorizontal, dpiScaleFactor);
 			int separatorSpace = 1;
-			int toolBarImageMargin = DpiHelper.ScaleInt32(BarRenderer.ToolBarImageMargin, dpiScaleFactor);
-			int toolBarSplitButtonPopupExtent = DpiHelper.ScaleInt32(BarRenderer.ToolBarSplitButtonPopupExtent, dpiScaleFactor);
-			int toolBarTextMarginHorizontal = DpiHelper.ScaleInt32(BarRenderer.ToolBarTextMarginHorizontal, dpiScaleFactor);
+			int toolBarImageMargin = DpiHelper.ScaleInt32(this.ToolBarImageMargin, dpiScaleFactor);
+			int toolBarSplitButtonPopupExtent = DpiHelper.ScaleInt32(this.ToolBarSplitButtonPopupExtent, dpiScaleFactor);
+			int toolBarTextMarginHorizontal = DpiHelper.ScaleInt32(this.ToolBarTextMarginHorizontal, dpiScaleFactor);
 
 			// Initialize values.
 			bool isRightToLeft = barControl != null ? barControl.IsRightToLeft : false;
@@ -233,7 +233,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			// Draw image-related values (for menus)
 			//
 			if (draw) {
-				DrawCommandLinkBackground(e, bounds, link, drawState);
+				DrawCommandLink(e, bounds, link, drawState);
 
 				if (isChecked && displayStyle.IsPopupMenu()) {
 					//
@@ -503,6 +503,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					//
 					// Draw the text
 					//
+					// Menu texts such as file paths lose their middle, other texts their end.
+					StringTrimming textTrimming = (displayStyle.IsPopupMenu() ? StringTrimming.EllipsisPath : StringTrimming.EllipsisCharacter);
 					using (var stringFormat = DrawingHelper.GetStringFormat(stringAlign, StringAlignment.Center, textTrimming, false, (displayOrientation == Orientation.Vertical))) {
 						// NoClip lets path-ellipsis menu text draw past its layout rectangle, not
 						// be cut at the edge.
@@ -878,13 +880,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Category("Appearance"), Description("The alternate foreground color of bar command links.")]
 		public Color BarDefaultAlternateForeColor {
 			get {
-				return this.barDefaultAlternateForeColor;
+				return this.defaultBarDefaultAlternateForeColor;
 			}
 			set {
 				// The change event is raised only when the value actually differs, which avoids
 				// needless repaints.
-				if (this.barDefaultAlternateForeColor != value) {
-					this.barDefaultAlternateForeColor = value;
+				if (this.defaultBarDefaultAlternateForeColor != value) {
+					this.defaultBarDefaultAlternateForeColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -895,7 +897,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// Resets the <see cref="BarDefaultAlternateForeColor"/> property to its default value.
 		/// </summary>
 		public virtual void ResetBarDefaultAlternateForeColor() {
-			this.BarDefaultAlternateForeColor = BarRenderer.DefaultBarDefaultAlternateForeColor;
+			this.BarDefaultAlternateForeColor = this.DefaultBarDefaultAlternateForeColor;
 		}
 
 		/// <summary>
@@ -905,7 +907,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		public virtual bool ShouldSerializeBarDefaultAlternateForeColor() {
 			// The property is persisted only when it differs from the BarRenderer default,
 			// matching what the Reset method restores.
-			return (this.BarDefaultAlternateForeColor != BarRenderer.DefaultBarDefaultAlternateForeColor);
+			return (this.BarDefaultAlternateForeColor != this.DefaultBarDefaultAlternateForeColor);
 		}
 	}
 }

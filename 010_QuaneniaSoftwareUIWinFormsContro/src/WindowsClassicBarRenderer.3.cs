@@ -1,4 +1,3 @@
-using QuaneniaSoftware.Drawing;
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
@@ -6,11 +5,9 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using QuaneniaSoftware.Properties.Shared;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
-using ContentAlignment = QuaneniaSoftware.Drawing.ContentAlignment;
 using Orientation = System.Windows.Forms.Orientation;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Drawing.Size;
@@ -30,13 +27,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			[Description("The disabled foreground color of bar command links.")]
 			public Color BarDefaultDisabledForeColor {
 			    get {
-					return this.GmC;
+					return this.defaultBarDefaultDisabledForeColor;
 				}
 			    set {
 					// The notification is raised only when the value actually changes. The other
 					// color setters follow the same rule.
-					if (this.GmC != value) {
-						this.GmC = value;
+					if (this.defaultBarDefaultDisabledForeColor != value) {
+						this.defaultBarDefaultDisabledForeColor = value;
 						this.OnPropertyChanged(EventArgs.Empty);
 					}
 				}
@@ -67,7 +64,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			[Description("The Font to use when drawing bar command links.")]
 			public virtual Font BarDefaultFont {
 			    get {
-					return this.Dmy;
+					return this.defaultBarDefaultFont;
 				}
 			    [SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
 			    set {
@@ -77,8 +74,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
 					// The comparison uses value equality, so assigning an equal but separate Font
 					// raises no change notification.
-					if (this.Dmy == null || !this.Dmy.Equals(value)) {
-						this.Dmy = value;
+					if (this.defaultBarDefaultFont == null || !this.defaultBarDefaultFont.Equals(value)) {
+						this.defaultBarDefaultFont = value;
 						this.OnPropertyChanged(EventArgs.Empty);
 					}
 				}
@@ -110,11 +107,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			[Description("The foreground color of bar command links.")]
 			public Color BarDefaultForeColor {
 			    get {
-					return this.fml;
+					return this.defaultBarDefaultForeColor;
 				}
 			    set {
-					if (this.fml != value) {
-						this.fml = value;
+					if (this.defaultBarDefaultForeColor != value) {
+						this.defaultBarDefaultForeColor = value;
 						this.OnPropertyChanged(EventArgs.Empty);
 					}
 				}
@@ -145,15 +142,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			[Description("The dark Color of decorations.")]
 			public Color DecorationDarkColor {
 			    get {
-					return this.CmU;
+					return this.defaultDecorationDarkColor;
 				}
 			    set {
 					// Protect against doing unnecessary work (flickering, etc.)
-					if (this.CmU == value) 
+					if (this.defaultDecorationDarkColor == value) 
 						return;
 
 					// Update the private member
-					this.CmU = value;
+					this.defaultDecorationDarkColor = value;
 					
 					// Raise an event indicating that this object has changed
 					this.OnPropertyChanged(EventArgs.Empty);
@@ -185,12 +182,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			[Description("The light Color of decorations.")]
 			public Color DecorationLightColor {
 			    get {
-					return this.Rmd;
+					return this.defaultDecorationLightColor;
 				}
 			    set {
-					if (this.Rmd == value)
+					if (this.defaultDecorationLightColor == value)
 			            return;
-			        this.Rmd = value;
+			        this.defaultDecorationLightColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -221,7 +218,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			[Description("The BackgroundFill for a BarDockArea control.")]
 		    public BackgroundFill DockAreaBackgroundFill {
 			    get {
-					return this.Jm8;
+					return this.defaultDockAreaBackgroundFill;
 				}
 		        set {
 					if (value == null)
@@ -230,14 +227,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					// The handler is moved from the old fill to the new one, so the renderer hears
 					// changes only from the current fill. Reference inequality means a distinct
 					// fill that is Equal still triggers a swap and a notification.
-					if (this.Jm8 != value) {
-						if (this.Jm8 != null) 
-							this.Jm8.PropertyChanged -= this.TmV;
+					if (this.defaultDockAreaBackgroundFill != value) {
+						if (this.defaultDockAreaBackgroundFill != null) 
+							this.defaultDockAreaBackgroundFill.PropertyChanged -= this.OnRendererPropertyChanged;
 
-						this.Jm8 = value;
+						this.defaultDockAreaBackgroundFill = value;
 		                
-						if (this.Jm8 != null) 
-							this.Jm8.PropertyChanged += this.TmV;
+						if (this.defaultDockAreaBackgroundFill != null) 
+							this.defaultDockAreaBackgroundFill.PropertyChanged += this.OnRendererPropertyChanged;
 
 						this.OnPropertyChanged(EventArgs.Empty);
 					}
@@ -290,7 +287,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				// drawing routine leaves that part out.
 				Image image = (link.ShouldDisplayImage()) ? link.GetImage() : null;
 				string text = (link.ShouldDisplayText()) ? link.GetText() : null;
-				this.RmI(e, bounds, link, link.GetDrawState(), image, text, true);
+				this.DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), image, text, true);
 			}
 		
 			/// <summary>
@@ -309,7 +306,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				// Draw the image and text
 				var text = ((link.BarControlDisplayStyleResolved.IsPopupMenu()) || (link.Command.TextVisibleOnToolBars)) ? link.GetText() : null;
 				
-				int left = this.RmI(e, bounds, link, link.GetDrawState(), null, text, true);
+				int left = this.DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), null, text, true);
 
 				// Get the dropdown button bounds
 				Rectangle buttonBounds = link.GetButtonBounds();
@@ -375,9 +372,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				}
 
 				// Draw the arrow
-				Size scaledArrowSize = DpiHelper.ScaleSize(this.Lx7, scaleFactor);
+				Size scaledArrowSize = DpiHelper.ScaleSize(this.PopupArrowSize, scaleFactor);
 				// The arrow is centered in the button and then pushed down one scaled pixel.
-				this.OmD(e.Graphics, buttonBounds.Left + (buttonBounds.Width - scaledArrowSize.Width) / 2, buttonBounds.Top + (buttonBounds.Height - scaledArrowSize.Height) / 2 + DpiHelper.ScaleInt32(1, scaleFactor), this.BarDefaultForeColor, scaleFactor);
+				this.DrawArrowIcon(e.Graphics, buttonBounds.Left + (buttonBounds.Width - scaledArrowSize.Width) / 2, buttonBounds.Top + (buttonBounds.Height - scaledArrowSize.Height) / 2 + DpiHelper.ScaleInt32(1, scaleFactor), this.BarDefaultForeColor, scaleFactor);
 			}
 
 			/// <summary>
@@ -455,7 +452,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
 				// Draw the marker
 				if (markerWidth > 0)
-					this.Amr(e.Graphics, new Rectangle(isRightToLeft ? bounds.Left : bounds.Right - markerWidth, bounds.Top, markerWidth, bounds.Height), this.BarDefaultForeColor, isRightToLeft, scaleFactor);
+					this.DrawPopupMenuArrowIcon(e.Graphics, new Rectangle(isRightToLeft ? bounds.Left : bounds.Right - markerWidth, bounds.Top, markerWidth, bounds.Height), this.BarDefaultForeColor, isRightToLeft, scaleFactor);
 
 				// Draw the splitter
 				if (command is BarSplitButtonCommand) {
@@ -489,8 +486,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 						// right-to-left layout. Its width of 11 is DPI-scaled.
 						Rectangle arrowButtonBounds = new Rectangle(isRightToLeft ? textInputBounds.Left + 2 : textInputBounds.Right - arrowButtonWidth - 2, textInputBounds.Top + 2, arrowButtonWidth, textInputBounds.Height - 4);
 						SolidColorBackgroundFill.Draw(e.Graphics, arrowButtonBounds, this.ColorScheme.FormBackGradientBegin);
-						Size scaledArrowSize = DpiHelper.ScaleSize(this.Lx7, scaleFactor);
-						this.OmD(e.Graphics, arrowButtonBounds.Left + (arrowButtonBounds.Width - scaledArrowSize.Width) / 2, arrowButtonBounds.Top + (arrowButtonBounds.Height - scaledArrowSize.Height) / 2 + DpiHelper.ScaleInt32(1, scaleFactor), this.BarDefaultForeColor, scaleFactor); 
+						Size scaledArrowSize = DpiHelper.ScaleSize(this.PopupArrowSize, scaleFactor);
+						this.DrawArrowIcon(e.Graphics, arrowButtonBounds.Left + (arrowButtonBounds.Width - scaledArrowSize.Width) / 2, arrowButtonBounds.Top + (arrowButtonBounds.Height - scaledArrowSize.Height) / 2 + DpiHelper.ScaleInt32(1, scaleFactor), this.BarDefaultForeColor, scaleFactor); 
 					}
 				}
 			}
@@ -610,7 +607,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
 					// Draw the marker
 					if (markerWidth > 0)
-						this.Amr(e.Graphics, new Rectangle(isRightToLeft ? bounds.Left : bounds.Right - markerWidth, bounds.Top, markerWidth, bounds.Height), this.BarDefaultForeColor, isRightToLeft, scaleFactor);
+						this.DrawPopupMenuArrowIcon(e.Graphics, new Rectangle(isRightToLeft ? bounds.Left : bounds.Right - markerWidth, bounds.Top, markerWidth, bounds.Height), this.BarDefaultForeColor, isRightToLeft, scaleFactor);
 
 					// Draw the splitter
 					if (commandLink is BarSplitButtonLink) {
@@ -638,8 +635,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							int arrowButtonWidth = DpiHelper.ScaleInt32(11, scaleFactor);
 							Rectangle arrowButtonBounds = new Rectangle(isRightToLeft ? textInputBounds.Left + 2 : textInputBounds.Right - arrowButtonWidth - 2, textInputBounds.Top + 2, arrowButtonWidth, textInputBounds.Height - 4);
 							SolidColorBackgroundFill.Draw(e.Graphics, arrowButtonBounds, this.ColorScheme.FormBackGradientBegin);
-							Size scaledArrowSize = DpiHelper.ScaleSize(this.Lx7, scaleFactor);
-							this.OmD(e.Graphics, arrowButtonBounds.Left + (arrowButtonBounds.Width - scaledArrowSize.Width) / 2, arrowButtonBounds.Top + (arrowButtonBounds.Height - scaledArrowSize.Height) / 2 + DpiHelper.ScaleInt32(1, scaleFactor), this.BarDefaultForeColor, scaleFactor);
+							Size scaledArrowSize = DpiHelper.ScaleSize(this.PopupArrowSize, scaleFactor);
+							this.DrawArrowIcon(e.Graphics, arrowButtonBounds.Left + (arrowButtonBounds.Width - scaledArrowSize.Width) / 2, arrowButtonBounds.Top + (arrowButtonBounds.Height - scaledArrowSize.Height) / 2 + DpiHelper.ScaleInt32(1, scaleFactor), this.BarDefaultForeColor, scaleFactor);
 						}
 					}
 

@@ -187,7 +187,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			SizeF dpiFactor = link.DpiScaleFactor;
 
 			// Draw the background/border
-			DrawPopupButton(e, bounds, link, link.GetDrawState());
+			DrawCommandLink(e, bounds, link, link.GetDrawState());
 
 			if (toolBar.Orientation == Orientation.Horizontal)
 			{
@@ -229,7 +229,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			}
 
 			// The overlay is drawn last so it appears above both glyphs.
-			DrawPopupButtonOverlay(e, bounds, link, link.GetDrawState(), bounds.Left);
+			DrawCommandLinkBorder(e, bounds, link, link.GetDrawState(), bounds.Left);
 		}
 
 		/// <summary>
@@ -263,7 +263,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			if (link.ShouldDisplayText())
 				linkText = link.GetText();
 			
-			DrawExpanderButton(e, bounds, link, link.GetDrawState(), image, linkText, true);
+			DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), image, linkText, true);
 		}
 
 		/// <summary>
@@ -337,7 +337,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 else
                     innerBounds = new Rectangle(bounds.Left + (isRightToLeft ? 0 : imageSize.Width + (imageMargin * 2)), bounds.Top, bounds.Width - (imageSize.Width + (imageMargin * 2)), bounds.Height);
 
-                using (StringFormat sf = DrawingHelper.GetStringFormat(alignment, StringAlignment.Center, emB, false, false))
+                using (StringFormat sf = DrawingHelper.GetStringFormat(alignment, StringAlignment.Center, StringTrimming.EllipsisCharacter, false, false))
                     using (Font font = DpiHelper.AutoScaleFont(BarDefaultFont, dpiFactor))
                         DrawingHelper.DrawString(e.Graphics, text, font, BarDefaultForeColor, innerBounds, sf);
             }

@@ -65,7 +65,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			Image image = (link.ShouldDisplayImage() ? link.GetImage() : null);
 			string text = (link.ShouldDisplayText() ? link.GetText() : null);
 
-			this.RenderBarPopupButtonLinkAsMenuButton(e, bounds, link, link.GetDrawState(), image, text, true);
+			this.DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), image, text, true);
 		}
 
 		/// <summary>Draws a <see cref="BarSplitButtonLink"/>.</summary>
@@ -77,7 +77,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			Image image = (link.ShouldDisplayImage() ? link.GetImage() : null);
 			string text = (link.ShouldDisplayText() ? link.GetText() : null);
 
-			this.RenderBarPopupButtonLinkAsMenuButton(e, bounds, link, link.GetButtonDrawState(), image, text, true);
+			this.DrawCommandLinkContent(e, bounds, link, link.GetButtonDrawState(), image, text, true);
 		}
 
 		/// <summary>Draws a <see cref="BarButtonLink"/> for one of the system buttons (close, minimize, etc.).</summary>
@@ -89,7 +89,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// DPI-aware
 			SizeF dpiScaleFactor = link.DpiScaleFactor;
 
-			this.RenderBarPopupButtonLinkAsMenuButton(e, bounds, link, link.GetDrawState(), null, null, true);
+			this.DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), null, null, true);
 			// The draw state is read again after the button background has been painted. Pressed
 			// or hovered items use the regular fore color for the glyph.
 			UIElementDrawState drawState = link.GetDrawState();
@@ -98,7 +98,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
 			switch (link.CommandCore.Category)
 			{
-				case (Categories.CategoryMenuBarSystem):
+				case (BarManager.SystemCategoryMdiChildSystem):
 					{
 						// This category is only used for system (close/minimized) buttons for an MDI parent menu bar
 						Color backColor = ((isDepressed || isMouseOver) ? this.BarDefaultForeColor : this.BarDefaultAlternateForeColor);
@@ -106,25 +106,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 						// glyph.
 						switch (link.CommandCore.Name)
 						{
-							case (Commands.FloatingWindowCloseButton):
-								this.RenderBarPopupButtonLinkMenuBarCloseButton(e.Graphics, bounds, backColor, dpiScaleFactor);
+							case (BarManager.SystemNameMdiChildSystemClose):
+								this.DrawCloseIcon(e.Graphics, bounds, backColor, dpiScaleFactor);
 								break;
-							case (Commands.DocumentMinimizeButton):
-								this.RenderBarPopupButtonLinkMenuBarMinimizeButton(e.Graphics, bounds, backColor, dpiScaleFactor);
+							case (BarManager.SystemNameMdiChildSystemMinimize):
+								this.DrawMdiFormMinimizeIcon(e.Graphics, bounds, backColor, dpiScaleFactor);
 								break;
-							case (Commands.DocumentRestoreButton):
-								this.RenderBarPopupButtonLinkMenuBarRestoreButton(e.Graphics, bounds, backColor, dpiScaleFactor);
+							case (BarManager.SystemNameMdiChildSystemRestore):
+								this.DrawMdiFormRestoreIcon(e.Graphics, bounds, backColor, dpiScaleFactor);
 								break;
 						}
 						break;
 					}
-				case (Categories.CategoryToolBarSystem):
+				case (BarManager.SystemCategoryToolBarSystem):
 					{
 						// This category is only used for system (close/minimized) buttons for an MDI parent tool bar
 						Color backColor = ((isDepressed || isMouseOver) ? this.BarDefaultForeColor : this.ToolBarDefaultFloatingForeColor);
 						// On tool bars only the close button gets a glyph.
-						if (link.CommandCore.Name == Commands.FloatingWindowCloseButton)
-							this.RenderBarPopupButtonLinkMenuBarCloseButton(e.Graphics, bounds, backColor, dpiScaleFactor);
+						if (link.CommandCore.Name == BarManager.SystemNameToolBarClose)
+							this.DrawCloseIcon(e.Graphics, bounds, backColor, dpiScaleFactor);
 						break;
 					}
 			}
@@ -137,7 +137,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		public override void DrawSystemPopupButtonLink(PaintEventArgs e, Rectangle bounds, BarPopupButtonLink link)
 		{
 			// Render MDI document window switcher
-			if ((link.CommandCore.Category == Categories.CategoryMenuBarSystem) && (link is BarSystemPopupButtonLink))
+			if ((link.CommandCore.Category == BarManager.SystemCategoryMdiChildSystem) && (link is BarSystemPopupButtonLink))
 			{
 				// Render MDI bitmap
 				IBarObject barObject = link.BarControl as IBarObject;
@@ -148,21 +148,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			}
 
 			// Draw ourselves as a normal popup link
-			this.RenderBarPopupButtonLinkAsMenuButton(e, bounds, link, link.GetDrawState(), null, null, true);
+			this.DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), null, null, true);
 
 			UIElementDrawState drawState = link.GetDrawState();
 			bool isDepressed = ((drawState & UIElementDrawState.Down) == UIElementDrawState.Down);
 			bool isMouseOver = ((drawState & UIElementDrawState.MouseOver) == UIElementDrawState.MouseOver);
 
 			// Only tool bar system items get a glyph on top of the background.
-			if (link.CommandCore.Category != Categories.CategoryToolBarSystem)
+			if (link.CommandCore.Category != BarManager.SystemCategoryToolBarSystem)
 				return;
 
 			// An open popup keeps the highlighted color just as hover or press does.
 			Color foreColor = (isDepressed || isMouseOver || link.HasActivePopup ? this.BarDefaultForeColor : this.ToolBarDefaultFloatingForeColor);
 
 			// Render app menu switcher
-			if (link.CommandCore.Name == Commands.AppMenuSwitcher)
+			if (link.CommandCore.Name == BarManager.SystemNameToolBarOptions)
 				this.RenderBarPopupButtonLinkAppMenuSwitcher(e.Graphics, bounds, foreColor, link.DpiScaleFactor);
 		}
 
@@ -181,7 +181,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// Menus always show the text. Bars show it only when the command allows text on tool
 			// bars.
 			string text = ((link.BarControlDisplayStyleResolved.IsPopupMenu()) ? link.GetText() : (link.Command.TextVisibleOnToolBars ? link.GetText() : null));
-			int textRight = this.RenderBarPopupButtonLinkAsMenuButton(e, bounds, link, link.GetDrawState(), null, text, true);
+			int textRight = this.DrawCommandLinkContent(e, bounds, link, link.GetDrawState(), null, text, true);
 
 			// The text box takes whatever width is left after the label. The value returned by the
 			// menu-button render is the x where the text ends.
@@ -474,7 +474,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 								{
 									// Add padding for arrow on popup button
 									if (this.ShouldDisplayDropDownArrow(link))
-										size.Width += toolBarTextMarginHorizontal + DpiHelper.ScaleInt32(Lx7.Width, dpScaleFactor);
+										size.Width += toolBarTextMarginHorizontal + DpiHelper.ScaleInt32(PopupArrowSize.Width, dpScaleFactor);
 								}
 								else
 								{
@@ -607,7 +607,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		[Category("Appearance")]
 		public BackgroundFill MenuDefaultAddRemoveButtonsColumnBackgroundFill
 		{
-			get => this.jmH;
+			get => this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill;
 			set
 			{
 				// Null is rejected, so after construction the fill is never null through this
@@ -615,13 +615,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				if (value == null) throw new ArgumentNullException();
 				// This is a reference comparison. Assigning the same instance neither rewires
 				// handlers nor raises the change event.
-				if (this.jmH != value)
+				if (this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill != value)
 				{
 					// The old fill is unhooked first so its later edits no longer notify this
 					// renderer. Only the current fill stays subscribed.
-					if (this.jmH != null) this.jmH.PropertyChanged -= this.BarRenderer_PropertyChanged;
-					this.jmH = value;
-					if (this.jmH != null) this.jmH.PropertyChanged += this.BarRenderer_PropertyChanged;
+					if (this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill != null) this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill.PropertyChanged -= this.OnRendererPropertyChanged;
+					this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill = value;
+					if (this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill != null) this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill.PropertyChanged += this.OnRendererPropertyChanged;
 
 					// Edits inside the fill, and replacing it, both end up raising a property
 					// change on the renderer.
@@ -643,17 +643,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		[Category("Appearance")]
 		public BackgroundFill MenuDefaultBackgroundFill
 		{
-			get => this.RmY;
+			get => this.defaultMenuDefaultBackgroundFill;
 			set
 			{
 				if (value == null) throw new ArgumentNullException();
-				if (this.RmY != value)
+				if (this.defaultMenuDefaultBackgroundFill != value)
 				{
 					// Same ownership rule as the Add/Remove column fill: only the current fill is
 					// subscribed.
-					if (this.RmY != null) this.RmY.PropertyChanged -= this.BarRenderer_PropertyChanged;
-					this.RmY = value;
-					if (this.RmY != null) this.RmY.PropertyChanged += this.BarRenderer_PropertyChanged;
+					if (this.defaultMenuDefaultBackgroundFill != null) this.defaultMenuDefaultBackgroundFill.PropertyChanged -= this.OnRendererPropertyChanged;
+					this.defaultMenuDefaultBackgroundFill = value;
+					if (this.defaultMenuDefaultBackgroundFill != null) this.defaultMenuDefaultBackgroundFill.PropertyChanged += this.OnRendererPropertyChanged;
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}

@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			// Returns the stored object itself, not a copy. Callers that edit it in place change
 			// the renderer through the PropertyChanged subscription made in the setter.
 			get {
-				return this.wmO;
+				return this.defaultMenuDefaultBorder;
 			}
 			set {
 				// Null is rejected before anything is unhooked, so a failed assignment leaves the
@@ -28,17 +28,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					throw new ArgumentNullException();
 				// Only a different object under != triggers rewiring and a change notification.
 				// Assigning the current instance again is a no-op.
-				if (this.wmO != value) {
+				if (this.defaultMenuDefaultBorder != value) {
 					// The old border is unsubscribed first. Otherwise edits to an object that is
 					// no longer in use would still raise changes on this renderer, and the
 					// renderer would stay referenced from that object's event.
-					if (this.wmO != null)
-						this.wmO.PropertyChanged -= base.TmV;
-					this.wmO = value;
+					if (this.defaultMenuDefaultBorder != null)
+						this.defaultMenuDefaultBorder.PropertyChanged -= base.OnRendererPropertyChanged;
+					this.defaultMenuDefaultBorder = value;
 					// The new border is subscribed so that later edits to its own properties reach
-					// the renderer through TmV without another assignment.
-					if (this.wmO != null)
-						this.wmO.PropertyChanged += base.TmV;
+					// the renderer through OnRendererPropertyChanged without another assignment.
+					if (this.defaultMenuDefaultBorder != null)
+						this.defaultMenuDefaultBorder.PropertyChanged += base.OnRendererPropertyChanged;
 					// Raised after the field and the subscriptions are updated, so handlers that
 					// read MenuDefaultBorder see the new object.
 					base.OnPropertyChanged(EventArgs.Empty);
@@ -78,7 +78,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a menu command link in a checked state.")]
 		public BackgroundFill MenuDefaultCommandLinkCheckedBackgroundFill {
 			get {
-				return this.Wmv;
+				return this.defaultMenuDefaultCommandLinkCheckedBackgroundFill;
 			}
 			set {
 				// Null is refused up front. This keeps the getter from ever returning null once
@@ -86,14 +86,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				if (value == null)
 					throw new ArgumentNullException();
 				// Rewiring and notification happen only when a different instance is assigned.
-				if (this.Wmv != value) {
+				if (this.defaultMenuDefaultCommandLinkCheckedBackgroundFill != value) {
 					// The handler is detached from the outgoing fill before the field is
 					// overwritten, because afterwards the reference needed for detaching is gone.
-					if (this.Wmv != null)
-						this.Wmv.PropertyChanged -= base.TmV;
-					this.Wmv = value;
-					if (this.Wmv != null)
-						this.Wmv.PropertyChanged += base.TmV;
+					if (this.defaultMenuDefaultCommandLinkCheckedBackgroundFill != null)
+						this.defaultMenuDefaultCommandLinkCheckedBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
+					this.defaultMenuDefaultCommandLinkCheckedBackgroundFill = value;
+					if (this.defaultMenuDefaultCommandLinkCheckedBackgroundFill != null)
+						this.defaultMenuDefaultCommandLinkCheckedBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					// One notification is raised per replacement, after the new fill is
 					// subscribed.
 					base.OnPropertyChanged(EventArgs.Empty);
@@ -129,7 +129,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a menu command link in a checked state.")]
 		public SimpleBorder MenuDefaultCommandLinkCheckedBorder {
 			get {
-				return this.jm4;
+				return this.defaultMenuDefaultCommandLinkCheckedBorder;
 			}
 			set {
 				// Null assignments throw, and the previous border stays in place.
@@ -137,12 +137,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					throw new ArgumentNullException();
 				// Rewiring and notification happen only when a different instance is assigned
 				// under !=.
-				if (this.jm4 != value) {
-					if (this.jm4 != null)
-						this.jm4.PropertyChanged -= base.TmV;
-					this.jm4 = value;
-					if (this.jm4 != null)
-						this.jm4.PropertyChanged += base.TmV;
+				if (this.defaultMenuDefaultCommandLinkCheckedBorder != value) {
+					if (this.defaultMenuDefaultCommandLinkCheckedBorder != null)
+						this.defaultMenuDefaultCommandLinkCheckedBorder.PropertyChanged -= base.OnRendererPropertyChanged;
+					this.defaultMenuDefaultCommandLinkCheckedBorder = value;
+					if (this.defaultMenuDefaultCommandLinkCheckedBorder != null)
+						this.defaultMenuDefaultCommandLinkCheckedBorder.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -177,20 +177,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a menu command link in a hot state.")]
 		public BackgroundFill MenuDefaultCommandLinkHotBackgroundFill {
 			get {
-				return this.vm9;
+				return this.defaultMenuDefaultCommandLinkHotBackgroundFill;
 			}
 			set {
 				// A null fill throws before any state changes.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.vm9 != value) {
-					if (this.vm9 != null)
-						this.vm9.PropertyChanged -= base.TmV;
+				if (this.defaultMenuDefaultCommandLinkHotBackgroundFill != value) {
+					if (this.defaultMenuDefaultCommandLinkHotBackgroundFill != null)
+						this.defaultMenuDefaultCommandLinkHotBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
 					// The field is assigned between unsubscribe and subscribe, so at most one fill
 					// is hooked up at any time.
-					this.vm9 = value;
-					if (this.vm9 != null)
-						this.vm9.PropertyChanged += base.TmV;
+					this.defaultMenuDefaultCommandLinkHotBackgroundFill = value;
+					if (this.defaultMenuDefaultCommandLinkHotBackgroundFill != null)
+						this.defaultMenuDefaultCommandLinkHotBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -223,19 +223,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a menu command link in a hot state.")]
 		public SimpleBorder MenuDefaultCommandLinkHotBorder {
 			get {
-				return this.Umb;
+				return this.defaultMenuDefaultCommandLinkHotBorder;
 			}
 			set {
 				// Null is rejected, so the hot border is never cleared through this setter.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.Umb != value) {
-					if (this.Umb != null)
-						this.Umb.PropertyChanged -= base.TmV;
+				if (this.defaultMenuDefaultCommandLinkHotBorder != value) {
+					if (this.defaultMenuDefaultCommandLinkHotBorder != null)
+						this.defaultMenuDefaultCommandLinkHotBorder.PropertyChanged -= base.OnRendererPropertyChanged;
 					// The field is swapped only after the old border has been unhooked.
-					this.Umb = value;
-					if (this.Umb != null)
-						this.Umb.PropertyChanged += base.TmV;
+					this.defaultMenuDefaultCommandLinkHotBorder = value;
+					if (this.defaultMenuDefaultCommandLinkHotBorder != null)
+						this.defaultMenuDefaultCommandLinkHotBorder.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -268,20 +268,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a menu command link in a hot/checked state.")]
 		public BackgroundFill MenuDefaultCommandLinkHotPressedBackgroundFill {
 			get {
-				return this.Tm1;
+				return this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill;
 			}
 			set {
 				// Null is refused, and the current fill and its subscription remain.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.Tm1 != value) {
-					if (this.Tm1 != null)
-						this.Tm1.PropertyChanged -= base.TmV;
+				if (this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill != value) {
+					if (this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill != null)
+						this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
 					// The field is replaced between detaching from the old fill and attaching to
 					// the new one.
-					this.Tm1 = value;
-					if (this.Tm1 != null)
-						this.Tm1.PropertyChanged += base.TmV;
+					this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill = value;
+					if (this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill != null)
+						this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -314,20 +314,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a menu command link in a hot/checked state.")]
 		public SimpleBorder MenuDefaultCommandLinkHotPressedBorder {
 			get {
-				return this.OmM;
+				return this.defaultMenuDefaultCommandLinkHotPressedBorder;
 			}
 			set {
 				// Throws on null without touching the stored border.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.OmM != value) {
-					if (this.OmM != null)
-						this.OmM.PropertyChanged -= base.TmV;
+				if (this.defaultMenuDefaultCommandLinkHotPressedBorder != value) {
+					if (this.defaultMenuDefaultCommandLinkHotPressedBorder != null)
+						this.defaultMenuDefaultCommandLinkHotPressedBorder.PropertyChanged -= base.OnRendererPropertyChanged;
 					// The swap happens after unsubscribing from the old border and before
 					// subscribing to the new one.
-					this.OmM = value;
-					if (this.OmM != null)
-						this.OmM.PropertyChanged += base.TmV;
+					this.defaultMenuDefaultCommandLinkHotPressedBorder = value;
+					if (this.defaultMenuDefaultCommandLinkHotPressedBorder != null)
+						this.defaultMenuDefaultCommandLinkHotPressedBorder.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -360,19 +360,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a menu image column.")]
 		public BackgroundFill MenuDefaultImageColumnBackgroundFill {
 			get {
-				return this.Bmh;
+				return this.defaultMenuDefaultImageColumnBackgroundFill;
 			}
 			set {
 				// The image column fill cannot be set to null.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.Bmh != value) {
-					if (this.Bmh != null)
-						this.Bmh.PropertyChanged -= base.TmV;
-					// The field is updated after the old fill has been detached from TmV.
-					this.Bmh = value;
-					if (this.Bmh != null)
-						this.Bmh.PropertyChanged += base.TmV;
+				if (this.defaultMenuDefaultImageColumnBackgroundFill != value) {
+					if (this.defaultMenuDefaultImageColumnBackgroundFill != null)
+						this.defaultMenuDefaultImageColumnBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
+					// The field is updated after the old fill has been detached from OnRendererPropertyChanged.
+					this.defaultMenuDefaultImageColumnBackgroundFill = value;
+					if (this.defaultMenuDefaultImageColumnBackgroundFill != null)
+						this.defaultMenuDefaultImageColumnBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -405,7 +405,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Category("Appearance")]
 		public BackgroundFill MenuDefaultLabelLinkBackgroundFill {
 			get {
-				return this.zmS;
+				return this.defaultMenuDefaultLabelLinkBackgroundFill;
 			}
 			// Unlike the other fill and border setters, this one does not reject null. A null
 			// value is stored, the old object is unhooked, and a change is raised.
@@ -414,12 +414,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			set {
 				// A change is raised only when the new value is a different object under !=.
 				// Reassigning the same instance does nothing.
-				if (this.zmS != value) {
-					if (this.zmS != null)
-						this.zmS.PropertyChanged -= base.TmV;
-					this.zmS = value;
-					if (this.zmS != null)
-						this.zmS.PropertyChanged += base.TmV;
+				if (this.defaultMenuDefaultLabelLinkBackgroundFill != value) {
+					if (this.defaultMenuDefaultLabelLinkBackgroundFill != null)
+						this.defaultMenuDefaultLabelLinkBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
+					this.defaultMenuDefaultLabelLinkBackgroundFill = value;
+					if (this.defaultMenuDefaultLabelLinkBackgroundFill != null)
+						this.defaultMenuDefaultLabelLinkBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -554,19 +554,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a toolbar.")]
 		public BackgroundFill ToolBarDefaultBackgroundFill {
 			get {
-				return this.mmP;
+				return this.defaultToolBarDefaultBackgroundFill;
 			}
 			set {
 				// Null is rejected before the current toolbar fill is unhooked.
 				if (value == null)
 					throw new ArgumentNullException();
 				// Only a different object under != is rewired and announced.
-				if (this.mmP != value) {
-					if (this.mmP != null)
-						this.mmP.PropertyChanged -= base.TmV;
-					this.mmP = value;
-					if (this.mmP != null)
-						this.mmP.PropertyChanged += base.TmV;
+				if (this.defaultToolBarDefaultBackgroundFill != value) {
+					if (this.defaultToolBarDefaultBackgroundFill != null)
+						this.defaultToolBarDefaultBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
+					this.defaultToolBarDefaultBackgroundFill = value;
+					if (this.defaultToolBarDefaultBackgroundFill != null)
+						this.defaultToolBarDefaultBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					// Listeners are notified once, after the new fill is subscribed.
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -600,20 +600,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Category("Appearance")]
 		public BackgroundFill ToolBarDefaultCommandLinkCheckedBackgroundFill {
 			get {
-				return this.ymK;
+				return this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill;
 			}
 			set {
 				// Throws on null, leaving the checked fill and its subscription unchanged.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.ymK != value) {
-					if (this.ymK != null)
-						this.ymK.PropertyChanged -= base.TmV;
+				if (this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill != value) {
+					if (this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
 					// The field changes between detaching from the old fill and attaching to the
 					// new one.
-					this.ymK = value;
-					if (this.ymK != null)
-						this.ymK.PropertyChanged += base.TmV;
+					this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill = value;
+					if (this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -646,20 +646,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a toolbar command link in a checked state.")]
 		public SimpleBorder ToolBarDefaultCommandLinkCheckedBorder {
 			get {
-				return this.omg;
+				return this.defaultToolBarDefaultCommandLinkCheckedBorder;
 			}
 			set {
 				// Null is rejected before any unsubscribe happens.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.omg != value) {
-					if (this.omg != null)
-						this.omg.PropertyChanged -= base.TmV;
+				if (this.defaultToolBarDefaultCommandLinkCheckedBorder != value) {
+					if (this.defaultToolBarDefaultCommandLinkCheckedBorder != null)
+						this.defaultToolBarDefaultCommandLinkCheckedBorder.PropertyChanged -= base.OnRendererPropertyChanged;
 					// At most one border is subscribed at a time, because the old one is detached
 					// before this assignment.
-					this.omg = value;
-					if (this.omg != null)
-						this.omg.PropertyChanged += base.TmV;
+					this.defaultToolBarDefaultCommandLinkCheckedBorder = value;
+					if (this.defaultToolBarDefaultCommandLinkCheckedBorder != null)
+						this.defaultToolBarDefaultCommandLinkCheckedBorder.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -692,19 +692,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a toolbar command link in a hot state.")]
 		public BackgroundFill ToolBarDefaultCommandLinkHotBackgroundFill {
 			get {
-				return this.dmW;
+				return this.defaultToolBarDefaultCommandLinkHotBackgroundFill;
 			}
 			set {
 				// A null fill throws before state changes.
 				if (value == null)
 					throw new ArgumentNullException();
-				if (this.dmW != value) {
-					if (this.dmW != null)
-						this.dmW.PropertyChanged -= base.TmV;
+				if (this.defaultToolBarDefaultCommandLinkHotBackgroundFill != value) {
+					if (this.defaultToolBarDefaultCommandLinkHotBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkHotBackgroundFill.PropertyChanged -= base.OnRendererPropertyChanged;
 					// The swap follows the unsubscribe from the previous fill.
-					this.dmW = value;
-					if (this.dmW != null)
-						this.dmW.PropertyChanged += base.TmV;
+					this.defaultToolBarDefaultCommandLinkHotBackgroundFill = value;
+					if (this.defaultToolBarDefaultCommandLinkHotBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkHotBackgroundFill.PropertyChanged += base.OnRendererPropertyChanged;
 					base.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -737,7 +737,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Category("Appearance")]
 		public SimpleBorder ToolBarDefaultCommandLinkHotBorder {
 			get {
-				return this.rm0;
+				return this.defaultToolBarDefaultCommandLinkHotBorder;
 			}
 			set {
 				// Null is refused, and the existing hot border stays hooked.
@@ -745,12 +745,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					throw new ArgumentNullException();
 				// Rewiring and notification happen only when a different border object is
 				// assigned.
-				if (this.rm0 != value) {
-					if (this.rm0 != null)
-						this.rm0.PropertyChanged -= base.TmV;
-					this.rm0 = value;
-					if (this.rm0 != null)
-						this.rm0.PropertyChanged += base.TmV;
+				if (this.defaultToolBarDefaultCommandLinkHotBorder != value) {
+					if (this.defaultToolBarDefaultCommandLinkHotBorder != null)
+						this.defaultToolBarDefaultCommandLinkHotBorder.PropertyChanged -= base.OnRendererPropertyChanged;
+					this.defaultToolBarDefaultCommandLinkHotBorder = value;
+					if (this.defaultToolBarDefaultCommandLinkHotBorder != null)
+						this.defaultToolBarDefaultCommandLinkHotBorder.PropertyChanged += base.OnRendererPropertyChanged;
 					// Raised after the new border is subscribed, so nested edits and this
 					// replacement are both reported.
 					base.OnPropertyChanged(EventArgs.Empty);

@@ -43,7 +43,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			// The fill is stored by reference, not copied, so later edits to the same object show
 			// up through this renderer.
 			get {
-				return this.rmE;
+				return this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill;
 			}
 			set {
                 // Null is rejected before any handler is touched, so a failed set leaves the old
@@ -52,19 +52,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
                 // This is reference comparison. A distinct but equal fill still goes through the
                 // rewiring and raises a change.
-                if (this.rmE != value) {
+                if (this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill != value) {
 
 					// Unhook the old fill before replacing it. Otherwise edits to a fill that is
 					// no longer used would keep raising change notifications here.
-					if (this.rmE != null)
-						this.rmE.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.rmE = value;
+					this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill = value;
 
 					// Subscribing to the new fill makes edits to its own properties report as a
 					// renderer change, not only whole-object replacement.
-					if (this.rmE != null)
-						this.rmE.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					// Raised only after the field and handlers are consistent, so listeners that
 					// read the property see the new fill.
@@ -90,10 +90,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultCommandLinkHotPressedBackgroundFill() {
 			// An unset fill counts as non-default and is serialized.
-			if (this.rmE == null) return true;
+			if (this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill == null) return true;
 			// Value equality against a freshly built default, so a fill that was edited back to
 			// default values is not saved.
-			return (!this.rmE.Equals(this.CreateDefaultToolBarDefaultCommandLinkHotPressedBackgroundFill()));
+			return (!this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill.Equals(this.CreateDefaultToolBarDefaultCommandLinkHotPressedBackgroundFill()));
 		}
 
 		/// <summary>
@@ -103,25 +103,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a toolbar command link in a hot/pressed state.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.SimpleBorder ToolBarDefaultCommandLinkHotPressedBorder {
 			get {
-				return this.ymR;
+				return this.defaultToolBarDefaultCommandLinkHotPressedBorder;
 			}
 			set {
 				if (value == null) throw new ArgumentNullException();
 
 				// Reference check: the same border assigned again does nothing, but an equal copy
 				// replaces and rewires.
-				if (this.ymR != value) {
+				if (this.defaultToolBarDefaultCommandLinkHotPressedBorder != value) {
 
 					// Detach from the outgoing border so it no longer drives change events on this
 					// renderer.
-					if (this.ymR != null)
-						this.ymR.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkHotPressedBorder != null)
+						this.defaultToolBarDefaultCommandLinkHotPressedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.ymR = value;
+					this.defaultToolBarDefaultCommandLinkHotPressedBorder = value;
 
 					// The incoming border's own property edits now bubble up as renderer changes.
-					if (this.ymR != null)
-						this.ymR.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkHotPressedBorder != null)
+						this.defaultToolBarDefaultCommandLinkHotPressedBorder.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -142,10 +142,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultCommandLinkHotPressedBorder() {
-			if (this.ymR == null)
+			if (this.defaultToolBarDefaultCommandLinkHotPressedBorder == null)
 				return true;
 			else
-				return (!this.ymR.Equals(this.CreateDefaultToolBarDefaultCommandLinkHotPressedBorder()));
+				return (!this.defaultToolBarDefaultCommandLinkHotPressedBorder.Equals(this.CreateDefaultToolBarDefaultCommandLinkHotPressedBorder()));
 		}
 
 		/// <summary>
@@ -155,20 +155,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a toolbar command link in a selected state.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.BackgroundFill ToolBarDefaultCommandLinkSelectedBackgroundFill {
 			get {
-				return this.cmo;
+				return this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill;
 			}
             set {
                 if (value == null) throw new ArgumentNullException();
                 // Same swap order as the other fills: unhook old, store, hook new, then notify.
-                if (this.cmo != value)  {
+                if (this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill != value)  {
 
-					if (this.cmo != null)
-						this.cmo.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.cmo = value;
+					this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill = value;
 
-					if (this.cmo != null)
-						this.cmo.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill != null)
+						this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -189,8 +189,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultCommandLinkSelectedBackgroundFill() {
-			if (this.cmo == null) return true;
-			return (!this.cmo.Equals(this.CreateDefaultToolBarDefaultCommandLinkSelectedBackgroundFill()));
+			if (this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill == null) return true;
+			return (!this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill.Equals(this.CreateDefaultToolBarDefaultCommandLinkSelectedBackgroundFill()));
 		}
 
 		/// <summary>
@@ -200,21 +200,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a toolbar command link in a selected state.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.SimpleBorder ToolBarDefaultCommandLinkSelectedBorder {
 			get {
-				return this.pm6;
+				return this.defaultToolBarDefaultCommandLinkSelectedBorder;
 			}
 			set {
 				if (value == null) throw new ArgumentNullException();
 
 				// Same swap order as the other borders: unhook old, store, hook new, then notify.
-				if (this.pm6 != value) {
+				if (this.defaultToolBarDefaultCommandLinkSelectedBorder != value) {
 
-					if (this.pm6 != null)
-						this.pm6.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkSelectedBorder != null)
+						this.defaultToolBarDefaultCommandLinkSelectedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.pm6 = value;
+					this.defaultToolBarDefaultCommandLinkSelectedBorder = value;
 
-					if (this.pm6 != null)
-						this.pm6.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultCommandLinkSelectedBorder != null)
+						this.defaultToolBarDefaultCommandLinkSelectedBorder.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -235,10 +235,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultCommandLinkSelectedBorder() {
-			if (this.pm6 == null)
+			if (this.defaultToolBarDefaultCommandLinkSelectedBorder == null)
 				return true;
 			else
-				return (!this.pm6.Equals(this.CreateDefaultToolBarDefaultCommandLinkSelectedBorder()));
+				return (!this.defaultToolBarDefaultCommandLinkSelectedBorder.Equals(this.CreateDefaultToolBarDefaultCommandLinkSelectedBorder()));
 		}
 
 		/// <summary>
@@ -248,13 +248,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The background color of a floating toolbar.")]
 		public Color ToolBarDefaultFloatingBackColor {
 			get {
-				return this.Vmc;
+				return this.defaultToolBarDefaultFloatingBackColor;
 			}
 			set {
 				// Color equality also compares name and known-color state, so a named color and
 				// the same ARGB built by value count as different and raise a change.
-				if (this.Vmc != value) {
-					this.Vmc = value;
+				if (this.defaultToolBarDefaultFloatingBackColor != value) {
+					this.defaultToolBarDefaultFloatingBackColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -288,21 +288,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default SimpleBorder for a floating toolbar.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.SimpleBorder ToolBarDefaultFloatingBorder {
 			get {
-				return this.cmN;
+				return this.defaultToolBarDefaultFloatingBorder;
 			}
 			// Unlike the fill properties, this setter has no null guard. Null is stored, the old
 			// border is unhooked and nothing new is hooked.
 			set {
-				if (this.cmN != value)  {
+				if (this.defaultToolBarDefaultFloatingBorder != value)  {
 
 					// Unhook first so a replaced or cleared border stops notifying this renderer.
-					if (this.cmN != null)
-						this.cmN.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultFloatingBorder != null)
+						this.defaultToolBarDefaultFloatingBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.cmN = value;
+					this.defaultToolBarDefaultFloatingBorder = value;
 
-					if (this.cmN != null)
-						this.cmN.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultFloatingBorder != null)
+						this.defaultToolBarDefaultFloatingBorder.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -325,10 +325,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		public virtual bool ShouldSerializeToolBarDefaultFloatingBorder() {
 			// When the border has been set to null this returns true, so null is reported as a
 			// non-default value.
-			if (this.cmN == null)
+			if (this.defaultToolBarDefaultFloatingBorder == null)
 				return true;
 			else
-				return (!this.cmN.Equals(this.CreateDefaultToolBarDefaultFloatingBorder()));
+				return (!this.defaultToolBarDefaultFloatingBorder.Equals(this.CreateDefaultToolBarDefaultFloatingBorder()));
 		}
 
 		/// <summary>
@@ -338,11 +338,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The foreground color of a floating toolbar.")]
 		public Color ToolBarDefaultFloatingForeColor {
 			get {
-				return this.omn;
+				return this.defaultToolBarDefaultFloatingForeColor;
 			}
 			set {
-				if (this.omn != value) {
-					this.omn = value;
+				if (this.defaultToolBarDefaultFloatingForeColor != value) {
+					this.defaultToolBarDefaultFloatingForeColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -374,20 +374,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a floating toolbar titlebar.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.BackgroundFill ToolBarDefaultFloatingTitleBarBackgroundFill {
 			get {
-				return this.eme;
+				return this.defaultToolBarDefaultFloatingTitleBarBackgroundFill;
 			}
 			set {
                 if (value == null) throw new ArgumentNullException();
 
-                if (this.eme != value) {
+                if (this.defaultToolBarDefaultFloatingTitleBarBackgroundFill != value) {
 
-					if (this.eme != null)
-						this.eme.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultFloatingTitleBarBackgroundFill != null)
+						this.defaultToolBarDefaultFloatingTitleBarBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.eme = value;
+					this.defaultToolBarDefaultFloatingTitleBarBackgroundFill = value;
 
-					if (this.eme != null)
-						this.eme.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultFloatingTitleBarBackgroundFill != null)
+						this.defaultToolBarDefaultFloatingTitleBarBackgroundFill.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -408,8 +408,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultFloatingTitleBarBackgroundFill() {
-			if (this.eme == null) return true;
-			return (!this.eme.Equals(this.CreateDefaultToolBarDefaultFloatingTitleBarBackgroundFill()));
+			if (this.defaultToolBarDefaultFloatingTitleBarBackgroundFill == null) return true;
+			return (!this.defaultToolBarDefaultFloatingTitleBarBackgroundFill.Equals(this.CreateDefaultToolBarDefaultFloatingTitleBarBackgroundFill()));
 		}
 
 		/// <summary>
@@ -420,7 +420,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The Font to use when drawing toolbar titlebars.")]
 		public virtual Font ToolBarDefaultFloatingTitleBarFont {
 			get {
-				return this.rmt;
+				return this.defaultToolBarDefaultFloatingTitleBarFont;
 			}
 			// Fonts are not subscribed to, since only replacement of the font raises a change.
 			set {
@@ -428,8 +428,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
 				// Unlike the fill and border setters, fonts are compared by value, so assigning an
 				// equal font raises nothing. The null test covers the first assignment.
-				if ((this.rmt == null) || (!this.rmt.Equals(value))) {
-					this.rmt = value;
+				if ((this.defaultToolBarDefaultFloatingTitleBarFont == null) || (!this.defaultToolBarDefaultFloatingTitleBarFont.Equals(value))) {
+					this.defaultToolBarDefaultFloatingTitleBarFont = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -462,21 +462,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a toolbar options button.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.BackgroundFill ToolBarDefaultOptionsButtonBackgroundFill {
 			get {
-				return this.umi;
+				return this.defaultToolBarDefaultOptionsButtonBackgroundFill;
 			}
             set {
                 if (value == null) throw new ArgumentNullException();
 
                 // Reference comparison, as with the other fills.
-                if (this.umi != value) {
+                if (this.defaultToolBarDefaultOptionsButtonBackgroundFill != value) {
 
-					if (this.umi != null)
-						this.umi.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultOptionsButtonBackgroundFill != null)
+						this.defaultToolBarDefaultOptionsButtonBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.umi = value;
+					this.defaultToolBarDefaultOptionsButtonBackgroundFill = value;
 
-					if (this.umi != null)
-						this.umi.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultOptionsButtonBackgroundFill != null)
+						this.defaultToolBarDefaultOptionsButtonBackgroundFill.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -497,8 +497,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultOptionsButtonBackgroundFill() {
-			if (this.umi == null) return true;
-			return (!this.umi.Equals(this.CreateDefaultToolBarDefaultOptionsButtonBackgroundFill()));
+			if (this.defaultToolBarDefaultOptionsButtonBackgroundFill == null) return true;
+			return (!this.defaultToolBarDefaultOptionsButtonBackgroundFill.Equals(this.CreateDefaultToolBarDefaultOptionsButtonBackgroundFill()));
 		}
 
 		/// <summary>
@@ -508,21 +508,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a toolbar options button in a hot state.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.BackgroundFill ToolBarDefaultOptionsButtonHotBackgroundFill {
 			get {
-				return this.ymZ;
+				return this.defaultToolBarDefaultOptionsButtonHotBackgroundFill;
 			}
 			set {
 				if (value == null) throw new ArgumentNullException();
 
 				// Reference comparison, as with the other fills.
-				if (this.ymZ != value) {
+				if (this.defaultToolBarDefaultOptionsButtonHotBackgroundFill != value) {
 
-					if (this.ymZ != null)
-						this.ymZ.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultOptionsButtonHotBackgroundFill != null)
+						this.defaultToolBarDefaultOptionsButtonHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.ymZ = value;
+					this.defaultToolBarDefaultOptionsButtonHotBackgroundFill = value;
 
-					if (this.ymZ != null)
-						this.ymZ.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultOptionsButtonHotBackgroundFill != null)
+						this.defaultToolBarDefaultOptionsButtonHotBackgroundFill.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -543,8 +543,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultOptionsButtonHotBackgroundFill() {
-			if (this.ymZ == null) return true;
-			return (!this.ymZ.Equals(this.CreateDefaultToolBarDefaultOptionsButtonHotBackgroundFill()));
+			if (this.defaultToolBarDefaultOptionsButtonHotBackgroundFill == null) return true;
+			return (!this.defaultToolBarDefaultOptionsButtonHotBackgroundFill.Equals(this.CreateDefaultToolBarDefaultOptionsButtonHotBackgroundFill()));
 		}
 
 		/// <summary>
@@ -554,21 +554,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The default BackgroundFill for a toolbar options button in a pressed state.")]
 		public QuaneniaSoftware.UI.WinForms.Drawing.BackgroundFill ToolBarDefaultOptionsButtonPressedBackgroundFill {
 			get {
-				return this.ams;
+				return this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill;
 			}
 			set {
                 if (value == null) throw new ArgumentNullException();
 
                 // Reference comparison, as with the other fills.
-                if (this.ams != value) {
+                if (this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill != value) {
 
-					if (this.ams != null)
-						this.ams.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill != null)
+						this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 
-					this.ams = value;
+					this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill = value;
 
-					if (this.ams != null)
-						this.ams.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
+					if (this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill != null)
+						this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill.PropertyChanged += new EventHandler(this.OnRendererPropertyChanged);
 
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
@@ -589,8 +589,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <c>true</c> if the property should be serialized; otherwise, <c>false</c>.
 		/// </returns>
 		public virtual bool ShouldSerializeToolBarDefaultOptionsButtonPressedBackgroundFill() {
-			if (this.ams == null) return true;
-			return (!this.ams.Equals(this.CreateDefaultToolBarDefaultOptionsButtonPressedBackgroundFill()));
+			if (this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill == null) return true;
+			return (!this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill.Equals(this.CreateDefaultToolBarDefaultOptionsButtonPressedBackgroundFill()));
 		}
 
 		/// <summary>
@@ -600,13 +600,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The margin around a toolbar image.")]
 		public int ToolBarImageMargin {
 			get {
-				return this.amf;
+				return this.defaultToolBarImageMargin;
 			}
 			// No range is enforced. Any int, including zero or negative, is stored and raises a
 			// change when it differs.
 			set {
-				if (this.amf != value) {
-					this.amf = value;
+				if (this.defaultToolBarImageMargin != value) {
+					this.defaultToolBarImageMargin = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -639,11 +639,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The dark Color of toolbar separators.")]
 		public Color ToolBarSeparatorDarkColor {
 			get {
-				return this.zm5;
+				return this.defaultToolBarSeparatorDarkColor;
 			}
 			set {
-				if (this.zm5 != value) {
-					this.zm5 = value;
+				if (this.defaultToolBarSeparatorDarkColor != value) {
+					this.defaultToolBarSeparatorDarkColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -673,11 +673,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The light Color of toolbar separators.")]
 		public Color ToolBarSeparatorLightColor {
 			get {
-				return this.tmw;
+				return this.defaultToolBarSeparatorLightColor;
 			}
 			set {
-				if (this.tmw != value) {
-					this.tmw = value;
+				if (this.defaultToolBarSeparatorLightColor != value) {
+					this.defaultToolBarSeparatorLightColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -707,11 +707,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The shadow color of a toolbar.")]
 		public Color ToolBarShadowColor {
 			get {
-				return this.Cmz;
+				return this.defaultToolBarShadowColor;
 			}
 			set {
-				if (this.Cmz != value) {
-					this.Cmz = value;
+				if (this.defaultToolBarShadowColor != value) {
+					this.defaultToolBarShadowColor = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -741,12 +741,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The horizontal padding around toolbar text.")]
 		public int ToolBarTextMarginHorizontal {
 			get {
-				return this.Lxq;
+				return this.defaultToolBarTextMarginHorizontal;
 			}
 			// No range is enforced on this padding.
 			set {
-				if (this.Lxq != value) {
-					this.Lxq = value;
+				if (this.defaultToolBarTextMarginHorizontal != value) {
+					this.defaultToolBarTextMarginHorizontal = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}
@@ -776,12 +776,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		[Description("The vertical padding around toolbar text.")]
 		public int ToolBarTextMarginVertical {
 			get {
-				return this.qxj;
+				return this.defaultToolBarTextMarginVertical;
 			}
 			// No range is enforced on this padding.
 			set {
-				if (this.qxj != value) {
-					this.qxj = value;
+				if (this.defaultToolBarTextMarginVertical != value) {
+					this.defaultToolBarTextMarginVertical = value;
 					this.OnPropertyChanged(EventArgs.Empty);
 				}
 			}

@@ -404,6 +404,46 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <param name="colorScheme">The <see cref="IWindowsColorScheme"/> for the renderer.</param>
 		protected WindowsClassicBarRenderer(IWindowsColorScheme colorScheme) : base(colorScheme) {
 		}
+
+		/// <summary>
+		/// Initializes a new instance of the WindowsClassicBarRenderer class with the Windows Classic color scheme.
+		/// </summary>
+		public WindowsClassicBarRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.WindowsClassic)) {
+		}
+
+		/// <summary>
+		/// Gets the unscaled size of the small arrow drawn beside a popup command link.
+		/// </summary>
+		internal Size PopupArrowSize {
+			get { return Glyphs.SmallDownArrow.GetScaledSize(new SizeF(1f, 1f)); }
+		}
+
+		/// <summary>
+		/// Draws the arrow of the options popup button of a floating toolbar, centered in its bounds.
+		/// </summary>
+		/// <param name="g">A <see cref="Graphics"/> that specifies the graphics surface to draw on.</param>
+		/// <param name="bounds">The bounds of the button.</param>
+		/// <param name="color">The foreground color.</param>
+		/// <param name="scaleFactor">The DPI scale factor.</param>
+		private void RenderBarPopupButtonLinkAppMenuSwitcher(Graphics g, Rectangle bounds, Color color, SizeF scaleFactor) {
+			Size size = Glyphs.Office2003OptionsDown.GetScaledSize(scaleFactor);
+			this.DrawOptionsButtonArrowDecoration(g, bounds.Left + (bounds.Width - size.Width) / 2, bounds.Top + (bounds.Height - size.Height) / 2, color, false, scaleFactor);
+		}
+
+		/// <summary>
+		/// Draws the decoration of a menu overflow button, centered in its bounds: the options arrow when
+		/// the button has a down arrow, otherwise the overflow arrows.
+		/// </summary>
+		/// <param name="g">A <see cref="Graphics"/> that specifies the graphics surface to draw on.</param>
+		/// <param name="bounds">The bounds of the button.</param>
+		/// <param name="color">The foreground color.</param>
+		/// <param name="hasDownArrow">Whether the button has a down arrow instead of the overflow arrows.</param>
+		/// <param name="scaleFactor">The DPI scale factor.</param>
+		private void DrawOptionsButtonDecoration(Graphics g, Rectangle bounds, Color color, bool hasDownArrow, SizeF scaleFactor) {
+			Glyph glyph = (hasDownArrow ? Glyphs.Office2003OptionsDown : Glyphs.OptionsOverflowRight);
+			Size size = glyph.GetScaledSize(scaleFactor);
+			glyph.Draw(g, new Point(bounds.Left + (bounds.Width - size.Width) / 2, bounds.Top + (bounds.Height - size.Height) / 2), color, scaleFactor);
+		}
 		
 		#endregion
 
@@ -421,107 +461,107 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				// is cleared here. Once the reference is dropped, the handler can no longer be
 				// removed.
 				if (this.defaultDockAreaBackgroundFill != null) {
-					this.defaultDockAreaBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultDockAreaBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultDockAreaBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill != null) {
-					this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultAddRemoveButtonsColumnBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultBorder != null) {
-					this.defaultMenuDefaultBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultBorder = null;
 				}
 				if (this.defaultMenuDefaultBackgroundFill != null) {
-					this.defaultMenuDefaultBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultCommandLinkCheckedBackgroundFill != null) {
-					this.defaultMenuDefaultCommandLinkCheckedBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultCommandLinkCheckedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultCommandLinkCheckedBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultCommandLinkCheckedBorder != null) {
-					this.defaultMenuDefaultCommandLinkCheckedBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultCommandLinkCheckedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultCommandLinkCheckedBorder = null;
 				}
 				if (this.defaultMenuDefaultCommandLinkHotBackgroundFill != null) {
-					this.defaultMenuDefaultCommandLinkHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultCommandLinkHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultCommandLinkHotBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultCommandLinkHotBorder != null) {
-					this.defaultMenuDefaultCommandLinkHotBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultCommandLinkHotBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultCommandLinkHotBorder = null;
 				}
 				if (this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill != null) {
-					this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultCommandLinkHotPressedBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultCommandLinkHotPressedBorder != null) {
-					this.defaultMenuDefaultCommandLinkHotPressedBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultCommandLinkHotPressedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultCommandLinkHotPressedBorder = null;
 				}
 				if (this.defaultMenuDefaultImageColumnBackgroundFill != null) {
-					this.defaultMenuDefaultImageColumnBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultImageColumnBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultImageColumnBackgroundFill = null;
 				}
 				if (this.defaultMenuDefaultLabelLinkBackgroundFill != null) {
-					this.defaultMenuDefaultLabelLinkBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultMenuDefaultLabelLinkBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultMenuDefaultLabelLinkBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultBackgroundFill != null) {
-					this.defaultToolBarDefaultBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill != null) {
-					this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkCheckedBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkCheckedBorder != null) {
-					this.defaultToolBarDefaultCommandLinkCheckedBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkCheckedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkCheckedBorder = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkHotBackgroundFill != null) {
-					this.defaultToolBarDefaultCommandLinkHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkHotBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkHotBorder != null) {
-					this.defaultToolBarDefaultCommandLinkHotBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkHotBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkHotBorder = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill != null) {
-					this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkHotPressedBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkHotPressedBorder != null) {
-					this.defaultToolBarDefaultCommandLinkHotPressedBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkHotPressedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkHotPressedBorder = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill != null) {
-					this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkSelectedBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultCommandLinkSelectedBorder != null) {
-					this.defaultToolBarDefaultCommandLinkSelectedBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultCommandLinkSelectedBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultCommandLinkSelectedBorder = null;
 				}
 				if (this.defaultToolBarDefaultFloatingBorder != null) {
-					this.defaultToolBarDefaultFloatingBorder.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultFloatingBorder.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultFloatingBorder = null;
 				}
 				if (this.defaultToolBarDefaultFloatingTitleBarBackgroundFill != null) {
-					this.defaultToolBarDefaultFloatingTitleBarBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultFloatingTitleBarBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultFloatingTitleBarBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultOptionsButtonBackgroundFill != null) {
-					this.defaultToolBarDefaultOptionsButtonBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultOptionsButtonBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultOptionsButtonBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultOptionsButtonHotBackgroundFill != null) {
-					this.defaultToolBarDefaultOptionsButtonHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultOptionsButtonHotBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultOptionsButtonHotBackgroundFill = null;
 				}
 				if (this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill != null) {
-					this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnPropertyChanged);
+					this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill.PropertyChanged -= new EventHandler(this.OnRendererPropertyChanged);
 					this.defaultToolBarDefaultOptionsButtonPressedBackgroundFill = null;
 				}
 			}

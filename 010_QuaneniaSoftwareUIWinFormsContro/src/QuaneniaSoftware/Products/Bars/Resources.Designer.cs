@@ -49,6 +49,15 @@ namespace QuaneniaSoftware.Products.Bars
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to  ({0}).
+        /// </summary>
+        public static string BarToolTipBaseKeyboardShortcutMessageFormat {
+            get {
+                return ResourceManager.GetString("BarToolTipBaseKeyboardShortcutMessageFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Add....
         /// </summary>
         public static string General_AddButton_Text {
