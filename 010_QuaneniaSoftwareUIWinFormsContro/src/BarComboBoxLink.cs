@@ -18,6 +18,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		private DropDownPopup dropDownPopup;
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="BarComboBoxLink"/> class.
+		/// </summary>
+		/// <param name="command">The <see cref="BarComboBoxCommand"/> to which this link is linked.</param>
+		public BarComboBoxLink(BarComboBoxCommand command) : base(command, new BarCustomControlLinkTextBox())
+		{
+			TextBoxControl.Text = command.ControlValue;
+			Control.Visible = ControlVisible;
+			command.ControlValueChanged += OnCommandControlValueChanged;
+			command.SelectedIndexChanged += OnCommandSelectedIndexChanged;
+			command.StyleChanged += OnCommandStyleChanged;
+		}
+
+		/// <summary>
 		/// Occurs when the control value of the command is changed.
 		/// </summary>
 		/// <param name="sender">The sender.</param>
@@ -242,7 +255,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// </returns>
 		public override Cursor GetCursor(Point point)
 		{
-			if ((Command.Style == BarComboBoxCommandStyle.DropDown) && (Command.Enabled))
+			if ((Command.Style == BarComboBoxCommandStyle.Normal) && (Command.Enabled))
 			{
 				var controlInternal = BarControl;
 				if ((controlInternal == null) || (!controlInternal.InCustomizeMode))

@@ -427,7 +427,7 @@ public class BarDockArea : UIControl, IWeakEventListener
                     // ignored.
                     if (barObject == (object)BarManager_)
                     {
-                        BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.ApplicationClicked, preventReentrancy: true);
+                        BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.ApplicationClicked, true);
                         BarManager_.SetCustomizeSelectedCommandLink(barCommandLink);
                         switch (e.Button)
                         {
@@ -544,11 +544,11 @@ public class BarDockArea : UIControl, IWeakEventListener
         {
             if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
             {
-                BarManager_.CustomizeCompleteDrop(MouseDownCommandLink_.Clone(), moveOriginal: false);
+                BarManager_.CustomizeCompleteDrop(MouseDownCommandLink_.Clone(), move: false);
             }
             else
             {
-                BarManager_.CustomizeCompleteDrop(MouseDownCommandLink_, moveOriginal: true);
+                BarManager_.CustomizeCompleteDrop(MouseDownCommandLink_, move: true);
             }
         }
         // The drag state, mouse capture and drop target are cleared on every release, even when no

@@ -15,6 +15,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars;
 /// definition, the differential form of serialization only serializes differences between the current layout and the default layout.</para></remarks>
 public class BarLayoutXmlSerializer
 {
+    /// <summary>
+    /// The names of the elements and attributes that the commands and popup menus read and write
+    /// themselves. The schema prefix is passed as the tag name of an attribute read.
+    /// </summary>
+    internal const string MainSchemaPrefix = "";
+    internal const string Tag_CommandLink = "CommandLink";
+    internal const string Tag_CommandLinks = "CommandLinks";
+    internal const string Tag_ControlValue = "ControlValue";
+    internal const string Tag_TextVisibleOnToolBars = "TextVisibleOnToolBars";
+    internal const string Tag_Width = "Width";
+    internal const string Tag_PopulationStyle = "PopulationStyle";
+    internal const string Tag_UseToolBarStyleForPopupMenu = "UseToolBarStyleForPopupMenu";
+    internal const string ElementsNameUTF16 = "Elements";
+    internal const string AttributesName = "Attributes";
+    internal const string ButtonNameUTF16 = "CommandLink";
+    internal const string ToolBarStyledMenuWrapWidthName = "ToolBarStyledMenuWrapWidth";
+    internal const string UseToolBarStyleName = "UseToolBarStyle";
+
     private BarManager barManager;
 
     private bool isComplete;

@@ -41,9 +41,9 @@ public partial class BarManager {
     // Minimized and restored states are handled by separate paths. Popups are closed in both
     // cases, because their screen positions would be stale.
     if (mdiClientForm.WindowState != FormWindowState.Minimized)
-      p7N();
+      ResumeBarLayout();
     else
-      r7n();
+      SuspendBarLayout();
   }
 
   /// <summary>Occurs after a control is added to the MDI client.</summary>
@@ -69,9 +69,9 @@ public partial class BarManager {
     // The host may be touched from another thread. In that case the work is marshaled to the
     // host's UI thread asynchronously; otherwise it runs inline.
     if (hostContainerControl?.InvokeRequired == true)
-      hostContainerControl.BeginInvoke(new Action(o7e));
+      hostContainerControl.BeginInvoke(new Action(LayoutBars));
     else
-      o7e();
+      LayoutBars();
   }
 
   /// <summary>Called when a given popup closes.</summary>
@@ -232,7 +232,7 @@ public partial class BarManager {
       hostContainerControl.Controls.SetChildIndex(rightBarDockArea, startIndex - num - 3);
     }
     else if (calledByUser)
-      s70();
+      RemoveDockAreas();
     // Form-level hooks are attached only when a form is found. A host with no form yet still gets
     // dock areas, but no MDI or popup tracking.
     if (mdiClientForm != null)
@@ -686,7 +686,7 @@ public partial class BarManager {
                 if (index + 1 >= ((LogicalTreeNodeCollection) barCommandLinkCollection).Count)
                   index = -1;
                 IBarControl barControl = barCommandLinkCollection[index + 1].BarControl;
-                BarPopupManager.Instance.SetActiveBarControl((IBarControl) null, barControl);
+                BarPopupManager.Instance.SetActiveBarControl((Control) null, barControl);
                 barControl.SelectedCommandLink = barCommandLinkCollection[index + 1];
                 if (barCommandLinkCollection[index + 1] is IBarPopupCommandLink commandLink1)
                   commandLink1.ShowPopup();

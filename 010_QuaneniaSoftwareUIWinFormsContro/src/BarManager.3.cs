@@ -33,7 +33,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					arrayList.Remove(mainMenuBar);
 					arrayList.Insert(0, mainMenuBar);
 				}
-				BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, isReadOnly: false);
+				BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, false);
 				for (int i = 0; i < arrayList.Count; i++)
 				{
 					DockableToolBar dockableToolBar = (DockableToolBar)arrayList[i];
@@ -141,7 +141,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 						// The shortcut is rebuilt from the scope and both keys so its Enabled flag
 						// can be found in the command's own list. If it is not in the list, the
 						// flag stays false and the command is not run.
-						BarKeyboardShortcut barKeyboardShortcut = new BarKeyboardShortcut(selectedMode, (int)lastKeyDown, (int)key, conditional: false);
+						BarKeyboardShortcut barKeyboardShortcut = new BarKeyboardShortcut(selectedMode, (int)lastKeyDown, (int)key, false);
 						if (barCommand.KeyboardShortcuts != null)
 						{
 							int num2 = barCommand.KeyboardShortcuts.IndexOf(barKeyboardShortcut);
@@ -166,7 +166,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 							// shortcut swallows the key without running.
 							return flag;
 						}
-						L7c(barCommand, true);
+						BaseRaiseCommand(barCommand, true);
 						return true;
 					}
 				}
@@ -182,7 +182,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				if (barCommand2 != null)
 				{
 					bool flag2 = false;
-					BarKeyboardShortcut barKeyboardShortcut2 = new BarKeyboardShortcut((string)null, (int)lastKeyDown, (int)key, conditional: false);
+					BarKeyboardShortcut barKeyboardShortcut2 = new BarKeyboardShortcut((string)null, (int)lastKeyDown, (int)key, false);
 					if (barCommand2.KeyboardShortcuts != null)
 					{
 						int num3 = barCommand2.KeyboardShortcuts.IndexOf(barKeyboardShortcut2);
@@ -200,7 +200,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					{
 						return flag2;
 					}
-					L7c(barCommand2, true);
+					BaseRaiseCommand(barCommand2, true);
 					return true;
 				}
 			}
@@ -242,7 +242,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		{
 			throw new ApplicationException(ResourceStrings.GetString(7160));
 		}
-		BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, isReadOnly: false);
+		BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, false);
 		// Target links marked Remove are hidden before the source links are processed. Hidden
 		// links stay in the list so that a revert can restore them.
 		for (int num = targetCommandLinks.Count - 1; num >= 0; num--)
@@ -713,7 +713,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			IBarControl barControl2 = customizeDropTarget.CommandLink.BarControl;
 			if (!BarPopupManager.Instance.IsActiveBarControl(barControl2))
 			{
-				BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, immediateClose: true);
+				BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
 			}
 			BarPopupManager.Instance.SetActiveBarControl(control, barControl2);
 		}

@@ -64,7 +64,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			{
 				return false;
 			}
-			r7n();
+			SuspendBarLayout();
 			dragToolBar = toolBar;
 			dragControl = dragToolBarParentControl;
 			dragInfo = toolBarDragInfo;
@@ -343,7 +343,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			}
 			dragToolBar = null;
 			dragControl = null;
-			p7N();
+			ResumeBarLayout();
 		}
 
 		internal bool ToolBarHide(DockableToolBar toolBar, bool force, bool fromUser)

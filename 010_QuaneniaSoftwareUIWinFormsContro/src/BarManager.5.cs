@@ -48,14 +48,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             var isRightToLeft = barControl.IsRightToLeft;
 
             // Calculate the wrap offset
-            var wrapOffset = (barControl.LayoutOrientation == BarControlLayoutOrientation.Horizontal ? (isRightToLeft ? bounds.Left : bounds.Right) : bounds.Bottom);
+            var wrapOffset = (barControl.LayoutOrientation == Orientation.Horizontal ? (isRightToLeft ? bounds.Left : bounds.Right) : bounds.Bottom);
             // A menu bar with a positive ToolBarStyledMenuWrapWidth wraps at that scaled width
             // from the leading edge, not at the far edge of bounds. For example, a width of 200 at
             // a scale factor of 1.5 wraps 300 pixels from bounds.Left.
             if ((isFlowLayout) && (barControl is BarMenuControl)) {
                 var menuControl = (BarMenuControl)barControl;
                 if (menuControl.ToolBarStyledMenuWrapWidth > 0) {
-                    wrapOffset = (barControl.LayoutOrientation == BarControlLayoutOrientation.Horizontal ? bounds.Left : bounds.Top) + QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.ScaleInt32(menuControl.ToolBarStyledMenuWrapWidth, dpiScaleFactor);
+                    wrapOffset = (barControl.LayoutOrientation == Orientation.Horizontal ? bounds.Left : bounds.Top) + QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.ScaleInt32(menuControl.ToolBarStyledMenuWrapWidth, dpiScaleFactor);
                 }
             }
 
@@ -70,7 +70,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 maxAscent = (int)rowAscents[rowAscentIndex++];
             }
 
-            if (barControl.LayoutOrientation == BarControlLayoutOrientation.Horizontal) {
+            if (barControl.LayoutOrientation == Orientation.Horizontal) {
                 if (g != null) {
                     foreach (BarCommandLink link in barControl.CommandLinks) {
                         if (link.VisibleCore) {
@@ -309,7 +309,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             // Calculate separator extent values
             int separatorExtent = (barControl.IsOnPopup ? QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.ScaleInt32(renderer.MenuSeparatorHeight, dpiScaleFactor) : QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.ScaleInt32(renderer.ToolBarSeparatorExtent, dpiScaleFactor));
 
-            if (barControl.LayoutOrientation == BarControlLayoutOrientation.Horizontal) {
+            if (barControl.LayoutOrientation == Orientation.Horizontal) {
                 // Draw the separator between the links
                 bool isRightToLeft = barControl.IsRightToLeft;
                 int yPos = bounds.Top;
@@ -532,7 +532,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				this.UserPromptService.ShowWarning("String7316", "String7446");
 				return;
 			}
-			if (this.CustomizeMode == BarCustomizeMode.Default)
+			if (this.CustomizeMode == BarCustomizeMode.None)
 				this.CustomizeMode = BarCustomizeMode.DialogCustomize;
 			IBarDesignModeCustomizeFormManager serviceManager = this.DesignModeCustomizeFormManager;
 			if (serviceManager != null)
@@ -543,7 +543,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// </summary>
 		internal bool DesignModeInternal => this.DesignMode;
 		private void DesignModeAddToolBarCommandLink(DockableToolBar toolBar, string commandLinkKey) {
-            if (CustomizeMode == BarCustomizeMode.Default)
+            if (CustomizeMode == BarCustomizeMode.None)
                 CustomizeMode = BarCustomizeMode.DialogCustomize;
 
             IBarDesignModeCustomizeFormManager serviceManager = this.DesignModeCustomizeFormManager;
@@ -551,7 +551,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 serviceManager.AddToolBarCommandLink(toolBar, commandLinkKey);
         }
 		private void DesignModeAddToolBarPopupMenuLink(DockableToolBar toolBar) {
-			if (this.CustomizeMode == BarCustomizeMode.Default)
+			if (this.CustomizeMode == BarCustomizeMode.None)
 				this.CustomizeMode = BarCustomizeMode.DialogCustomize;
 			IBarDesignModeCustomizeFormManager serviceManager = this.DesignModeCustomizeFormManager;
 			if (serviceManager != null)
@@ -565,7 +565,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             // processing runs, so the steps below are not deferred as if still initializing.
             this.isLoading = false;
 
-            this.o7M();
+            this.UpdateCommandUpdateTimerFromEventDelay();
 
             if (this.hostContainerControl != null)
                 this.SetHostContainerControl(this.hostContainerControl, true);
@@ -604,7 +604,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
             }
 
-            this.p7N();
+            this.ResumeBarLayout();
         }
 		/// <summary>
 		/// Gets the <see cref="BarDockArea" /> for a specifed <see cref="DockableToolBarPosition" /> value.  Returns null if not found or the value is set to <b>Floating</b>.

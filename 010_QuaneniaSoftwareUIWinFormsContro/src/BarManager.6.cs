@@ -259,7 +259,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
             // disposed.
             OnCustomizeModeChanged(EventArgs.Empty);
             // Command update timing is reapplied when customization ends.
-            if (customizeMode == BarCustomizeMode.Off)
+            if (customizeMode == BarCustomizeMode.None)
               UpdateCommandUpdateTimerFromEventDelay();
           } else {
             // In design mode the designer's own customize form manager replaces the run-time

@@ -627,7 +627,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                     //
                     // Toggle docking management to hide toolbars that are not for the current mode
                     //
-                    DockableToolBar[] dockableToolBars = dockableToolBars.ToArray();
+                    DockableToolBar[] dockableToolBars = this.dockableToolBars.ToArray();
                     // Toolbars are handled in dock-position order so that restores rebuild rows
                     // and columns in their original sequence.
                     Array.Sort(dockableToolBars, new DockableToolBar.DockableToolBarDockPositionComparer());

@@ -530,7 +530,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			System.Windows.Forms.MdiClient mdiClient = e.Control as System.Windows.Forms.MdiClient;
 			if (mdiClient != null)
 			{
-				AttachMdiClientLocationOffset(mdiClient);
+				SetMdiClient(mdiClient);
 			}
 		}
 	}

@@ -30,6 +30,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
         private DefaultableBoolean useToolBarStyleForPopupMenu = DefaultableBoolean.Default;
         
         /// <summary>
+        /// Initializes a new instance of the BarPopupButtonLink class with a new <see cref="BarPopupButtonCommand"/>.
+        /// </summary>
+        /// <param name="category">The category of the command.</param>
+        /// <param name="name">The name of the command.</param>
+        /// <param name="text">The text of the command.</param>
+        /// <param name="imageIndex">The image index of the command.</param>
+        /// <param name="enabled">Whether the command is enabled.</param>
+        /// <param name="beginAGroup">Whether the link begins a group.</param>
+        public BarPopupButtonLink(string category, string name, string text, int imageIndex, bool enabled, bool beginAGroup) :
+                this(new BarPopupButtonCommand(category, name, text, imageIndex, enabled)) {
+            this.BeginAGroup = beginAGroup;
+        }
+
+        /// <summary>
         /// Initializes a new instance of the BarPopupButtonLink class.
         /// </summary>
         /// <param name="command">The <see cref="BarCommandBase"/> associated with the <see cref="BarCommandLink"/>.</param>

@@ -19,6 +19,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 	public class BarTextBoxLink : BarCustomControlLink
 	{
 		/// <summary>
+		/// Initializes a new instance of the <see cref="BarTextBoxLink"/> class.
+		/// </summary>
+		/// <param name="command">The <see cref="BarTextBoxCommand"/> to which this link is linked.</param>
+		public BarTextBoxLink(BarTextBoxCommand command) : base(command, new BarCustomControlLinkTextBox())
+		{
+			this.InternalTextBox.Text = command.ControlValue;
+			command.ControlValueChanged += new EventHandler(Command_ControlValueChanged);
+		}
+
+		/// <summary>
 		/// Occurs when the control value of the command changes.
 		/// </summary>
 		/// <param name="sender">Sender of the event.</param>

@@ -114,7 +114,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 						}
 					}
 
-					if (this.DockArea.Orientation == BarDockAreaOrientation.Horizontal) {
+					if (this.DockArea.Orientation == Orientation.Horizontal) {
 						// Horizontal (stacked in rows, left to right, top to bottom
 
 						bool rightToLeft = this.DockArea.RightToLeft == RightToLeft.Yes;
@@ -344,12 +344,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			// Get the behavior from the first toolbar
 			BarControlLayoutStyle layoutStyle = (this.ToolBars.Count > 0)
 				? ((IBarControl)this.ToolBars[0]).LayoutStyle
-				: BarControlLayoutStyle.Horizontal;
+				: BarControlLayoutStyle.StackWithOverflow;
 
 			// Resize overflow and size row rectangles
-			if (this.DockArea.Orientation == BarDockAreaOrientation.Horizontal) {
+			if (this.DockArea.Orientation == Orientation.Horizontal) {
 				// Horizontal (stacked in rows, left to right, top to bottom)
-				if (layoutStyle == BarControlLayoutStyle.Horizontal) {
+				if (layoutStyle == BarControlLayoutStyle.StackWithOverflow) {
 					// Hide toolbar buttons if width extent is greater than available length
 					int maxWidth = this.GetTotalToolBarSize().Width;
 					if (maxWidth > availableSize.Width) {
@@ -455,7 +455,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
 			// Vertical (stacked in rows, top to bottom, left to right
 			else {
-				if (layoutStyle == BarControlLayoutStyle.Horizontal) {
+				if (layoutStyle == BarControlLayoutStyle.StackWithOverflow) {
 					// Hide toolbar buttons if height extent is greater than available length
 					int maxHeight = this.GetTotalToolBarSize().Height;
 					if (maxHeight > availableSize.Height) {

@@ -3,6 +3,36 @@ using QuaneniaSoftware.UI.WinForms.Services;
 namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 	internal static class Extensions {
 
+		/// <summary>
+		/// Scales a logical value by a DPI scale factor.
+		/// </summary>
+		/// <param name="value">The logical value.</param>
+		/// <param name="factor">The DPI scale factor.</param>
+		/// <returns>The scaled value.</returns>
+		internal static int ScaleInt32(this int value, System.Drawing.SizeF factor) {
+			return QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.ScaleInt32(value, factor);
+		}
+
+		/// <summary>
+		/// Scales a logical padding by a DPI scale factor.
+		/// </summary>
+		/// <param name="value">The logical padding.</param>
+		/// <param name="factor">The DPI scale factor.</param>
+		/// <returns>The scaled padding.</returns>
+		internal static QuaneniaSoftware.UI.WinForms.Drawing.Padding ScalePadding(this QuaneniaSoftware.UI.WinForms.Drawing.Padding value, System.Drawing.SizeF factor) {
+			return QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.ScalePadding(value, factor);
+		}
+
+		/// <summary>
+		/// Returns a copy of a font scaled by a DPI scale factor.
+		/// </summary>
+		/// <param name="value">The font.</param>
+		/// <param name="factor">The DPI scale factor.</param>
+		/// <returns>The scaled font.</returns>
+		internal static System.Drawing.Font AutoScaleFont(this System.Drawing.Font value, System.Drawing.SizeF factor) {
+			return QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.AutoScaleFont(value, factor);
+		}
+
 		internal static class CommonFilePatterns
 		{
 			/// <summary>

@@ -22,6 +22,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// </summary>
 		/// <param name="colorScheme">The <see cref="QuaneniaSoftware.UI.WinForms.Drawing.IWindowsColorScheme"/> to use as a base for the colors.</param>
 		public OfficeClassicBarRenderer(QuaneniaSoftware.UI.WinForms.Drawing.IWindowsColorScheme colorScheme) : base(colorScheme) { }
+
+		/// <summary>
+		/// Initializes a new instance of the OfficeClassicBarRenderer class with the default color scheme.
+		/// </summary>
+		public OfficeClassicBarRenderer() : this(WindowsColorSchemeType.Unknown) { }
+
+		/// <summary>
+		/// Initializes a new instance of the OfficeClassicBarRenderer class.
+		/// </summary>
+		/// <param name="colorSchemeType">The <see cref="QuaneniaSoftware.UI.WinForms.Drawing.WindowsColorSchemeType"/> to use as a base for the colors.</param>
+		public OfficeClassicBarRenderer(QuaneniaSoftware.UI.WinForms.Drawing.WindowsColorSchemeType colorSchemeType) : this(new WindowsColorScheme(colorSchemeType)) { }
 		
 		/// <summary>
 		/// Returns the default <c>DockAreaBackgroundFill</c>.

@@ -388,7 +388,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					{
 						// Row height comes from measuring a fixed sample string, not the panel
 						// text, so the height stays the same whatever text is shown.
-						int height = DrawingHelper.MeasureString(g, global::ResourceStrings.GetString(15608), font, stringFormat).Height;
+						int height = DrawingHelper.MeasureString(g, ResourceStrings.GetString(15608), font, stringFormat).Height;
 						empty.Height = DpiHelper.ScaleInt32(this.Padding.Vertical, dpiScaleFactor) + height;
 						// One extra pixel is added to the measured text width, so the measured
 						// width is never exactly the text width.

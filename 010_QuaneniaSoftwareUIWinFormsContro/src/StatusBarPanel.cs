@@ -266,13 +266,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			get
 			{
 				// Only Visible counts as visible; any other visibility value reads as false.
-				return ((IUIElement)this).Visibility == QuaneniaSoftware.UI.WinForms.Controls.Primitives.Visibility.Visible;
+				return ((IUIElement)this).Visibility == QuaneniaSoftware.UI.WinForms.Controls.Visibility.Visible;
 			}
 			set
 			{
 				// Hiding uses Collapsed, so a hidden panel takes no space and the bar is
 				// re-measured.
-				QuaneniaSoftware.UI.WinForms.Controls.Primitives.Visibility visibility = value ? QuaneniaSoftware.UI.WinForms.Controls.Primitives.Visibility.Visible : QuaneniaSoftware.UI.WinForms.Controls.Primitives.Visibility.Collapsed;
+				QuaneniaSoftware.UI.WinForms.Controls.Visibility visibility = value ? QuaneniaSoftware.UI.WinForms.Controls.Visibility.Visible : QuaneniaSoftware.UI.WinForms.Controls.Visibility.Collapsed;
 				if (((IUIElement)this).Visibility == visibility)
 				{
 					return;

@@ -733,7 +733,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				// Placement rules: a submenu from a menu stack opens to the right; a horizontal
 				// toolbar opens downward from the bottom-left corner; other popups open to the
 				// right; a vertical toolbar opens beside the top-left corner.
-				if ((barControl.IsOnPopup) && (barControl.LayoutStyle == BarControlLayoutStyle.MenuStack))
+				if ((barControl.IsOnPopup) && (barControl.LayoutStyle == BarControlLayoutStyle.StackWithOverflow))
 					oldPopup.NegotiateLocation(e.CommandLink.ScreenBounds, Corner.TopRight, Orientation.Horizontal, 1);
 				else if ((barControl.IsOnPopup == false) && (barControl.LayoutOrientation == Orientation.Horizontal))
 					oldPopup.NegotiateLocation(e.CommandLink.ScreenBounds, Corner.BottomLeft, Orientation.Vertical, -1);

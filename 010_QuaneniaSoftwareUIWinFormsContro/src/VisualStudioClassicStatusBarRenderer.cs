@@ -21,6 +21,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		private Color statusBarPanelDefaultForeColor;
 
 		private static VisualStudioClassicStatusBarRenderer defaultInstance;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="VisualStudioClassicStatusBarRenderer"/> class.
+		/// </summary>
+		public VisualStudioClassicStatusBarRenderer() : base(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.VisualStudioClassic)) {
+		}
 		
 
 		#region Private

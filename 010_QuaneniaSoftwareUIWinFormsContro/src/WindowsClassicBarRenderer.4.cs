@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// <param name="toolBar">The tool bar to draw.</param>
         public override void DrawDockableToolBarBackground(PaintEventArgs e, Rectangle bounds, DockableToolBar toolBar)
         {
-            BarControlDisplayStyle toolBarType = toolBar.DisplayStyle;
+            BarControlDisplayStyle toolBarType = ((IBarControl)toolBar).DisplayStyle;
             switch (toolBarType)
             {
                 case BarControlDisplayStyle.MenuBar:
@@ -382,7 +382,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
 			if (menu.OwnerCommandLink == null)
 				return;
-			if ((menu.OwnerCommandLink != null) && (menu.OwnerCommandLink is BarSystemPopupButtonLink) && (menu.OwnerCommandLink.CommandCore.Category == BarSystemCategory.DefaultSystemCategoryStyles))
+			if ((menu.OwnerCommandLink != null) && (menu.OwnerCommandLink is BarSystemPopupButtonLink) && (menu.OwnerCommandLink.CommandCore.Category == BarManager.SystemCategoryMdiChildSystem))
 				return;
 
 			// Both rectangles are in screen coordinates so they can be compared directly; the

@@ -33,7 +33,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <summary>
 		/// Initializes a new instance of the <see cref="WindowsClassicStatusBarRenderer"/> class.
 		/// </summary>
-		public WindowsClassicStatusBarRenderer() {
+		public WindowsClassicStatusBarRenderer() : base(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.WindowsClassic)) {
 		}
 		
 		/// <summary>

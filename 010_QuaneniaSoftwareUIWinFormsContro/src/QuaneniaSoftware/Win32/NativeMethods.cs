@@ -88,6 +88,8 @@ namespace QuaneniaSoftware.Win32 {
 		internal const Int32 WM_PAINT = 0x000F;
 		internal const Int32 WS_EX_TOOLWINDOW = 0x000000080;
 		internal const Int32 WS_EX_APPWINDOW = 0x40000;
+		internal const Int32 CS_DROPSHADOW = 0x00020000;
+		internal static readonly IntPtr IntPtrZero = IntPtr.Zero;
 
 		/// <include file='doc\NativeMethods.uex' path='docs/doc[@for="NativeMethods.AnimateWindow"]/*' />
 		[DllImport("user32.dll", CharSet=CharSet.Auto)]

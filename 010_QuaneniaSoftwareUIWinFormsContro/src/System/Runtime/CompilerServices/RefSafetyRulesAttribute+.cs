@@ -1,6 +1,13 @@
 namespace System.Runtime.CompilerServices {
 [AttributeUsage(AttributeTargets.Module, AllowMultiple = false, Inherited = false)]
 internal sealed partial class RefSafetyRulesAttribute : Attribute {
+private static RefSafetyRulesAttribute instance;
+
+/// <summary>
+/// The version of the ref safety rules the module was compiled with.
+/// </summary>
+public readonly int Version;
+
 /// <summary>
 /// Version is stored after the module hook has run.
 /// </summary>
@@ -11,11 +18,11 @@ Version = version;
 
 internal static bool HasNoInstance() {
 // True until an instance has been stored.
-return FC == null;
+return instance == null;
 }
 
 internal static RefSafetyRulesAttribute GetInstance() {
-return FC;
+return instance;
 }
 }
 }
