@@ -1,0 +1,144 @@
+using System.Linq;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Languages.JavaScript;
+using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
+using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
+using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
+using QuaneniaSoftware.Text.Lexing;
+using QuaneniaSoftware.Text.Parsing;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.Languages
+{
+
+	public class JavaScriptParserTests
+	{
+
+		private static readonly JavaScriptGrammar Grammar = new JavaScriptGrammar();
+
+		private static IJavaScriptParseData Parse(string text)
+		{
+			var language = new SyntaxLanguage("JavaScript");
+			language.RegisterService<ILexer>(new JavaScriptLexer());
+			language.RegisterParser(new JavaScriptParser(Grammar));
+			var document = new CodeDocument(text) { Language = language };
+			return (IJavaScriptParseData)document.ParseData;
+		}
+
+		private static CompilationUnit ParseWithoutErrors(string text)
+		{
+			IJavaScriptParseData data = Parse(text);
+			Assert.Empty(data.Errors.Select(e => e.Description));
+			return (CompilationUnit)data.Ast;
+		}
+
+		/// <summary>
+		/// Writes an expression as a parenthesized tree of its operators, such as "(a + (b * c))".
+		/// </summary>
+		private static string Show(IAstNode node)
+		{
+			switch (node)
+			{
+				case Identifier identifier: return identifier.Text;
+				case LiteralExpression literal: return literal.StringValue;
+				case BinaryOperatorExpression binary: return "(" + Show(binary.LeftExpression) + " " + binary.Operator + " " + Show(binary.RightExpression) + ")";
+				case UnaryOperatorExpression unary: return "(" + unary.Operator + " " + Show(unary.ChildExpression) + ")";
+				case AssignmentExpression assignment: return "(" + Show(assignment.LeftExpression) + " " + assignment.Operator + " " + Show(assignment.RightExpression) + ")";
+				case ConditionalExpression conditional: return "(" + Show(conditional.ConditionExpression) + " ? " + Show(conditional.TrueExpression) + " : " + Show(conditional.FalseExpression) + ")";
+				case MemberAccess member: return Show(member.TargetExpression) + (member.IsOptional ? "?." : ".") + Show(member.Name);
+				case CallExpression call: return Show(call.Callee) + "(" + string.Join(", ", call.Arguments.Select(Show)) + ")";
+				case ExpressionStatement statement: return Show(statement.Expression);
+				default: return node.GetType().Name;
+			}
+		}
+
+		private static string ShowExpression(string text) => Show(ParseWithoutErrors(text).Statements.Single());
+
+		[Fact]
+		public void JavaScriptTextParsesIntoAnAstWithASymbolTableAndErrors()
+		{
+			IJavaScriptParseData data = Parse("function add(a, b) {\n  return a + b;\n}\nvar sum = add(1, 2);\n");
+
+			Assert.Empty(data.Errors);
+			var unit = (CompilationUnit)data.Ast;
+			var function = (FunctionDeclaration)unit.Statements[0];
+			Assert.Equal("add", function.Name.Text);
+			Assert.Equal(new[] { "a", "b" }, function.Parameters.Cast<Identifier>().Select(p => p.Text));
+			Assert.Same(function, function.Body.Parent);
+			Assert.Equal(0, function.StartOffset);
+			Assert.Equal(38, function.EndOffset);
+			var declarator = ((VariableDeclaration)unit.Statements[1]).Declarations.Single();
+			Assert.Equal("add(1, 2)", Show(declarator.Initializer));
+			Assert.Equal(new[] { "a:2", "add:2", "b:2", "sum:1" }, data.SymbolTable.Symbols.Select(s => s.Name + ":" + s.UsageCount).OrderBy(s => s));
+
+			data = Parse("var = 5;\nz();");
+			Assert.Equal(new[] { "Expected identifier." }, data.Errors.Select(e => e.Description));
+			Assert.Equal(new TextPosition(0, 4), data.Errors.Single().PositionRange.StartPosition);
+			// The bad statement is skipped and parsing goes on with the next one.
+			Assert.Equal("z()", Show(((CompilationUnit)data.Ast).Statements.Single()));
+		}
+
+		[Fact]
+		public void OperatorsBindByPrecedenceAndAssociativity()
+		{
+			Assert.Equal("(a Assignment ((1 Addition (2 Multiplication (3 Exponentiation (2 Exponentiation 2)))) Subtraction (4 Division 2)))",
+				ShowExpression("a = 1 + 2 * 3 ** 2 ** 2 - 4 / 2;"));
+			Assert.Equal("((x ConditionalOr (y ConditionalAnd z)) NullishCoalescing w)", ShowExpression("x || y && z ?? w"));
+			Assert.Equal("(((TypeOf a) StrictEquality 'x') ConditionalAnd ((Negation b) InstanceOf C))", ShowExpression("typeof a === 'x' && !b instanceof C"));
+			Assert.Equal("(a AdditionAssignment (b Assignment ((c LessThan d) ? (e BitwiseOr f) : (PostIncrement g))))", ShowExpression("a += b = c < d ? e | f : g++"));
+			Assert.Equal("((UnaryMinus a) Multiplication (PreIncrement b))", ShowExpression("-a * ++b"));
+			Assert.Equal("a.b?.c(1, d.e).f", ShowExpression("a.b?.c(1, d[e]).f"));
+		}
+
+		[Fact]
+		public void RegularExpressionsAndDivisionsParseWhereTheyStand()
+		{
+			Assert.Equal("((a Division b) Division c)", ShowExpression("a / b / c"));
+			Assert.Equal("/b+/g.test(s)", ShowExpression("/b+/g.test(s)"));
+			Assert.Equal("(x Assignment ((f(1) Division 2) Addition /=/.source))", ShowExpression("x = f(1) / 2 + /=/.source"));
+		}
+
+		[Fact]
+		public void SemicolonsMayBeLeftOutOnlyAtLineBreaksBlockEndsAndTheEnd()
+		{
+			CompilationUnit unit = ParseWithoutErrors("a = 1\nb()\nif (a) { c() }\nreturn");
+			Assert.Equal(new[] { "(a Assignment 1)", "b()", "IfStatement", "ReturnStatement" }, unit.Statements.Select(Show));
+
+			IJavaScriptParseData data = Parse("a = 1 b = 2;");
+			Assert.Equal(new[] { "Expected ';'." }, data.Errors.Select(e => e.Description));
+			Assert.Equal(new TextPosition(0, 6), data.Errors.Single().PositionRange.StartPosition);
+			Assert.Equal(2, ((CompilationUnit)data.Ast).Statements.Count);
+		}
+
+		[Fact]
+		public void StatementsBuildTheirNodes()
+		{
+			CompilationUnit unit = ParseWithoutErrors(
+				"for (let i = 0; i < n; i++) ;\nfor (const k of o) {}\nfor (k in o) {}\nwhile (a) with (b) c();\n" +
+				"do x(); while (y)\nlbl: switch (s) { case 1: break lbl; default: }\ntry {} catch (e) {} finally {}\n" +
+				"class A extends B { static m(x) { return new A(x); } get v() { return this.w; } }\n" +
+				"var f = (a, b = 1) => a * b, o = { p: 1, 'q': [1, , 2], [k]: v, m() {}, s };");
+
+			Assert.Equal(new[] { "ForStatement", "ForOfStatement", "ForInStatement", "WhileStatement", "DoStatement", "LabeledStatement", "TryStatement", "ClassDeclaration", "VariableDeclaration" },
+				unit.Statements.Select(s => s.GetType().Name));
+			var forOf = (ForOfStatement)unit.Statements[1];
+			Assert.Equal(VariableDeclarationKind.Const, ((VariableDeclaration)forOf.Element).Kind);
+			Assert.Equal(30, forOf.StartOffset);
+			Assert.IsType<WithStatement>(((WhileStatement)unit.Statements[3]).ChildStatement);
+			var sections = ((SwitchStatement)((LabeledStatement)unit.Statements[5]).ChildStatement).Sections;
+			Assert.Equal(new[] { 1, 0 }, sections.Select(s => s.Labels.Count));
+			var methods = ((ClassDeclaration)unit.Statements[7]).Body.Definitions;
+			Assert.Equal(new[] { "m:Method:True", "v:PropertyGetter:False" }, methods.Select(d => ((Identifier)d.Name).Text + ":" + d.Kind + ":" + d.IsStatic));
+			var declarators = ((VariableDeclaration)unit.Statements[8]).Declarations;
+			var arrow = (ArrowFunctionExpression)declarators[0].Initializer;
+			Assert.Equal(new[] { "Identifier", "AssignmentPattern" }, arrow.Parameters.Select(p => p.GetType().Name));
+			Assert.Equal("(a Multiplication b)", Show(((ReturnStatement)arrow.Body.Statements.Single()).Expression));
+			var properties = ((ObjectInitializerExpression)declarators[1].Initializer).Properties;
+			Assert.Equal(new[] { "1", "ArrayInitializerExpression", "v", "FunctionExpression", "s" }, properties.Select(p => Show(p.PropertyValue)));
+			Assert.Equal(2, ((ArrayInitializerExpression)properties[1].PropertyValue).Initializers.Count);
+		}
+
+	}
+
+}
