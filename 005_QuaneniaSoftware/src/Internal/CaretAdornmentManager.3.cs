@@ -309,7 +309,7 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
             }
         }
         public CaretElement() {
-            YUf.PhxN4z();
+            RuntimeInitializer.Initialize();
         }
     }
 }

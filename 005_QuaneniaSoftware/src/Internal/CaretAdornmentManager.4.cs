@@ -268,7 +268,7 @@ namespace QuaneniaSoftware.Internal
 
 			public CaretElement()
 			{
-				rIB.GJd6Uz();
+				RuntimeInitializer.Initialize();
 			}
 
 			/// <summary>

@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="editor">The <see cref="SyntaxEditor"/> that owns this instance.</param>
 		public CaretRenderer(SyntaxEditor editor)
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			// The editor is required because the blink timer and all caret settings come from it.
 			this.editor = editor ?? throw new ArgumentNullException(EncodedStrings.Get(29572));
 			

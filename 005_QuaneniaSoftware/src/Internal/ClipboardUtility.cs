@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		static ClipboardUtility()
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			ClipboardUtility.IsEnabled = true;
 		}
 		

@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		public CodeBlockSelectionStack()
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 		}
 		
 		private static TextSnapshotRange FindContainingCodeBlock(TextSnapshotRange range)

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="cursorOffset">The document cursor offset to initialize the session with.</param>
 		public CodeCompletionInitializationIntent(int startOffset, int cursorOffset)
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			SetStartOffset(startOffset);
 			SetCursorOffset(cursorOffset);
 		}

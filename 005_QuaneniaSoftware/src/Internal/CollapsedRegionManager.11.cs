@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Internal
 
       public FlagSet()
       {
-        qW8.wGEb3H();
+        RuntimeInitializer.Initialize();
       }
 
       internal bool IsSet(StateFlag flag)
@@ -47,7 +47,7 @@ namespace QuaneniaSoftware.Internal
 
       public RangeCollection()
       {
-        qW8.wGEb3H();
+        RuntimeInitializer.Initialize();
         items = new List<ITextVersionRange>();
       }
 
@@ -240,7 +240,7 @@ namespace QuaneniaSoftware.Internal
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
     public CollapsedRegionManager(ITextView a)
     {
-      qW8.wGEb3H();
+      RuntimeInitializer.Initialize();
       ranges = new RangeCollection();
       flags = new FlagSet();
       if (a == null)

@@ -31,7 +31,7 @@ namespace QuaneniaSoftware.Internal
 
 			public ControlEntry(Control control, double opacity)
 			{
-				YUf.PhxN4z();
+				RuntimeInitializer.Initialize();
 				if (control == null)
 				{
 					throw new ArgumentNullException(EncodedStrings.Get(219766));
@@ -63,7 +63,7 @@ namespace QuaneniaSoftware.Internal
 
 		public ControlKeyOpacityManager(SyntaxEditor syntaxEditor)
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			if (syntaxEditor == null)
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(29572));

@@ -13,7 +13,7 @@ internal class DataObjectDataStore : DataStoreBase
     private static DataObjectDataStore defaultInstance;
     internal DataObjectDataStore(System.Windows.Forms.IDataObject dataObject)
     {
-        rIB.GJd6Uz();
+        RuntimeInitializer.Initialize();
         this.dataObject = dataObject ?? throw new ArgumentNullException(EncodedStrings.Get(217332));
     }
 

@@ -320,7 +320,7 @@ internal abstract class DataStoreBase : IDataStore
 
     protected DataStoreBase()
     {
-        rIB.GJd6Uz();
+        RuntimeInitializer.Initialize();
     }
 
     internal static bool HasNoDefaultInstance()

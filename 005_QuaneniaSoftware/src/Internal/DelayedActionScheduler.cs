@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal
 
     public DelayedActionScheduler()
     {
-      ruP.dUGw1h();
+      RuntimeInitializer.Initialize();
       this.InitializeTimer();
     }
 
@@ -138,7 +138,7 @@ namespace QuaneniaSoftware.Internal
 
       public ScheduledAction(DelayedActionScheduler owner, string key, Action callback)
       {
-        ruP.dUGw1h();
+        RuntimeInitializer.Initialize();
         if (owner == null)
           throw new ArgumentNullException(EncodedStrings.Get(219038));
         if (callback == null)

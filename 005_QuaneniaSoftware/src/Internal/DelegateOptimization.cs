@@ -28,12 +28,12 @@ namespace QuaneniaSoftware.Internal
 
 		public DelegateOptimization()
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 		}
 
 		static DelegateOptimization()
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			// Set once here; every token in BindDelegateFields is resolved against this assembly's
 			// manifest module.
 			manifestModule = typeof(DelegateOptimization).Assembly.ManifestModule;

@@ -14,7 +14,7 @@ internal class DictionaryDataStore : G3D
 	/// </summary>
 	public DictionaryDataStore()
 	{
-		jc1.OeXBiY();
+		RuntimeInitializer.Initialize();
 		data = new Dictionary<string, object>();
 	}
 

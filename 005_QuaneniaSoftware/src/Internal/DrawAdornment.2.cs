@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.Internal
 			: base(tag, viewLine, locationSnapshotRange, locationTrackingModes, postUpdateCallback)
 		{
 			// Runs before the null check, so it runs even when construction then throws.
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			if (drawCallback == null)
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(223312));

@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		public DrawCallbackAdornment(DrawAdornmentCallback drawCallback, Size size, object tag, ITextViewLine viewLine, TextSnapshotRange? snapshotRange, TextRangeTrackingModes? trackingModes, Action<IAdornment> removedCallback) : base(tag, viewLine, snapshotRange, trackingModes, removedCallback)
 		{
-			rIB.GJd6Uz();
+			RuntimeInitializer.Initialize();
 			if (drawCallback == null)
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(220478));

@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.Internal
 
 			public AncestorEntry(At node, int childIndex)
 			{
-				ruP.dUGw1h();
+				RuntimeInitializer.Initialize();
 				Node = node;
 				ChildIndex = childIndex;
 			}
@@ -41,14 +41,14 @@ namespace QuaneniaSoftware.Internal
 
 		public Eb(KJ manager, At node)
 		{
-			ruP.dUGw1h();
+			RuntimeInitializer.Initialize();
 			this.manager = manager;
 			currentNode = node;
 		}
 
 		private Eb(Eb source)
 		{
-			ruP.dUGw1h();
+			RuntimeInitializer.Initialize();
 			offsetBase = source.offsetBase;
 			currentNode = source.currentNode;
 			manager = source.manager;

@@ -48,7 +48,7 @@ internal class EditorServiceLocator
 	/// <exception cref="T:System.ArgumentNullException">The syntax editor.</exception>
 	public EditorServiceLocator(SyntaxEditor syntaxEditor)
 	{
-		jc1.OeXBiY();
+		RuntimeInitializer.Initialize();
 		cachedServices = new Dictionary<Type, IEnumerable>();
 		cachedViewServices = new Dictionary<ITextView, Dictionary<Type, IEnumerable>>();
 		uncachedServices = new Dictionary<Type, IEnumerable>();

@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal {
       ITextLayout innerLayout,
       IList<TagSnapshotRange<IIntraLineSpacerTag>> spacerTagRanges)
     {
-      ruP.dUGw1h();
+      RuntimeInitializer.Initialize();
       if (rangeTracker == null)
         throw new System.ArgumentNullException(EncodedStrings.Get(220262));
       if (innerLayout == null)

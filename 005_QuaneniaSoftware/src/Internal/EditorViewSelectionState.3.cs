@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.Internal
 
 		internal EditorViewSelectionState(IEditorView view, ITextPositionRangeCollection ranges, SelectionModes selectionMode, ITextSnapshot snapshot, TextRangeTrackingModes trackingModes)
 		{
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			if (view == null)
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(456));

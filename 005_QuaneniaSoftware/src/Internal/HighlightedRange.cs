@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal {
     private TextRange range;
 
     public HighlightedRange(TextRange range, IHighlightingStyle style, double? weight) {
-      ruP.dUGw1h();
+      RuntimeInitializer.Initialize();
       if (style == null)
         throw new ArgumentNullException(EncodedStrings.Get(220350));
       this.SetRange(range);

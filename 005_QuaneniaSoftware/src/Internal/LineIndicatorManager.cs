@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal
 		public LineIndicatorManager (IIndicatorManager manager)
 		{
 			// Runs before the null check, so it executes even when construction then throws.
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			// A null manager is rejected here so every member below can forward to it without
 			// checking.
 			if (manager == null)

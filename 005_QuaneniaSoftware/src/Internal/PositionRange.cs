@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal
 		public PositionRange(int start, int end)
 		{
 			// Runs before the positions are assigned, on every construction.
-			qW8.wGEb3H();
+			RuntimeInitializer.Initialize();
 			this.SetStartPosition(start);
 			this.SetEndPosition(end);
 		}

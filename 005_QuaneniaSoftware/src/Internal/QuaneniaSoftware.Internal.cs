@@ -428,7 +428,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			// Start and end are stored as given. Nothing here requires the start to be less than
 			// or equal to the end.
-			ruP.dUGw1h();
+			RuntimeInitializer.Initialize();
 			StartOffset = startOffset;
 			EndOffset = endOffset;
 		}

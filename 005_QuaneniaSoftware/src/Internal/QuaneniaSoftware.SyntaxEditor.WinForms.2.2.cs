@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal
 		//Constructors
 		protected TextViewDrawLayer(string a, IEnumerable<Ordering> e)
 		{
-			LOk.D2aDwz();
+			RuntimeInitializer.Initialize();
 			if ((a == null))
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(29266));

@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Internal
 		//Constructors
 		public SyntaxEditorRendererFactory()
 		{
-			LOk.D2aDwz();
+			RuntimeInitializer.Initialize();
 		}
 
 		//Methods

@@ -230,7 +230,7 @@ namespace QuaneniaSoftware.Internal
 		//Constructors
 		public EditorTextLayout(cnT a, QuaneniaSoftware.UI.WinForms.Controls.Rendering.ITextLayout e, IList<TagSnapshotRange<IIntraLineSpacerTag>> f)
 		{
-			LOk.D2aDwz();
+			RuntimeInitializer.Initialize();
 			if ((a == null))
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(33398));

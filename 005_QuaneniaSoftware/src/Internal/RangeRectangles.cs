@@ -25,7 +25,7 @@ internal class RangeRectangles
 	/// <param name="adaptToFonts">Whether to adapt the lines to fonts.</param>
 	public RangeRectangles(bool adaptToFonts)
 	{
-		jc1.OeXBiY();
+		RuntimeInitializer.Initialize();
 		rectangles = new List<Rectangle>();
 		this.adaptToFonts = adaptToFonts;
 	}

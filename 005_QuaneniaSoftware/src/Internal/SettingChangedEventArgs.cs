@@ -29,7 +29,7 @@ internal class SettingChangedEventArgs : EventArgs
 	/// <param name="key">The key.</param>
 	public SettingChangedEventArgs(string key)
 	{
-		jc1.OeXBiY();
+		RuntimeInitializer.Initialize();
 		Key = key;
 	}
 

@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal
 		public SingleTextRangeIndicatorManager(IIndicatorManager manager)
 		{
 			// Runs before the null check, so it executes even when construction then throws.
-			YUf.PhxN4z();
+			RuntimeInitializer.Initialize();
 			// A null manager is rejected so the forwarding members never need to check it.
 			if (manager == null)
 				throw new ArgumentNullException(EncodedStrings.Get(218948));

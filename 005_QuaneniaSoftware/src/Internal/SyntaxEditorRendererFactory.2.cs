@@ -10,7 +10,7 @@ internal class SyntaxEditorRendererFactory : IUIRendererFactory
 
 	public SyntaxEditorRendererFactory()
 	{
-		jc1.OeXBiY();
+		RuntimeInitializer.Initialize();
 	}
 
 	IUIRenderer IUIRendererFactory.CreateRenderer()

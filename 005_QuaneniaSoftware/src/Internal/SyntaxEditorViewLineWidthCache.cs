@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Internal
 
 		public SyntaxEditorViewLineWidthCache()
 		{
-			LOk.D2aDwz();
+			RuntimeInitializer.Initialize();
 			this.entries = new SyntaxEditorViewLineWidthCache.Entry[20];
 			// int.MaxValue marks the maximum as stale. MaximumWidth rebuilds it from the entries
 			// on the next read.
@@ -179,7 +179,7 @@ namespace QuaneniaSoftware.Internal
 
 			public Entry(ITextSnapshotLine line, int viewLineWidth)
 			{
-				LOk.D2aDwz();
+				RuntimeInitializer.Initialize();
 				if (line == null)
 				{
 					throw new ArgumentNullException(EncodedStrings.Get(32146));

@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Internal
 
 			public Entry(SystemTimerParameters owner, string key, Action tick)
 			{
-				LOk.D2aDwz();
+				RuntimeInitializer.Initialize();
 				if (owner == null)
 				{
 					throw new ArgumentNullException(EncodedStrings.Get(32174));
@@ -151,7 +151,7 @@ namespace QuaneniaSoftware.Internal
 
 		public SystemTimerParameters()
 		{
-			LOk.D2aDwz();
+			RuntimeInitializer.Initialize();
 			this.syncRoot = new object();
 			this.entries = new List<SystemTimerParameters.Entry>();
 			this.InitializeTimer();

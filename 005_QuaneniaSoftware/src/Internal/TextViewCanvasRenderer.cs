@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Internal {
 
         // Methods
         public TextViewCanvasRenderer(TextView view) {
-            qW8.wGEb3H();
+            RuntimeInitializer.Initialize();
             this.textView = view;
         }
 

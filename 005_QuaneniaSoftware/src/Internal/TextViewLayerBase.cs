@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal {
     private System.Collections.Generic.IEnumerable<QuaneniaSoftware.Text.Utility.Ordering> orderings;
 
     protected TextViewLayerBase(string key, System.Collections.Generic.IEnumerable<QuaneniaSoftware.Text.Utility.Ordering> orderings) {
-      ruP.dUGw1h();
+      RuntimeInitializer.Initialize();
       // Key is required, but orderings may be null and are stored as given.
       if (key == null)
         throw new System.ArgumentNullException(EncodedStrings.Get(38794));

@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Internal
 		private static TextViewRenderer instance;
 		public TextViewRenderer(TextView a)
 		{
-			rIB.GJd6Uz();
+			RuntimeInitializer.Initialize();
 			this.view = a;
 		}
 		private void DrawFixedMargins(TextViewDrawContext a)

@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.Internal
     /// </summary>
     private int maximumWidth = int.MaxValue;
 
-    public WidestLineTracker() => ruP.dUGw1h();
+    public WidestLineTracker() => RuntimeInitializer.Initialize();
 
     public void Clear()
     {
@@ -148,7 +148,7 @@ namespace QuaneniaSoftware.Internal
 
       public Entry(ITextSnapshotLine line, int width)
       {
-        ruP.dUGw1h();
+        RuntimeInitializer.Initialize();
         if (line == null)
           throw new ArgumentNullException(EncodedStrings.Get(219010));
         this.Line = line;

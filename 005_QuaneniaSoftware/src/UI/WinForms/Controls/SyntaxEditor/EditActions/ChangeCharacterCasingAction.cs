@@ -26,7 +26,7 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
     protected ChangeCharacterCasingAction(string text)
         : base(text)
     {
-        ruP.dUGw1h();
+        RuntimeInitializer.Initialize();
     }
 
     /// <summary>

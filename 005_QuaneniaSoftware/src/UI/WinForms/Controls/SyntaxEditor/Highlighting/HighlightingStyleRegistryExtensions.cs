@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Utility;

@@ -105,7 +105,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
         /// because assigning it hooks the Draw handler that forwards to the extension host.
         /// </summary>
         protected TextView(SyntaxEditor syntaxEditor, ITextSnapshot initialSnapshot) {
-            RuntimeInitializer.Initialize();
+            QuaneniaSoftware.Internal.RuntimeInitializer.Initialize();
             this.properties = new PropertyDictionary();
             this.uniqueId = Guid.NewGuid();
             if (syntaxEditor != null) {
@@ -117,7 +117,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 this.CanvasControl = new CanvasControl(this);
                 return;
             }
-            throw new ArgumentNullException(EncodedStrings.Get(29668));
+            throw new ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(29668));
         }
         
         internal CanvasControl CanvasControl {
@@ -150,7 +150,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
             "System.Single,System.String,System.Single,System.Windows.Media.Color)")]
         private void MeasureDefaultText() {
             if (this.canvasControl != null) {
-                using (ITextLayout layout = this.canvasControl.CreateTextLayout(EncodedStrings.Get(38156), float.MaxValue, this.DefaultFontFamilyName, this.DefaultFontSize, System.Drawing.Color.Black)) {
+                using (ITextLayout layout = this.canvasControl.CreateTextLayout(QuaneniaSoftware.Internal.EncodedStrings.Get(38156), float.MaxValue, this.DefaultFontFamilyName, this.DefaultFontSize, System.Drawing.Color.Black)) {
                     ITextLayoutLine line = layout.Lines[0];
                     this.defaultLineHeight = line.Height;
                     this.defaultCharacterWidth = line.Width;
@@ -265,7 +265,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 if (this.defaultBackgroundColor.HasValue) {
                     return this.defaultBackgroundColor.Value;
                 }
-                this.defaultBackgroundColor = this.DisplayItemClassificationTypeProvider.GetBackgroundColor(EncodedStrings.Get(24896), default(Nullable<bool>)).GetValueOrDefault(System.Drawing.Color.White);
+                this.defaultBackgroundColor = this.DisplayItemClassificationTypeProvider.GetBackgroundColor(QuaneniaSoftware.Internal.EncodedStrings.Get(24896), default(Nullable<bool>)).GetValueOrDefault(System.Drawing.Color.White);
                 return this.defaultBackgroundColor.Value;
             }
         }
@@ -426,7 +426,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                     return this.defaultForegroundColor.Value;
                 }
                 Nullable<bool> printerFlag = (isPrinterView ? new Nullable<bool>(false) : default(Nullable<bool>));
-                this.defaultForegroundColor = this.DisplayItemClassificationTypeProvider.GetForegroundColor(EncodedStrings.Get(24896), printerFlag).GetValueOrDefault(System.Drawing.Color.Black);
+                this.defaultForegroundColor = this.DisplayItemClassificationTypeProvider.GetForegroundColor(QuaneniaSoftware.Internal.EncodedStrings.Get(24896), printerFlag).GetValueOrDefault(System.Drawing.Color.Black);
                 return this.defaultForegroundColor.Value;
             }
         }
@@ -856,7 +856,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                     TextViewScrollState oldValue = this.scrollState;
                     this.scrollState = value;
                     this.OnScrollStatePropertyChanged(oldValue, this.scrollState);
-                    this.NotifyPropertyChanged(EncodedStrings.Get(38162));
+                    this.NotifyPropertyChanged(QuaneniaSoftware.Internal.EncodedStrings.Get(38162));
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
@@ -17,6 +18,12 @@ public class DarkHighlightingStyleColorPalette : HighlightingStyleColorPaletteBa
 	/// Gets or sets whether light colors are adapted to their dark equivalents.
 	/// </summary>
 	internal static bool IsColorAdaptationEnabled { get; set; } = true;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="DarkHighlightingStyleColorPalette"/> class.
+	/// </summary>
+	public DarkHighlightingStyleColorPalette() : base("Dark") {
+	}
 
 	/// <summary>
 	/// Adapts the specified light color-scheme <see cref="T:System.Drawing.Color" /> to the equivalent dark color-scheme <see cref="T:System.Drawing.Color" />.

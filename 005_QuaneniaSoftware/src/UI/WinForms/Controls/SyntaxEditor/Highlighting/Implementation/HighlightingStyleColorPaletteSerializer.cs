@@ -2,7 +2,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 	public class HighlightingStyleColorPaletteSerializer {
 
 		public HighlightingStyleColorPaletteSerializer() {
-			QuaneniaSoftware.Internal.ruP.dUGw1h();
+			QuaneniaSoftware.Internal.RuntimeInitializer.Initialize();
 		}
 
 		private static System.Xml.XmlReader CreateReader(string xml) {
@@ -186,7 +186,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 			private readonly IHighlightingStyleColorPalette palette;
 
 			public PaletteReference(IHighlightingStyleColorPalette palette) {
-				QuaneniaSoftware.Internal.ruP.dUGw1h();
+				QuaneniaSoftware.Internal.RuntimeInitializer.Initialize();
 				this.palette = palette ?? throw new System.ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(222148));
 			}
 

@@ -5,4 +5,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 /// </summary>
 public class LightHighlightingStyleColorPalette : HighlightingStyleColorPaletteBase
 {
+	/// <summary>
+	/// Initializes a new instance of the <see cref="LightHighlightingStyleColorPalette"/> class.
+	/// </summary>
+	public LightHighlightingStyleColorPalette() : base("Light") {
+	}
 }}
