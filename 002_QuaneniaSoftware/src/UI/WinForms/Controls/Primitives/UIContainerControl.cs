@@ -18,10 +18,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 	{
 		#region Fields
 
-		private IList children;
-		private bool childrenCreated;
-		private Size desiredSize;
-		private SizeF dpiScaleFactor = new SizeF(1f, 1f);
 		private readonly UIElementHost host;
 
 		/// <summary>Gets the element-hosting work of the control.</summary>
@@ -34,7 +30,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// </summary>
 		public UIContainerControl()
 		{
-			host = new UIElementHost(this);
+			host = new UIElementHost(this, CreateChildren, MeasureOverride, ArrangeOverride, UpdateLayout);
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw, true);
 			SetStyle(ControlStyles.OptimizedDoubleBuffer, UseExtendedDoubleBuffering);
 		}
@@ -47,26 +43,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <summary>Gets the child elements, created on first use by <see cref="CreateChildren"/>.</summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public IList Children
-		{
-			get
-			{
-				if (!childrenCreated)
-				{
-					childrenCreated = true;
-					children = CreateChildren();
-				}
-				return children;
-			}
-		}
+		public IList Children => host.Children;
 
 		/// <summary>Gets the size that the control computed during the last measure.</summary>
 		[Browsable(false)]
-		public Size DesiredSize => desiredSize;
+		public Size DesiredSize => host.DesiredSize;
 
 		/// <summary>Gets the DPI scale factor of the control.</summary>
 		[Browsable(false)]
-		public SizeF DpiScaleFactor => dpiScaleFactor;
+		public SizeF DpiScaleFactor => host.DpiScaleFactor;
 
 		/// <summary>Gets whether the control lays out from right to left.</summary>
 		[Browsable(false)]
@@ -88,50 +73,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		/// <summary>Places the control at the specified bounds within its parent and arranges its child elements.</summary>
 		/// <param name="finalBounds">The bounds, in the parent's client coordinates.</param>
-		public void Arrange(Rectangle finalBounds)
-		{
-			if (Bounds != finalBounds)
-				Bounds = finalBounds;
-			host.IsLayoutValid = true;
-			ArrangeOverride(ClientSize);
-		}
+		public void Arrange(Rectangle finalBounds) => host.Arrange(finalBounds);
 
 		/// <summary>
 		/// Positions the child elements. The default gives every child the whole client area.
 		/// </summary>
 		/// <param name="finalSize">The size of the client area.</param>
 		/// <returns>The size used.</returns>
-		protected virtual Size ArrangeOverride(Size finalSize)
-		{
-			if (Children != null)
-			{
-				foreach (object child in Children)
-				{
-					if (child is IUIElement element)
-						element.Arrange(new Rectangle(Point.Empty, finalSize));
-				}
-			}
-			return finalSize;
-		}
+		protected virtual Size ArrangeOverride(Size finalSize) => UIElementTree.ArrangeChildren(Children, finalSize);
 
 		/// <summary>Creates the collection of child elements.</summary>
 		/// <returns>The collection, or <c>null</c> when the control has no elements.</returns>
 		protected virtual IList CreateChildren() => null;
 
 		/// <summary>Marks the layout as invalid and repaints the control.</summary>
-		internal void InvalidateLayout()
-		{
-			host.IsLayoutValid = false;
-			Invalidate();
-		}
+		internal void InvalidateLayout() => host.InvalidateLayout();
 
 		/// <summary>Measures the control and its child elements.</summary>
 		/// <param name="g">The <see cref="Graphics"/> used to measure.</param>
 		/// <param name="availableSize">The size available.</param>
-		public void Measure(Graphics g, Size availableSize)
-		{
-			desiredSize = MeasureOverride(g, availableSize);
-		}
+		public void Measure(Graphics g, Size availableSize) => host.Measure(g, availableSize);
 
 		/// <summary>
 		/// Measures the child elements and returns the size the control wants. The default is the largest child size.
@@ -139,56 +100,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <param name="g">The <see cref="Graphics"/> used to measure.</param>
 		/// <param name="availableSize">The size available.</param>
 		/// <returns>The desired size.</returns>
-		protected virtual Size MeasureOverride(Graphics g, Size availableSize)
-		{
-			var size = Size.Empty;
-			if (Children != null)
-			{
-				foreach (object child in Children)
-				{
-					if (child is IUIElement element)
-					{
-						element.Measure(g, availableSize);
-						size.Width = Math.Max(size.Width, element.DesiredSize.Width);
-						size.Height = Math.Max(size.Height, element.DesiredSize.Height);
-					}
-				}
-			}
-			return size;
-		}
+		protected virtual Size MeasureOverride(Graphics g, Size availableSize) => UIElementTree.MeasureChildren(Children, g, availableSize);
 
 		/// <summary>Measures and arranges the child elements for the client area now.</summary>
-		public virtual void UpdateLayout()
-		{
-			host.IsLayoutValid = true;
-			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
-			if (UseControlGraphicsForMeasure && IsHandleCreated)
-			{
-				using (var g = CreateGraphics())
-					Measure(g, ClientSize);
-			}
-			else
-			{
-				using (var bitmap = new Bitmap(1, 1))
-				using (var g = Graphics.FromImage(bitmap))
-					Measure(g, ClientSize);
-			}
-			ArrangeOverride(ClientSize);
-		}
-
-		/// <summary>Redoes the layout if an invalidation asked for it.</summary>
-		private void EnsureLayout()
-		{
-			if (!host.IsLayoutValid && !IsDisposed)
-				UpdateLayout();
-		}
+		public virtual void UpdateLayout() => host.UpdateLayout(UseControlGraphicsForMeasure);
 
 		/// <inheritdoc/>
 		protected override void OnLayout(LayoutEventArgs levent)
 		{
 			base.OnLayout(levent);
-			host.IsLayoutValid = false;
-			EnsureLayout();
+			host.OnLayout();
 		}
 
 		/// <inheritdoc/>
@@ -204,15 +125,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <param name="disposing">Whether managed resources are released.</param>
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && (children != null))
-			{
-				host.MouseCaptureElement = null;
-				foreach (object child in children)
-				{
-					if (child is IDisposable disposable)
-						disposable.Dispose();
-				}
-			}
+			if (disposing)
+				host.DisposeChildren();
 			base.Dispose(disposing);
 		}
 
@@ -230,20 +144,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			if (PaintingSuspended)
-				return;
-
-			EnsureLayout();
-			host.BeginPaint();
-			try
-			{
-				OnRender(e);
-				OnRenderChildElements(e);
-			}
-			finally
-			{
-				host.EndPaint(e.Graphics, BackColor);
-			}
+			host.Paint(e, OnRender, OnRenderChildElements);
 		}
 
 		/// <summary>Draws the control, before its elements.</summary>
@@ -256,7 +157,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <param name="e">The paint data.</param>
 		protected virtual void OnRenderChildElements(PaintEventArgs e)
 		{
-			UIElementHost.RenderChildren(this, e);
+			UIElementTree.RenderChildren(Children, e);
 		}
 
 		/// <summary>Resumes painting after <see cref="SuspendPainting"/> and repaints.</summary>
@@ -321,7 +222,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <param name="scaleFactor">The new scale factor.</param>
 		public virtual void DpiScaleChanged(SizeF scaleFactor)
 		{
-			dpiScaleFactor = scaleFactor;
+			host.DpiScaleFactor = scaleFactor;
 			SynchronizeScaleFactorWithChildren();
 			Invalidate(InvalidationLevels.All, InvalidationTypes.All);
 		}
@@ -333,12 +234,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			base.OnHandleCreated(e);
-			using (var g = CreateGraphics())
-			{
-				// The scale is handed on even when it is the default, so that elements and derived controls that keep
-				// scaled values set them up once.
-				DpiScaleChanged(new SizeF(g.DpiX / 96f, g.DpiY / 96f));
-			}
+			// The scale is handed on even when it is the default, so that elements and derived controls that keep
+			// scaled values set them up once.
+			DpiScaleChanged(host.GetScreenScale());
 		}
 
 		/// <summary>Called after the parent control changed.</summary>
@@ -459,16 +357,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			set { host.MouseCaptureElement = value; }
 		}
 
-		bool IInputElement.IsMouseCaptured => Capture && (host.MouseCaptureElement == null);
+		bool IInputElement.IsMouseCaptured => host.IsMouseCaptured;
 
 		bool IInputElement.IsMouseDirectlyOver => host.IsMouseDirectlyOver;
 
-		bool IInputElement.CaptureMouse()
-		{
-			host.MouseCaptureElement = null;
-			Capture = true;
-			return Capture;
-		}
+		bool IInputElement.CaptureMouse() => host.CaptureMouse();
 
 		void IInputElement.ReleaseMouseCapture() => Capture = false;
 

@@ -206,18 +206,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// </summary>
 		/// <param name="finalSize">The size of the element.</param>
 		/// <returns>The size used.</returns>
-		protected virtual Size ArrangeOverride(Size finalSize)
-		{
-			if (Children != null)
-			{
-				foreach (object child in Children)
-				{
-					if (child is IUIElement element)
-						element.Arrange(new Rectangle(Point.Empty, finalSize));
-				}
-			}
-			return finalSize;
-		}
+		protected virtual Size ArrangeOverride(Size finalSize) => UIElementTree.ArrangeChildren(Children, finalSize);
 
 		/// <summary>Creates the collection of child elements.</summary>
 		/// <returns>The collection, or <c>null</c> when the element has no children.</returns>
@@ -261,23 +250,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <param name="g">The <see cref="Graphics"/> used to measure.</param>
 		/// <param name="availableSize">The size available to the element.</param>
 		/// <returns>The desired size.</returns>
-		protected virtual Size MeasureOverride(Graphics g, Size availableSize)
-		{
-			var size = Size.Empty;
-			if (Children != null)
-			{
-				foreach (object child in Children)
-				{
-					if (child is IUIElement element)
-					{
-						element.Measure(g, availableSize);
-						size.Width = Math.Max(size.Width, element.DesiredSize.Width);
-						size.Height = Math.Max(size.Height, element.DesiredSize.Height);
-					}
-				}
-			}
-			return size;
-		}
+		protected virtual Size MeasureOverride(Graphics g, Size availableSize) => UIElementTree.MeasureChildren(Children, g, availableSize);
 
 		#endregion
 
@@ -289,7 +262,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		public void AddPendingGraphicsInversion(Rectangle bounds)
 		{
 			var host = GetHostControl();
-			var elementHost = (host as UIControl)?.Host ?? (host as UIContainerControl)?.Host;
+			var elementHost = UIElementHost.Of(host);
 			if (elementHost == null)
 				return;
 
@@ -342,14 +315,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 				{
 					if (node is UIElement element)
 						element.isMeasureValid = false;
-					else if (node is UIControl control)
+					else if (UIElementHost.Of(node) is UIElementHost elementHost)
 					{
-						control.InvalidateLayout();
-						break;
-					}
-					else if (node is UIContainerControl containerControl)
-					{
-						containerControl.InvalidateLayout();
+						elementHost.InvalidateLayout();
 						break;
 					}
 				}

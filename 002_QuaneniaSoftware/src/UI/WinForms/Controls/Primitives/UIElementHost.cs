@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -6,14 +7,25 @@ using System.Windows.Forms;
 namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 {
 	/// <summary>
-	/// Carries the element-hosting work of <see cref="UIControl"/> and <see cref="UIContainerControl"/>: it routes the
-	/// control's mouse input to the element under the pointer (or to the element holding the capture), keeps the
-	/// mouse-over state of the elements, applies their cursors and tracks whether the layout is valid.
+	/// Carries the element-hosting work of <see cref="UIControl"/> and <see cref="UIContainerControl"/>, which derive
+	/// from different WinForms bases and hand their members on to it: it holds the child elements, lays them out and
+	/// paints them, routes the control's mouse input to the element under the pointer (or to the element holding the
+	/// capture), keeps the mouse-over state of the elements and applies their cursors.
 	/// </summary>
 	internal sealed class UIElementHost
 	{
 		/// <summary>The host control, which is also the root <see cref="IUIElement"/>.</summary>
 		private readonly Control control;
+
+		/// <summary>The control's <c>CreateChildren</c>, <c>MeasureOverride</c>, <c>ArrangeOverride</c> and <c>UpdateLayout</c>.</summary>
+		private readonly Func<IList> createChildren;
+		private readonly Func<Graphics, Size, Size> measureOverride;
+		private readonly Func<Size, Size> arrangeOverride;
+		private readonly Action updateLayout;
+
+		/// <summary>The child elements, once <see cref="createChildren"/> made them.</summary>
+		private IList children;
+		private bool childrenCreated;
 
 		/// <summary>The element that holds the mouse capture.</summary>
 		private IUIElement captureElement;
@@ -37,10 +49,41 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// Initializes a new instance of the <see cref="UIElementHost"/> class.
 		/// </summary>
 		/// <param name="control">The host control; it must implement <see cref="IUIElement"/>.</param>
-		internal UIElementHost(Control control)
+		/// <param name="createChildren">Creates the child elements.</param>
+		/// <param name="measureOverride">Measures the child elements and returns the size the control wants.</param>
+		/// <param name="arrangeOverride">Positions the child elements.</param>
+		/// <param name="updateLayout">Measures and arranges the child elements now.</param>
+		internal UIElementHost(Control control, Func<IList> createChildren, Func<Graphics, Size, Size> measureOverride, Func<Size, Size> arrangeOverride, Action updateLayout)
 		{
 			this.control = control;
+			this.createChildren = createChildren;
+			this.measureOverride = measureOverride;
+			this.arrangeOverride = arrangeOverride;
+			this.updateLayout = updateLayout;
 		}
+
+		/// <summary>Gets the child elements, created on first use.</summary>
+		internal IList Children
+		{
+			get
+			{
+				if (!childrenCreated)
+				{
+					childrenCreated = true;
+					children = createChildren();
+				}
+				return children;
+			}
+		}
+
+		/// <summary>Gets the size that the control computed during the last measure.</summary>
+		internal Size DesiredSize { get; private set; }
+
+		/// <summary>Gets or sets the DPI scale factor of the control.</summary>
+		internal SizeF DpiScaleFactor { get; set; } = new SizeF(1f, 1f);
+
+		/// <summary>Gets whether the control itself holds the mouse capture, not one of its elements.</summary>
+		internal bool IsMouseCaptured => control.Capture && (captureElement == null);
 
 		/// <summary>Gets or sets whether the element layout is up to date.</summary>
 		internal bool IsLayoutValid { get; set; }
@@ -78,7 +121,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			if (captureElement != null)
 				return captureElement as UIElement;
 
-			return UIElementTree.HitTestChildren(Root.Children, new PointHitTestParameters(location), true, null) as UIElement;
+			return UIElementTree.HitTestChildren(Children, new PointHitTestParameters(location), true, null) as UIElement;
 		}
 
 		/// <summary>Returns the chain of elements at a location, from the outermost to the innermost.</summary>
@@ -88,7 +131,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		{
 			var chain = new List<UIElement>();
 			var parameters = new PointHitTestParameters(location);
-			var children = Root.Children;
+			var children = Children;
 			while (UIElementTree.HitTestChildren(children, parameters, false, null) is UIElement element)
 			{
 				chain.Add(element);
@@ -186,9 +229,122 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		internal void OnMouseWheel(MouseEventArgs e) => GetTarget(e.Location)?.RaiseMouseWheel(e);
 
-		/// <summary>Renders the elements of the control; the graphics are in client coordinates.</summary>
-		/// <param name="e">The paint data.</param>
-		internal static void RenderChildren(IUIElement root, PaintEventArgs e) => UIElementTree.RenderChildren(root.Children, e);
+		/// <summary>Takes the capture for the control itself, away from any element.</summary>
+		/// <returns>Whether the control has the capture.</returns>
+		internal bool CaptureMouse()
+		{
+			MouseCaptureElement = null;
+			control.Capture = true;
+			return control.Capture;
+		}
+
+		/// <summary>Places the control at bounds within its parent and arranges its child elements.</summary>
+		/// <param name="finalBounds">The bounds, in the parent's client coordinates.</param>
+		internal void Arrange(Rectangle finalBounds)
+		{
+			if (control.Bounds != finalBounds)
+				control.Bounds = finalBounds;
+			IsLayoutValid = true;
+			arrangeOverride(control.ClientSize);
+		}
+
+		/// <summary>Measures the control and its child elements.</summary>
+		/// <param name="g">The <see cref="Graphics"/> used to measure.</param>
+		/// <param name="availableSize">The size available.</param>
+		internal void Measure(Graphics g, Size availableSize)
+		{
+			DesiredSize = measureOverride(g, availableSize);
+		}
+
+		/// <summary>Measures and arranges the child elements for the client area now.</summary>
+		/// <param name="useControlGraphics">Whether the control's own graphics measure once it has a window.</param>
+		internal void UpdateLayout(bool useControlGraphics)
+		{
+			IsLayoutValid = true;
+			// Before the window exists the elements are measured on a 96 DPI bitmap, so that measuring creates no window.
+			if (useControlGraphics && control.IsHandleCreated)
+			{
+				using (var g = control.CreateGraphics())
+					Measure(g, control.ClientSize);
+			}
+			else
+			{
+				using (var bitmap = new Bitmap(1, 1))
+				using (var g = Graphics.FromImage(bitmap))
+					Measure(g, control.ClientSize);
+			}
+			arrangeOverride(control.ClientSize);
+		}
+
+		/// <summary>Redoes the layout if an invalidation asked for it.</summary>
+		private void EnsureLayout()
+		{
+			if (!IsLayoutValid && !control.IsDisposed)
+				updateLayout();
+		}
+
+		/// <summary>Returns the element-hosting work of a <see cref="UIControl"/> or <see cref="UIContainerControl"/>.</summary>
+		/// <param name="node">The node.</param>
+		/// <returns>The host, or <c>null</c> when the node is no such control.</returns>
+		internal static UIElementHost Of(object node) => (node as UIControl)?.Host ?? (node as UIContainerControl)?.Host;
+
+		/// <summary>Marks the layout as invalid and repaints the control.</summary>
+		internal void InvalidateLayout()
+		{
+			IsLayoutValid = false;
+			control.Invalidate();
+		}
+
+		/// <summary>Lays the control out again, after WinForms did its own layout.</summary>
+		internal void OnLayout()
+		{
+			IsLayoutValid = false;
+			EnsureLayout();
+		}
+
+		/// <summary>Releases the child elements that were created.</summary>
+		internal void DisposeChildren()
+		{
+			if (children == null)
+				return;
+
+			MouseCaptureElement = null;
+			foreach (object child in children)
+			{
+				if (child is IDisposable disposable)
+					disposable.Dispose();
+			}
+		}
+
+		/// <summary>Returns the scale of the control's screen from its graphics.</summary>
+		/// <returns>The DPI scale factor, 1 at 96 DPI.</returns>
+		internal SizeF GetScreenScale()
+		{
+			using (var g = control.CreateGraphics())
+				return new SizeF(g.DpiX / 96f, g.DpiY / 96f);
+		}
+
+		/// <summary>Paints the control, then its elements, then the inversions they queued, unless painting is suspended.</summary>
+		/// <param name="e">The paint data, in client coordinates.</param>
+		/// <param name="render">The control's <c>OnRender</c>.</param>
+		/// <param name="renderChildElements">The control's <c>OnRenderChildElements</c>.</param>
+		internal void Paint(PaintEventArgs e, Action<PaintEventArgs> render, Action<PaintEventArgs> renderChildElements)
+		{
+			if (IsPaintingSuspended)
+				return;
+
+			EnsureLayout();
+			BeginPaint();
+			try
+			{
+				render(e);
+				renderChildElements(e);
+			}
+			finally
+			{
+				EndPaint(e.Graphics, control.BackColor);
+			}
+		}
 
 		/// <summary>Queues a rectangle to invert once the elements are painted; outside a paint the area is repainted.</summary>
 		/// <param name="bounds">The rectangle, in client coordinates.</param>
@@ -201,7 +357,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		/// <summary>Starts the paint of the elements.</summary>
-		internal void BeginPaint()
+		private void BeginPaint()
 		{
 			isPainting = true;
 			pendingInversions.Clear();
@@ -210,7 +366,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		/// <summary>Ends the paint of the elements and draws the queued inversions over them.</summary>
 		/// <param name="g">The graphics of the paint, in client coordinates.</param>
 		/// <param name="backColor">The background color of the control, whose inverse the inverted areas show.</param>
-		internal void EndPaint(Graphics g, Color backColor)
+		private void EndPaint(Graphics g, Color backColor)
 		{
 			isPainting = false;
 			if (pendingInversions.Count == 0)
@@ -260,7 +416,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 			IUIElement element = null;
 			if (control.ClientRectangle.Contains(hitTestParameters.Point))
-				element = UIElementTree.HitTestChildren(Root.Children, hitTestParameters, recursive, filter);
+				element = UIElementTree.HitTestChildren(Children, hitTestParameters, recursive, filter);
 			return new PointHitTestResult(element, hitTestParameters.Point);
 		}
 	}

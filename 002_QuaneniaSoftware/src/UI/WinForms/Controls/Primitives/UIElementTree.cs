@@ -150,6 +150,50 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		/// <summary>
+		/// Gives every child the whole area: the default arrangement of an element and of a host control.
+		/// </summary>
+		/// <param name="children">The children, or <c>null</c>.</param>
+		/// <param name="finalSize">The size of the area.</param>
+		/// <returns>The size used.</returns>
+		internal static Size ArrangeChildren(IList children, Size finalSize)
+		{
+			if (children != null)
+			{
+				foreach (object child in children)
+				{
+					if (child is IUIElement element)
+						element.Arrange(new Rectangle(Point.Empty, finalSize));
+				}
+			}
+			return finalSize;
+		}
+
+		/// <summary>
+		/// Measures the children and returns the largest child size: the default measure of an element and of a host control.
+		/// </summary>
+		/// <param name="children">The children, or <c>null</c>.</param>
+		/// <param name="g">The <see cref="Graphics"/> used to measure.</param>
+		/// <param name="availableSize">The size available.</param>
+		/// <returns>The desired size.</returns>
+		internal static Size MeasureChildren(IList children, Graphics g, Size availableSize)
+		{
+			var size = Size.Empty;
+			if (children != null)
+			{
+				foreach (object child in children)
+				{
+					if (child is IUIElement element)
+					{
+						element.Measure(g, availableSize);
+						size.Width = Math.Max(size.Width, element.DesiredSize.Width);
+						size.Height = Math.Max(size.Height, element.DesiredSize.Height);
+					}
+				}
+			}
+			return size;
+		}
+
+		/// <summary>
 		/// Renders the visible children of an element. The graphics must already be in the coordinates of the children's parent.
 		/// </summary>
 		/// <param name="children">The children, or <c>null</c>.</param>
