@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
@@ -51,6 +52,24 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				SyntaxEditorThemeManager.Unmanage(registry);
 				SyntaxEditorThemeManager.ColorScheme = null;
 			}
+		}
+
+		[Fact]
+		public void DisplayItemStylesTakeTheirThemeColorsFromTheRegistryPalettes()
+		{
+			var registry = new HighlightingStyleRegistry();
+			var provider = new DisplayItemClassificationTypeProvider(registry);
+
+			Assert.Equal(28, provider.RegisterAll().Count());
+			var selectedText = registry[provider.SelectedText];
+			Assert.Same(provider.SelectedText, registry.GetClassificationType(DisplayItemClassificationTypeKeys.SelectedText));
+			Assert.Equal(UIColor.FromWebColor("#D5DBE5").ToColor(), selectedText.Background);
+			Assert.True(registry[provider.LineNumbers].Italic);
+
+			registry.CurrentColorPalette = registry.DarkColorPalette;
+			Assert.Equal(UIColor.FromWebColor("#4A4A4E").ToColor(), selectedText.Background);
+			registry.CurrentColorPalette = registry.LightColorPalette;
+			Assert.Equal(UIColor.FromWebColor("#D5DBE5").ToColor(), selectedText.Background);
 		}
 
 		[Fact]

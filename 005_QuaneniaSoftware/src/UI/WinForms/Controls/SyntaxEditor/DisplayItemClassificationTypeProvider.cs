@@ -110,33 +110,33 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 					// NullReferenceException on the first call. The palette is built once and
 					// shared by every provider instance.
 					_DarkThemeHighlightingStyleColorPalette = new DarkHighlightingStyleColorPalette();
-					AddDarkThemeColors(ClassificationTypeKeys.BreakpointDisabled, null, null, "#70808D");
-					AddDarkThemeColors(ClassificationTypeKeys.BreakpointEnabled, "#000000", "#FFDC00", null);
-					AddDarkThemeColors(ClassificationTypeKeys.CaretPrimary, "#8080FF", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.CaretSecondary, "#80FF80", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.CodeSnippetDependentField, null, null, "#996899");
-					AddDarkThemeColors(ClassificationTypeKeys.CodeSnippetField, null, "#38383A", null);
-					AddDarkThemeColors(ClassificationTypeKeys.CollapsedText, "#808080", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.CollapsibleRegion, "#D7E4EC", "#FFFFFF", null);
-					AddDarkThemeColors(ClassificationTypeKeys.ColumnGuides, null, "#333336", null);
-					AddDarkThemeColors(ClassificationTypeKeys.CurrentLine, null, null, "#222020");
-					AddDarkThemeColors(ClassificationTypeKeys.CurrentStatement, "#DADBF0", "#323235", null);
-					AddDarkThemeColors(ClassificationTypeKeys.DelimiterMatching, null, "#2A3137", null);
-					AddDarkThemeColors(ClassificationTypeKeys.FindMatchHighlight, null, "#404040", null);
-					AddDarkThemeColors(ClassificationTypeKeys.FindScopeHighlight, null, "#2C2C2E", null);
-					AddDarkThemeColors(ClassificationTypeKeys.InactiveSelectedText, null, "#38383A", null);
-					AddDarkThemeColors(ClassificationTypeKeys.IndentationGuides, null, "#2E2E30", null);
-					AddDarkThemeColors(ClassificationTypeKeys.IndicatorMargin, null, "#2A2A2C", null);
-					AddDarkThemeColors(ClassificationTypeKeys.LineNumberCurrent, "#26221F", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.LineNumbers, "#5C5958", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.OutliningMarginSquare, "#636160", "#DADBF0", null);
-					AddDarkThemeColors(ClassificationTypeKeys.OutliningMarginVerticalRule, "#3E3C3B", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.RevertedChangesMark, null, "#FF5233", null);
-					AddDarkThemeColors(ClassificationTypeKeys.SavedChangesMark, null, "#33CC00", null);
-					AddDarkThemeColors(ClassificationTypeKeys.SelectedText, null, "#4A4A4E", null);
-					AddDarkThemeColors(ClassificationTypeKeys.UnsavedChangesMark, null, "#FFCF06", null);
-					AddDarkThemeColors(ClassificationTypeKeys.VisibleWhitespace, "#76767B", null, null);
-					AddDarkThemeColors(ClassificationTypeKeys.WordWrapGlyph, "#575759", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.BreakpointDisabled, null, null, "#70808D");
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.BreakpointEnabled, "#000000", "#FFDC00", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CaretPrimary, "#8080FF", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CaretSecondary, "#80FF80", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CodeSnippetDependentField, null, null, "#996899");
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CodeSnippetField, null, "#38383A", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CollapsedText, "#808080", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CollapsibleRegion, "#D7E4EC", "#FFFFFF", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.ColumnGuides, null, "#333336", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CurrentLine, null, null, "#222020");
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.CurrentStatement, "#DADBF0", "#323235", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.DelimiterMatching, null, "#2A3137", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.FindMatchHighlight, null, "#404040", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.FindScopeHighlight, null, "#2C2C2E", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.InactiveSelectedText, null, "#38383A", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.IndentationGuides, null, "#2E2E30", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.IndicatorMargin, null, "#2A2A2C", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.LineNumberCurrent, "#26221F", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.LineNumbers, "#5C5958", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginSquare, "#636160", "#DADBF0", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginVerticalRule, "#3E3C3B", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.RevertedChangesMark, null, "#FF5233", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.SavedChangesMark, null, "#33CC00", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.SelectedText, null, "#4A4A4E", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.UnsavedChangesMark, null, "#FFCF06", null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.VisibleWhitespace, "#76767B", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.WordWrapGlyph, "#575759", null, null);
 				}
 				return _DarkThemeHighlightingStyleColorPalette;
 			}
@@ -151,33 +151,33 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 					// NullReferenceException on the first call. The palette is built once and
 					// shared by every provider instance.
 					_LightThemeHighlightingStyleColorPalette = new LightHighlightingStyleColorPalette();
-					AddLightThemeColors(ClassificationTypeKeys.BreakpointDisabled, null, null, "#EE82EE");
-					AddLightThemeColors(ClassificationTypeKeys.BreakpointEnabled, "#000000", "#FFDC00", null);
-					AddLightThemeColors(ClassificationTypeKeys.CaretPrimary, "#8080FF", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.CaretSecondary, "#80FF80", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.CodeSnippetDependentField, null, null, "#D4B1D4");
-					AddLightThemeColors(ClassificationTypeKeys.CodeSnippetField, null, "#FFFFFF", null);
-					AddLightThemeColors(ClassificationTypeKeys.CollapsedText, "#808080", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.CollapsibleRegion, "#D7E4EC", "#F2F7FB", null);
-					AddLightThemeColors(ClassificationTypeKeys.ColumnGuides, null, "#F4F2F1", null);
-					AddLightThemeColors(ClassificationTypeKeys.CurrentLine, null, null, "#D4C207");
-					AddLightThemeColors(ClassificationTypeKeys.CurrentStatement, "#DADBF0", "#FFFFFF", null);
-					AddLightThemeColors(ClassificationTypeKeys.DelimiterMatching, null, "#D9E2E6", null);
-					AddLightThemeColors(ClassificationTypeKeys.FindMatchHighlight, null, "#C8C8C8", null);
-					AddLightThemeColors(ClassificationTypeKeys.FindScopeHighlight, null, "#F4F4F2", null);
-					AddLightThemeColors(ClassificationTypeKeys.InactiveSelectedText, null, "#EFEFED", null);
-					AddLightThemeColors(ClassificationTypeKeys.IndentationGuides, null, "#F8F8F6", null);
-					AddLightThemeColors(ClassificationTypeKeys.IndicatorMargin, null, "#F6F2F2", null);
-					AddLightThemeColors(ClassificationTypeKeys.LineNumberCurrent, "#DADBF0", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.LineNumbers, "#F4F2F1", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.OutliningMarginSquare, "#BCB7B3", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.OutliningMarginVerticalRule, "#CECAC7", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.RevertedChangesMark, null, "#FF5233", null);
-					AddLightThemeColors(ClassificationTypeKeys.SavedChangesMark, null, "#33CC00", null);
-					AddLightThemeColors(ClassificationTypeKeys.SelectedText, null, "#D5DBE5", null);
-					AddLightThemeColors(ClassificationTypeKeys.UnsavedChangesMark, null, "#FFCF06", null);
-					AddLightThemeColors(ClassificationTypeKeys.VisibleWhitespace, "#9D989F", null, null);
-					AddLightThemeColors(ClassificationTypeKeys.WordWrapGlyph, "#D5DBE5", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.BreakpointDisabled, null, null, "#EE82EE");
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.BreakpointEnabled, "#000000", "#FFDC00", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CaretPrimary, "#8080FF", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CaretSecondary, "#80FF80", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CodeSnippetDependentField, null, null, "#D4B1D4");
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CodeSnippetField, null, "#FFFFFF", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CollapsedText, "#808080", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CollapsibleRegion, "#D7E4EC", "#F2F7FB", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.ColumnGuides, null, "#F4F2F1", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CurrentLine, null, null, "#D4C207");
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.CurrentStatement, "#DADBF0", "#FFFFFF", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.DelimiterMatching, null, "#D9E2E6", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.FindMatchHighlight, null, "#C8C8C8", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.FindScopeHighlight, null, "#F4F4F2", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.InactiveSelectedText, null, "#EFEFED", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.IndentationGuides, null, "#F8F8F6", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.IndicatorMargin, null, "#F6F2F2", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.LineNumberCurrent, "#DADBF0", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.LineNumbers, "#F4F2F1", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginSquare, "#BCB7B3", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginVerticalRule, "#CECAC7", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.RevertedChangesMark, null, "#FF5233", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.SavedChangesMark, null, "#33CC00", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.SelectedText, null, "#D5DBE5", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.UnsavedChangesMark, null, "#FFCF06", null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.VisibleWhitespace, "#9D989F", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.WordWrapGlyph, "#D5DBE5", null, null);
 				}
 				return _LightThemeHighlightingStyleColorPalette;
 			}
@@ -380,7 +380,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Neither palette initializer sets a PlainText background, so by default this fallback
 			// supplies it: black for dark themes and white for light themes. Any other key without
 			// a background returns null.
-			if (!color.HasValue && key == ClassificationTypeKeys.PlainText)
+			if (!color.HasValue && key == DisplayItemClassificationTypeKeys.PlainText)
 				color = isDark ? Color.Black : Color.White;
 			return color;
 		}
@@ -399,7 +399,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Neither palette initializer sets a PlainText foreground, so by default this fallback
 			// supplies it. The colors are the inverse of the background fallback, white on dark
 			// and black on light, so plain text always contrasts with its default background.
-			if (!color.HasValue && key == ClassificationTypeKeys.PlainText)
+			if (!color.HasValue && key == DisplayItemClassificationTypeKeys.PlainText)
 				color = isDark ? Color.White : Color.Black;
 			return color;
 		}
@@ -457,7 +457,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// so palette changes made after a type is registered do not reach it. PlainText has no
 			// entry in either palette, so it is registered with null colors, and the black/white
 			// fallback in GetForeColor and GetBackColor does not apply here.
-			return this.EditorHighlightingStyleRegistry.Register(classificationType, isForeColor, isForeColor ? LightThemeHighlightingStyleColorPalette.GetForeground(key) : null, isForeColor ? DarkThemeHighlightingStyleColorPalette.GetForeground(key) : null, isBackColor, isBackColor ? LightThemeHighlightingStyleColorPalette.GetBackground(key) : null, isBackColor ? DarkThemeHighlightingStyleColorPalette.GetBackground(key) : null, isBorderColor, isBorderColor ? LightThemeHighlightingStyleColorPalette.GetBorder(key) : null, isBorderColor ? DarkThemeHighlightingStyleColorPalette.GetBorder(key) : null, borderKind, borderCornerKind, isFontStyle, isBold, isItalic, isUnderline, underlineKind, useFontStyleBackColor);
+			return this.EditorHighlightingStyleRegistry.GetOrCreateClassificationType(classificationType, isForeColor, isForeColor ? LightThemeHighlightingStyleColorPalette.GetForeground(key) : null, isForeColor ? DarkThemeHighlightingStyleColorPalette.GetForeground(key) : null, isBackColor, isBackColor ? LightThemeHighlightingStyleColorPalette.GetBackground(key) : null, isBackColor ? DarkThemeHighlightingStyleColorPalette.GetBackground(key) : null, isBorderColor, isBorderColor ? LightThemeHighlightingStyleColorPalette.GetBorder(key) : null, isBorderColor ? DarkThemeHighlightingStyleColorPalette.GetBorder(key) : null, borderKind, borderCornerKind, isBoldEditable: isFontStyle, isBold: isBold, isItalicEditable: isFontStyle, isItalic: isFontStyle ? isItalic : (bool?)null, underlineKind: underlineKind);
 		}
 	}
 }
