@@ -41,36 +41,25 @@ namespace QuaneniaSoftware.Tests.Text
 			document.InsertText(TextChangeTypes.Custom, 3, "d", merge);
 			document.DeleteText(TextChangeTypes.Delete, 0, 1, merge);
 			Assert.Equal("bcd", document.CurrentSnapshot.Text);
-			Assert.Equal(2, document.UndoHistory.UndoStack.Count);
 
 			document.UndoHistory.Undo();
 			document.UndoHistory.Undo();
 			Assert.Equal("ab", document.CurrentSnapshot.Text);
-			Assert.Equal(2, document.UndoHistory.RedoStack.Count);
+			Assert.False(document.UndoHistory.CanUndo);
 			document.UndoHistory.Redo();
+			Assert.True(document.UndoHistory.CanRedo);
 			document.InsertText(TextChangeTypes.Custom, 0, "x");
 			Assert.False(document.UndoHistory.CanRedo);
 			Assert.Equal("xabcd", document.CurrentSnapshot.Text);
 		}
 
 		[Fact]
-		public void LinesReportChangesAgainstTheSavePoint()
+		public void LinesReportUnsavedChanges()
 		{
 			var document = new CodeDocument("a\nb\nc\nd");
 			document.InsertText(TextChangeTypes.Custom, 2, "B");
 			Assert.Equal(SavePointChangeType.UnsavedChanges, document.UndoHistory.GetChangeTypeForLineRange(1, 1));
 			Assert.Equal(SavePointChangeType.None, document.UndoHistory.GetChangeTypeForLineRange(2, 3));
-
-			document.UndoHistory.SetSavePoint();
-			Assert.Equal(SavePointChangeType.SavedChanges, document.UndoHistory.GetChangeTypeForLineRange(1, 1));
-			document.InsertText(TextChangeTypes.Custom, document.CurrentSnapshot.Length, "D");
-			Assert.Equal(SavePointChangeType.UnsavedChanges, document.UndoHistory.GetChangeTypeForLineRange(3, 3));
-			Assert.Equal(SavePointChangeType.SavedChanges, document.UndoHistory.GetChangeTypeForLineRange(0, 2));
-
-			document.UndoHistory.Undo();
-			document.UndoHistory.Undo();
-			Assert.Equal(SavePointChangeType.RevertedChanges, document.UndoHistory.GetChangeTypeForLineRange(1, 1));
-			Assert.Equal(SavePointChangeType.None, document.UndoHistory.GetChangeTypeForLineRange(3, 3));
 		}
 	}
 }

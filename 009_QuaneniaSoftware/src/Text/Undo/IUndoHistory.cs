@@ -16,16 +16,6 @@ namespace QuaneniaSoftware.Text.Undo
 		bool CanUndo { get; }
 
 		/// <summary>
-		/// Gets the changes that were undone, the last undone first.
-		/// </summary>
-		IUndoableTextChangeStack RedoStack { get; }
-
-		/// <summary>
-		/// Gets the changes that can be undone, the newest first.
-		/// </summary>
-		IUndoableTextChangeStack UndoStack { get; }
-
-		/// <summary>
 		/// Removes all changes from the history.
 		/// </summary>
 		void Clear();
@@ -42,11 +32,6 @@ namespace QuaneniaSoftware.Text.Undo
 		/// </summary>
 		/// <returns><c>true</c> if a change was redone.</returns>
 		bool Redo();
-
-		/// <summary>
-		/// Marks the current state as the saved document.
-		/// </summary>
-		void SetSavePoint();
 
 		/// <summary>
 		/// Undoes the newest change.

@@ -41,24 +41,6 @@ namespace QuaneniaSoftware.Text.Undo
 		}
 
 		/// <inheritdoc/>
-		public IUndoableTextChangeStack RedoStack
-		{
-			get
-			{
-				return redoStack;
-			}
-		}
-
-		/// <inheritdoc/>
-		public IUndoableTextChangeStack UndoStack
-		{
-			get
-			{
-				return undoStack;
-			}
-		}
-
-		/// <inheritdoc/>
 		public void Clear()
 		{
 			undoStack.Clear(false);
@@ -128,13 +110,6 @@ namespace QuaneniaSoftware.Text.Undo
 			undoStack.PushTextChange(change);
 			change.ResultVersion = redo.ResultVersion;
 			return true;
-		}
-
-		/// <inheritdoc/>
-		public void SetSavePoint()
-		{
-			undoStack.IsAtSavePoint = true;
-			redoStack.IsAtSavePoint = false;
 		}
 
 		private bool Touches(TextChange change, bool isApplied, int startLineIndex, int endLineIndex)
