@@ -178,6 +178,17 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (offset < 0 || offset > rope.Length)
 				throw new ArgumentOutOfRangeException(nameof(offset));
+			return GetPosition(rope, offset);
+		}
+
+		/// <summary>
+		/// Returns the position of an offset in the specified rope.
+		/// </summary>
+		/// <param name="rope">The text.</param>
+		/// <param name="offset">The offset.</param>
+		/// <returns>The line and character of the offset.</returns>
+		internal static TextPosition GetPosition(TextSegment rope, int offset)
+		{
 			int line = rope.GetLineIndex(offset);
 			return new TextPosition(line, offset - rope.GetLineTextRange(line).StartOffset);
 		}

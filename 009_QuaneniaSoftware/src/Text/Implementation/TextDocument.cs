@@ -138,8 +138,8 @@ namespace QuaneniaSoftware.Text.Implementation
 				if (operation.StartOffset < 0 || operation.DeletionEndOffset > rope.Length)
 					throw new ArgumentOutOfRangeException(nameof(change));
 				operation.DeletedText = operation.DeletionLength > 0 ? rope.ToString(operation.StartOffset, operation.DeletionEndOffset) : string.Empty;
-				operation.StartPosition = GetPosition(rope, operation.StartOffset);
-				operation.DeletionEndPosition = GetPosition(rope, operation.DeletionEndOffset);
+				operation.StartPosition = TextBuffer.GetPosition(rope, operation.StartOffset);
+				operation.DeletionEndPosition = TextBuffer.GetPosition(rope, operation.DeletionEndOffset);
 				rope = rope.Replace(operation.StartOffset, operation.DeletionEndOffset, operation.InsertedText);
 			}
 			TextVersion version = ((TextVersion)currentSnapshot.Version).ApplyChange(change);
@@ -174,12 +174,6 @@ namespace QuaneniaSoftware.Text.Implementation
 		{
 			TextRange range = textRange.NormalizedTextRange;
 			return DeleteText(type, range.StartOffset, range.Length, null);
-		}
-
-		private static TextPosition GetPosition(TextSegment rope, int offset)
-		{
-			int line = rope.GetLineIndex(offset);
-			return new TextPosition(line, offset - rope.GetLineTextRange(line).StartOffset);
 		}
 
 		/// <inheritdoc/>
