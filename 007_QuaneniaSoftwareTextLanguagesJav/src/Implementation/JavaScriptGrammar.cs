@@ -46,12 +46,14 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       JavaScriptTokenId.Identifier, JavaScriptTokenId.OpenParenthesis, JavaScriptTokenId.OpenSquareBrace, JavaScriptTokenId.KeywordThis,
       JavaScriptTokenId.KeywordSuper, JavaScriptTokenId.KeywordNull, JavaScriptTokenId.KeywordTrue, JavaScriptTokenId.KeywordFalse,
       JavaScriptTokenId.KeywordNew, JavaScriptTokenId.KeywordDelete, JavaScriptTokenId.KeywordVoid, JavaScriptTokenId.KeywordTypeOf,
-      JavaScriptTokenId.KeywordAwait, JavaScriptTokenId.KeywordYield, JavaScriptTokenId.OperatorAddition, JavaScriptTokenId.OperatorSubtraction,
+      JavaScriptTokenId.KeywordAwait, JavaScriptTokenId.KeywordYield, JavaScriptTokenId.KeywordImport, JavaScriptTokenId.OperatorAddition, JavaScriptTokenId.OperatorSubtraction,
       JavaScriptTokenId.OperatorNegation, JavaScriptTokenId.OperatorOnesComplement, JavaScriptTokenId.OperatorIncrement, JavaScriptTokenId.OperatorDecrement,
     };
 
     private readonly Dictionary<int, Terminal> terminals = new Dictionary<int, Terminal>();
     private NonTerminal statementEnd;
+    private Terminal asyncBeforeFunction;
+    private readonly Dictionary<string, Terminal> contextualTerminals = new Dictionary<string, Terminal>();
 
     /// <summary>
     /// Initializes a new instance of the <see cref="JavaScriptGrammar"/> class.
@@ -89,12 +91,34 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           || JavaScriptTokenId.IsNumberClassificationType(state.TokenReader.LookAheadToken.Id)
           || JavaScriptTokenId.IsStringClassificationType(state.TokenReader.LookAheadToken.Id)
       };
+      var importDeclaration = new NonTerminal("ImportDeclaration") {
+        CanMatchCallback = state => (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.KeywordImport)
+          && (state.TokenReader.GetLookAheadToken(2).Id != JavaScriptTokenId.OpenParenthesis) && (state.TokenReader.GetLookAheadToken(2).Id != JavaScriptTokenId.Dot)
+      };
+      var importClause = new NonTerminal("ImportClause");
+      var importNamespace = new NonTerminal("ImportNamespace");
+      var importSpecifier = new NonTerminal("ImportSpecifier");
+      var namedImports = new NonTerminal("NamedImports");
+      var exportDeclaration = new NonTerminal("ExportDeclaration");
+      var exportSpecifier = new NonTerminal("ExportSpecifier");
+      var exportBody = new NonTerminal("ExportBody");
+      var exportedDeclaration = new NonTerminal("ExportedDeclaration");
+      var moduleSource = new NonTerminal("ModuleSource");
       this.statementEnd = new NonTerminal("StatementEnd");
 
       var identifier = new NonTerminal("Identifier");
       var identifierName = new NonTerminal("IdentifierName");
       var parameters = new NonTerminal("Parameters");
       var parameter = new NonTerminal("Parameter");
+      var binding = new NonTerminal("Binding") { ErrorAlias = "variable name" };
+      var arrayPattern = new NonTerminal("ArrayPattern");
+      var objectPattern = new NonTerminal("ObjectPattern");
+      var patternProperty = new NonTerminal("PatternProperty");
+      var asyncArrowFunction = new NonTerminal("AsyncArrowFunction") {
+        CanMatchCallback = state => IsContextual(state, 1, "async") && (state.TokenReader.GetLookAheadToken(2).Id == JavaScriptTokenId.Identifier)
+          && (state.TokenReader.GetLookAheadToken(3).Id == JavaScriptTokenId.Arrow)
+      };
+      var spreadOrAssignment = new NonTerminal("SpreadOrAssignment");
       var functionBody = new NonTerminal("FunctionBody");
       var functionExpression = new NonTerminal("FunctionExpression");
       var classExpression = new NonTerminal("ClassExpression");
@@ -135,7 +159,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       });
       statement.Production = (block | variableStatement | emptyStatement | ifStatement | forStatement | whileStatement | doStatement
         | withStatement | returnStatement | breakStatement | continueStatement | throwStatement | tryStatement | switchStatement
-        | debuggerStatement | functionDeclaration | classDeclaration | labeledStatement | expressionStatement).ToProduction();
+        | debuggerStatement | functionDeclaration | classDeclaration | importDeclaration | exportDeclaration | labeledStatement | expressionStatement).ToProduction();
       this.statementEnd.Production = this.T(JavaScriptTokenId.SemiColon).Optional() > Build(m => null);
       block.Production = this.T(JavaScriptTokenId.OpenCurlyBrace) + statement.OnError(SkipStatement).ZeroOrMore().SetLabel("s") + this.T(JavaScriptTokenId.CloseCurlyBrace) > Build(m => {
         var node = new BlockStatement();
@@ -156,7 +180,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         return node;
       });
       variableStatement.Production = variableDeclaration["d"] + this.End() > Build(m => m.Node("d"));
-      variableDeclarator.Production = identifier["n"] + (this.T(JavaScriptTokenId.OperatorAssignment) + assignmentExpression).Optional().SetLabel("i")
+      variableDeclarator.Production = binding["n"] + (this.T(JavaScriptTokenId.OperatorAssignment) + assignmentExpression).Optional().SetLabel("i")
         > Build(m => new VariableDeclarator() { Name = (IPattern)m.Node("n"), Initializer = m.Nodes("i").OfType<IExpression>().FirstOrDefault() });
       emptyStatement.Production = this.T(JavaScriptTokenId.SemiColon) > Build(m => null);
       ifStatement.Production = this.T(JavaScriptTokenId.KeywordIf) + this.T(JavaScriptTokenId.OpenParenthesis) + expression["c"] + this.T(JavaScriptTokenId.CloseParenthesis)
@@ -184,7 +208,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         > Build(m => new ContinueStatement() { Label = m.Nodes("l").OfType<Identifier>().FirstOrDefault() });
       throwStatement.Production = this.T(JavaScriptTokenId.KeywordThrow) + expression["e"] + this.End()
         > Build(m => new ThrowStatement() { Expression = (IExpression)m.Node("e") });
-      catchClause.Production = this.T(JavaScriptTokenId.KeywordCatch) + (this.T(JavaScriptTokenId.OpenParenthesis) + identifier + this.T(JavaScriptTokenId.CloseParenthesis)).Optional().SetLabel("p")
+      catchClause.Production = this.T(JavaScriptTokenId.KeywordCatch) + (this.T(JavaScriptTokenId.OpenParenthesis) + binding + this.T(JavaScriptTokenId.CloseParenthesis)).Optional().SetLabel("p")
         + block["b"] > Build(m => new CatchClause() { Parameter = m.Nodes("p").OfType<IPattern>().FirstOrDefault(), CatchBlock = (BlockStatement)m.Node("b") });
       tryStatement.Production = this.T(JavaScriptTokenId.KeywordTry) + block["b"] + catchClause.Optional().SetLabel("c")
         + (this.T(JavaScriptTokenId.KeywordFinally) + block).Optional().SetLabel("f") > Build(m => {
@@ -211,9 +235,9 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         return node;
       });
       debuggerStatement.Production = this.T(JavaScriptTokenId.KeywordDebugger) + this.End() > Build(m => new DebuggerStatement());
-      functionDeclaration.Production = this.T(JavaScriptTokenId.KeywordFunction) + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g")
+      functionDeclaration.Production = this.AsyncBeforeFunction().Optional().SetLabel("async") + this.T(JavaScriptTokenId.KeywordFunction) + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g")
         + identifier["n"] + parameters["p"] + functionBody["b"] > Build(m => {
-        var node = new FunctionDeclaration() { Name = (Identifier)m.Node("n"), Body = (FunctionBody)m.Node("b"), IsGenerator = m.Nodes("g").Any() };
+        var node = new FunctionDeclaration() { Name = (Identifier)m.Node("n"), Body = (FunctionBody)m.Node("b"), IsGenerator = m.Nodes("g").Any(), IsAsync = m.Nodes("async").Any() };
         foreach (var child in m.Nodes("p").OfType<IPattern>())
           node.Parameters.Add(child);
         return node;
@@ -225,6 +249,48 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         > Build(m => new LabeledStatement() { Label = (Identifier)m.Node("l"), ChildStatement = (IStatement)m.Node("s") });
       expressionStatement.Production = expression["e"] + this.End() > Build(m => new ExpressionStatement() { Expression = (IExpression)m.Node("e") });
 
+      // Modules
+      moduleSource.Production = (this.T(JavaScriptTokenId.LiteralDoubleQuoteString) | this.T(JavaScriptTokenId.LiteralSingleQuoteString)) > Build(m => new Identifier(Unquote(m.FirstText)));
+      importNamespace.Production = this.T(JavaScriptTokenId.OperatorMultiplication) + this.Contextual("as") + identifier["l"]
+        > Build(m => new ImportNamespaceSpecifier() { Local = (Identifier)m.Node("l") });
+      importSpecifier.Production = identifierName["i"] + (this.Contextual("as") + identifier).Optional().SetLabel("l")
+        > Build(m => new ImportSpecifier() { Imported = (Identifier)m.Node("i"), Local = m.Nodes("l").OfType<Identifier>().FirstOrDefault() ?? (Identifier)m.Node("i") });
+      namedImports.Production = this.T(JavaScriptTokenId.OpenCurlyBrace) + importSpecifier.Optional().SetLabel("first")
+        + (this.T(JavaScriptTokenId.Comma) + importSpecifier.Optional()).ZeroOrMore().SetLabel("rest") + this.T(JavaScriptTokenId.CloseCurlyBrace)
+        > Build(m => List(m.Nodes("first", "rest")));
+      importClause.Production = ((identifier["d"] + (this.T(JavaScriptTokenId.Comma) + (importNamespace | namedImports)).Optional().SetLabel("rest")
+          > Build(m => List(new IAstNode[] { new ImportDefaultSpecifier() { Local = (Identifier)m.Node("d"), StartOffset = m.Node("d").StartOffset, EndOffset = m.Node("d").EndOffset } }
+            .Concat(m.Nodes("rest").OfType<ImportSpecifierBase>()))))
+        | importNamespace | namedImports).ToProduction();
+      importDeclaration.Production = this.T(JavaScriptTokenId.KeywordImport) + (importClause + this.Contextual("from")).Optional().SetLabel("c") + moduleSource["s"] + this.End()
+        > Build(m => {
+        var node = new ImportDeclaration() { Source = ((Identifier)m.Node("s")).Text };
+        foreach (var child in m.Nodes("c").OfType<ImportSpecifierBase>())
+          node.Specifiers.Add(child);
+        return node;
+      });
+      exportSpecifier.Production = identifierName["l"] + (this.Contextual("as") + identifierName).Optional().SetLabel("e")
+        > Build(m => new ExportSpecifier() { Local = (Identifier)m.Node("l"), Exported = m.Nodes("e").OfType<Identifier>().FirstOrDefault() ?? (Identifier)m.Node("l") });
+      exportedDeclaration.Production = (variableStatement | functionDeclaration | classDeclaration).ToProduction();
+      exportBody.Production = (
+          (this.T(JavaScriptTokenId.KeywordDefault) + assignmentExpression["d"] + this.End() > Build(m => new ExportDefaultDeclaration() { Declaration = m.Node("d") }))
+          | (this.T(JavaScriptTokenId.OperatorMultiplication) + (this.Contextual("as") + identifierName).Optional().SetLabel("e") + this.Contextual("from") + moduleSource["s"] + this.End()
+            > Build(m => new ExportAllDeclaration() { Exported = m.Nodes("e").OfType<Identifier>().FirstOrDefault(), Source = ((Identifier)m.Node("s")).Text }))
+          | (this.T(JavaScriptTokenId.OpenCurlyBrace) + exportSpecifier.Optional().SetLabel("first") + (this.T(JavaScriptTokenId.Comma) + exportSpecifier.Optional()).ZeroOrMore().SetLabel("rest")
+            + this.T(JavaScriptTokenId.CloseCurlyBrace) + (this.Contextual("from") + moduleSource).Optional().SetLabel("s") + this.End() > Build(m => {
+            var node = new ExportNamedDeclaration() { Source = m.Nodes("s").OfType<Identifier>().FirstOrDefault()?.Text };
+            foreach (var child in m.Nodes("first", "rest").OfType<ExportSpecifier>())
+              node.Specifiers.Add(child);
+            return node;
+          }))
+          | (exportedDeclaration["d"] > Build(m => new ExportNamedDeclaration() { Declaration = m.Node("d") }))).ToProduction();
+      exportDeclaration.Production = this.T(JavaScriptTokenId.KeywordExport) + exportBody["x"] > Build(m => {
+        var node = m.Node("x");
+        node.StartOffset = null;
+        node.EndOffset = null;
+        return node;
+      });
+
       // Functions and classes
       identifier.Production = this.T(JavaScriptTokenId.Identifier)["t"] > Build(m => new Identifier(m.Text("t")));
       EbnfTerm names = this.T(JavaScriptTokenId.Identifier).ToTerm();
@@ -233,11 +299,35 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           names = names | this.T(id);
       }
       identifierName.Production = names > Build(m => new Identifier(m.FirstText));
-      parameter.Production = ((this.T(JavaScriptTokenId.TripleDot) + identifier["n"] > Build(m => new RestElement() { Argument = (IPattern)m.Node("n") }))
-        | (identifier["n"] + (this.T(JavaScriptTokenId.OperatorAssignment) + assignmentExpression).Optional().SetLabel("d") > Build(m => {
+      parameter.Production = ((this.T(JavaScriptTokenId.TripleDot) + binding["n"] > Build(m => new RestElement() { Argument = (IPattern)m.Node("n") }))
+        | (binding["n"] + (this.T(JavaScriptTokenId.OperatorAssignment) + assignmentExpression).Optional().SetLabel("d") > Build(m => {
           var value = m.Nodes("d").OfType<IExpression>().FirstOrDefault();
           return (value == null) ? m.Node("n") : new AssignmentPattern() { LeftPattern = (IPattern)m.Node("n"), RightExpression = value };
         }))).ToProduction();
+      binding.Production = (identifier | arrayPattern | objectPattern).ToProduction();
+      arrayPattern.Production = this.T(JavaScriptTokenId.OpenSquareBrace) + parameter.Optional().SetLabel("first")
+        + (this.T(JavaScriptTokenId.Comma) + parameter.Optional()).ZeroOrMore().SetLabel("rest") + this.T(JavaScriptTokenId.CloseSquareBrace) > Build(m => {
+        var node = new ArrayPattern();
+        foreach (var child in m.Nodes("first", "rest").OfType<IPattern>())
+          node.Elements.Add(child);
+        return node;
+      });
+      objectPattern.Production = this.T(JavaScriptTokenId.OpenCurlyBrace) + patternProperty.Optional().SetLabel("first")
+        + (this.T(JavaScriptTokenId.Comma) + patternProperty.Optional()).ZeroOrMore().SetLabel("rest") + this.T(JavaScriptTokenId.CloseCurlyBrace) > Build(m => {
+        var node = new ObjectPattern();
+        foreach (var child in m.Nodes("first", "rest").OfType<AssignmentProperty>())
+          node.Properties.Add(child);
+        return node;
+      });
+      patternProperty.Production = propertyKey["k"] + (this.T(JavaScriptTokenId.Colon) + binding).Optional().SetLabel("v")
+        + (this.T(JavaScriptTokenId.OperatorAssignment) + assignmentExpression).Optional().SetLabel("d") > Build(m => {
+        var name = (IExpression)m.Node("k");
+        var value = m.Nodes("v").OfType<IPattern>().FirstOrDefault() ?? (name as IPattern);
+        var defaultValue = m.Nodes("d").OfType<IExpression>().FirstOrDefault();
+        if (defaultValue != null)
+          value = new AssignmentPattern() { LeftPattern = value, RightExpression = defaultValue, StartOffset = name.StartOffset, EndOffset = defaultValue.EndOffset };
+        return new AssignmentProperty() { Name = name, PropertyValue = value };
+      });
       parameters.Production = this.T(JavaScriptTokenId.OpenParenthesis) + (parameter + (this.T(JavaScriptTokenId.Comma) + parameter).ZeroOrMore()).Optional().SetLabel("p")
         + this.T(JavaScriptTokenId.CloseParenthesis) > Build(m => List(m.Nodes("p")));
       functionBody.Production = this.T(JavaScriptTokenId.OpenCurlyBrace) + statement.OnError(SkipStatement).ZeroOrMore().SetLabel("s") + this.T(JavaScriptTokenId.CloseCurlyBrace) > Build(m => {
@@ -246,9 +336,9 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           node.Statements.Add(child);
         return node;
       });
-      functionExpression.Production = this.T(JavaScriptTokenId.KeywordFunction) + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g")
+      functionExpression.Production = this.AsyncBeforeFunction().Optional().SetLabel("async") + this.T(JavaScriptTokenId.KeywordFunction) + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g")
         + identifier.Optional().SetLabel("n") + parameters["p"] + functionBody["b"]
-        > Build(m => CreateFunction(new FunctionExpression() { IsGenerator = m.Nodes("g").Any() }, m.Nodes("n").OfType<Identifier>().FirstOrDefault(), m.Nodes("p"), m.Node("b")));
+        > Build(m => CreateFunction(new FunctionExpression() { IsGenerator = m.Nodes("g").Any(), IsAsync = m.Nodes("async").Any() }, m.Nodes("n").OfType<Identifier>().FirstOrDefault(), m.Nodes("p"), m.Node("b")));
       classExpression.Production = this.T(JavaScriptTokenId.KeywordClass) + identifier.Optional().SetLabel("n")
         + (this.T(JavaScriptTokenId.KeywordExtends) + leftHandSideExpression).Optional().SetLabel("x") + classBody["b"]
         > Build(m => new ClassExpression() { Name = m.Nodes("n").OfType<Identifier>().FirstOrDefault(), SuperClass = m.Nodes("x").OfType<IExpression>().FirstOrDefault(), Body = (ClassBody)m.Node("b") });
@@ -259,16 +349,16 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           node.Definitions.Add(child);
         return node;
       });
-      methodDefinition.Production = this.T(JavaScriptTokenId.KeywordStatic).Optional().SetLabel("s") + identifierName["n"] + identifierName.Optional().SetLabel("a")
+      methodDefinition.Production = this.T(JavaScriptTokenId.KeywordStatic).Optional().SetLabel("s") + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g") + identifierName["n"] + identifierName.Optional().SetLabel("a")
         + parameters["p"] + functionBody["b"] > Build(m => {
         var name = (Identifier)m.Node("n");
         var accessorName = m.Nodes("a").OfType<Identifier>().FirstOrDefault();
         var node = new MethodDefinition() { IsStatic = m.Nodes("s").Any(), Name = accessorName ?? name };
-        if (accessorName != null)
+        if ((accessorName != null) && (name.Text != "async"))
           node.Kind = (name.Text == "set") ? MethodDefinitionKind.PropertySetter : MethodDefinitionKind.PropertyGetter;
         else if (name.Text == "constructor")
           node.Kind = MethodDefinitionKind.Constructor;
-        node.ValueExpression = CreateFunction(new FunctionExpression(), null, m.Nodes("p"), m.Node("b"));
+        node.ValueExpression = CreateFunction(new FunctionExpression() { IsAsync = (accessorName != null) && (name.Text == "async"), IsGenerator = m.Nodes("g").Any() }, null, m.Nodes("p"), m.Node("b"));
         node.ValueExpression.StartOffset = m.Node("p").StartOffset;
         node.ValueExpression.EndOffset = m.Node("b").EndOffset;
         return node;
@@ -344,8 +434,10 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
             }
             return new MemberAccess() { Name = (IExpression)inner, IsOptional = true };
           }))
+        | (this.T(JavaScriptTokenId.LiteralTemplate)["t"] > Build(m => new TaggedTemplateExpression() { TemplateText = m.Text("t") }))
         | arguments).ToProduction();
-      arguments.Production = this.T(JavaScriptTokenId.OpenParenthesis) + (assignmentExpression + (this.T(JavaScriptTokenId.Comma) + assignmentExpression).ZeroOrMore()).Optional().SetLabel("a")
+      spreadOrAssignment.Production = ((this.T(JavaScriptTokenId.TripleDot) + assignmentExpression["e"] > Build(m => m.Node("e"))) | assignmentExpression).ToProduction();
+      arguments.Production = this.T(JavaScriptTokenId.OpenParenthesis) + (spreadOrAssignment + (this.T(JavaScriptTokenId.Comma) + spreadOrAssignment.Optional()).ZeroOrMore()).Optional().SetLabel("a")
         + this.T(JavaScriptTokenId.CloseParenthesis) > Build(m => {
         var node = new CallExpression();
         foreach (var child in m.Nodes("a").OfType<IExpression>())
@@ -370,13 +462,18 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       }
       literalKey.Production = keyLiterals > Build(m => CreateLiteral(m.FirstText));
       literal.Production = literals > Build(m => CreateLiteral(m.FirstText));
-      primaryExpression.Production = (identifier | literal | parenthesizedExpression | arrayExpression | objectExpression | functionExpression | classExpression | newExpression
+      primaryExpression.Production = (asyncArrowFunction | functionExpression | identifier | literal | parenthesizedExpression | arrayExpression | objectExpression
+        | classExpression | newExpression
+        | (this.T(JavaScriptTokenId.KeywordImport) + this.T(JavaScriptTokenId.OpenParenthesis) + assignmentExpression["s"] + this.T(JavaScriptTokenId.CloseParenthesis)
+          > Build(m => new ImportExpression() { Source = (IExpression)m.Node("s") }))
         | (this.T(JavaScriptTokenId.KeywordThis) > Build(m => new InstanceExpression()))
         | (this.T(JavaScriptTokenId.KeywordSuper) > Build(m => new SuperExpression()))).ToProduction();
+      asyncArrowFunction.Production = this.T(JavaScriptTokenId.Identifier) + identifier["p"] + this.T(JavaScriptTokenId.Arrow) + arrowBody["b"]
+        > Build(m => CreateArrowFunction(new[] { (IPattern)m.Node("p") }, m.Node("b"), true));
       parenthesizedExpression.Production = this.T(JavaScriptTokenId.OpenParenthesis) + expression.Optional().SetLabel("e") + this.T(JavaScriptTokenId.CloseParenthesis)
         > Build(m => new ParenthesizedExpression() { ChildExpression = m.Nodes("e").OfType<IExpression>().FirstOrDefault() });
-      arrayExpression.Production = this.T(JavaScriptTokenId.OpenSquareBrace) + assignmentExpression.Optional().SetLabel("first")
-        + (this.T(JavaScriptTokenId.Comma) + assignmentExpression.Optional()).ZeroOrMore().SetLabel("rest") + this.T(JavaScriptTokenId.CloseSquareBrace) > Build(m => {
+      arrayExpression.Production = this.T(JavaScriptTokenId.OpenSquareBrace) + spreadOrAssignment.Optional().SetLabel("first")
+        + (this.T(JavaScriptTokenId.Comma) + spreadOrAssignment.Optional()).ZeroOrMore().SetLabel("rest") + this.T(JavaScriptTokenId.CloseSquareBrace) > Build(m => {
         var node = new ArrayInitializerExpression();
         foreach (var child in m.Nodes("first", "rest").OfType<IExpression>())
           node.Initializers.Add(child);
@@ -392,12 +489,28 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       propertyKey.Production = (identifierName | literalKey
         | (this.T(JavaScriptTokenId.OpenSquareBrace) + assignmentExpression["e"] + this.T(JavaScriptTokenId.CloseSquareBrace) > Build(m => m.Node("e")))).ToProduction();
       propertyTail.Production = ((this.T(JavaScriptTokenId.Colon) + assignmentExpression["v"] > Build(m => m.Node("v")))
-        | (parameters["p"] + functionBody["b"] > Build(m => CreateFunction(new FunctionExpression(), null, m.Nodes("p"), m.Node("b"))))).ToProduction();
-      property.Production = propertyKey["k"] + propertyTail.Optional().SetLabel("v") > Build(m => new Property() {
-        Name = (IExpression)m.Node("k"),
-        PropertyValue = m.Nodes("v").OfType<IExpression>().FirstOrDefault() ?? (IExpression)m.Node("k"),
-        Kind = PropertyKind.Initialized
-      });
+        | (parameters["p"] + functionBody["b"] > Build(m => CreateFunction(new FunctionExpression(), null, m.Nodes("p"), m.Node("b"))))
+        | (propertyKey["k"] + parameters["p"] + functionBody["b"]
+          > Build(m => {
+          var function = CreateFunction(new FunctionExpression(), null, m.Nodes("p"), m.Node("b"));
+          function.StartOffset = m.Node("p").StartOffset;
+          function.EndOffset = m.Node("b").EndOffset;
+          return new Property() { Name = (IExpression)m.Node("k"), PropertyValue = function };
+        }))).ToProduction();
+      property.Production = ((this.T(JavaScriptTokenId.TripleDot) + assignmentExpression["v"] > Build(m => new Property() { PropertyValue = (IExpression)m.Node("v") }))
+        | (propertyKey["k"] + propertyTail.Optional().SetLabel("v") > Build(m => {
+          var key = (IExpression)m.Node("k");
+          if (m.Nodes("v").FirstOrDefault() is Property accessor) {
+            // "get a() {}", "set a(v) {}" or "async a() {}": the key read first is the word before the name.
+            var word = (key as Identifier)?.Text;
+            accessor.Kind = (word == "get") ? PropertyKind.Getter : (word == "set") ? PropertyKind.Setter : PropertyKind.Initialized;
+            ((FunctionExpression)accessor.PropertyValue).IsAsync = (word == "async");
+            accessor.StartOffset = null;
+            accessor.EndOffset = null;
+            return accessor;
+          }
+          return new Property() { Name = key, PropertyValue = m.Nodes("v").OfType<IExpression>().FirstOrDefault() ?? key, Kind = PropertyKind.Initialized };
+        }))).ToProduction();
     }
 
     /// <summary>
@@ -431,11 +544,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// Returns an identifier terminal that matches only the word, such as the <c>of</c> of a for-of statement.
     /// </summary>
     private Terminal Contextual(string word) {
-      return new Terminal(JavaScriptTokenId.Identifier, word) {
-        ErrorAlias = "'" + word + "'",
-        CanMatchCallback = state => (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.Identifier)
-          && (state.TokenReader.GetTokenText(state.TokenReader.LookAheadToken) == word)
-      };
+      if (!this.contextualTerminals.TryGetValue(word, out Terminal terminal)) {
+        terminal = new Terminal(JavaScriptTokenId.Identifier, word) { ErrorAlias = "'" + word + "'", CanMatchCallback = state => IsContextual(state, 1, word) };
+        this.contextualTerminals[word] = terminal;
+      }
+      return terminal;
     }
 
     /// <summary>
@@ -482,6 +595,28 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       return ParserErrorResults.Continue;
     }
 
+    /// <summary>
+    /// Returns the <c>async</c> of an async function, an identifier terminal that matches only where <c>function</c> follows.
+    /// </summary>
+    private Terminal AsyncBeforeFunction() {
+      if (this.asyncBeforeFunction == null) {
+        this.asyncBeforeFunction = new Terminal(JavaScriptTokenId.Identifier, "AsyncFunction") {
+          ErrorAlias = "'async'",
+          CanMatchCallback = state => IsContextual(state, 1, "async") && (state.TokenReader.GetLookAheadToken(2).Id == JavaScriptTokenId.KeywordFunction)
+        };
+      }
+      return this.asyncBeforeFunction;
+    }
+
+    private static bool IsContextual(IParserState state, int count, string word) {
+      var token = state.TokenReader.GetLookAheadToken(count);
+      return (token.Id == JavaScriptTokenId.Identifier) && (state.TokenReader.GetTokenText(token) == word);
+    }
+
+    private static string Unquote(string text) {
+      return ((text != null) && (text.Length >= 2)) ? text.Substring(1, text.Length - 2) : text;
+    }
+
     private static bool IsLabel(IParserState state) {
       return (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.Identifier) && (state.TokenReader.GetLookAheadToken(2).Id == JavaScriptTokenId.Colon);
     }
@@ -521,18 +656,25 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         return left;
       var value = right.Last();
       if (right[0].Value == "=>") {
-        var node = new ArrowFunctionExpression();
-        foreach (var parameter in GetArrowParameters(left))
-          node.Parameters.Add(parameter);
-        if (value is FunctionBody body)
-          node.Body = body;
-        else {
-          node.Body = new FunctionBody() { StartOffset = value.StartOffset, EndOffset = value.EndOffset };
-          node.Body.Statements.Add(new ReturnStatement() { Expression = (IExpression)value, StartOffset = value.StartOffset, EndOffset = value.EndOffset });
-        }
-        return node;
+        // "async (a) => a" was read as a call of "async".
+        if ((left is CallExpression call) && (call.Callee is Identifier callee) && (callee.Text == "async"))
+          return CreateArrowFunction(call.Arguments.SelectMany(GetArrowParameters), value, true);
+        return CreateArrowFunction(GetArrowParameters(left), value, false);
       }
       return new AssignmentExpression() { LeftExpression = left, Operator = binaryOperators[right[0].Value], RightExpression = (IExpression)value };
+    }
+
+    private static ArrowFunctionExpression CreateArrowFunction(IEnumerable<IPattern> parameters, IAstNode value, bool isAsync) {
+      var node = new ArrowFunctionExpression() { IsAsync = isAsync };
+      foreach (var parameter in parameters)
+        node.Parameters.Add(parameter);
+      if (value is FunctionBody body)
+        node.Body = body;
+      else {
+        node.Body = new FunctionBody() { StartOffset = value.StartOffset, EndOffset = value.EndOffset };
+        node.Body.Statements.Add(new ReturnStatement() { Expression = (IExpression)value, StartOffset = value.StartOffset, EndOffset = value.EndOffset });
+      }
+      return node;
     }
 
     /// <summary>
@@ -543,11 +685,42 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         expression = parenthesized.ChildExpression;
       var items = (expression is SequenceExpression sequence) ? sequence.ChildExpressions : (expression != null) ? new List<IExpression> { expression } : new List<IExpression>();
       foreach (var item in items) {
-        if (item is IPattern pattern)
+        var pattern = ToPattern(item);
+        if (pattern != null)
           yield return pattern;
-        else if ((item is AssignmentExpression assignment) && (assignment.LeftExpression is IPattern left))
-          yield return new AssignmentPattern() { LeftPattern = left, RightExpression = assignment.RightExpression, StartOffset = assignment.StartOffset, EndOffset = assignment.EndOffset };
       }
+    }
+
+    /// <summary>
+    /// Returns the pattern that an expression read before an <c>=&gt;</c> stands for, or <see langword="null"/> when it stands for none.
+    /// </summary>
+    private static IPattern ToPattern(IExpression expression) {
+      IPattern result = null;
+      switch (expression) {
+        case IPattern pattern:
+          return pattern;
+        case AssignmentExpression assignment when (assignment.Operator == OperatorKind.Assignment):
+          var left = ToPattern(assignment.LeftExpression);
+          result = (left == null) ? null : new AssignmentPattern() { LeftPattern = left, RightExpression = assignment.RightExpression };
+          break;
+        case ArrayInitializerExpression array:
+          var arrayPattern = new ArrayPattern();
+          foreach (var element in array.Initializers.Select(ToPattern).Where(p => p != null))
+            arrayPattern.Elements.Add(element);
+          result = arrayPattern;
+          break;
+        case ObjectInitializerExpression initializer:
+          var objectPattern = new ObjectPattern();
+          foreach (var property in initializer.Properties.Where(p => p.Name != null))
+            objectPattern.Properties.Add(new AssignmentProperty() { Name = property.Name, PropertyValue = ToPattern(property.PropertyValue), StartOffset = property.StartOffset, EndOffset = property.EndOffset });
+          result = objectPattern;
+          break;
+      }
+      if (result != null) {
+        result.StartOffset = expression.StartOffset;
+        result.EndOffset = expression.EndOffset;
+      }
+      return result;
     }
 
     private static IAstNode BuildForStatement(Matches m) {
@@ -587,6 +760,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           memberAccess.TargetExpression = (IExpression)target;
         else if (suffix is CallExpression call)
           call.Callee = (IExpression)target;
+        else if (suffix is TaggedTemplateExpression template)
+          template.ChildExpression = (IExpression)target;
         else
           continue;
         suffix.StartOffset = target.StartOffset;

@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.Tests.Languages
 			Assert.Equal(new[] { "a:2", "add:2", "b:2", "sum:1" }, data.SymbolTable.Symbols.Select(s => s.Name + ":" + s.UsageCount).OrderBy(s => s));
 
 			data = Parse("var = 5;\nz();");
-			Assert.Equal(new[] { "Expected identifier." }, data.Errors.Select(e => e.Description));
+			Assert.Equal(new[] { "Expected a variable name." }, data.Errors.Select(e => e.Description));
 			Assert.Equal(new TextPosition(0, 4), data.Errors.Single().PositionRange.StartPosition);
 			// The bad statement is skipped and parsing goes on with the next one.
 			Assert.Equal("z()", Show(((CompilationUnit)data.Ast).Statements.Single()));
@@ -137,6 +137,35 @@ namespace QuaneniaSoftware.Tests.Languages
 			var properties = ((ObjectInitializerExpression)declarators[1].Initializer).Properties;
 			Assert.Equal(new[] { "1", "ArrayInitializerExpression", "v", "FunctionExpression", "s" }, properties.Select(p => Show(p.PropertyValue)));
 			Assert.Equal(2, ((ArrayInitializerExpression)properties[1].PropertyValue).Initializers.Count);
+		}
+
+		[Fact]
+		public void ModulesPatternsAndAsyncFunctionsBuildTheirNodes()
+		{
+			CompilationUnit unit = ParseWithoutErrors(
+				"import def, { a, b as c } from \"m\";\nimport * as ns from './n';\nexport const { p, q: [r] = [] } = o;\nexport { a as b };\nexport default 1;\n" +
+				"async function f([a, b], { c }, ...rest) { await g(...rest); }\nconst h = async (x) => x, k = ({ a }) => a;\n" +
+				"o = { get v() { return 1; }, ...p };\nt = tag`a${b}`;");
+
+			var import1 = (ImportDeclaration)unit.Statements[0];
+			Assert.Equal("m", import1.Source);
+			Assert.Equal(new[] { "ImportDefaultSpecifier:def", "ImportSpecifier:a", "ImportSpecifier:c" }, import1.Specifiers.Select(s => s.GetType().Name + ":" + s.Local.Text));
+			Assert.IsType<ImportNamespaceSpecifier>(((ImportDeclaration)unit.Statements[1]).Specifiers.Single());
+			var pattern = (ObjectPattern)((VariableDeclaration)((ExportNamedDeclaration)unit.Statements[2]).Declaration).Declarations.Single().Name;
+			Assert.Equal(new[] { "Identifier", "AssignmentPattern" }, pattern.Properties.Select(p => p.PropertyValue.GetType().Name));
+			Assert.Equal("b", ((ExportNamedDeclaration)unit.Statements[3]).Specifiers.Single().Exported.Text);
+			Assert.IsType<ExportDefaultDeclaration>(unit.Statements[4]);
+			var function = (FunctionDeclaration)unit.Statements[5];
+			Assert.True(function.IsAsync);
+			Assert.Equal(new[] { "ArrayPattern", "ObjectPattern", "RestElement" }, function.Parameters.Select(p => p.GetType().Name));
+			var arrows = ((VariableDeclaration)unit.Statements[6]).Declarations.Select(d => (ArrowFunctionExpression)d.Initializer).ToList();
+			Assert.Equal(new[] { true, false }, arrows.Select(a => a.IsAsync));
+			Assert.IsType<ObjectPattern>(arrows[1].Parameters.Single());
+			var properties = ((ObjectInitializerExpression)((AssignmentExpression)((ExpressionStatement)unit.Statements[7]).Expression).RightExpression).Properties;
+			Assert.Equal(new[] { PropertyKind.Getter, PropertyKind.Initialized }, properties.Select(p => p.Kind).ToArray());
+			var template = (TaggedTemplateExpression)((AssignmentExpression)((ExpressionStatement)unit.Statements[8]).Expression).RightExpression;
+			Assert.Equal("tag", Show(template.ChildExpression));
+			Assert.Equal("`a${b}`", template.TemplateText);
 		}
 
 	}
