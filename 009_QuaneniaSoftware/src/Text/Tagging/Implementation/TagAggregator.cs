@@ -5,8 +5,7 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 	using QuaneniaSoftware.Text.Utility;
 
 	/// <summary>
-	/// Gathers the tags of one type from every tagger that the language of a code document provides, and from any
-	/// tagger added to it.
+	/// Gathers the tags of one type from every tagger that the language of a code document provides.
 	/// </summary>
 	/// <typeparam name="T">The type of tag.</typeparam>
 	public class TagAggregator<T> : ITagAggregator<T>
@@ -14,7 +13,6 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 	{
 		private ICodeDocument document;
 		private List<ITagger<T>> languageTaggers = new List<ITagger<T>>();
-		private List<ITagger<T>> otherTaggers = new List<ITagger<T>>();
 
 		/// <summary>
 		/// Occurs when the tags of a range of text have changed in any of the aggregated taggers.
@@ -33,18 +31,6 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 			this.document = document;
 			this.document.LanguageChanged += this.OnDocumentLanguageChanged;
 			this.AttachLanguageTaggers();
-		}
-
-		/// <summary>
-		/// Adds a tagger that the document's language does not provide, such as one of a view.
-		/// </summary>
-		/// <param name="tagger">The <see cref="ITagger{T}"/> to add.</param>
-		public void AddTagger(ITagger<T> tagger)
-		{
-			if (tagger == null)
-				throw new ArgumentNullException("tagger");
-			this.otherTaggers.Add(tagger);
-			this.Attach(tagger);
 		}
 
 		private void Attach(ITagger<T> tagger)
@@ -101,9 +87,6 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 
 			this.document.LanguageChanged -= this.OnDocumentLanguageChanged;
 			this.DetachLanguageTaggers();
-			foreach (ITagger<T> tagger in this.otherTaggers)
-				this.Detach(tagger);
-			this.otherTaggers.Clear();
 			this.document = null;
 		}
 
@@ -111,9 +94,7 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 		public IEnumerable<TagSnapshotRange<T>> GetTags(NormalizedTextSnapshotRangeCollection snapshotRanges, object parameter)
 		{
 			// Taggers answer in the order their orderings give.
-			List<ITagger<T>> taggers = new List<ITagger<T>>(this.languageTaggers);
-			taggers.AddRange(this.otherTaggers);
-			foreach (ITagger<T> tagger in OrderableHelper.Sort(taggers))
+			foreach (ITagger<T> tagger in OrderableHelper.Sort(this.languageTaggers))
 			{
 				IEnumerable<TagSnapshotRange<T>> tagRanges = tagger.GetTags(snapshotRanges, parameter);
 				if (tagRanges == null)
@@ -141,7 +122,6 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 			{
 				this.Detach(tagger);
 				this.languageTaggers.Remove(tagger);
-				this.otherTaggers.Remove(tagger);
 			}
 		}
 
