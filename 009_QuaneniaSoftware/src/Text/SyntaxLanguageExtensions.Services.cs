@@ -15,14 +15,6 @@ namespace QuaneniaSoftware.Text
 		}
 
 		/// <summary>
-		/// Returns the lexer of the language, or <c>null</c>.
-		/// </summary>
-		public static ILexer GetLexer(this ISyntaxLanguage language)
-		{
-			return language.GetService<ILexer>();
-		}
-
-		/// <summary>
 		/// Returns the parser of the language, or <c>null</c>.
 		/// </summary>
 		public static IParser GetParser(this ISyntaxLanguage language)

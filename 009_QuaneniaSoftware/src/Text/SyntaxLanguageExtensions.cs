@@ -30,27 +30,11 @@ namespace QuaneniaSoftware.Text
 		}
 
 		/// <summary>
-		/// Registers the line commenter of the language.
-		/// </summary>
-		public static void RegisterLineCommenter(this ISyntaxLanguage language, ILineCommenter lineCommenter)
-		{
-			language.RegisterService<ILineCommenter>(lineCommenter);
-		}
-
-		/// <summary>
 		/// Registers the text formatter of the language.
 		/// </summary>
 		public static void RegisterTextFormatter(this ISyntaxLanguage language, ITextFormatter textFormatter)
 		{
 			language.RegisterService<ITextFormatter>(textFormatter);
-		}
-
-		/// <summary>
-		/// Registers the word break finder of the language.
-		/// </summary>
-		public static void RegisterWordBreakFinder(this ISyntaxLanguage language, IWordBreakFinder wordBreakFinder)
-		{
-			language.RegisterService<IWordBreakFinder>(wordBreakFinder);
 		}
 	}
 }

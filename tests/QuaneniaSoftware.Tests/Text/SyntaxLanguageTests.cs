@@ -19,15 +19,15 @@ namespace QuaneniaSoftware.Tests.Text
 			language.ServiceRemoved += (sender, e) => events.Add("-" + ((System.Type)e.Item).Name);
 			var finder = new DefaultWordBreakFinder();
 
-			language.RegisterWordBreakFinder(finder);
+			language.RegisterService<IWordBreakFinder>(finder);
 			language.RegisterService<IExampleTextProvider>(null);
 			Assert.Same(finder, language.GetWordBreakFinder());
 			Assert.Same(finder, language.GetService(typeof(IWordBreakFinder)));
 			Assert.Null(language.GetTextFormatter());
 			Assert.Equal(new object[] { typeof(IWordBreakFinder) }, language.GetAllServiceTypes());
 
-			language.RegisterWordBreakFinder(new DefaultWordBreakFinder());
-			language.UnregisterService<IWordBreakFinder>();
+			language.RegisterService<IWordBreakFinder>(new DefaultWordBreakFinder());
+			language.RegisterService<IWordBreakFinder>(null);
 			Assert.Null(language.GetWordBreakFinder());
 			Assert.Equal(new[] { "+IWordBreakFinder", "-IWordBreakFinder", "+IWordBreakFinder", "-IWordBreakFinder" }, events);
 

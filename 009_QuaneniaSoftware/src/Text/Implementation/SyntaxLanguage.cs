@@ -127,23 +127,13 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <summary>
 		/// Unregisters the service registered under the service type.
 		/// </summary>
-		public void UnregisterService(object serviceType)
+		private void UnregisterService(object serviceType)
 		{
-			if (serviceType == null)
-				throw new ArgumentNullException(nameof(serviceType));
 			bool removed;
 			lock (syncRoot)
 				removed = services.Remove(serviceType);
 			if (removed)
 				ServiceRemoved?.Invoke(this, new CollectionChangeEventArgs<object>(CollectionChangeAction.Remove, serviceType));
-		}
-
-		/// <summary>
-		/// Unregisters the service registered under the type <typeparamref name="T"/>.
-		/// </summary>
-		public void UnregisterService<T>() where T : class
-		{
-			UnregisterService(typeof(T));
 		}
 
 		/// <inheritdoc/>

@@ -47,15 +47,5 @@ namespace QuaneniaSoftware.Text.Utility
 		/// Registers the service under the type <typeparamref name="T"/>, replacing the one there.
 		/// </summary>
 		void RegisterService<T>(T service) where T : class;
-
-		/// <summary>
-		/// Unregisters the service registered under the service type.
-		/// </summary>
-		void UnregisterService(object serviceType);
-
-		/// <summary>
-		/// Unregisters the service registered under the type <typeparamref name="T"/>.
-		/// </summary>
-		void UnregisterService<T>() where T : class;
 	}
 }
