@@ -28,6 +28,52 @@ namespace QuaneniaSoftware.Win32.StandIn
 		private const int SWP_SHOWWINDOW = 0x40;
 		private const int SWP_HIDEWINDOW = 0x80;
 
+		private const int WM_DRAWCLIPBOARD = 0x0308;
+		private const int WM_CHANGECBCHAIN = 0x030D;
+		private const uint XFixesSetSelectionOwnerNotifyMask = 1;
+
+		/// <summary>
+		/// The window at the head of the clipboard viewer chain.
+		/// </summary>
+		private static IntPtr clipboardViewer;
+
+		/// <summary>
+		/// The stand-in's own connection to the X server, on which XFixes reports each new owner of the clipboard.
+		/// </summary>
+		private static IntPtr clipboardDisplay;
+
+		/// <summary>
+		/// The timer that reads the clipboard owner changes on the UI thread.
+		/// </summary>
+		private static Timer clipboardTimer;
+
+		[DllImport("libX11.so.6")]
+		private static extern IntPtr XOpenDisplay(IntPtr name);
+
+		[DllImport("libX11.so.6")]
+		private static extern int XCloseDisplay(IntPtr display);
+
+		[DllImport("libX11.so.6")]
+		private static extern IntPtr XDefaultRootWindow(IntPtr display);
+
+		[DllImport("libX11.so.6")]
+		private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+		[DllImport("libX11.so.6")]
+		private static extern int XFlush(IntPtr display);
+
+		[DllImport("libX11.so.6")]
+		private static extern int XPending(IntPtr display);
+
+		[DllImport("libX11.so.6")]
+		private static extern int XNextEvent(IntPtr display, IntPtr xevent);
+
+		[DllImport("libXfixes.so.3")]
+		private static extern bool XFixesQueryExtension(IntPtr display, out int eventBase, out int errorBase);
+
+		[DllImport("libXfixes.so.3")]
+		private static extern void XFixesSelectSelectionInput(IntPtr display, IntPtr window, IntPtr selection, uint mask);
+
 		/// <summary>
 		/// Mono's windowing layer, whose static methods act on native windows by handle.
 		/// </summary>
@@ -51,7 +97,11 @@ namespace QuaneniaSoftware.Win32.StandIn
 		/// </summary>
 		internal static Control ControlOf(IntPtr hwnd)
 		{
-			return hwnd == IntPtr.Zero ? null : Control.FromHandle(hwnd) ?? Control.FromChildHandle(hwnd);
+			// A window of a NativeWindow of the program's own, not of a control, belongs to no control.
+			NativeWindow window = hwnd == IntPtr.Zero ? null : NativeWindow.FromHandle(hwnd);
+			if (hwnd == IntPtr.Zero || (window != null && window.GetType().DeclaringType != typeof(Control)))
+				return null;
+			return Control.FromHandle(hwnd) ?? Control.FromChildHandle(hwnd);
 		}
 
 		/// <summary>
@@ -318,10 +368,73 @@ namespace QuaneniaSoftware.Win32.StandIn
 		/// </summary>
 		public static IntPtr SendMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam)
 		{
-			if (ControlOf(hwnd) == null)
+			if (ControlOf(hwnd) == null && NativeWindow.FromHandle(hwnd) == null)
 				return IntPtr.Zero;
 			Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
 			return (IntPtr)CallXplatUI("SendMessage", new[] { typeof(IntPtr), msgType, typeof(IntPtr), typeof(IntPtr) }, hwnd, Enum.ToObject(msgType, msg), wParam, lParam);
+		}
+
+		public delegate IntPtr SetClipboardViewerHandler(IntPtr hwnd);
+
+		/// <summary>
+		/// Puts a window at the head of the clipboard viewer chain; returns the window that was there, the next viewer.
+		/// </summary>
+		/// <remarks>
+		/// The head of the chain is sent WM_DRAWCLIPBOARD whenever the clipboard gets a new owner, as XFixes reports it on a
+		/// connection to the X server of the stand-in's own; each viewer hands the message on to the next one itself.
+		/// </remarks>
+		public static IntPtr SetClipboardViewer(IntPtr hwnd)
+		{
+			IntPtr next = clipboardViewer;
+			clipboardViewer = hwnd;
+			if (clipboardDisplay == IntPtr.Zero)
+			{
+				clipboardDisplay = XOpenDisplay(IntPtr.Zero);
+				XFixesQueryExtension(clipboardDisplay, out int eventBase, out int errorBase);
+				XFixesSelectSelectionInput(clipboardDisplay, XDefaultRootWindow(clipboardDisplay), XInternAtom(clipboardDisplay, "CLIPBOARD", false), XFixesSetSelectionOwnerNotifyMask);
+				XFlush(clipboardDisplay);
+				clipboardTimer = new Timer { Interval = 100 };
+				clipboardTimer.Tick += OnClipboardTimerTick;
+				clipboardTimer.Start();
+			}
+			return next;
+		}
+
+		public delegate bool ChangeClipboardChainHandler(IntPtr hwnd, IntPtr next);
+
+		/// <summary>
+		/// Takes a window out of the clipboard viewer chain; the window before it is told through WM_CHANGECBCHAIN.
+		/// </summary>
+		public static bool ChangeClipboardChain(IntPtr hwnd, IntPtr next)
+		{
+			if (clipboardViewer == hwnd)
+				clipboardViewer = next;
+			else if (clipboardViewer != IntPtr.Zero)
+				SendMessage(clipboardViewer, WM_CHANGECBCHAIN, hwnd, next);
+			if (clipboardViewer == IntPtr.Zero && clipboardDisplay != IntPtr.Zero)
+			{
+				clipboardTimer.Dispose();
+				XCloseDisplay(clipboardDisplay);
+				clipboardDisplay = IntPtr.Zero;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Tells the head of the clipboard viewer chain when the clipboard has had a new owner since the last tick.
+		/// </summary>
+		private static void OnClipboardTimerTick(object sender, EventArgs e)
+		{
+			// XFixes events are 64 bytes or less; XNextEvent fills a full XEvent, 24 longs.
+			long* xevent = stackalloc long[24];
+			bool changed = false;
+			while (XPending(clipboardDisplay) > 0)
+			{
+				XNextEvent(clipboardDisplay, (IntPtr)xevent);
+				changed = true;
+			}
+			if (changed && clipboardViewer != IntPtr.Zero)
+				SendMessage(clipboardViewer, WM_DRAWCLIPBOARD, IntPtr.Zero, IntPtr.Zero);
 		}
 
 		public delegate bool RedrawWindowHandler(IntPtr hwnd, IntPtr rect, IntPtr rgn, int flags);

@@ -108,6 +108,8 @@ ENTRY(unsigned, MapVirtualKey, (unsigned code, unsigned type), (code, type))
 ENTRY(int, EnumThreadWindows, (unsigned thread, void *callback, H param), (thread, callback, param))
 ENTRY(int, GetClassName, (H hwnd, char *name, int count), (hwnd, name, count))
 ENTRY(int, GetWindowInfo, (H hwnd, void *info), (hwnd, info))
+ENTRY(H, SetClipboardViewer, (H hwnd), (hwnd))
+ENTRY(int, ChangeClipboardChain, (H hwnd, H next), (hwnd, next))
 
 /* kernel32 */
 ENTRY(unsigned, GetCurrentThreadId, (void), ())
