@@ -49,9 +49,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		[Browsable(false)]
 		public Size DesiredSize => host.DesiredSize;
 
-		/// <summary>Gets the DPI scale factor of the control.</summary>
+		/// <summary>Gets the DPI scale factor of the control; 1 while the base constructor runs, as when it asks for the default size.</summary>
 		[Browsable(false)]
-		public SizeF DpiScaleFactor => host.DpiScaleFactor;
+		public SizeF DpiScaleFactor => (host != null) ? host.DpiScaleFactor : new SizeF(1f, 1f);
 
 		/// <summary>Gets whether the control lays out from right to left.</summary>
 		[Browsable(false)]
