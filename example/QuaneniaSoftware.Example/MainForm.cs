@@ -1,8 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
+using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Services;
 using QuaneniaSoftware.UI.WinForms.Services.Implementation;
@@ -62,6 +64,45 @@ namespace QuaneniaSoftware.Example
 			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
 			markupLabel.LinkClick += (sender, e) => this.Text = e.Element.HRef;
 			this.Controls.Add(markupLabel);
+
+			// A menu command runs a wizard dialog; without a licence for the Wizard it is refused.
+			var menu = new MenuStrip { Name = "menu" };
+			var toolsMenu = new ToolStripMenuItem("&Tools");
+			toolsMenu.DropDownItems.Add(new ToolStripMenuItem("&Setup Wizard...", null, (sender, e) => this.ShowSetupWizard()) { Name = "setupWizardMenuItem" });
+			menu.Items.Add(toolsMenu);
+			this.MainMenuStrip = menu;
+			this.Controls.Add(menu);
+			menu.BringToFront();
+		}
+
+		private void ShowSetupWizard()
+		{
+			try
+			{
+				using (var form = new SetupWizardForm())
+					form.ShowDialog(this);
+			}
+			catch (LicenseException ex)
+			{
+				MessageBox.Show(this, ex.Message, "Setup Wizard");
+			}
+		}
+
+		/// <summary>
+		/// A wizard dialog with a welcome page and two interior pages, its title showing the step.
+		/// </summary>
+		private sealed class SetupWizardForm : WizardDialogForm
+		{
+			public SetupWizardForm()
+			{
+				this.TitleBarText = "Setup";
+				this.TitleStyle = WizardDialogTitleStyle.Step;
+				((ISupportInitialize)this.Wizard).BeginInit();
+				this.Wizard.Pages.Add(new WizardWelcomePage { PageCaption = "Welcome" });
+				this.Wizard.Pages.Add(new WizardPage { PageCaption = "Options", PageDescription = "Choose the options to set up." });
+				this.Wizard.Pages.Add(new WizardPage { PageCaption = "Ready", PageDescription = "Press Finish to set up." });
+				((ISupportInitialize)this.Wizard).EndInit();
+			}
 		}
 
 	}
