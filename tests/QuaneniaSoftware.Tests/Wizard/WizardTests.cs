@@ -89,6 +89,15 @@ namespace QuaneniaSoftware.Tests.Wizard
 				// On the first page Back is disabled, and performing it is refused
 				wizard.PerformBackButtonClick();
 				Assert.Throws<ApplicationException>(() => wizard.PerformBackButtonClick());
+
+				// The pointer entering and leaving a button is reported with the button's type
+				var hovered = new List<string>();
+				wizard.ButtonMouseEnter += (s, e) => hovered.Add("Enter " + e.ButtonType);
+				wizard.ButtonMouseLeave += (s, e) => hovered.Add("Leave " + e.ButtonType);
+				var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+				typeof(Control).GetMethod("OnMouseEnter", flags).Invoke(wizard.NextButton, new object[] { EventArgs.Empty });
+				typeof(Control).GetMethod("OnMouseLeave", flags).Invoke(wizard.NextButton, new object[] { EventArgs.Empty });
+				Assert.Equal(new[] { "Enter Next", "Leave Next" }, hovered);
 			}
 		}
 
