@@ -356,6 +356,23 @@ public class BarDockArea : UIControl, IWeakEventListener
     }
 
     /// <summary>
+    /// Lays the rows out and gives the dock area the extent they use: its height when it docks at the top or
+    /// bottom, its width when it docks at a side.
+    /// </summary>
+    public override void UpdateLayout()
+    {
+        base.UpdateLayout();
+        Size usedSize = ArrangeOverride(ClientSize);
+        if (Orientation == Orientation.Horizontal)
+        {
+            if (ClientSize.Height != usedSize.Height)
+                ClientSize = new Size(ClientSize.Width, usedSize.Height);
+        }
+        else if (ClientSize.Width != usedSize.Width)
+            ClientSize = new Size(usedSize.Width, ClientSize.Height);
+    }
+
+    /// <summary>
     /// When overridden in a derived class, returns a collection that can ensure that the specified parent is the logical owner of each member of the collection.
     /// </summary>
     /// <returns>An <see cref="T:System.Collections.IList" /> instance.</returns>
@@ -554,15 +571,17 @@ public class BarDockArea : UIControl, IWeakEventListener
         // The drag state, mouse capture and drop target are cleared on every release, even when no
         // drag was active, so no stale drop target remains for the next press.
         MouseDownCommandLink_ = null;
-        if (base.Capture)
-        {
-            base.Capture = false;
-        }
         if (BarManager_ != null)
         {
             BarManager_.CustomizeDropTarget = null;
         }
+        // The link under the mouse takes the release while it still holds the capture; the capture
+        // is given up after it.
         base.OnMouseUp(e);
+        if (base.Capture)
+        {
+            base.Capture = false;
+        }
         // A quick-customize session started by Alt+left-click in OnMouseDown ends when the mouse
         // is released.
         if (BarManager_.CustomizeMode == BarCustomizeMode.QuickCustomize)

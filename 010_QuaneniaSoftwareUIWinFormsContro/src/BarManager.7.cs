@@ -344,7 +344,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
                 this.barManager = barManager;
                 // An empty CreateParams creates a window that is never shown; it exists only to
                 // receive the key messages handled in WndProc.
-                CreateHandle(new CreateParams());
+                CreateHandle(new CreateParams { Caption = String.Empty });
             }
 
             public void Dispose()

@@ -23,7 +23,7 @@ internal class ClipboardNotification : NativeWindow, IDisposable
 		this._nextClipboardViewer = IntPtr.Zero;
 
 		// Create handle to hang everything off of
-		this.CreateHandle(new CreateParams());
+		this.CreateHandle(new CreateParams { Caption = String.Empty });
 	}
 
 	/// <summary>

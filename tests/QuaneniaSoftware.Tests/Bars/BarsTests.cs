@@ -1,0 +1,123 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.UI.WinForms.Controls.Bars;
+using Xunit;
+using StatusBar = QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBar;
+using StatusBarPanelAutoSize = QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBarPanelAutoSize;
+using ToolBar = QuaneniaSoftware.UI.WinForms.Controls.Bars.ToolBar;
+
+namespace QuaneniaSoftware.Tests.Bars
+{
+
+	public class BarsTests
+	{
+
+		/// <summary>Creates a shown form whose bar manager docks one toolbar holding the commands, as a host builds it.</summary>
+		private static Form CreateHost(out BarManager manager, out DockableToolBar toolBar, params BarCommand[] commands)
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			var form = new Form { ClientSize = new Size(400, 200) };
+			manager = new BarManager();
+			((System.ComponentModel.ISupportInitialize)manager).BeginInit();
+			manager.HostContainerControl = form;
+			toolBar = new DockableToolBar("Standard") { Active = true };
+			foreach (var command in commands)
+			{
+				manager.Commands.Add(command);
+				toolBar.CommandLinks.Add(command.CreateCommandLink());
+			}
+			manager.DockableToolBars.Add(toolBar);
+			((System.ComponentModel.ISupportInitialize)manager).EndInit();
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		/// <summary>Clicks a control at a client location through its mouse handlers.</summary>
+		private static void Click(Control control, Point location)
+		{
+			var e = new MouseEventArgs(MouseButtons.Left, 1, location.X, location.Y, 0);
+			foreach (var name in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+				typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+		}
+
+		private static Control TopDockArea(Form form)
+		{
+			foreach (Control control in form.Controls)
+				if ((control is BarDockArea) && (control.Dock == DockStyle.Top))
+					return control;
+			return null;
+		}
+
+		[Fact]
+		public void ToolBarButtonClickRaisesCommandClick()
+		{
+			var command = new BarButtonCommand("Edit", "Copy", "Copy", -1);
+			using (var form = CreateHost(out var manager, out var toolBar, command))
+			{
+				BarCommandLinkEventArgs clicked = null;
+				manager.CommandClick += (sender, e) => clicked = e;
+
+				// The top dock area grows to the docked toolbar, which holds the button.
+				var dockArea = TopDockArea(form);
+				Assert.True(dockArea.Height >= toolBar.Bounds.Height);
+				Click(dockArea, new Point(toolBar.Bounds.Left + 16, toolBar.Bounds.Top + 8));
+
+				Assert.NotNull(clicked);
+				Assert.Same(command, clicked.Command);
+			}
+		}
+
+		[Fact]
+		public void CheckGroupFollowsTheClickedButtonAndCommandUpdateRunsOnTheTimer()
+		{
+			var left = new BarButtonCommand("Align", "Left", "Left", -1) { Checkable = true, CheckGroupName = "Align", Checked = true };
+			var right = new BarButtonCommand("Align", "Right", "Right", -1) { Checkable = true, CheckGroupName = "Align" };
+			using (var form = CreateHost(out var manager, out var toolBar, left, right))
+			{
+				var rightLink = toolBar.CommandLinks[1];
+				Click(TopDockArea(form), new Point(toolBar.Bounds.Left + rightLink.Bounds.Left + 20, toolBar.Bounds.Top + 8));
+				Assert.False(left.Checked);
+				Assert.True(right.Checked);
+
+				// With a delay, the manager raises CommandUpdate for the links of the active toolbars on a timer.
+				int updates = 0;
+				manager.CommandUpdate += (sender, e) => updates++;
+				manager.CommandUpdateEventDelay = 10;
+				for (int i = 0; (i < 50) && (updates == 0); i++)
+				{
+					System.Threading.Thread.Sleep(10);
+					Application.DoEvents();
+				}
+				Assert.True(updates >= 2);
+			}
+		}
+
+		[Fact]
+		public void StatusBarLaysItsPanelsOutFromLeftToRight()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new Form { ClientSize = new Size(400, 100) })
+			{
+				var statusBar = new StatusBar { Dock = DockStyle.Bottom };
+				var label = new StatusBarLabelPanel("Status", 100, "Ready", StatusBarPanelAutoSize.Spring);
+				var progress = new StatusBarProgressBarPanel { Key = "Progress", Width = 120, Value = 40 };
+				statusBar.Panels.Add(label);
+				statusBar.Panels.Add(progress);
+				form.Controls.Add(statusBar);
+				form.Show();
+				Application.DoEvents();
+
+				// The spring panel takes the room the fixed-width progress panel leaves.
+				Assert.Equal(120, progress.Bounds.Width);
+				Assert.True(label.Bounds.Width > 200);
+				Assert.True(label.Bounds.Right <= progress.Bounds.Left);
+			}
+		}
+
+	}
+
+}
