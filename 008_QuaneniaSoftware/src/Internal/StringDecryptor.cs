@@ -223,6 +223,7 @@ namespace QuaneniaSoftware.Internal
 				internal static object Instance;
 				public Holder()
 				{
+					rcu.Q68BI7();
 				}
 				internal static bool IsEmpty()
 				{
