@@ -72,18 +72,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls
 
 		#region Properties
 
-		/// <summary>Gets the command that decreases the value by <see cref="LargeChange"/>.</summary>
-		[Browsable(false)]
-		public Command DecreaseLargeCommand => decreaseLargeCommand;
-
-		/// <summary>Gets the command that decreases the value by <see cref="SmallChange"/>.</summary>
-		[Browsable(false)]
-		public Command DecreaseSmallCommand => decreaseSmallCommand;
-
-		/// <summary>Gets the command that increases the value by <see cref="LargeChange"/>.</summary>
-		[Browsable(false)]
-		public Command IncreaseLargeCommand => increaseLargeCommand;
-
 		/// <summary>Gets the command that increases the value by <see cref="SmallChange"/>.</summary>
 		[Browsable(false)]
 		public Command IncreaseSmallCommand => increaseSmallCommand;
