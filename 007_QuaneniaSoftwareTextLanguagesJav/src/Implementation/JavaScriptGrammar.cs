@@ -105,6 +105,12 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var exportedDeclaration = new NonTerminal("ExportedDeclaration");
       var moduleSource = new NonTerminal("ModuleSource");
       this.statementEnd = new NonTerminal("StatementEnd");
+      // The value of a return and the label of a break or continue must start on the line of the keyword; a line break ends the statement.
+      var returnValue = new NonTerminal("ReturnValue") {
+        CanMatchCallback = state => IsOnSameLine(state) && (state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.SemiColon)
+          && (state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.CloseCurlyBrace)
+      };
+      var jumpLabel = new NonTerminal("JumpLabel") { CanMatchCallback = state => IsOnSameLine(state) && (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.Identifier) };
 
       var identifier = new NonTerminal("Identifier");
       var identifierName = new NonTerminal("IdentifierName");
@@ -200,11 +206,13 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         > Build(m => new DoStatement() { ConditionExpression = (IExpression)m.Node("c"), ChildStatement = (IStatement)m.Node("s") });
       withStatement.Production = this.T(JavaScriptTokenId.KeywordWith) + this.T(JavaScriptTokenId.OpenParenthesis) + expression["e"] + this.T(JavaScriptTokenId.CloseParenthesis) + statement["s"]
         > Build(m => new WithStatement() { Expression = (IExpression)m.Node("e"), ChildStatement = (IStatement)m.Node("s") });
-      returnStatement.Production = this.T(JavaScriptTokenId.KeywordReturn) + expression.Optional().SetLabel("e") + this.End()
+      returnValue.Production = expression["e"] > Build(m => m.Node("e"));
+      jumpLabel.Production = identifier["l"] > Build(m => m.Node("l"));
+      returnStatement.Production = this.T(JavaScriptTokenId.KeywordReturn) + returnValue.Optional().SetLabel("e") + this.End()
         > Build(m => new ReturnStatement() { Expression = m.Nodes("e").OfType<IExpression>().FirstOrDefault() });
-      breakStatement.Production = this.T(JavaScriptTokenId.KeywordBreak) + identifier.Optional().SetLabel("l") + this.End()
+      breakStatement.Production = this.T(JavaScriptTokenId.KeywordBreak) + jumpLabel.Optional().SetLabel("l") + this.End()
         > Build(m => new BreakStatement() { Label = m.Nodes("l").OfType<Identifier>().FirstOrDefault() });
-      continueStatement.Production = this.T(JavaScriptTokenId.KeywordContinue) + identifier.Optional().SetLabel("l") + this.End()
+      continueStatement.Production = this.T(JavaScriptTokenId.KeywordContinue) + jumpLabel.Optional().SetLabel("l") + this.End()
         > Build(m => new ContinueStatement() { Label = m.Nodes("l").OfType<Identifier>().FirstOrDefault() });
       throwStatement.Production = this.T(JavaScriptTokenId.KeywordThrow) + expression["e"] + this.End()
         > Build(m => new ThrowStatement() { Expression = (IExpression)m.Node("e") });
@@ -415,7 +423,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         var right = m.Nodes("r").OfType<IExpression>().FirstOrDefault();
         return (right == null) ? m.Node("l") : Span(new BinaryOperatorExpression() { LeftExpression = (IExpression)m.Node("l"), Operator = OperatorKind.Exponentiation, RightExpression = right });
       });
-      postfixExpression.Production = leftHandSideExpression["e"] + (this.T(JavaScriptTokenId.OperatorIncrement) | this.T(JavaScriptTokenId.OperatorDecrement)).Optional().SetLabel("o") > Build(m => {
+      postfixExpression.Production = leftHandSideExpression["e"] + (this.Postfix(JavaScriptTokenId.OperatorIncrement) | this.Postfix(JavaScriptTokenId.OperatorDecrement)).Optional().SetLabel("o") > Build(m => {
         var operatorNode = m.Nodes("o").FirstOrDefault();
         if (operatorNode == null)
           return m.Node("e");
@@ -606,6 +614,27 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         };
       }
       return this.asyncBeforeFunction;
+    }
+
+    /// <summary>
+    /// Returns a postfix <c>++</c> or <c>--</c>, which must stand on the line of its operand; on the next line it is a prefix.
+    /// </summary>
+    private Terminal Postfix(int id) {
+      var key = "Postfix" + new JavaScriptTokenId().GetKey(id);
+      if (!this.contextualTerminals.TryGetValue(key, out Terminal terminal)) {
+        terminal = new Terminal(id, key) { CanMatchCallback = state => (state.TokenReader.LookAheadToken.Id == id) && IsOnSameLine(state) };
+        this.contextualTerminals[key] = terminal;
+      }
+      return terminal;
+    }
+
+    /// <summary>
+    /// Returns whether the look-ahead token starts on the line where the last token read ends.
+    /// </summary>
+    private static bool IsOnSameLine(IParserState state) {
+      var last = state.TokenReader.Token;
+      var next = state.TokenReader.LookAheadToken;
+      return (last != null) && (next.Id != MergableLexerCoordinatorEndTokenId) && (next.StartPosition.Line == last.EndPosition.Line);
     }
 
     private static bool IsContextual(IParserState state, int count, string word) {

@@ -52,7 +52,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     /// <param name="character">The character to examine.</param>
     /// <returns><c>true</c> if the character may start an identifier; otherwise, <c>false</c>.</returns>
-    public static bool IsIdentifierStartCharacter(char character) {
+    private static bool IsIdentifierStartCharacter(char character) {
       return (character == '$') || (character == '_') || char.IsLetter(character)
         || (char.GetUnicodeCategory(character) == UnicodeCategory.LetterNumber);
     }

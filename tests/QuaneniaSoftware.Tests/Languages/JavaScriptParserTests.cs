@@ -105,6 +105,11 @@ namespace QuaneniaSoftware.Tests.Languages
 			CompilationUnit unit = ParseWithoutErrors("a = 1\nb()\nif (a) { c() }\nreturn");
 			Assert.Equal(new[] { "(a Assignment 1)", "b()", "IfStatement", "ReturnStatement" }, unit.Statements.Select(Show));
 
+			// A line break ends a return before its value, and a ++ on the next line is a prefix of what follows.
+			unit = ParseWithoutErrors("function f() { return\na }\nx\n++y");
+			Assert.Null(((ReturnStatement)((FunctionDeclaration)unit.Statements[0]).Body.Statements[0]).Expression);
+			Assert.Equal(new[] { "FunctionDeclaration", "x", "(PreIncrement y)" }, unit.Statements.Select(Show));
+
 			IJavaScriptParseData data = Parse("a = 1 b = 2;");
 			Assert.Equal(new[] { "Expected ';'." }, data.Errors.Select(e => e.Description));
 			Assert.Equal(new TextPosition(0, 6), data.Errors.Single().PositionRange.StartPosition);
