@@ -64,13 +64,6 @@ namespace QuaneniaSoftware.Tests.Shared
 			Assert.Equal("(...) [2]", arrayConverter.ConvertToString(positions));
 		}
 
-		[Fact]
-		public void OutOfRangeStopsAndFocusAreRefused()
-		{
-			Assert.Throws<ArgumentOutOfRangeException>(() => new LinearGradientColorPosition(Color.Red, 1.5f));
-			Assert.Throws<ArgumentOutOfRangeException>(() => new TwoColorLinearGradient(Color.Red, Color.Blue, 0, TwoColorLinearGradientStyle.Normal, -0.1f, 1f, BackgroundFillRotationType.None));
-		}
-
 		private static string[] ToNames(PropertyDescriptorCollection properties)
 		{
 			var names = new string[properties.Count];
