@@ -146,6 +146,22 @@ public abstract class BackgroundFill : ICloneable
 		=> null;
 
 	/// <summary>
+	/// Fills the bounds with the brush that <see cref="GetBrush"/> returns for the brush bounds; empty bounds paint nothing.
+	/// </summary>
+	/// <param name="g">The <see cref="System.Drawing.Graphics"/> to draw on.</param>
+	/// <param name="bounds">The <see cref="System.Drawing.Rectangle"/> to fill.</param>
+	/// <param name="brushBounds">The <see cref="System.Drawing.Rectangle"/> bounds used to make the brush.</param>
+	/// <param name="side">A <see cref="Sides"/> enumeration value that specifies the side to draw for.</param>
+	private protected void FillWithBrush(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, System.Drawing.Rectangle brushBounds, Sides side)
+	{
+		if ((bounds.Width <= 0) || (bounds.Height <= 0))
+			return;
+
+		using var brush = GetBrush(brushBounds, side);
+		g.FillRectangle(brush!, bounds);
+	}
+
+	/// <summary>
 	/// Returns the hash code of the object.
 	/// </summary>
 	/// <returns>The hash code of the object.</returns>

@@ -75,13 +75,7 @@ public class HatchedBackgroundFill : BackgroundFill
 
 	/// <inheritdoc />
 	public override void DrawScaled(Graphics g, Rectangle bounds, Rectangle brushBounds, Sides side, SizeF scaleFactor)
-	{
-		if ((bounds.Width <= 0) || (bounds.Height <= 0))
-			return;
-
-		using var brush = GetBrush(brushBounds, side);
-		g.FillRectangle(brush!, bounds);
-	}
+		=> FillWithBrush(g, bounds, brushBounds, side);
 
 	/// <inheritdoc />
 	public override bool Equals(object? obj)

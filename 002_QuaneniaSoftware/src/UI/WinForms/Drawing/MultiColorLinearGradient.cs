@@ -120,11 +120,8 @@ public class MultiColorLinearGradient : Gradient
 	/// <inheritdoc />
 	public override void DrawScaled(Graphics g, Rectangle bounds, Rectangle brushBounds, Sides side, SizeF scaleFactor)
 	{
-		if ((bounds.Width <= 0) || (bounds.Height <= 0) || (positions.Length == 0))
-			return;
-
-		using var brush = GetBrush(brushBounds, side);
-		g.FillRectangle(brush!, bounds);
+		if (positions.Length != 0)
+			FillWithBrush(g, bounds, brushBounds, side);
 	}
 
 	/// <inheritdoc />
