@@ -60,7 +60,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     public JavaScriptGrammar() : base("JavaScript") {
       var compilationUnit = new NonTerminal("CompilationUnit");
-      var statement = new NonTerminal("Statement");
+      var statement = new NonTerminal("Statement") { ErrorAlias = "statement" };
       var block = new NonTerminal("Block");
       var variableDeclaration = new NonTerminal("VariableDeclaration");
       var variableStatement = new NonTerminal("VariableStatement");
@@ -113,7 +113,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var jumpLabel = new NonTerminal("JumpLabel") { CanMatchCallback = state => IsOnSameLine(state) && (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.Identifier) };
 
       var identifier = new NonTerminal("Identifier");
-      var identifierName = new NonTerminal("IdentifierName");
+      var identifierName = new NonTerminal("IdentifierName") { ErrorAlias = "name" };
       var parameters = new NonTerminal("Parameters");
       var parameter = new NonTerminal("Parameter");
       var binding = new NonTerminal("Binding") { ErrorAlias = "variable name" };
@@ -130,8 +130,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var classExpression = new NonTerminal("ClassExpression");
       var classBody = new NonTerminal("ClassBody");
       var methodDefinition = new NonTerminal("MethodDefinition");
-      var expression = new NonTerminal("Expression");
-      var assignmentExpression = new NonTerminal("AssignmentExpression");
+      var expression = new NonTerminal("Expression") { ErrorAlias = "value" };
+      var assignmentExpression = new NonTerminal("AssignmentExpression") { ErrorAlias = "value" };
       var yieldExpression = new NonTerminal("YieldExpression");
       var arrowBody = new NonTerminal("ArrowBody");
       var arrowExpressionBody = new NonTerminal("ArrowExpressionBody") { CanMatchCallback = state => state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.OpenCurlyBrace };
