@@ -565,7 +565,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             // processing runs, so the steps below are not deferred as if still initializing.
             this.isLoading = false;
 
-            this.UpdateCommandUpdateTimerFromEventDelay();
+            this.BuildShortcuts();
 
             if (this.hostContainerControl != null)
                 this.SetHostContainerControl(this.hostContainerControl, true);

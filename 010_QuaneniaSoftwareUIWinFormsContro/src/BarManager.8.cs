@@ -212,14 +212,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// <summary>
 		/// Starts the timer that raises <see cref="CommandUpdate"/> for the visible links every
 		/// <see cref="CommandUpdateEventDelay"/> milliseconds, or stops it when the delay is 0, at design
-		/// time, while the manager is initialized and in customize mode.
+		/// time and in customize mode.
 		/// </summary>
 		private void UpdateCommandUpdateTimerFromEventDelay()
 		{
 			if (updateTimer == null)
 				return;
 			updateTimer.Enabled = false;
-			if ((commandUpdateEventDelay > 0) && !DesignMode && !isLoading && (customizeMode == BarCustomizeMode.None))
+			if ((commandUpdateEventDelay > 0) && !DesignMode && (customizeMode == BarCustomizeMode.None))
 			{
 				updateTimer.Interval = commandUpdateEventDelay;
 				updateTimer.Enabled = true;

@@ -318,7 +318,8 @@ namespace QuaneniaSoftware.Win32.StandIn
 		/// </summary>
 		public static IntPtr SendMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam)
 		{
-			if (ControlOf(hwnd) == null)
+			// A window of a control, or a window that a NativeWindow created, such as a hidden notification window.
+			if ((NativeWindow.FromHandle(hwnd) == null) && (ControlOf(hwnd) == null))
 				return IntPtr.Zero;
 			Type msgType = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
 			return (IntPtr)CallXplatUI("SendMessage", new[] { typeof(IntPtr), msgType, typeof(IntPtr), typeof(IntPtr) }, hwnd, Enum.ToObject(msgType, msg), wParam, lParam);

@@ -3,7 +3,9 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
+using QuaneniaSoftware.UI.WinForms.Drawing;
 using Xunit;
 using StatusBar = QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBar;
 using StatusBarPanelAutoSize = QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBarPanelAutoSize;
@@ -93,6 +95,74 @@ namespace QuaneniaSoftware.Tests.Bars
 					Application.DoEvents();
 				}
 				Assert.True(updates >= 2);
+			}
+		}
+
+		[Fact]
+		public void StandaloneToolBarRaisesCommandClick()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new Form { ClientSize = new Size(300, 100) })
+			{
+				var toolBar = new ToolBar { Dock = DockStyle.Top, Height = 26 };
+				var command = new BarButtonCommand("File", "Save", "Save", -1);
+				toolBar.CommandLinks.Add(command.CreateCommandLink());
+				form.Controls.Add(toolBar);
+				form.Show();
+				Application.DoEvents();
+				BarCommand clicked = null;
+				toolBar.CommandClick += (sender, e) => clicked = e.Command;
+
+				var link = toolBar.CommandLinks[0];
+				Click(toolBar, new Point(link.Bounds.Left + 10, link.Bounds.Top + 8));
+
+				Assert.Same(command, clicked);
+			}
+		}
+
+		[Fact]
+		public void KeyboardShortcutRunsItsCommand()
+		{
+			var command = new BarButtonCommand("File", "Refresh", "Refresh", -1);
+			command.KeyboardShortcuts.Add(new BarKeyboardShortcut(null, Keys.None, Keys.F5));
+			using (var form = CreateHost(out var manager, out var toolBar, command))
+			{
+				BarKeyTypedEventArgs typed = null;
+				BarCommand clicked = null;
+				manager.KeyTyped += (sender, e) => typed = e;
+				manager.CommandClick += (sender, e) => clicked = e.Command;
+				// A key that no open menu takes goes from the message filter of the bars to the manager's
+				// notification window, as a message that carries the key.
+				var window = (NativeWindow)typeof(BarManager).GetProperty("NotificationWindow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+				var sendMessage = typeof(BarManager).Assembly.GetType("QuaneniaSoftware.Win32.NativeMethods")
+					.GetMethod("SendMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), typeof(int), typeof(IntPtr), typeof(IntPtr) }, null);
+				Assert.Equal((IntPtr)1, sendMessage.Invoke(null, new object[] { window.Handle, 0x0401, (IntPtr)(int)Keys.F5, IntPtr.Zero }));
+
+				Assert.Equal(Keys.F5, typed.Key);
+				Assert.Same(command, typed.Command);
+				Assert.Same(command, clicked);
+			}
+		}
+
+		[Fact]
+		public void RendererFollowsTheColorScheme()
+		{
+			var command = new BarButtonCommand("File", "Open", "Open", -1);
+			using (var form = CreateHost(out var manager, out var toolBar, command))
+			{
+				try
+				{
+					UIRendererManager.ColorScheme = WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.MetroLight);
+					Assert.IsType<MetroBarRenderer>(manager.RendererResolved);
+					UIRendererManager.ColorScheme = WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.WindowsClassic);
+					Assert.IsType<WindowsClassicBarRenderer>(manager.RendererResolved);
+					UIRendererManager.ColorScheme = WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.Office2003);
+					Assert.IsType<OfficeClassicBarRenderer>(manager.RendererResolved);
+				}
+				finally
+				{
+					UIRendererManager.ColorScheme = null;
+				}
 			}
 		}
 
