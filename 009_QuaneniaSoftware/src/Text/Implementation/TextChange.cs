@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using QuaneniaSoftware.Text.Undo;
+using QuaneniaSoftware.Text.Utility;
 
 namespace QuaneniaSoftware.Text.Implementation
 {
@@ -152,8 +153,7 @@ namespace QuaneniaSoftware.Text.Implementation
 				if (earlier.StartOffset <= offset)
 					delta += earlier.LengthDelta;
 			}
-			// A document holds line feeds only, so carriage returns and their pairs become line feeds.
-			text = text == null ? string.Empty : text.Replace("\r\n", "\n").Replace('\r', '\n');
+			text = StringHelper.ToLineFeeds(text);
 			snapshotOperations.Add(new TextChangeRangedOperation(offset, length, text.Length));
 			operations.Add(new TextChangeOperation(offset + delta, length, text));
 			return true;

@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <param name="text">The text; carriage returns and their pairs become line feeds.</param>
 		public TextDocument(string text)
 		{
-			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
+			text = StringHelper.ToLineFeeds(text);
 			currentSnapshot = new TextBuffer(this, new TextVersion(this, 0, text.Length), TextLeaf.BuildFromText(text));
 			undoHistory = new UndoHistory(this);
 		}

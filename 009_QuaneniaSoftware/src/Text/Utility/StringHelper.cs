@@ -67,5 +67,14 @@ namespace QuaneniaSoftware.Text.Utility
 				offsets.Add(index);
 			return offsets.ToArray();
 		}
+
+		/// <summary>
+		/// Returns the text with its carriage returns and their pairs made line feeds, which are all a document holds;
+		/// <c>null</c> gives an empty string.
+		/// </summary>
+		internal static string ToLineFeeds(string text)
+		{
+			return text == null ? string.Empty : text.Replace("\r\n", "\n").Replace('\r', '\n');
+		}
 	}
 }
