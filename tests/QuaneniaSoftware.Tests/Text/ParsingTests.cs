@@ -31,7 +31,7 @@ namespace QuaneniaSoftware.Tests.Text
 		}
 
 		[Fact]
-		public void FindDescendantNodeReturnsTheDeepestNodeContainingTheOffset()
+		public void FindDescendantNodeReturnsTheDeepestNodeContainingTheOffsetAndNullChildrenAreSkipped()
 		{
 			var inner = new DefaultAstNode { StartOffset = 4, EndOffset = 6, Value = "b" };
 			var right = new DefaultAstNode { StartOffset = 3, EndOffset = 8 };
@@ -42,11 +42,8 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.Same(right, root.FindDescendantNode(6));
 			Assert.Same(root.Left, root.FindDescendantNode(0));
 			Assert.Null(root.FindDescendantNode(8));
-		}
 
-		[Fact]
-		public void NullChildrenAreSkipped()
-		{
+			// Children left null are skipped.
 			var node = new PairNode { Right = new DefaultAstNode() };
 
 			Assert.True(node.HasChildren);
