@@ -289,7 +289,7 @@ internal partial class TextAreaLayoutManager {
 			// Lines are trimmed both before and after building the visible collection, since that
 			// constructor may reposition them.
 			RemoveInactiveViewLines(viewLines, layoutContext);
-			textView.VisibleViewLines = new VisibleViewLineCollection(viewLines, layoutContext.TextAreaSize, textView.DefaultLineHeight);
+			textView.VisibleViewLines = new ViewLineCollection(viewLines, layoutContext.TextAreaSize, textView.DefaultLineHeight);
 			RemoveInactiveViewLines(viewLines, layoutContext);
 
 			bool isScrollStateChanged = UpdateScrollState(viewLines, layoutContext);

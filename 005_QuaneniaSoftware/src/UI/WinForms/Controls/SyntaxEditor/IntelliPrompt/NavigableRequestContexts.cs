@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt {
 				// Created on first read and then reused, so every caller shares one instance. The
 				// check is not locked, so two threads reading at once could each build one.
 				if (navigableSymbolSelector == null) {
-					navigableSymbolSelector = new NavigableRequestContext(StringResources.GetString(39500));
+					navigableSymbolSelector = new NavigableRequestContext(EncodedStrings.Get(39500));
 				}
 				return navigableSymbolSelector;
 			}

@@ -16,6 +16,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
     using System.Drawing;
     using System.Threading;
     using System.Windows.Forms;
+    using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
     
     /// <summary>
     /// Base for editor text views. Holds the owning SyntaxEditor, render manager, canvas and

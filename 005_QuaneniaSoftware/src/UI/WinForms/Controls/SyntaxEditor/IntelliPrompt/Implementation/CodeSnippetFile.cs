@@ -21,8 +21,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		/// </exception>
 		public CodeSnippetFile(string path, ICodeSnippet codeSnippet) {
 			// Both checks run before any copying, so a half-initialized instance is never created.
-			if (string.IsNullOrEmpty(path)) throw new ArgumentNullException(StringResources.GetString(2582));
-			if (codeSnippet == null) throw new ArgumentNullException(StringResources.GetString(39192));
+			if (string.IsNullOrEmpty(path)) throw new ArgumentNullException(EncodedStrings.Get(2582));
+			if (codeSnippet == null) throw new ArgumentNullException(EncodedStrings.Get(39192));
 
 			// Only the metadata is copied here. Declarations, code text and references are not
 			// kept, and GetCodeSnippet reloads them from the file.
