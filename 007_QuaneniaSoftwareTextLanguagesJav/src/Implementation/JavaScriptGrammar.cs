@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
 using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
+using QuaneniaSoftware.Text.Lexing.Implementation;
 using QuaneniaSoftware.Text.Parsing;
 using QuaneniaSoftware.Text.Parsing.Implementation;
 using QuaneniaSoftware.Text.Parsing.LLParser;
@@ -571,12 +572,10 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var last = reader.Token;
       var next = reader.LookAheadToken;
       if ((last == null) || (next == null) || (last.Id == JavaScriptTokenId.SemiColon) || (next.Id == JavaScriptTokenId.CloseCurlyBrace)
-        || (next.Id == MergableLexerCoordinatorEndTokenId) || (next.StartPosition.Line > last.EndPosition.Line))
+        || (next.Id == MergableLexerCoordinator.EndTokenId) || (next.StartPosition.Line > last.EndPosition.Line))
         return;
       state.ReportTerminalExpectedError(this.T(JavaScriptTokenId.SemiColon), next);
     }
-
-    private const int MergableLexerCoordinatorEndTokenId = QuaneniaSoftware.Text.Lexing.Implementation.MergableLexerCoordinator.EndTokenId;
 
     /// <summary>
     /// Recovers from a statement that does not parse: the error is reported, and the rest of the statement is skipped, up to and
@@ -634,7 +633,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     private static bool IsOnSameLine(IParserState state) {
       var last = state.TokenReader.Token;
       var next = state.TokenReader.LookAheadToken;
-      return (last != null) && (next.Id != MergableLexerCoordinatorEndTokenId) && (next.StartPosition.Line == last.EndPosition.Line);
+      return (last != null) && (next.Id != MergableLexerCoordinator.EndTokenId) && (next.StartPosition.Line == last.EndPosition.Line);
     }
 
     private static bool IsContextual(IParserState state, int count, string word) {
