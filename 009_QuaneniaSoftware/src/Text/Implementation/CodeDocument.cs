@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Text.Implementation
 	public partial class CodeDocument : TextDocument, ICodeDocument
 	{
 		private static readonly ISyntaxLanguage defaultLanguage = new SharedSyntaxLanguage();
-		private readonly List<KeyValuePair<EventHandler<SyntaxLanguageChangedEventArgs>, EventHandlerPriority>> languageChangedHandlers = new List<KeyValuePair<EventHandler<SyntaxLanguageChangedEventArgs>, EventHandlerPriority>>();
+		private readonly PrioritizedEventHandlerList<SyntaxLanguageChangedEventArgs> languageChangedHandlers = new PrioritizedEventHandlerList<SyntaxLanguageChangedEventArgs>();
 		private readonly PropertyDictionary properties = new PropertyDictionary();
 		private ISyntaxLanguage language = defaultLanguage;
 		private IParseData parseData;
@@ -99,8 +99,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <inheritdoc/>
 		public void AddLanguageChangedEventHandler(EventHandler<SyntaxLanguageChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			if (handler != null)
-				languageChangedHandlers.Add(new KeyValuePair<EventHandler<SyntaxLanguageChangedEventArgs>, EventHandlerPriority>(handler, priority));
+			languageChangedHandlers.Add(handler, priority);
 		}
 
 		/// <inheritdoc/>
@@ -147,23 +146,13 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// </summary>
 		protected virtual void OnLanguageChanged(SyntaxLanguageChangedEventArgs e)
 		{
-			var handlers = languageChangedHandlers.ToArray();
-			foreach (EventHandlerPriority priority in new[] { EventHandlerPriority.High, EventHandlerPriority.Normal, EventHandlerPriority.Low })
-			{
-				foreach (var handler in handlers)
-				{
-					if (handler.Value == priority)
-						handler.Key(this, e);
-				}
-			}
+			languageChangedHandlers.Raise(this, e);
 		}
 
 		/// <inheritdoc/>
 		public void RemoveLanguageChangedEventHandler(EventHandler<SyntaxLanguageChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			int index = languageChangedHandlers.FindIndex(pair => pair.Key == handler && pair.Value == priority);
-			if (index != -1)
-				languageChangedHandlers.RemoveAt(index);
+			languageChangedHandlers.Remove(handler, priority);
 		}
 	}
 }

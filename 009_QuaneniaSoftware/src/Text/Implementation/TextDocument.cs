@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Text.Implementation
 	{
 		private TextBuffer currentSnapshot;
 		private readonly UndoHistory undoHistory;
-		private readonly List<KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>> textChangedHandlers = new List<KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>>();
+		private readonly PrioritizedEventHandlerList<TextSnapshotChangedEventArgs> textChangedHandlers = new PrioritizedEventHandlerList<TextSnapshotChangedEventArgs>();
 		private int tabSize = 4;
 
 		/// <summary>
@@ -90,8 +90,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <inheritdoc/>
 		public void AddTextChangedEventHandler(EventHandler<TextSnapshotChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			if (handler != null)
-				textChangedHandlers.Add(new KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>(handler, priority));
+			textChangedHandlers.Add(handler, priority);
 		}
 
 		/// <summary>
@@ -202,24 +201,13 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <param name="change">The change that was applied.</param>
 		protected virtual void OnTextChanged(ITextChange change)
 		{
-			TextSnapshotChangedEventArgs e = new TextSnapshotChangedEventArgs(previousSnapshot, currentSnapshot, change);
-			var handlers = textChangedHandlers.ToArray();
-			foreach (EventHandlerPriority priority in new[] { EventHandlerPriority.High, EventHandlerPriority.Normal, EventHandlerPriority.Low })
-			{
-				foreach (var handler in handlers)
-				{
-					if (handler.Value == priority)
-						handler.Key(this, e);
-				}
-			}
+			textChangedHandlers.Raise(this, new TextSnapshotChangedEventArgs(previousSnapshot, currentSnapshot, change));
 		}
 
 		/// <inheritdoc/>
 		public void RemoveTextChangedEventHandler(EventHandler<TextSnapshotChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			int index = textChangedHandlers.FindIndex(pair => pair.Key == handler && pair.Value == priority);
-			if (index != -1)
-				textChangedHandlers.RemoveAt(index);
+			textChangedHandlers.Remove(handler, priority);
 		}
 
 		/// <inheritdoc/>
