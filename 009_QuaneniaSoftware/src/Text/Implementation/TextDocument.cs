@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Text.Implementation
 	{
 		private TextBuffer currentSnapshot;
 		private readonly UndoHistory undoHistory;
-		private readonly List<KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>> textChangedHandlers = new List<KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>>();
+		private readonly PrioritizedEventHandlerList<TextSnapshotChangedEventArgs> textChangedHandlers = new PrioritizedEventHandlerList<TextSnapshotChangedEventArgs>();
 		private int tabSize = 4;
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <param name="text">The text; carriage returns and their pairs become line feeds.</param>
 		public TextDocument(string text)
 		{
-			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
+			text = StringHelper.ToLineFeeds(text);
 			currentSnapshot = new TextBuffer(this, new TextVersion(this, 0, text.Length), TextLeaf.BuildFromText(text));
 			undoHistory = new UndoHistory(this);
 		}
@@ -90,8 +90,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <inheritdoc/>
 		public void AddTextChangedEventHandler(EventHandler<TextSnapshotChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			if (handler != null)
-				textChangedHandlers.Add(new KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>(handler, priority));
+			textChangedHandlers.Add(handler, priority);
 		}
 
 		/// <summary>
@@ -138,8 +137,8 @@ namespace QuaneniaSoftware.Text.Implementation
 				if (operation.StartOffset < 0 || operation.DeletionEndOffset > rope.Length)
 					throw new ArgumentOutOfRangeException(nameof(change));
 				operation.DeletedText = operation.DeletionLength > 0 ? rope.ToString(operation.StartOffset, operation.DeletionEndOffset) : string.Empty;
-				operation.StartPosition = GetPosition(rope, operation.StartOffset);
-				operation.DeletionEndPosition = GetPosition(rope, operation.DeletionEndOffset);
+				operation.StartPosition = TextBuffer.GetPosition(rope, operation.StartOffset);
+				operation.DeletionEndPosition = TextBuffer.GetPosition(rope, operation.DeletionEndOffset);
 				rope = rope.Replace(operation.StartOffset, operation.DeletionEndOffset, operation.InsertedText);
 			}
 			TextVersion version = ((TextVersion)currentSnapshot.Version).ApplyChange(change);
@@ -176,12 +175,6 @@ namespace QuaneniaSoftware.Text.Implementation
 			return DeleteText(type, range.StartOffset, range.Length, null);
 		}
 
-		private static TextPosition GetPosition(TextSegment rope, int offset)
-		{
-			int line = rope.GetLineIndex(offset);
-			return new TextPosition(line, offset - rope.GetLineTextRange(line).StartOffset);
-		}
-
 		/// <inheritdoc/>
 		public bool InsertText(ITextChangeType type, int offset, string text)
 		{
@@ -208,24 +201,13 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <param name="change">The change that was applied.</param>
 		protected virtual void OnTextChanged(ITextChange change)
 		{
-			TextSnapshotChangedEventArgs e = new TextSnapshotChangedEventArgs(previousSnapshot, currentSnapshot, change);
-			var handlers = textChangedHandlers.ToArray();
-			foreach (EventHandlerPriority priority in new[] { EventHandlerPriority.High, EventHandlerPriority.Normal, EventHandlerPriority.Low })
-			{
-				foreach (var handler in handlers)
-				{
-					if (handler.Value == priority)
-						handler.Key(this, e);
-				}
-			}
+			textChangedHandlers.Raise(this, new TextSnapshotChangedEventArgs(previousSnapshot, currentSnapshot, change));
 		}
 
 		/// <inheritdoc/>
 		public void RemoveTextChangedEventHandler(EventHandler<TextSnapshotChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			int index = textChangedHandlers.FindIndex(pair => pair.Key == handler && pair.Value == priority);
-			if (index != -1)
-				textChangedHandlers.RemoveAt(index);
+			textChangedHandlers.Remove(handler, priority);
 		}
 
 		/// <inheritdoc/>
