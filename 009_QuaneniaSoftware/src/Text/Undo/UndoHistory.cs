@@ -40,6 +40,28 @@ namespace QuaneniaSoftware.Text.Undo
 			}
 		}
 
+		/// <summary>
+		/// Applies the change that undoes or redoes the newest change of a stack, then moves that change to the other stack.
+		/// </summary>
+		/// <param name="change">The change on top of <paramref name="from"/>.</param>
+		/// <param name="applied">The change that undoes or redoes it on the current snapshot.</param>
+		/// <param name="from">The stack that holds the change.</param>
+		/// <param name="to">The stack the change goes to.</param>
+		/// <returns><c>true</c> if the change was applied.</returns>
+		private bool ApplyAndMove(TextChange change, TextChange applied, UndoableTextChangeStack from, UndoableTextChangeStack to)
+		{
+			if (!document.ApplyUndoRedoChange(applied))
+				return false;
+			bool wasAtSavePoint = from.IsAtSavePoint;
+			from.PopTextChange();
+			// The saved state is then one step away on the other stack: marked at its top here, the push moves it one down.
+			if (wasAtSavePoint)
+				to.IsAtSavePoint = true;
+			to.PushTextChange(change);
+			change.ResultVersion = applied.ResultVersion;
+			return true;
+		}
+
 		/// <inheritdoc/>
 		public void Clear()
 		{
@@ -100,16 +122,7 @@ namespace QuaneniaSoftware.Text.Undo
 				redo.AddOperation(operation.StartOffset, operation.DeletionLength, operation.InsertedText);
 			redo.PreSelectionPositionRanges = change.PreSelectionPositionRanges;
 			redo.PostSelectionPositionRanges = change.PostSelectionPositionRanges;
-			if (!document.ApplyUndoRedoChange(redo))
-				return false;
-			bool wasAtSavePoint = redoStack.IsAtSavePoint;
-			redoStack.PopTextChange();
-			// The saved state is then one undo away: marked at the top here, the push moves it one down.
-			if (wasAtSavePoint)
-				undoStack.IsAtSavePoint = true;
-			undoStack.PushTextChange(change);
-			change.ResultVersion = redo.ResultVersion;
-			return true;
+			return ApplyAndMove(change, redo, redoStack, undoStack);
 		}
 
 		private bool Touches(TextChange change, bool isApplied, int startLineIndex, int endLineIndex)
@@ -150,16 +163,7 @@ namespace QuaneniaSoftware.Text.Undo
 			}
 			undo.PreSelectionPositionRanges = change.PostSelectionPositionRanges;
 			undo.PostSelectionPositionRanges = change.PreSelectionPositionRanges;
-			if (!document.ApplyUndoRedoChange(undo))
-				return false;
-			bool wasAtSavePoint = undoStack.IsAtSavePoint;
-			undoStack.PopTextChange();
-			// The saved state is then one redo away: marked at the top here, the push moves it one down.
-			if (wasAtSavePoint)
-				redoStack.IsAtSavePoint = true;
-			redoStack.PushTextChange(change);
-			change.ResultVersion = undo.ResultVersion;
-			return true;
+			return ApplyAndMove(change, undo, undoStack, redoStack);
 		}
 	}
 }
