@@ -122,8 +122,6 @@ namespace QuaneniaSoftware.Text.Implementation
 
 		private bool ApplyTextChangeCore(TextChange change)
 		{
-			if (change == null)
-				throw new ArgumentNullException(nameof(change));
 			// A change is based on one snapshot; once the document has moved on, it no longer applies.
 			if (change.Operations.Count == 0 || change.Snapshot != currentSnapshot || IsReadOnly)
 				return false;
@@ -134,8 +132,6 @@ namespace QuaneniaSoftware.Text.Implementation
 			TextSegment rope = currentSnapshot.Rope;
 			foreach (TextChangeOperation operation in change.Operations)
 			{
-				if (operation.StartOffset < 0 || operation.DeletionEndOffset > rope.Length)
-					throw new ArgumentOutOfRangeException(nameof(change));
 				operation.DeletedText = operation.DeletionLength > 0 ? rope.ToString(operation.StartOffset, operation.DeletionEndOffset) : string.Empty;
 				operation.StartPosition = TextBuffer.GetPosition(rope, operation.StartOffset);
 				operation.DeletionEndPosition = TextBuffer.GetPosition(rope, operation.DeletionEndOffset);
