@@ -20,8 +20,10 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 
     private readonly LexicalState operandExpectedState;
     private readonly LexicalState operatorExpectedState;
+    private readonly LexicalState propertyNameExpectedState;
     private readonly ILexicalScopeStateNode operandExpectedNode;
     private readonly ILexicalScopeStateNode operatorExpectedNode;
+    private readonly ILexicalScopeStateNode propertyNameExpectedNode;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="JavaScriptLexer"/> class.
@@ -32,6 +34,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       this.operatorExpectedState = new LexicalState(this, 2, "AfterOperand");
       this.operandExpectedNode = new LexicalScopeStateNode(null, this.operandExpectedState, null);
       this.operatorExpectedNode = new LexicalScopeStateNode(null, this.operatorExpectedState, null);
+      this.propertyNameExpectedState = new LexicalState(this, 3, "AfterDot");
+      this.propertyNameExpectedNode = new LexicalScopeStateNode(null, this.propertyNameExpectedState, null);
     }
 
     /// <summary>
@@ -124,8 +128,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     public override IMergableToken GetNextToken(ITextBufferReader reader, ref ILexicalScopeStateNode scopeState) {
       if (reader.IsAtEnd)
         return null;
-      var isOperatorExpected = (scopeState != null) && (scopeState.LexicalState == this.operatorExpectedState);
-      var lexicalState = isOperatorExpected ? this.operatorExpectedState : this.operandExpectedState;
+      var lexicalState = ((scopeState != null) && (scopeState.LexicalState is LexicalState state) && (state.Lexer == this)) ? state : this.operandExpectedState;
+      var isOperatorExpected = (lexicalState == this.operatorExpectedState);
       var startOffset = reader.Offset;
       var startPosition = reader.Position;
       var id = this.ReadToken(reader, isOperatorExpected);
@@ -138,7 +142,13 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         case JavaScriptTokenId.CommentMultiLine:
           break;
         default:
-          scopeState = IsOperandEnd(id) ? this.operatorExpectedNode : this.operandExpectedNode;
+          // A keyword after a "." is a property name, such as the "return" of "a.return", and so ends an operand.
+          if ((id == JavaScriptTokenId.Dot) || (id == JavaScriptTokenId.OptionalChaining))
+            scopeState = this.propertyNameExpectedNode;
+          else if (IsOperandEnd(id) || ((lexicalState == this.propertyNameExpectedState) && JavaScriptTokenId.IsKeywordClassificationType(id)))
+            scopeState = this.operatorExpectedNode;
+          else
+            scopeState = this.operandExpectedNode;
           break;
       }
 

@@ -80,6 +80,8 @@ namespace QuaneniaSoftware.Tests.Languages
 			}, Tokens("r = /a[/]b\\/+/gi.test(s) / 1"));
 			Assert.Equal(new[] { "KeywordReturn:return", "LiteralRegularExpression:/x/" }, Tokens("return /x/"));
 			Assert.Equal(new[] { "OperatorDivisionAssignment:/=", "Identifier:y" }, Tokens("/= y"));
+			// A keyword after a '.' is a property name, so a '/' after it divides.
+			Assert.Equal(new[] { "Identifier:a", "Dot:.", "KeywordReturn:return", "OperatorDivision:/", "Identifier:b", "OperatorDivision:/", "Identifier:c" }, Tokens("a.return / b / c"));
 			// A '/' whose line holds no closing '/' is a division even where an operand is expected.
 			Assert.Equal(new[] { "OpenParenthesis:(", "OperatorDivision:/", "Identifier:a" }, Tokens("( / a"));
 			// Comments leave the state as it was: this '/' still follows an operand.
