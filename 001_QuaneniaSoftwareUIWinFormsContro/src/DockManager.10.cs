@@ -225,7 +225,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (source == TabbedMdiWindowContextMenuSource.TabbedMdiContainerTabDragDrop) {
 				// A tab drag-drop menu builds no window commands. Only group items are offered,
 				// and only in tabbed style.
-				tabbedMdiGroups = (lRF == DocumentMdiStyle.Tabbed);
+				tabbedMdiGroups = (documentMdiStyle == DocumentMdiStyle.Tabbed);
 			}
 			else {
 				// If of ToolWindow type, create ToolWindow portion of menu
@@ -315,7 +315,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						eventArgs.DefaultContextMenu.Items.Insert(2, new ToolStripSeparator());
 					}
 
-					tabbedMdiGroups = (lRF == DocumentMdiStyle.Tabbed);
+					tabbedMdiGroups = (documentMdiStyle == DocumentMdiStyle.Tabbed);
 
 					if (tabbedMdiWindow is DocumentWindow) {
 						if (tabbedMdiWindow.IsMenuItemVisible(TabbedMdiWindowContextMenuItemType.Floating)) {
@@ -474,7 +474,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 
 				lock (uQn) {
-					uQN = tabbedMdiWindowDragInfo;
+					tabbedMdiWindowDragInfo = tabbedMdiWindowDragInfo;
 				}
 
 				var parentTabbedMdiContainer = dragDockObject.TabbedMdiContainer;
@@ -500,10 +500,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		internal void TabbedMdiWindowDragMouseMove() {
 			lock (uQn) {
-				if (!uQN.IsDragging) {
-					uQN.IsDragging = true;
+				if (!tabbedMdiWindowDragInfo.IsDragging) {
+					tabbedMdiWindowDragInfo.IsDragging = true;
 				}
-				if (uQN?.IsDragging == true) {
+				if (tabbedMdiWindowDragInfo?.IsDragging == true) {
 					TabbedMdiWindow activeDragWindow;
 					lock (QQF) {
 						// Copy a thread-safe looked up TabbedMdiWindow, so the cast won't fail when AccessViolation
@@ -516,19 +516,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					Size? undockSize = null;
 
 					// Reset the drop target
-					uQN.DropTargetFound = false;
-					uQN.DropTargetCreateAdjacent = false;
-					uQN.DropTargetCreateOrientation = TQI.Orientation;
-					uQN.DropTarget = null;
+					tabbedMdiWindowDragInfo.DropTargetFound = false;
+					tabbedMdiWindowDragInfo.DropTargetCreateAdjacent = false;
+					tabbedMdiWindowDragInfo.DropTargetCreateOrientation = tabbedMdiRootContainer.Orientation;
+					tabbedMdiWindowDragInfo.DropTarget = null;
 
 					// Update the state
-					var clientPoint = TQI.PointToClient(Control.MousePosition);
+					var clientPoint = tabbedMdiRootContainer.PointToClient(Control.MousePosition);
 					Cursor cursor;
-					if (TQI.ClientRectangle.Contains(clientPoint)) {
+					if (tabbedMdiRootContainer.ClientRectangle.Contains(clientPoint)) {
 						// Inside the root MDI container, check for intersection with a TabbedMdiContainer (or descendants) drag tab area
-						cursor = uQN.DocumentDragMoveCursor;
-						for (var i = 0; i < TQI.TabbedMdiContainers.Count; i++) {
-							var container = TQI.TabbedMdiContainers[i];
+						cursor = tabbedMdiWindowDragInfo.DocumentDragMoveCursor;
+						for (var i = 0; i < tabbedMdiRootContainer.TabbedMdiContainers.Count; i++) {
+							var container = tabbedMdiRootContainer.TabbedMdiContainers[i];
 							var hitTest = container.HitTestForDrag(container.PointToClient(Control.MousePosition));
 							switch (hitTest) {
 								case DockStyle.Fill: {
@@ -542,8 +542,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 											container.TabStripInternalDragMouseMove(Control.MousePosition);
 										}
 										else {
-											uQN.DropTargetFound = true;
-											uQN.DropTarget = container;
+											tabbedMdiWindowDragInfo.DropTargetFound = true;
+											tabbedMdiWindowDragInfo.DropTarget = container;
 										}
 										break;
 									}
@@ -553,17 +553,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										// It is refused when the window is alone in that same
 										// container, because moving it would leave that container
 										// empty.
-										if ((TQI.TabbedMdiContainers.Count == 1) ||
-												(TQI.Orientation == Orientation.Vertical)) {
+										if ((tabbedMdiRootContainer.TabbedMdiContainers.Count == 1) ||
+												(tabbedMdiRootContainer.Orientation == Orientation.Vertical)) {
 											// Can't be previous one or last one and only one window
-											if (!uQU)
+											if (!multipleTabbedMdiGroupsEnabled)
 												break;
 											if ((activeDragWindow.TabbedMdiContainer.TabbedMdiWindows.Count != 1) ||
 													(activeDragWindow.TabbedMdiContainer != container)) {
-												uQN.DropTargetFound = true;
-												uQN.DropTargetCreateAdjacent = true;
-												uQN.DropTargetCreateOrientation = Orientation.Vertical;
-												uQN.DropTarget = container;
+												tabbedMdiWindowDragInfo.DropTargetFound = true;
+												tabbedMdiWindowDragInfo.DropTargetCreateAdjacent = true;
+												tabbedMdiWindowDragInfo.DropTargetCreateOrientation = Orientation.Vertical;
+												tabbedMdiWindowDragInfo.DropTarget = container;
 											}
 										}
 										break;
@@ -571,30 +571,30 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								case DockStyle.Bottom: {
 										// This mirrors the right-edge rule for the bottom edge
 										// with horizontal orientation.
-										if ((TQI.TabbedMdiContainers.Count == 1) ||
-												(TQI.Orientation == Orientation.Horizontal)) {
+										if ((tabbedMdiRootContainer.TabbedMdiContainers.Count == 1) ||
+												(tabbedMdiRootContainer.Orientation == Orientation.Horizontal)) {
 											// Can't be previous one or last one and only one window
-											if (!uQU)
+											if (!multipleTabbedMdiGroupsEnabled)
 												break;
 											if ((activeDragWindow.TabbedMdiContainer.TabbedMdiWindows.Count != 1) ||
 													(activeDragWindow.TabbedMdiContainer != container)) {
-												uQN.DropTargetFound = true;
-												uQN.DropTargetCreateAdjacent = true;
-												uQN.DropTargetCreateOrientation = Orientation.Horizontal;
-												uQN.DropTarget = container;
+												tabbedMdiWindowDragInfo.DropTargetFound = true;
+												tabbedMdiWindowDragInfo.DropTargetCreateAdjacent = true;
+												tabbedMdiWindowDragInfo.DropTargetCreateOrientation = Orientation.Horizontal;
+												tabbedMdiWindowDragInfo.DropTarget = container;
 											}
 										}
 										break;
 									}
 							}
 							// Stop if found a drop target
-							if (uQN.DropTargetFound)
+							if (tabbedMdiWindowDragInfo.DropTargetFound)
 								break;
 						}
 					}
 					else if (activeCanFloat) {
 						// Outside the root MDI container, check for possibility of floating if window is marked CanFloat
-						cursor = uQN.DocumentDragMoveCursor;
+						cursor = tabbedMdiWindowDragInfo.DocumentDragMoveCursor;
 						if (activeDocumentWindow != null) {
 							undockSize = activeDocumentWindow.UndockedFloatingSizeResolved;
 						}
@@ -616,7 +616,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					}
 					else {
 						// Outside the root MDI container and the window cannot float
-						cursor = uQN.DocumentDragNoneCursor;
+						cursor = tabbedMdiWindowDragInfo.DocumentDragNoneCursor;
 					}
 
 					// Apply the cursor if necessary
@@ -625,22 +625,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					var activeDragContainer = activeDragWindow?.TabbedMdiContainer;
 					// Determine whether we should drop here or not
-					if (uQN.DropTargetFound && (activeDragContainer != null)) {
+					if (tabbedMdiWindowDragInfo.DropTargetFound && (activeDragContainer != null)) {
 						// Found a target container
-						if (uQN.DropTargetCreateAdjacent || (activeDragContainer != uQN.DropTarget)) {
+						if (tabbedMdiWindowDragInfo.DropTargetCreateAdjacent || (activeDragContainer != tabbedMdiWindowDragInfo.DropTarget)) {
 							// End the source container's internal tab drag before moving the
 							// window out of it.
 							if (activeDragContainer.TabStripIsDraggingInternally)
 								activeDragContainer.TabStripInternalDragTerminate(false);
-							TabbedMdiContainerWindowDropHere_Core(uQN.DropTarget,
-								uQN.DropTargetCreateAdjacent ? (Orientation?)uQN.DropTargetCreateOrientation : null);
+							TabbedMdiContainerWindowDropHere_Core(tabbedMdiWindowDragInfo.DropTarget,
+								tabbedMdiWindowDragInfo.DropTargetCreateAdjacent ? (Orientation?)tabbedMdiWindowDragInfo.DropTargetCreateOrientation : null);
 							return;
 						}
 					}
 
 					// Update the view
 					if (undockSize.HasValue) {
-						UpdateTabbedMdiWindowDragView_Undock(undockSize.Value, uQN.DragStartDeviceDpi);
+						UpdateTabbedMdiWindowDragView_Undock(undockSize.Value, tabbedMdiWindowDragInfo.DragStartDeviceDpi);
 					}
 					else {
 						UpdateTabbedMdiWindowDragView();

@@ -28,9 +28,9 @@
 				if ( bounds.IsEmpty && toolWindows != null && toolWindows.Length != 0 ) {
 					bounds = toolWindows[0].UndockedFloatingBoundsResolved;
 				}
-				// The on-screen correction runs only when the caller allows it and the aQw setting
+				// The on-screen correction runs only when the caller allows it and the toolWindowScreenBoundsCheckEnabled setting
 				// is on; otherwise the bounds are used as given, even if off-screen.
-				if ( allowBoundsCheck && aQw ) {
+				if ( allowBoundsCheck && toolWindowScreenBoundsCheckEnabled ) {
 					bounds = EnsureBoundsOnScreen(bounds);
 				}
 				// Paired with kkn in the finally block so that the closing call runs even when
@@ -45,17 +45,17 @@
 							RaiseWindowActivatingEvent(new TabbedMdiWindowEventArgs(toolWindow));
 						}
 					}
-					// Layout of wRx is suspended and the inner fill removed while the windows are
+					// Layout of parentContainer is suspended and the inner fill removed while the windows are
 					// detached; the finally block restores both so the host is not left without
 					// its fill if JkF throws.
-					this.wRx.SuspendLayout();
+					this.parentContainer.SuspendLayout();
 					this.RemoveInnerFill();
 					try {
 						JkF(toolWindows, true);
 					}
 					finally {
 						this.AddInnerFill();
-						this.wRx.ResumeLayout();
+						this.parentContainer.ResumeLayout();
 					}
 					ToolWindowContainer toolWindowContainer = CreateToolWindowContainer(toolWindows);
 					ToolWindowFloatingContainerForm floatingForm = new ToolWindowFloatingContainerForm(this);
@@ -132,14 +132,14 @@
 				}
 			}
 			/// <summary>
-			/// With a null form, every DockContainer directly under wRx is updated; with a form,
-			/// only that form's container is updated. A form without a container, or a null wRx,
+			/// With a null form, every DockContainer directly under parentContainer is updated; with a form,
+			/// only that form's container is updated. A form without a container, or a null parentContainer,
 			/// leaves everything unchanged.
 			/// </summary>
 			internal void UpdateAllToolWindowDesiredSizes(ToolWindowFloatingContainerForm form, bool forceAll) {
 				if (form == null) {
-					if (wRx != null) {
-						foreach (Control control in wRx.Controls) {
+					if (parentContainer != null) {
+						foreach (Control control in parentContainer.Controls) {
 							if (control is DockContainer) {
 								((DockContainer)control).UpdateToolWindowDockedSizes(forceAll);
 							}
@@ -151,28 +151,28 @@
 				}
 			}
 			/// <summary>
-			/// Refreshes state info for containers docked in wRx and for every floating tool window
-			/// form in GRo; floating forms with no container are skipped.
+			/// Refreshes state info for containers docked in parentContainer and for every floating tool window
+			/// form in hostedForms; floating forms with no container are skipped.
 			/// </summary>
 			internal void UpdateAllToolWindowDockStateInfo() {
-				if (wRx != null) {
-					using (IEnumerator<DockContainer> enumerator = wRx.Controls.OfType<DockContainer>().GetEnumerator()) {
+				if (parentContainer != null) {
+					using (IEnumerator<DockContainer> enumerator = parentContainer.Controls.OfType<DockContainer>().GetEnumerator()) {
 						while (enumerator.MoveNext()) {
 							enumerator.Current.UpdateToolWindowStateInfo();
 						}
 					}
 				}
-				using (IEnumerator<ToolWindowFloatingContainerForm> enumerator2 = GRo.OfType<ToolWindowFloatingContainerForm>().GetEnumerator()) {
+				using (IEnumerator<ToolWindowFloatingContainerForm> enumerator2 = hostedForms.OfType<ToolWindowFloatingContainerForm>().GetEnumerator()) {
 					while (enumerator2.MoveNext()) {
 						enumerator2.Current.DockContainer?.UpdateToolWindowStateInfo();
 					}
 				}
 			}
 			/// <summary>
-			/// Refreshes the UI of active tool windows in qQg only; inactive ones are skipped.
+			/// Refreshes the UI of active tool windows in toolWindows only; inactive ones are skipped.
 			/// </summary>
 			private void UkN() {
-				if (qQg.GetEnumerator() is IEnumerator enumerator) {
+				if (toolWindows.GetEnumerator() is IEnumerator enumerator) {
 					try {
 						while (enumerator.MoveNext()) {
 							ToolWindow current = (ToolWindow)enumerator.Current;
@@ -193,9 +193,9 @@
 			public void ActivateAllInactiveToolWindows() {
 				wkM();
 				try {
-					// The iteration runs over qQg directly, so Activate is expected not to add or
-					// remove items from qQg while this loop runs.
-					foreach (ToolWindow toolWindow in qQg) {
+					// The iteration runs over toolWindows directly, so Activate is expected not to add or
+					// remove items from toolWindows while this loop runs.
+					foreach (ToolWindow toolWindow in toolWindows) {
 						if (!toolWindow.Active) {
 							toolWindow.Activate();
 						}
@@ -208,36 +208,36 @@
 			/// <summary>Gets the resolved list of active TabbedMdiWindow objects.</summary>
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 			[Browsable(false)]
-			public TabbedMdiWindowCollection ActiveDocuments => IRf;
+			public TabbedMdiWindowCollection ActiveDocuments => forms;
 			/// <summary>Gets or sets a value indicating whether to automatically create tool windows specified in a tool window layout that don't exist when the layout is loaded.</summary>
 			[DefaultValue(true)]
 			[Category("Behavior")]
 			[Description("Whether to automatically create tool windows specified in a tool window layout that don't exist when the layout is loaded.")]
 			public bool AutoCreateToolWindowsForLayoutLoad {
-				get => HRI;
-				set => HRI = value;
+				get => autoCreateToolWindowsForLayoutLoad;
+				set => autoCreateToolWindowsForLayoutLoad = value;
 			}
 			/// <summary>Gets the AutoHideTabStripPanel on the bottom of the control.</summary>
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 			[Browsable(false)]
-			public AutoHideTabStripPanel AutoHideTabStripPanelBottom => CRV;
+			public AutoHideTabStripPanel AutoHideTabStripPanelBottom => autoHideTabStripPanelBottom;
 			/// <summary>Gets the AutoHideTabStripPanel on the left side of the control.</summary>
 			[Browsable(false)]
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-			public AutoHideTabStripPanel AutoHideTabStripPanelLeft => wR2;
+			public AutoHideTabStripPanel AutoHideTabStripPanelLeft => autoHideTabStripPanelLeft;
 			/// <summary>Gets the AutoHideTabStripPanel on the right side of the control.</summary>
 			[Browsable(false)]
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-			public AutoHideTabStripPanel AutoHideTabStripPanelRight => ARE;
+			public AutoHideTabStripPanel AutoHideTabStripPanelRight => autoHideTabStripPanelRight;
 			/// <summary>Gets the AutoHideTabStripPanel on the top of the control.</summary>
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 			[Browsable(false)]
-			public AutoHideTabStripPanel AutoHideTabStripPanelTop => XRY;
+			public AutoHideTabStripPanel AutoHideTabStripPanelTop => autoHideTabStripPanelTop;
 			/// <summary>Auto-hides all tool windows currently docked inside the host.</summary>
 			public void AutoHideAllToolWindowsDockedInHost() {
 				wkM();
 				try {
-					foreach (ToolWindow toolWindow in qQg) {
+					foreach (ToolWindow toolWindow in toolWindows) {
 						// Only active windows docked inside the host are affected; floating,
 						// outside-host or already auto-hidden windows keep their state.
 						if (toolWindow.Active && toolWindow.State == ToolWindowState.DockableInsideHost) {
@@ -254,16 +254,16 @@
 			[Description("Whether the pressing of the auto-hide button affects the selected tab only.")]
 			[DefaultValue(false)]
 			public bool AutoHideButtonAffectsSelectedTabOnly {
-				get => rRA;
-				set => rRA = value;
+				get => autoHideButtonAffectsSelectedTabOnly;
+				set => autoHideButtonAffectsSelectedTabOnly = value;
 			}
 			/// <summary>Gets or sets the delay (in milliseconds) to leave a visible auto-hide window open when the mouse moves away from it.</summary>
 			[DefaultValue(1000)]
 			[Description("The delay (in milliseconds) to leave a visible auto-hide window open when the mouse moves away from it.")]
 			[Category("Behavior")]
 			public int AutoHideCloseDelay {
-				get => iRG;
-				set => iRG = value;
+				get => autoHideCloseDelay;
+				set => autoHideCloseDelay = value;
 			}
 			/// <summary>Gets the command for the default auto hide operation.</summary>
 			[Browsable(false)]
@@ -274,38 +274,38 @@
 			[Category("Behavior")]
 			[DefaultValue(10)]
 			public int AutoHideHideSteps {
-				get => RR3;
-				set => RR3 = value;
+				get => autoHideHideSteps;
+				set => autoHideHideSteps = value;
 			}
 			/// <summary>Gets or sets whether to show auto-hidden tool windows when the mouse hovers over their tabs.</summary>
 			[Category("Behavior")]
 			[DefaultValue(true)]
 			[Description("Whether to show auto-hidden tool windows when the mouse hovers over their tabs.")]
 			public bool AutoHideShowOnMouseHover {
-				get => mRe;
-				set => mRe = value;
+				get => autoHideShowOnMouseHover;
+				set => autoHideShowOnMouseHover = value;
 			}
 			/// <summary>Gets or sets the number of steps to use for animation when showing auto-hide tool windows.</summary>
 			[DefaultValue(10)]
 			[Category("Behavior")]
 			[Description("The number of steps to use for animation when showing auto-hide tool windows.")]
 			public int AutoHideShowSteps {
-				get => RRD;
-				set => RRD = value;
+				get => autoHideShowSteps;
+				set => autoHideShowSteps = value;
 			}
 			/// <summary>Gets or sets whether to automatically select a TabbedMdiWindow when a drag operation is moved over its tab.</summary>
 			[Category("Behavior")]
 			[DefaultValue(true)]
 			[Description("Whether to automatically select a TabbedMdiWindow when a drag operation is moved over its tab.")]
 			public bool AutoSelectTabOnDragOver {
-				get => gRp;
+				get => autoSelectTabOnDragOver;
 				set {
-					if ( gRp != value ) {
-						gRp = value;
+					if ( autoSelectTabOnDragOver != value ) {
+						autoSelectTabOnDragOver = value;
 						// Changing the value refreshes the tab strips of docked containers,
 						// floating containers and tabbed MDI containers so the new drag-over
 						// behaviour takes effect at once; setting the same value does nothing.
-						IEnumerator enumerator = wRx.Controls.GetEnumerator();
+						IEnumerator enumerator = parentContainer.Controls.GetEnumerator();
 						using (enumerator as IDisposable) {
 							while (enumerator.MoveNext()) {
 								object obj = enumerator.Current;
@@ -314,7 +314,7 @@
 								}
 							}
 						}
-						IEnumerator enumerator2 = GRo.GetEnumerator();
+						IEnumerator enumerator2 = hostedForms.GetEnumerator();
 						using (enumerator2 as IDisposable) {
 							while (enumerator2.MoveNext()) {
 								ToolWindowFloatingContainerForm form = (Form)enumerator2.Current as ToolWindowFloatingContainerForm;
@@ -325,8 +325,8 @@
 								}
 							}
 						}
-						if (TQI != null) {
-							IEnumerator enumerator3 = TQI.TabbedMdiContainers.GetEnumerator();
+						if (tabbedMdiRootContainer != null) {
+							IEnumerator enumerator3 = tabbedMdiRootContainer.TabbedMdiContainers.GetEnumerator();
 							using (enumerator3 as IDisposable) {
 								while (enumerator3.MoveNext()) {
 									((TabbedMdiContainer)enumerator3.Current).UpdateTabStrip();
@@ -338,10 +338,10 @@
 			}
 			/// <summary>Arranges the MDI documents in a cascade layout.</summary>
 			public void CascadeDocuments() {
-				// Cascading applies only when PRa exists and is an MDI container; in any other
+				// Cascading applies only when parentForm exists and is an MDI container; in any other
 				// case the call does nothing.
-				if (PRa != null && PRa.IsMdiContainer) {
-					PRa.LayoutMdi(MdiLayout.Cascade);
+				if (parentForm != null && parentForm.IsMdiContainer) {
+					parentForm.LayoutMdi(MdiLayout.Cascade);
 				}
 			}
 			/// <summary>Closes all docked and floating document windows.</summary>
@@ -362,12 +362,12 @@
 			public void CloseAllActiveToolWindows(bool force, TabbedMdiWindowCloseReason reason) {
 				wkM();
 				try {
-					// Iterates backwards because closing a window can remove it from qQg; a
+					// Iterates backwards because closing a window can remove it from toolWindows; a
 					// forward index would skip the item that moves into the closed slot. Each
 					// window is closed on its own call.
-					for (int index = qQg.Count - 1; index >= 0; index--) {
-						if (qQg[index].Active) {
-							CloseTabbedMdiWindows(new TabbedMdiWindow[] { qQg[index] }, force, reason);
+					for (int index = toolWindows.Count - 1; index >= 0; index--) {
+						if (toolWindows[index].Active) {
+							CloseTabbedMdiWindows(new TabbedMdiWindow[] { toolWindows[index] }, force, reason);
 						}
 					}
 				}
@@ -393,8 +393,8 @@
 			[DefaultValue(true)]
 			[Category("Behavior")]
 			public bool CloseButtonAffectsSelectedTabOnly {
-				get => VRw;
-				set => VRw = value;
+				get => closeButtonAffectsSelectedTabOnly;
+				set => closeButtonAffectsSelectedTabOnly = value;
 			}
 			/// <summary>Gets the command for the default close operation.</summary>
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -405,8 +405,8 @@
 			[Description("The default FormWindowState to assign to MDI windows when they are created.")]
 			[Category("Behavior")]
 			public FormWindowState DefaultMdiWindowState {
-				get => bRW;
-				set => bRW = value;
+				get => defaultMdiWindowState;
+				set => defaultMdiWindowState = value;
 			}
 			protected override void Dispose(bool disposing) {
 				if ( disposing ) {
@@ -428,16 +428,16 @@
 					CloseAllActiveToolWindows(true);
 					// Leaving tabbed mode before the document windows are disposed tears down the
 					// tabbed containers while the windows still exist.
-					if (lRF == DocumentMdiStyle.Tabbed) {
+					if (documentMdiStyle == DocumentMdiStyle.Tabbed) {
 						DocumentMdiStyle = DocumentMdiStyle.None;
 					}
 					// Disposed in reverse order because disposing an item can remove it from its
 					// collection.
-					for (int index = VRC.Count - 1; index >= 0; index--) {
-						VRC[index].Dispose();
+					for (int index = documentWindows.Count - 1; index >= 0; index--) {
+						documentWindows[index].Dispose();
 					}
-					for (int index = qQg.Count - 1; index >= 0; index--) {
-						qQg[index].Dispose();
+					for (int index = toolWindows.Count - 1; index >= 0; index--) {
+						toolWindows[index].Dispose();
 					}
 					Ako(null);
 				}
@@ -445,17 +445,17 @@
 				// changes raised during teardown still reach e9o.
 				base.Dispose(disposing);
 				if ( disposing ) {
-					if (GRr != null) {
-						GRr.PropertyChanged -= e9o;
-						GRr = null;
+					if (dockRenderer != null) {
+						dockRenderer.PropertyChanged -= e9o;
+						dockRenderer = null;
 					}
-					if (KQs != null) {
-						KQs.PropertyChanged -= e9o;
-						KQs = null;
+					if (tabbedMdiContainerTabStripRenderer != null) {
+						tabbedMdiContainerTabStripRenderer.PropertyChanged -= e9o;
+						tabbedMdiContainerTabStripRenderer = null;
 					}
-					if (bQ0 != null) {
-						bQ0.PropertyChanged -= e9o;
-						bQ0 = null;
+					if (toolWindowContainerTabStripRenderer != null) {
+						toolWindowContainerTabStripRenderer.PropertyChanged -= e9o;
+						toolWindowContainerTabStripRenderer = null;
 					}
 					wkh(typeof(IDockRenderer), false);
 					wkh(typeof(IToolWindowTabStripRenderer), false);
@@ -467,24 +467,24 @@
 			[Description("Whether to automatically dispose DocumentWindow objects after they are closed.")]
 			[DefaultValue(true)]
 			public bool DisposeDocumentWindowsAfterClose {
-				get => XRc;
-				set => XRc = value;
+				get => disposeDocumentWindowsAfterClose;
+				set => disposeDocumentWindowsAfterClose = value;
 			}
 			/// <summary>Gets or sets a DockGuideStyle indicating the style of dock guides to use.</summary>
 			[Category("Appearance")]
 			[Description("A DockGuideStyle indicating the style of dock guides to use.")]
 			[DefaultValue(DockGuideStyle.Modern)]
 			public DockGuideStyle DockGuideStyle {
-				get => PRX;
-				set => PRX = value;
+				get => dockGuideStyle;
+				set => dockGuideStyle = value;
 			}
 			/// <summary>Gets or sets a DockHintStyle indicating the style of docking hints to use.</summary>
 			[DefaultValue(DockHintStyle.Translucent)]
 			[Description("A DockHintStyle indicating the style of docking hints to use.")]
 			[Category("Appearance")]
 			public DockHintStyle DockHintStyle {
-				get => HRj;
-				set => HRj = value;
+				get => dockHintStyle;
+				set => dockHintStyle = value;
 			}
 			/// <summary>Gets the DockObjectType for this object.</summary>
 			public DockObjectType DockObjectType => DockObjectType.Manager;
@@ -493,19 +493,19 @@
 			[Category("Appearance")]
 			[Description("The renderer used to render the dock controls.")]
 			public IDockRenderer DockRenderer {
-				get => GRr;
+				get => dockRenderer;
 				set {
 					// Assigning the same renderer does nothing; otherwise the handler moves from
 					// the old renderer to the new one, and the controls are invalidated once
 					// either way, including when the renderer is cleared.
-					if ( GRr != value ) {
-						if (GRr != null) {
-							GRr.PropertyChanged -= e9o;
+					if ( dockRenderer != value ) {
+						if (dockRenderer != null) {
+							dockRenderer.PropertyChanged -= e9o;
 						}
-						GRr = value;
-						if (GRr != null) {
+						dockRenderer = value;
+						if (dockRenderer != null) {
 							wkh(typeof(IDockRenderer), false);
-							GRr.PropertyChanged += e9o;
+							dockRenderer.PropertyChanged += e9o;
 						}
 						vke(InvalidationTypes.ContentOrBorder | InvalidationTypes.TabStrip);
 					}
@@ -516,8 +516,8 @@
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 			public IDockRenderer DockRendererResolved {
 				get {
-					if (GRr != null) {
-						return GRr;
+					if (dockRenderer != null) {
+						return dockRenderer;
 					}
 					// When no renderer is assigned, the shared renderer from UIRendererManager is
 					// used; the lock makes the first-time wkh call and the lookup happen together
@@ -570,20 +570,20 @@
 			[Description("The type of MDI to use for documents.")]
 			[Category("Appearance")]
 			public DocumentMdiStyle DocumentMdiStyle {
-				get => lRF;
+				get => documentMdiStyle;
 				set {
-					// Standard MDI requires the host wRx to be a Form; any other host throws
+					// Standard MDI requires the host parentContainer to be a Form; any other host throws
 					// before any state changes.
-					if ( value == DocumentMdiStyle.Standard && wRx != null && !(wRx is Form) ) {
+					if ( value == DocumentMdiStyle.Standard && parentContainer != null && !(parentContainer is Form) ) {
 						throw new ApplicationException(SR.GetString(7630));
 					}
-					// While bQ9 is set, only the field is stored and ckS does not run, so the
+					// While isInitializing is set, only the field is stored and ckS does not run, so the
 					// style switch is not carried out at that point.
-					if ( bQ9 ) {
-						lRF = value;
+					if ( isInitializing ) {
+						documentMdiStyle = value;
 						return;
 					}
-					if ( lRF != value ) {
+					if ( documentMdiStyle != value ) {
 						ckS(value);
 					}
 				}
@@ -591,20 +591,20 @@
 			/// <summary>Gets the list of DocumentWindow objects.</summary>
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 			[Browsable(false)]
-			public DocumentWindowCollection DocumentWindows => VRC;
+			public DocumentWindowCollection DocumentWindows => documentWindows;
 			/// <summary>Gets or sets the global setting for whether document windows can be closed.</summary>
 			[Category("Behavior")]
 			[Description("The global setting for whether document windows can be closed.")]
 			[DefaultValue(true)]
 			public bool DocumentWindowsCanClose {
-				get => hRn;
+				get => documentWindowsCanClose;
 				set {
-					if ( hRn != value ) {
-						hRn = value;
+					if ( documentWindowsCanClose != value ) {
+						documentWindowsCanClose = value;
 						// Only tabbed MDI containers refresh, since that is where the document
 						// close buttons are shown.
-						if (TQI != null) {
-							IEnumerator enumerator = TQI.TabbedMdiContainers.GetEnumerator();
+						if (tabbedMdiRootContainer != null) {
+							IEnumerator enumerator = tabbedMdiRootContainer.TabbedMdiContainers.GetEnumerator();
 							using (enumerator as IDisposable) {
 								while (enumerator.MoveNext()) {
 									((TabbedMdiContainer)enumerator.Current).UpdateTabStrip();
@@ -619,8 +619,8 @@
 			[Description("The global setting for whether document windows may be contained in a floating window.")]
 			[DefaultValue(false)]
 			public bool DocumentWindowsCanFloat {
-				get => cRS;
-				set => cRS = value;
+				get => documentWindowsCanFloat;
+				set => documentWindowsCanFloat = value;
 			}
 		}
 	}

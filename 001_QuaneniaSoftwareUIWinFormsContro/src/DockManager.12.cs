@@ -23,7 +23,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		protected virtual void OnActiveFilesContextMenu(TabbedMdiWindowContextMenuEventArgs e) {
 			// The null-conditional invoke reads the delegate field once, so a handler removed on
 			// another thread cannot cause a null call here.
-			this.EJ9?.Invoke(this, e);
+			this.activeFilesContextMenu?.Invoke(this, e);
 		}
 				
 		#endregion
@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnAutoHideToolWindowDisplaying(TabbedMdiWindowEventArgs e) {
-			UJk?.Invoke(this, e);
+			autoHideToolWindowDisplaying?.Invoke(this, e);
 		}
 
 		#endregion
@@ -47,7 +47,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnAutoHideToolWindowHiding(TabbedMdiWindowEventArgs e) {
-			FJR?.Invoke(this, e);
+			autoHideToolWindowHiding?.Invoke(this, e);
 		}
 
 		#endregion
@@ -61,8 +61,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private void OnDockLoadCustomToolWindowLayoutData(DockLoadCustomToolWindowLayoutDataEventArgs e) {
 			// This form reads the field twice. It relies on handlers being added and removed on
 			// the UI thread.
-			if (this.eJQ != null)
-				this.eJQ.Invoke(this, e);
+			if (this.loadCustomToolWindowLayoutData != null)
+				this.loadCustomToolWindowLayoutData.Invoke(this, e);
 		}
 
 		#endregion
@@ -88,8 +88,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="e">A <see cref="NextWindowNavigationEventArgs"/> that contains the event data.</param>
 		private void OnNextWindowNavigation(NextWindowNavigationEventArgs e) {
 			// The field is read twice here as well, in the null check and again in the call.
-			if (this.GJm != null) {
-				this.GJm(this, e);
+			if (this.nextWindowNavigationSelectionChanged != null) {
+				this.nextWindowNavigationSelectionChanged(this, e);
 			}
 		}
 
@@ -102,8 +102,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="DockSaveCustomToolWindowLayoutDataEventArgs"/> that contains the event data.</param>
 		private void OnDockSaveCustomToolWindowLayoutData(DockSaveCustomToolWindowLayoutDataEventArgs e) {
-			if (this.eJ6 != null) {
-				this.eJ6(this, e);
+			if (this.saveCustomToolWindowLayoutData != null) {
+				this.saveCustomToolWindowLayoutData(this, e);
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnSelectedDocumentChanged(TabbedMdiWindowEventArgs e) {
-			this.oJT?.Invoke(this, e);
+			this.selectedDocumentChanged?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -128,7 +128,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnSelectedTabbedMdiContainerChanged(EventArgs e) {
-			VJU?.Invoke(this, e);
+			selectedTabbedMdiContainerChanged?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -140,7 +140,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnToolWindowDragged(EventArgs e) {
-			LJq?.Invoke(this, e);
+			toolWindowDragged?.Invoke(this, e);
 		}
 
 		#endregion
@@ -152,7 +152,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="CancelEventArgs"/> that contains the event data.</param>
 		protected virtual void OnToolWindowDragging(CancelEventArgs e) {
-			IJ1?.Invoke(this, e);
+			toolWindowDragging?.Invoke(this, e);
 		}
 
 		#endregion
@@ -164,7 +164,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnToolWindowLayoutLoaded(EventArgs e) {
-			this.PJO?.Invoke(this, e);
+			this.toolWindowLayoutLoaded?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -176,7 +176,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnToolWindowLayoutLoading(EventArgs e) {
-			iJb?.Invoke(this, e);
+			toolWindowLayoutLoading?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -188,7 +188,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowActivated(TabbedMdiWindowEventArgs e) {
-			jJl?.Invoke(this, e);
+			windowActivated?.Invoke(this, e);
 		}
 
 		#endregion
@@ -200,7 +200,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowActivating(TabbedMdiWindowEventArgs e) {
-			zJB?.Invoke(this, e);
+			windowActivating?.Invoke(this, e);
 		}
 				
 		#endregion
@@ -212,7 +212,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowClosed(TabbedMdiWindowEventArgs e) {
-			uJP?.Invoke(this, e);
+			WindowClosed?.Invoke(this, e);
 		}
 
 		#endregion
@@ -224,7 +224,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowClosingEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowClosing(TabbedMdiWindowClosingEventArgs e) {
-			BJL?.Invoke(this, e);
+			WindowClosing?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -236,7 +236,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="TabbedMdiWindowContextMenuEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowContextMenu(TabbedMdiWindowContextMenuEventArgs e) {
-			cJs?.Invoke(this, e);
+			WindowContextMenu?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -248,7 +248,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowCreated(TabbedMdiWindowEventArgs e) {
-			hJH?.Invoke(this, e);
+			WindowCreated?.Invoke(this, e);
 		}
 
 		#endregion
@@ -260,7 +260,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowDisposed(TabbedMdiWindowEventArgs e) {
-			DJ7?.Invoke(this, e);
+			WindowDisposed?.Invoke(this, e);
 		}
 
 		#endregion
@@ -272,7 +272,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowFocused(TabbedMdiWindowEventArgs e) {
-			this.HJf?.Invoke(this, e);
+			this.WindowFocused?.Invoke(this, e);
 		}
 		
 		#endregion
@@ -284,7 +284,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowInitializing(TabbedMdiWindowEventArgs e) {
-			SJI?.Invoke(this, e);
+			WindowInitializing?.Invoke(this, e);
 		}
 
 		#endregion
@@ -296,7 +296,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">A <see cref="TabbedMdiWindowEventArgs"/> that contains the event data.</param>
 		protected virtual void OnWindowTabToolTipDisplaying(TabbedMdiWindowEventArgs e)
-			=> RJA?.Invoke(this, e);
+			=> WindowTabToolTipDisplaying?.Invoke(this, e);
 
 		#endregion
 
@@ -312,7 +312,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Both focus and Active are required. A tool window can contain focus without being
 			// the active one.
 			get {
-				foreach (ToolWindow toolWindow in qQg) {
+				foreach (ToolWindow toolWindow in toolWindows) {
 					if (toolWindow.ContainsFocus && toolWindow.Active)
 						return toolWindow;
 				}
@@ -327,12 +327,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Tool windows are checked before documents, so when both report focus the tool window
 			// is returned.
 			get {
-				foreach (ToolWindow toolWindow in qQg) {
+				foreach (ToolWindow toolWindow in toolWindows) {
 					if (toolWindow.ContainsFocus && toolWindow.Active)
 						return toolWindow;
 				}
 
-				foreach (DocumentWindow document in VRC) {
+				foreach (DocumentWindow document in documentWindows) {
 					if (document.ContainsFocus && document.Active)
 						return document;
 				}
@@ -381,8 +381,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether to hide auto-hide tool windows immediately after a state change.")]
 		public bool HideAutoHideToolWindowsAfterStateChange {
-			get { return this.tRN; }
-			set { this.tRN = value; }
+			get { return this.hideAutoHideToolWindowsAfterStateChange; }
+			set { this.hideAutoHideToolWindowsAfterStateChange = value; }
 		}
 
 		/// <summary>
@@ -393,8 +393,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether to hide unfocused auto-hide tool windows that are displayed when the mouse leaves them.")]
 		public bool HideUnfocusedAutoHideToolWindowsOnMouseLeave {
-			get { return this.eRt; }
-			set { this.eRt = value; }
+			get { return this.hideUnfocusedAutoHideToolWindowsOnMouseLeave; }
+			set { this.hideUnfocusedAutoHideToolWindowsOnMouseLeave = value; }
 		}
 
 		/// <summary>
@@ -418,15 +418,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Description("The ContainerControl that should be used as the topmost parent for docking.")]
 		[System.ComponentModel.Category("Behavior")]
 		public ContainerControl HostContainerControl {
-			get { return this.wRx; }
+			get { return this.parentContainer; }
 			set {
 				// Assigning the same instance again does nothing, so the guard and the host change
 				// below run only on a real change of reference.
-				if (!object.ReferenceEquals(this.wRx, value)) {
+				if (!object.ReferenceEquals(this.parentContainer, value)) {
 					// Once any tool window or document window exists, the host cannot be swapped
 					// for another control. Only the first assignment from null, or a reassignment
 					// made while both collections are empty, reaches SetHostContainerControl.
-					if ((this.wRx != null) && ((this.qQg.Count + this.VRC.Count) > 0))
+					if ((this.parentContainer != null) && ((this.toolWindows.Count + this.documentWindows.Count) > 0))
 						throw new ApplicationException(ControlResources.HostContainerControlChangeDeniedError);
 					this.SetHostContainerControl(value);
 				}
@@ -440,8 +440,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether to ignore mouse clicks that would hide a displayed auto-hide window.")]
 		public bool IgnoreAutoHideMouseClicks {
-			get { return this.NRz; }
-			set { this.NRz = value; }
+			get { return this.ignoreAutoHideMouseClicks; }
+			set { this.ignoreAutoHideMouseClicks = value; }
 		}
 
 		/// <summary>
@@ -451,14 +451,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Appearance")]
 		[System.ComponentModel.DefaultValue(null)]
 		public ImageList ImageList {
-			get { return this.SQ8; }
+			get { return this.imageList; }
 			set {
 				// Reassigning the same ImageList skips the whole refresh pass.
-				if (!object.ReferenceEquals(this.SQ8, value)) {
-					this.SQ8 = value;
+				if (!object.ReferenceEquals(this.imageList, value)) {
+					this.imageList = value;
 
 					// Update dock containers in the host container control
-					foreach (Control control in this.wRx.Controls) {
+					foreach (Control control in this.parentContainer.Controls) {
 						if (control is DockContainer)
 							((DockContainer)control).UpdateImageList();
 					}
@@ -466,7 +466,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// Floating forms are not children of the host, so their dock containers are
 					// refreshed separately. Other forms in the collection, and floating forms
 					// without a dock container, are skipped.
-					foreach (Form form in this.GRo) {
+					foreach (Form form in this.hostedForms) {
 
 						// Make sure we have a floating container form
 						ToolWindowFloatingContainerForm floatingContainerForm = form as ToolWindowFloatingContainerForm;
@@ -479,9 +479,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					// Tabbed MDI containers exist only when the tabbed MDI host is present. With
 					// no host there are no tab strips to refresh.
-					if (this.TQI != null) {
+					if (this.tabbedMdiRootContainer != null) {
 						// Update tabbed MDI container tab strips
-						foreach (TabbedMdiContainer tabbedMdiContainer in this.TQI.TabbedMdiContainers)
+						foreach (TabbedMdiContainer tabbedMdiContainer in this.tabbedMdiRootContainer.TabbedMdiContainers)
 							tabbedMdiContainer.UpdateImageList();
 					}
 				}
@@ -501,7 +501,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				case DockManagerMenuItemType.WindowTileHorizontally:
 				case DockManagerMenuItemType.WindowTileVertically:
 					// The three window-arrangement items share this count test.
-					return this.IRf.Count > 0;
+					return this.forms.Count > 0;
 			}
 			return true;
 		}
@@ -516,7 +516,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				case DockManagerMenuItemType.AutoHideAll: {
 					// Auto Hide All is shown only if at least one active tool window is docked
 					// inside the host. Otherwise there is nothing to convert to auto-hide.
-					foreach (ToolWindow toolWindow in this.qQg) {
+					foreach (ToolWindow toolWindow in this.toolWindows) {
 						if ((toolWindow.State == ToolWindowState.DockableInsideHost) &&
 							(toolWindow.Active))
 							return true;
@@ -524,13 +524,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					return false;
 				}
 				case DockManagerMenuItemType.CloseAllDocuments:
-					return this.IRf.Count > 0;
+					return this.forms.Count > 0;
 				case DockManagerMenuItemType.WindowCascade:
 				case DockManagerMenuItemType.WindowTileHorizontally:
 				case DockManagerMenuItemType.WindowTileVertically:
 					// Arrangement items are shown only in standard MDI, since cascade and tile
 					// have no meaning for tabbed documents.
-					return this.lRF == DocumentMdiStyle.Standard;
+					return this.documentMdiStyle == DocumentMdiStyle.Standard;
 			}
 			// Item types not listed are hidden by default. Note that this differs from
 			// IsMenuItemEnabled, which returns true for them.
@@ -544,8 +544,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether keyboard navigation is enabled when the NextWindowNavigationEnabled is false.")]
 		public bool KeyboardNavigationEnabled {
-			get { return this.uQR; }
-			set { this.uQR = value; }
+			get { return this.keyboardNavigationEnabled; }
+			set { this.keyboardNavigationEnabled = value; }
 		}
 
 		/// <summary>
@@ -604,8 +604,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("The distance between windows that are snapped together via magnetism.")]
 		public int MagnetismGapDistance {
-			get { return this.LQm; }
-			set { this.LQm = value; }
+			get { return this.magnetismGapDistance; }
+			set { this.magnetismGapDistance = value; }
 		}
 
 		/// <summary>
@@ -615,8 +615,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("The distance at which magnetism begins to snap windows being dragged.  Set to 0 to disable magnetism.")]
 		public int MagnetismSnapDistance {
-			get { return this.HQ6; }
-			set { this.HQ6 = value; }
+			get { return this.magnetismSnapDistance; }
+			set { this.magnetismSnapDistance = value; }
 		}
 
 		/// <summary>
@@ -626,8 +626,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.DefaultValue(true)]
 		public bool MultipleTabbedMdiGroupsEnabled {
-			get { return this.uQU; }
-			set { this.uQU = value; }
+			get { return this.multipleTabbedMdiGroupsEnabled; }
+			set { this.multipleTabbedMdiGroupsEnabled = value; }
 		}
 
 		/// <summary>
@@ -638,7 +638,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		public bool NextWindowNavigationActive {
 			// A non-null navigation form is the sole marker of an active session. Whatever ends
 			// navigation must clear it for this to return false.
-			get { return (this.FQq != null); }
+			get { return (this.nextWindowNavForm != null); }
 		}
 
 		/// <summary>
@@ -648,8 +648,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether next window navigation is enabled.")]
 		public bool NextWindowNavigationEnabled {
-			get { return this.eQ1; }
-			set { this.eQ1 = value; }
+			get { return this.nextWindowNavigationEnabled; }
+			set { this.nextWindowNavigationEnabled = value; }
 		}
 
 		/// <summary>
@@ -659,8 +659,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether next window navigation is enabled.")]
 		public NextWindowNavigationType NextWindowNavigationType {
-			get { return this.cQO; }
-			set { this.cQO = value; }
+			get { return this.nextWindowNavigationType; }
+			set { this.nextWindowNavigationType = value; }
 		}
 
 		/// <summary>
@@ -733,7 +733,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		public TabbedMdiWindow SelectedDocument {
 			get {
 				// Check for document window appearing as main window with focus
-				foreach (object form in this.GRo) {
+				foreach (object form in this.hostedForms) {
 					DocumentWindowFloatingContainerForm documentWindowFloatingContainerForm = form as DocumentWindowFloatingContainerForm;
 					if ((documentWindowFloatingContainerForm != null) &&
 						(documentWindowFloatingContainerForm.DocumentWindow != null) &&
@@ -742,20 +742,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 
 				// Check document mode
-				switch (this.lRF) {
+				switch (this.documentMdiStyle) {
 					case DocumentMdiStyle.Standard:
-						if (this.PRa != null) {
+						if (this.parentForm != null) {
 							// In standard MDI the active child must be a
 							// TabbedMdiWindowContainerForm. Any other MDI child yields null.
-							TabbedMdiWindowContainerForm form = this.PRa.ActiveMdiChild as TabbedMdiWindowContainerForm;
+							TabbedMdiWindowContainerForm form = this.parentForm.ActiveMdiChild as TabbedMdiWindowContainerForm;
 							if (form != null)
 								return form.TabbedMdiWindow;
 						}
 						break;
 					case DocumentMdiStyle.Tabbed:
-						if (this.TQI != null) {
-							if (this.TQI.SelectedTabbedMdiContainer != null)
-								return this.TQI.SelectedTabbedMdiContainer.SelectedTabbedMdiWindow;
+						if (this.tabbedMdiRootContainer != null) {
+							if (this.tabbedMdiRootContainer.SelectedTabbedMdiContainer != null)
+								return this.tabbedMdiRootContainer.SelectedTabbedMdiContainer.SelectedTabbedMdiWindow;
 						}
 
 						break;
@@ -775,17 +775,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Navigation proceeds when next window navigation is enabled, or when plain keyboard
 			// navigation is enabled and tool window mode is not forced. In the second case no
 			// navigation form is created, and the window still changes.
-			if (this.eQ1 || (!toolWindowMode && this.uQR)) {
+			if (this.nextWindowNavigationEnabled || (!toolWindowMode && this.keyboardNavigationEnabled)) {
 				bool created = false;
 				// The form is built only once per navigation session. A repeated key press reuses
 				// the existing form, so the created event fires only for the first press.
-				if (this.eQ1 && (this.FQq == null)) {
-					this.FQq = new NextWindowNavForm(this);
+				if (this.nextWindowNavigationEnabled && (this.nextWindowNavForm == null)) {
+					this.nextWindowNavForm = new NextWindowNavForm(this);
 					created = true;
 				}
 
 				// Set the navigation keys
-				this.vQb = keys & Keys.Modifiers;
+				this.initialBlipKeys = keys & Keys.Modifiers;
 
 				// Navigation runs before the form is updated, so the form shows the newly selected
 				// window. The created event is raised last, after the form holds its first state.
@@ -808,8 +808,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.Description("Whether new windows that display in standard MDI will be automatically positioned or whether they will be positioned using their TabbedMdiWindow.StandardMdiBounds property value.")]
 		public bool StandardMdiAutoWindowLayoutEnabled {
-			get { return this.lQP; }
-			set { this.lQP = value; }
+			get { return this.standardMdiAutoWindowLayoutEnabled; }
+			set { this.standardMdiAutoWindowLayoutEnabled = value; }
 		}
 
 		/// <summary>
@@ -819,16 +819,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[Category("Appearance")]
 		[DefaultValue(TabbedMdiContainerButtonStyle.DropDownButton)]
 		public TabbedMdiContainerButtonStyle TabbedMdiContainerButtonStyle {
-			get { return this.VQL; }
+			get { return this.tabbedMdiContainerButtonStyle; }
 			set {
 				// On a real change, the new button style is pushed to every existing tabbed MDI
 				// container. Containers created later must read it themselves.
-				if (this.VQL != value) {
-					this.VQL = value;
+				if (this.tabbedMdiContainerButtonStyle != value) {
+					this.tabbedMdiContainerButtonStyle = value;
 
-					if (this.TQI != null) {
-						foreach (TabbedMdiContainer tabbedMdiContainer in this.TQI.TabbedMdiContainers)
-							tabbedMdiContainer.SetTabbedMdiContainerButtonStyle(this.VQL);
+					if (this.tabbedMdiRootContainer != null) {
+						foreach (TabbedMdiContainer tabbedMdiContainer in this.tabbedMdiRootContainer.TabbedMdiContainers)
+							tabbedMdiContainer.SetTabbedMdiContainerButtonStyle(this.tabbedMdiContainerButtonStyle);
 					}
 				}
 			}
@@ -843,28 +843,28 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[DefaultValue(null)]
 		public ITabStripRenderer TabbedMdiContainerTabStripRenderer {
 			get {
-				return this.KQs;
+				return this.tabbedMdiContainerTabStripRenderer;
 			}
 			set {
 				// The comparison is by reference. On change, the handler is detached from the old
 				// renderer before the new one is stored, so the old renderer no longer triggers
 				// repaints here.
-				if (this.KQs != value) {
-					if (this.KQs != null)
-						this.KQs.PropertyChanged -= new EventHandler(this.OnTabbedMdiContainerTabStripRendererPropertyChanged);
+				if (this.tabbedMdiContainerTabStripRenderer != value) {
+					if (this.tabbedMdiContainerTabStripRenderer != null)
+						this.tabbedMdiContainerTabStripRenderer.PropertyChanged -= new EventHandler(this.OnTabbedMdiContainerTabStripRendererPropertyChanged);
 
-					this.KQs = value;
+					this.tabbedMdiContainerTabStripRenderer = value;
 
-					if (this.KQs != null) {
+					if (this.tabbedMdiContainerTabStripRenderer != null) {
 						// Resolution runs with false before the new renderer's handler is
 						// attached. The resolved property below calls the same method with true
 						// when no renderer is set.
 						this.ResolveRenderer(typeof(IDocumentWindowTabStripRenderer), false);
-						this.KQs.PropertyChanged += new EventHandler(this.OnTabbedMdiContainerTabStripRendererPropertyChanged);
+						this.tabbedMdiContainerTabStripRenderer.PropertyChanged += new EventHandler(this.OnTabbedMdiContainerTabStripRendererPropertyChanged);
 					}
 
-					if (this.TQI != null) {
-						foreach (TabbedMdiContainer tabbedMdiContainer in this.TQI.TabbedMdiContainers)
+					if (this.tabbedMdiRootContainer != null) {
+						foreach (TabbedMdiContainer tabbedMdiContainer in this.tabbedMdiRootContainer.TabbedMdiContainers)
 							tabbedMdiContainer.UpdateRenderer();
 					}
 
@@ -889,7 +889,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		public ITabStripRenderer TabbedMdiContainerTabStripRendererResolved {
 			get {
 				// If the renderer is not specified, use the UIRendererManager to serve it
-				if (this.KQs == null) {
+				if (this.tabbedMdiContainerTabStripRenderer == null) {
 					lock (this) {   // Lock serialized resources
 						// The flag controls whether resolution runs again. Nothing shown here sets
 						// it, so that must happen inside ResolveRenderer or elsewhere.
@@ -900,7 +900,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 
 				// Return the specified renderer
-				return this.KQs;
+				return this.tabbedMdiContainerTabStripRenderer;
 			}
 		}
 
@@ -911,15 +911,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[System.ComponentModel.Category("Behavior")]
 		[System.ComponentModel.DefaultValue(true)]
 		public bool TabbedMdiDragDropEnabled {
-			get { return this.jQH; }
+			get { return this.tabbedMdiDragDropEnabled; }
 			set {
 				// Tab strips are rebuilt only when the value changes, so they pick up the new
 				// drag/drop setting.
-				if (this.jQH != value) {
-					this.jQH = value;
+				if (this.tabbedMdiDragDropEnabled != value) {
+					this.tabbedMdiDragDropEnabled = value;
 
-					if (this.TQI != null) {
-						foreach (TabbedMdiContainer tabbedMdiContainer in this.TQI.TabbedMdiContainers)
+					if (this.tabbedMdiRootContainer != null) {
+						foreach (TabbedMdiContainer tabbedMdiContainer in this.tabbedMdiRootContainer.TabbedMdiContainers)
 							tabbedMdiContainer.UpdateTabStrip();
 					}
 				}

@@ -30,18 +30,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public int TabbedMdiMaximumTabExtent
 		{
-			get => dQ7;
+			get => tabbedMdiMaximumTabExtent;
 			set
 			{
 				// Setting the same value is ignored, which avoids refreshing every tab strip for
 				// no change.
-				if (dQ7 != value)
+				if (tabbedMdiMaximumTabExtent != value)
 				{
-					dQ7 = value;
+					tabbedMdiMaximumTabExtent = value;
 					// Until the root container exists, only the value is stored; there are no tab
 					// strips to refresh yet.
-					if (TQI != null)
-						foreach (TabbedMdiContainer container in TQI.TabbedMdiContainers)
+					if (tabbedMdiRootContainer != null)
+						foreach (TabbedMdiContainer container in tabbedMdiRootContainer.TabbedMdiContainers)
 							container.UpdateTabStrip();
 				}
 			}
@@ -60,14 +60,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool TabbedMdiRightClickSelectsTab
 		{
-			get => WQf;
+			get => tabbedMdiRightClickSelectsTab;
 			set
 			{
-				if (WQf != value)
+				if (tabbedMdiRightClickSelectsTab != value)
 				{
-					WQf = value;
-					if (TQI != null)
-						foreach (TabbedMdiContainer container in TQI.TabbedMdiContainers)
+					tabbedMdiRightClickSelectsTab = value;
+					if (tabbedMdiRootContainer != null)
+						foreach (TabbedMdiContainer container in tabbedMdiRootContainer.TabbedMdiContainers)
 							container.UpdateTabStrip();
 				}
 			}
@@ -83,7 +83,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public TabbedMdiRootContainer TabbedMdiRootContainer
 		{
-			get => TQI;
+			get => tabbedMdiRootContainer;
 		}
 		
 		/// <summary>
@@ -96,14 +96,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool TabbedMdiSingleTabVisible
 		{
-			get => gQA;
+			get => tabbedMdiSingleTabVisible;
 			set
 			{
-				if (gQA != value)
+				if (tabbedMdiSingleTabVisible != value)
 				{
-					gQA = value;
-					if (TQI != null)
-						foreach (TabbedMdiContainer container in TQI.TabbedMdiContainers)
+					tabbedMdiSingleTabVisible = value;
+					if (tabbedMdiRootContainer != null)
+						foreach (TabbedMdiContainer container in tabbedMdiRootContainer.TabbedMdiContainers)
 							container.UpdateTabStrip();
 				}
 			}
@@ -119,14 +119,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool TabbedMdiTabImagesVisible
 		{
-			get => GQG;
+			get => tabbedMdiTabImagesVisible;
 			set
 			{
-				if (GQG != value)
+				if (tabbedMdiTabImagesVisible != value)
 				{
-					GQG = value;
-					if (TQI != null)
-						foreach (TabbedMdiContainer container in TQI.TabbedMdiContainers)
+					tabbedMdiTabImagesVisible = value;
+					if (tabbedMdiRootContainer != null)
+						foreach (TabbedMdiContainer container in tabbedMdiRootContainer.TabbedMdiContainers)
 						{
 							// The image list is refreshed before the tab strip, so the strip lays
 							// out with the current images.
@@ -147,14 +147,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool TabbedMdiTabsAlignNear
 		{
-			get => VQK;
+			get => tabbedMdiTabsAlignNear;
 			set
 			{
-				if (VQK != value)
+				if (tabbedMdiTabsAlignNear != value)
 				{
-					VQK = value;
-					if (TQI != null)
-						foreach (TabbedMdiContainer container in TQI.TabbedMdiContainers)
+					tabbedMdiTabsAlignNear = value;
+					if (tabbedMdiRootContainer != null)
+						foreach (TabbedMdiContainer container in tabbedMdiRootContainer.TabbedMdiContainers)
 							container.UpdateTabStrip();
 				}
 			}
@@ -191,9 +191,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool TabbedMdiWindowsInsertAtEnd
 		{
-			get => AQh;
+			get => tabbedMdiWindowsInsertAtEnd;
 			// No refresh happens here; the setting only affects windows inserted later.
-			set => AQh = value;
+			set => tabbedMdiWindowsInsertAtEnd = value;
 		}
 		
 		/// <summary>
@@ -202,8 +202,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		public void TileDocumentsHorizontally()
 		{
 			// LayoutMdi only applies to an MDI container; otherwise the call does nothing.
-			if (PRa != null && PRa.IsMdiContainer)
-				PRa.LayoutMdi(MdiLayout.TileHorizontal);
+			if (parentForm != null && parentForm.IsMdiContainer)
+				parentForm.LayoutMdi(MdiLayout.TileHorizontal);
 		}
 		
 		/// <summary>
@@ -211,8 +211,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </summary>
 		public void TileDocumentsVertically()
 		{
-			if (PRa != null && PRa.IsMdiContainer)
-				PRa.LayoutMdi(MdiLayout.TileVertical);
+			if (parentForm != null && parentForm.IsMdiContainer)
+				parentForm.LayoutMdi(MdiLayout.TileVertical);
 		}
 		
 		/// <summary>
@@ -231,23 +231,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public ITabStripRenderer ToolWindowContainerTabStripRenderer
 		{
-			get => bQ0;
+			get => toolWindowContainerTabStripRenderer;
 			set
 			{
-				if (bQ0 != value)
+				if (toolWindowContainerTabStripRenderer != value)
 				{
 					// The handler is detached from the old renderer before the field is replaced,
 					// so the old renderer no longer raises change notifications into this manager.
-					if (!ReferenceEquals(bQ0, null))
-						bQ0.PropertyChanged -= rendererData_PropertyChanged;
+					if (!ReferenceEquals(toolWindowContainerTabStripRenderer, null))
+						toolWindowContainerTabStripRenderer.PropertyChanged -= rendererData_PropertyChanged;
 
-					bQ0 = value;
+					toolWindowContainerTabStripRenderer = value;
 					
-					if (!ReferenceEquals(bQ0, null))
+					if (!ReferenceEquals(toolWindowContainerTabStripRenderer, null))
 						AttachRendererSpecificToControl(typeof(IToolWindowTabStripRenderer), false);
 
-					if (!ReferenceEquals(bQ0, null))
-						bQ0.PropertyChanged += rendererData_PropertyChanged;
+					if (!ReferenceEquals(toolWindowContainerTabStripRenderer, null))
+						toolWindowContainerTabStripRenderer.PropertyChanged += rendererData_PropertyChanged;
 					
 					// Only active tool windows that have a container are refreshed.
 					foreach (ToolWindow toolWindow in ToolWindows)
@@ -285,8 +285,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				// An explicitly set renderer always wins; the shared renderer data is only
 				// consulted when none is set.
-				if (bQ0 != null)
-					return bQ0;
+				if (toolWindowContainerTabStripRenderer != null)
+					return toolWindowContainerTabStripRenderer;
 
 				lock (this)
 				{
@@ -350,7 +350,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public ToolWindowCollection ToolWindows
 		{
-			get => qQg;
+			get => toolWindows;
 		}
 
 		/// <summary>
@@ -363,8 +363,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanAttach
 		{
-			get => MQy;
-			set => MQy = value;
+			get => toolWindowsCanAttach;
+			set => toolWindowsCanAttach = value;
 		}
 
 		/// <summary>
@@ -377,13 +377,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanAutoHide
 		{
-			get => MQ5;
+			get => toolWindowsCanAutoHide;
 			set
 			{
 				// Tool windows are only updated when the value actually changes.
-				if (MQ5 != value)
+				if (toolWindowsCanAutoHide != value)
 				{
-					MQ5 = value;
+					toolWindowsCanAutoHide = value;
 					UpdateToolWindows();
 				}
 			}
@@ -399,8 +399,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanBecomeDocuments
 		{
-			get => fQV;
-			set => fQV = value;
+			get => toolWindowsCanBecomeDocuments;
+			set => toolWindowsCanBecomeDocuments = value;
 		}
 
 		/// <summary>
@@ -413,12 +413,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanClose
 		{
-			get => pQ2;
+			get => toolWindowsCanClose;
 			set
 			{
-				if (pQ2 != value)
+				if (toolWindowsCanClose != value)
 				{
-					pQ2 = value;
+					toolWindowsCanClose = value;
 					UpdateToolWindows();
 				}
 			}
@@ -434,8 +434,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanDockHostBottom
 		{
-			get => LQE;
-			set => LQE = value;
+			get => toolWindowsCanDockHostBottom;
+			set => toolWindowsCanDockHostBottom = value;
 		}
 
 		/// <summary>
@@ -448,8 +448,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanDockHostLeft
 		{
-			get => EQY;
-			set => EQY = value;
+			get => toolWindowsCanDockHostLeft;
+			set => toolWindowsCanDockHostLeft = value;
 		}
 
 		/// <summary>
@@ -462,8 +462,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanDockHostRight
 		{
-			get => eQ3;
-			set => eQ3 = value;
+			get => toolWindowsCanDockHostRight;
+			set => toolWindowsCanDockHostRight = value;
 		}
 
 		/// <summary>
@@ -476,8 +476,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanDockHostTop
 		{
-			get => gQe;
-			set => gQe = value;
+			get => toolWindowsCanDockHostTop;
+			set => toolWindowsCanDockHostTop = value;
 		}
 
 		/// <summary>
@@ -490,8 +490,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanDrag
 		{
-			get => jQD;
-			set => jQD = value;
+			get => toolWindowsCanDrag;
+			set => toolWindowsCanDrag = value;
 		}
 
 		/// <summary>
@@ -504,8 +504,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanFloat
 		{
-			get => JQu;
-			set => JQu = value;
+			get => toolWindowsCanFloat;
+			set => toolWindowsCanFloat = value;
 		}
 
 		/// <summary>
@@ -518,8 +518,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsCanResize
 		{
-			get => CQp;
-			set => CQp = value;
+			get => toolWindowsCanResize;
+			set => toolWindowsCanResize = value;
 		}
 		
 		/// <summary>
@@ -532,8 +532,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowScreenBoundsCheckEnabled
 		{
-			get => aQw;
-			set => aQw = value;
+			get => toolWindowScreenBoundsCheckEnabled;
+			set => toolWindowScreenBoundsCheckEnabled = value;
 		}
 		
 		/// <summary>
@@ -546,12 +546,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsHaveOptions
 		{
-			get => MQW;
+			get => toolWindowsHaveOptions;
 			set
 			{
-				if (MQW != value)
+				if (toolWindowsHaveOptions != value)
 				{
-					MQW = value;
+					toolWindowsHaveOptions = value;
 					UpdateToolWindows();
 				}
 			}
@@ -567,12 +567,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		]
 		public bool ToolWindowsHaveTitleBars
 		{
-			get => GQc;
+			get => toolWindowsHaveTitleBars;
 			set
 			{
-				if (GQc != value)
+				if (toolWindowsHaveTitleBars != value)
 				{
-					GQc = value;
+					toolWindowsHaveTitleBars = value;
 					UpdateToolWindows();
 				}
 			}
@@ -599,11 +599,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// Enabled means the table exists; turning the setting off discards all preserved info,
 			// and turning it on starts with an empty table.
-			get => oQd != null;
+			get => toolWindowStatePreservationInfo != null;
 			set
 			{
 				if (UnknownToolWindowStatePreservationEnabled != value)
-					oQd = value ? new Hashtable() : null;
+					toolWindowStatePreservationInfo = value ? new Hashtable() : null;
 			}
 		}
 
@@ -619,7 +619,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// When preservation is disabled, this returns false without touching the preservation
 			// info.
-			if (oQd == null)
+			if (toolWindowStatePreservationInfo == null)
 				return false;
 			return ToolWindowStatePreservationInfo[key] != null;
 		}
@@ -652,7 +652,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <param name="dockStyle">The <see cref="DockStyle" /> identifying the relevant <see cref="DockGuideForm" />.</param>
 		private void guideFormsRemove(DockStyle dockStyle)
 		{
-			DQx.Remove(dockStyle);
+			dockGuideForms.Remove(dockStyle);
 		}
 		
 		/// <summary>
@@ -665,7 +665,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// The keys are copied to an array first because CloseDockGuideForm removes entries
 				// from the dictionary; enumerating the live key collection while removing would
 				// throw.
-				DockStyle[] dockStyles = DQx.Keys.ToArray();
+				DockStyle[] dockStyles = dockGuideForms.Keys.ToArray();
 				for (int index = 0; index < dockStyles.Length; index++)
 					CloseDockGuideForm(dockStyles[index]);
 			}
@@ -679,7 +679,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			lock (VQC)
 			{
 				// Grab the instance
-				DockDropTargetForm dockDropTargetForm = Interlocked.Exchange(ref pQ4, null);
+				DockDropTargetForm dockDropTargetForm = Interlocked.Exchange(ref dropTargetForm, null);
 				if (dockDropTargetForm != null)
 				{
 					dockDropTargetForm.Close();
@@ -687,7 +687,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				// The drop target source is dropped along with the form; the next
 				// PositionReversibleArea call creates a new one.
-				sQv = null;
+				mainDragObject = null;
 			}
 		}
 
@@ -707,47 +707,47 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			lock (VQC)
 			{
 				// Also have to ensure that the instance is of the correct type
-				if (pQ4 != null && pQ4.DockHintStyle != dockHintStyle)
+				if (dropTargetForm != null && dropTargetForm.DockHintStyle != dockHintStyle)
 					CloseDockDropTargetForm();
 
 				// Create the drop target if needed
 				bool createdDropTargetForm = false;
 				// The hint style is fixed when the form is constructed, which is why a form with a
 				// different style was closed above and is rebuilt here.
-				if (pQ4 == null)
+				if (dropTargetForm == null)
 				{
-					if (sQv == null)
-						sQv = new DockManagerDockDropTargetSource(this);
+					if (mainDragObject == null)
+						mainDragObject = new DockManagerDockDropTargetSource(this);
 
 					createdDropTargetForm = true;
-					pQ4 = new DockDropTargetForm(sQv, dockHintStyle, DockRendererResolved.ResolvedColorScheme());
-					pQ4.MoveSize = screenBounds.Size;
+					dropTargetForm = new DockDropTargetForm(mainDragObject, dockHintStyle, DockRendererResolved.ResolvedColorScheme());
+					dropTargetForm.MoveSize = screenBounds.Size;
 					// When no DPI is given, it falls back to the device DPI of the screen that
 					// contains the top-left corner of the requested bounds.
-					pQ4.MoveSizeDpi = dpi ?? DpiHelper.GetScreenDeviceDpi(screenBounds.Location);
+					dropTargetForm.MoveSizeDpi = dpi ?? DpiHelper.GetScreenDeviceDpi(screenBounds.Location);
 				}
 				
 				// Remember the current form that is active (if any) so that we can reactivate it after we display the reversible form
 				Form currentActiveForm = createdDropTargetForm && (dockHintStyle == DockHintStyle.RubberBand) ? Form.ActiveForm : null;
-				pQ4.TabAlignment = dockStyle;
+				dropTargetForm.TabAlignment = dockStyle;
 				
 				// Set the new bounds
 				if (userCanResize)
-					pQ4.MoveTo(screenBounds.Location);
+					dropTargetForm.MoveTo(screenBounds.Location);
 				else
-					pQ4.SnapTo(screenBounds);
+					dropTargetForm.SnapTo(screenBounds);
 
 				// Show if not visible
-				if (!pQ4.Visible)
-					pQ4.Show();
+				if (!dropTargetForm.Visible)
+					dropTargetForm.Show();
 
 				// Reactivate if active
 				currentActiveForm?.Activate();
 
 				// The bounds and scale factor are read back after positioning, so they reflect
 				// what the form actually took, which may differ from the requested rectangle.
-				KQM = pQ4.Bounds;
-				eQi = pQ4.DpiScaleFactor;
+				lastBounds = dropTargetForm.Bounds;
+				eQi = dropTargetForm.DpiScaleFactor;
 			}
 		}
 
@@ -785,13 +785,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				Monitor.Enter(vQS);
 				// A missing entry is only created when create is true; otherwise null is returned
 				// and the dictionary is left unchanged.
-				if (!DQx.TryGetValue(dockStyle, out DockGuideForm dockGuideForm) && create)
+				if (!dockGuideForms.TryGetValue(dockStyle, out DockGuideForm dockGuideForm) && create)
 				{
 					InitializedInternal();
 
 					dockGuideForm = new DockGuideForm(DockRendererResolved.ResolvedColorScheme());
 					
-					DQx[dockStyle] = dockGuideForm;
+					dockGuideForms[dockStyle] = dockGuideForm;
 				}
 				return dockGuideForm;
 			}
@@ -851,7 +851,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		private IEnumerable<DockGuideForm> GetVisibleDockGuideForms()
 		{
 			lock (vQS)
-				return DQx.Values.Where(f => f.Visible).ToArray();
+				return dockGuideForms.Values.Where(f => f.Visible).ToArray();
 		}
 
 		/// <summary>
@@ -975,7 +975,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				Rectangle bounds = dockContainer.ClientRectangleNoOuterSplitter;
 				// The rubber band position is given in screen coordinates, so the client rectangle
 				// is converted before it is passed on.
-				PositionReversibleArea(dockContainer.RectangleToScreen(bounds), HRj, DockStyle.Bottom);
+				PositionReversibleArea(dockContainer.RectangleToScreen(bounds), dockHintStyle, DockStyle.Bottom);
 			}
 			else
 			{
@@ -985,9 +985,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					Monitor.Enter(uQn);
 					// Without a drag state there is no docked size to show, so no rubber band is
 					// drawn.
-					if (RQt != null)
+					if (toolWindowDragInfo != null)
 						// Show a rubber band that reflects the dragged tool window size
-						PositionReversibleArea(GetToolWindowMovingBounds(dockContainer, RQt.DockedSize, RQt.DragStartDeviceDpi, dockStyle, false), HRj, DockStyle.None);
+						PositionReversibleArea(GetToolWindowMovingBounds(dockContainer, toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, false), dockHintStyle, DockStyle.None);
 				}
 				finally
 				{

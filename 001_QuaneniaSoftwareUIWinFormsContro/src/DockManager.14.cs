@@ -102,7 +102,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 		var offsetY = 10;
 		var location = new Point(mousePosition.X - offsetX, mousePosition.Y - offsetY);
 		var bounds = new Rectangle(location, size);
-		nRR(bounds, HRj, DockStyle.None, dpi, true);
+		nRR(bounds, dockHintStyle, DockStyle.None, dpi, true);
 	}
 
 	/// <summary>
@@ -116,28 +116,28 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 		// The offsets are copied out under the lock so the rest of the work runs without holding
 		// it; with no drag state nothing is shown.
 		lock (uQn) {
-			if (RQt == null)
+			if (toolWindowDragInfo == null)
 				return;
 
 			// The offsets keep the grab point at the same relative position within the hint as it
 			// had in the dragged window; for example, 0.25 of a width of 400 puts the cursor 100
 			// pixels from the hint's left edge.
-			offsetX = (int)(RQt.XOffsetPercentage * size.Width);
-			offsetY = (int)(RQt.YOffsetPercentage * size.Height);
+			offsetX = (int)(toolWindowDragInfo.XOffsetPercentage * size.Width);
+			offsetY = (int)(toolWindowDragInfo.YOffsetPercentage * size.Height);
 		}
 
 		var mousePosition = Control.MousePosition;
 		var location = new Point(mousePosition.X - offsetX, mousePosition.Y - offsetY);
 		var bounds = new Rectangle(location, size);
-		// Snapping is tried only when requested and HQ6 is positive, and only while TQZ is set.
-		if (useMagneticBounds && HQ6 > 0) {
+		// Snapping is tried only when requested and magnetismSnapDistance is positive, and only while TQZ is set.
+		if (useMagneticBounds && magnetismSnapDistance > 0) {
 			lock (QQF) {
 				if (TQZ != null)
-					bounds = GetMagneticTargetBounds(TQZ, bounds, GRo);
+					bounds = GetMagneticTargetBounds(TQZ, bounds, hostedForms);
 			}
 		}
 
-		nRR(bounds, HRj, DockStyle.None, dpi, true);
+		nRR(bounds, dockHintStyle, DockStyle.None, dpi, true);
 	}
 
 	/// <summary>
@@ -149,25 +149,25 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 		Rectangle bounds;
 		if (operationType == DockOperationType.Attach) {
 			lock (uQn) {
-				if (RQt == null)
+				if (toolWindowDragInfo == null)
 					return;
 
-				bounds = RQt.HostContainerInnerDockBounds;
+				bounds = toolWindowDragInfo.HostContainerInnerDockBounds;
 			}
 
 			// Attach uses the container's inner dock bounds as they are, not a size computed from
 			// the docked size.
-			nRR(bounds, HRj, DockStyle.Top, null, false);
+			nRR(bounds, dockHintStyle, DockStyle.Top, null, false);
 		}
 		else {
 			lock (uQn) {
-				if (RQt == null)
+				if (toolWindowDragInfo == null)
 					return;
 
-				bounds = qkb(RQt.DockedSize, RQt.DragStartDeviceDpi, dockStyle, xku(RQt.DockOperationType), false);
+				bounds = qkb(toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, xku(toolWindowDragInfo.DockOperationType), false);
 			}
 
-			nRR(bounds, HRj, DockStyle.None, null, false);
+			nRR(bounds, dockHintStyle, DockStyle.None, null, false);
 		}
 	}
 
@@ -206,7 +206,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 			dockStyle = DockStyle.Top;
 		}
 
-		nRR(bounds, HRj, dockStyle, null, false);
+		nRR(bounds, dockHintStyle, dockStyle, null, false);
 	}
 
 	/// <summary>

@@ -394,10 +394,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 			}
 			
-			if (this.rootDocumentTabbedMdiContainer != null)
+			if (this.tabbedMdiRootContainer != null)
 			{
-				if (this.rootDocumentTabbedMdiContainer.SelectedTabbedMdiContainer != null)
-					this.rootDocumentTabbedMdiContainer.SelectedTabbedMdiContainer.InvalidateTabs();
+				if (this.tabbedMdiRootContainer.SelectedTabbedMdiContainer != null)
+					this.tabbedMdiRootContainer.SelectedTabbedMdiContainer.InvalidateTabs();
 			}
 			
 			foreach (ToolWindow toolWindow in this.toolWindows)
@@ -415,10 +415,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		
 		private void OnLookChanged(object sender, EventArgs e)
 		{
-			if (this.rootDocumentTabbedMdiContainer != null)
+			if (this.tabbedMdiRootContainer != null)
 			{
-				if (this.rootDocumentTabbedMdiContainer.SelectedTabbedMdiContainer != null)
-					this.rootDocumentTabbedMdiContainer.SelectedTabbedMdiContainer.InvalidateTabs();
+				if (this.tabbedMdiRootContainer.SelectedTabbedMdiContainer != null)
+					this.tabbedMdiRootContainer.SelectedTabbedMdiContainer.InvalidateTabs();
 			}
 			
 			foreach (ToolWindow toolWindow in this.toolWindows)
@@ -460,8 +460,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// Renderer changes can arrive on another thread. The call is moved to the UI thread
 			// with BeginInvoke, so the caller does not wait for it.
-			if (this.parentControl != null && this.parentControl.InvokeRequired)
-				this.parentControl.BeginInvoke(new Action(() => this.OnInnerRendererDataChanged(sender)));
+			if (this.parentContainer != null && this.parentContainer.InvokeRequired)
+				this.parentContainer.BeginInvoke(new Action(() => this.OnInnerRendererDataChanged(sender)));
 			else
 				this.OnInnerRendererDataChanged(sender);
 		}
@@ -492,7 +492,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			lock (this.uiObjectLock)
 			{
 				// Terminate any drag that is already in progress...
-				if (this._tabbedMdiWindowDragInfo != null && this._tabbedMdiWindowDragInfo.IsDragging)
+				if (this.tabbedMdiWindowDragInfo != null && this.tabbedMdiWindowDragInfo.IsDragging)
 					this.TabbedMdiWindowDragTerminate(true);
 			}
 		}
@@ -502,7 +502,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			try
 			{
 				Monitor.Enter(this.uiObjectLock);
-				if (this._tabbedMdiWindowDragInfo != null)
+				if (this.tabbedMdiWindowDragInfo != null)
 				{
 					// Execute the main TabbedMdiWindowDragMouseMove method
 					this.TabbedMdiWindowDragMouseMove();

@@ -125,12 +125,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// At design time, deactivation leaves any drag alone.
 			if (DesignMode) return;
 
-			// All drag state changes happen under GQr, so mouse events and designer deactivation
+			// All drag state changes happen under uiObjectLock, so mouse events and designer deactivation
 			// cannot interleave partway through a drag update.
-			lock (GQr) {
-                // A drag only ends when one is actually in progress. Deactivating when RQt is null
+			lock (uiObjectLock) {
+                // A drag only ends when one is actually in progress. Deactivating when toolWindowDragInfo is null
                 // or idle does nothing.
-                if (RQt?.IsDragging ?? false)
+                if (toolWindowDragInfo?.IsDragging ?? false)
                     ToolWindowDragTerminate(true);
 			}
 		}
@@ -141,8 +141,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="sender">The object that sent the event.</param>
 		/// <param name="e">The event arguments.</param>
 		private void DragSource_MouseUp(object sender, MouseEventArgs e) {
-			lock (GQr) {
-				if (RQt?.IsDragging ?? false)
+			lock (uiObjectLock) {
+				if (toolWindowDragInfo?.IsDragging ?? false)
 					ToolWindowDragTerminate(true);
 			}
 		}
@@ -153,7 +153,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="sender">The object that sent the event.</param>
 		/// <param name="e">The event arguments.</param>
 		private void DragSource_MouseMove(object sender, MouseEventArgs e) {
-			lock (GQr)
+			lock (uiObjectLock)
 				ToolWindowDragMouseMove();
 		}
 
@@ -166,7 +166,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Only a left-button press starts a tool window drag.
 			if (e.Button != MouseButtons.Left) return;
 
-			lock (GQr)
+			lock (uiObjectLock)
 				ToolWindowDragStart();
 		}
 
@@ -231,17 +231,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <summary>
 		/// Gets a rectangle that represents the desired bounds for a dock container being created because of the user's drag action.
 		/// </summary>
-		/// <param name="parentControl">The parent <see cref="Control"/>.</param>
+		/// <param name="parentContainer">The parent <see cref="Control"/>.</param>
 		/// <param name="initialDockContainerSize">The initial <see cref="Size"/> of the dock container.</param>
 		/// <param name="initialDockContainerDeviceDpi">The device DPI that applies to the <paramref name="initialDockContainerSize"/> value.</param>
 		/// <param name="dockStyle">The <see cref="DockStyle"/>.</param>
 		/// <param name="isNested">Whether the dock container is being created or is being inserted into an existing dock container.</param>
 		/// <returns>A <see cref="Rectangle"/>.</returns>
-		private Rectangle GetDesiredBoundsFromDragAction(Control parentControl, Size initialDockContainerSize,
+		private Rectangle GetDesiredBoundsFromDragAction(Control parentContainer, Size initialDockContainerSize,
 				int initialDockContainerDeviceDpi, DockStyle dockStyle, bool isNested) {
 
 			// Get client rectangle dimensions for an inner fill container or the parent control
-			Rectangle client = (parentControl is DockContainer dockContainer) ? dockContainer.ClientRectangleNoOuterSplitter : parentControl.ClientRectangle;
+			Rectangle client = (parentContainer is DockContainer dockContainer) ? dockContainer.ClientRectangleNoOuterSplitter : parentContainer.ClientRectangle;
 			
 			int width = client.Width;
 			int height = client.Height;
@@ -249,7 +249,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             // All pixel constants are scaled to the parent's DPI, and the stored initial size is
             // rescaled from the DPI it was recorded at. Without this, a size saved on one monitor
             // would be wrong on another with a different DPI.
-            int deviceDpi = DpiHelper.GetDeviceDpi(parentControl);
+            int deviceDpi = DpiHelper.GetDeviceDpi(parentContainer);
             int splitterExtent = DpiHelper.ScaleInt32(this.DockRendererResolved.SplitterExtent, deviceDpi);	// Get splitter extent
 			int dockContainerMinimumSize = DpiHelper.ScaleInt32(DefaultDockContainerExtremeMinimumExtent, deviceDpi);
 
@@ -293,7 +293,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 			// The location is computed in the parent's client coordinates and converted here, so
 			// the returned rectangle is always in screen coordinates.
-			parentLocation = parentControl.PointToScreen(parentLocation);
+			parentLocation = parentContainer.PointToScreen(parentLocation);
 			
 			return new Rectangle(parentLocation.X, parentLocation.Y, width, height);
 		}
@@ -313,10 +313,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// The caps always use the working area from GetWorkingAreaRectangle(false), even when
 			// the rectangle is anchored to the working area under the mouse. The two areas can
 			// differ in size on multi-monitor setups.
-			Rectangle screenBounds = wRx.RectangleToClient(GetWorkingAreaRectangle(false));
-			Rectangle client = useWholeScreenArea ? wRx.RectangleToClient(GetWorkingAreaFromMousePosition()) : screenBounds;
+			Rectangle screenBounds = parentContainer.RectangleToClient(GetWorkingAreaRectangle(false));
+			Rectangle client = useWholeScreenArea ? parentContainer.RectangleToClient(GetWorkingAreaFromMousePosition()) : screenBounds;
 
-			int deviceDpi = DpiHelper.GetDeviceDpi(wRx);
+			int deviceDpi = DpiHelper.GetDeviceDpi(parentContainer);
 			int width = client.Width;
 			int height = client.Height;
 
@@ -351,7 +351,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					parentLocation = new Point(client.Left, client.Top);
 					break;
 			}
-			parentLocation = wRx.PointToScreen(parentLocation);
+			parentLocation = parentContainer.PointToScreen(parentLocation);
 
 			return new Rectangle(parentLocation.X, parentLocation.Y, width, height);
 		}
@@ -383,9 +383,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <returns>An <see cref="Int32"/> that represents the magnetic boundary.</returns>
 		internal int GetMagneticResizeLocation(Form sourceForm, Rectangle sourceBounds, int location, Sides side, ICollection forms) {
 			int toLocation = location;
-			// The returned location moves only to an edge closer than HQ6. If nothing is that
+			// The returned location moves only to an edge closer than magnetismSnapDistance. If nothing is that
 			// close, the input location is returned unchanged.
-			int toDistance = this.HQ6;
+			int toDistance = this.magnetismSnapDistance;
 			foreach (Control currentControl in forms) {
 				Form currentForm = currentControl.FindForm();
 
@@ -399,9 +399,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						switch (side) {
 							case Sides.Top:
 								// A horizontal edge is only a candidate when the two forms overlap
-								// horizontally, within HQ6 of tolerance. Forms far to one side do
+								// horizontally, within magnetismSnapDistance of tolerance. Forms far to one side do
 								// not attract.
-								if ((sourceBounds.Left < currentFormBounds.Right + this.HQ6 - 1) && (sourceBounds.Right > currentFormBounds.Left - this.HQ6)) {
+								if ((sourceBounds.Left < currentFormBounds.Right + this.magnetismSnapDistance - 1) && (sourceBounds.Right > currentFormBounds.Left - this.magnetismSnapDistance)) {
 									// The comparison is strict, so when two edges are the same
 									// distance away, the one found first is kept.
 									if (Math.Abs(location - (currentFormBounds.Top)) < toDistance) {
@@ -409,36 +409,36 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										toLocation = currentFormBounds.Top;
 									}
 
-									// Snapping to the other form's bottom adds LQm, so the edges
+									// Snapping to the other form's bottom adds magnetismGapDistance, so the edges
 									// end up offset by that amount instead of touching.
-									if (Math.Abs(location - (currentFormBounds.Bottom + this.LQm)) < toDistance) {
-										toDistance = Math.Abs(location - (currentFormBounds.Bottom + this.LQm));
-										toLocation = currentFormBounds.Bottom + this.LQm;
+									if (Math.Abs(location - (currentFormBounds.Bottom + this.magnetismGapDistance)) < toDistance) {
+										toDistance = Math.Abs(location - (currentFormBounds.Bottom + this.magnetismGapDistance));
+										toLocation = currentFormBounds.Bottom + this.magnetismGapDistance;
 									}
 								}
 								break;
 
 							case Sides.Left:
-								if ((sourceBounds.Top < currentFormBounds.Bottom + this.HQ6 - 1) && (sourceBounds.Bottom > currentFormBounds.Top - this.HQ6)) {
+								if ((sourceBounds.Top < currentFormBounds.Bottom + this.magnetismSnapDistance - 1) && (sourceBounds.Bottom > currentFormBounds.Top - this.magnetismSnapDistance)) {
 									if (Math.Abs(location - (currentFormBounds.Left)) < toDistance) {
 										toDistance = Math.Abs(location - (currentFormBounds.Left));
 										toLocation = currentFormBounds.Left;
 									}
 
-									if (Math.Abs(location - (currentFormBounds.Right + this.LQm)) < toDistance) {
-										toDistance = Math.Abs(location - (currentFormBounds.Right + this.LQm));
-										toLocation = currentFormBounds.Right + this.LQm;
+									if (Math.Abs(location - (currentFormBounds.Right + this.magnetismGapDistance)) < toDistance) {
+										toDistance = Math.Abs(location - (currentFormBounds.Right + this.magnetismGapDistance));
+										toLocation = currentFormBounds.Right + this.magnetismGapDistance;
 									}
 								}
 								break;
 
 							case Sides.Right:
-								if ((sourceBounds.Top < currentFormBounds.Bottom + this.HQ6 - 1) && (sourceBounds.Bottom > currentFormBounds.Top - this.HQ6)) {
-									// The moving right edge can either stop LQm before the other
+								if ((sourceBounds.Top < currentFormBounds.Bottom + this.magnetismSnapDistance - 1) && (sourceBounds.Bottom > currentFormBounds.Top - this.magnetismSnapDistance)) {
+									// The moving right edge can either stop magnetismGapDistance before the other
 									// form's left edge or line up with its right edge.
-									if (Math.Abs(location - (currentFormBounds.Left - this.LQm)) < toDistance) {
-										toDistance = Math.Abs(location - (currentFormBounds.Left - this.LQm));
-										toLocation = currentFormBounds.Left - this.LQm;
+									if (Math.Abs(location - (currentFormBounds.Left - this.magnetismGapDistance)) < toDistance) {
+										toDistance = Math.Abs(location - (currentFormBounds.Left - this.magnetismGapDistance));
+										toLocation = currentFormBounds.Left - this.magnetismGapDistance;
 									}
 
 									if (Math.Abs(location - (currentFormBounds.Right)) < toDistance) {
@@ -449,10 +449,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								break;
 
 							case Sides.Bottom:
-								if ((sourceBounds.Left < currentFormBounds.Right + this.HQ6 - 1) && (sourceBounds.Right > currentFormBounds.Left - this.HQ6)) {
-									if (Math.Abs(location - (currentFormBounds.Top - this.LQm)) < toDistance) {
-										toDistance = Math.Abs(location - (currentFormBounds.Top - this.LQm));
-										toLocation = currentFormBounds.Top - this.LQm;
+								if ((sourceBounds.Left < currentFormBounds.Right + this.magnetismSnapDistance - 1) && (sourceBounds.Right > currentFormBounds.Left - this.magnetismSnapDistance)) {
+									if (Math.Abs(location - (currentFormBounds.Top - this.magnetismGapDistance)) < toDistance) {
+										toDistance = Math.Abs(location - (currentFormBounds.Top - this.magnetismGapDistance));
+										toLocation = currentFormBounds.Top - this.magnetismGapDistance;
 									}
 
 									if (Math.Abs(location - (currentFormBounds.Bottom)) < toDistance) {
@@ -481,9 +481,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 			Corner corner = Corner.LowerLeft;
 			Corner sourceCorner = Corner.LowerLeft;
-			// This is the snap threshold for corners. Only corner pairs strictly closer than HQ6
+			// This is the snap threshold for corners. Only corner pairs strictly closer than magnetismSnapDistance
 			// can win, and every later match has to beat the best distance found so far.
-			double toDistance = this.HQ6;
+			double toDistance = this.magnetismSnapDistance;
 
 			// Loop over all of the forms
 			foreach (Control currentControl in forms) {
@@ -590,7 +590,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (sourceCurrentForm != null) {
 
 				// The moving form keeps its size and is placed so that the matched corners meet,
-				// with an LQm offset on every axis where the forms sit side by side or stacked.
+				// with an magnetismGapDistance offset on every axis where the forms sit side by side or stacked.
 				// Where edges only line up, there is no offset.
 				switch (corner) {
 					case Corner.UpperLeft:
@@ -599,15 +599,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							case Corner.UpperRight:
 								// This position comes from sourceCurrentForm.Bounds as it stands,
 								// without the screen conversion used during matching.
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.LQm, sourceCurrentForm.Bounds.Top), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.magnetismGapDistance, sourceCurrentForm.Bounds.Top), sourceBounds.Size);
 								break;
 
 							case Corner.LowerLeft:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left, sourceCurrentForm.Bounds.Bottom + this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left, sourceCurrentForm.Bounds.Bottom + this.magnetismGapDistance), sourceBounds.Size);
 								break;
 
 							case Corner.LowerRight:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.LQm, sourceCurrentForm.Bounds.Bottom + this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.magnetismGapDistance, sourceCurrentForm.Bounds.Bottom + this.magnetismGapDistance), sourceBounds.Size);
 								break;
 						}
 
@@ -617,15 +617,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 						switch (sourceCorner) {
 							case Corner.UpperLeft:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.LQm, sourceCurrentForm.Bounds.Top), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.magnetismGapDistance, sourceCurrentForm.Bounds.Top), sourceBounds.Size);
 								break;
 
 							case Corner.LowerLeft:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.LQm, sourceCurrentForm.Bounds.Bottom + this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.magnetismGapDistance, sourceCurrentForm.Bounds.Bottom + this.magnetismGapDistance), sourceBounds.Size);
 								break;
 
 							case Corner.LowerRight:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right - sourceBounds.Width, sourceCurrentForm.Bounds.Bottom + this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right - sourceBounds.Width, sourceCurrentForm.Bounds.Bottom + this.magnetismGapDistance), sourceBounds.Size);
 								break;
 						}
 
@@ -635,15 +635,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 						switch (sourceCorner) {
 							case Corner.UpperLeft:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.magnetismGapDistance), sourceBounds.Size);
 								break;
 
 							case Corner.UpperRight:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.LQm, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.magnetismGapDistance, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.magnetismGapDistance), sourceBounds.Size);
 								break;
 
 							case Corner.LowerRight:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.LQm, sourceCurrentForm.Bounds.Bottom - sourceBounds.Height), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right + this.magnetismGapDistance, sourceCurrentForm.Bounds.Bottom - sourceBounds.Height), sourceBounds.Size);
 								break;
 						}
 
@@ -653,15 +653,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 						switch (sourceCorner) {
 							case Corner.UpperLeft:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.LQm, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.magnetismGapDistance, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.magnetismGapDistance), sourceBounds.Size);
 								break;
 
 							case Corner.UpperRight:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right - sourceBounds.Width, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.LQm), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Right - sourceBounds.Width, sourceCurrentForm.Bounds.Top - sourceBounds.Height - this.magnetismGapDistance), sourceBounds.Size);
 								break;
 
 							case Corner.LowerLeft:
-								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.LQm, sourceCurrentForm.Bounds.Bottom - sourceBounds.Height), sourceBounds.Size);
+								sourceBounds = new Rectangle(new Point(sourceCurrentForm.Bounds.Left - sourceBounds.Width - this.magnetismGapDistance, sourceCurrentForm.Bounds.Bottom - sourceBounds.Height), sourceBounds.Size);
 								break;
 						}
 
@@ -676,8 +676,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Otherwise, loop over all forms again for sides
 			else {
 				// Set the magnetism resolution
-				int magneticDistanceLeft = this.HQ6;
-				int magneticDistanceTop = this.HQ6;
+				int magneticDistanceLeft = this.magnetismSnapDistance;
+				int magneticDistanceTop = this.magnetismSnapDistance;
 
 				foreach (Control currentControl in forms) {
 					Form currentForm = currentControl.FindForm();
@@ -694,11 +694,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								if (Math.Abs(sourceBounds.Left - currentFormScreenBounds.Left) < Math.Abs(magneticDistanceLeft))
 									magneticDistanceLeft = sourceBounds.Left - currentFormScreenBounds.Left;
 
-								if (Math.Abs(sourceBounds.Left - (currentFormScreenBounds.Right + this.LQm)) < Math.Abs(magneticDistanceLeft))
-									magneticDistanceLeft = sourceBounds.Left - (currentFormScreenBounds.Right + this.LQm);
+								if (Math.Abs(sourceBounds.Left - (currentFormScreenBounds.Right + this.magnetismGapDistance)) < Math.Abs(magneticDistanceLeft))
+									magneticDistanceLeft = sourceBounds.Left - (currentFormScreenBounds.Right + this.magnetismGapDistance);
 
-								if (Math.Abs(sourceBounds.Right - (currentFormScreenBounds.Left - this.LQm)) < Math.Abs(magneticDistanceLeft))
-									magneticDistanceLeft = sourceBounds.Right - (currentFormScreenBounds.Left - this.LQm);
+								if (Math.Abs(sourceBounds.Right - (currentFormScreenBounds.Left - this.magnetismGapDistance)) < Math.Abs(magneticDistanceLeft))
+									magneticDistanceLeft = sourceBounds.Right - (currentFormScreenBounds.Left - this.magnetismGapDistance);
 
 								if (Math.Abs(sourceBounds.Right - currentFormScreenBounds.Right) < Math.Abs(magneticDistanceLeft))
 									magneticDistanceLeft = sourceBounds.Right - currentFormScreenBounds.Right;
@@ -708,11 +708,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								if (Math.Abs(sourceBounds.Top - currentFormScreenBounds.Top) < Math.Abs(magneticDistanceTop))
 									magneticDistanceTop = sourceBounds.Top - currentFormScreenBounds.Top;
 
-								if (Math.Abs(sourceBounds.Top - (currentFormScreenBounds.Bottom + this.LQm)) < Math.Abs(magneticDistanceTop))
-									magneticDistanceTop = sourceBounds.Top - (currentFormScreenBounds.Bottom + this.LQm);
+								if (Math.Abs(sourceBounds.Top - (currentFormScreenBounds.Bottom + this.magnetismGapDistance)) < Math.Abs(magneticDistanceTop))
+									magneticDistanceTop = sourceBounds.Top - (currentFormScreenBounds.Bottom + this.magnetismGapDistance);
 
-								if (Math.Abs(sourceBounds.Bottom - (currentFormScreenBounds.Top - this.LQm)) < Math.Abs(magneticDistanceTop))
-									magneticDistanceTop = sourceBounds.Bottom - (currentFormScreenBounds.Top - this.LQm);
+								if (Math.Abs(sourceBounds.Bottom - (currentFormScreenBounds.Top - this.magnetismGapDistance)) < Math.Abs(magneticDistanceTop))
+									magneticDistanceTop = sourceBounds.Bottom - (currentFormScreenBounds.Top - this.magnetismGapDistance);
 
 								if (Math.Abs(sourceBounds.Bottom - currentFormScreenBounds.Bottom) < Math.Abs(magneticDistanceTop))
 									magneticDistanceTop = sourceBounds.Bottom - currentFormScreenBounds.Bottom;
@@ -723,10 +723,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 				// The X and Y offsets are chosen independently, so a form can snap on both axes to
 				// two different forms.
-				if (magneticDistanceLeft < this.HQ6)
+				if (magneticDistanceLeft < this.magnetismSnapDistance)
 					sourceBounds.X -= magneticDistanceLeft;
 
-				if (magneticDistanceTop < this.HQ6)
+				if (magneticDistanceTop < this.magnetismSnapDistance)
 					sourceBounds.Y -= magneticDistanceTop;
 			}
 

@@ -56,8 +56,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						autoHideDock = toolWindows[0].ToolWindowContainer.RootDock;
 				}
 
-				Control.ControlCollection controls = this.wRx.Controls;
-				this.wRx.SuspendLayout();
+				Control.ControlCollection controls = this.parentContainer.Controls;
+				this.parentContainer.SuspendLayout();
 				// Fill is taken off the inner container while windows move, and AddInnerFill in
 				// the finally block restores it even if adding fails.
 				this.RemoveInnerFill();
@@ -92,21 +92,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 				finally {
 					this.AddInnerFill();
-					this.wRx.ResumeLayout();
+					this.parentContainer.ResumeLayout();
 				}
 
 				// Display the tool window, if any
 				if (toolWindowToDisplay != null) {
 					this.ShowAutoHideToolWindow(toolWindowToDisplay, true, false, false);
-					if (this.tRN)
+					if (this.hideAutoHideToolWindowsAfterStateChange)
 						this.HideAllAutoHideToolWindows(false);
 				}
 
 				if (autoHideDock == DockStyle.Top) {
-					if (this.wR2 != null)
-						this.wR2.Invalidate(InvalidationLevels.Visuals, InvalidationTypes.Refresh);
-					if (this.ARE != null)
-						this.ARE.Invalidate(InvalidationLevels.Visuals, InvalidationTypes.Refresh);
+					if (this.autoHideTabStripPanelLeft != null)
+						this.autoHideTabStripPanelLeft.Invalidate(InvalidationLevels.Visuals, InvalidationTypes.Refresh);
+					if (this.autoHideTabStripPanelRight != null)
+						this.autoHideTabStripPanelRight.Invalidate(InvalidationLevels.Visuals, InvalidationTypes.Refresh);
 				}
 
 				// Raise window activated events for any windows just activated
@@ -130,13 +130,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		private void UpdateShowAndHideTimer() {
 			// Any existing timer is disposed first so a second Tick handler is never attached. A
-			// new timer exists only when eRt is set.
+			// new timer exists only when hideUnfocusedAutoHideToolWindowsOnMouseLeave is set.
 			this.DisposeShowAndHideTimer();
-			if (this.eRt) {
-				this.GRK = new Timer();
-				this.GRK.Enabled = false;
-				this.GRK.Tick += new EventHandler(this.OnShowAndHideTimerTick);
-				this.GRK.Interval = this.AutoHideCloseDelay;
+			if (this.hideUnfocusedAutoHideToolWindowsOnMouseLeave) {
+				this.hoverTimer = new Timer();
+				this.hoverTimer.Enabled = false;
+				this.hoverTimer.Tick += new EventHandler(this.OnShowAndHideTimerTick);
+				this.hoverTimer.Interval = this.AutoHideCloseDelay;
 			}
 		}
 		private void RegisterMessageFilter() {
@@ -147,14 +147,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 		}
 		private void DisposeShowAndHideTimer() {
-			if (this.GRK == null)
+			if (this.hoverTimer == null)
 				return;
 			try {
 				// Detaching the handler before Dispose keeps a pending tick from reaching this
 				// manager. Errors during teardown are ignored.
-				this.GRK.Tick -= new EventHandler(this.OnShowAndHideTimerTick);
-				this.GRK.Dispose();
-				this.GRK = null;
+				this.hoverTimer.Tick -= new EventHandler(this.OnShowAndHideTimerTick);
+				this.hoverTimer.Dispose();
+				this.hoverTimer = null;
 			}
 			catch {}
 		}
@@ -190,26 +190,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private AutoHideContainer GetAutoHideContainerForDockStyle(DockStyle dockStyle) {
 			// Left dock
 			if (dockStyle == DockStyle.Left) {
-				if (this.wR0 != null)
-					return this.wR0;
+				if (this.autoHideContainerLeft != null)
+					return this.autoHideContainerLeft;
 			}
 
 			// Right dock
 			else if (dockStyle == DockStyle.Right) {
-				if (this.gRg != null)
-					return this.gRg;
+				if (this.autoHideContainerRight != null)
+					return this.autoHideContainerRight;
 			}
 
 			// Top dock
 			else if (dockStyle == DockStyle.Top) {
-				if (this.mRy != null)
-					return this.mRy;
+				if (this.autoHideContainerTop != null)
+					return this.autoHideContainerTop;
 			}
 
 			// Bottom dock
 			else {
-				if (this.oRh != null)
-					return this.oRh;
+				if (this.autoHideContainerBottom != null)
+					return this.autoHideContainerBottom;
 			}
 
 			// If we get here, we haven't found a suitable auto-hide container
@@ -238,19 +238,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			AutoHideTabStripPanel autoHideTabStripPanel = null;
 			switch (dockStyle) {
 				case DockStyle.Left:
-					autoHideTabStripPanel = this.wR2;
+					autoHideTabStripPanel = this.autoHideTabStripPanelLeft;
 					break;
 
 				case DockStyle.Top:
-					autoHideTabStripPanel = this.XRY;
+					autoHideTabStripPanel = this.autoHideTabStripPanelTop;
 					break;
 
 				case DockStyle.Right:
-					autoHideTabStripPanel = this.ARE;
+					autoHideTabStripPanel = this.autoHideTabStripPanelRight;
 					break;
 
 				default:
-					autoHideTabStripPanel = this.CRV;
+					autoHideTabStripPanel = this.autoHideTabStripPanelBottom;
 					break;
 			}
 
@@ -258,9 +258,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			Control control;
 			// Scans from the highest index down to the first control belonging to the docking
 			// area. New auto-hide controls are inserted relative to that control.
-			int insertIndex = this.wRx.Controls.Count-1;
+			int insertIndex = this.parentContainer.Controls.Count-1;
 			for (; insertIndex >= 0; insertIndex--) {
-				control = this.wRx.Controls[insertIndex];
+				control = this.parentContainer.Controls[insertIndex];
 
 				// Stop at the first docked control that is part of the docking area
 				if ((control.Dock != DockStyle.None) && (((control.Dock == DockStyle.Fill) && !(control is MdiClient)) || (control is DockContainer) || ((control is AutoHideTabStripPanel) && ((control.Dock == DockStyle.Top) || (control.Dock == DockStyle.Bottom)))))
@@ -269,7 +269,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 			// See if we need to instantiate the basic auto-hide tab strip panel
 			IDesignerHost host = null;
-			if (this.DesignMode && !this.bQ9)
+			if (this.DesignMode && !this.isInitializing)
 				host = (IDesignerHost)this.GetService(typeof(IDesignerHost));
 			if (autoHideTabStripPanel == null) {
 				// Create the correct type
@@ -282,11 +282,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				autoHideTabStripPanel.Dock = dockStyle;
 
 				// Add it to the container
-				this.wRx.Controls.Add(autoHideTabStripPanel);
+				this.parentContainer.Controls.Add(autoHideTabStripPanel);
 				// The tab strip is placed one index above the container. WinForms docks higher
 				// indices first, so the strip takes the outer edge and the container docks just
 				// inside it.
-				this.wRx.Controls.SetChildIndex(autoHideTabStripPanel, insertIndex+1);
+				this.parentContainer.Controls.SetChildIndex(autoHideTabStripPanel, insertIndex+1);
 			}
 
 			// Get an auto-hide container as well
@@ -299,19 +299,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					autoHideContainer = new AutoHideContainer();
 				switch (dockStyle) {
 					case DockStyle.Left:
-						this.wR0 = autoHideContainer;
+						this.autoHideContainerLeft = autoHideContainer;
 						break;
 
 					case DockStyle.Top:
-						this.mRy = autoHideContainer;
+						this.autoHideContainerTop = autoHideContainer;
 						break;
 
 					case DockStyle.Right:
-						this.gRg = autoHideContainer;
+						this.autoHideContainerRight = autoHideContainer;
 						break;
 
 					default:
-						this.oRh = autoHideContainer;
+						this.autoHideContainerBottom = autoHideContainer;
 						break;
 				}
 
@@ -319,26 +319,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				autoHideContainer.AutoHideTabStripPanel = autoHideTabStripPanel;
 
 				// Add it to the container
-				this.wRx.Controls.Add(autoHideContainer);
-				this.wRx.Controls.SetChildIndex(autoHideContainer, insertIndex);
+				this.parentContainer.Controls.Add(autoHideContainer);
+				this.parentContainer.Controls.SetChildIndex(autoHideContainer, insertIndex);
 			}
 
 			// Return the appropriate tab strip
 			switch (dockStyle) {
 				case DockStyle.Left:
-					this.wR2 = autoHideTabStripPanel;
+					this.autoHideTabStripPanelLeft = autoHideTabStripPanel;
 					break;
 
 				case DockStyle.Top:
-					this.XRY = autoHideTabStripPanel;
+					this.autoHideTabStripPanelTop = autoHideTabStripPanel;
 					break;
 
 				case DockStyle.Right:
-					this.ARE = autoHideTabStripPanel;
+					this.autoHideTabStripPanelRight = autoHideTabStripPanel;
 					break;
 
 				default:
-					this.CRV = autoHideTabStripPanel;
+					this.autoHideTabStripPanelBottom = autoHideTabStripPanel;
 					break;
 			}
 			return autoHideTabStripPanel;
@@ -346,7 +346,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#endregion
 		#region GetCurrentAutoHideToolWindow (internal)
 		internal ToolWindow GetCurrentAutoHideToolWindow() {
-			return this.GRu;
+			return this.autoHideClosePendingToolWindow;
 		}
 		#endregion
 		#region GetToolWindowsInAutoHideTabGroup (internal)
@@ -375,21 +375,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#region HideAllAutoHideToolWindows (internal)
 		internal bool HideAllAutoHideToolWindows(bool instantaneous) {
 			// Nothing to do if no auto-hide tool window is displayed
-			if (this.GRu == null)
+			if (this.autoHideClosePendingToolWindow == null)
 				return false;
 
 			// Raise hiding event
-			this.OnAutoHideToolWindowHiding(new TabbedMdiWindowEventArgs(this.GRu));
+			this.OnAutoHideToolWindowHiding(new TabbedMdiWindowEventArgs(this.autoHideClosePendingToolWindow));
 
 			// Hide it!
-			if (this.GRu != null) {
-				// GRu is rechecked after the hiding event, because a handler may have changed it.
-				if (this.GRu.AutoHideContainer != null)
-					this.GRu.AutoHideContainer.StartHideTimer(instantaneous);
+			if (this.autoHideClosePendingToolWindow != null) {
+				// autoHideClosePendingToolWindow is rechecked after the hiding event, because a handler may have changed it.
+				if (this.autoHideClosePendingToolWindow.AutoHideContainer != null)
+					this.autoHideClosePendingToolWindow.AutoHideContainer.StartHideTimer(instantaneous);
 			}
 
 			// Clear
-			this.GRu = null;
+			this.autoHideClosePendingToolWindow = null;
 
 			// Unregister the message filter
 			this.UnregisterMessageFilter();
@@ -402,10 +402,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#endregion
 		#region HideAutoHideToolWindowIfUnfocused (internal)
 		internal bool HideAutoHideToolWindowIfUnfocused() {
-			if (this.GRu != null) {
+			if (this.autoHideClosePendingToolWindow != null) {
 				// Hides only when focus has left the displayed window. Returns false when nothing
 				// was hidden.
-				if (!this.GRu.ContainsFocus)
+				if (!this.autoHideClosePendingToolWindow.ContainsFocus)
 					return this.HideAllAutoHideToolWindows(false);
 			}
 
@@ -421,7 +421,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			// If the window is the current one already displayed...
-			if (toolWindow == this.GRu) {
+			if (toolWindow == this.autoHideClosePendingToolWindow) {
 				// Just set the focus if necessary
 				if (setFocus && (!toolWindow.ContainsFocus))
 					toolWindow.Focus();
@@ -430,11 +430,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			// Hide any others
-			if (this.GRu != null)
+			if (this.autoHideClosePendingToolWindow != null)
 				this.HideAllAutoHideToolWindows(true);
 
 			// Set the new value
-			this.GRu = toolWindow;
+			this.autoHideClosePendingToolWindow = toolWindow;
 
 			// Register the message filter
 			this.RegisterMessageFilter();
@@ -452,10 +452,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (startAutoHideCloseTimer) {
 				try {
 					this.zQQ = DateTime.Now;
-					// GRK is only non-null when eRt was true at UpdateShowAndHideTimer, so eRt is
+					// hoverTimer is only non-null when hideUnfocusedAutoHideToolWindowsOnMouseLeave was true at UpdateShowAndHideTimer, so hideUnfocusedAutoHideToolWindowsOnMouseLeave is
 					// checked first.
-					if (this.eRt && !this.GRK.Enabled) {
-						this.GRK.Start();
+					if (this.hideUnfocusedAutoHideToolWindowsOnMouseLeave && !this.hoverTimer.Enabled) {
+						this.hoverTimer.Start();
 					}
 				}
 				catch {}
@@ -472,11 +472,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				this.vQk = null;
 			}
 
-			if ((this.lRF != DocumentMdiStyle.ToolWindowInnerFill) || (this.wRx == null))
+			if ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) || (this.parentContainer == null))
 				return;
-			this.wRx.SuspendLayout();
+			this.parentContainer.SuspendLayout();
 
-			foreach (Control control in this.wRx.Controls) {
+			foreach (Control control in this.parentContainer.Controls) {
 				DockContainer dockContainer = control as DockContainer;
 				if ((dockContainer != null) && (dockContainer.DockObjectType != DockObjectType.AutoHideContainer) && (!dockContainer.IsDisposed)) {
 					if (dockContainer.Dock != DockStyle.Fill) {
@@ -488,16 +488,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 
-			this.wRx.ResumeLayout();
+			this.parentContainer.ResumeLayout();
 		}
 		#endregion
 		#region RemoveInnerFill (internal)
 		internal void RemoveInnerFill() {
-			if ((this.lRF != DocumentMdiStyle.ToolWindowInnerFill) || (this.wRx == null))
+			if ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) || (this.parentContainer == null))
 				return;
-			this.wRx.SuspendLayout();
+			this.parentContainer.SuspendLayout();
 
-			foreach (Control control in this.wRx.Controls) {
+			foreach (Control control in this.parentContainer.Controls) {
 				DockContainer dockContainer = control as DockContainer;
 				if ((dockContainer != null) && (dockContainer.DockObjectType != DockObjectType.AutoHideContainer) && (!dockContainer.IsDisposed) && (dockContainer.Dock == DockStyle.Fill)) {
 					// If several containers are Fill, the last one found is the one remembered and
@@ -508,7 +508,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 
-			this.wRx.ResumeLayout();
+			this.parentContainer.ResumeLayout();
 		}
 		#endregion
 
@@ -516,19 +516,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal void CloseNextWindowNavForm(bool cancel) {
 			// The filter stays registered while an auto-hide window is still displayed.
-			if (this.GRu == null)
+			if (this.autoHideClosePendingToolWindow == null)
 				this.UnregisterMessageFilter();
-			this.vQb = Keys.None;
+			this.initialBlipKeys = Keys.None;
 
-			if (this.FQq != null) {
+			if (this.nextWindowNavForm != null) {
 				TabbedMdiWindow window = null;
 				// On cancel no window is activated, and the form is only closed.
 				if (!cancel)
-					window = this.FQq.SelectTabbedMdiWindow;
+					window = this.nextWindowNavForm.SelectTabbedMdiWindow;
 
-				this.FQq.Close();
-				this.FQq.Dispose();
-				this.FQq = null;
+				this.nextWindowNavForm.Close();
+				this.nextWindowNavForm.Dispose();
+				this.nextWindowNavForm = null;
 
 				try {
 					// A failure while activating is ignored, since the form is already disposed at
@@ -552,31 +552,31 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private void FlipToNextMDIWindow(bool cancel, bool flipForward)
 		{
 			// Keys.None means no keyboard navigation is in progress.
-			if (vQb == Keys.None)
+			if (initialBlipKeys == Keys.None)
 				return;
 
-			if (FQq != null)
-				FQq.SelectWindow(cancel, flipForward);
+			if (nextWindowNavForm != null)
+				nextWindowNavForm.SelectWindow(cancel, flipForward);
 			else {
-				// Without a navigation form, stepping happens only when uQR is set and the step is
+				// Without a navigation form, stepping happens only when keyboardNavigationEnabled is set and the step is
 				// not cancelled.
-				if (!uQR)
+				if (!keyboardNavigationEnabled)
 					return;
 
 				if (cancel)
 					return;
 
 				// If there is no root container, there is nothing to activate
-				if (TQI == null)
+				if (tabbedMdiRootContainer == null)
 					return;
 
-				if (IRf.Count <= 0)
+				if (forms.Count <= 0)
 					return;
 
 				TabbedMdiWindow[] lastAccessedArray;
 				int selectedDocumentIndex;
 
-				lastAccessedArray = IRf.GetLastAccessedArray();
+				lastAccessedArray = forms.GetLastAccessedArray();
 				// IndexOf returns -1 when the selected document is not in the array. Forward then
 				// selects index 0, and backward selects the last one. With 3 entries, forward from
 				// index 2 wraps to 0.
@@ -608,7 +608,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Collect all controls
 				ArrayList controlCollection = new ArrayList();
 				int totalWidth = 0;
-				foreach (Control control in this.wRx.Controls) {
+				foreach (Control control in this.parentContainer.Controls) {
 					if ((control is DockContainer) && (control != dockContainer)) {
 						if ((control.Dock == DockStyle.Left) || (control.Dock == DockStyle.Right)) {
 							totalWidth += control.Width;
@@ -630,7 +630,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Collect all controls
 				ArrayList controlCollection = new ArrayList();
 				int totalHeight = 0;
-				foreach (Control control in this.wRx.Controls) {
+				foreach (Control control in this.parentContainer.Controls) {
 					if ((control is DockContainer) && (control != dockContainer)) {
 						if ((control.Dock == DockStyle.Top) || (control.Dock == DockStyle.Bottom)) {
 							totalHeight += control.Height;

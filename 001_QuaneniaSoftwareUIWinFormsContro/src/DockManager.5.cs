@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="displayRectangle">The overall display rectangle.</param>
 		internal void ArrangeDockContainers(Orientation orientation, DockContainerCollection dockContainers, IList innerSplitters, Rectangle displayRectangle) {
 			// Do nothing if locked during custom layout
-			if (bQ9) return;
+			if (isInitializing) return;
 
 			// Do nothing if there isn't (technically, shouldn't be (?)) room to arrange the display rectangle as specified (checking individually to avoid forming negative values when adding)
 			if ((displayRectangle.Width == 0) || (displayRectangle.Height == 0)) return;
@@ -107,9 +107,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="checkForHostContainerControlVisible">Whether the host container must also be visible.</param>
 		internal void ArrangeDockContainersOnHostContainerIfPossible(bool checkForHostContainerControlVisible) {
-			if (wRx == null) return;
-			if (!wRx.IsHandleCreated) return;
-			if ((checkForHostContainerControlVisible) && (!wRx.Visible)) return;
+			if (parentContainer == null) return;
+			if (!parentContainer.IsHandleCreated) return;
+			if ((checkForHostContainerControlVisible) && (!parentContainer.Visible)) return;
 
 			// Arranging before the handle exists, or while hidden when asked, is skipped; layout
 			// then happens later, when it is possible.
@@ -122,23 +122,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		private void ArrangeInternalControls() {
 			// Do nothing if locked during custom layout
-			if (bQ9) return;
-			if (wRx == null) return;
+			if (isInitializing) return;
+			if (parentContainer == null) return;
 
 			// Layout is skipped on an empty host area so the minimum arithmetic below does not
 			// treat it as a huge shortfall.
-			Rectangle hostContainerBounds = wRx.DisplayRectangle;
+			Rectangle hostContainerBounds = parentContainer.DisplayRectangle;
 			if ((hostContainerBounds.Width == 0) || (hostContainerBounds.Height == 0)) return;
 
 			// Position the auto-hide windows
-			if (wR0 != null)
-				wR0.Arrange(wR0.Visible ? GetAutoHideContainerDisplayedBounds(wR0, wR0.Size) : GetAutoHideContainerHiddenBounds(wR0));
-			if (mRy != null)
-				mRy.Arrange(mRy.Visible ? GetAutoHideContainerDisplayedBounds(mRy, mRy.Size) : GetAutoHideContainerHiddenBounds(mRy));
-			if (gRg != null)
-				gRg.Arrange(gRg.Visible ? GetAutoHideContainerDisplayedBounds(gRg, gRg.Size) : GetAutoHideContainerHiddenBounds(gRg));
-			if (oRh != null)
-				oRh.Arrange(oRh.Visible ? GetAutoHideContainerDisplayedBounds(oRh, oRh.Size) : GetAutoHideContainerHiddenBounds(oRh));
+			if (autoHideContainerLeft != null)
+				autoHideContainerLeft.Arrange(autoHideContainerLeft.Visible ? GetAutoHideContainerDisplayedBounds(autoHideContainerLeft, autoHideContainerLeft.Size) : GetAutoHideContainerHiddenBounds(autoHideContainerLeft));
+			if (autoHideContainerTop != null)
+				autoHideContainerTop.Arrange(autoHideContainerTop.Visible ? GetAutoHideContainerDisplayedBounds(autoHideContainerTop, autoHideContainerTop.Size) : GetAutoHideContainerHiddenBounds(autoHideContainerTop));
+			if (autoHideContainerRight != null)
+				autoHideContainerRight.Arrange(autoHideContainerRight.Visible ? GetAutoHideContainerDisplayedBounds(autoHideContainerRight, autoHideContainerRight.Size) : GetAutoHideContainerHiddenBounds(autoHideContainerRight));
+			if (autoHideContainerBottom != null)
+				autoHideContainerBottom.Arrange(autoHideContainerBottom.Visible ? GetAutoHideContainerDisplayedBounds(autoHideContainerBottom, autoHideContainerBottom.Size) : GetAutoHideContainerHiddenBounds(autoHideContainerBottom));
 
 			// Calculate remaining width/height for sizing
 			Rectangle contentBounds = GetDockContainerContentBounds(true);
@@ -154,11 +154,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			int freeHeight = 0;
 			// Per control, holds either the extent it can give up (shrinking) or the extent it
 			// wants (growing); the sums drive proportional sharing in the second pass.
-			int[] freeWidthOrHeightPerControl = new int[wRx.Controls.Count];
+			int[] freeWidthOrHeightPerControl = new int[parentContainer.Controls.Count];
 
 			// First pass handles left/right (for width) and top/bottom (for height)
-			for (int i = 0; i < wRx.Controls.Count; i++) {
-				Control control = wRx.Controls[i];
+			for (int i = 0; i < parentContainer.Controls.Count; i++) {
+				Control control = parentContainer.Controls[i];
 				freeWidthOrHeightPerControl[i] = 0;
 				if (control is DockContainer) {
 					DockContainer dockContainer = (DockContainer)control;
@@ -197,8 +197,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			// Second pass handles resizing
-			for (int i = 0; i < wRx.Controls.Count; i++) {
-				DockContainer control = wRx.Controls[i] as DockContainer;
+			for (int i = 0; i < parentContainer.Controls.Count; i++) {
+				DockContainer control = parentContainer.Controls[i] as DockContainer;
 				if (control != null) {
 					switch (control.Dock) {
 						case DockStyle.Top:
@@ -323,7 +323,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						if (e.TabbedMdiWindow.Active) {
 							// The focus time is recorded only when no key modifier is tracked, so
 							// keyboard switching does not reorder the last-accessed list.
-							if (vQb == Keys.None) e.TabbedMdiWindow.LastFocusedDateTime = DateTime.Now;
+							if (initialBlipKeys == Keys.None) e.TabbedMdiWindow.LastFocusedDateTime = DateTime.Now;
 							OnWindowFocused(e);
 						}
 					}
@@ -350,7 +350,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			try {
 				// Works on a copy, going from the end, because each close removes entries from the
 				// live collection.
-				TabbedMdiWindow[] copy = (TabbedMdiWindow[])this.IRf.ToArray(typeof(TabbedMdiWindow));
+				TabbedMdiWindow[] copy = (TabbedMdiWindow[])this.forms.ToArray(typeof(TabbedMdiWindow));
 				for (int index = copy.Length - 1; index >= 0; index--) {
 					TabbedMdiWindow window = copy[index];
 					if (window.CanCloseResolved) {
@@ -397,14 +397,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// The last-accessed order must be captured before closing, since closing changes
 				// it; it is used only when the selected document is among those closed.
 				if ((SelectedDocument != null) && (Array.IndexOf<TabbedMdiWindow>(tabbedMdiWindows, SelectedDocument) != -1)) {
-					lastAccessedArray = this.IRf.GetLastAccessedArray();
+					lastAccessedArray = this.forms.GetLastAccessedArray();
 					currentSelectedDocumentIndex = Array.IndexOf<TabbedMdiWindow>(lastAccessedArray, SelectedDocument);
 				}
 
 				//suspend layout so it won't readjust a plenty until all docs are closed.
 				//if there is a splitter and only one document is open, it is possible that the WinProc fires while we are disposing windows.
-				if (wRx != null)
-					wRx.SuspendLayout();
+				if (parentContainer != null)
+					parentContainer.SuspendLayout();
 
 				// This prevents the inner fill from be added multiple times (see DisplayTabbedMdiWindowAsDocument, etc)
 				this.RemoveInnerFill();
@@ -414,8 +414,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					this.CloseTabbedMdiWindowsCore(tabbedMdiWindows, true);
 				} finally {
 					this.AddInnerFill();
-					if (wRx != null)
-						wRx.ResumeLayout();
+					if (parentContainer != null)
+						parentContainer.ResumeLayout();
 				}
 
 				// Reset the active property of each tabbed MDI window
@@ -442,7 +442,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			// Check for automatic disposal of documents
-			if (this.XRc) {
+			if (this.disposeDocumentWindowsAfterClose) {
 				foreach (TabbedMdiWindow tabbedMdiWindow in tabbedMdiWindows) {
 					if ((tabbedMdiWindow is DocumentWindow) && (!tabbedMdiWindow.Disposing) && (tabbedMdiWindow.DockManager != null))
 						tabbedMdiWindow.Dispose();
@@ -611,12 +611,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#region DesignerHideAutoHideToolWindowIfUnfocused
 
 		internal void DesignerHideAutoHideToolWindowIfUnfocused(ICollection selectedComponents) {
-			if ((GRu != null) && (selectedComponents != null)) {
+			if ((autoHideClosePendingToolWindow != null) && (selectedComponents != null)) {
 				bool foundSelectedComponent = false;
 				foreach (IComponent selectedComponent in selectedComponents) {
 					// The auto-hide window stays open only while it, or one of its direct child
 					// controls, is selected.
-					if ((selectedComponent is Control) && ((selectedComponent == GRu) || (GRu.Controls.Contains((Control)selectedComponent)))) {
+					if ((selectedComponent is Control) && ((selectedComponent == autoHideClosePendingToolWindow) || (autoHideClosePendingToolWindow.Controls.Contains((Control)selectedComponent)))) {
 						foundSelectedComponent = true;
 						break;
 					}
@@ -649,7 +649,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			for (int i = toolWindow.Controls.Count - 1; i >= 0; i--) {
 				Control control = toolWindow.Controls[i];
 				control.Dock = DockStyle.None;
-				control.Parent = wRx;
+				control.Parent = parentContainer;
 				control.BringToFront();
 				controlToSelectAfterTransfer = control;
 			}

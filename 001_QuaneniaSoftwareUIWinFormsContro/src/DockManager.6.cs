@@ -66,7 +66,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					d.Visible = true;
 
 					// Setup the standard MDI document style to fill all but the tool window docked with IsFilled = true
-					if (this.lRF == DocumentMdiStyle.ToolWindowInnerFill)
+					if (this.documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill)
 						SetFillDockObject(GetOrientation(dockType), d, false);
 					break;
 
@@ -496,7 +496,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		internal void EndInitialization()
 		{
 			// This flag is cleared first, before any of the setup below runs.
-			this.bQ9 = false;
+			this.isInitializing = false;
 			
 			// When we're at design-time, try and get the host control's inner-most control container
 			if (this.HostContainerControl == null)
@@ -516,15 +516,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			// The Standard MDI style is kept only for a Form host. Any other host control falls
 			// back to Tabbed.
-			if (this.lRF == QuaneniaSoftware.UI.WinForms.Controls.Docking.DocumentMdiStyle.Standard && this.HostContainerControl != null)
+			if (this.documentMdiStyle == QuaneniaSoftware.UI.WinForms.Controls.Docking.DocumentMdiStyle.Standard && this.HostContainerControl != null)
 			{
 				if (this.HostContainerControl is Form)
-					OnDocumentMdiStyleChanged(this.lRF);
+					OnDocumentMdiStyleChanged(this.documentMdiStyle);
 				else
 					OnDocumentMdiStyleChanged(QuaneniaSoftware.UI.WinForms.Controls.Docking.DocumentMdiStyle.Tabbed);
 			}
 			else
-				OnDocumentMdiStyleChanged(this.lRF);
+				OnDocumentMdiStyleChanged(this.documentMdiStyle);
 
 
 			// Fix auto-hide tab strip panels and containers
@@ -543,16 +543,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						switch (panel.Dock)
 						{
 							case DockStyle.Left:
-								wR2 = panel;
+								autoHideTabStripPanelLeft = panel;
 								break;
 							case DockStyle.Top:
-								XRY = panel;
+								autoHideTabStripPanelTop = panel;
 								break;
 							case DockStyle.Right:
-								ARE = panel;
+								autoHideTabStripPanelRight = panel;
 								break;
 							default:
-								CRV = panel;
+								autoHideTabStripPanelBottom = panel;
 								break;
 						}
 					}
@@ -568,16 +568,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							switch (container.AutoHideTabStripPanel.Dock)
 							{
 								case DockStyle.Left:
-									wR0 = container;
+									autoHideContainerLeft = container;
 									break;
 								case DockStyle.Top:
-									mRy = container;
+									autoHideContainerTop = container;
 									break;
 								case DockStyle.Right:
-									gRg = container;
+									autoHideContainerRight = container;
 									break;
 								default:
-									oRh = container;
+									autoHideContainerBottom = container;
 									break;
 							}
 						}
@@ -647,7 +647,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			this.UpdateAllToolWindowDesiredSizes(null, true);
 			// Floating forms are skipped by the host-wide update above and are updated one by one
 			// here.
-			foreach (Form form in this.GRo)
+			foreach (Form form in this.hostedForms)
 			{
 				ToolWindowFloatingContainerForm floatingForm = form as ToolWindowFloatingContainerForm;
 				if (floatingForm != null)
@@ -655,7 +655,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			
 			// Raise activating events for all attached tool windows
-			foreach (ToolWindow toolWindow in this.qQg)
+			foreach (ToolWindow toolWindow in this.toolWindows)
 			{
 				// All activating events are raised before any window is activated. Windows with
 				// neither a container nor an auto-hide container are hidden instead.
@@ -665,7 +665,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			
 			// Activate visible windows
-			foreach (ToolWindow toolWindow in this.qQg)
+			foreach (ToolWindow toolWindow in this.toolWindows)
 			{
 				if (toolWindow == null) continue;
 				if ((toolWindow.ToolWindowContainer != null) || (toolWindow.AutoHideContainer != null))
@@ -678,7 +678,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			
 			this.UpdateAllToolWindowDockStateInfo();
-			foreach (ToolWindow toolWindow in this.qQg)
+			foreach (ToolWindow toolWindow in this.toolWindows)
 			{
 				if (toolWindow == null) continue;
 				// An active auto-hide window that is attached has its attachment copied to the
@@ -743,7 +743,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </summary>
 		internal ArrayList FloatingContainers
 		{
-			get { return this.GRo; }
+			get { return this.hostedForms; }
 		}
 		#endregion
 

@@ -58,7 +58,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Fill child, and finally the whole host area.
 				control = this.GetVisibleMdiClientNoRecursion(dockContainer);
 				if (control == null) {
-					foreach (Control childControl in this.wRx.Controls) {
+					foreach (Control childControl in this.parentContainer.Controls) {
 						if ((childControl.Visible) && (childControl.Dock == DockStyle.Fill)) {
 							control = childControl;
 							break;
@@ -72,7 +72,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				else {
 					// With no such control, the space taken by visible controls docked to the
 					// opposite side is removed, so the splitter cannot cover them.
-					dockControlsClientScreenRectangle = dockContainer.RectangleToClient(this.wRx.RectangleToScreen(this.wRx.ClientRectangle));
+					dockControlsClientScreenRectangle = dockContainer.RectangleToClient(this.parentContainer.RectangleToScreen(this.parentContainer.ClientRectangle));
 
 					DockStyle oppositeDockStyle;
 					switch (dockContainer.Dock) {
@@ -90,7 +90,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							break;
 					}
 
-					foreach (Control childControl in this.wRx.Controls) {
+					foreach (Control childControl in this.parentContainer.Controls) {
 						if ((childControl.Visible) && (childControl.Dock == oppositeDockStyle)) {
 							switch (dockContainer.Dock) {
 								case DockStyle.Left:
@@ -140,7 +140,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					return DockGuideStyle.None;
 				}
 				else {
-					return this.PRX;
+					return this.dockGuideStyle;
 				}
 			}
 		}
@@ -151,7 +151,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <value>A <see cref="System.Boolean"/> value indicating whether the DockManager instance is in its initializing phase.</value>
 		internal bool Initializing {
 			get {
-				return this.bQ9;
+				return this.isInitializing;
 			}
 		}
 
@@ -173,9 +173,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="invalidationType">An InvalidationType instance indicating how much content needs to be repainted.</param>
 		private void InvalidateItems(InvalidationTypes invalidationType) {
 			// Repainting is skipped while Initializing is true.
-			if (!this.bQ9) {
-				if (this.wRx != null) {
-					foreach (Control control in this.wRx.Controls) {
+			if (!this.isInitializing) {
+				if (this.parentContainer != null) {
+					foreach (Control control in this.parentContainer.Controls) {
 						if (control is DockContainer) {
 							((DockContainer)control).Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
 						}
@@ -185,7 +185,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					}
 				}
 
-				foreach (Form form in this.GRo) {
+				foreach (Form form in this.hostedForms) {
 					ToolWindowFloatingContainerForm dockFloatingForm = form as ToolWindowFloatingContainerForm;
 					if (dockFloatingForm != null) {
 						if (dockFloatingForm.DockContainer != null) {
@@ -195,17 +195,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 
 				// Auto-hide
-				if (this.wR2 != null) {
-					this.wR2.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
+				if (this.autoHideTabStripPanelLeft != null) {
+					this.autoHideTabStripPanelLeft.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
 				}
-				if (this.XRY != null) {
-					this.XRY.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
+				if (this.autoHideTabStripPanelTop != null) {
+					this.autoHideTabStripPanelTop.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
 				}
-				if (this.ARE != null) {
-					this.ARE.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
+				if (this.autoHideTabStripPanelRight != null) {
+					this.autoHideTabStripPanelRight.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
 				}
-				if (this.CRV != null) {
-					this.CRV.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
+				if (this.autoHideTabStripPanelBottom != null) {
+					this.autoHideTabStripPanelBottom.Invalidate(InvalidationLevels.ContentAppearance, invalidationType);
 				}
 			}
 		}
@@ -300,11 +300,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		internal Range GetHostControlDockControlIndexRange() {
 			// If no control is docked, both ends equal Count, which gives an empty range at the
 			// end of the collection.
-			Range result = new Range(this.wRx.Controls.Count, this.wRx.Controls.Count);
+			Range result = new Range(this.parentContainer.Controls.Count, this.parentContainer.Controls.Count);
 			bool hasFoundDockControlOrFill = false;
 			Control control;
-			for (int index = 0; index < this.wRx.Controls.Count; index++) {
-				control = this.wRx.Controls[index];
+			for (int index = 0; index < this.parentContainer.Controls.Count; index++) {
+				control = this.parentContainer.Controls[index];
 				if (control.Dock != DockStyle.None) {
 					if (!hasFoundDockControlOrFill) {
 						hasFoundDockControlOrFill = true;
@@ -356,13 +356,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private Rectangle GetAvailableScreenRectangle(bool returnIgnoreValidSizeRequirements) {
 			int leftPadding, topPadding, rightPadding, bottomPadding;
 
-			Rectangle result = this.wRx.ClientRectangle;
+			Rectangle result = this.parentContainer.ClientRectangle;
 			leftPadding = 0;
 			topPadding = 0;
 			rightPadding = 0;
 			bottomPadding = 0;
 
-			foreach (Control childControl in this.wRx.Controls) {
+			foreach (Control childControl in this.parentContainer.Controls) {
 				// vQk is left out of the padding totals.
 				if (childControl != this.vQk) {
 					switch (childControl.Dock) {
@@ -390,19 +390,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 
-			return this.wRx.RectangleToScreen(result);
+			return this.parentContainer.RectangleToScreen(result);
 		}
 
 		private Rectangle GetAvailableScreenRectangleNoDockContainer() {
 			int leftPadding, topPadding, rightPadding, bottomPadding;
 
-			Rectangle result = this.wRx.ClientRectangle;
+			Rectangle result = this.parentContainer.ClientRectangle;
 			leftPadding = 0;
 			topPadding = 0;
 			rightPadding = 0;
 			bottomPadding = 0;
 
-			foreach (Control childControl in this.wRx.Controls) {
+			foreach (Control childControl in this.parentContainer.Controls) {
 				if (childControl != this.vQk) {
 					// Dock containers are ignored here, so the result is the area they could grow
 					// into.
@@ -431,7 +431,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				return Rectangle.Empty;
 			}
 
-			return this.wRx.RectangleToScreen(result);
+			return this.parentContainer.RectangleToScreen(result);
 		}
 
 		/// <summary>
@@ -518,18 +518,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			Range result;
 			// Neighboring inner splitters limit the drag, so a splitter cannot cross the one
 			// before or after it; the first and last splitters use the client edges instead.
-			int splitterIndex = this.TQI.InnerSplitters.IndexOf(splitter);
+			int splitterIndex = this.tabbedMdiRootContainer.InnerSplitters.IndexOf(splitter);
 			Rectangle clientRectangle;
 			if (splitter.Orientation == Orientation.Horizontal) {
-				clientRectangle = this.TQI.ClientRectangle;
+				clientRectangle = this.tabbedMdiRootContainer.ClientRectangle;
 				result = new Range(clientRectangle.Top, clientRectangle.Bottom - 1);
 
 				if (splitterIndex > 0) {
-					result.Min = ((TabbedMdiRootContainerSplitter)this.TQI.InnerSplitters[splitterIndex - 1]).Bounds.Bottom;
+					result.Min = ((TabbedMdiRootContainerSplitter)this.tabbedMdiRootContainer.InnerSplitters[splitterIndex - 1]).Bounds.Bottom;
 				}
 
-				if (splitterIndex < this.TQI.InnerSplitters.Count - 1) {
-					result.Max = ((TabbedMdiRootContainerSplitter)this.TQI.InnerSplitters[splitterIndex + 1]).Bounds.Top;
+				if (splitterIndex < this.tabbedMdiRootContainer.InnerSplitters.Count - 1) {
+					result.Max = ((TabbedMdiRootContainerSplitter)this.tabbedMdiRootContainer.InnerSplitters[splitterIndex + 1]).Bounds.Top;
 				}
 
 				// As with the outer range, the bounds are offsets from the mouse-down point,
@@ -537,15 +537,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				result = new Range(result.Min + this.SplitterPadding - mouseDownLocation.Y, result.Max - this.SplitterPadding - mouseDownLocation.Y);
 			}
 			else {
-				clientRectangle = this.TQI.ClientRectangle;
+				clientRectangle = this.tabbedMdiRootContainer.ClientRectangle;
 				result = new Range(clientRectangle.Left, clientRectangle.Right - 1);
 
 				if (splitterIndex > 0) {
-					result.Min = ((TabbedMdiRootContainerSplitter)this.TQI.InnerSplitters[splitterIndex - 1]).Bounds.Right;
+					result.Min = ((TabbedMdiRootContainerSplitter)this.tabbedMdiRootContainer.InnerSplitters[splitterIndex - 1]).Bounds.Right;
 				}
 
-				if (splitterIndex < this.TQI.InnerSplitters.Count - 1) {
-					result.Max = ((TabbedMdiRootContainerSplitter)this.TQI.InnerSplitters[splitterIndex + 1]).Bounds.Left;
+				if (splitterIndex < this.tabbedMdiRootContainer.InnerSplitters.Count - 1) {
+					result.Max = ((TabbedMdiRootContainerSplitter)this.tabbedMdiRootContainer.InnerSplitters[splitterIndex + 1]).Bounds.Left;
 				}
 
 				result = new Range(result.Min + this.SplitterPadding - mouseDownLocation.X, result.Max - this.SplitterPadding - mouseDownLocation.X);
@@ -607,7 +607,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <returns>The matching <see cref="DockContainer"/>, or <c>null</c> if none is found.</returns>
 		private DockContainer GetVisibleMdiClientNoRecursion(DockContainer parentDockContainer) {
 			DockContainer result = null;
-			int parentIndex = this.wRx.Controls.IndexOf(parentDockContainer);
+			int parentIndex = this.parentContainer.Controls.IndexOf(parentDockContainer);
 			if (parentIndex == -1) {
 				return null;
 			}
@@ -616,7 +616,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// returns null if the container is not a direct child.
 			parentIndex--;
 			while (parentIndex >= 0) {
-				Control childControl = this.wRx.Controls[parentIndex];
+				Control childControl = this.parentContainer.Controls[parentIndex];
 				if (childControl.Visible) {
 					if (childControl is DockContainer) {
 						if (((DockContainer)childControl).Dock == parentDockContainer.Dock) {
@@ -679,7 +679,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="next">true to move to the next container; false to move to the previous container.</param>
 		internal void MoveTabbedMdiWindowToAdjacentTabbedMdiContainer(TabbedMdiWindow tabbedMdiWindow, bool next) {
 			// This only applies in tabbed document mode, and only to the active window.
-			if (this.lRF != DocumentMdiStyle.Tabbed) {
+			if (this.documentMdiStyle != DocumentMdiStyle.Tabbed) {
 				return;
 			}
 
@@ -693,8 +693,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				throw new ApplicationException(string.Format("The {0} with key '{1}' does not belong to a tabbed MDI container.", tabbedMdiWindow.DockObjectType, tabbedMdiWindow.Key));
 			}
 
-			int containerIndex = this.TQI.TabbedMdiContainers.IndexOf(tabbedMdiWindow.TabbedMdiContainer);
-			int containerCount = this.TQI.TabbedMdiContainers.Count;
+			int containerIndex = this.tabbedMdiRootContainer.TabbedMdiContainers.IndexOf(tabbedMdiWindow.TabbedMdiContainer);
+			int containerCount = this.tabbedMdiRootContainer.TabbedMdiContainers.Count;
 			bool canMove = false;
 			if (next) {
 				// Moves do not wrap around; at the first or last container nothing happens.
@@ -709,7 +709,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			if (canMove) {
-				TabbedMdiContainer targetContainer = this.TQI.TabbedMdiContainers[containerIndex];
+				TabbedMdiContainer targetContainer = this.tabbedMdiRootContainer.TabbedMdiContainers[containerIndex];
 				this.MoveTabbedMdiWindowToAnotherTabbedMdiContainer(tabbedMdiWindow, targetContainer);
 			}
 		}

@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				try
 				{
 					// Suspend layout
-					this.TQI.SuspendLayout();
+					this.tabbedMdiRootContainer.SuspendLayout();
 
 					// Calculate and set new sizes
 					Size size = tabbedMdiContainer.Size;
@@ -56,16 +56,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					tabbedMdiContainer.Size = size;
 
 					// Add window
-					tabbedMdiContainer.AddTabbedMdiWindow(tabbedMdiWindow, this.AQh);
+					tabbedMdiContainer.AddTabbedMdiWindow(tabbedMdiWindow, this.tabbedMdiWindowsInsertAtEnd);
 
 					// Resume layout
-					this.TQI.ResumeLayout();
+					this.tabbedMdiRootContainer.ResumeLayout();
 
 					#region << Update TabStrip Sequences >>
 					// << Update TabStrip Sequences >>
-					if (this.IRf.Contains(tabbedMdiWindow) == false)
-						this.IRf.AddInternal(tabbedMdiWindow);
-					// RemoveTabbedMdiWindows drops the window from IRf, so it is added back here
+					if (this.forms.Contains(tabbedMdiWindow) == false)
+						this.forms.AddInternal(tabbedMdiWindow);
+					// RemoveTabbedMdiWindows drops the window from forms, so it is added back here
 					// before resequencing.
 					this.ResequenceActiveDocuments();
 					#endregion
@@ -86,7 +86,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			#region << Initialize >>
 			// << Initialize >>
-			if (this.lRF != DocumentMdiStyle.Tabbed)
+			if (this.documentMdiStyle != DocumentMdiStyle.Tabbed)
 				return;
 			if (tabbedMdiWindow.Active == false)
 				return;
@@ -97,8 +97,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// destroyed.
 			bool itemsCountIsEnough = tabbedMdiWindow.TabbedMdiContainer.TabbedMdiWindows.Count > 1;
 
-			int index = this.TQI.TabbedMdiContainers.IndexOf(tabbedMdiWindow.TabbedMdiContainer);
-			int containersCount = this.TQI.TabbedMdiContainers.Count;
+			int index = this.tabbedMdiRootContainer.TabbedMdiContainers.IndexOf(tabbedMdiWindow.TabbedMdiContainer);
+			int containersCount = this.tabbedMdiRootContainer.TabbedMdiContainers.Count;
 			#endregion
 
 			// If there is only one item, we don't want to split the tab container, because it is pointless!
@@ -107,7 +107,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			// If we have only one TabbedMdiContainer, set the orientation of the root container.
 			if (containersCount == 1)
-				this.TQI.Orientation = orientation;
+				this.tabbedMdiRootContainer.Orientation = orientation;
 
 			// A split only goes ahead when the requested orientation matches the root orientation.
 			// With a single container the root was just set to the requested orientation, so that
@@ -116,10 +116,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			if (orientation == Orientation.Horizontal)
 			{
-				if ((containersCount == 1) || (this.TQI.Orientation == Orientation.Horizontal))
+				if ((containersCount == 1) || (this.tabbedMdiRootContainer.Orientation == Orientation.Horizontal))
 					expectedOrientation = true;
 			}
-			else if ((containersCount == 1) || (this.TQI.Orientation == Orientation.Vertical))
+			else if ((containersCount == 1) || (this.tabbedMdiRootContainer.Orientation == Orientation.Vertical))
 				expectedOrientation = true;
 
 			// If orientation is valid, proceed.
@@ -144,18 +144,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				try
 				{
 					// Suspend layout
-					this.TQI.SuspendLayout();
+					this.tabbedMdiRootContainer.SuspendLayout();
 
 					// The new container goes at index + 1, so it sits directly after the source in
 					// TabbedMdiContainers.
-					TabbedMdiContainer tabbedMdiContainer = this.TQI.TabbedMdiContainers[index];
+					TabbedMdiContainer tabbedMdiContainer = this.tabbedMdiRootContainer.TabbedMdiContainers[index];
 
 					#region << Clone the TabbedMdiContainer >>
 					// << Clone the TabbedMdiContainer >>
 					TabbedMdiContainer tabbedMdiContainer1 = new TabbedMdiContainer(this);
 
 					// Add a new container
-					this.TQI.AddTabbedMdiContainer(index + 1, tabbedMdiContainer1);
+					this.tabbedMdiRootContainer.AddTabbedMdiContainer(index + 1, tabbedMdiContainer1);
 
 					Size size = tabbedMdiContainer.Size;
 					// Each half gets (extent - splitter) / 2, and the new container takes the
@@ -181,17 +181,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					tabbedMdiContainer1.Size = size1;
 
 					// Add window again
-					tabbedMdiContainer1.AddTabbedMdiWindow(tabbedMdiWindow, this.AQh);
+					tabbedMdiContainer1.AddTabbedMdiWindow(tabbedMdiWindow, this.tabbedMdiWindowsInsertAtEnd);
 					#endregion
 
 					// Resume layout
-					this.TQI.ResumeLayout();
+					this.tabbedMdiRootContainer.ResumeLayout();
 
 					#region << Update TabStrip Sequences >>
 					// << Update TabStrip Sequences >>
-					if (this.IRf.Contains(tabbedMdiWindow) == false)
-						this.IRf.AddInternal(tabbedMdiWindow);
-					// RemoveTabbedMdiWindows drops the window from IRf, so it is added back here
+					if (this.forms.Contains(tabbedMdiWindow) == false)
+						this.forms.AddInternal(tabbedMdiWindow);
+					// RemoveTabbedMdiWindows drops the window from forms, so it is added back here
 					// before resequencing.
 					this.ResequenceActiveDocuments();
 					#endregion
@@ -212,7 +212,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			#region << Initialize >>
 			// << Initialize >>
-			if (this.lRF != DocumentMdiStyle.Tabbed)
+			if (this.documentMdiStyle != DocumentMdiStyle.Tabbed)
 				return;
 			if (tabbedMdiWindow.Active == false)
 				return;
@@ -256,9 +256,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			#region << Add control to internal collection >>
 			// << Add control to internal collection >>
-			if (this.bQ9 == false)
+			if (this.isInitializing == false)
 				return;
-			// Controls are recorded only while bQ9 is true.
+			// Controls are recorded only while isInitializing is true.
 			this.mR5.Add(control);
 			#endregion
 		}
@@ -269,7 +269,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				#region << Close button clicked >>
 				// << Close button clicked >>
-				if (VRw)
+				if (closeButtonAffectsSelectedTabOnly)
 				{
 					#region << Single window >>
 					// << Single window >>
@@ -323,7 +323,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				{
 					#region << Restore Button Clicked on Auto-Hide Toolwindow >>
 					// << Restore Button Clicked on Auto-Hide Toolwindow >>
-					if (this.rRA)
+					if (this.autoHideButtonAffectsSelectedTabOnly)
 					{
 						#region << Show tab strip >>
 						// << Show tab strip>>
@@ -410,7 +410,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				else
 				{
-					if (this.rRA)
+					if (this.autoHideButtonAffectsSelectedTabOnly)
 					{
 						#region << Hide tab strip >>
 						// << Hide tab strip >>
@@ -459,13 +459,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 		/// <summary>
 		/// The window is registered before WindowCreated is raised, so handlers already find it in
-		/// VRC.
+		/// documentWindows.
 		/// </summary>
 		internal void NotifyDocumentWindowCreated(DocumentWindow documentWindow)
 		{
 			#region << Add window to the collection and raise the event >>
 			// << Add window to the collection and raise the event >>
-			this.VRC.AddInternal(documentWindow);
+			this.documentWindows.AddInternal(documentWindow);
 
 			// Window was created
 			this.OnWindowCreated(new TabbedMdiWindowEventArgs(documentWindow));
@@ -479,8 +479,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			#region << Remove window from the collections and raise the event >>
 			// << Remove window from the collections and raise the event >>
-			if (this.VRC.Contains(documentWindow))
-				this.VRC.RemoveInternal(documentWindow);
+			if (this.documentWindows.Contains(documentWindow))
+				this.documentWindows.RemoveInternal(documentWindow);
 
 			// Window was disposed
 			this.OnWindowDisposed(new TabbedMdiWindowEventArgs(documentWindow));
@@ -491,19 +491,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			#region << Add the form to the internal collection >>
 			// << Add the form to the internal collection >>
-			this.GRo.Add(floatingContainer);
+			this.hostedForms.Add(floatingContainer);
 			#endregion
 		}
 
 		/// <summary>
-		/// Removing a form that is not in GRo has no effect.
+		/// Removing a form that is not in hostedForms has no effect.
 		/// </summary>
 		internal void NotifyFloatingContainerFormDisposed(Form floatingContainer)
 		{
 			#region << Remove the form from the internal collection >>
 			// << Remove the form from the internal collection >>
-			if (this.GRo.Contains(floatingContainer))
-				this.GRo.Remove(floatingContainer);
+			if (this.hostedForms.Contains(floatingContainer))
+				this.hostedForms.Remove(floatingContainer);
 			#endregion
 		}
 
@@ -537,7 +537,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			#region << Update field values >>
 			// << Update field values >>
-			if ((this.GRu != null) && (tabbedMdiWindow != this.GRu))
+			if ((this.autoHideClosePendingToolWindow != null) && (tabbedMdiWindow != this.autoHideClosePendingToolWindow))
 			{
 				#region << Hide auto-hide tool window when anything focused other than an auto-hide tool window >>
 				// << Hide auto-hide tool window when anything focused other than an auto-hide tool window >>
@@ -548,7 +548,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			// Focus selects the window's TabbedMdiContainer only in Tabbed style and only when the
 			// window has one. A WeakReference to the window is then stored in KRZ.
-			if (this.lRF == DocumentMdiStyle.Tabbed)
+			if (this.documentMdiStyle == DocumentMdiStyle.Tabbed)
 			{
 				#region << Check TabbedMdiContainer >>
 				// << Check TabbedMdiContainer >>
@@ -569,14 +569,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 		/// <summary>
 		/// The window is registered before WindowCreated is raised, so handlers already find it in
-		/// qQg.
+		/// toolWindows.
 		/// </summary>
 		internal void NotifyToolWindowCreated(ToolWindow toolWindow)
 		{
 			#region << Add window to the collection and raise the event >>
 			// << Add window to the collection and raise the event >>
 
-			this.qQg.AddInternal(toolWindow);
+			this.toolWindows.AddInternal(toolWindow);
 
 			// Window was created
 			this.OnWindowCreated(new TabbedMdiWindowEventArgs(toolWindow));
@@ -592,8 +592,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// << Remove window from the collections and raise the event >>
 
 			// Is the window registered in the internal collections?
-			if (this.qQg.Contains(toolWindow))
-				this.qQg.RemoveInternal(toolWindow);
+			if (this.toolWindows.Contains(toolWindow))
+				this.toolWindows.RemoveInternal(toolWindow);
 
 			// Window was disposed
 			this.OnWindowDisposed(new TabbedMdiWindowEventArgs(toolWindow));
@@ -761,14 +761,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (autoHideContainer != null)
 			{
 				AutoHideTabStripPanel autoHideTabStripPanel = autoHideContainer.AutoHideTabStripPanel;
-				// Only an auto-hide container on the top strip causes wR2 and ARE to be fully
+				// Only an auto-hide container on the top strip causes autoHideTabStripPanelLeft and autoHideTabStripPanelRight to be fully
 				// invalidated.
 				if ((autoHideTabStripPanel != null) && (autoHideTabStripPanel.Dock == DockStyle.Top))
 				{
-					if (this.wR2 != null)
-						this.wR2.Invalidate(InvalidationLevels.All, InvalidationTypes.All);
-					if (this.ARE != null)
-						this.ARE.Invalidate(InvalidationLevels.All, InvalidationTypes.All);
+					if (this.autoHideTabStripPanelLeft != null)
+						this.autoHideTabStripPanelLeft.Invalidate(InvalidationLevels.All, InvalidationTypes.All);
+					if (this.autoHideTabStripPanelRight != null)
+						this.autoHideTabStripPanelRight.Invalidate(InvalidationLevels.All, InvalidationTypes.All);
 				}
 			}
 			#endregion
@@ -790,7 +790,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				return;
 
 			DesignerSelectComponent(this);
-			if (this.vQb != Keys.None)
+			if (this.initialBlipKeys != Keys.None)
 				this.CloseNextWindowNavForm(true);
 			#endregion
 
@@ -798,8 +798,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// << Update TabStrip Sequences >>
 			foreach (TabbedMdiWindow tabbedMdiWindow in tabbedMdiWindows)
 			{
-				if (this.IRf.Contains(tabbedMdiWindow))
-					this.IRf.RemoveInternal(tabbedMdiWindow);
+				if (this.forms.Contains(tabbedMdiWindow))
+					this.forms.RemoveInternal(tabbedMdiWindow);
 			}
 			#endregion
 
@@ -810,11 +810,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				ToolWindowContainer toolWindowContainer = ((ToolWindow)tabbedMdiWindows[0]).ToolWindowContainer;
 				if (toolWindowContainer != null)
 				{
-					// When every window of a container in the wRx area is being removed in
+					// When every window of a container in the parentContainer area is being removed in
 					// ToolWindowInnerFill style, the container is docked back to its own side
 					// first. This only happens when checkInnerFill is true.
-					if (checkInnerFill && (this.lRF == DocumentMdiStyle.ToolWindowInnerFill) && (this.wRx != null) &&
-						(toolWindowContainer.Parent == this.wRx) &&
+					if (checkInnerFill && (this.documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill) && (this.parentContainer != null) &&
+						(toolWindowContainer.Parent == this.parentContainer) &&
 						toolWindowContainer.ToolWindows.Cast<ToolWindow>().All(toolWindow => tabbedMdiWindows.Contains(toolWindow)))
 					{
 						this.DockToolWindowContainer(this.ResolveDockOperationType(this.GetDockOperationTypeFromDockStyle(toolWindowContainer.RealDockStyle, true)), toolWindowContainer, true);
@@ -844,11 +844,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						this.MoveFocusOutOfControl(toolWindow);
 						autoHideContainer.RemoveToolWindow(toolWindow);
 						// If the removed window was the one shown from auto-hide, the hiding event
-						// is raised and GRu is cleared before the message filter is deactivated.
-						if (this.GRu == toolWindow)
+						// is raised and autoHideClosePendingToolWindow is cleared before the message filter is deactivated.
+						if (this.autoHideClosePendingToolWindow == toolWindow)
 						{
-							this.OnAutoHideToolWindowHiding(new TabbedMdiWindowEventArgs(this.GRu));
-							this.GRu = null;
+							this.OnAutoHideToolWindowHiding(new TabbedMdiWindowEventArgs(this.autoHideClosePendingToolWindow));
+							this.autoHideClosePendingToolWindow = null;
 							this.UpdateAutoHideTabStrips();
 							this.DeactivateMessageFilter();
 						}
@@ -876,16 +876,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// The index is read before removal. After removal the next container occupies
 					// that index; if none does, the one at index - 1 is selected, and with no
 					// containers left the selection becomes null.
-					int index = this.TQI.TabbedMdiContainers.IndexOf(tabbedMdiContainer);
+					int index = this.tabbedMdiRootContainer.TabbedMdiContainers.IndexOf(tabbedMdiContainer);
 					this.MoveFocusOutOfControl(tabbedMdiContainer);
-					this.TQI.RemoveTabbedMdiContainer(tabbedMdiContainer);
+					this.tabbedMdiRootContainer.RemoveTabbedMdiContainer(tabbedMdiContainer);
 					this.DestroyControl(tabbedMdiContainer);
 
 					// Select a neighbouring container
-					if (index < this.TQI.TabbedMdiContainers.Count)
-						this.SetSelectedTabbedMdiContainer(this.TQI.TabbedMdiContainers[index]);
-					else if (this.TQI.TabbedMdiContainers.Count > 0)
-						this.SetSelectedTabbedMdiContainer(this.TQI.TabbedMdiContainers[index - 1]);
+					if (index < this.tabbedMdiRootContainer.TabbedMdiContainers.Count)
+						this.SetSelectedTabbedMdiContainer(this.tabbedMdiRootContainer.TabbedMdiContainers[index]);
+					else if (this.tabbedMdiRootContainer.TabbedMdiContainers.Count > 0)
+						this.SetSelectedTabbedMdiContainer(this.tabbedMdiRootContainer.TabbedMdiContainers[index - 1]);
 					else
 						this.SetSelectedTabbedMdiContainer(null);
 				}

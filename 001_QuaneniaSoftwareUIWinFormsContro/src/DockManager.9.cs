@@ -14,27 +14,27 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
         internal void ResequenceActiveDocuments() {
 
             // If there are documents
-            if (IRf.Count > 0) {
+            if (forms.Count > 0) {
 
                 // If in tabbed mode
-                if (lRF == DocumentMdiStyle.Tabbed) {
+                if (documentMdiStyle == DocumentMdiStyle.Tabbed) {
 
                     // Resequence the active documents
                     Int32 currentIndex = 0;
-                    foreach (TabbedMdiContainer tabbedMdiContainer in TQI.TabbedMdiContainers) {
+                    foreach (TabbedMdiContainer tabbedMdiContainer in tabbedMdiRootContainer.TabbedMdiContainers) {
                         foreach (TabbedMdiWindow tabbedMdiWindow in tabbedMdiContainer.TabbedMdiWindows) {
                             // Only a window found later in the collection is moved up to the
                             // current slot, so the collection ends up in the same order as the tab
                             // groups walk. A window already placed earlier is never moved back
                             // down.
-                            if (IRf[currentIndex] != tabbedMdiWindow) {
+                            if (forms[currentIndex] != tabbedMdiWindow) {
                                 // The index is looked up from the window rather than the slot,
                                 // because earlier moves in this loop have already shifted the
                                 // positions of later items.
-                                Int32 oldIndex = IRf.IndexOf(tabbedMdiWindow);
+                                Int32 oldIndex = forms.IndexOf(tabbedMdiWindow);
                                 if (oldIndex > currentIndex) {
-                                    IRf.RemoveAtInternal(oldIndex);
-                                    IRf.InsertInternal(currentIndex, tabbedMdiWindow);
+                                    forms.RemoveAtInternal(oldIndex);
+                                    forms.InsertInternal(currentIndex, tabbedMdiWindow);
                                 }
                             }
 
@@ -57,7 +57,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             if (dockContainer.DockObjectType == DockObjectType.AutoHideContainer) {
                 // Layout is suspended so that the width and position changes below are applied in
                 // one pass instead of two separate layouts.
-                wRx.SuspendLayout();
+                parentContainer.SuspendLayout();
                 try {
                     // Only one axis is resized per call. When both width and height differ, the
                     // width wins and the height change is ignored.
@@ -79,7 +79,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                             dockContainer.Top -= heightDifference;
                     }
                 }
-                finally { wRx.ResumeLayout(); }
+                finally { parentContainer.ResumeLayout(); }
                 // The selected tool window's stored auto-hide size is refreshed from the new panel
                 // size, after layout has resumed.
                 dockContainer.UpdateSelectedToolWindowAutoHideSize();
@@ -93,7 +93,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
             // The container and its separator neighbour are resized inside one suspended layout so
             // the host never lays out a state where only one of them has changed.
-            wRx.SuspendLayout();
+            parentContainer.SuspendLayout();
             try {
 
                 // As with auto-hide, only one axis changes per call, with width taking priority.
@@ -113,7 +113,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                         separatorContainer.Height -= heightDifference;
                 }
             }
-            finally { wRx.ResumeLayout(); }
+            finally { parentContainer.ResumeLayout(); }
 
             // The docked sizes stored on the tool windows are recalculated for both containers
             // after the change, so their saved sizes match what is shown.
@@ -223,7 +223,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                             try {
 
                                 ToolWindowContainer separatorContainer = null;
-                                wRx.SuspendLayout();
+                                parentContainer.SuspendLayout();
                                 // The inner fill is taken out while containers are re-added. The
                                 // finally block always restores it and resumes layout, even if an
                                 // exception is thrown.
@@ -239,7 +239,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                                     ResetToolWindows(toolWindows, false);
 
                                     // Store off needed information before re-docking
-                                    Int32 toolWindowContainerIndex = wRx.Controls.IndexOf(dockContainer);
+                                    Int32 toolWindowContainerIndex = parentContainer.Controls.IndexOf(dockContainer);
                                     QuaneniaSoftware.UI.WinForms.Drawing.Range dockControlIndexRange = this.GetHostControlDockControlIndexRange();
 
                                     // Create and dock a new tool window container to contain the tool window
@@ -251,20 +251,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                                     separatorContainer.SetDock(stateInfo.RootDock);
                                     separatorContainer.DesiredContainerSize = ConvertDockedSizeToDeviceBounds(toolWindow.DockedSize, DpiHelper.GetDeviceDpi(toolWindow), stateInfo.RootDock, false, true).Size;
                                     separatorContainer.Size = new Size(0, 0);
-                                    wRx.Controls.Add(separatorContainer);
+                                    parentContainer.Controls.Add(separatorContainer);
                                     // The new container is placed at the neighbour's index,
                                     // clamped into the range reserved for dock controls. This
                                     // keeps it from landing among unrelated host children.
-                                    wRx.Controls.SetChildIndex(separatorContainer, Math.Max(dockControlIndexRange.Min, Math.Min(dockControlIndexRange.Max, toolWindowContainerIndex)));
+                                    parentContainer.Controls.SetChildIndex(separatorContainer, Math.Max(dockControlIndexRange.Min, Math.Min(dockControlIndexRange.Max, toolWindowContainerIndex)));
                                     separatorContainer.Visible = true;
-                                    if (lRF == DocumentMdiStyle.ToolWindowInnerFill)
+                                    if (documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill)
                                         DockInnerFill(GetOppositeDockOperationType(GetDockOperationTypeFromDockStyle(separatorContainer.RealDockStyle, true)), separatorContainer, false);
                                 }
                                 finally {
 
                                     // Restore the inner fill
                                     AddInnerFill();
-                                    wRx.ResumeLayout();
+                                    parentContainer.ResumeLayout();
                                 }
 
                                 // The size is set after ResumeLayout so it is computed against the
@@ -388,9 +388,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             // The open documents are gathered from the current style before anything changes, so
             // they can be closed or shown again under the new style.
             TabbedMdiWindowCollection oldDocumentWindows = new TabbedMdiWindowCollection();
-            switch (lRF) {
+            switch (documentMdiStyle) {
                 case DocumentMdiStyle.Standard:
-                    Form parentForm = wRx.FindForm();
+                    Form parentForm = parentContainer.FindForm();
                     if (parentForm != null) {
                         foreach (Form tabbedMdiWindowContainerForm in parentForm.MdiChildren) {
                             if (tabbedMdiWindowContainerForm is TabbedMdiWindowContainerForm)
@@ -399,8 +399,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                     }
                     break;
                 case DocumentMdiStyle.Tabbed:
-                    if (TQI != null) {
-                        foreach (TabbedMdiContainer tabbedMdiContainer in TQI.TabbedMdiContainers) {
+                    if (tabbedMdiRootContainer != null) {
+                        foreach (TabbedMdiContainer tabbedMdiContainer in tabbedMdiRootContainer.TabbedMdiContainers) {
                             foreach (TabbedMdiWindow tabbedMdiWindow in tabbedMdiContainer.TabbedMdiWindows)
                                 oldDocumentWindows.AddInternal(tabbedMdiWindow);
                         }
@@ -427,37 +427,37 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             RemoveInnerFill();
 
             // Remove the old root tabbed MDI container
-            lRF = newStyle;
+            documentMdiStyle = newStyle;
             // The style field is assigned first, so the root container is only removed when the
             // new style is not Tabbed.
-            if ((lRF != DocumentMdiStyle.Tabbed) && (TQI != null)) {
+            if ((documentMdiStyle != DocumentMdiStyle.Tabbed) && (tabbedMdiRootContainer != null)) {
                 // Focus is moved out before the container is removed, so focus is not left inside
                 // a control that is being destroyed.
-                MoveFocusOutOfControl(TQI);
-                TQI.Parent.Controls.Remove(TQI);
-                DestroyControl(TQI);
-                TQI = null;
+                MoveFocusOutOfControl(tabbedMdiRootContainer);
+                tabbedMdiRootContainer.Parent.Controls.Remove(tabbedMdiRootContainer);
+                DestroyControl(tabbedMdiRootContainer);
+                tabbedMdiRootContainer = null;
             }
 
             // Documents are only shown again for the Tabbed and inner-fill styles. The Standard
             // style leaves the old windows closed.
-            switch (lRF) {
+            switch (documentMdiStyle) {
                 case DocumentMdiStyle.Tabbed:
                 case DocumentMdiStyle.ToolWindowInnerFill:
 
                     // If the control is a form, set its IsMdiContainer property
-                    if (wRx is Form)
-                        ((Form)wRx).IsMdiContainer = (lRF == DocumentMdiStyle.Standard);
+                    if (parentContainer is Form)
+                        ((Form)parentContainer).IsMdiContainer = (documentMdiStyle == DocumentMdiStyle.Standard);
 
                     // Create the tabbed MDI root container
-                    if ((lRF == DocumentMdiStyle.Tabbed) && (TQI == null)) {
+                    if ((documentMdiStyle == DocumentMdiStyle.Tabbed) && (tabbedMdiRootContainer == null)) {
                         // The root container is put at child index 0 and filled, so it takes the
                         // space left after the docked containers.
-                        TQI = new TabbedMdiRootContainer(this);
-                        wRx.Controls.Add(TQI);
-                        wRx.Controls.SetChildIndex(TQI, 0);
-                        TQI.Dock = DockStyle.Fill;
-                        TQI.Visible = true;
+                        tabbedMdiRootContainer = new TabbedMdiRootContainer(this);
+                        parentContainer.Controls.Add(tabbedMdiRootContainer);
+                        parentContainer.Controls.SetChildIndex(tabbedMdiRootContainer, 0);
+                        tabbedMdiRootContainer.Dock = DockStyle.Fill;
+                        tabbedMdiRootContainer.Visible = true;
                     }
 
                     // Display old MDI windows
@@ -481,63 +481,63 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
         private void ChangeHostControl(ContainerControl newHostControl) {
 
             // Destroy old containers
-            if (wRx != null)
-                wRx.Resize -= hostControl_Resize;
+            if (parentContainer != null)
+                parentContainer.Resize -= hostControl_Resize;
             // The root tabbed container is detached but not destroyed, so it can be moved under
             // the new host below.
-            if (TQI != null)
-                TQI.Parent.Controls.Remove(TQI);
-            if (wR2 != null) {
-                wR2.Parent.Controls.Remove(wR2);
-                DestroyControl(wR2);
+            if (tabbedMdiRootContainer != null)
+                tabbedMdiRootContainer.Parent.Controls.Remove(tabbedMdiRootContainer);
+            if (autoHideTabStripPanelLeft != null) {
+                autoHideTabStripPanelLeft.Parent.Controls.Remove(autoHideTabStripPanelLeft);
+                DestroyControl(autoHideTabStripPanelLeft);
             }
-            if (XRY != null) {
-                XRY.Parent.Controls.Remove(XRY);
-                DestroyControl(XRY);
+            if (autoHideTabStripPanelTop != null) {
+                autoHideTabStripPanelTop.Parent.Controls.Remove(autoHideTabStripPanelTop);
+                DestroyControl(autoHideTabStripPanelTop);
             }
-            if (ARE != null) {
-                ARE.Parent.Controls.Remove(ARE);
-                DestroyControl(ARE);
+            if (autoHideTabStripPanelRight != null) {
+                autoHideTabStripPanelRight.Parent.Controls.Remove(autoHideTabStripPanelRight);
+                DestroyControl(autoHideTabStripPanelRight);
             }
-            if (CRV != null) {
-                CRV.Parent.Controls.Remove(CRV);
-                DestroyControl(CRV);
+            if (autoHideTabStripPanelBottom != null) {
+                autoHideTabStripPanelBottom.Parent.Controls.Remove(autoHideTabStripPanelBottom);
+                DestroyControl(autoHideTabStripPanelBottom);
             }
-            if (wR0 != null) {
-                wR0.Parent.Controls.Remove(wR0);
-                DestroyControl(wR0);
+            if (autoHideContainerLeft != null) {
+                autoHideContainerLeft.Parent.Controls.Remove(autoHideContainerLeft);
+                DestroyControl(autoHideContainerLeft);
             }
-            if (mRy != null) {
-                mRy.Parent.Controls.Remove(mRy);
-                DestroyControl(mRy);
+            if (autoHideContainerTop != null) {
+                autoHideContainerTop.Parent.Controls.Remove(autoHideContainerTop);
+                DestroyControl(autoHideContainerTop);
             }
-            if (gRg != null) {
-                gRg.Parent.Controls.Remove(gRg);
-                DestroyControl(gRg);
+            if (autoHideContainerRight != null) {
+                autoHideContainerRight.Parent.Controls.Remove(autoHideContainerRight);
+                DestroyControl(autoHideContainerRight);
             }
-            if (oRh != null) {
-                oRh.Parent.Controls.Remove(oRh);
-                DestroyControl(oRh);
+            if (autoHideContainerBottom != null) {
+                autoHideContainerBottom.Parent.Controls.Remove(autoHideContainerBottom);
+                DestroyControl(autoHideContainerBottom);
             }
 
             // Store the new host control
-            wRx = newHostControl;
+            parentContainer = newHostControl;
             // The host form is looked up from the new control. When the control is null or not yet
             // on a form, the form events are unhooked.
-            this.ChangeHostForm(wRx != null ? wRx.FindForm() : null);
+            this.ChangeHostForm(parentContainer != null ? parentContainer.FindForm() : null);
 
             // If the new host control exists
-            if (wRx != null) {
+            if (parentContainer != null) {
 
                 // Set the parent of the tabbed MDI root container
-                if (TQI != null) {
-                    wRx.Controls.Add(TQI);
+                if (tabbedMdiRootContainer != null) {
+                    parentContainer.Controls.Add(tabbedMdiRootContainer);
                     // Index 0 keeps the fill container processed after the docked controls.
-                    wRx.Controls.SetChildIndex(TQI, 0);
+                    parentContainer.Controls.SetChildIndex(tabbedMdiRootContainer, 0);
                 }
 
                 // Hook the Resize event of the host control
-                wRx.Resize += hostControl_Resize;
+                parentContainer.Resize += hostControl_Resize;
             }
         }
 
@@ -547,28 +547,28 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
         private void ChangeHostForm(Form newHostForm) {
 
             // Return if nothing change
-            if (PRa == newHostForm)
+            if (parentForm == newHostForm)
                 return;
 
             // Unhook form events
-            if (PRa != null) {
+            if (parentForm != null) {
                 // Handlers are unhooked before the field is replaced, so the old form no longer
                 // sends events to this manager.
-                PRa.Activated -= new EventHandler(hostForm_Activated);
-                PRa.Deactivate -= new EventHandler(hostForm_Deactivate);
-                PRa.MdiChildActivate -= new EventHandler(hostForm_MdiChildActivate);
-                PRa.ParentChanged -= new EventHandler(hostForm_ParentChanged);
+                parentForm.Activated -= new EventHandler(hostForm_Activated);
+                parentForm.Deactivate -= new EventHandler(hostForm_Deactivate);
+                parentForm.MdiChildActivate -= new EventHandler(hostForm_MdiChildActivate);
+                parentForm.ParentChanged -= new EventHandler(hostForm_ParentChanged);
             }
 
             // Store the new form
-            PRa = newHostForm;
+            parentForm = newHostForm;
 
             // Hook form events
-            if (PRa != null) {
-                PRa.Activated += new EventHandler(hostForm_Activated);
-                PRa.Deactivate += new EventHandler(hostForm_Deactivate);
-                PRa.MdiChildActivate += new EventHandler(hostForm_MdiChildActivate);
-                PRa.ParentChanged += new EventHandler(hostForm_ParentChanged);
+            if (parentForm != null) {
+                parentForm.Activated += new EventHandler(hostForm_Activated);
+                parentForm.Deactivate += new EventHandler(hostForm_Deactivate);
+                parentForm.MdiChildActivate += new EventHandler(hostForm_MdiChildActivate);
+                parentForm.ParentChanged += new EventHandler(hostForm_ParentChanged);
             }
         }
 
@@ -579,11 +579,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
         /// <summary>Sets the selected tabbed MDI container.</summary>
         /// <param name="tabbedMdiContainer">The new selected tabbed MDI container.</param>
         internal void SetSelectedTabbedMdiContainer(TabbedMdiContainer tabbedMdiContainer) {
-            if (TQI != null) {
+            if (tabbedMdiRootContainer != null) {
                 // Nothing is raised when the selection has not changed, which avoids repeated
                 // events and focus changes.
-                if (TQI.SelectedTabbedMdiContainer != tabbedMdiContainer) {
-                    TQI.SetSelectedTabbedMdiContainer(tabbedMdiContainer);
+                if (tabbedMdiRootContainer.SelectedTabbedMdiContainer != tabbedMdiContainer) {
+                    tabbedMdiRootContainer.SetSelectedTabbedMdiContainer(tabbedMdiContainer);
 
                     if (tabbedMdiContainer != null) {
                         // Focus is only moved when it is outside the container, so a child that

@@ -9,13 +9,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		internal void TabbedMdiWindowDragTerminate(bool cancel) {
 			TabbedMdiWindowDragInfo dragInfo = null;
 			lock (this.uQn) {
-				if (this.uQN == null)
+				if (this.tabbedMdiWindowDragInfo == null)
 					return;
 				else {
 					// Take the drag info and clear it under the lock, so a second or re-entrant
 					// terminate returns early and the drop is applied only once.
-					dragInfo = this.uQN;
-					this.uQN = null;
+					dragInfo = this.tabbedMdiWindowDragInfo;
+					this.tabbedMdiWindowDragInfo = null;
 					HideDragFeedback();
 				}
 			}
@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			Rectangle defaultTabbedMdiWindowFloatingBounds = Rectangle.Empty;
 			lock (this.QQF) {
 				tabbedMdiWindow = (TabbedMdiWindow)this.FQo;
-				defaultTabbedMdiWindowFloatingBounds = this.KQM;
+				defaultTabbedMdiWindowFloatingBounds = this.lastBounds;
 
 				this.FQo = null;
 				this.TQZ = null;
@@ -66,11 +66,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						UpdateSplitterLengthsCache();
 						try {
 							if (dragInfo.DropTargetCreateAdjacent) {
-								int index = this.TQI.TabbedMdiContainers.IndexOf(dragInfo.DropTarget);
+								int index = this.tabbedMdiRootContainer.TabbedMdiContainers.IndexOf(dragInfo.DropTarget);
 								// The orientation is only changed while there is a single
 								// container; once several exist, their current orientation is
 								// kept.
-								if (this.TQI.TabbedMdiContainers.Count == 1) this.TQI.Orientation = dragInfo.DropTargetCreateOrientation;
+								if (this.tabbedMdiRootContainer.TabbedMdiContainers.Count == 1) this.tabbedMdiRootContainer.Orientation = dragInfo.DropTargetCreateOrientation;
 
 								if (dragInfo.DropTargetCreateOrientation == Orientation.Horizontal) {
 									CreateAdjacentTabbedMdiContainer(tabbedMdiWindow, index);
@@ -98,15 +98,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// No drop target was found. A release inside the client area may show the
 					// context menu, and a release outside it floats the window using the default
 					// floating bounds.
-					Point pt = this.TQI.PointToClient(Control.MousePosition);
-					Rectangle clientRect = this.TQI.ClientRectangle;
+					Point pt = this.tabbedMdiRootContainer.PointToClient(Control.MousePosition);
+					Rectangle clientRect = this.tabbedMdiRootContainer.ClientRectangle;
 
 					if (clientRect.Contains(pt)) {
 						// Don't show the context menu if released over the tab strip of the same container
 						Control control = GetChildAtPointImproved(Control.MousePosition);
-						// The menu shows only when uQU is set and the release is not over the tab
+						// The menu shows only when multipleTabbedMdiGroupsEnabled is set and the release is not over the tab
 						// strip of the container the tab came from.
-						if ((!(control is DockTabStrip) || (parent != control.Parent)) && (this.uQU))
+						if ((!(control is DockTabStrip) || (parent != control.Parent)) && (this.multipleTabbedMdiGroupsEnabled))
 							ShowTabbedMdiWindowContextMenu(tabbedMdiWindow, new Rectangle(Control.MousePosition, new Size(0, 0)), TabbedMdiWindowContextMenuSource.TabbedMdiContainerTabDragDrop);
 					}
 					else if (dragInfoWasDocumentWindowToBeFloated)
@@ -146,7 +146,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			lock (this.uQn)
-				this.RQt = toolWindowDragInfo;
+				this.toolWindowDragInfo = toolWindowDragInfo;
 
 			// Host dock bounds are captured once at drag start and reused on every mouse move.
 			toolWindowDragInfo.HostContainerInnerDockBounds = GetHostContainerInnerDockBounds(false);
@@ -175,11 +175,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			lock (this.uQn) {
 				lock (this.QQF) {
 					// Check for no dragging
-					if (this.RQt == null)
+					if (this.toolWindowDragInfo == null)
 						return false;
 
 					// Initiate drag if not already underway
-					if ((!this.RQt.IsDragging) && (this.RQt.MouseExceedsDragStartBounds)) {
+					if ((!this.toolWindowDragInfo.IsDragging) && (this.toolWindowDragInfo.MouseExceedsDragStartBounds)) {
 						System.ComponentModel.CancelEventArgs eventArgs = new System.ComponentModel.CancelEventArgs();
 						OnToolWindowDragging(eventArgs);
 						if (eventArgs.Cancel) {
@@ -187,44 +187,44 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							return false;
 						}
 
-						this.RQt.IsDragging = true;
+						this.toolWindowDragInfo.IsDragging = true;
 
 						// An internal tab strip drag stays inside its container. Any other drag
 						// turns the dragged object into a floating top-level form straight away.
-						if (!this.RQt.IsInternalTabStripDrag)
-							DockToTopLevelFormCore(this.RQt.FloatingSize, false, this.RQt.DragStartDeviceDpi);
+						if (!this.toolWindowDragInfo.IsInternalTabStripDrag)
+							DockToTopLevelFormCore(this.toolWindowDragInfo.FloatingSize, false, this.toolWindowDragInfo.DragStartDeviceDpi);
 					}
 
 					// Either continue the internal tab strip drag or leave it
-					if ((this.RQt.IsInternalTabStripDrag) && (this.RQt.IsDragging)) {
-						this.RQt.DropTargetFound = false;
+					if ((this.toolWindowDragInfo.IsInternalTabStripDrag) && (this.toolWindowDragInfo.IsDragging)) {
+						this.toolWindowDragInfo.DropTargetFound = false;
 						ToolWindowContainer currentToolWindowContainer = GetDockContainerAtMousePosition() as ToolWindowContainer;
 						// The internal drag continues only while the cursor is over a tab of the
 						// same container's tab strip. Otherwise it becomes a normal floating drag
 						// sized to the current client area.
 						if ((currentToolWindowContainer != null) && ((ToolWindow)this.FQo).ToolWindowContainer == currentToolWindowContainer && (currentToolWindowContainer.IsOverTabStripTab(Control.MousePosition))) {
 							((ToolWindow)this.FQo).ToolWindowContainer.TabStripInternalDragMouseMove(Control.MousePosition);
-							return this.RQt.IsDragging;
+							return this.toolWindowDragInfo.IsDragging;
 						}
 						else {
-							this.RQt.IsInternalTabStripDrag = false;
+							this.toolWindowDragInfo.IsInternalTabStripDrag = false;
 							if (((ToolWindow)this.FQo).ToolWindowContainer.TabStripIsDraggingInternally)
 								((ToolWindow)this.FQo).ToolWindowContainer.TabStripInternalDragTerminate(false);
-							DockToTopLevelFormCore(this.FQo.ClientRectangle.Size, false, this.RQt.DragStartDeviceDpi);
+							DockToTopLevelFormCore(this.FQo.ClientRectangle.Size, false, this.toolWindowDragInfo.DragStartDeviceDpi);
 						}
 					}
 
-					if (this.RQt.IsDragging) {
+					if (this.toolWindowDragInfo.IsDragging) {
 						bool isControlledByDocumentWindow = (this.FQo is DocumentWindowFloatingContainerForm);
 						bool isHostContainerDockGuideVisible = false;
 
 						// Holding Ctrl turns off every dock and attach target, so the window can
 						// only float.
-						this.RQt.CanDrop = ((Control.ModifierKeys & Keys.Control) != Keys.Control);
-						if ((GetDockGuideStyleResolved() != DockGuideStyle.None) && (!isControlledByDocumentWindow) && (this.RQt.CanDrop))
-							isHostContainerDockGuideVisible |= ShowHostDockGuides(this.wRx, this.RQt.HostContainerOuterDockBounds, this.RQt.CanDockHostLeft, this.RQt.CanDockHostTop, this.RQt.CanDockHostRight, this.RQt.CanDockHostBottom);
+						this.toolWindowDragInfo.CanDrop = ((Control.ModifierKeys & Keys.Control) != Keys.Control);
+						if ((GetDockGuideStyleResolved() != DockGuideStyle.None) && (!isControlledByDocumentWindow) && (this.toolWindowDragInfo.CanDrop))
+							isHostContainerDockGuideVisible |= ShowHostDockGuides(this.parentContainer, this.toolWindowDragInfo.HostContainerOuterDockBounds, this.toolWindowDragInfo.CanDockHostLeft, this.toolWindowDragInfo.CanDockHostTop, this.toolWindowDragInfo.CanDockHostRight, this.toolWindowDragInfo.CanDockHostBottom);
 
-						this.RQt.DropTargetFound = false;
+						this.toolWindowDragInfo.DropTargetFound = false;
 						DockContainer targetDockContainer = GetDockContainerAtMousePosition();
 						if (targetDockContainer != null) {
 							// Ignore containers that are inside the dragged control
@@ -239,7 +239,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// The inner fill area counts only when the document style is not
 						// ToolWindowInnerFill and the cursor is inside the inner dock bounds
 						// captured at drag start.
-						bool isInnerFillEnabled = ((this.lRF != DocumentMdiStyle.ToolWindowInnerFill) && (this.RQt.HostContainerInnerDockBounds != Rectangle.Empty) && (this.RQt.HostContainerInnerDockBounds.Contains(Control.MousePosition)));
+						bool isInnerFillEnabled = ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) && (this.toolWindowDragInfo.HostContainerInnerDockBounds != Rectangle.Empty) && (this.toolWindowDragInfo.HostContainerInnerDockBounds.Contains(Control.MousePosition)));
 						System.ComponentModel.Component overDockObject = targetDockContainer;
 						if (isInnerFillEnabled) {
 							if ((targetDockContainer == null) || (!IsAncestorOfDockManager(targetDockContainer)))
@@ -263,46 +263,46 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							if (GetDockGuideStyleResolved() != DockGuideStyle.None) {
 
 								// Show the dock guides over the target
-								if ((this.RQt.CanDrop) && (GetHostDockedObject(DockStyle.Fill) != overDockObject)) {
+								if ((this.toolWindowDragInfo.CanDrop) && (GetHostDockedObject(DockStyle.Fill) != overDockObject)) {
 									if ((isInnerFillEnabled) && (overDockObject == this))
-										isHostContainerDockGuideVisible |= ShowDockGuides(this, this.RQt.HostContainerInnerDockBounds, !isControlledByDocumentWindow && this.RQt.AllowHostSide(DockStyle.Left), !isControlledByDocumentWindow && this.RQt.AllowHostSide(DockStyle.Top), !isControlledByDocumentWindow && this.RQt.AllowHostSide(DockStyle.Right), !isControlledByDocumentWindow && this.RQt.AllowHostSide(DockStyle.Bottom), this.RQt.CanBecomeDocument && ((this.lRF != DocumentMdiStyle.ToolWindowInnerFill) && (this.lRF != DocumentMdiStyle.None)));
-									else if ((!isControlledByDocumentWindow) && ((IsAncestorOfDockManager(targetDockContainer)) || ((this.RQt.CanDrop) && (this.RQt.AllowHostSide(targetDockContainer.RootDock)))))
-										isHostContainerDockGuideVisible |= ShowDockGuides(targetDockContainer, targetDockContainer.RectangleToScreen(targetDockContainer.ClientRectangle), true, true, true, true, this.RQt.CanAttach && (!(targetDockContainer is ToolWindowContainer) || ((ToolWindowContainer)targetDockContainer).AllowAttach));
+										isHostContainerDockGuideVisible |= ShowDockGuides(this, this.toolWindowDragInfo.HostContainerInnerDockBounds, !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Left), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Top), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Right), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Bottom), this.toolWindowDragInfo.CanBecomeDocument && ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) && (this.documentMdiStyle != DocumentMdiStyle.None)));
+									else if ((!isControlledByDocumentWindow) && ((IsAncestorOfDockManager(targetDockContainer)) || ((this.toolWindowDragInfo.CanDrop) && (this.toolWindowDragInfo.AllowHostSide(targetDockContainer.RootDock)))))
+										isHostContainerDockGuideVisible |= ShowDockGuides(targetDockContainer, targetDockContainer.RectangleToScreen(targetDockContainer.ClientRectangle), true, true, true, true, this.toolWindowDragInfo.CanAttach && (!(targetDockContainer is ToolWindowContainer) || ((ToolWindowContainer)targetDockContainer).AllowAttach));
 									else
 										HideDockGuide(DockStyle.Fill);
 								}
 
 								DockStyle dock = HitTestDockGuides(out bool isHostContainerDock);
 								if (dock != DockStyle.None) {
-									this.RQt.DropTargetFound = true;
-									this.RQt.DockOperationType = GetDockOperationTypeFromDockStyle(dock, isHostContainerDock);
+									this.toolWindowDragInfo.DropTargetFound = true;
+									this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, isHostContainerDock);
 									// A hit on a host guide, or on a guide with no container under
 									// the cursor, docks to the manager itself.
 									if ((isHostContainerDock) || (targetDockContainer == null)) {
-										this.RQt.DropTarget = this;
-										ShowHostDockPreview(this.RQt.DockOperationType, dock);
+										this.toolWindowDragInfo.DropTarget = this;
+										ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
 									}
 									else {
-										this.RQt.DropTarget = overDockObject;
-										ShowDockPreview(targetDockContainer, this.RQt.DockOperationType, dock);
+										this.toolWindowDragInfo.DropTarget = overDockObject;
+										ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
 									}
 								}
 								else if ((!isControlledByDocumentWindow) && (isForeignFloatingContainerOverDockWindow)) {
-									if ((this.RQt.CanDrop) && (this.RQt.CanAttach)) {
-										this.RQt.DropTargetFound = true;
-										this.RQt.DropTarget = targetDockContainer;
-										this.RQt.DockOperationType = DockOperationType.Attach;
-										ShowDockPreview(targetDockContainer, this.RQt.DockOperationType, DockStyle.None);
+									if ((this.toolWindowDragInfo.CanDrop) && (this.toolWindowDragInfo.CanAttach)) {
+										this.toolWindowDragInfo.DropTargetFound = true;
+										this.toolWindowDragInfo.DropTarget = targetDockContainer;
+										this.toolWindowDragInfo.DockOperationType = DockOperationType.Attach;
+										ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, DockStyle.None);
 									}
 								}
 								else if ((!isControlledByDocumentWindow) && (targetDockContainer is ToolWindowContainer)) {
-									if (this.RQt.CanDrop) {
-										if (this.RQt.CanAttach) {
+									if (this.toolWindowDragInfo.CanDrop) {
+										if (this.toolWindowDragInfo.CanAttach) {
 											if (targetDockContainer.HitTestForDock(targetDockContainer.PointToClient(Control.MousePosition)) == DockStyle.Fill) {
-												this.RQt.DropTargetFound = true;
-												this.RQt.DropTarget = overDockObject;
-												this.RQt.DockOperationType = DockOperationType.Attach;
-												ShowDockPreview(targetDockContainer, this.RQt.DockOperationType, DockStyle.Fill);
+												this.toolWindowDragInfo.DropTargetFound = true;
+												this.toolWindowDragInfo.DropTarget = overDockObject;
+												this.toolWindowDragInfo.DockOperationType = DockOperationType.Attach;
+												ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, DockStyle.Fill);
 											}
 										}
 									}
@@ -311,25 +311,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							else {
 								// With guides turned off, the edges of the target are hit-tested
 								// directly and each side is checked against its own permission.
-								if (this.RQt.CanDrop) {
+								if (this.toolWindowDragInfo.CanDrop) {
 									if ((isInnerFillEnabled) && (overDockObject == this)) {
-										DockStyle dock = (isControlledByDocumentWindow ? DockStyle.Fill : HitTestForDock(this.RQt.HostContainerInnerDockBounds, Control.MousePosition));
+										DockStyle dock = (isControlledByDocumentWindow ? DockStyle.Fill : HitTestForDock(this.toolWindowDragInfo.HostContainerInnerDockBounds, Control.MousePosition));
 										bool isDockEnabled;
 										switch (dock) {
 											case DockStyle.Bottom:
-												isDockEnabled = (this.RQt.CanDockHostBottom);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostBottom);
 												break;
 											case DockStyle.Left:
-												isDockEnabled = (this.RQt.CanDockHostLeft);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostLeft);
 												break;
 											case DockStyle.Right:
-												isDockEnabled = (this.RQt.CanDockHostRight);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostRight);
 												break;
 											case DockStyle.Top:
-												isDockEnabled = (this.RQt.CanDockHostTop);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostTop);
 												break;
 											case DockStyle.Fill:
-												isDockEnabled = ((this.RQt.CanBecomeDocument) && ((this.lRF != DocumentMdiStyle.ToolWindowInnerFill) && (this.lRF != DocumentMdiStyle.None)));
+												isDockEnabled = ((this.toolWindowDragInfo.CanBecomeDocument) && ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) && (this.documentMdiStyle != DocumentMdiStyle.None)));
 												break;
 											default:
 												isDockEnabled = false;
@@ -337,10 +337,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										}
 
 										if (isDockEnabled) {
-											this.RQt.DropTargetFound = true;
-											this.RQt.DropTarget = overDockObject;
-											this.RQt.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
-											ShowHostDockPreview(this.RQt.DockOperationType, dock);
+											this.toolWindowDragInfo.DropTargetFound = true;
+											this.toolWindowDragInfo.DropTarget = overDockObject;
+											this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
+											ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
 									else if ((!isControlledByDocumentWindow) && (IsAncestorOfDockManager(targetDockContainer))) {
@@ -362,7 +362,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 												isDockEnabled = true;
 												break;
 											case DockStyle.Fill:
-												if (this.RQt.CanAttach) {
+												if (this.toolWindowDragInfo.CanAttach) {
 													ToolWindowContainer toolWindowContainer = targetDockContainer as ToolWindowContainer;
 													isDockEnabled = ((toolWindowContainer == null) || (toolWindowContainer.AllowAttach));
 												}
@@ -375,10 +375,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										}
 
 										if (isDockEnabled) {
-											this.RQt.DropTargetFound = true;
-											this.RQt.DropTarget = overDockObject;
-											this.RQt.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
-											ShowDockPreview(targetDockContainer, this.RQt.DockOperationType, dock);
+											this.toolWindowDragInfo.DropTargetFound = true;
+											this.toolWindowDragInfo.DropTarget = overDockObject;
+											this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
+											ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
 									else if ((!isControlledByDocumentWindow) && (targetDockContainer != null)) {
@@ -386,19 +386,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										bool isDockEnabled;
 										switch (targetDockContainer.RootDock) {
 											case DockStyle.Bottom:
-												isDockEnabled = (this.RQt.CanDockHostBottom);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostBottom);
 												break;
 											case DockStyle.Left:
-												isDockEnabled = (this.RQt.CanDockHostLeft);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostLeft);
 												break;
 											case DockStyle.Right:
-												isDockEnabled = (this.RQt.CanDockHostRight);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostRight);
 												break;
 											case DockStyle.Top:
-												isDockEnabled = (this.RQt.CanDockHostTop);
+												isDockEnabled = (this.toolWindowDragInfo.CanDockHostTop);
 												break;
 											case DockStyle.Fill:
-												isDockEnabled = (this.RQt.CanAttach);
+												isDockEnabled = (this.toolWindowDragInfo.CanAttach);
 												break;
 											default:
 												isDockEnabled = false;
@@ -406,10 +406,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										}
 
 										if (isDockEnabled) {
-											this.RQt.DropTargetFound = true;
-											this.RQt.DropTarget = targetDockContainer;
-											this.RQt.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
-											ShowDockPreview(targetDockContainer, this.RQt.DockOperationType, dock);
+											this.toolWindowDragInfo.DropTargetFound = true;
+											this.toolWindowDragInfo.DropTarget = targetDockContainer;
+											this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
+											ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
 								}
@@ -426,21 +426,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							this.TQZ.Activate();
 
 						// Test for external dock targets
-						if (!this.RQt.DropTargetFound) {
+						if (!this.toolWindowDragInfo.DropTargetFound) {
 							if (GetDockGuideStyleResolved() != DockGuideStyle.None) {
 
 								// Test top-level dock
 								DockStyle dock = HitTestDockGuides(out bool isHostContainerDock);
 								if (dock != DockStyle.None) {
-									this.RQt.DropTargetFound = true;
-									this.RQt.DropTarget = this;
-									this.RQt.DockOperationType = GetDockOperationTypeFromDockStyle(dock, isHostContainerDock);
-									ShowHostDockPreview(this.RQt.DockOperationType, dock);
+									this.toolWindowDragInfo.DropTargetFound = true;
+									this.toolWindowDragInfo.DropTarget = this;
+									this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, isHostContainerDock);
+									ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
 								}
 							}
 							else {
 								if (!isControlledByDocumentWindow) {
-									Rectangle externalDockRectangle = this.RQt.HostContainerOuterDockBounds;
+									Rectangle externalDockRectangle = this.toolWindowDragInfo.HostContainerOuterDockBounds;
 									// The outer bounds grow by DefaultDockContainerDockTolerance
 									// on every side, so the hit area gets twice that wider and
 									// taller, and a release just outside the host still docks to
@@ -451,16 +451,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									bool isDockEnabled;
 									switch (dock) {
 										case DockStyle.Bottom:
-											isDockEnabled = (this.RQt.CanDockHostBottom);
+											isDockEnabled = (this.toolWindowDragInfo.CanDockHostBottom);
 											break;
 										case DockStyle.Left:
-											isDockEnabled = (this.RQt.CanDockHostLeft);
+											isDockEnabled = (this.toolWindowDragInfo.CanDockHostLeft);
 											break;
 										case DockStyle.Right:
-											isDockEnabled = (this.RQt.CanDockHostRight);
+											isDockEnabled = (this.toolWindowDragInfo.CanDockHostRight);
 											break;
 										case DockStyle.Top:
-											isDockEnabled = (this.RQt.CanDockHostTop);
+											isDockEnabled = (this.toolWindowDragInfo.CanDockHostTop);
 											break;
 										default:
 											isDockEnabled = false;
@@ -468,29 +468,29 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									}
 
 									if (isDockEnabled) {
-										this.RQt.DropTargetFound = true;
-										this.RQt.DropTarget = this;
-										this.RQt.DockOperationType = GetDockOperationTypeFromDockStyle(dock, true);
-										ShowHostDockPreview(this.RQt.DockOperationType, dock);
+										this.toolWindowDragInfo.DropTargetFound = true;
+										this.toolWindowDragInfo.DropTarget = this;
+										this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, true);
+										ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
 									}
 								}
 							}
 						}
 
 						// Test for non-dock target - floating
-						if (!this.RQt.DropTargetFound) {
+						if (!this.toolWindowDragInfo.DropTargetFound) {
 							// As a last resort the window floats. If it cannot float,
 							// DropTargetFound stays false and releasing the mouse changes nothing.
 							// A null DropTarget means empty space.
-							this.RQt.DropTargetFound = this.RQt.CanFloat;
-							this.RQt.DropTarget = null;
-							this.RQt.DockOperationType = DockOperationType.Attach;
+							this.toolWindowDragInfo.DropTargetFound = this.toolWindowDragInfo.CanFloat;
+							this.toolWindowDragInfo.DropTarget = null;
+							this.toolWindowDragInfo.DockOperationType = DockOperationType.Attach;
 							// Passing true here moves the floating form along with the cursor.
-							DockToTopLevelFormCore(this.RQt.FloatingSize, true, this.RQt.DragStartDeviceDpi);
+							DockToTopLevelFormCore(this.toolWindowDragInfo.FloatingSize, true, this.toolWindowDragInfo.DragStartDeviceDpi);
 						}
 					}
 
-					return this.RQt.IsDragging;
+					return this.toolWindowDragInfo.IsDragging;
 				}
 			}
 		}
@@ -502,11 +502,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		internal void ToolWindowDragTerminate(bool cancel) {
 			ToolWindowDragInfo toolWindowDrag = null;
 			lock (this.uQn) {
-				if (this.RQt == null)
+				if (this.toolWindowDragInfo == null)
 					return;
 				else {
-					toolWindowDrag = this.RQt;
-					this.RQt = null;
+					toolWindowDrag = this.toolWindowDragInfo;
+					this.toolWindowDragInfo = null;
 				}
 			}
 
@@ -515,7 +515,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			SizeF defaultToolWindowFloatingFromDpi = SizeF.Empty;
 			lock (this.QQF) {
 				control = this.FQo;
-				defaultToolWindowFloatingBounds = this.KQM;
+				defaultToolWindowFloatingBounds = this.lastBounds;
 				defaultToolWindowFloatingFromDpi = this.eQi;
 
 				this.FQo = null;
@@ -643,9 +643,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									AutoHideContainer autoHideContainer = control as AutoHideContainer;
 									if (autoHideContainer != null) {
 										toolWindowEnumerable = (ToolWindow[])autoHideContainer.ToolWindows.ToArray(typeof(ToolWindow));
-										// When the auto-hide container has no selected window, GRu
+										// When the auto-hide container has no selected window, autoHideClosePendingToolWindow
 										// is activated instead.
-										toolWindowToActivate = autoHideContainer.SelectedToolWindow ?? this.GRu;
+										toolWindowToActivate = autoHideContainer.SelectedToolWindow ?? this.autoHideClosePendingToolWindow;
 									}
 								}
 							}
@@ -707,12 +707,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		}
 
 		internal Hashtable ToolWindowStatePreservationInfo {
-			get { return this.oQd; }
+			get { return this.toolWindowStatePreservationInfo; }
 		}
 
 		internal void UndockTo(DocumentWindow documentWindow, Rectangle bounds, bool allowBoundsCheck) {
-			// Bounds are kept on-screen only when the caller allows it and aQw is set.
-			if ((allowBoundsCheck) && (this.aQw)) {
+			// Bounds are kept on-screen only when the caller allows it and toolWindowScreenBoundsCheckEnabled is set.
+			if ((allowBoundsCheck) && (this.toolWindowScreenBoundsCheckEnabled)) {
 				// Ensure bounds are visible on-screen
 				bounds = EnsureBoundsOnScreen(bounds);
 			}
@@ -724,7 +724,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				if (!documentWindow.Active)
 					RaiseWindowActivatingEvent(new TabbedMdiWindowEventArgs(documentWindow));
 
-				this.wRx.SuspendLayout();
+				this.parentContainer.SuspendLayout();
 				// Inner fill is taken out while windows are removed and always restored in the
 				// finally block.
 				RemoveInnerFill();
@@ -733,7 +733,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 				finally {
 					AddInnerFill();
-					this.wRx.ResumeLayout();
+					this.parentContainer.ResumeLayout();
 				}
 
 				// Undock MDI window
@@ -749,8 +749,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					documentWindow.SetState(DocumentWindowState.Floating);
 
 				// Ensure the window is added to the collection
-				if (!this.IRf.Contains(documentWindow))
-					this.IRf.AddInternal(documentWindow);
+				if (!this.forms.Contains(documentWindow))
+					this.forms.AddInternal(documentWindow);
 
 				ResequenceActiveDocuments();
 

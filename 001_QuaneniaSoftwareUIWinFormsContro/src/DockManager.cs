@@ -213,6 +213,63 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		private TabbedMdiWindowEventHandler windowDocked;
 		private TabbedMdiWindowEventHandler windowUndocked;
 
+		// State of auto-hide, floating forms, initialization and the tool window tab strip renderer.
+		private ToolWindow autoHideClosePendingToolWindow;
+		private System.Windows.Forms.Timer hoverTimer;
+		private bool isHoverTimerDelayEnabled;
+		private readonly ArrayList hostedForms = new ArrayList();
+		private readonly object uiObjectLock = new object();
+		private Keys initialBlipKeys;
+		private bool isInitializing;
+		private ITabStripRenderer toolWindowContainerTabStripRenderer;
+
+		// Backing fields of the simple properties, each starting at the property's default value.
+		private int magnetismGapDistance = 1;
+		private int magnetismSnapDistance = 5;
+		private DocumentWindowCollection documentWindows;
+		private bool tabbedMdiWindowsInsertAtEnd = true;
+		private bool multipleTabbedMdiGroupsEnabled = true;
+		private bool toolWindowScreenBoundsCheckEnabled = true;
+		private Hashtable toolWindowStatePreservationInfo;
+		private bool hideUnfocusedAutoHideToolWindowsOnMouseLeave = true;
+		private bool keyboardNavigationEnabled = true;
+		private bool nextWindowNavigationEnabled = true;
+		private bool standardMdiAutoWindowLayoutEnabled = true;
+		private bool autoHideButtonAffectsSelectedTabOnly = false;
+		private FormWindowState defaultMdiWindowState = FormWindowState.Normal;
+		private int tabbedMdiMaximumTabExtent = 150;
+		private bool tabbedMdiRightClickSelectsTab = true;
+		private bool tabbedMdiSingleTabVisible = true;
+		private bool tabbedMdiTabImagesVisible = false;
+		private bool tabbedMdiTabsAlignNear = true;
+		private bool toolWindowsCanAutoHide = true;
+		private bool toolWindowsCanClose = true;
+		private bool toolWindowsHaveOptions = true;
+		private bool toolWindowsHaveTitleBars = true;
+		private bool disposeDocumentWindowsAfterClose = true;
+		private bool hideAutoHideToolWindowsAfterStateChange = true;
+		private ImageList imageList;
+		private bool tabbedMdiDragDropEnabled = true;
+		private bool closeButtonAffectsSelectedTabOnly = true;
+		private bool autoSelectTabOnDragOver = true;
+		private bool documentWindowsCanClose = true;
+		private bool toolWindowsCanAttach = true;
+		private bool toolWindowsCanBecomeDocuments = true;
+		private bool toolWindowsCanDockHostBottom = true;
+		private bool toolWindowsCanDockHostLeft = true;
+		private bool toolWindowsCanDockHostRight = true;
+		private bool toolWindowsCanDockHostTop = true;
+		private bool toolWindowsCanDrag = true;
+		private bool toolWindowsCanFloat = true;
+		private bool toolWindowsCanResize = true;
+		private bool ignoreAutoHideMouseClicks = false;
+		private bool autoCreateToolWindowsForLayoutLoad = true;
+		private int autoHideCloseDelay = 1000;
+		private int autoHideHideSteps = 10;
+		private bool autoHideShowOnMouseHover = true;
+		private int autoHideShowSteps = 10;
+		private bool documentWindowsCanFloat = false;
+
 
 		/// <summary>Occurs when using tabbed MDI and the Active Files button is clicked, requesting a drop-down menu of active files.</summary>
 		[Category("Action")]

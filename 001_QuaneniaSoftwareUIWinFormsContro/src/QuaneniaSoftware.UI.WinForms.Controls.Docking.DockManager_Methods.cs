@@ -14,24 +14,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		internal void DestroyControl(System.Windows.Forms.Control control) {
 			if (control is AutoHideTabStripPanel) {
-				if (this.wR2 == control)
-					this.wR2 = null;
-				else if (this.XRY == control)
-					this.XRY = null;
-				else if (this.ARE == control)
-					this.ARE = null;
-				else if (this.CRV == control)
-					this.CRV = null;
+				if (this.autoHideTabStripPanelLeft == control)
+					this.autoHideTabStripPanelLeft = null;
+				else if (this.autoHideTabStripPanelTop == control)
+					this.autoHideTabStripPanelTop = null;
+				else if (this.autoHideTabStripPanelRight == control)
+					this.autoHideTabStripPanelRight = null;
+				else if (this.autoHideTabStripPanelBottom == control)
+					this.autoHideTabStripPanelBottom = null;
 			}
 			else if (control is AutoHideContainer) {
-				if (this.wR0 == control)
-					this.wR0 = null;
-				else if (this.mRy == control)
-					this.mRy = null;
-				else if (this.gRg == control)
-					this.gRg = null;
-				else if (this.oRh == control)
-					this.oRh = null;
+				if (this.autoHideContainerLeft == control)
+					this.autoHideContainerLeft = null;
+				else if (this.autoHideContainerTop == control)
+					this.autoHideContainerTop = null;
+				else if (this.autoHideContainerRight == control)
+					this.autoHideContainerRight = null;
+				else if (this.autoHideContainerBottom == control)
+					this.autoHideContainerBottom = null;
 			}
 			
 			// At design time the designer host destroys the component, which may already dispose
@@ -50,7 +50,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			
 			// Only the tabbed and standard-MDI styles can show a window as a document. The
 			// child-form and inner-fill styles throw before any state has changed.
-			switch (this.lRF) {
+			switch (this.documentMdiStyle) {
 				case DocumentMdiStyle.MdiChildForms:
 				case DocumentMdiStyle.ToolWindowInnerFill:
 				
@@ -68,13 +68,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				if (! tabbedMdiWindow.Active)
 					this.RaiseWindowActivatingEvent(new TabbedMdiWindowEventArgs(tabbedMdiWindow));
 				
-				// wRx may be null here, so suspend and resume both use the null-conditional
+				// parentContainer may be null here, so suspend and resume both use the null-conditional
 				// operator and stay paired.
-				this.wRx?.SuspendLayout();
+				this.parentContainer?.SuspendLayout();
 				try {
 					this.AddTabbedMdiWindowInternal(new TabbedMdiWindow[] {tabbedMdiWindow}, true);
 					
-					if (this.lRF == DocumentMdiStyle.Standard) {
+					if (this.documentMdiStyle == DocumentMdiStyle.Standard) {
 						System.Drawing.Rectangle bounds = tabbedMdiWindow.StandardMdiBounds;
 						
 						TabbedMdiWindowContainerForm childForm = new TabbedMdiWindowContainerForm(this);
@@ -83,22 +83,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// StandardMdiBounds. The bounds are read before the container form is
 						// built and written back afterwards, so the stored value is kept whatever
 						// building the form did to it.
-						childForm.StartPosition = (this.lQP) ? FormStartPosition.WindowsDefaultBounds : FormStartPosition.Manual;
-						if (!this.lQP)
+						childForm.StartPosition = (this.standardMdiAutoWindowLayoutEnabled) ? FormStartPosition.WindowsDefaultBounds : FormStartPosition.Manual;
+						if (!this.standardMdiAutoWindowLayoutEnabled)
 							tabbedMdiWindow.StandardMdiBounds = bounds;
 						
-						childForm.MdiParent = (Form)this.wRx;
+						childForm.MdiParent = (Form)this.parentContainer;
 						// Assigning MdiParent to the first child makes the MDI parent set that
 						// child's window state itself, so the saved state is applied after Visible
 						// for the first child and before it for all later ones.
 						if (childForm.MdiParent.MdiChildren.Length != 1)
-							childForm.WindowState = this.bRW; // Form auto sets window state to reflect first MDI child
+							childForm.WindowState = this.defaultMdiWindowState; // Form auto sets window state to reflect first MDI child
 						
 						childForm.Visible = true;
 						if (childForm.MdiParent.MdiChildren.Length == 1)
-							childForm.WindowState = this.bRW; // Form auto sets window state to reflect first MDI child
+							childForm.WindowState = this.defaultMdiWindowState; // Form auto sets window state to reflect first MDI child
 						
-						this.wRx?.Invalidate();
+						this.parentContainer?.Invalidate();
 					}
 					else {
 						// If there are no existing containers, create one
@@ -106,26 +106,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// Tabbed mode needs a container to hold the window. The first one is
 						// created at index 0 when none exist; otherwise the selected container is
 						// used, then the first one as a fallback.
-						if (this.TQI.TabbedMdiContainers.Count == 0) {
+						if (this.tabbedMdiRootContainer.TabbedMdiContainers.Count == 0) {
 							targetTabbedMdiContainer = new TabbedMdiContainer(this);
-							this.TQI.AddTabbedMdiContainer(0, targetTabbedMdiContainer);
+							this.tabbedMdiRootContainer.AddTabbedMdiContainer(0, targetTabbedMdiContainer);
 						}
 						else
-							targetTabbedMdiContainer = this.TQI.SelectedTabbedMdiContainer ?? this.TQI.TabbedMdiContainers[0];
+							targetTabbedMdiContainer = this.tabbedMdiRootContainer.SelectedTabbedMdiContainer ?? this.tabbedMdiRootContainer.TabbedMdiContainers[0];
 						
-						targetTabbedMdiContainer.AddTabbedMdiWindow(tabbedMdiWindow, this.AQh);
+						targetTabbedMdiContainer.AddTabbedMdiWindow(tabbedMdiWindow, this.tabbedMdiWindowsInsertAtEnd);
 						
 						// Ensure the container is selected
 						this.SetSelectedTabbedMdiContainer(targetTabbedMdiContainer);
 					}
 				}
 				finally {
-					this.wRx?.ResumeLayout();
+					this.parentContainer?.ResumeLayout();
 				}
 				
 				// Add MDI window to the navigate collection
-				if (! this.IRf.Contains(tabbedMdiWindow))
-					this.IRf.AddInternal(tabbedMdiWindow);
+				if (! this.forms.Contains(tabbedMdiWindow))
+					this.forms.AddInternal(tabbedMdiWindow);
 				
 				// Active-document order is recomputed before the new state is set and before
 				// activation, so handlers of the activated event see the window already in the
@@ -193,7 +193,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						}
 						
 						// Suspend layout
-						this.wRx.SuspendLayout();
+						this.parentContainer.SuspendLayout();
 						
 						// Remove inner fill
 						this.RemoveInnerFill();
@@ -270,7 +270,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							// The inner fill removed before docking is always restored, and layout
 							// always resumed, even if docking throws.
 							this.AddInnerFill();
-							this.wRx.ResumeLayout();
+							this.parentContainer.ResumeLayout();
 						}
 						
 						foreach (ToolWindow toolWindow4 in toolWindows) {
@@ -335,7 +335,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// the container. The form is closed only after layout has resumed.
 						ToolWindowFloatingContainerForm sourceFloatingForm = sourceDockContainer.Parent as ToolWindowFloatingContainerForm;
 						
-						this.wRx.SuspendLayout();
+						this.parentContainer.SuspendLayout();
 						this.RemoveInnerFill();
 						try {
 							if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore) {
@@ -411,7 +411,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						}
 						finally {
 							this.AddInnerFill();
-							this.wRx.ResumeLayout();
+							this.parentContainer.ResumeLayout();
 						}
 						
 						// Close the floating form
