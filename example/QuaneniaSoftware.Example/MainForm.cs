@@ -37,7 +37,7 @@ namespace QuaneniaSoftware.Example
 			// A color drop-down, as a host opens one from a button: it shows below the button without taking the focus and
 			// closes when a color is picked from it.
 			var colorPopup = new StandardColorPickerPopup();
-			var colorButton = new Button { Location = new Point(220, 12), AutoSize = true, Name = "colorButton", Text = "More colors..." };
+			var colorButton = new Button { Location = new Point(220, 186), AutoSize = true, Name = "colorButton", Text = "More colors..." };
 			colorButton.Click += (sender, e) =>
 			{
 				colorPopup.NegotiateLocation(colorButton.RectangleToScreen(colorButton.ClientRectangle), 0);

@@ -160,6 +160,7 @@ namespace QuaneniaSoftware.Win32.StandIn
 				PlaceOnScreen(control);
 			bool activate = cmd != SW_SHOWNOACTIVATE && cmd != SW_SHOWNA && cmd != SW_HIDE;
 			CallXplatUI("SetVisible", new[] { typeof(IntPtr), typeof(bool), typeof(bool) }, control.Handle, cmd != SW_HIDE, activate);
+			SetVisibleState(control, cmd != SW_HIDE);
 			if (cmd == SW_SHOWNOACTIVATE || cmd == SW_SHOWNA)
 			{
 				// Mono's Form focuses itself when it is shown, whatever the show command; once the show is done, the
@@ -173,6 +174,25 @@ namespace QuaneniaSoftware.Win32.StandIn
 					}));
 			}
 			return wasVisible ? 1 : 0;
+		}
+
+		/// <summary>
+		/// Gives a control the visible state that ShowWindow gave its window.
+		/// </summary>
+		/// <remarks>
+		/// On Win32, ShowWindow tells a WinForms control through WM_SHOWWINDOW, and the control takes the new state as its
+		/// Visible state (creating itself and raising VisibleChanged) without showing its window again; Mono's controls keep
+		/// that state in a field of their own, which is set here the same way.
+		/// </remarks>
+		private static void SetVisibleState(Control control, bool visible)
+		{
+			FieldInfo isVisible = typeof(Control).GetField("is_visible", BindingFlags.Instance | BindingFlags.NonPublic);
+			if ((bool)isVisible.GetValue(control) == visible)
+				return;
+			isVisible.SetValue(control, visible);
+			if (visible)
+				control.CreateControl();
+			typeof(Control).GetMethod("OnVisibleChanged", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
 		/// <summary>
