@@ -43,10 +43,10 @@ namespace QuaneniaSoftware.Tests.Shared
 		{
 			var color = UIColor.FromColor(Color.FromArgb(51, 102, 153));
 			Assert.Equal(210, color.HlsHue, 3);
-			Assert.Equal(0.4, color.HlsLightness, 3);
+			Assert.Equal(0.4, ((UIColor.HLSColor)color).L, 3);
 			Assert.Equal(0.5, color.HlsSaturation, 3);
 
-			var back = UIColor.FromAhls(255, color.HlsHue, color.HlsLightness, color.HlsSaturation);
+			var back = UIColor.FromAhls(255, color.HlsHue, ((UIColor.HLSColor)color).L, color.HlsSaturation);
 			Assert.Equal(color.ToWebColor(), back.ToWebColor());
 			Assert.True(UIColor.FromColor(Color.White).IsLight);
 			Assert.False(UIColor.FromColor(Color.Navy).IsLight);
@@ -57,12 +57,12 @@ namespace QuaneniaSoftware.Tests.Shared
 		{
 			var color = UIColor.FromColor(Color.FromArgb(51, 102, 153));
 			color.Lighten(0.5);
-			Assert.Equal(0.7, color.HlsLightness, 2);
+			Assert.Equal(0.7, ((UIColor.HLSColor)color).L, 2);
 			Assert.Equal(210, color.HlsHue, 0);
 
 			color = UIColor.FromColor(Color.FromArgb(51, 102, 153));
 			color.Darken(0.5);
-			Assert.Equal(0.2, color.HlsLightness, 2);
+			Assert.Equal(0.2, ((UIColor.HLSColor)color).L, 2);
 
 			Assert.Equal("#404040", UIColor.FromMix(Color.Black, Color.White, 0.25).ToWebColor());
 		}

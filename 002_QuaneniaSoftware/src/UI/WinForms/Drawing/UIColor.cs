@@ -49,9 +49,6 @@ public struct UIColor : IEquatable<UIColor>
 	/// <summary>Gets the hue in degrees, from 0 to 360.</summary>
 	public double HlsHue => ((HLSColor)this).H;
 
-	/// <summary>Gets the lightness, from 0 to 1.</summary>
-	public double HlsLightness => ((HLSColor)this).L;
-
 	/// <summary>Gets the saturation in the HLS model, from 0 to 1.</summary>
 	public double HlsSaturation => ((HLSColor)this).S;
 
