@@ -9,15 +9,6 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
 	public abstract class EbnfQuantifiableTerm : EbnfTerm
 	{
 		/// <summary>
-		/// Quantifies this term to one or more values.
-		/// </summary>
-		/// <returns>An <see cref="EbnfQuantifier"/> representing this term as one or more.</returns>
-		public EbnfQuantifier OneOrMore()
-		{
-			return this.Range(1, null);
-		}
-
-		/// <summary>
 		/// Sets the callback to invoke when this node is processed during completion.
 		/// </summary>
 		/// <param name="callback">The callback.</param>
