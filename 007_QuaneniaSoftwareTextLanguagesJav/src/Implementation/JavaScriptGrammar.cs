@@ -198,7 +198,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           > Build(m => new ForStatement() { ConditionExpression = m.Nodes("c").OfType<IExpression>().FirstOrDefault(), IteratorExpression = m.Nodes("i").OfType<IExpression>().FirstOrDefault() }))
         | (this.T(JavaScriptTokenId.KeywordIn) + expression["e"] > Build(m => new ForInStatement() { EnumerableExpression = (IExpression)m.Node("e") }))
         | (this.Contextual("of") + expression["e"] > Build(m => new ForOfStatement() { EnumerableExpression = (IExpression)m.Node("e") }))).ToProduction();
-      forStatement.Production = this.T(JavaScriptTokenId.KeywordFor) + this.T(JavaScriptTokenId.OpenParenthesis) + forInitializer.Optional().SetLabel("init")
+      forStatement.Production = this.T(JavaScriptTokenId.KeywordFor) + this.T(JavaScriptTokenId.KeywordAwait).Optional().SetLabel("await") + this.T(JavaScriptTokenId.OpenParenthesis) + forInitializer.Optional().SetLabel("init")
         + forRest.Optional().SetLabel("rest") + this.T(JavaScriptTokenId.CloseParenthesis) + statement["s"] > Build(BuildForStatement);
       whileStatement.Production = this.T(JavaScriptTokenId.KeywordWhile) + this.T(JavaScriptTokenId.OpenParenthesis) + expression["c"] + this.T(JavaScriptTokenId.CloseParenthesis) + statement["s"]
         > Build(m => new WhileStatement() { ConditionExpression = (IExpression)m.Node("c"), ChildStatement = (IStatement)m.Node("s") });
@@ -358,16 +358,17 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           node.Definitions.Add(child);
         return node;
       });
-      methodDefinition.Production = this.T(JavaScriptTokenId.KeywordStatic).Optional().SetLabel("s") + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g") + identifierName["n"] + identifierName.Optional().SetLabel("a")
+      methodDefinition.Production = this.T(JavaScriptTokenId.KeywordStatic).Optional().SetLabel("s") + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g") + propertyKey["n"] + identifierName.Optional().SetLabel("a")
         + parameters["p"] + functionBody["b"] > Build(m => {
-        var name = (Identifier)m.Node("n");
+        var name = (IExpression)m.Node("n");
+        var word = (name as Identifier)?.Text;
         var accessorName = m.Nodes("a").OfType<Identifier>().FirstOrDefault();
         var node = new MethodDefinition() { IsStatic = m.Nodes("s").Any(), Name = accessorName ?? name };
-        if ((accessorName != null) && (name.Text != "async"))
-          node.Kind = (name.Text == "set") ? MethodDefinitionKind.PropertySetter : MethodDefinitionKind.PropertyGetter;
-        else if (name.Text == "constructor")
+        if ((accessorName != null) && (word != "async"))
+          node.Kind = (word == "set") ? MethodDefinitionKind.PropertySetter : MethodDefinitionKind.PropertyGetter;
+        else if (word == "constructor")
           node.Kind = MethodDefinitionKind.Constructor;
-        node.ValueExpression = CreateFunction(new FunctionExpression() { IsAsync = (accessorName != null) && (name.Text == "async"), IsGenerator = m.Nodes("g").Any() }, null, m.Nodes("p"), m.Node("b"));
+        node.ValueExpression = CreateFunction(new FunctionExpression() { IsAsync = (accessorName != null) && (word == "async"), IsGenerator = m.Nodes("g").Any() }, null, m.Nodes("p"), m.Node("b"));
         node.ValueExpression.StartOffset = m.Node("p").StartOffset;
         node.ValueExpression.EndOffset = m.Node("b").EndOffset;
         return node;
@@ -764,6 +765,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         rest.StartOffset = null;
         rest.EndOffset = null;
       }
+      if (rest is ForOfStatement forOf)
+        forOf.IsAwait = m.Nodes("await").Any();
       if (rest is ForInStatement forIn) {
         forIn.Element = initializer;
         forIn.ChildStatement = body;

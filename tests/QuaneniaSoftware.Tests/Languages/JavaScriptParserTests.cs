@@ -120,9 +120,9 @@ namespace QuaneniaSoftware.Tests.Languages
 		public void StatementsBuildTheirNodes()
 		{
 			CompilationUnit unit = ParseWithoutErrors(
-				"for (let i = 0; i < n; i++) ;\nfor (const k of o) {}\nfor (k in o) {}\nwhile (a) with (b) c();\n" +
+				"for (let i = 0; i < n; i++) ;\nfor await (const k of o) {}\nfor (k in o) {}\nwhile (a) with (b) c();\n" +
 				"do x(); while (y)\nlbl: switch (s) { case 1: break lbl; default: }\ntry {} catch (e) {} finally {}\n" +
-				"class A extends B { static m(x) { return new A(x); } get v() { return this.w; } }\n" +
+				"class A extends B { static m(x) { return new A(x); } get v() { return this.w; } [Symbol.iterator]() {} }\n" +
 				"var f = (a, b = 1) => a * b, o = { p: 1, 'q': [1, , 2], [k]: v, m() {}, s };");
 
 			Assert.Equal(new[] { "ForStatement", "ForOfStatement", "ForInStatement", "WhileStatement", "DoStatement", "LabeledStatement", "TryStatement", "ClassDeclaration", "VariableDeclaration" },
@@ -130,11 +130,12 @@ namespace QuaneniaSoftware.Tests.Languages
 			var forOf = (ForOfStatement)unit.Statements[1];
 			Assert.Equal(VariableDeclarationKind.Const, ((VariableDeclaration)forOf.Element).Kind);
 			Assert.Equal(30, forOf.StartOffset);
+			Assert.True(forOf.IsAwait);
 			Assert.IsType<WithStatement>(((WhileStatement)unit.Statements[3]).ChildStatement);
 			var sections = ((SwitchStatement)((LabeledStatement)unit.Statements[5]).ChildStatement).Sections;
 			Assert.Equal(new[] { 1, 0 }, sections.Select(s => s.Labels.Count));
 			var methods = ((ClassDeclaration)unit.Statements[7]).Body.Definitions;
-			Assert.Equal(new[] { "m:Method:True", "v:PropertyGetter:False" }, methods.Select(d => ((Identifier)d.Name).Text + ":" + d.Kind + ":" + d.IsStatic));
+			Assert.Equal(new[] { "m:Method:True", "v:PropertyGetter:False", "Symbol.iterator:Method:False" }, methods.Select(d => Show(d.Name) + ":" + d.Kind + ":" + d.IsStatic));
 			var declarators = ((VariableDeclaration)unit.Statements[8]).Declarations;
 			var arrow = (ArrowFunctionExpression)declarators[0].Initializer;
 			Assert.Equal(new[] { "Identifier", "AssignmentPattern" }, arrow.Parameters.Select(p => p.GetType().Name));
