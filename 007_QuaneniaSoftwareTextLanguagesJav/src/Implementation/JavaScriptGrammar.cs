@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
 using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
+using QuaneniaSoftware.Text.Lexing.Implementation;
 using QuaneniaSoftware.Text.Parsing;
 using QuaneniaSoftware.Text.Parsing.Implementation;
 using QuaneniaSoftware.Text.Parsing.LLParser;
@@ -60,7 +61,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     public JavaScriptGrammar() : base("JavaScript") {
       var compilationUnit = new NonTerminal("CompilationUnit");
-      var statement = new NonTerminal("Statement");
+      var statement = new NonTerminal("Statement") { ErrorAlias = "statement" };
       var block = new NonTerminal("Block");
       var variableDeclaration = new NonTerminal("VariableDeclaration");
       var variableStatement = new NonTerminal("VariableStatement");
@@ -105,9 +106,15 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var exportedDeclaration = new NonTerminal("ExportedDeclaration");
       var moduleSource = new NonTerminal("ModuleSource");
       this.statementEnd = new NonTerminal("StatementEnd");
+      // The value of a return and the label of a break or continue must start on the line of the keyword; a line break ends the statement.
+      var returnValue = new NonTerminal("ReturnValue") {
+        CanMatchCallback = state => IsOnSameLine(state) && (state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.SemiColon)
+          && (state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.CloseCurlyBrace)
+      };
+      var jumpLabel = new NonTerminal("JumpLabel") { CanMatchCallback = state => IsOnSameLine(state) && (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.Identifier) };
 
       var identifier = new NonTerminal("Identifier");
-      var identifierName = new NonTerminal("IdentifierName");
+      var identifierName = new NonTerminal("IdentifierName") { ErrorAlias = "name" };
       var parameters = new NonTerminal("Parameters");
       var parameter = new NonTerminal("Parameter");
       var binding = new NonTerminal("Binding") { ErrorAlias = "variable name" };
@@ -124,8 +131,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var classExpression = new NonTerminal("ClassExpression");
       var classBody = new NonTerminal("ClassBody");
       var methodDefinition = new NonTerminal("MethodDefinition");
-      var expression = new NonTerminal("Expression");
-      var assignmentExpression = new NonTerminal("AssignmentExpression");
+      var expression = new NonTerminal("Expression") { ErrorAlias = "value" };
+      var assignmentExpression = new NonTerminal("AssignmentExpression") { ErrorAlias = "value" };
       var yieldExpression = new NonTerminal("YieldExpression");
       var arrowBody = new NonTerminal("ArrowBody");
       var arrowExpressionBody = new NonTerminal("ArrowExpressionBody") { CanMatchCallback = state => state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.OpenCurlyBrace };
@@ -191,7 +198,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           > Build(m => new ForStatement() { ConditionExpression = m.Nodes("c").OfType<IExpression>().FirstOrDefault(), IteratorExpression = m.Nodes("i").OfType<IExpression>().FirstOrDefault() }))
         | (this.T(JavaScriptTokenId.KeywordIn) + expression["e"] > Build(m => new ForInStatement() { EnumerableExpression = (IExpression)m.Node("e") }))
         | (this.Contextual("of") + expression["e"] > Build(m => new ForOfStatement() { EnumerableExpression = (IExpression)m.Node("e") }))).ToProduction();
-      forStatement.Production = this.T(JavaScriptTokenId.KeywordFor) + this.T(JavaScriptTokenId.OpenParenthesis) + forInitializer.Optional().SetLabel("init")
+      forStatement.Production = this.T(JavaScriptTokenId.KeywordFor) + this.T(JavaScriptTokenId.KeywordAwait).Optional().SetLabel("await") + this.T(JavaScriptTokenId.OpenParenthesis) + forInitializer.Optional().SetLabel("init")
         + forRest.Optional().SetLabel("rest") + this.T(JavaScriptTokenId.CloseParenthesis) + statement["s"] > Build(BuildForStatement);
       whileStatement.Production = this.T(JavaScriptTokenId.KeywordWhile) + this.T(JavaScriptTokenId.OpenParenthesis) + expression["c"] + this.T(JavaScriptTokenId.CloseParenthesis) + statement["s"]
         > Build(m => new WhileStatement() { ConditionExpression = (IExpression)m.Node("c"), ChildStatement = (IStatement)m.Node("s") });
@@ -200,11 +207,13 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         > Build(m => new DoStatement() { ConditionExpression = (IExpression)m.Node("c"), ChildStatement = (IStatement)m.Node("s") });
       withStatement.Production = this.T(JavaScriptTokenId.KeywordWith) + this.T(JavaScriptTokenId.OpenParenthesis) + expression["e"] + this.T(JavaScriptTokenId.CloseParenthesis) + statement["s"]
         > Build(m => new WithStatement() { Expression = (IExpression)m.Node("e"), ChildStatement = (IStatement)m.Node("s") });
-      returnStatement.Production = this.T(JavaScriptTokenId.KeywordReturn) + expression.Optional().SetLabel("e") + this.End()
+      returnValue.Production = expression["e"] > Build(m => m.Node("e"));
+      jumpLabel.Production = identifier["l"] > Build(m => m.Node("l"));
+      returnStatement.Production = this.T(JavaScriptTokenId.KeywordReturn) + returnValue.Optional().SetLabel("e") + this.End()
         > Build(m => new ReturnStatement() { Expression = m.Nodes("e").OfType<IExpression>().FirstOrDefault() });
-      breakStatement.Production = this.T(JavaScriptTokenId.KeywordBreak) + identifier.Optional().SetLabel("l") + this.End()
+      breakStatement.Production = this.T(JavaScriptTokenId.KeywordBreak) + jumpLabel.Optional().SetLabel("l") + this.End()
         > Build(m => new BreakStatement() { Label = m.Nodes("l").OfType<Identifier>().FirstOrDefault() });
-      continueStatement.Production = this.T(JavaScriptTokenId.KeywordContinue) + identifier.Optional().SetLabel("l") + this.End()
+      continueStatement.Production = this.T(JavaScriptTokenId.KeywordContinue) + jumpLabel.Optional().SetLabel("l") + this.End()
         > Build(m => new ContinueStatement() { Label = m.Nodes("l").OfType<Identifier>().FirstOrDefault() });
       throwStatement.Production = this.T(JavaScriptTokenId.KeywordThrow) + expression["e"] + this.End()
         > Build(m => new ThrowStatement() { Expression = (IExpression)m.Node("e") });
@@ -349,16 +358,17 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           node.Definitions.Add(child);
         return node;
       });
-      methodDefinition.Production = this.T(JavaScriptTokenId.KeywordStatic).Optional().SetLabel("s") + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g") + identifierName["n"] + identifierName.Optional().SetLabel("a")
+      methodDefinition.Production = this.T(JavaScriptTokenId.KeywordStatic).Optional().SetLabel("s") + this.T(JavaScriptTokenId.OperatorMultiplication).Optional().SetLabel("g") + propertyKey["n"] + identifierName.Optional().SetLabel("a")
         + parameters["p"] + functionBody["b"] > Build(m => {
-        var name = (Identifier)m.Node("n");
+        var name = (IExpression)m.Node("n");
+        var word = (name as Identifier)?.Text;
         var accessorName = m.Nodes("a").OfType<Identifier>().FirstOrDefault();
         var node = new MethodDefinition() { IsStatic = m.Nodes("s").Any(), Name = accessorName ?? name };
-        if ((accessorName != null) && (name.Text != "async"))
-          node.Kind = (name.Text == "set") ? MethodDefinitionKind.PropertySetter : MethodDefinitionKind.PropertyGetter;
-        else if (name.Text == "constructor")
+        if ((accessorName != null) && (word != "async"))
+          node.Kind = (word == "set") ? MethodDefinitionKind.PropertySetter : MethodDefinitionKind.PropertyGetter;
+        else if (word == "constructor")
           node.Kind = MethodDefinitionKind.Constructor;
-        node.ValueExpression = CreateFunction(new FunctionExpression() { IsAsync = (accessorName != null) && (name.Text == "async"), IsGenerator = m.Nodes("g").Any() }, null, m.Nodes("p"), m.Node("b"));
+        node.ValueExpression = CreateFunction(new FunctionExpression() { IsAsync = (accessorName != null) && (word == "async"), IsGenerator = m.Nodes("g").Any() }, null, m.Nodes("p"), m.Node("b"));
         node.ValueExpression.StartOffset = m.Node("p").StartOffset;
         node.ValueExpression.EndOffset = m.Node("b").EndOffset;
         return node;
@@ -415,7 +425,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         var right = m.Nodes("r").OfType<IExpression>().FirstOrDefault();
         return (right == null) ? m.Node("l") : Span(new BinaryOperatorExpression() { LeftExpression = (IExpression)m.Node("l"), Operator = OperatorKind.Exponentiation, RightExpression = right });
       });
-      postfixExpression.Production = leftHandSideExpression["e"] + (this.T(JavaScriptTokenId.OperatorIncrement) | this.T(JavaScriptTokenId.OperatorDecrement)).Optional().SetLabel("o") > Build(m => {
+      postfixExpression.Production = leftHandSideExpression["e"] + (this.Postfix(JavaScriptTokenId.OperatorIncrement) | this.Postfix(JavaScriptTokenId.OperatorDecrement)).Optional().SetLabel("o") > Build(m => {
         var operatorNode = m.Nodes("o").FirstOrDefault();
         if (operatorNode == null)
           return m.Node("e");
@@ -563,12 +573,10 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var last = reader.Token;
       var next = reader.LookAheadToken;
       if ((last == null) || (next == null) || (last.Id == JavaScriptTokenId.SemiColon) || (next.Id == JavaScriptTokenId.CloseCurlyBrace)
-        || (next.Id == MergableLexerCoordinatorEndTokenId) || (next.StartPosition.Line > last.EndPosition.Line))
+        || (next.Id == MergableLexerCoordinator.EndTokenId) || (next.StartPosition.Line > last.EndPosition.Line))
         return;
       state.ReportTerminalExpectedError(this.T(JavaScriptTokenId.SemiColon), next);
     }
-
-    private const int MergableLexerCoordinatorEndTokenId = QuaneniaSoftware.Text.Lexing.Implementation.MergableLexerCoordinator.EndTokenId;
 
     /// <summary>
     /// Recovers from a statement that does not parse: the error is reported, and the rest of the statement is skipped, up to and
@@ -606,6 +614,27 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         };
       }
       return this.asyncBeforeFunction;
+    }
+
+    /// <summary>
+    /// Returns a postfix <c>++</c> or <c>--</c>, which must stand on the line of its operand; on the next line it is a prefix.
+    /// </summary>
+    private Terminal Postfix(int id) {
+      var key = "Postfix" + new JavaScriptTokenId().GetKey(id);
+      if (!this.contextualTerminals.TryGetValue(key, out Terminal terminal)) {
+        terminal = new Terminal(id, key) { CanMatchCallback = state => (state.TokenReader.LookAheadToken.Id == id) && IsOnSameLine(state) };
+        this.contextualTerminals[key] = terminal;
+      }
+      return terminal;
+    }
+
+    /// <summary>
+    /// Returns whether the look-ahead token starts on the line where the last token read ends.
+    /// </summary>
+    private static bool IsOnSameLine(IParserState state) {
+      var last = state.TokenReader.Token;
+      var next = state.TokenReader.LookAheadToken;
+      return (last != null) && (next.Id != MergableLexerCoordinator.EndTokenId) && (next.StartPosition.Line == last.EndPosition.Line);
     }
 
     private static bool IsContextual(IParserState state, int count, string word) {
@@ -736,6 +765,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         rest.StartOffset = null;
         rest.EndOffset = null;
       }
+      if (rest is ForOfStatement forOf)
+        forOf.IsAwait = m.Nodes("await").Any();
       if (rest is ForInStatement forIn) {
         forIn.Element = initializer;
         forIn.ChildStatement = body;

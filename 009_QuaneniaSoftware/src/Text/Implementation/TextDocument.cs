@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Text.Implementation
 	{
 		private TextBuffer currentSnapshot;
 		private readonly UndoHistory undoHistory;
-		private readonly List<KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>> textChangedHandlers = new List<KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>>();
+		private readonly PrioritizedEventHandlerList<TextSnapshotChangedEventArgs> textChangedHandlers = new PrioritizedEventHandlerList<TextSnapshotChangedEventArgs>();
 		private int tabSize = 4;
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <param name="text">The text; carriage returns and their pairs become line feeds.</param>
 		public TextDocument(string text)
 		{
-			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
+			text = StringHelper.ToLineFeeds(text);
 			currentSnapshot = new TextBuffer(this, new TextVersion(this, 0, text.Length), TextLeaf.BuildFromText(text));
 			undoHistory = new UndoHistory(this);
 		}
@@ -90,8 +90,7 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <inheritdoc/>
 		public void AddTextChangedEventHandler(EventHandler<TextSnapshotChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			if (handler != null)
-				textChangedHandlers.Add(new KeyValuePair<EventHandler<TextSnapshotChangedEventArgs>, EventHandlerPriority>(handler, priority));
+			textChangedHandlers.Add(handler, priority);
 		}
 
 		/// <summary>
@@ -123,8 +122,6 @@ namespace QuaneniaSoftware.Text.Implementation
 
 		private bool ApplyTextChangeCore(TextChange change)
 		{
-			if (change == null)
-				throw new ArgumentNullException(nameof(change));
 			// A change is based on one snapshot; once the document has moved on, it no longer applies.
 			if (change.Operations.Count == 0 || change.Snapshot != currentSnapshot || IsReadOnly)
 				return false;
@@ -135,8 +132,6 @@ namespace QuaneniaSoftware.Text.Implementation
 			TextSegment rope = currentSnapshot.Rope;
 			foreach (TextChangeOperation operation in change.Operations)
 			{
-				if (operation.StartOffset < 0 || operation.DeletionEndOffset > rope.Length)
-					throw new ArgumentOutOfRangeException(nameof(change));
 				operation.DeletedText = operation.DeletionLength > 0 ? rope.ToString(operation.StartOffset, operation.DeletionEndOffset) : string.Empty;
 				operation.StartPosition = TextBuffer.GetPosition(rope, operation.StartOffset);
 				operation.DeletionEndPosition = TextBuffer.GetPosition(rope, operation.DeletionEndOffset);
@@ -202,24 +197,13 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <param name="change">The change that was applied.</param>
 		protected virtual void OnTextChanged(ITextChange change)
 		{
-			TextSnapshotChangedEventArgs e = new TextSnapshotChangedEventArgs(previousSnapshot, currentSnapshot, change);
-			var handlers = textChangedHandlers.ToArray();
-			foreach (EventHandlerPriority priority in new[] { EventHandlerPriority.High, EventHandlerPriority.Normal, EventHandlerPriority.Low })
-			{
-				foreach (var handler in handlers)
-				{
-					if (handler.Value == priority)
-						handler.Key(this, e);
-				}
-			}
+			textChangedHandlers.Raise(this, new TextSnapshotChangedEventArgs(previousSnapshot, currentSnapshot, change));
 		}
 
 		/// <inheritdoc/>
 		public void RemoveTextChangedEventHandler(EventHandler<TextSnapshotChangedEventArgs> handler, EventHandlerPriority priority)
 		{
-			int index = textChangedHandlers.FindIndex(pair => pair.Key == handler && pair.Value == priority);
-			if (index != -1)
-				textChangedHandlers.RemoveAt(index);
+			textChangedHandlers.Remove(handler, priority);
 		}
 
 		/// <inheritdoc/>
