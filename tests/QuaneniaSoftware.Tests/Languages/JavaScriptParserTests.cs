@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.Tests.Languages
 			Assert.Equal(new[] { "a:2", "add:2", "b:2", "sum:1" }, data.SymbolTable.Symbols.Select(s => s.Name + ":" + s.UsageCount).OrderBy(s => s));
 
 			data = Parse("var = 5;\nz();");
-			Assert.Equal(new[] { "Expected identifier." }, data.Errors.Select(e => e.Description));
+			Assert.Equal(new[] { "Expected a variable name." }, data.Errors.Select(e => e.Description));
 			Assert.Equal(new TextPosition(0, 4), data.Errors.Single().PositionRange.StartPosition);
 			// The bad statement is skipped and parsing goes on with the next one.
 			Assert.Equal("z()", Show(((CompilationUnit)data.Ast).Statements.Single()));
@@ -105,6 +105,11 @@ namespace QuaneniaSoftware.Tests.Languages
 			CompilationUnit unit = ParseWithoutErrors("a = 1\nb()\nif (a) { c() }\nreturn");
 			Assert.Equal(new[] { "(a Assignment 1)", "b()", "IfStatement", "ReturnStatement" }, unit.Statements.Select(Show));
 
+			// A line break ends a return before its value, and a ++ on the next line is a prefix of what follows.
+			unit = ParseWithoutErrors("function f() { return\na }\nx\n++y");
+			Assert.Null(((ReturnStatement)((FunctionDeclaration)unit.Statements[0]).Body.Statements[0]).Expression);
+			Assert.Equal(new[] { "FunctionDeclaration", "x", "(PreIncrement y)" }, unit.Statements.Select(Show));
+
 			IJavaScriptParseData data = Parse("a = 1 b = 2;");
 			Assert.Equal(new[] { "Expected ';'." }, data.Errors.Select(e => e.Description));
 			Assert.Equal(new TextPosition(0, 6), data.Errors.Single().PositionRange.StartPosition);
@@ -115,9 +120,9 @@ namespace QuaneniaSoftware.Tests.Languages
 		public void StatementsBuildTheirNodes()
 		{
 			CompilationUnit unit = ParseWithoutErrors(
-				"for (let i = 0; i < n; i++) ;\nfor (const k of o) {}\nfor (k in o) {}\nwhile (a) with (b) c();\n" +
+				"for (let i = 0; i < n; i++) ;\nfor await (const k of o) {}\nfor (k in o) {}\nwhile (a) with (b) c();\n" +
 				"do x(); while (y)\nlbl: switch (s) { case 1: break lbl; default: }\ntry {} catch (e) {} finally {}\n" +
-				"class A extends B { static m(x) { return new A(x); } get v() { return this.w; } }\n" +
+				"class A extends B { static m(x) { return new A(x); } get v() { return this.w; } [Symbol.iterator]() {} }\n" +
 				"var f = (a, b = 1) => a * b, o = { p: 1, 'q': [1, , 2], [k]: v, m() {}, s };");
 
 			Assert.Equal(new[] { "ForStatement", "ForOfStatement", "ForInStatement", "WhileStatement", "DoStatement", "LabeledStatement", "TryStatement", "ClassDeclaration", "VariableDeclaration" },
@@ -125,11 +130,12 @@ namespace QuaneniaSoftware.Tests.Languages
 			var forOf = (ForOfStatement)unit.Statements[1];
 			Assert.Equal(VariableDeclarationKind.Const, ((VariableDeclaration)forOf.Element).Kind);
 			Assert.Equal(30, forOf.StartOffset);
+			Assert.True(forOf.IsAwait);
 			Assert.IsType<WithStatement>(((WhileStatement)unit.Statements[3]).ChildStatement);
 			var sections = ((SwitchStatement)((LabeledStatement)unit.Statements[5]).ChildStatement).Sections;
 			Assert.Equal(new[] { 1, 0 }, sections.Select(s => s.Labels.Count));
 			var methods = ((ClassDeclaration)unit.Statements[7]).Body.Definitions;
-			Assert.Equal(new[] { "m:Method:True", "v:PropertyGetter:False" }, methods.Select(d => ((Identifier)d.Name).Text + ":" + d.Kind + ":" + d.IsStatic));
+			Assert.Equal(new[] { "m:Method:True", "v:PropertyGetter:False", "Symbol.iterator:Method:False" }, methods.Select(d => Show(d.Name) + ":" + d.Kind + ":" + d.IsStatic));
 			var declarators = ((VariableDeclaration)unit.Statements[8]).Declarations;
 			var arrow = (ArrowFunctionExpression)declarators[0].Initializer;
 			Assert.Equal(new[] { "Identifier", "AssignmentPattern" }, arrow.Parameters.Select(p => p.GetType().Name));
@@ -137,6 +143,35 @@ namespace QuaneniaSoftware.Tests.Languages
 			var properties = ((ObjectInitializerExpression)declarators[1].Initializer).Properties;
 			Assert.Equal(new[] { "1", "ArrayInitializerExpression", "v", "FunctionExpression", "s" }, properties.Select(p => Show(p.PropertyValue)));
 			Assert.Equal(2, ((ArrayInitializerExpression)properties[1].PropertyValue).Initializers.Count);
+		}
+
+		[Fact]
+		public void ModulesPatternsAndAsyncFunctionsBuildTheirNodes()
+		{
+			CompilationUnit unit = ParseWithoutErrors(
+				"import def, { a, b as c } from \"m\";\nimport * as ns from './n';\nexport const { p, q: [r] = [] } = o;\nexport { a as b };\nexport default 1;\n" +
+				"async function f([a, b], { c }, ...rest) { await g(...rest); }\nconst h = async (x) => x, k = ({ a }) => a;\n" +
+				"o = { get v() { return 1; }, ...p };\nt = tag`a${b}`;");
+
+			var import1 = (ImportDeclaration)unit.Statements[0];
+			Assert.Equal("m", import1.Source);
+			Assert.Equal(new[] { "ImportDefaultSpecifier:def", "ImportSpecifier:a", "ImportSpecifier:c" }, import1.Specifiers.Select(s => s.GetType().Name + ":" + s.Local.Text));
+			Assert.IsType<ImportNamespaceSpecifier>(((ImportDeclaration)unit.Statements[1]).Specifiers.Single());
+			var pattern = (ObjectPattern)((VariableDeclaration)((ExportNamedDeclaration)unit.Statements[2]).Declaration).Declarations.Single().Name;
+			Assert.Equal(new[] { "Identifier", "AssignmentPattern" }, pattern.Properties.Select(p => p.PropertyValue.GetType().Name));
+			Assert.Equal("b", ((ExportNamedDeclaration)unit.Statements[3]).Specifiers.Single().Exported.Text);
+			Assert.IsType<ExportDefaultDeclaration>(unit.Statements[4]);
+			var function = (FunctionDeclaration)unit.Statements[5];
+			Assert.True(function.IsAsync);
+			Assert.Equal(new[] { "ArrayPattern", "ObjectPattern", "RestElement" }, function.Parameters.Select(p => p.GetType().Name));
+			var arrows = ((VariableDeclaration)unit.Statements[6]).Declarations.Select(d => (ArrowFunctionExpression)d.Initializer).ToList();
+			Assert.Equal(new[] { true, false }, arrows.Select(a => a.IsAsync));
+			Assert.IsType<ObjectPattern>(arrows[1].Parameters.Single());
+			var properties = ((ObjectInitializerExpression)((AssignmentExpression)((ExpressionStatement)unit.Statements[7]).Expression).RightExpression).Properties;
+			Assert.Equal(new[] { PropertyKind.Getter, PropertyKind.Initialized }, properties.Select(p => p.Kind).ToArray());
+			var template = (TaggedTemplateExpression)((AssignmentExpression)((ExpressionStatement)unit.Statements[8]).Expression).RightExpression;
+			Assert.Equal("tag", Show(template.ChildExpression));
+			Assert.Equal("`a${b}`", template.TemplateText);
 		}
 
 	}
