@@ -464,17 +464,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (tabbedMdiWindowDragInfo == null)
 				throw new ArgumentNullException(nameof(tabbedMdiWindowDragInfo));
 
-			lock (xQj) {
+			lock (dragInitializeLock) {
 				// Make sure terminated first!  Can't have more than one DockMgr window dragging on the active parent!
 				TabbedMdiWindowDragTerminate(true);
 
-				lock (QQF) {
-					FQo = dragDockObject;
-					TQZ = dragDockObject.FindForm();
+				lock (dragSourceLock) {
+					dragSource = dragDockObject;
+					dragSourceForm = dragDockObject.FindForm();
 				}
 
-				lock (uQn) {
-					tabbedMdiWindowDragInfo = tabbedMdiWindowDragInfo;
+				lock (dragInfoLock) {
+					this.tabbedMdiWindowDragInfo = tabbedMdiWindowDragInfo;
 				}
 
 				var parentTabbedMdiContainer = dragDockObject.TabbedMdiContainer;
@@ -499,16 +499,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// Handles mouse movement during the drag operation of a <see cref="TabbedMdiWindow"/> instance.
 		/// </summary>
 		internal void TabbedMdiWindowDragMouseMove() {
-			lock (uQn) {
+			lock (dragInfoLock) {
 				if (!tabbedMdiWindowDragInfo.IsDragging) {
 					tabbedMdiWindowDragInfo.IsDragging = true;
 				}
 				if (tabbedMdiWindowDragInfo?.IsDragging == true) {
 					TabbedMdiWindow activeDragWindow;
-					lock (QQF) {
+					lock (dragSourceLock) {
 						// Copy a thread-safe looked up TabbedMdiWindow, so the cast won't fail when AccessViolation
 						//   would happen later because the control was Disposed in another thread
-						activeDragWindow = (TabbedMdiWindow)FQo;
+						activeDragWindow = (TabbedMdiWindow)dragSource;
 					}
 					var activeDocumentWindow = activeDragWindow as DocumentWindow;
 					var activeToolWindow = activeDragWindow as ToolWindow;

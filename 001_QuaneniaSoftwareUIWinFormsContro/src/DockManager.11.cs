@@ -171,7 +171,7 @@
 			/// <summary>
 			/// Refreshes the UI of active tool windows in toolWindows only; inactive ones are skipped.
 			/// </summary>
-			private void UkN() {
+			private void UpdateToolWindows() {
 				if (toolWindows.GetEnumerator() is IEnumerator enumerator) {
 					try {
 						while (enumerator.MoveNext()) {
@@ -413,8 +413,8 @@
 					// ARd is set first so that the close calls below report DockManagerDisposing
 					// as their reason.
 					ARd = true;
-					KRZ = null;
-					vQk = null;
+					pendingFocusedWindow = null;
+					hiddenInnerFillContainer = null;
 					// Any drag in progress and the navigation forms are ended before windows are
 					// closed, so none of them keep a reference to a closing window.
 					TabbedMdiWindowDragTerminate(true);
@@ -442,24 +442,24 @@
 					Ako(null);
 				}
 				// Renderer event handlers are detached only after the base dispose, so property
-				// changes raised during teardown still reach e9o.
+				// changes raised during teardown still reach OnRendererDataChanged.
 				base.Dispose(disposing);
 				if ( disposing ) {
 					if (dockRenderer != null) {
-						dockRenderer.PropertyChanged -= e9o;
+						dockRenderer.PropertyChanged -= OnRendererDataChanged;
 						dockRenderer = null;
 					}
 					if (tabbedMdiContainerTabStripRenderer != null) {
-						tabbedMdiContainerTabStripRenderer.PropertyChanged -= e9o;
+						tabbedMdiContainerTabStripRenderer.PropertyChanged -= OnRendererDataChanged;
 						tabbedMdiContainerTabStripRenderer = null;
 					}
 					if (toolWindowContainerTabStripRenderer != null) {
-						toolWindowContainerTabStripRenderer.PropertyChanged -= e9o;
+						toolWindowContainerTabStripRenderer.PropertyChanged -= OnRendererDataChanged;
 						toolWindowContainerTabStripRenderer = null;
 					}
-					wkh(typeof(IDockRenderer), false);
-					wkh(typeof(IToolWindowTabStripRenderer), false);
-					wkh(typeof(IDocumentWindowTabStripRenderer), false);
+					BindRenderers(typeof(IDockRenderer), false);
+					BindRenderers(typeof(IToolWindowTabStripRenderer), false);
+					BindRenderers(typeof(IDocumentWindowTabStripRenderer), false);
 				}
 			}
 			/// <summary>Gets or sets whether to automatically dispose DocumentWindow objects after they are closed.</summary>
@@ -500,14 +500,14 @@
 					// either way, including when the renderer is cleared.
 					if ( dockRenderer != value ) {
 						if (dockRenderer != null) {
-							dockRenderer.PropertyChanged -= e9o;
+							dockRenderer.PropertyChanged -= OnRendererDataChanged;
 						}
 						dockRenderer = value;
 						if (dockRenderer != null) {
-							wkh(typeof(IDockRenderer), false);
-							dockRenderer.PropertyChanged += e9o;
+							BindRenderers(typeof(IDockRenderer), false);
+							dockRenderer.PropertyChanged += OnRendererDataChanged;
 						}
-						vke(InvalidationTypes.ContentOrBorder | InvalidationTypes.TabStrip);
+						InvalidateItems(InvalidationTypes.ContentOrBorder | InvalidationTypes.TabStrip);
 					}
 				}
 			}
@@ -520,11 +520,11 @@
 						return dockRenderer;
 					}
 					// When no renderer is assigned, the shared renderer from UIRendererManager is
-					// used; the lock makes the first-time wkh call and the lookup happen together
+					// used; the lock makes the first-time BindRenderers call and the lookup happen together
 					// for this manager.
 					lock (this) {
 						if (!JRM) {
-							wkh(typeof(IDockRenderer), true);
+							BindRenderers(typeof(IDockRenderer), true);
 						}
 						return (IDockRenderer)UIRendererManager.GetRendererData(typeof(IDockRenderer)).Renderer;
 					}

@@ -870,7 +870,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					// All containers take the new renderer first, then everything is repainted
 					// with it.
-					this.InvalidateAndRedraw(InvalidationTypes.AllPaint);
+					this.InvalidateItems(InvalidationTypes.AllPaint);
 				}
 			}
 		}

@@ -239,15 +239,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// The handler is detached from the old renderer before the field is replaced,
 					// so the old renderer no longer raises change notifications into this manager.
 					if (!ReferenceEquals(toolWindowContainerTabStripRenderer, null))
-						toolWindowContainerTabStripRenderer.PropertyChanged -= rendererData_PropertyChanged;
+						toolWindowContainerTabStripRenderer.PropertyChanged -= OnRendererDataChanged;
 
 					toolWindowContainerTabStripRenderer = value;
 					
 					if (!ReferenceEquals(toolWindowContainerTabStripRenderer, null))
-						AttachRendererSpecificToControl(typeof(IToolWindowTabStripRenderer), false);
+						BindRenderers(typeof(IToolWindowTabStripRenderer), false);
 
 					if (!ReferenceEquals(toolWindowContainerTabStripRenderer, null))
-						toolWindowContainerTabStripRenderer.PropertyChanged += rendererData_PropertyChanged;
+						toolWindowContainerTabStripRenderer.PropertyChanged += OnRendererDataChanged;
 					
 					// Only active tool windows that have a container are refreshed.
 					foreach (ToolWindow toolWindow in ToolWindows)
@@ -293,7 +293,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// The specific renderer is attached to the control at most once, guarded by
 					// the flag and performed under the lock.
 					if (!hRv)
-						AttachRendererSpecificToControl(typeof(IToolWindowTabStripRenderer), true);
+						BindRenderers(typeof(IToolWindowTabStripRenderer), true);
 
 					return (ITabStripRenderer)UIRendererManager.GetRendererData(typeof(IToolWindowTabStripRenderer)).Renderer;
 				}
@@ -632,7 +632,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </param>
 		private void CloseDockGuideForm(DockStyle dockStyle)
 		{
-			lock (vQS)
+			lock (dockGuideFormsLock)
 			{
 				DockGuideForm dockGuideForm = GetOrCreateDockGuideForm(dockStyle, false);
 				if (dockGuideForm != null)
@@ -660,7 +660,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </summary>
 		private void CloseDockGuideForms()
 		{
-			lock (vQS)
+			lock (dockGuideFormsLock)
 			{
 				// The keys are copied to an array first because CloseDockGuideForm removes entries
 				// from the dictionary; enumerating the live key collection while removing would
@@ -676,7 +676,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </summary>
 		private void CloseDockDropTargetForm()
 		{
-			lock (VQC)
+			lock (dropTargetFormLock)
 			{
 				// Grab the instance
 				DockDropTargetForm dockDropTargetForm = Interlocked.Exchange(ref dropTargetForm, null);
@@ -704,7 +704,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		private void PositionReversibleArea(Rectangle screenBounds, DockHintStyle dockHintStyle, DockStyle dockStyle, int? dpi = null, bool userCanResize = false)
 		{
 			// Have to lock if we're sharing instances with other threads
-			lock (VQC)
+			lock (dropTargetFormLock)
 			{
 				// Also have to ensure that the instance is of the correct type
 				if (dropTargetForm != null && dropTargetForm.DockHintStyle != dockHintStyle)
@@ -782,7 +782,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				// Monitor locks are reentrant on the same thread, so callers that already hold
 				// this lock can call in here without deadlocking.
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 				// A missing entry is only created when create is true; otherwise null is returned
 				// and the dictionary is left unchanged.
 				if (!dockGuideForms.TryGetValue(dockStyle, out DockGuideForm dockGuideForm) && create)
@@ -797,7 +797,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 		}
 
@@ -828,7 +828,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			try
 			{
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 
 				DockGuideForm form = GetOrCreateDockGuideForm(dockStyle, false);
 				if (form != null && form.Visible)
@@ -836,7 +836,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 
 			return null;
@@ -850,7 +850,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </returns>
 		private IEnumerable<DockGuideForm> GetVisibleDockGuideForms()
 		{
-			lock (vQS)
+			lock (dockGuideFormsLock)
 				return dockGuideForms.Values.Where(f => f.Visible).ToArray();
 		}
 
@@ -862,14 +862,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			try
 			{
 				// Lock for sharing: we're doing both reads and writes
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 
 				foreach (DockGuideForm form in GetVisibleDockGuideForms())
 					HideDockGuideForm(form);
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 		}
 
@@ -883,12 +883,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			try
 			{
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 				HideDockGuideForm(GetOrCreateDockGuideForm(dockStyle, false));
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 		}
 		
@@ -900,14 +900,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			try
 			{
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 
 				if (form != null && form.Visible)
 					form.Hide();
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 		}
 
@@ -932,7 +932,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			try
 			{
 				// Lock for sharing: we're doing both reads and writes
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 
 				foreach (DockGuideForm form in GetVisibleDockGuideForms())
 				{
@@ -948,7 +948,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 
 			// With no visible form reporting a hit, the out value is false and the result is None.
@@ -982,7 +982,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// Make sure we have a drag state
 				try
 				{
-					Monitor.Enter(uQn);
+					Monitor.Enter(dragInfoLock);
 					// Without a drag state there is no docked size to show, so no rubber band is
 					// drawn.
 					if (toolWindowDragInfo != null)
@@ -991,7 +991,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				finally
 				{
-					Monitor.Exit(uQn);
+					Monitor.Exit(dragInfoLock);
 				}
 			}
 		}
@@ -1029,7 +1029,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			
 			try
 			{
-				Monitor.Enter(vQS);
+				Monitor.Enter(dockGuideFormsLock);
 				
 				bool result = false;
 				// Any set flag makes the value positive; with no guides requested, only the Fill
@@ -1042,7 +1042,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 			finally
 			{
-				Monitor.Exit(vQS);
+				Monitor.Exit(dockGuideFormsLock);
 			}
 		}
 	}

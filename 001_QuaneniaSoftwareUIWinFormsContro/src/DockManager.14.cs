@@ -29,28 +29,28 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 			return false;
 
 		var returnValue = false;
-		lock (vQS) {
+		lock (dockGuideFormsLock) {
 			// Every side is handled on each call, so a guide left visible by an earlier call is
 			// hidden when its flag is now false.
 			if (showLeft)
 				returnValue |= ShowToolWindowDockGuideForm(DockGuideTypes.LeftOuter, owner, bounds, true);
 			else
-				GRT(DockStyle.Left);
+				HideDockGuideForm(DockStyle.Left);
 
 			if (showTop)
 				returnValue |= ShowToolWindowDockGuideForm(DockGuideTypes.TopOuter, owner, bounds, true);
 			else
-				GRT(DockStyle.Top);
+				HideDockGuideForm(DockStyle.Top);
 
 			if (showRight)
 				returnValue |= ShowToolWindowDockGuideForm(DockGuideTypes.RightOuter, owner, bounds, true);
 			else
-				GRT(DockStyle.Right);
+				HideDockGuideForm(DockStyle.Right);
 
 			if (showBottom)
 				returnValue |= ShowToolWindowDockGuideForm(DockGuideTypes.BottomOuter, owner, bounds, true);
 			else
-				GRT(DockStyle.Bottom);
+				HideDockGuideForm(DockStyle.Bottom);
 		}
 
 		return returnValue;
@@ -65,21 +65,21 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 	/// <param name="snapShadow">The value passed on to the guide form.</param>
 	/// <returns><see langword="true" /> if a guide form was shown; otherwise <see langword="false" />.</returns>
 	private bool ShowToolWindowDockGuideForm(DockGuideTypes guideType, object owner, Rectangle bounds, bool snapShadow) {
-		lock (vQS) {
+		lock (dockGuideFormsLock) {
 			DockGuideForm guideForm;
 			// Masks are tested in left, top, right, bottom order, so a type combining several
 			// outer flags resolves to the first match; a type with no outer flag falls through to
 			// the fill guide.
 			if ((guideType & DockGuideTypes.LeftOuter) == DockGuideTypes.LeftOuter)
-				guideForm = lRQ(DockStyle.Left, true);
+				guideForm = GetOrCreateDockGuideForm(DockStyle.Left, true);
 			else if ((guideType & DockGuideTypes.TopOuter) == DockGuideTypes.TopOuter)
-				guideForm = lRQ(DockStyle.Top, true);
+				guideForm = GetOrCreateDockGuideForm(DockStyle.Top, true);
 			else if ((guideType & DockGuideTypes.RightOuter) == DockGuideTypes.RightOuter)
-				guideForm = lRQ(DockStyle.Right, true);
+				guideForm = GetOrCreateDockGuideForm(DockStyle.Right, true);
 			else if ((guideType & DockGuideTypes.BottomOuter) == DockGuideTypes.BottomOuter)
-				guideForm = lRQ(DockStyle.Bottom, true);
+				guideForm = GetOrCreateDockGuideForm(DockStyle.Bottom, true);
 			else
-				guideForm = lRQ(DockStyle.Fill, true);
+				guideForm = GetOrCreateDockGuideForm(DockStyle.Fill, true);
 
 			if (guideForm != null) {
 				guideForm.Show(guideType, owner, bounds, snapShadow);
@@ -102,7 +102,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 		var offsetY = 10;
 		var location = new Point(mousePosition.X - offsetX, mousePosition.Y - offsetY);
 		var bounds = new Rectangle(location, size);
-		nRR(bounds, dockHintStyle, DockStyle.None, dpi, true);
+		PositionReversibleArea(bounds, dockHintStyle, DockStyle.None, dpi, true);
 	}
 
 	/// <summary>
@@ -115,7 +115,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 		int offsetX, offsetY;
 		// The offsets are copied out under the lock so the rest of the work runs without holding
 		// it; with no drag state nothing is shown.
-		lock (uQn) {
+		lock (dragInfoLock) {
 			if (toolWindowDragInfo == null)
 				return;
 
@@ -129,15 +129,15 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 		var mousePosition = Control.MousePosition;
 		var location = new Point(mousePosition.X - offsetX, mousePosition.Y - offsetY);
 		var bounds = new Rectangle(location, size);
-		// Snapping is tried only when requested and magnetismSnapDistance is positive, and only while TQZ is set.
+		// Snapping is tried only when requested and magnetismSnapDistance is positive, and only while dragSourceForm is set.
 		if (useMagneticBounds && magnetismSnapDistance > 0) {
-			lock (QQF) {
-				if (TQZ != null)
-					bounds = GetMagneticTargetBounds(TQZ, bounds, hostedForms);
+			lock (dragSourceLock) {
+				if (dragSourceForm != null)
+					bounds = GetMagneticTargetBounds(dragSourceForm, bounds, hostedForms);
 			}
 		}
 
-		nRR(bounds, dockHintStyle, DockStyle.None, dpi, true);
+		PositionReversibleArea(bounds, dockHintStyle, DockStyle.None, dpi, true);
 	}
 
 	/// <summary>
@@ -148,7 +148,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 	private void ShowDockedHint(DockOperationType operationType, DockStyle dockStyle) {
 		Rectangle bounds;
 		if (operationType == DockOperationType.Attach) {
-			lock (uQn) {
+			lock (dragInfoLock) {
 				if (toolWindowDragInfo == null)
 					return;
 
@@ -157,17 +157,17 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 
 			// Attach uses the container's inner dock bounds as they are, not a size computed from
 			// the docked size.
-			nRR(bounds, dockHintStyle, DockStyle.Top, null, false);
+			PositionReversibleArea(bounds, dockHintStyle, DockStyle.Top, null, false);
 		}
 		else {
-			lock (uQn) {
+			lock (dragInfoLock) {
 				if (toolWindowDragInfo == null)
 					return;
 
 				bounds = qkb(toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, xku(toolWindowDragInfo.DockOperationType), false);
 			}
 
-			nRR(bounds, dockHintStyle, DockStyle.None, null, false);
+			PositionReversibleArea(bounds, dockHintStyle, DockStyle.None, null, false);
 		}
 	}
 
@@ -206,7 +206,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 			dockStyle = DockStyle.Top;
 		}
 
-		nRR(bounds, dockHintStyle, dockStyle, null, false);
+		PositionReversibleArea(bounds, dockHintStyle, dockStyle, null, false);
 	}
 
 	/// <summary>

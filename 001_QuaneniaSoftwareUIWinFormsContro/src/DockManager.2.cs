@@ -138,10 +138,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								switch (Control.ModifierKeys)
 								{
 									case Keys.Control:
-										this.RedirectNextWindowKeyDown(false, true);
+										this.FlipToNextMDIWindow(false, true);
 										break;
 									case (Keys.Control | Keys.Shift):
-										this.RedirectNextWindowKeyDown(false, false);
+										this.FlipToNextMDIWindow(false, false);
 										break;
 								}
 								break;
@@ -149,10 +149,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								switch (Control.ModifierKeys)
 								{
 									case Keys.Alt:
-										this.RedirectNextWindowKeyDown(true, true);
+										this.FlipToNextMDIWindow(true, true);
 										break;
 									case (Keys.Alt | Keys.Shift):
-										this.RedirectNextWindowKeyDown(true, false);
+										this.FlipToNextMDIWindow(true, false);
 										break;
 								}
 								break;

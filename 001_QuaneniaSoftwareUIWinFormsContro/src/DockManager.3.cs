@@ -515,68 +515,68 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						Point currentBottomRight = new Point(manworkingArearBounds.Right - 1, manworkingArearBounds.Bottom - 1);
 
 						// Top left compares
-						if (UpdateNearestDistance(sourceTopLeft, currentTopRight, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceTopLeft, currentTopRight, ref toDistance)) {
 							corner = Corner.UpperLeft;
 							sourceCorner = Corner.UpperRight;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceTopLeft, currentBottomLeft, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceTopLeft, currentBottomLeft, ref toDistance)) {
 							corner = Corner.UpperLeft;
 							sourceCorner = Corner.LowerLeft;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceTopLeft, currentBottomRight, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceTopLeft, currentBottomRight, ref toDistance)) {
 							corner = Corner.UpperLeft;
 							sourceCorner = Corner.LowerRight;
 							sourceCurrentForm = currentForm;
 						}
 
 						// Top right compares
-						if (UpdateNearestDistance(sourceTopRight, currentTopLeft, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceTopRight, currentTopLeft, ref toDistance)) {
 							corner = Corner.UpperRight;
 							sourceCorner = Corner.UpperLeft;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceTopRight, currentBottomLeft, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceTopRight, currentBottomLeft, ref toDistance)) {
 							corner = Corner.UpperRight;
 							sourceCorner = Corner.LowerLeft;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceTopRight, currentBottomRight, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceTopRight, currentBottomRight, ref toDistance)) {
 							corner = Corner.UpperRight;
 							sourceCorner = Corner.LowerRight;
 							sourceCurrentForm = currentForm;
 						}
 			
 						// Bottom left compares
-						if (UpdateNearestDistance(sourceBottomLeft, currentTopLeft, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceBottomLeft, currentTopLeft, ref toDistance)) {
 							corner = Corner.LowerLeft;
 							sourceCorner = Corner.UpperLeft;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceBottomLeft, currentTopRight, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceBottomLeft, currentTopRight, ref toDistance)) {
 							corner = Corner.LowerLeft;
 							sourceCorner = Corner.UpperRight;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceBottomLeft, currentBottomRight, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceBottomLeft, currentBottomRight, ref toDistance)) {
 							corner = Corner.LowerLeft;
 							sourceCorner = Corner.LowerRight;
 							sourceCurrentForm = currentForm;
 						}
 			
 						// Bottom right compares
-						if (UpdateNearestDistance(sourceBottomRight, currentTopLeft, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceBottomRight, currentTopLeft, ref toDistance)) {
 							corner = Corner.LowerRight;
 							sourceCorner = Corner.UpperLeft;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceBottomRight, currentTopRight, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceBottomRight, currentTopRight, ref toDistance)) {
 							corner = Corner.LowerRight;
 							sourceCorner = Corner.UpperRight;
 							sourceCurrentForm = currentForm;
 						}
-						if (UpdateNearestDistance(sourceBottomRight, currentBottomLeft, ref toDistance)) {
+						if (InternalGetLowestDistance(sourceBottomRight, currentBottomLeft, ref toDistance)) {
 							corner = Corner.LowerRight;
 							sourceCorner = Corner.LowerLeft;
 							sourceCurrentForm = currentForm;

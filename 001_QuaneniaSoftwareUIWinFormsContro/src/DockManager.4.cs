@@ -465,11 +465,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		#region AddInnerFill (internal)
 		internal void AddInnerFill() {
-			if (this.vQk != null) {
+			if (this.hiddenInnerFillContainer != null) {
 				// The container hidden by RemoveInnerFill is made visible again before Fill is
 				// reassigned.
-				this.vQk.Visible = true;
-				this.vQk = null;
+				this.hiddenInnerFillContainer.Visible = true;
+				this.hiddenInnerFillContainer = null;
 			}
 
 			if ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) || (this.parentContainer == null))
@@ -502,8 +502,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				if ((dockContainer != null) && (dockContainer.DockObjectType != DockObjectType.AutoHideContainer) && (!dockContainer.IsDisposed) && (dockContainer.Dock == DockStyle.Fill)) {
 					// If several containers are Fill, the last one found is the one remembered and
 					// hidden. Each drops back to its RealDockStyle.
-					this.vQk = dockContainer;
-					this.vQk.Visible = false;
+					this.hiddenInnerFillContainer = dockContainer;
+					this.hiddenInnerFillContainer.Visible = false;
 					dockContainer.Dock = dockContainer.RealDockStyle;
 				}
 			}

@@ -313,12 +313,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		internal void CheckForWindowFocusedChange() {
 			if (cQX > 0) return;
 
-			if (KRZ != null) {
-				if (KRZ.Target != null) {
+			if (pendingFocusedWindow != null) {
+				if (pendingFocusedWindow.Target != null) {
 					// The pending target is cleared before raising so a re-entrant check does not
 					// raise the same focus twice.
-					TabbedMdiWindowEventArgs e = new TabbedMdiWindowEventArgs((TabbedMdiWindow)KRZ.Target);
-					KRZ = null;
+					TabbedMdiWindowEventArgs e = new TabbedMdiWindowEventArgs((TabbedMdiWindow)pendingFocusedWindow.Target);
+					pendingFocusedWindow = null;
 					if (e.TabbedMdiWindow.Guid != KR4) {
 						if (e.TabbedMdiWindow.Active) {
 							// The focus time is recorded only when no key modifier is tracked, so

@@ -366,7 +366,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									d.Size = newDockSize;
 									
 									// Correct the existing container size
-									if (existingContainer != this.vQk)
+									if (existingContainer != this.hiddenInnerFillContainer)
 									{
 										existingContainer.Width -= newDockSize.Width;
 										existingContainer.DesiredContainerSize = new Size(existingContainer.DesiredContainerSize.Width - newDockSize.Width, existingContainer.DesiredContainerSize.Height);
@@ -390,7 +390,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									d.Size = newDockSize2;
 									
 									// Correct the existing container size
-									if (existingContainer != this.vQk)
+									if (existingContainer != this.hiddenInnerFillContainer)
 									{
 										existingContainer.Height -= newDockSize2.Height;
 										existingContainer.DesiredContainerSize = new Size(existingContainer.DesiredContainerSize.Width, existingContainer.DesiredContainerSize.Height - newDockSize2.Height);
@@ -519,19 +519,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (this.documentMdiStyle == QuaneniaSoftware.UI.WinForms.Controls.Docking.DocumentMdiStyle.Standard && this.HostContainerControl != null)
 			{
 				if (this.HostContainerControl is Form)
-					OnDocumentMdiStyleChanged(this.documentMdiStyle);
+					ChangeDocumentMdiStyle(this.documentMdiStyle);
 				else
-					OnDocumentMdiStyleChanged(QuaneniaSoftware.UI.WinForms.Controls.Docking.DocumentMdiStyle.Tabbed);
+					ChangeDocumentMdiStyle(QuaneniaSoftware.UI.WinForms.Controls.Docking.DocumentMdiStyle.Tabbed);
 			}
 			else
-				OnDocumentMdiStyleChanged(this.documentMdiStyle);
+				ChangeDocumentMdiStyle(this.documentMdiStyle);
 
 
 			// Fix auto-hide tab strip panels and containers
-			if (this.mR5 != null && this.mR5.Count > 0)
+			if (this.initializationAutoHideControls != null && this.initializationAutoHideControls.Count > 0)
 			{
 				// Fix up all tab strip panels and containers first (actual tools fixed later)
-				foreach (Control c in this.mR5)
+				foreach (Control c in this.initializationAutoHideControls)
 				{
 					#region AutoHideTabStripPanel
 					// Auto-hide tab strip panel
@@ -594,7 +594,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 		
 				// Setup all auto-hide tab strip panels
-				foreach (Control c in this.mR5)
+				foreach (Control c in this.initializationAutoHideControls)
 				{
 					// Rebuild the tab groups from the tool windows in the matching auto-hide container
 					#region AutoHideTabStripPanel
@@ -628,7 +628,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 			}
 			// The deferred list is dropped so that a second call skips the fix-up.
-			this.mR5 = null;
+			this.initializationAutoHideControls = null;
 
 			// Avoid the rest if we've already been cleaned up
 			if (this.HostContainerControl != null)

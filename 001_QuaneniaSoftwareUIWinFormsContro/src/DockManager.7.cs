@@ -363,8 +363,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			bottomPadding = 0;
 
 			foreach (Control childControl in this.parentContainer.Controls) {
-				// vQk is left out of the padding totals.
-				if (childControl != this.vQk) {
+				// hiddenInnerFillContainer is left out of the padding totals.
+				if (childControl != this.hiddenInnerFillContainer) {
 					switch (childControl.Dock) {
 						case DockStyle.Left:
 							leftPadding += childControl.Width;
@@ -403,7 +403,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			bottomPadding = 0;
 
 			foreach (Control childControl in this.parentContainer.Controls) {
-				if (childControl != this.vQk) {
+				if (childControl != this.hiddenInnerFillContainer) {
 					// Dock containers are ignored here, so the result is the area they could grow
 					// into.
 					if (!(childControl is DockContainer)) {

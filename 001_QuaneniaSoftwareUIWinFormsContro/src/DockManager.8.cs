@@ -259,7 +259,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (this.isInitializing == false)
 				return;
 			// Controls are recorded only while isInitializing is true.
-			this.mR5.Add(control);
+			this.initializationAutoHideControls.Add(control);
 			#endregion
 		}
 
@@ -547,7 +547,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 
 			// Focus selects the window's TabbedMdiContainer only in Tabbed style and only when the
-			// window has one. A WeakReference to the window is then stored in KRZ.
+			// window has one. A WeakReference to the window is then stored in pendingFocusedWindow.
 			if (this.documentMdiStyle == DocumentMdiStyle.Tabbed)
 			{
 				#region << Check TabbedMdiContainer >>
@@ -559,7 +559,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			#region << Set window references >>
 			// << Set window references >>
-			this.KRZ = new WeakReference(tabbedMdiWindow);
+			this.pendingFocusedWindow = new WeakReference(tabbedMdiWindow);
 			#endregion
 			#endregion
 

@@ -8,7 +8,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal void TabbedMdiWindowDragTerminate(bool cancel) {
 			TabbedMdiWindowDragInfo dragInfo = null;
-			lock (this.uQn) {
+			lock (this.dragInfoLock) {
 				if (this.tabbedMdiWindowDragInfo == null)
 					return;
 				else {
@@ -16,18 +16,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// terminate returns early and the drop is applied only once.
 					dragInfo = this.tabbedMdiWindowDragInfo;
 					this.tabbedMdiWindowDragInfo = null;
-					HideDragFeedback();
+					HideReversibleAreaOnScreen();
 				}
 			}
 
 			TabbedMdiWindow tabbedMdiWindow = null;
 			Rectangle defaultTabbedMdiWindowFloatingBounds = Rectangle.Empty;
-			lock (this.QQF) {
-				tabbedMdiWindow = (TabbedMdiWindow)this.FQo;
+			lock (this.dragSourceLock) {
+				tabbedMdiWindow = (TabbedMdiWindow)this.dragSource;
 				defaultTabbedMdiWindowFloatingBounds = this.lastBounds;
 
-				this.FQo = null;
-				this.TQZ = null;
+				this.dragSource = null;
+				this.dragSourceForm = null;
 			}
 
 			if (tabbedMdiWindow == null) {
@@ -126,7 +126,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		}
 
 		internal void ToolWindowDragHideDockGuides() {
-			if (GetDockGuideStyleResolved() != DockGuideStyle.None)
+			if (DockGuideStyleInternal != DockGuideStyle.None)
 				HideAllDockGuides();
 		}
 
@@ -140,12 +140,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (!toolWindowDragInfo.CanDrag)
 				return false;
 
-			lock (this.QQF) {
-				this.FQo = dragDockObject;
-				this.TQZ = dragDockObject.FindForm();
+			lock (this.dragSourceLock) {
+				this.dragSource = dragDockObject;
+				this.dragSourceForm = dragDockObject.FindForm();
 			}
 
-			lock (this.uQn)
+			lock (this.dragInfoLock)
 				this.toolWindowDragInfo = toolWindowDragInfo;
 
 			// Host dock bounds are captured once at drag start and reused on every mouse move.
@@ -170,10 +170,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		}
 
 		internal bool ToolWindowDragMouseMove() {
-			// Locks are always taken as uQn then QQF. ToolWindowDragTerminate, called from inside
+			// Locks are always taken as dragInfoLock then dragSourceLock. ToolWindowDragTerminate, called from inside
 			// them, takes them again on the same thread, and the lock statement allows that.
-			lock (this.uQn) {
-				lock (this.QQF) {
+			lock (this.dragInfoLock) {
+				lock (this.dragSourceLock) {
 					// Check for no dragging
 					if (this.toolWindowDragInfo == null)
 						return false;
@@ -202,26 +202,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// The internal drag continues only while the cursor is over a tab of the
 						// same container's tab strip. Otherwise it becomes a normal floating drag
 						// sized to the current client area.
-						if ((currentToolWindowContainer != null) && ((ToolWindow)this.FQo).ToolWindowContainer == currentToolWindowContainer && (currentToolWindowContainer.IsOverTabStripTab(Control.MousePosition))) {
-							((ToolWindow)this.FQo).ToolWindowContainer.TabStripInternalDragMouseMove(Control.MousePosition);
+						if ((currentToolWindowContainer != null) && ((ToolWindow)this.dragSource).ToolWindowContainer == currentToolWindowContainer && (currentToolWindowContainer.IsOverTabStripTab(Control.MousePosition))) {
+							((ToolWindow)this.dragSource).ToolWindowContainer.TabStripInternalDragMouseMove(Control.MousePosition);
 							return this.toolWindowDragInfo.IsDragging;
 						}
 						else {
 							this.toolWindowDragInfo.IsInternalTabStripDrag = false;
-							if (((ToolWindow)this.FQo).ToolWindowContainer.TabStripIsDraggingInternally)
-								((ToolWindow)this.FQo).ToolWindowContainer.TabStripInternalDragTerminate(false);
-							DockToTopLevelFormCore(this.FQo.ClientRectangle.Size, false, this.toolWindowDragInfo.DragStartDeviceDpi);
+							if (((ToolWindow)this.dragSource).ToolWindowContainer.TabStripIsDraggingInternally)
+								((ToolWindow)this.dragSource).ToolWindowContainer.TabStripInternalDragTerminate(false);
+							DockToTopLevelFormCore(this.dragSource.ClientRectangle.Size, false, this.toolWindowDragInfo.DragStartDeviceDpi);
 						}
 					}
 
 					if (this.toolWindowDragInfo.IsDragging) {
-						bool isControlledByDocumentWindow = (this.FQo is DocumentWindowFloatingContainerForm);
+						bool isControlledByDocumentWindow = (this.dragSource is DocumentWindowFloatingContainerForm);
 						bool isHostContainerDockGuideVisible = false;
 
 						// Holding Ctrl turns off every dock and attach target, so the window can
 						// only float.
 						this.toolWindowDragInfo.CanDrop = ((Control.ModifierKeys & Keys.Control) != Keys.Control);
-						if ((GetDockGuideStyleResolved() != DockGuideStyle.None) && (!isControlledByDocumentWindow) && (this.toolWindowDragInfo.CanDrop))
+						if ((DockGuideStyleInternal != DockGuideStyle.None) && (!isControlledByDocumentWindow) && (this.toolWindowDragInfo.CanDrop))
 							isHostContainerDockGuideVisible |= ShowHostDockGuides(this.parentContainer, this.toolWindowDragInfo.HostContainerOuterDockBounds, this.toolWindowDragInfo.CanDockHostLeft, this.toolWindowDragInfo.CanDockHostTop, this.toolWindowDragInfo.CanDockHostRight, this.toolWindowDragInfo.CanDockHostBottom);
 
 						this.toolWindowDragInfo.DropTargetFound = false;
@@ -229,7 +229,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						if (targetDockContainer != null) {
 							// Ignore containers that are inside the dragged control
 							for (Control ancestor = targetDockContainer; ancestor != null; ancestor = ancestor.Parent) {
-								if (ancestor == this.FQo) {
+								if (ancestor == this.dragSource) {
 									targetDockContainer = null;
 									break;
 								}
@@ -252,7 +252,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							ToolWindowFloatingContainerForm floatingContainerForm = child as ToolWindowFloatingContainerForm;
 							// Another floating tool window container of this manager can take the
 							// drop, but never the form being dragged.
-							if ((floatingContainerForm != null) && (floatingContainerForm.DockContainer.DockManager == this) && (floatingContainerForm.DockContainer.DockObjectType == DockObjectType.ToolWindowContainer) && (child != this.FQo.FindForm())) {
+							if ((floatingContainerForm != null) && (floatingContainerForm.DockContainer.DockManager == this) && (floatingContainerForm.DockContainer.DockObjectType == DockObjectType.ToolWindowContainer) && (child != this.dragSource.FindForm())) {
 								targetDockContainer = floatingContainerForm.DockContainer;
 								overDockObject = targetDockContainer;
 								isForeignFloatingContainerOverDockWindow = true;
@@ -260,7 +260,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						}
 
 						if (overDockObject != null) {
-							if (GetDockGuideStyleResolved() != DockGuideStyle.None) {
+							if (DockGuideStyleInternal != DockGuideStyle.None) {
 
 								// Show the dock guides over the target
 								if ((this.toolWindowDragInfo.CanDrop) && (GetHostDockedObject(DockStyle.Fill) != overDockObject)) {
@@ -280,11 +280,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									// the cursor, docks to the manager itself.
 									if ((isHostContainerDock) || (targetDockContainer == null)) {
 										this.toolWindowDragInfo.DropTarget = this;
-										ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
+										ShowDockedHint(this.toolWindowDragInfo.DockOperationType, dock);
 									}
 									else {
 										this.toolWindowDragInfo.DropTarget = overDockObject;
-										ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
+										ShowDockGuideForm(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
 									}
 								}
 								else if ((!isControlledByDocumentWindow) && (isForeignFloatingContainerOverDockWindow)) {
@@ -292,7 +292,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										this.toolWindowDragInfo.DropTargetFound = true;
 										this.toolWindowDragInfo.DropTarget = targetDockContainer;
 										this.toolWindowDragInfo.DockOperationType = DockOperationType.Attach;
-										ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, DockStyle.None);
+										ShowDockGuideForm(targetDockContainer, this.toolWindowDragInfo.DockOperationType, DockStyle.None);
 									}
 								}
 								else if ((!isControlledByDocumentWindow) && (targetDockContainer is ToolWindowContainer)) {
@@ -302,7 +302,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 												this.toolWindowDragInfo.DropTargetFound = true;
 												this.toolWindowDragInfo.DropTarget = overDockObject;
 												this.toolWindowDragInfo.DockOperationType = DockOperationType.Attach;
-												ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, DockStyle.Fill);
+												ShowDockGuideForm(targetDockContainer, this.toolWindowDragInfo.DockOperationType, DockStyle.Fill);
 											}
 										}
 									}
@@ -340,7 +340,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 											this.toolWindowDragInfo.DropTargetFound = true;
 											this.toolWindowDragInfo.DropTarget = overDockObject;
 											this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
-											ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
+											ShowDockedHint(this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
 									else if ((!isControlledByDocumentWindow) && (IsAncestorOfDockManager(targetDockContainer))) {
@@ -378,7 +378,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 											this.toolWindowDragInfo.DropTargetFound = true;
 											this.toolWindowDragInfo.DropTarget = overDockObject;
 											this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
-											ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
+											ShowDockGuideForm(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
 									else if ((!isControlledByDocumentWindow) && (targetDockContainer != null)) {
@@ -409,7 +409,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 											this.toolWindowDragInfo.DropTargetFound = true;
 											this.toolWindowDragInfo.DropTarget = targetDockContainer;
 											this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, false);
-											ShowDockPreview(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
+											ShowDockGuideForm(targetDockContainer, this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
 								}
@@ -422,12 +422,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 						// While host guides are shown, the form recorded at drag start is kept
 						// active.
-						if ((isHostContainerDockGuideVisible) && (this.TQZ != null) && (Form.ActiveForm != this.TQZ))
-							this.TQZ.Activate();
+						if ((isHostContainerDockGuideVisible) && (this.dragSourceForm != null) && (Form.ActiveForm != this.dragSourceForm))
+							this.dragSourceForm.Activate();
 
 						// Test for external dock targets
 						if (!this.toolWindowDragInfo.DropTargetFound) {
-							if (GetDockGuideStyleResolved() != DockGuideStyle.None) {
+							if (DockGuideStyleInternal != DockGuideStyle.None) {
 
 								// Test top-level dock
 								DockStyle dock = HitTestDockGuides(out bool isHostContainerDock);
@@ -435,7 +435,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									this.toolWindowDragInfo.DropTargetFound = true;
 									this.toolWindowDragInfo.DropTarget = this;
 									this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, isHostContainerDock);
-									ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
+									ShowDockedHint(this.toolWindowDragInfo.DockOperationType, dock);
 								}
 							}
 							else {
@@ -471,7 +471,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										this.toolWindowDragInfo.DropTargetFound = true;
 										this.toolWindowDragInfo.DropTarget = this;
 										this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, true);
-										ShowHostDockPreview(this.toolWindowDragInfo.DockOperationType, dock);
+										ShowDockedHint(this.toolWindowDragInfo.DockOperationType, dock);
 									}
 								}
 							}
@@ -501,7 +501,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal void ToolWindowDragTerminate(bool cancel) {
 			ToolWindowDragInfo toolWindowDrag = null;
-			lock (this.uQn) {
+			lock (this.dragInfoLock) {
 				if (this.toolWindowDragInfo == null)
 					return;
 				else {
@@ -513,13 +513,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			Control control = null;
 			Rectangle defaultToolWindowFloatingBounds = Rectangle.Empty;
 			SizeF defaultToolWindowFloatingFromDpi = SizeF.Empty;
-			lock (this.QQF) {
-				control = this.FQo;
+			lock (this.dragSourceLock) {
+				control = this.dragSource;
 				defaultToolWindowFloatingBounds = this.lastBounds;
 				defaultToolWindowFloatingFromDpi = this.eQi;
 
-				this.FQo = null;
-				this.TQZ = null;
+				this.dragSource = null;
+				this.dragSourceForm = null;
 			}
 
 			if (control == null) {
@@ -535,7 +535,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				cancel = true;
 			}
 
-			HideDragFeedback();
+			HideReversibleAreaOnScreen();
 
 			if (toolWindowDrag.DropTargetFound && !cancel) {
 				SuspendLayoutInternal();
@@ -686,7 +686,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 
-			HideDragFeedback();
+			HideReversibleAreaOnScreen();
 
 			HideDockGuides();
 

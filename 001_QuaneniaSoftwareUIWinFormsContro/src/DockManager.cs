@@ -223,6 +223,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		private bool isInitializing;
 		private ITabStripRenderer toolWindowContainerTabStripRenderer;
 
+		// Locks of the guide forms, the drop target form, the drag infos, the drag source and drag start.
+		private readonly object dockGuideFormsLock = new object();
+		private readonly object dropTargetFormLock = new object();
+		private readonly object dragInfoLock = new object();
+		private readonly object dragSourceLock = new object();
+		private readonly object dragInitializeLock = new object();
+
+		// The control being dragged and its form, the container hidden by RemoveInnerFill, the window whose focus
+		// change is pending, and the auto-hide controls created while initializing.
+		private Control dragSource;
+		private Form dragSourceForm;
+		private DockContainer hiddenInnerFillContainer;
+		private WeakReference pendingFocusedWindow;
+		private List<Control> initializationAutoHideControls;
+
 		// Backing fields of the simple properties, each starting at the property's default value.
 		private int magnetismGapDistance = 1;
 		private int magnetismSnapDistance = 5;
