@@ -370,6 +370,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			Guid guid = Guid.NewGuid();
 			guidString = guid.ToString();
 
+			// The layout waits until every child element exists, since measuring reads all of them.
+			this.SuspendLayout();
 			((ILogicalTreeNode)this).Children.Add(menuBody = new MenuBody());
 
 			toolTip = new ToolTip();
@@ -379,6 +381,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 
 			((ILogicalTreeNode)this).Children.Add(scrollUpButton = new ScrollButton(false));
 			((ILogicalTreeNode)this).Children.Add(scrollDownButton = new ScrollButton(true));
+			this.ResumeLayout(false);
 		}
 
 		#endregion

@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
@@ -59,6 +61,17 @@ namespace QuaneniaSoftware.Example
 			this.Controls.Add(openButton);
 			this.Controls.Add(openedFileLabel);
 
+			// Menus, toolbars and a status bar: a bar manager docks a menu bar and a toolbar in a host panel, whose Greet
+			// command writes in the status bar. Without a licence the bars are refused (the licence form, then a
+			// LicenseException) and the form goes on without them.
+			try
+			{
+				this.Controls.Add(CreateBars());
+			}
+			catch (LicenseException)
+			{
+			}
+
 			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
 			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
 			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
@@ -103,6 +116,43 @@ namespace QuaneniaSoftware.Example
 				this.Wizard.Pages.Add(new WizardPage { PageCaption = "Ready", PageDescription = "Press Finish to set up." });
 				((ISupportInitialize)this.Wizard).EndInit();
 			}
+		}
+
+		/// <summary>
+		/// Creates the panel that hosts the bars: a menu bar and a toolbar that run the Greet command, and a status bar.
+		/// </summary>
+		/// <returns>The panel.</returns>
+		private Panel CreateBars()
+		{
+			var statusBar = new QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBar { Dock = DockStyle.Bottom, Height = 22, Name = "statusBar" };
+			var statusPanel = new StatusBarLabelPanel("Status", 200, "Ready", QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBarPanelAutoSize.Spring);
+			statusBar.Panels.Add(statusPanel);
+			var barsHost = new Panel { Dock = DockStyle.Bottom, Height = 80, Name = "barsHost" };
+			barsHost.Controls.Add(statusBar);
+
+			var barManager = new BarManager();
+			((ISupportInitialize)barManager).BeginInit();
+			barManager.HostContainerControl = barsHost;
+			var greetCommand = new BarButtonCommand("Help", "Greet", "&Greet", -1);
+			greetCommand.KeyboardShortcuts.Add(new BarKeyboardShortcut(null, Keys.None, Keys.F5));
+			var helpCommand = new BarPopupButtonCommand("Menu", "Help", "&Help", -1);
+			barManager.Commands.Add(greetCommand);
+			barManager.Commands.Add(helpCommand);
+			var helpLink = (BarPopupButtonLink)helpCommand.CreateCommandLink();
+			helpLink.CommandLinks.Add(greetCommand.CreateCommandLink());
+			var menuBar = new MenuBar("MainMenu") { Active = true };
+			menuBar.CommandLinks.Add(helpLink);
+			barManager.DockableToolBars.Add(menuBar);
+			var toolBar = new DockableToolBar("Standard") { Active = true };
+			toolBar.CommandLinks.Add(greetCommand.CreateCommandLink());
+			barManager.DockableToolBars.Add(toolBar);
+			((ISupportInitialize)barManager).EndInit();
+			barManager.CommandClick += (sender, e) =>
+			{
+				if (e.Command == greetCommand)
+					statusPanel.Text = "Hello from the bars (" + DateTime.Now.ToLongTimeString() + ")";
+			};
+			return barsHost;
 		}
 
 	}

@@ -11,6 +11,8 @@ namespace QuaneniaSoftware.Tests.Example
 		[Fact]
 		public void MainFormOpensAndCloses()
 		{
+			// The bars of the example start behind their licence check.
+			QuaneniaSoftware.Tests.Shared.LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
