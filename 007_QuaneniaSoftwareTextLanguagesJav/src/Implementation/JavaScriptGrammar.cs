@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
 using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
+using QuaneniaSoftware.Text.Lexing.Implementation;
 using QuaneniaSoftware.Text.Parsing;
 using QuaneniaSoftware.Text.Parsing.Implementation;
 using QuaneniaSoftware.Text.Parsing.LLParser;
@@ -60,7 +61,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     public JavaScriptGrammar() : base("JavaScript") {
       var compilationUnit = new NonTerminal("CompilationUnit");
-      var statement = new NonTerminal("Statement");
+      var statement = new NonTerminal("Statement") { ErrorAlias = "statement" };
       var block = new NonTerminal("Block");
       var variableDeclaration = new NonTerminal("VariableDeclaration");
       var variableStatement = new NonTerminal("VariableStatement");
@@ -113,7 +114,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var jumpLabel = new NonTerminal("JumpLabel") { CanMatchCallback = state => IsOnSameLine(state) && (state.TokenReader.LookAheadToken.Id == JavaScriptTokenId.Identifier) };
 
       var identifier = new NonTerminal("Identifier");
-      var identifierName = new NonTerminal("IdentifierName");
+      var identifierName = new NonTerminal("IdentifierName") { ErrorAlias = "name" };
       var parameters = new NonTerminal("Parameters");
       var parameter = new NonTerminal("Parameter");
       var binding = new NonTerminal("Binding") { ErrorAlias = "variable name" };
@@ -130,8 +131,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var classExpression = new NonTerminal("ClassExpression");
       var classBody = new NonTerminal("ClassBody");
       var methodDefinition = new NonTerminal("MethodDefinition");
-      var expression = new NonTerminal("Expression");
-      var assignmentExpression = new NonTerminal("AssignmentExpression");
+      var expression = new NonTerminal("Expression") { ErrorAlias = "value" };
+      var assignmentExpression = new NonTerminal("AssignmentExpression") { ErrorAlias = "value" };
       var yieldExpression = new NonTerminal("YieldExpression");
       var arrowBody = new NonTerminal("ArrowBody");
       var arrowExpressionBody = new NonTerminal("ArrowExpressionBody") { CanMatchCallback = state => state.TokenReader.LookAheadToken.Id != JavaScriptTokenId.OpenCurlyBrace };
@@ -571,12 +572,10 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       var last = reader.Token;
       var next = reader.LookAheadToken;
       if ((last == null) || (next == null) || (last.Id == JavaScriptTokenId.SemiColon) || (next.Id == JavaScriptTokenId.CloseCurlyBrace)
-        || (next.Id == MergableLexerCoordinatorEndTokenId) || (next.StartPosition.Line > last.EndPosition.Line))
+        || (next.Id == MergableLexerCoordinator.EndTokenId) || (next.StartPosition.Line > last.EndPosition.Line))
         return;
       state.ReportTerminalExpectedError(this.T(JavaScriptTokenId.SemiColon), next);
     }
-
-    private const int MergableLexerCoordinatorEndTokenId = QuaneniaSoftware.Text.Lexing.Implementation.MergableLexerCoordinator.EndTokenId;
 
     /// <summary>
     /// Recovers from a statement that does not parse: the error is reported, and the rest of the statement is skipped, up to and
@@ -634,7 +633,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     private static bool IsOnSameLine(IParserState state) {
       var last = state.TokenReader.Token;
       var next = state.TokenReader.LookAheadToken;
-      return (last != null) && (next.Id != MergableLexerCoordinatorEndTokenId) && (next.StartPosition.Line == last.EndPosition.Line);
+      return (last != null) && (next.Id != MergableLexerCoordinator.EndTokenId) && (next.StartPosition.Line == last.EndPosition.Line);
     }
 
     private static bool IsContextual(IParserState state, int count, string word) {
