@@ -42,6 +42,8 @@ namespace QuaneniaSoftware.Tests.Shared
 		[Fact]
 		public void StandardColorPickerOnTheMainFormReportsThePickedColor()
 		{
+			// The example's bars start behind their licence check.
+			QuaneniaSoftware.Tests.Shared.LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();

@@ -35,6 +35,8 @@ namespace QuaneniaSoftware.Tests.Win32
 		[Fact]
 		public void ColorDropDownShowsOnTheScreenWithoutTakingTheFocusAndClosesWhenAColorIsPicked()
 		{
+			// The example's bars start behind their licence check.
+			QuaneniaSoftware.Tests.Shared.LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
