@@ -1,5 +1,7 @@
 using System.Windows.Forms;
 using QuaneniaSoftware.Example;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Example
@@ -11,13 +13,15 @@ namespace QuaneniaSoftware.Tests.Example
 		[Fact]
 		public void MainFormOpensAndCloses()
 		{
-			// The bars of the example start behind their licence check.
-			QuaneniaSoftware.Tests.Shared.LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			// The example's TabStrip and bars check the Docking and Bars licences when the form is created.
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
 				Application.DoEvents();
 				Assert.True(form.Visible);
+				Assert.Equal(3, ((TabStrip)form.Controls["tabStrip"]).Pages.Count);
 				form.Close();
 			}
 		}

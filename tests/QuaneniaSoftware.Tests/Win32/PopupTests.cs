@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using QuaneniaSoftware.Example;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.Tests.Shared;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Win32
@@ -35,8 +36,9 @@ namespace QuaneniaSoftware.Tests.Win32
 		[Fact]
 		public void ColorDropDownShowsOnTheScreenWithoutTakingTheFocusAndClosesWhenAColorIsPicked()
 		{
-			// The example's bars start behind their licence check.
-			QuaneniaSoftware.Tests.Shared.LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			// The example's TabStrip and bars check the Docking and Bars licences when the form is created.
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
