@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
