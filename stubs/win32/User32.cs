@@ -9,7 +9,8 @@ namespace QuaneniaSoftware.Win32.StandIn
 
 	/// <summary>
 	/// A stand-in for user32 on Linux: a window handle is the handle of a Mono WinForms control, and each call acts on
-	/// that control, or on its native window through Mono's own windowing layer (XplatUI).
+	/// that control, or on its native window through Mono's own windowing layer (XplatUI). The clipboard viewer chain hears
+	/// of clipboard changes from the X server (XFixes).
 	/// </summary>
 	public static unsafe class User32
 	{
