@@ -11,6 +11,7 @@
 	using System.Xml;
 	using Shortcut = System.Windows.Forms.Shortcut;
 	using System.Collections.Generic;
+	using QuaneniaSoftware.Products.Docking;
 
 	namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <summary>Represents a manager that handles docking.</summary>

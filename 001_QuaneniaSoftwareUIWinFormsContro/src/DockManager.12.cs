@@ -6,6 +6,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using System.Xml;
 	using QuaneniaSoftware.UI.WinForms;
 	using QuaneniaSoftware.UI.WinForms.Controls.Commands;
+	using QuaneniaSoftware.Products.Docking;
 
 	/// <summary>
 	/// Manages the display of docked windows including tool and document windows.
@@ -427,7 +428,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// for another control. Only the first assignment from null, or a reassignment
 					// made while both collections are empty, reaches SetHostContainerControl.
 					if ((this.parentContainer != null) && ((this.toolWindows.Count + this.documentWindows.Count) > 0))
-						throw new ApplicationException(ControlResources.HostContainerControlChangeDeniedError);
+						throw new ApplicationException(SR.GetString(SRName.HostContainerControlChangeDeniedError));
 					this.SetHostContainerControl(value);
 				}
 			}
@@ -571,7 +572,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 			else
-				throw new FileNotFoundException(ControlResources.FileNotFoundFormat1, path);
+				throw new FileNotFoundException(SR.GetString(SRName.FileNotFoundFormat1), path);
 		}
 
 		/// <summary>
@@ -594,7 +595,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 			else
-				throw new FileNotFoundException(ControlResources.FileNotFoundFormat1, path);
+				throw new FileNotFoundException(SR.GetString(SRName.FileNotFoundFormat1), path);
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using QuaneniaSoftware.Products.Docking;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {
@@ -15,7 +16,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// A missing attribute and an empty attribute are rejected alike.
 			if ((value == null) || (value.Length == 0))
 				// Raise an exception
-				ThrowXmlException(reader, string.Format(MiscellaneousUtil.ParameterIsRequiredKey, name, attribute));
+				ThrowXmlException(reader, string.Format(SR.GetString(SRName.ParameterIsRequired), name, attribute));
     
 			return value;
 		}
@@ -25,7 +26,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// The only accepted version is "1". ThrowXmlException always throws, so nothing below
 			// runs for any other value.
 			if (reader.GetAttribute("version") != "1")
-				ThrowXmlException(reader, String.Format(MiscellaneousUtil.ValueIsRequiredKey, "1"));
+				ThrowXmlException(reader, String.Format(SR.GetString(SRName.ValueIsRequired), "1"));
 
 			if (!reader.IsEmptyElement)
 			{

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.Win32;
+using QuaneniaSoftware.Products.Docking;
 
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking

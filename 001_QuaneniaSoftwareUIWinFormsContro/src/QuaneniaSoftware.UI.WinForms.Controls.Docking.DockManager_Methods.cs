@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Drawing;
+using QuaneniaSoftware.Products.Docking;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.Commands;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.Products.Docking;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking;
 
@@ -244,7 +245,7 @@ public class TabbedMdiContainer : UIControl, IDockObject
 		var isModified = tabbedMdiWindow is DocumentWindow documentWindow && documentWindow.Modified;
 		// Modified documents get a localized indicator appended to their tab text; images are only
 		// shown when tab images are enabled.
-		TabStripPage page = new TabStripPage(tabbedMdiWindow.Key, tabbedMdiWindow.Text + (isModified ? Localizer.Global.GetString("FloatingWindow_TabModifiedIndicator") : string.Empty), this.dockManager.TabbedMdiTabImagesVisible ? tabbedMdiWindow.Image : null)
+		TabStripPage page = new TabStripPage(tabbedMdiWindow.Key, tabbedMdiWindow.Text + (isModified ? SR.GetString(SRName.FloatingWindowTabModifiedIndicator) : string.Empty), this.dockManager.TabbedMdiTabImagesVisible ? tabbedMdiWindow.Image : null)
 		{
 			ImageIndex = tabbedMdiWindow.ImageIndex,
 			ContextImage = tabbedMdiWindow.ContextImage,
@@ -571,7 +572,7 @@ public class TabbedMdiContainer : UIControl, IDockObject
 				}
 				this.tabStrip.Pages[i].ImageIndex = window.ImageIndex;
 				this.tabStrip.Pages[i].ContextImage = window.ContextImage;
-				this.tabStrip.Pages[i].Text = window.Text + (isModified ? Localizer.Global.GetString("FloatingWindow_TabModifiedIndicator") : string.Empty);
+				this.tabStrip.Pages[i].Text = window.Text + (isModified ? SR.GetString(SRName.FloatingWindowTabModifiedIndicator) : string.Empty);
 			}
 		}
 	}

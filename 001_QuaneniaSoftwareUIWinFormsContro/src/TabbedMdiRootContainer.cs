@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.Products.Docking;
 
 /// <summary>
 /// Represents a container for one or more <see cref="TabbedMdiContainer"/> instances.
@@ -361,7 +362,7 @@ internal class TabbedMdiRootContainerControlCollection: Control.ControlCollectio
 		// Only TabbedMdiContainer controls may be hosted; splitters are logical children only, not
 		// controls.
 		if (!(value is TabbedMdiContainer))
-			throw new ArgumentException(Resources.GetString(Resources.Docking_NodeTypeInvalid));
+			throw new ArgumentException(SR.GetString(SRName.DockingNodeTypeInvalid));
 
 		// The logical tree and the control collection are kept in step, and the Contains check
 		// stops a double logical add when a control is re-added.
@@ -377,7 +378,7 @@ internal class TabbedMdiRootContainerControlCollection: Control.ControlCollectio
 	/// <exception cref="System.ArgumentException">The control being removed is not a valid type.</exception>
     public override void Remove(Control value) {
 		if (!(value is TabbedMdiContainer))
-			throw new ArgumentException(Resources.GetString(Resources.Docking_NodeTypeInvalid));
+			throw new ArgumentException(SR.GetString(SRName.DockingNodeTypeInvalid));
 
 		if (((ILogicalTreeNode)this.element).Children.Contains(value))
 			((ILogicalTreeNode)this.element).Children.Remove(value);

@@ -9,6 +9,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
     using QuaneniaSoftware.UI.WinForms;
     using QuaneniaSoftware.UI.WinForms.Drawing;
     using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
+    using QuaneniaSoftware.Products.Docking;
 
     /// <summary>
     /// Represents a tabbed document window.
@@ -659,7 +660,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                         // The comparisons are reference comparisons through object, so a different
                         // window with the same key is always rejected.
                         if (((toolWindow != null) && (toolWindow != (object)this)) || ((documentWindow != null) && (documentWindow != (object)this)))
-                            throw new ApplicationException(string.Format(QuaneniaLocalizedResources.Current.FormatString("DOCKING_CANNOT_ASSIGN_DUPLICATE_KEY"), value));
+                            throw new ApplicationException(string.Format(SR.GetString(SRName.DockingCannotAssignDuplicateKey), value));
                     }
 
                     // The field changes only after the duplicate check passes, so a rejected value

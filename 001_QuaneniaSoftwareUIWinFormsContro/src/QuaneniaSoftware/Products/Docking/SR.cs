@@ -30,5 +30,15 @@ namespace QuaneniaSoftware.Products.Docking
 		{
 			return Resources.ResourceManager.GetString(name, Resources.Culture);
 		}
+
+		/// <summary>
+		/// Gets a string based on its name.
+		/// </summary>
+		/// <param name="name">The string name.</param>
+		/// <returns>The value associated with the name.</returns>
+		internal static string GetString(SRName name)
+		{
+			return GetString(name.ToString());
+		}
 	}
 }
