@@ -84,16 +84,6 @@ public class WizardPageCollection : IList
 		return this.IndexOf(page);
 	}
 
-	/// <summary>
-	/// Adds an array of <see cref="WizardPage" /> objects to the collection.
-	/// </summary>
-	/// <param name="pages">The array of <see cref="WizardPage" /> objects to add to the collection.</param>
-	public void AddRange(WizardPage[] pages)
-	{
-		for (int i = 0; i < pages.Length; i++)
-			this.Add(pages[i]);
-	}
-
 	/// <summary>Clears the entire collection.</summary>
 	public void Clear()
 	{
