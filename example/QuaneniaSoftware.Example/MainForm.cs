@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
@@ -59,6 +60,18 @@ namespace QuaneniaSoftware.Example
 			};
 			this.Controls.Add(openButton);
 			this.Controls.Add(openedFileLabel);
+
+			// Menus, toolbars and a status bar: a bar manager docks a menu bar and a toolbar in a host panel, whose Greet
+			// command writes in the status bar. Without a licence the bars are refused (the licence form, then a
+			// LicenseException) and the refusal stands in their place.
+			try
+			{
+				this.Controls.Add(CreateBars());
+			}
+			catch (LicenseException ex)
+			{
+				this.Controls.Add(new Label { Dock = DockStyle.Bottom, Height = 40, Name = "barsRefusal", Text = ex.Message });
+			}
 
 			// A TabStrip with three pages; its close button closes the selected page. The TabStrip checks the Docking
 			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
@@ -127,6 +140,43 @@ namespace QuaneniaSoftware.Example
 				this.Wizard.Pages.Add(new WizardPage { PageCaption = "Ready", PageDescription = "Press Finish to set up." });
 				((ISupportInitialize)this.Wizard).EndInit();
 			}
+		}
+
+		/// <summary>
+		/// Creates the panel that hosts the bars: a menu bar and a toolbar that run the Greet command, and a status bar.
+		/// </summary>
+		/// <returns>The panel.</returns>
+		private Panel CreateBars()
+		{
+			var statusBar = new QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBar { Dock = DockStyle.Bottom, Height = 22, Name = "statusBar" };
+			var statusPanel = new StatusBarLabelPanel("Status", 200, "Ready", QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBarPanelAutoSize.Spring);
+			statusBar.Panels.Add(statusPanel);
+			var barsHost = new Panel { Dock = DockStyle.Bottom, Height = 80, Name = "barsHost" };
+			barsHost.Controls.Add(statusBar);
+
+			var barManager = new BarManager();
+			((ISupportInitialize)barManager).BeginInit();
+			barManager.HostContainerControl = barsHost;
+			var greetCommand = new BarButtonCommand("Help", "Greet", "&Greet", -1);
+			greetCommand.KeyboardShortcuts.Add(new BarKeyboardShortcut(null, Keys.None, Keys.F5));
+			var helpCommand = new BarPopupButtonCommand("Menu", "Help", "&Help", -1);
+			barManager.Commands.Add(greetCommand);
+			barManager.Commands.Add(helpCommand);
+			var helpLink = (BarPopupButtonLink)helpCommand.CreateCommandLink();
+			helpLink.CommandLinks.Add(greetCommand.CreateCommandLink());
+			var menuBar = new MenuBar("MainMenu") { Active = true };
+			menuBar.CommandLinks.Add(helpLink);
+			barManager.DockableToolBars.Add(menuBar);
+			var toolBar = new DockableToolBar("Standard") { Active = true };
+			toolBar.CommandLinks.Add(greetCommand.CreateCommandLink());
+			barManager.DockableToolBars.Add(toolBar);
+			((ISupportInitialize)barManager).EndInit();
+			barManager.CommandClick += (sender, e) =>
+			{
+				if (e.Command == greetCommand)
+					statusPanel.Text = "Hello from the bars (" + DateTime.Now.ToLongTimeString() + ")";
+			};
+			return barsHost;
 		}
 
 	}

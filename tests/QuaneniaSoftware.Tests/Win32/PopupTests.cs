@@ -36,8 +36,9 @@ namespace QuaneniaSoftware.Tests.Win32
 		[Fact]
 		public void ColorDropDownShowsOnTheScreenWithoutTakingTheFocusAndClosesWhenAColorIsPicked()
 		{
-			// The example's TabStrip checks the Docking licence when the form is created.
+			// The example's TabStrip and bars check the Docking and Bars licences when the form is created.
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
