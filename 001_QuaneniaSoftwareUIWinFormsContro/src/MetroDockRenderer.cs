@@ -14,6 +14,12 @@ public partial class MetroDockRenderer : VisualStudioClassicDockRenderer {
 	private Color	dockContainerTitleBarInactiveGripperColor;
 
 	/// <summary>
+	/// Initializes a new instance of the <see cref="MetroDockRenderer"/> class with the Metro Light color scheme.
+	/// </summary>
+	public MetroDockRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.MetroLight)) {
+	}
+
+	/// <summary>
 	/// Initializes a new instance of the <c>MetroDockRenderer</c> class.
 	/// </summary>
 	/// <param name="colorScheme">The <see cref="IWindowsColorScheme"/> to use as a base for the colors.</param>

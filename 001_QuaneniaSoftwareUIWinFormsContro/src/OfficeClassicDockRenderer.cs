@@ -22,6 +22,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private BackgroundFill dockContainerTitleBarDecorationForeBackgroundFill = null;
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="OfficeClassicDockRenderer"/> class with the Office 2003 color scheme.
+		/// </summary>
+		public OfficeClassicDockRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.Office2003)) {
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="OfficeClassicDockRenderer"/> class with the color scheme of a type.
+		/// </summary>
+		/// <param name="colorSchemeType">The type of the color scheme to use.</param>
+		public OfficeClassicDockRenderer(WindowsColorSchemeType colorSchemeType) : this(WindowsColorScheme.GetColorScheme(colorSchemeType)) {
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="OfficeClassicDockRenderer"/> class.
 		/// </summary>
 		/// <param name="colorScheme">The color scheme.</param>

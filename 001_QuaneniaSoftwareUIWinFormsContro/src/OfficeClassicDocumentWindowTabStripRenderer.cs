@@ -12,6 +12,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	public class OfficeClassicDocumentWindowTabStripRenderer : VisualStudioClassicDocumentWindowTabStripRenderer {
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="OfficeClassicDocumentWindowTabStripRenderer"/> class with the Office 2003 color scheme.
+		/// </summary>
+		public OfficeClassicDocumentWindowTabStripRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.Office2003)) {
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="OfficeClassicDocumentWindowTabStripRenderer"/> class with the color scheme of a type.
+		/// </summary>
+		/// <param name="colorSchemeType">The type of the color scheme to use.</param>
+		public OfficeClassicDocumentWindowTabStripRenderer(WindowsColorSchemeType colorSchemeType) : this(WindowsColorScheme.GetColorScheme(colorSchemeType)) {
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="OfficeClassicDocumentWindowTabStripRenderer"/> class.
 		/// </summary>
 		/// <param name="colorScheme">The color scheme.</param>

@@ -13,6 +13,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking;
 public class VisualStudioClassicDockRenderer : WindowsClassicDockRenderer
 {
 	/// <summary>
+	/// Initializes a new instance of the <see cref="VisualStudioClassicDockRenderer"/> class with the Visual Studio Classic color scheme.
+	/// </summary>
+	public VisualStudioClassicDockRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.VisualStudioClassic))
+	{
+	}
+
+	/// <summary>
 	/// Initializes a new instance of the <see cref="VisualStudioClassicDockRenderer"/> class.
 	/// </summary>
 	/// <param name="colorScheme">An <see cref="IWindowsColorScheme"/> object identifying the color scheme.</param>

@@ -15,6 +15,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#region Constructor
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="VisualStudioDockRenderer"/> class with the Visual Studio 2003 color scheme.
+		/// </summary>
+		public VisualStudioDockRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.VisualStudio2003)) {
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="VisualStudioDockRenderer" /> class.
 		/// </summary>
 		/// <param name="colorScheme">The <see cref="IWindowsColorScheme"/> to use for unit coloring.</param>

@@ -87,6 +87,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
         private static WindowsClassicDockRenderer instance;
         
         /// <summary>
+        /// Initializes a new instance of the <see cref="WindowsClassicDockRenderer"/> class with the Windows Classic color scheme.
+        /// </summary>
+        public WindowsClassicDockRenderer() : this(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.WindowsClassic)) {
+        }
+
+        /// <summary>
         /// Only form clip bounds are set here. Fills, borders and colors stay null or empty until
         /// ResetAll runs.
         /// </summary>
