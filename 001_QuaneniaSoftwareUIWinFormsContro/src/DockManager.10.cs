@@ -54,7 +54,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					}
 				case TabbedMdiWindowContextMenuItemType.CloseAllButThis: {
 						// Closes every document window except the clicked one.
-						_CloseAllDocumentWindows(false,
+						CloseAllTabbedMdiWindows(false,
 							TabbedMdiWindowCloseReason.User,
 							delegate (TabbedMdiWindow mdiWindow) { return mdiWindow != tabbedMdiWindow; });
 						break;
@@ -220,7 +220,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			bool mdiMenu = true;
 			var eventArgs = new TabbedMdiWindowContextMenuEventArgs(tabbedMdiWindow, bounds, source);
 
-			eventArgs.DefaultContextMenu = CreateEmptyTabbedMdiWindowContextMenu();
+			eventArgs.DefaultContextMenu = CreateContextMenu();
 
 			if (source == TabbedMdiWindowContextMenuSource.TabbedMdiContainerTabDragDrop) {
 				// A tab drag-drop menu builds no window commands. Only group items are offered,
@@ -253,11 +253,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					}
 					else {
 						// Create an empty ToolWindow menu
-						var floatMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Float), null, new EventHandler(this.TabbedMdiWindowContextMenu_Float_Click));
-						var dockableMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Dockable), null, new EventHandler(this.TabbedMdiWindowContextMenu_Dockable_Click));
-						var tabbedDocumentMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_MoveToTabbedDocument), null, new EventHandler(this.TabbedMdiWindowContextMenu_TabbedDocument_Click));
-						var autoHideMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_AutoHide), null, new EventHandler(this.TabbedMdiWindowContextMenu_AutoHide_Click));
-						var closeMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Close), null, new EventHandler(this.TabbedMdiWindowContextMenu_Close_Click));
+						var floatMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Float), null, new EventHandler(this.FloatingContextItem_Click));
+						var dockableMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Dockable), null, new EventHandler(this.DockableContextItem_Click));
+						var tabbedDocumentMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_MoveToTabbedDocument), null, new EventHandler(this.TabbedDocumentContextItem_Click));
+						var autoHideMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_AutoHide), null, new EventHandler(this.AutoHideContextItem_Click));
+						var closeMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Close), null, new EventHandler(this.OnMenuItemClickCloseWindow));
 
 						// Update the checked states
 						floatMenu.Checked = toolWindow.IsMenuItemChecked(TabbedMdiWindowContextMenuItemType.Floating);
@@ -296,8 +296,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 				// If of Document type or a ToolWindow with TabbedDocumentState, add MDI menu items
 				if ((tabbedMdiWindow is DocumentWindow || (tabbedMdiWindow is ToolWindow && (tabbedMdiWindow as ToolWindow).State == ToolWindowState.TabbedDocument))) {
-					var closeMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_Close), null, new EventHandler(this.TabbedMdiWindowContextMenu_Close_Click));
-					var closeAllButMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_CloseAllBut), null, new EventHandler(this.TabbedMdiWindowContextMenu_CloseAllBut_Click));
+					var closeMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_Close), null, new EventHandler(this.OnMenuItemClickCloseWindow));
+					var closeAllButMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_CloseAllBut), null, new EventHandler(this.OnMenuItemClickCloseAllButThis));
 
 					closeMenu.Enabled = tabbedMdiWindow.IsMenuItemEnabled(TabbedMdiWindowContextMenuItemType.Close);
 					closeAllButMenu.Enabled = tabbedMdiWindow.IsMenuItemEnabled(TabbedMdiWindowContextMenuItemType.CloseAllButThis);
@@ -319,8 +319,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					if (tabbedMdiWindow is DocumentWindow) {
 						if (tabbedMdiWindow.IsMenuItemVisible(TabbedMdiWindowContextMenuItemType.Floating)) {
-							var floatMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Float), null, new EventHandler(this.TabbedMdiWindowContextMenu_Float_Click));
-							var tabbedDocumentMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_MoveToTabbedDocument), null, new EventHandler(this.TabbedMdiWindowContextMenu_TabbedDocument_Click));
+							var floatMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_Float), null, new EventHandler(this.FloatingContextItem_Click));
+							var tabbedDocumentMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_ToolWindow_MoveToTabbedDocument), null, new EventHandler(this.TabbedDocumentContextItem_Click));
 
 							// Update the checked states
 							floatMenu.Checked = tabbedMdiWindow.IsMenuItemChecked(TabbedMdiWindowContextMenuItemType.Floating);
@@ -343,16 +343,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 				// Tabbed mode, create MDI group menu items
 				if (tabbedMdiWindow.IsMenuItemVisible(TabbedMdiWindowContextMenuItemType.NewHorizontalTabbedMdiContainer)) {
-					newHorizontalMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_NewHorizontalTabbedMdiContainer), null, new EventHandler(this.TabbedMdiWindowContextMenu_NewHorizontalTabbedMdiContainer_Click));
+					newHorizontalMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_NewHorizontalTabbedMdiContainer), null, new EventHandler(this.NewHorizontalTabbedMdiContainerContextItem_Click));
 				}
 				if (tabbedMdiWindow.IsMenuItemVisible(TabbedMdiWindowContextMenuItemType.NewVerticalTabbedMdiContainer)) {
-					newVerticalMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_NewVerticalTabbedMdiContainer), null, new EventHandler(this.TabbedMdiWindowContextMenu_NewVerticalTabbedMdiContainer_Click));
+					newVerticalMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_NewVerticalTabbedMdiContainer), null, new EventHandler(this.NewVerticalTabbedMdiContainerContextItem_Click));
 				}
 				if (tabbedMdiWindow.IsMenuItemVisible(TabbedMdiWindowContextMenuItemType.MoveToNextTabbedMdiContainer)) {
-					moveToNextMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_MoveToNextTabbedMdiContainer), null, new EventHandler(this.TabbedMdiWindowContextMenu_MoveToNextTabbedMdiContainer_Click));
+					moveToNextMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_MoveToNextTabbedMdiContainer), null, new EventHandler(this.MoveToNextTabbedMdiContainerContextItem_Click));
 				}
 				if (tabbedMdiWindow.IsMenuItemVisible(TabbedMdiWindowContextMenuItemType.MoveToPreviousTabbedMdiContainer)) {
-					moveToPreviousMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_MoveToPreviousTabbedMdiContainer), null, new EventHandler(this.TabbedMdiWindowContextMenu_MoveToPreviousTabbedMdiContainer_Click));
+					moveToPreviousMenu = new ToolStripMenuItem(SR.GetString(SRName.ContextMenu_TabbedMdiWindow_MoveToPreviousTabbedMdiContainer), null, new EventHandler(this.MoveToPreviousTabbedMdiContainerContextItem_Click));
 				}
 
 				// Separators have Text "-". This check avoids two separators in a row and avoids a
@@ -482,7 +482,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// move or release is followed from here.
 				if (parentTabbedMdiContainer != null) {
 					// Attach events
-					parentTabbedMdiContainer.MouseMove += new System.Windows.Forms.MouseEventHandler(this.activeDragControl_MouseMove);
+					parentTabbedMdiContainer.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnTabbedMdiWindowDragMouseMove);
 					parentTabbedMdiContainer.MouseUp += new System.Windows.Forms.MouseEventHandler(this.activeDragControl_MouseUp);
 					parentTabbedMdiContainer.MouseCaptureChanged += new System.EventHandler(this.activeDragControl_MouseCaptureChanged);
 				}

@@ -52,7 +52,7 @@
 					this.parentContainer.SuspendLayout();
 					this.RemoveInnerFill();
 					try {
-						JkF(toolWindows, true);
+						RemoveTabbedMdiWindows(toolWindows, true);
 					}
 					finally {
 						this.AddInnerFill();
@@ -353,7 +353,7 @@
 			}
 			/// <summary>Closes all docked and floating document windows for the specified reason.</summary>
 			public void CloseAllActiveDocuments(bool force, TabbedMdiWindowCloseReason reason) {
-				okK(force, reason, null);
+				CloseAllTabbedMdiWindows(force, reason, null);
 			}
 			/// <summary>Closes all active tool windows.</summary>
 			public void CloseAllActiveToolWindows(bool force) {
@@ -387,7 +387,7 @@
 				// close. These closes are never forced.
 				r closure = new r();
 				closure.dOM = SelectedDocument;
-				okK(false, reason, new Predicate<TabbedMdiWindow>(closure.KO4));
+				CloseAllTabbedMdiWindows(false, reason, new Predicate<TabbedMdiWindow>(closure.KO4));
 			}
 			/// <summary>Gets or sets whether the pressing of the close button affects the selected tab only.</summary>
 			[Description("Whether the pressing of the close button affects the selected tab only.")]
@@ -420,9 +420,9 @@
 					// closed, so none of them keep a reference to a closing window.
 					TabbedMdiWindowDragTerminate(true);
 					ToolWindowDragTerminate(true);
-					ckH();
+					CloseDockGuideForms();
 					CloseNextWindowNavForm(true);
-					Cks();
+					CloseDockDropTargetForm();
 					// Documents and tool windows are closed with force set, so cancellable close
 					// handlers cannot keep the manager alive during disposal.
 					CloseAllActiveDocuments(true);
@@ -440,7 +440,7 @@
 					for (int index = toolWindows.Count - 1; index >= 0; index--) {
 						toolWindows[index].Dispose();
 					}
-					Ako(null);
+					ChangeHostControl(null);
 				}
 				// Renderer event handlers are detached only after the base dispose, so property
 				// changes raised during teardown still reach OnRendererDataChanged.
@@ -585,7 +585,7 @@
 						return;
 					}
 					if ( documentMdiStyle != value ) {
-						ckS(value);
+						ChangeDocumentMdiStyle(value);
 					}
 				}
 			}

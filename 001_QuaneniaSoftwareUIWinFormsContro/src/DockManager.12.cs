@@ -429,7 +429,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// made while both collections are empty, reaches SetHostContainerControl.
 					if ((this.parentContainer != null) && ((this.toolWindows.Count + this.documentWindows.Count) > 0))
 						throw new ApplicationException(SR.GetString(SRName.HostContainerControlChangeDeniedError));
-					this.SetHostContainerControl(value);
+					this.ChangeHostControl(value);
 				}
 			}
 		}
@@ -852,7 +852,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// repaints here.
 				if (this.tabbedMdiContainerTabStripRenderer != value) {
 					if (this.tabbedMdiContainerTabStripRenderer != null)
-						this.tabbedMdiContainerTabStripRenderer.PropertyChanged -= new EventHandler(this.OnTabbedMdiContainerTabStripRendererPropertyChanged);
+						this.tabbedMdiContainerTabStripRenderer.PropertyChanged -= new EventHandler(this.OnRendererDataChanged);
 
 					this.tabbedMdiContainerTabStripRenderer = value;
 
@@ -860,8 +860,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// Resolution runs with false before the new renderer's handler is
 						// attached. The resolved property below calls the same method with true
 						// when no renderer is set.
-						this.ResolveRenderer(typeof(IDocumentWindowTabStripRenderer), false);
-						this.tabbedMdiContainerTabStripRenderer.PropertyChanged += new EventHandler(this.OnTabbedMdiContainerTabStripRendererPropertyChanged);
+						this.BindRenderers(typeof(IDocumentWindowTabStripRenderer), false);
+						this.tabbedMdiContainerTabStripRenderer.PropertyChanged += new EventHandler(this.OnRendererDataChanged);
 					}
 
 					if (this.tabbedMdiRootContainer != null) {
@@ -895,7 +895,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// The flag controls whether resolution runs again. Nothing shown here sets
 						// it, so that must happen inside ResolveRenderer or elsewhere.
 						if (!this.pRi)
-							this.ResolveRenderer(typeof(IDocumentWindowTabStripRenderer), true);
+							this.BindRenderers(typeof(IDocumentWindowTabStripRenderer), true);
 						return (ITabStripRenderer)UIRendererManager.GetRendererData(typeof(IDocumentWindowTabStripRenderer)).Renderer;
 					}
 				}

@@ -223,7 +223,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					if (this.initialBlipKeys != Keys.None)
 					{
 						// If the mouse was clicked outside the nav form, close it...
-						if (!(this.GetControlAtScreenPoint(Control.MousePosition) is NextWindowNavControl))
+						if (!(this.GetControlUnderPoint(Control.MousePosition) is NextWindowNavControl))
 							this.CloseNextWindowNavForm(true);
 					}
 					
@@ -410,7 +410,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// run on every change, unlike the sizing work above.
 			this.NotifyTabbedMdiWindowFocused(this.FocusedTabbedMdiWindow);
 			this.CheckForSelectedDocumentChange();
-			this.GetFocusedToolWindow();
+			this.FocusedToolWindow;
 		}
 		
 		private void OnLookChanged(object sender, EventArgs e)
@@ -527,7 +527,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			try
 			{
 				Monitor.Enter(this.uiObjectLock);
-				this.CompleteTabbedMdiWindowDrag();
+				this.TabbedMdiWindowDragTerminate(false);
 			}
 			finally
 			{

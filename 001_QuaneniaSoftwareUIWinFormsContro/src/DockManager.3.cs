@@ -188,7 +188,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// null when there is no host container.
 			if (DesignMode) {
 				if (HostContainerControl == null) return null;
-				return GetChildControlAtPoint(HostContainerControl, 0, point);
+				return FindChildAtPoint(HostContainerControl, 0, point);
 			}
 			else {
 				// WindowFromPoint can return a native child window that has no managed Control.

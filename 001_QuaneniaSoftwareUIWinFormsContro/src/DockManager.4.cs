@@ -135,7 +135,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (this.hideUnfocusedAutoHideToolWindowsOnMouseLeave) {
 				this.hoverTimer = new Timer();
 				this.hoverTimer.Enabled = false;
-				this.hoverTimer.Tick += new EventHandler(this.OnShowAndHideTimerTick);
+				this.hoverTimer.Tick += new EventHandler(this.OnHoverTimerTick);
 				this.hoverTimer.Interval = this.AutoHideCloseDelay;
 			}
 		}
@@ -152,7 +152,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			try {
 				// Detaching the handler before Dispose keeps a pending tick from reaching this
 				// manager. Errors during teardown are ignored.
-				this.hoverTimer.Tick -= new EventHandler(this.OnShowAndHideTimerTick);
+				this.hoverTimer.Tick -= new EventHandler(this.OnHoverTimerTick);
 				this.hoverTimer.Dispose();
 				this.hoverTimer = null;
 			}

@@ -45,7 +45,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						availableSourceWindowBounds,
 						desiredDockClientDimension,
 						d.Dock,
-						IsDockTypeInner(dockType),
+						IsValidInnerDockOperationType(dockType),
 						autoHiding
 					).Size;
 
@@ -59,7 +59,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// container sits on.
 					this.HostContainerControl.Controls.SetChildIndex(
 						d, 
-						IsDockTypeOuter(dockType) ? 
+						IsValidOuterDockOperationType(dockType) ? 
 							hostControlDockControlIndexRange.Min : 
 							hostControlDockControlIndexRange.Max
 					);
@@ -512,7 +512,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 			}
 
-			OnOwnerFormChanged(this.HostContainerControl != null ? this.HostContainerControl.FindForm() : null);
+			ChangeHostForm(this.HostContainerControl != null ? this.HostContainerControl.FindForm() : null);
 
 			// The Standard MDI style is kept only for a Form host. Any other host control falls
 			// back to Tabbed.
@@ -605,7 +605,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							
 						// The panel's tabs are rebuilt from the matching container, which is why
 						// the first pass must assign every container before this loop.
-						AutoHideContainer autoHideContainer = GetAutoHideContainer(panel.Dock);
+						AutoHideContainer autoHideContainer = GetAutoHideContainerForDockStyle(panel.Dock);
 
 						panel.TabGroups.Clear();
 

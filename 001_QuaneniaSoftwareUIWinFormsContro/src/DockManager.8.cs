@@ -603,7 +603,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		internal void RaiseLoadCustomToolWindowLayoutDataEvent(DockLoadCustomToolWindowLayoutDataEventArgs e)
 		{
 			// Raise the event
-			this.OnLoadCustomToolWindowLayoutData(e);
+			this.OnDockLoadCustomToolWindowLayoutData(e);
 		}
 
 		private void RaiseStateChangedEvent(System.EventArgs e)
@@ -615,13 +615,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		internal void RaiseNextWindowNavigationSelectionChangedEvent(NextWindowNavigationEventArgs e)
 		{
 			// Raise the event
-			this.OnNextWindowNavigationSelectionChanged(e);
+			this.OnNextWindowNavigation(e);
 		}
 
 		internal void RaiseSaveCustomToolWindowLayoutDataEvent(DockSaveCustomToolWindowLayoutDataEventArgs e)
 		{
 			// Raise the event
-			this.OnSaveCustomToolWindowLayoutData(e);
+			this.OnDockSaveCustomToolWindowLayoutData(e);
 		}
 
 		internal void RaiseToolWindowLayoutLoadedEvent(System.EventArgs e)
@@ -850,7 +850,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							this.OnAutoHideToolWindowHiding(new TabbedMdiWindowEventArgs(this.autoHideClosePendingToolWindow));
 							this.autoHideClosePendingToolWindow = null;
 							this.UpdateAutoHideTabStrips();
-							this.DeactivateMessageFilter();
+							this.UnregisterMessageFilter();
 						}
 					}
 

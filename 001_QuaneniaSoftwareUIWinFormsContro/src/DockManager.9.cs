@@ -214,7 +214,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                         if (dockedByInfo.IsTopMost) {
 
                             // Dock against the top-most container
-                            dockContainer = this.GetTopMostDockContainer(dockedToToolWindow);
+                            dockContainer = this.GetTopDockContainer(dockedToToolWindow);
 
                             // Focus-change notifications are deferred until the rebuild finishes.
                             // The matching call in the outer finally decrements the counter, so
@@ -610,7 +610,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
             // The default menu is filled before the event is raised, so handlers can edit or
             // replace it.
-            ContextMenuStrip defaultActiveFilesMenu = this.CreateTabbedMdiWindowContainerActiveFilesDropDownMenu();
+            ContextMenuStrip defaultActiveFilesMenu = this.CreateContextMenu();
             e.DefaultContextMenu = defaultActiveFilesMenu;
 
             for (Int32 itemIndex = 0; itemIndex < tabbedMdiContainer.TabbedMdiWindows.Count; itemIndex++) {
@@ -619,7 +619,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 // gets an asterisk suffix.
                 Boolean windowIsModified = ((tabbedMdiWindow is DocumentWindow) ? ((DocumentWindow)tabbedMdiWindow).Modified : false);
 
-                ToolStripMenuItem item = new ToolStripMenuItem(tabbedMdiWindow.Text + (windowIsModified ? "*" : String.Empty), tabbedMdiWindow.GetImage(), new EventHandler(TabbedMdiWindowActiveFilesMenuItem_Click));
+                ToolStripMenuItem item = new ToolStripMenuItem(tabbedMdiWindow.Text + (windowIsModified ? "*" : String.Empty), tabbedMdiWindow.GetImage(), new EventHandler(OnMenuItemClickMDIActivate));
                 // The window is stored in Tag so the click handler can find which window to
                 // select.
                 item.Tag = tabbedMdiWindow;

@@ -52,7 +52,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// false raises MouseCaptureChanged and would otherwise re-enter the drag handling.
 				parent.MouseCaptureChanged -= InternalTabbedMdiWindow_MouseCaptureChanged;
 				parent.Capture = false;
-				parent.MouseMove -= InternalTabbedMdiWindow_MouseMove;
+				parent.MouseMove -= OnTabbedMdiWindowDragMouseMove;
 				parent.MouseUp -= InternalTabbedMdiWindow_MouseUp;
 			}
 
@@ -127,7 +127,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal void ToolWindowDragHideDockGuides() {
 			if (DockGuideStyleInternal != DockGuideStyle.None)
-				HideAllDockGuides();
+				HideDockGuideForms();
 		}
 
 		internal bool ToolWindowDragInitialize(Control dragDockObject, ToolWindowDragInfo toolWindowDragInfo) {
@@ -154,9 +154,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 			// These handlers are removed again in ToolWindowDragTerminate.
 			dragDockObject.MouseCaptureChanged += ToolWindow_MouseCaptureChanged;
-			dragDockObject.MouseDown += ToolWindow_MouseDown;
-			dragDockObject.MouseMove += ToolWindow_MouseMove;
-			dragDockObject.MouseUp += ToolWindow_MouseUp;
+			dragDockObject.MouseDown += DragSource_MouseDown;
+			dragDockObject.MouseMove += DragSource_MouseMove;
+			dragDockObject.MouseUp += DragSource_MouseUp;
 
 			if (toolWindowDragInfo.IsInternalTabStripDrag) {
 				ToolWindowContainer toolWindowContainer = ((ToolWindow)dragDockObject).ToolWindowContainer;
@@ -198,7 +198,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// Either continue the internal tab strip drag or leave it
 					if ((this.toolWindowDragInfo.IsInternalTabStripDrag) && (this.toolWindowDragInfo.IsDragging)) {
 						this.toolWindowDragInfo.DropTargetFound = false;
-						ToolWindowContainer currentToolWindowContainer = GetDockContainerAtMousePosition() as ToolWindowContainer;
+						ToolWindowContainer currentToolWindowContainer = GetDockContainerUnderMouse() as ToolWindowContainer;
 						// The internal drag continues only while the cursor is over a tab of the
 						// same container's tab strip. Otherwise it becomes a normal floating drag
 						// sized to the current client area.
@@ -225,7 +225,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							isHostContainerDockGuideVisible |= ShowHostDockGuides(this.parentContainer, this.toolWindowDragInfo.HostContainerOuterDockBounds, this.toolWindowDragInfo.CanDockHostLeft, this.toolWindowDragInfo.CanDockHostTop, this.toolWindowDragInfo.CanDockHostRight, this.toolWindowDragInfo.CanDockHostBottom);
 
 						this.toolWindowDragInfo.DropTargetFound = false;
-						DockContainer targetDockContainer = GetDockContainerAtMousePosition();
+						DockContainer targetDockContainer = GetDockContainerUnderMouse();
 						if (targetDockContainer != null) {
 							// Ignore containers that are inside the dragged control
 							for (Control ancestor = targetDockContainer; ancestor != null; ancestor = ancestor.Parent) {
@@ -248,7 +248,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 						bool isForeignFloatingContainerOverDockWindow = false;
 						if (overDockObject == null) {
-							Control child = GetControlAtMousePosition();
+							Control child = GetControlUnderMouse();
 							ToolWindowFloatingContainerForm floatingContainerForm = child as ToolWindowFloatingContainerForm;
 							// Another floating tool window container of this manager can take the
 							// drop, but never the form being dragged.
@@ -269,7 +269,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									else if ((!isControlledByDocumentWindow) && ((IsAncestorOfDockManager(targetDockContainer)) || ((this.toolWindowDragInfo.CanDrop) && (this.toolWindowDragInfo.AllowHostSide(targetDockContainer.RootDock)))))
 										isHostContainerDockGuideVisible |= ShowDockGuides(targetDockContainer, targetDockContainer.RectangleToScreen(targetDockContainer.ClientRectangle), true, true, true, true, this.toolWindowDragInfo.CanAttach && (!(targetDockContainer is ToolWindowContainer) || ((ToolWindowContainer)targetDockContainer).AllowAttach));
 									else
-										HideDockGuide(DockStyle.Fill);
+										HideDockGuideForm(DockStyle.Fill);
 								}
 
 								DockStyle dock = HitTestDockGuides(out bool isHostContainerDock);
@@ -417,7 +417,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						}
 						else {
 							// Control cursor not over any known dock object
-							HideDockGuide(DockStyle.Fill);
+							HideDockGuideForm(DockStyle.Fill);
 						}
 
 						// While host guides are shown, the form recorded at drag start is kept
@@ -694,9 +694,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// reason as in the document drag.
 			control.MouseCaptureChanged -= ToolWindow_MouseCaptureChanged;
 			control.Capture = false;
-			control.MouseDown -= ToolWindow_MouseDown;
-			control.MouseMove -= ToolWindow_MouseMove;
-			control.MouseUp -= ToolWindow_MouseUp;
+			control.MouseDown -= DragSource_MouseDown;
+			control.MouseMove -= DragSource_MouseMove;
+			control.MouseUp -= DragSource_MouseUp;
 
 			toolWindowDrag?.Dispose();
 			toolWindowDrag = null;

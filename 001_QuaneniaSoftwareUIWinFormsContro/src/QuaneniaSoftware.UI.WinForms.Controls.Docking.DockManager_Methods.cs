@@ -219,7 +219,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										else
 											autoHideTabStripPanel = ((AutoHideContainer)targetDockObject).AutoHideTabStripPanel;
 										
-										AutoHideContainer autoHideContainer = this.GetAutoHideContainerForTabPanel(autoHideTabStripPanel.Dock);
+										AutoHideContainer autoHideContainer = this.GetAutoHideContainerForDockStyle(autoHideTabStripPanel.Dock);
 										// The insert index defaults to appending. Beside a target
 										// window it is the target's index for AttachBefore, or the
 										// next index otherwise. For example, with the target at 2,
@@ -365,7 +365,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										else
 											autoHideTabStripPanel = ((AutoHideContainer)targetDockObject).AutoHideTabStripPanel;
 										
-										AutoHideContainer autoHideContainer = this.GetAutoHideContainerForTabPanel(autoHideTabStripPanel.Dock);
+										AutoHideContainer autoHideContainer = this.GetAutoHideContainerForDockStyle(autoHideTabStripPanel.Dock);
 										index = autoHideContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
 											int num = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
