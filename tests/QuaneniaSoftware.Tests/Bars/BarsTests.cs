@@ -167,6 +167,47 @@ namespace QuaneniaSoftware.Tests.Bars
 		}
 
 		[Fact]
+		public void MenuBarOpensItsPopupMenuAndAMenuItemRunsItsCommand()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new Form { ClientSize = new Size(400, 200) })
+			{
+				var manager = new BarManager();
+				((System.ComponentModel.ISupportInitialize)manager).BeginInit();
+				manager.HostContainerControl = form;
+				var exitCommand = new BarButtonCommand("File", "Exit", "E&xit", -1);
+				var fileCommand = new BarPopupButtonCommand("Menu", "File", "&File", -1);
+				manager.Commands.Add(exitCommand);
+				manager.Commands.Add(fileCommand);
+				var fileLink = (BarPopupButtonLink)fileCommand.CreateCommandLink();
+				fileLink.CommandLinks.Add(exitCommand.CreateCommandLink());
+				var menuBar = new MenuBar("Main") { Active = true };
+				menuBar.CommandLinks.Add(fileLink);
+				manager.DockableToolBars.Add(menuBar);
+				((System.ComponentModel.ISupportInitialize)manager).EndInit();
+				form.Show();
+				Application.DoEvents();
+				BarCommand clicked = null;
+				manager.CommandClick += (sender, e) => clicked = e.Command;
+
+				Click(TopDockArea(form), new Point(menuBar.Bounds.Left + 20, menuBar.Bounds.Top + 8));
+				Application.DoEvents();
+
+				// The popup menu shows a link to the command of the menu item; a click on it runs the command.
+				var popupManager = typeof(BarManager).Assembly.GetType("QuaneniaSoftware.UI.WinForms.Controls.Bars.BarPopupManager");
+				var instance = popupManager.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
+				var menu = (IBarControl)popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null);
+				Assert.True(menu.IsOnPopup);
+				var exitLink = menu.CommandLinks[0];
+				Assert.Same(exitCommand, exitLink.CommandCore);
+				Click(menu.Control, new Point(exitLink.Bounds.Left + 20, exitLink.Bounds.Top + exitLink.Bounds.Height / 2));
+
+				Assert.Same(exitCommand, clicked);
+				Assert.Null(popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null));
+			}
+		}
+
+		[Fact]
 		public void StatusBarLaysItsPanelsOutFromLeftToRight()
 		{
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
