@@ -433,7 +433,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		private void AddInitializingReference() {
 			// Counter; each call adds one, so nested calls stack.
-			bQB++;
+			initializingReferenceCount++;
 		}
 
 		#endregion // AddInitializingReference
@@ -445,7 +445,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		private void AddSuspendUpdatesReference() {
 			// Counter; each call adds one, so nested calls stack.
-			cQX++;
+			suspendUpdatesReferenceCount++;
 		}
 
 		#endregion // AddSuspendUpdatesReference

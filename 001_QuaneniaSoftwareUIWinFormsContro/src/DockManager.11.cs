@@ -349,7 +349,7 @@
 			public void CloseAllActiveDocuments(bool force) {
 				// The close reason becomes DockManagerDisposing while the manager is being
 				// disposed, so handlers can tell shutdown closes apart from programmatic ones.
-				CloseAllActiveDocuments(force, ARd ? TabbedMdiWindowCloseReason.DockManagerDisposing : TabbedMdiWindowCloseReason.Programmatic);
+				CloseAllActiveDocuments(force, isDisposing ? TabbedMdiWindowCloseReason.DockManagerDisposing : TabbedMdiWindowCloseReason.Programmatic);
 			}
 			/// <summary>Closes all docked and floating document windows for the specified reason.</summary>
 			public void CloseAllActiveDocuments(bool force, TabbedMdiWindowCloseReason reason) {
@@ -357,7 +357,7 @@
 			}
 			/// <summary>Closes all active tool windows.</summary>
 			public void CloseAllActiveToolWindows(bool force) {
-				CloseAllActiveToolWindows(force, ARd ? TabbedMdiWindowCloseReason.DockManagerDisposing : TabbedMdiWindowCloseReason.Programmatic);
+				CloseAllActiveToolWindows(force, isDisposing ? TabbedMdiWindowCloseReason.DockManagerDisposing : TabbedMdiWindowCloseReason.Programmatic);
 			}
 			/// <summary>Closes all active tool windows for the specified reason.</summary>
 			public void CloseAllActiveToolWindows(bool force, TabbedMdiWindowCloseReason reason) {
@@ -411,9 +411,9 @@
 			}
 			protected override void Dispose(bool disposing) {
 				if ( disposing ) {
-					// ARd is set first so that the close calls below report DockManagerDisposing
+					// isDisposing is set first so that the close calls below report DockManagerDisposing
 					// as their reason.
-					ARd = true;
+					isDisposing = true;
 					pendingFocusedWindow = null;
 					hiddenInnerFillContainer = null;
 					// Any drag in progress and the navigation forms are ended before windows are
@@ -524,7 +524,7 @@
 					// used; the lock makes the first-time BindRenderers call and the lookup happen together
 					// for this manager.
 					lock (this) {
-						if (!JRM) {
+						if (!isDockRendererRegistered) {
 							BindRenderers(typeof(IDockRenderer), true);
 						}
 						return (IDockRenderer)UIRendererManager.GetRendererData(typeof(IDockRenderer)).Renderer;

@@ -583,7 +583,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (File.Exists(path)) {
 				// The flag is set before deserialization and is not reset in this method,
 				// including when deserialization throws.
-				this.uQJ = true;
+				this.hasToolWindowLayoutBeenLoaded = true;
 				XmlTextReader reader = new XmlTextReader(path);
 				reader.XmlResolver = null;
 				try {
@@ -894,7 +894,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					lock (this) {   // Lock serialized resources
 						// The flag controls whether resolution runs again. Nothing shown here sets
 						// it, so that must happen inside ResolveRenderer or elsewhere.
-						if (!this.pRi)
+						if (!this.isDocumentWindowTabStripRendererRegistered)
 							this.BindRenderers(typeof(IDocumentWindowTabStripRenderer), true);
 						return (ITabStripRenderer)UIRendererManager.GetRendererData(typeof(IDocumentWindowTabStripRenderer)).Renderer;
 					}

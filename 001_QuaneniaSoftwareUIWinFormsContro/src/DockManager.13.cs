@@ -292,7 +292,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				{
 					// The specific renderer is attached to the control at most once, guarded by
 					// the flag and performed under the lock.
-					if (!hRv)
+					if (!isToolWindowTabStripRendererRegistered)
 						BindRenderers(typeof(IToolWindowTabStripRenderer), true);
 
 					return (ITabStripRenderer)UIRendererManager.GetRendererData(typeof(IToolWindowTabStripRenderer)).Renderer;
@@ -314,7 +314,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				// This flag is set before deserialization starts, so it is already in effect for
 				// the whole load, including when the load throws.
-				uQJ = true;
+				hasToolWindowLayoutBeenLoaded = true;
 
 				// Serialize the document then load it back into the loader with the current data
 				MemoryStream stream = new MemoryStream();
@@ -747,7 +747,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// The bounds and scale factor are read back after positioning, so they reflect
 				// what the form actually took, which may differ from the requested rectangle.
 				lastBounds = dropTargetForm.Bounds;
-				eQi = dropTargetForm.DpiScaleFactor;
+				lastDpiScaleFactor = dropTargetForm.DpiScaleFactor;
 			}
 		}
 

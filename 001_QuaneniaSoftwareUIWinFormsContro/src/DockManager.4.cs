@@ -141,9 +141,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		}
 		private void RegisterMessageFilter() {
 			// The flag keeps the filter from being added to Application more than once.
-			if (!this.vQT) {
+			if (!this.isMessageFilterRegistered) {
 				Application.AddMessageFilter(this);
-				this.vQT = true;
+				this.isMessageFilterRegistered = true;
 			}
 		}
 		private void DisposeShowAndHideTimer() {
@@ -159,13 +159,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			catch {}
 		}
 		private void UnregisterMessageFilter() {
-			if (this.vQT) {
+			if (this.isMessageFilterRegistered) {
 				try {
 					// Removal errors are swallowed, and the flag is cleared either way.
 					Application.RemoveMessageFilter(this);
 				}
 				catch {}
-				this.vQT = false;
+				this.isMessageFilterRegistered = false;
 			}
 		}
 
@@ -451,7 +451,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			// Start timer to auto-hide if needed
 			if (startAutoHideCloseTimer) {
 				try {
-					this.zQQ = DateTime.Now;
+					this.autoHideCloseTimerStartTime = DateTime.Now;
 					// hoverTimer is only non-null when hideUnfocusedAutoHideToolWindowsOnMouseLeave was true at UpdateShowAndHideTimer, so hideUnfocusedAutoHideToolWindowsOnMouseLeave is
 					// checked first.
 					if (this.hideUnfocusedAutoHideToolWindowsOnMouseLeave && !this.hoverTimer.Enabled) {

@@ -289,13 +289,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal void CheckForSelectedDocumentChange() {
 			// Do not continue if locked
-			if (bQB > 0) return;
+			if (initializingReferenceCount > 0) return;
 
-			string lastSelectedDocumentId = wQl;
+			string lastSelectedDocumentId = selectedDocumentId;
 			TabbedMdiWindow selectedDocument = SelectedDocument;
 			// The stored id is updated before the event is raised so handlers that read the
 			// selection see the new state and do not retrigger the change.
-			wQl = (selectedDocument != null ? selectedDocument.Guid : null);
+			selectedDocumentId = (selectedDocument != null ? selectedDocument.Guid : null);
 
 			TabbedMdiWindowEventArgs e = new TabbedMdiWindowEventArgs(selectedDocument);
 			// Raises the event only when the selection moves between documents or to or from none;
@@ -311,7 +311,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#region CheckForWindowFocusedChange
 
 		internal void CheckForWindowFocusedChange() {
-			if (cQX > 0) return;
+			if (suspendUpdatesReferenceCount > 0) return;
 
 			if (pendingFocusedWindow != null) {
 				if (pendingFocusedWindow.Target != null) {
@@ -319,7 +319,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					// raise the same focus twice.
 					TabbedMdiWindowEventArgs e = new TabbedMdiWindowEventArgs((TabbedMdiWindow)pendingFocusedWindow.Target);
 					pendingFocusedWindow = null;
-					if (e.TabbedMdiWindow.Guid != KR4) {
+					if (e.TabbedMdiWindow.Guid != lastFocusedWindowId) {
 						if (e.TabbedMdiWindow.Active) {
 							// The focus time is recorded only when no key modifier is tracked, so
 							// keyboard switching does not reorder the last-accessed list.
@@ -329,7 +329,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					}
 					// Recorded even when the window is inactive, so a later focus of the same
 					// window raises no event.
-					KR4 = e.TabbedMdiWindow.Guid;
+					lastFocusedWindowId = e.TabbedMdiWindow.Guid;
 				}
 			}
 		}
@@ -463,14 +463,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Bind or unbind dock renderer
 				if (rendererType == typeof(IDockRenderer)) {
 					if (bind) {
-						if (!JRM) {
-							JRM = true;
+						if (!isDockRendererRegistered) {
+							isDockRendererRegistered = true;
 							UIRendererManager.IncrementUsageCount(typeof(IDockRenderer), new DockRendererFactory());
 							UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IDockRenderer));
 							if (rendererData != null) rendererData.AddRendererPropertyChangedListener(this);
 						}
-					} else if (JRM) {
-						JRM = false;
+					} else if (isDockRendererRegistered) {
+						isDockRendererRegistered = false;
 						UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IDockRenderer));
 						if (rendererData != null) rendererData.RemoveRendererPropertyChangedListener(this);
 						// The listener is removed before the usage count drops, while the renderer
@@ -482,14 +482,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Bind or unbind tool window tab strip renderer
 				else if (rendererType == typeof(IToolWindowTabStripRenderer)) {
 					if (bind) {
-						if (!hRv) {
-							hRv = true;
+						if (!isToolWindowTabStripRendererRegistered) {
+							isToolWindowTabStripRendererRegistered = true;
 							UIRendererManager.IncrementUsageCount(typeof(IToolWindowTabStripRenderer), new ToolWindowTabStripRendererFactory());
 							UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IToolWindowTabStripRenderer));
 							if (rendererData != null) rendererData.AddRendererPropertyChangedListener(this);
 						}
-					} else if (hRv) {
-						hRv = false;
+					} else if (isToolWindowTabStripRendererRegistered) {
+						isToolWindowTabStripRendererRegistered = false;
 						UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IToolWindowTabStripRenderer));
 						if (rendererData != null) rendererData.RemoveRendererPropertyChangedListener(this);
 						UIRendererManager.DecrementUsageCount(typeof(IToolWindowTabStripRenderer));
@@ -499,14 +499,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Bind or unbind document window tab strip renderer
 				else if (rendererType == typeof(IDocumentWindowTabStripRenderer)) {
 					if (bind) {
-						if (!pRi) {
-							pRi = true;
+						if (!isDocumentWindowTabStripRendererRegistered) {
+							isDocumentWindowTabStripRendererRegistered = true;
 							UIRendererManager.IncrementUsageCount(typeof(IDocumentWindowTabStripRenderer), new DocumentWindowTabStripRendererFactory());
 							UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IDocumentWindowTabStripRenderer));
 							if (rendererData != null) rendererData.AddRendererPropertyChangedListener(this);
 						}
-					} else if (pRi) {
-						pRi = false;
+					} else if (isDocumentWindowTabStripRendererRegistered) {
+						isDocumentWindowTabStripRendererRegistered = false;
 						UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(IDocumentWindowTabStripRenderer));
 						if (rendererData != null) rendererData.RemoveRendererPropertyChangedListener(this);
 						UIRendererManager.DecrementUsageCount(typeof(IDocumentWindowTabStripRenderer));

@@ -369,16 +369,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
         private void CheckForSelectedDocumentChangeIfNotDeferred() {
             // This is a nesting counter. It is clamped at zero so an extra call cannot push it
             // negative, and the check only runs when the outermost deferral ends.
-            bQB = Math.Max(0, bQB - 1);
-            if (bQB == 0)
+            initializingReferenceCount = Math.Max(0, initializingReferenceCount - 1);
+            if (initializingReferenceCount == 0)
                 CheckForSelectedDocumentChange();
         }
 
         private void CheckForWindowFocusedChangeIfNotDeferred() {
             // This works the same way as the document counter. A focus change is only checked when
             // every deferral has ended.
-            cQX = Math.Max(0, cQX - 1);
-            if (cQX == 0)
+            suspendUpdatesReferenceCount = Math.Max(0, suspendUpdatesReferenceCount - 1);
+            if (suspendUpdatesReferenceCount == 0)
                 this.CheckForWindowFocusedChange();
         }
 
@@ -470,7 +470,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             AddInnerFill();
 
             // If in a begin/end update call, don't update the layout yet
-            if (!(ARd))
+            if (!(isDisposing))
                 UpdateDockManagerLayout();
         }
 

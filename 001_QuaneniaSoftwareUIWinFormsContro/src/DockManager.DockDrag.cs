@@ -516,7 +516,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			lock (this.dragSourceLock) {
 				control = this.dragSource;
 				defaultToolWindowFloatingBounds = this.lastBounds;
-				defaultToolWindowFloatingFromDpi = this.eQi;
+				defaultToolWindowFloatingFromDpi = this.lastDpiScaleFactor;
 
 				this.dragSource = null;
 				this.dragSourceForm = null;

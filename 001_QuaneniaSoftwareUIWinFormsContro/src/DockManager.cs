@@ -238,6 +238,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		private WeakReference pendingFocusedWindow;
 		private List<Control> initializationAutoHideControls;
 
+		// Renderer registrations, the message filter, deferral counters, the last selected and focused windows,
+		// whether a tool window layout was loaded, and when the auto-hide close timer started.
+		private bool isDockRendererRegistered;
+		private bool isToolWindowTabStripRendererRegistered;
+		private bool isDocumentWindowTabStripRendererRegistered;
+		private bool isMessageFilterRegistered;
+		private int initializingReferenceCount;
+		private int suspendUpdatesReferenceCount;
+		private string selectedDocumentId;
+		private string lastFocusedWindowId;
+		private bool hasToolWindowLayoutBeenLoaded;
+		private DateTime autoHideCloseTimerStartTime;
+
 		// Backing fields of the simple properties, each starting at the property's default value.
 		private int magnetismGapDistance = 1;
 		private int magnetismSnapDistance = 5;
