@@ -34,9 +34,9 @@
 				if ( allowBoundsCheck && toolWindowScreenBoundsCheckEnabled ) {
 					bounds = EnsureBoundsOnScreen(bounds);
 				}
-				// Paired with kkn in the finally block so that the closing call runs even when
+				// Paired with CheckForWindowFocusedChangeIfNotDeferred in the finally block so that the closing call runs even when
 				// undocking throws partway through.
-				wkM();
+				AddSuspendUpdatesReference();
 				try {
 					// Activating events are raised before any window leaves its current container,
 					// and only for windows that are not yet active; the matching activated events
@@ -129,7 +129,7 @@
 					toolWindowToActivate?.Activate();
 				}
 				finally {
-					kkn();
+					CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			/// <summary>
@@ -192,7 +192,7 @@
 			}
 			/// <summary>Activates all inactive tool windows.</summary>
 			public void ActivateAllInactiveToolWindows() {
-				wkM();
+				AddSuspendUpdatesReference();
 				try {
 					// The iteration runs over toolWindows directly, so Activate is expected not to add or
 					// remove items from toolWindows while this loop runs.
@@ -203,7 +203,7 @@
 					}
 				}
 				finally {
-					kkn();
+					CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			/// <summary>Gets the resolved list of active TabbedMdiWindow objects.</summary>
@@ -236,7 +236,7 @@
 			public AutoHideTabStripPanel AutoHideTabStripPanelTop => autoHideTabStripPanelTop;
 			/// <summary>Auto-hides all tool windows currently docked inside the host.</summary>
 			public void AutoHideAllToolWindowsDockedInHost() {
-				wkM();
+				AddSuspendUpdatesReference();
 				try {
 					foreach (ToolWindow toolWindow in toolWindows) {
 						// Only active windows docked inside the host are affected; floating,
@@ -247,7 +247,7 @@
 					}
 				}
 				finally {
-					kkn();
+					CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			/// <summary>Gets or sets whether the pressing of the auto-hide button affects the selected tab only.</summary>
@@ -361,7 +361,7 @@
 			}
 			/// <summary>Closes all active tool windows for the specified reason.</summary>
 			public void CloseAllActiveToolWindows(bool force, TabbedMdiWindowCloseReason reason) {
-				wkM();
+				AddSuspendUpdatesReference();
 				try {
 					// Iterates backwards because closing a window can remove it from toolWindows; a
 					// forward index would skip the item that moves into the closed slot. Each
@@ -373,7 +373,7 @@
 					}
 				}
 				finally {
-					kkn();
+					CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			/// <summary>Closes all docked and floating document windows except for the selected one.</summary>

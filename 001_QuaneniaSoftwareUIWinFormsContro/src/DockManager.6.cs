@@ -39,7 +39,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// The container stays hidden while its dock, size and child index are set, so
 					// intermediate layouts are not shown.
 					d.Visible = false;
-					d.SetDock(GetDockStyle(dockType));
+					d.SetDock(ResolveDockStyleFromDockOperationType(dockType));
 
 					d.DesiredContainerSize = GetDockedBounds(
 						availableSourceWindowBounds,
@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 					// Setup the standard MDI document style to fill all but the tool window docked with IsFilled = true
 					if (this.documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill)
-						SetFillDockObject(GetOrientation(dockType), d, false);
+						SetFillDockObject(ResolveOrientationFromDockOperationType(dockType), d, false);
 					break;
 
 				// Add control to a tool window or dock container
@@ -89,9 +89,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						
 						// Additional setup for tool window containers
 						if (existingContainer.DockObjectType == DockObjectType.ToolWindowContainer)
-							isUseExistingContainerContainer = GetOrientation(dockType) == existingContainerContainer.Orientation;
+							isUseExistingContainerContainer = ResolveOrientationFromDockOperationType(dockType) == existingContainerContainer.Orientation;
 						else
-							isUseExistingContainerContainer = !(existingContainer is DockContainerContainer) || (GetOrientation(dockType) == ((DockContainerContainer)existingContainer).Orientation);
+							isUseExistingContainerContainer = !(existingContainer is DockContainerContainer) || (ResolveOrientationFromDockOperationType(dockType) == ((DockContainerContainer)existingContainer).Orientation);
 						// The index is read before any removal, so the new or wrapping container
 						// lands in the old slot.
 						int existingContainerIndex = existingContainerContainer.DockContainers.IndexOf(existingContainer);
@@ -109,7 +109,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								existingContainer, 
 								availableSourceWindowBounds,
 								desiredDockClientDimension, 
-								GetDockStyle(dockType),
+								ResolveDockStyleFromDockOperationType(dockType),
 								autoHiding
 							).Size;
 
@@ -129,7 +129,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							}
 
 							// Update dimensions of existing controls
-							if (GetOrientation(dockType) == Orientation.Horizontal)
+							if (ResolveOrientationFromDockOperationType(dockType) == Orientation.Horizontal)
 							{
 								// The new container takes its own width plus one splitter, so the
 								// existing containers must shrink by that combined amount to keep
@@ -235,7 +235,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 							// The wrapper inherits the target's old size, desired size and dock so
 							// that the surrounding layout does not shift.
-							DockContainerContainer newDockContainerContainer = CreateDockContainerContainer(GetOrientation(dockType), new DockContainer[1] {existingContainer});
+							DockContainerContainer newDockContainerContainer = CreateDockContainerContainer(ResolveOrientationFromDockOperationType(dockType), new DockContainer[1] {existingContainer});
 							newDockContainerContainer.DesiredContainerSize = oldDockDimensions;
 							newDockContainerContainer.Size = oldSize;
 							newDockContainerContainer.SetDock(oldDock);
@@ -248,7 +248,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								newDockContainerContainer, 
 								availableSourceWindowBounds,
 								desiredDockClientDimension, 
-								GetDockStyle(dockType),
+								ResolveDockStyleFromDockOperationType(dockType),
 								autoHiding
 							).Size;
 
@@ -285,14 +285,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					{
 						// Adding as a plain sibling on the form requires the same orientation and
 						// an equal shared edge. Otherwise the target is wrapped.
-						bool sameOrientation = IsSameOrientationAsDock(GetDockStyle(dockType), existingContainer.Dock);
+						bool sameOrientation = IsSameOrientationAsDock(ResolveDockStyleFromDockOperationType(dockType), existingContainer.Dock);
 
 						// Update the dimensions from the existing one
 						Size newDimensions = GetDockedBoundsForContainer(
 							existingContainer,
 							availableSourceWindowBounds,
 							desiredDockClientDimension,
-							GetDockStyle(dockType),
+							ResolveDockStyleFromDockOperationType(dockType),
 							autoHiding
 						).Size;
 
@@ -361,7 +361,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									Size newDockSize = new Size(newDimensions.Width, existingContainer.Height);
 									
 									d.DesiredContainerSize = newDockSize;
-									newDockSize = TransformDockedSize(d.DesiredContainerSize, GetDockStyle(dockType));
+									newDockSize = TransformDockedSize(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType));
 
 									d.Size = newDockSize;
 									
@@ -385,7 +385,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									Size newDockSize2 = new Size(existingContainer.Width, newDimensions.Height);
 									
 									d.DesiredContainerSize = newDockSize2;
-									newDockSize2 = TransformDockedSize(d.DesiredContainerSize, GetDockStyle(dockType)); 
+									newDockSize2 = TransformDockedSize(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType)); 
 									
 									d.Size = newDockSize2;
 									
@@ -428,7 +428,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							parent.Controls.Remove(existingContainer);
 
 							// Encapsulate in a new container container and add to the old
-							DockContainerContainer newDockContainerContainer = CreateDockContainerContainer(GetOrientation(dockType), new DockContainer[1] {existingContainer});
+							DockContainerContainer newDockContainerContainer = CreateDockContainerContainer(ResolveOrientationFromDockOperationType(dockType), new DockContainer[1] {existingContainer});
 							newDockContainerContainer.DesiredContainerSize = oldDockDimensions;
 							newDockContainerContainer.Size = oldSize;
 							newDockContainerContainer.SetDock(oldDock);
