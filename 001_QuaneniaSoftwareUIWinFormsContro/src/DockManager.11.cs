@@ -385,9 +385,8 @@
 				// The selected document is captured once before closing starts, so the predicate
 				// keeps comparing against that document even if the selection changes as windows
 				// close. These closes are never forced.
-				r closure = new r();
-				closure.dOM = SelectedDocument;
-				CloseAllTabbedMdiWindows(false, reason, new Predicate<TabbedMdiWindow>(closure.KO4));
+				TabbedMdiWindow selectedDocument = SelectedDocument;
+				CloseAllTabbedMdiWindows(false, reason, window => window != selectedDocument);
 			}
 			/// <summary>Gets or sets whether the pressing of the close button affects the selected tab only.</summary>
 			[Description("Whether the pressing of the close button affects the selected tab only.")]

@@ -717,7 +717,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				if (dropTargetForm == null)
 				{
 					if (mainDragObject == null)
-						mainDragObject = new DockManagerDockDropTargetSource(this);
+						mainDragObject = new dockDropTargetSource(this);
 
 					createdDropTargetForm = true;
 					dropTargetForm = new DockDropTargetForm(mainDragObject, dockHintStyle, DockRendererResolved.ResolvedColorScheme());
