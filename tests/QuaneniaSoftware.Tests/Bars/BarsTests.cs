@@ -81,7 +81,7 @@ namespace QuaneniaSoftware.Tests.Bars
 			using (var form = CreateHost(out var manager, out var toolBar, left, right))
 			{
 				var rightLink = toolBar.CommandLinks[1];
-				Click(TopDockArea(form), new Point(toolBar.Bounds.Left + rightLink.Bounds.Left + 20, toolBar.Bounds.Top + 8));
+				Click(TopDockArea(form), new Point(rightLink.Bounds.Left + 20, rightLink.Bounds.Top + 8));
 				Assert.False(left.Checked);
 				Assert.True(right.Checked);
 
@@ -95,6 +95,40 @@ namespace QuaneniaSoftware.Tests.Bars
 					Application.DoEvents();
 				}
 				Assert.True(updates >= 2);
+			}
+		}
+
+		[Fact]
+		public void ToolBarButtonInTheSecondRowRaisesCommandClick()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new Form { ClientSize = new Size(400, 200) })
+			{
+				var manager = new BarManager();
+				((System.ComponentModel.ISupportInitialize)manager).BeginInit();
+				manager.HostContainerControl = form;
+				var command = new BarButtonCommand("Help", "Greet", "Greet", -1);
+				manager.Commands.Add(command);
+				manager.DockableToolBars.Add(new MenuBar("Main") { Active = true });
+				var toolBar = new DockableToolBar("Standard") { Active = true };
+				toolBar.CommandLinks.Add(command.CreateCommandLink());
+				manager.DockableToolBars.Add(toolBar);
+				((System.ComponentModel.ISupportInitialize)manager).EndInit();
+				form.Show();
+				Application.DoEvents();
+				BarCommand clicked = null;
+				manager.CommandClick += (sender, e) => clicked = e.Command;
+
+				// The menu bar takes the first row, so the toolbar and its button lie below it, in the dock area's
+				// client coordinates, and the dock area is as high as both rows.
+				var link = toolBar.CommandLinks[0];
+				var dockArea = TopDockArea(form);
+				Assert.Equal(1, toolBar.ActualDockedRow);
+				Assert.True(link.Bounds.Top >= toolBar.Bounds.Top);
+				Assert.True(dockArea.ClientSize.Height >= toolBar.Bounds.Bottom);
+				Click(dockArea, new Point(link.Bounds.Left + link.Bounds.Width / 2, link.Bounds.Top + link.Bounds.Height / 2));
+
+				Assert.Same(command, clicked);
 			}
 		}
 

@@ -44,15 +44,14 @@ namespace QuaneniaSoftware.Tests.Docking
 
 		private static Rectangle TabBounds(TabStrip tabStrip, int index)
 		{
-			// Tab bounds are relative to the tab container.
+			// Tab bounds are in the tab strip's client coordinates.
 			return ((ILogicalTreeNode)Container(tabStrip)).Children.OfType<TabStripTab>().Single(tab => tab.TabStripPage == tabStrip.Pages[index]).Bounds;
 		}
 
 		private static Point TabCenter(TabStrip tabStrip, int index)
 		{
 			Rectangle tab = TabBounds(tabStrip, index);
-			Rectangle container = Container(tabStrip).Bounds;
-			return new Point(container.X + tab.X + tab.Width / 2, container.Y + tab.Y + tab.Height / 2);
+			return new Point(tab.X + tab.Width / 2, tab.Y + tab.Height / 2);
 		}
 
 		public TabStripTests()
@@ -112,7 +111,6 @@ namespace QuaneniaSoftware.Tests.Docking
 				TabStripButton button = tabStrip.GetButtonForCommand(TabStrip.CloseCommand);
 				Assert.NotNull(button);
 				Rectangle bounds = button.Bounds;
-				bounds.Offset(((TabStripButtonContainer)button.Parent).Bounds.Location);
 				tabStrip.Click(new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
 				Assert.Same(TabStrip.CloseCommand, raised);
 			}
@@ -135,7 +133,7 @@ namespace QuaneniaSoftware.Tests.Docking
 				Assert.Equal(-tabStrip.ScrollDelta, container.Offset);
 
 				tabStrip.SelectedIndex = 11;
-				Assert.True(TabBounds(tabStrip, 11).Right <= container.Bounds.Width);
+				Assert.True(TabBounds(tabStrip, 11).Right <= container.Bounds.Right);
 				Assert.True(container.Offset < -tabStrip.ScrollDelta);
 			}
 		}
@@ -149,7 +147,7 @@ namespace QuaneniaSoftware.Tests.Docking
 				TabStripTabContainer container = Container(tabStrip);
 				Assert.True(container.PreferredExtent > container.Bounds.Width);
 				Assert.Equal(0, container.MinOffset);
-				Assert.True(TabBounds(tabStrip, 11).Right <= container.Bounds.Width);
+				Assert.True(TabBounds(tabStrip, 11).Right <= container.Bounds.Right);
 			}
 		}
 

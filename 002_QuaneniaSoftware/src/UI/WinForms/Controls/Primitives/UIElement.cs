@@ -12,9 +12,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 	/// inside a host control, without a window of its own.
 	/// </summary>
 	/// <remarks>
-	/// <see cref="Bounds"/> are relative to the parent element (or to the client area of the host control).
-	/// <see cref="OnRender"/> draws in the parent's coordinates, so an element draws at its <see cref="Bounds"/>;
-	/// its children are drawn in its own coordinates. Mouse events arrive in the host control's client coordinates.
+	/// <see cref="Arrange"/> takes bounds relative to the parent element's top-left corner (or to the client area of
+	/// the host control), as <c>ArrangeOverride</c> implementations lay their children out from the origin;
+	/// <see cref="Bounds"/> keep them in the host control's client coordinates. <see cref="OnRender"/>, hit tests and
+	/// mouse events all use those client coordinates, so an element draws and tests at its <see cref="Bounds"/>.
 	/// </remarks>
 	public class UIElement : IUIElement, IInputElement, IDisposable
 	{
@@ -74,7 +75,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		[Browsable(false)]
 		public int ActualWidth => bounds.Width;
 
-		/// <summary>Gets the bounds of the element, relative to its parent element.</summary>
+		/// <summary>Gets the bounds of the element, in the host control's client coordinates.</summary>
 		[Browsable(false)]
 		public virtual Rectangle Bounds => bounds;
 
@@ -184,7 +185,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			}
 		}
 
-		/// <summary>Gets the offset of the element's own coordinates from the host control's client area.</summary>
+		/// <summary>Gets the offset of the element's top-left corner, from which it lays its children out, in the host control's client area.</summary>
 		[Browsable(false)]
 		public Point VisualOffset => UIElementTree.GetOffsetToHost(this);
 
@@ -193,9 +194,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		#region Layout
 
 		/// <summary>Positions the element and its children.</summary>
-		/// <param name="finalBounds">The bounds of the element, relative to its parent.</param>
+		/// <param name="finalBounds">The bounds of the element, relative to its parent's top-left corner.</param>
 		public void Arrange(Rectangle finalBounds)
 		{
+			if (parent is IUIElement parentElement)
+				finalBounds.Offset(UIElementTree.GetOffsetToHost(parentElement));
 			bounds = finalBounds;
 			if (visibility == Visibility.Visible)
 				ArrangeOverride(finalBounds.Size);
@@ -256,19 +259,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		#region Rendering and invalidation
 
-		/// <summary>Asks the host control to invert a rectangle, given in the element's parent coordinates, once the
+		/// <summary>Asks the host control to invert a rectangle, given in its client coordinates, once the
 		/// elements are painted; called outside a paint, it repaints that area.</summary>
 		/// <param name="bounds">The rectangle.</param>
 		public void AddPendingGraphicsInversion(Rectangle bounds)
 		{
-			var host = GetHostControl();
-			var elementHost = UIElementHost.Of(host);
-			if (elementHost == null)
-				return;
-
-			var offset = (parent is IUIElement parentElement) ? UIElementTree.GetOffsetToHost(parentElement) : Point.Empty;
-			bounds.Offset(offset);
-			elementHost.AddInversion(bounds);
+			UIElementHost.Of(GetHostControl())?.AddInversion(bounds);
 		}
 
 		/// <summary>Creates a <see cref="Graphics"/> for the host control.</summary>
@@ -326,7 +322,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			Invalidate();
 		}
 
-		/// <summary>Repaints a rectangle given in the element's parent coordinates.</summary>
+		/// <summary>Repaints a rectangle given in the host control's client coordinates.</summary>
 		/// <param name="rectangle">The rectangle.</param>
 		private void InvalidateRectangle(Rectangle rectangle)
 		{
@@ -334,18 +330,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			if ((host == null) || rectangle.IsEmpty)
 				return;
 
-			var offset = (parent is IUIElement parentElement) ? UIElementTree.GetOffsetToHost(parentElement) : Point.Empty;
-			rectangle.Offset(offset);
 			host.Invalidate(rectangle);
 		}
 
-		/// <summary>Draws the element, in its parent's coordinates.</summary>
+		/// <summary>Draws the element, in the host control's client coordinates.</summary>
 		/// <param name="e">The paint data.</param>
 		protected virtual void OnRender(PaintEventArgs e)
 		{
 		}
 
-		/// <summary>Draws the child elements, in the element's own coordinates.</summary>
+		/// <summary>Draws the child elements, in the host control's client coordinates.</summary>
 		/// <param name="e">The paint data.</param>
 		protected virtual void OnRenderChildElements(PaintEventArgs e)
 		{
@@ -353,60 +347,43 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		/// <summary>Draws the element and its children when it is visible and in the clip area.</summary>
-		/// <param name="e">The paint data, in the parent's coordinates.</param>
+		/// <param name="e">The paint data, in the host control's client coordinates.</param>
 		internal void Render(PaintEventArgs e)
 		{
 			if ((visibility != Visibility.Visible) || bounds.IsEmpty || !e.ClipRectangle.IntersectsWith(bounds))
 				return;
 
 			OnRender(e);
-
-			var children = Children;
-			if ((children == null) || (children.Count == 0))
-				return;
-
-			var graphics = e.Graphics;
-			var state = graphics.Save();
-			try
-			{
-				graphics.TranslateTransform(bounds.X, bounds.Y);
-				var clip = e.ClipRectangle;
-				clip.Offset(-bounds.X, -bounds.Y);
-				OnRenderChildElements(new PaintEventArgs(graphics, clip));
-			}
-			finally
-			{
-				graphics.Restore(state);
-			}
+			OnRenderChildElements(e);
 		}
 
 		#endregion
 
 		#region Hit testing and transforms
 
-		/// <summary>Returns whether a location, in the parent's coordinates, is within the element.</summary>
+		/// <summary>Returns whether a location, in the host control's client coordinates, is within the element.</summary>
 		/// <param name="location">The location.</param>
 		/// <returns><c>true</c> if the location is within the element; otherwise, <c>false</c>.</returns>
 		public virtual bool ContainsLocation(Point location) => Bounds.Contains(location);
 
-		/// <summary>Returns the direct child at a point given in the element's parent coordinates.</summary>
+		/// <summary>Returns the direct child at a point given in the host control's client coordinates.</summary>
 		/// <param name="hitTestParameters">The point.</param>
 		/// <returns>The result; its element is <c>null</c> when no child is there.</returns>
 		public PointHitTestResult HitTest(PointHitTestParameters hitTestParameters) => HitTest(hitTestParameters, null);
 
-		/// <summary>Returns the direct child at a point given in the element's parent coordinates.</summary>
+		/// <summary>Returns the direct child at a point given in the host control's client coordinates.</summary>
 		/// <param name="hitTestParameters">The point.</param>
 		/// <param name="filter">A filter that returns <c>false</c> for elements that are not to be the result, or <c>null</c>.</param>
 		/// <returns>The result; its element is <c>null</c> when no child is there.</returns>
 		protected virtual PointHitTestResult HitTest(PointHitTestParameters hitTestParameters, Func<IUIElement, PointHitTestParameters, bool> filter)
 			=> HitTestCore(hitTestParameters, false, filter);
 
-		/// <summary>Returns the deepest element at a point given in the element's parent coordinates.</summary>
+		/// <summary>Returns the deepest element at a point given in the host control's client coordinates.</summary>
 		/// <param name="hitTestParameters">The point.</param>
 		/// <returns>The result; its element is <c>null</c> when no child is there.</returns>
 		public PointHitTestResult HitTestRecursive(PointHitTestParameters hitTestParameters) => HitTestRecursive(hitTestParameters, null);
 
-		/// <summary>Returns the deepest element at a point given in the element's parent coordinates.</summary>
+		/// <summary>Returns the deepest element at a point given in the host control's client coordinates.</summary>
 		/// <param name="hitTestParameters">The point.</param>
 		/// <param name="filter">A filter that returns <c>false</c> for elements that are not to be the result, or <c>null</c>.</param>
 		/// <returns>The result; its element is <c>null</c> when no child is there.</returns>
@@ -420,11 +397,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 			IUIElement element = null;
 			if ((visibility == Visibility.Visible) && ContainsLocation(hitTestParameters.Point))
-			{
-				var local = (PointHitTestParameters)hitTestParameters.Clone();
-				local.Offset(-Bounds.X, -Bounds.Y);
-				element = UIElementTree.HitTestChildren(Children, local, recursive, filter);
-			}
+				element = UIElementTree.HitTestChildren(Children, hitTestParameters, recursive, filter);
 			return new PointHitTestResult(element, hitTestParameters.Point);
 		}
 

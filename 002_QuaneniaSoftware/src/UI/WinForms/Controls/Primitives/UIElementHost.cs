@@ -135,8 +135,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 			while (UIElementTree.HitTestChildren(children, parameters, false, null) is UIElement element)
 			{
 				chain.Add(element);
-				parameters = (PointHitTestParameters)parameters.Clone();
-				parameters.Offset(-element.Bounds.X, -element.Bounds.Y);
 				children = element.Children;
 			}
 			return chain;

@@ -10,8 +10,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 	/// <see cref="UIContainerControl"/> share: hit testing, child rendering, coordinate transforms and the host lookup.
 	/// </summary>
 	/// <remarks>
-	/// An element's <see cref="IUIElement.Bounds"/> are relative to its parent element; the children of a control are
-	/// relative to the control's client area. Mouse events reach elements in the host control's client coordinates.
+	/// An element's <see cref="IUIElement.Bounds"/> are in the host control's client coordinates, as are paint, hit tests
+	/// and mouse events; only the bounds handed to <c>Arrange</c> are relative to the parent's top-left corner.
 	/// </remarks>
 	internal static class UIElementTree
 	{
@@ -32,21 +32,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		/// <summary>
-		/// Returns the offset of the element's own coordinate space from the host control's client area.
+		/// Returns the offset of the element's top-left corner from the host control's client area; a control's is empty.
 		/// </summary>
 		/// <param name="element">The element.</param>
 		/// <returns>The offset.</returns>
-		internal static Point GetOffsetToHost(IUIElement element)
-		{
-			var offset = Point.Empty;
-			ILogicalTreeNode node = element;
-			while ((node is IUIElement current) && !(node is Control))
-			{
-				offset.Offset(current.Bounds.Location);
-				node = node.Parent;
-			}
-			return offset;
-		}
+		internal static Point GetOffsetToHost(IUIElement element) => (element is Control) ? Point.Empty : element.Bounds.Location;
 
 		/// <summary>
 		/// Returns the transform from the coordinates of one element to those of another in the same host.
@@ -116,10 +106,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		/// <summary>
-		/// Tests the children of an element at a point given in the element's own coordinates.
+		/// Tests the children of an element at a point given in the host control's client coordinates.
 		/// </summary>
 		/// <param name="children">The children, or <c>null</c>.</param>
-		/// <param name="hitTestParameters">The point, in the coordinates of the children's parent.</param>
+		/// <param name="hitTestParameters">The point, in the host control's client coordinates.</param>
 		/// <param name="recursive">Whether to return the deepest element rather than the direct child.</param>
 		/// <param name="filter">A filter that returns <c>false</c> for elements that are not to be the result, or <c>null</c>.</param>
 		/// <returns>The element that was hit, or <c>null</c>.</returns>
@@ -143,8 +133,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 				if (recursive)
 				{
+					// A child control hosts its own elements, in its own client coordinates.
 					var childParameters = (PointHitTestParameters)hitTestParameters.Clone();
-					childParameters.Offset(-child.Bounds.X, -child.Bounds.Y);
+					if (child is Control)
+						childParameters.Offset(-child.Bounds.X, -child.Bounds.Y);
 					var descendant = HitTestChildren(child.Children, childParameters, true, filter);
 					if (descendant != null)
 						return descendant;
@@ -201,7 +193,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		}
 
 		/// <summary>
-		/// Renders the visible children of an element. The graphics must already be in the coordinates of the children's parent.
+		/// Renders the visible children of an element, in the host control's client coordinates.
 		/// </summary>
 		/// <param name="children">The children, or <c>null</c>.</param>
 		/// <param name="e">The paint data.</param>
