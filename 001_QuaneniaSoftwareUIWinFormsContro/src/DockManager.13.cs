@@ -728,7 +728,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				
 				// Remember the current form that is active (if any) so that we can reactivate it after we display the reversible form
-				Form currentActiveForm = createdDropTargetForm && (dockHintStyle == DockHintStyle.RubberBand) ? Form.ActiveForm : null;
+				Form currentActiveForm = createdDropTargetForm && (dockHintStyle == DockHintStyle.RubberBandHatched) ? Form.ActiveForm : null;
 				dropTargetForm.TabAlignment = dockStyle;
 				
 				// Set the new bounds

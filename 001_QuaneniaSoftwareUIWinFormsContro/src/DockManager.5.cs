@@ -238,10 +238,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		#region ChangeDocumentWindowState
 
 		internal void ChangeDocumentWindowState(DocumentWindow documentWindow, DocumentWindowState state) {
-			// If going into a Normal state, need to redock
-			if (state == DocumentWindowState.Normal) {
+			// If going into the tabbed document state, need to redock
+			if (state == DocumentWindowState.TabbedDocument) {
 				// Redocking as a document comes before the state change so the window already has
-				// its tabbed place when Normal applies.
+				// its tabbed place when the state applies.
 				DisplayTabbedMdiWindowAsDocument(documentWindow);
 				documentWindow.SetState(state);
 			} else if (state == DocumentWindowState.Floating) {

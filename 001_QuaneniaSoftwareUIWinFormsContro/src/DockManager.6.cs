@@ -31,7 +31,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			switch (e.DockObjectType)
 			{
 				// Add control to DockManager
-				case DockObjectType.DockManager:
+				case DockObjectType.Manager:
 					// The index range is read before the add so that Min and Max refer to the
 					// existing dock controls.
 					Range hostControlDockControlIndexRange = GetHostControlDockControlIndexRange();

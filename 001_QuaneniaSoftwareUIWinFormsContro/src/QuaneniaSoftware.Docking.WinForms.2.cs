@@ -132,8 +132,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				} else if (oToolWindow.Active) { // Remove attachment if active
 					ToolWindowState eState = oToolWindow.State;
 					switch (eState) {
-						case ToolWindowState.DisplayOnly:
-						case ToolWindowState.Document:
 						case ToolWindowState.TabbedDocument:
 							guidList.RemoveAt(i); // Remove attachment if tool window is in a document state
 							continue;

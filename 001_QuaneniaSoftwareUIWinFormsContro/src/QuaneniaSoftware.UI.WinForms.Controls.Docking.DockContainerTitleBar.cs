@@ -393,9 +393,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			if (e.Button == MouseButtons.Right)
 			{
-				// The menu source is the secondary tool window host for tool window containers and
-				// the document host otherwise.
-				this.DockContainer.DockManager.ShowTabbedMdiWindowContextMenu(this.selectedToolWindow, this.DockContainer.RectangleToScreen(new Rectangle(e.X, e.Y, 0, 0)), (this.DockContainer.DockObjectType == DockObjectType.ToolWindowContainer) ? TabbedMdiWindowContextMenuSource.DockManagerSecondaryToolWindowHost : TabbedMdiWindowContextMenuSource.DockManagerDocumentHost);
+				// The menu source is the tool window container's title bar for tool window containers
+				// and the auto-hide container's title bar otherwise.
+				this.DockContainer.DockManager.ShowTabbedMdiWindowContextMenu(this.selectedToolWindow, this.DockContainer.RectangleToScreen(new Rectangle(e.X, e.Y, 0, 0)), (this.DockContainer.DockObjectType == DockObjectType.ToolWindowContainer) ? TabbedMdiWindowContextMenuSource.ToolWindowContainerTitleBar : TabbedMdiWindowContextMenuSource.AutoHideContainerTitleBar);
 			}
 		}
 

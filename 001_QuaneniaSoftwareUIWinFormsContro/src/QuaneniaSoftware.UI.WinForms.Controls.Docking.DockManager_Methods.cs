@@ -50,9 +50,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				throw new ArgumentNullException(SR.GetString(0x145C));
 			
 			// Only the tabbed and standard-MDI styles can show a window as a document. The
-			// child-form and inner-fill styles throw before any state has changed.
+			// other styles throw before any state has changed.
 			switch (this.documentMdiStyle) {
-				case DocumentMdiStyle.MdiChildForms:
+				case DocumentMdiStyle.None:
 				case DocumentMdiStyle.ToolWindowInnerFill:
 				
 					throw new ApplicationException(SR.GetString(0x147E));

@@ -578,10 +578,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
         /// <returns><see langword="true"/> if the <see cref="TabbedMdiWindowContextMenuItemType"/> is visible; otherwise, <see langword="false"/>.</returns>
         public virtual bool IsMenuItemVisible(TabbedMdiWindowContextMenuItemType menuItemType) {
             switch (menuItemType) {
-                case TabbedMdiWindowContextMenuItemType.ListAllTabbedMdiWindows:
-                case TabbedMdiWindowContextMenuItemType.ToggleTabbedMdiContainerOrientation:
-                    return true;
-
                 case TabbedMdiWindowContextMenuItemType.NewHorizontalTabbedMdiContainer:
                 case TabbedMdiWindowContextMenuItemType.NewVerticalTabbedMdiContainer:
                 case TabbedMdiWindowContextMenuItemType.MoveToNextTabbedMdiContainer:

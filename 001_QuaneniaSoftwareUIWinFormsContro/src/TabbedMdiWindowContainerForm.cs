@@ -141,7 +141,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (this.isClosing && (this.TabbedMdiWindow != null))
 			{
 				// Attempt to close the contained tabbed MDI window (handles TabbedMdiWindowClosing event)
-				TabbedMdiWindowCloseReason reason = (e.CloseReason == System.Windows.Forms.CloseReason.UserClosing) ? TabbedMdiWindowCloseReason.TabClosing : TabbedMdiWindowCloseReason.Unknown;
+				TabbedMdiWindowCloseReason reason = (e.CloseReason == System.Windows.Forms.CloseReason.UserClosing) ? TabbedMdiWindowCloseReason.User : TabbedMdiWindowCloseReason.Programmatic;
 				e.Cancel = !this.dockManager.CloseTabbedMdiWindows(new TabbedMdiWindow[] {this.TabbedMdiWindow}, false, reason);
 			}
 		}
