@@ -556,8 +556,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 // sends events to this manager.
                 parentForm.Activated -= new EventHandler(hostForm_Activated);
                 parentForm.Deactivate -= new EventHandler(hostForm_Deactivate);
-                parentForm.MdiChildActivate -= new EventHandler(hostForm_MdiChildActivate);
-                parentForm.ParentChanged -= new EventHandler(hostForm_ParentChanged);
+                parentForm.MdiChildActivate -= new EventHandler(OnParentFormMdiChildActivate);
+                parentForm.ParentChanged -= new EventHandler(OnParentFormParentChanged);
             }
 
             // Store the new form
@@ -567,8 +567,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             if (parentForm != null) {
                 parentForm.Activated += new EventHandler(hostForm_Activated);
                 parentForm.Deactivate += new EventHandler(hostForm_Deactivate);
-                parentForm.MdiChildActivate += new EventHandler(hostForm_MdiChildActivate);
-                parentForm.ParentChanged += new EventHandler(hostForm_ParentChanged);
+                parentForm.MdiChildActivate += new EventHandler(OnParentFormMdiChildActivate);
+                parentForm.ParentChanged += new EventHandler(OnParentFormParentChanged);
             }
         }
 
