@@ -30,8 +30,8 @@ namespace QuaneniaSoftware.Example
 			this.StartPosition = FormStartPosition.CenterScreen;
 
 			// A color picker, as a host shows one: the picked color is reported when the user picks it.
-			var colorPicker = new StandardColorPicker { Location = new Point(12, 12), Name = "colorPicker" };
-			var pickedColorLabel = new Label { Location = new Point(12, 192), AutoSize = true, Name = "pickedColorLabel", Text = "Picked color: none" };
+			var colorPicker = new StandardColorPicker { Location = new Point(12, 36), Name = "colorPicker" };
+			var pickedColorLabel = new Label { Location = new Point(12, 216), AutoSize = true, Name = "pickedColorLabel", Text = "Picked color: none" };
 			colorPicker.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPicker.SelectedColor).ToWebColor();
 			this.Controls.Add(colorPicker);
 			this.Controls.Add(pickedColorLabel);
@@ -39,7 +39,7 @@ namespace QuaneniaSoftware.Example
 			// A color drop-down, as a host opens one from a button: it shows below the button without taking the focus and
 			// closes when a color is picked from it.
 			var colorPopup = new StandardColorPickerPopup();
-			var colorButton = new Button { Location = new Point(220, 186), AutoSize = true, Name = "colorButton", Text = "More colors..." };
+			var colorButton = new Button { Location = new Point(220, 210), AutoSize = true, Name = "colorButton", Text = "More colors..." };
 			colorButton.Click += (sender, e) =>
 			{
 				colorPopup.NegotiateLocation(colorButton.RectangleToScreen(colorButton.ClientRectangle), 0);
@@ -50,8 +50,8 @@ namespace QuaneniaSoftware.Example
 			this.Controls.Add(colorButton);
 
 			// A host asks the user for a file through the prompt service, which the suite's controls use as well.
-			var openButton = new Button { Location = new Point(12, 220), AutoSize = true, Name = "openButton", Text = "Open File..." };
-			var openedFileLabel = new Label { Location = new Point(120, 226), AutoSize = true, Name = "openedFileLabel", Text = "Opened file: none" };
+			var openButton = new Button { Location = new Point(12, 244), AutoSize = true, Name = "openButton", Text = "Open File..." };
+			var openedFileLabel = new Label { Location = new Point(120, 250), AutoSize = true, Name = "openedFileLabel", Text = "Opened file: none" };
 			openButton.Click += (sender, e) =>
 			{
 				IOpenFileResult result = UserPromptService.Default.BuildOpenFilePrompt().WithTitle("Open File").WithFilterForAllFiles(select: true).Show();
