@@ -21,6 +21,9 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     private readonly LexicalState operandExpectedState;
     private readonly LexicalState operatorExpectedState;
     private readonly LexicalState propertyNameExpectedState;
+    private readonly LexicalState controlKeywordState;
+    private readonly LexicalState parenthesisState;
+    private readonly LexicalState controlParenthesisState;
     private readonly ILexicalScopeStateNode operandExpectedNode;
     private readonly ILexicalScopeStateNode operatorExpectedNode;
     private readonly ILexicalScopeStateNode propertyNameExpectedNode;
@@ -36,6 +39,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       this.operatorExpectedNode = new LexicalScopeStateNode(null, this.operatorExpectedState, null);
       this.propertyNameExpectedState = new LexicalState(this, 3, "AfterDot");
       this.propertyNameExpectedNode = new LexicalScopeStateNode(null, this.propertyNameExpectedState, null);
+      // Each open parenthesis is a parent node of the state, so that its ")" knows whether it closed the condition of an
+      // "if", "while" or "for", after which a "/" starts a regular expression.
+      this.controlKeywordState = new LexicalState(this, 4, "AfterControlKeyword");
+      this.parenthesisState = new LexicalState(this, 5, "InParenthesis");
+      this.controlParenthesisState = new LexicalState(this, 6, "InControlParenthesis");
     }
 
     /// <summary>
@@ -129,6 +137,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       if (reader.IsAtEnd)
         return null;
       var lexicalState = ((scopeState != null) && (scopeState.LexicalState is LexicalState state) && (state.Lexer == this)) ? state : this.operandExpectedState;
+      var parenthesisNode = (lexicalState == scopeState?.LexicalState) ? scopeState.Parent : null;
       var isOperatorExpected = (lexicalState == this.operatorExpectedState);
       var startOffset = reader.Offset;
       var startPosition = reader.Position;
@@ -143,12 +152,25 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           break;
         default:
           // A keyword after a "." is a property name, such as the "return" of "a.return", and so ends an operand.
+          ILexicalScopeStateNode nextNode;
           if ((id == JavaScriptTokenId.Dot) || (id == JavaScriptTokenId.OptionalChaining))
-            scopeState = this.propertyNameExpectedNode;
+            nextNode = this.propertyNameExpectedNode;
           else if (IsOperandEnd(id) || ((lexicalState == this.propertyNameExpectedState) && JavaScriptTokenId.IsKeywordClassificationType(id)))
-            scopeState = this.operatorExpectedNode;
+            nextNode = this.operatorExpectedNode;
           else
-            scopeState = this.operandExpectedNode;
+            nextNode = this.operandExpectedNode;
+          var nextState = nextNode.LexicalState;
+          if ((nextNode == this.operandExpectedNode) && ((id == JavaScriptTokenId.KeywordIf) || (id == JavaScriptTokenId.KeywordWhile)
+            || (id == JavaScriptTokenId.KeywordFor) || ((id == JavaScriptTokenId.KeywordAwait) && (lexicalState == this.controlKeywordState))))
+            nextState = this.controlKeywordState;
+          else if (id == JavaScriptTokenId.OpenParenthesis)
+            parenthesisNode = new LexicalScopeStateNode(parenthesisNode, (lexicalState == this.controlKeywordState) ? this.controlParenthesisState : this.parenthesisState, null);
+          else if ((id == JavaScriptTokenId.CloseParenthesis) && (parenthesisNode != null)) {
+            if (parenthesisNode.LexicalState == this.controlParenthesisState)
+              nextState = this.operandExpectedState;
+            parenthesisNode = parenthesisNode.Parent;
+          }
+          scopeState = ((parenthesisNode == null) && (nextState == nextNode.LexicalState)) ? nextNode : new LexicalScopeStateNode(parenthesisNode, nextState, null);
           break;
       }
 

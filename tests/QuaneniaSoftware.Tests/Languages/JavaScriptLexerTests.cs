@@ -89,6 +89,21 @@ namespace QuaneniaSoftware.Tests.Languages
 		}
 
 		[Fact]
+		public void SlashAfterTheConditionOfIfWhileOrForStartsARegularExpression()
+		{
+			Assert.Equal(new[] {
+				"KeywordIf:if", "OpenParenthesis:(", "Identifier:f", "OpenParenthesis:(", "Identifier:a", "CloseParenthesis:)", "CloseParenthesis:)",
+				"LiteralRegularExpression:/b/", "Dot:.", "Identifier:test", "OpenParenthesis:(", "Identifier:s", "CloseParenthesis:)",
+			}, Tokens("if (f(a)) /b/.test(s)"));
+			Assert.Contains("LiteralRegularExpression:/x/g", Tokens("while (i < n) /x/g.exec(s)"));
+			Assert.Contains("LiteralRegularExpression:/y/", Tokens("for (;;) /y/"));
+			Assert.Contains("LiteralRegularExpression:/z/", Tokens("for await (x of xs) /z/"));
+			// A parenthesized operand, or a call of a property named like a keyword, is still divided.
+			Assert.Contains("OperatorDivision:/", Tokens("x = (a) / b / c"));
+			Assert.Contains("OperatorDivision:/", Tokens("a.if (b) / c / d"));
+		}
+
+		[Fact]
 		public void LiteralsAreReadWhole()
 		{
 			Assert.Equal(new[] {
