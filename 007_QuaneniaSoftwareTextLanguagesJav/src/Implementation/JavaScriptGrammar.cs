@@ -528,11 +528,18 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     private Terminal T(int id) {
       if (!this.terminals.TryGetValue(id, out Terminal terminal)) {
-        var key = new JavaScriptTokenId().GetKey(id);
-        terminal = new Terminal(id, key) { ErrorAlias = (id == JavaScriptTokenId.Identifier) ? "identifier" : GetErrorAlias(id, key) };
+        terminal = CreateTerminal(id);
         this.terminals[id] = terminal;
       }
       return terminal;
+    }
+
+    /// <summary>
+    /// Creates the terminal for the token id, named in parse errors as the token reads, or by its kind.
+    /// </summary>
+    internal static Terminal CreateTerminal(int id) {
+      var key = new JavaScriptTokenId().GetKey(id);
+      return new Terminal(id, key) { ErrorAlias = (id == JavaScriptTokenId.Identifier) ? "identifier" : GetErrorAlias(id, key) };
     }
 
     private static string GetErrorAlias(int id, string key) {
@@ -809,7 +816,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       return function;
     }
 
-    private static IAstNode CreateLiteral(string text) {
+    internal static IAstNode CreateLiteral(string text) {
       var node = new LiteralExpression() { StringValue = text };
       switch (text[0]) {
         case '"':
@@ -852,7 +859,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       return node;
     }
 
-    private static ITreeConstructionNode Build(Func<Matches, IAstNode> create) {
+    internal static ITreeConstructionNode Build(Func<Matches, IAstNode> create) {
       return new NodeBuilder(create);
     }
 
@@ -860,7 +867,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// Reads the matches of a production by label. The nodes under a label are the typed nodes found in its match,
     /// looking into the list nodes that quantifiers and terminals leave.
     /// </summary>
-    private sealed class Matches {
+    internal sealed class Matches {
       private readonly IAstNodeMatchCollection matches;
 
       public Matches(IAstNodeMatchCollection matches) {

@@ -30,10 +30,10 @@ namespace QuaneniaSoftware.Tests.Languages
 			public IClassificationType String { get; } = new ClassificationType("String", "String");
 		}
 
-		private static CodeDocument CreateDocument(string text)
+		private static CodeDocument CreateDocument(string text, ILexer lexer = null)
 		{
 			var language = new SyntaxLanguage("JavaScript");
-			language.RegisterService<ILexer>(new JavaScriptLexer());
+			language.RegisterService<ILexer>(lexer ?? new JavaScriptLexer());
 			var document = new CodeDocument();
 			document.Language = language;
 			document.SetText(text);
@@ -134,6 +134,21 @@ namespace QuaneniaSoftware.Tests.Languages
 
 			document.ReplaceText(TextChangeTypes.Custom, new TextRange(0, 1), "=");
 			Assert.Equal(new[] { "OperatorAssignment:=", "LiteralRegularExpression:/b/g" }, Tokens(document));
+		}
+
+		[Fact]
+		public void JsonLexerTellsPropertyNamesFromStringValues()
+		{
+			CodeDocument document = CreateDocument("{\"a\" : [1, -2.5, true, null], \"b\": \"c\",\n\"d\"\n}", new JsonLexer());
+			Assert.Equal(new[] {
+				"OpenCurlyBrace:{", "JsonPropertyNameDoubleQuoteString:\"a\"", "Colon::", "OpenSquareBrace:[", "LiteralDecimalInteger:1", "Comma:,",
+				"OperatorSubtraction:-", "LiteralReal:2.5", "Comma:,", "KeywordTrue:true", "Comma:,", "KeywordNull:null", "CloseSquareBrace:]", "Comma:,",
+				"JsonPropertyNameDoubleQuoteString:\"b\"", "Colon::", "LiteralDoubleQuoteString:\"c\"", "Comma:,", "LiteralDoubleQuoteString:\"d\"", "CloseCurlyBrace:}",
+			}, Tokens(document));
+
+			// Typing the ':' after a string makes it a property name.
+			document.InsertText(TextChangeTypes.Custom, document.CurrentSnapshot.Length - 2, ":");
+			Assert.Equal("JsonPropertyNameDoubleQuoteString:\"d\"", Tokens(document)[18]);
 		}
 
 		[Fact]

@@ -26,6 +26,14 @@ namespace QuaneniaSoftware.Tests.Languages
 			return (IJavaScriptParseData)document.ParseData;
 		}
 
+		private static IJsonParseData ParseJson(string text)
+		{
+			var language = new SyntaxLanguage("JSON");
+			language.RegisterService<ILexer>(new JsonLexer());
+			language.RegisterParser(new JsonParser(new JsonGrammar()));
+			return (IJsonParseData)new CodeDocument(text) { Language = language }.ParseData;
+		}
+
 		private static CompilationUnit ParseWithoutErrors(string text)
 		{
 			IJavaScriptParseData data = Parse(text);
@@ -50,6 +58,22 @@ namespace QuaneniaSoftware.Tests.Languages
 				case CallExpression call: return Show(call.Callee) + "(" + string.Join(", ", call.Arguments.Select(Show)) + ")";
 				case ExpressionStatement statement: return Show(statement.Expression);
 				default: return node.GetType().Name;
+			}
+		}
+
+		/// <summary>
+		/// Writes a JSON AST as text, with the offsets of its objects and arrays, such as "{"a": [1]6-9}0-10".
+		/// </summary>
+		private static string ShowJson(IAstNode node)
+		{
+			switch (node)
+			{
+				case ObjectInitializerExpression value:
+					return "{" + string.Join(", ", value.Properties.Select(p => ShowJson(p.Name) + ": " + ShowJson(p.PropertyValue))) + "}" + value.StartOffset + "-" + value.EndOffset;
+				case ArrayInitializerExpression value:
+					return "[" + string.Join(", ", value.Initializers.Select(ShowJson)) + "]" + value.StartOffset + "-" + value.EndOffset;
+				default:
+					return (node == null) ? "null" : Show(node);
 			}
 		}
 
@@ -172,6 +196,30 @@ namespace QuaneniaSoftware.Tests.Languages
 			var template = (TaggedTemplateExpression)((AssignmentExpression)((ExpressionStatement)unit.Statements[8]).Expression).RightExpression;
 			Assert.Equal("tag", Show(template.ChildExpression));
 			Assert.Equal("`a${b}`", template.TemplateText);
+		}
+
+		[Fact]
+		public void JsonTextParsesIntoObjectArrayAndLiteralNodes()
+		{
+			IJsonParseData data = ParseJson("{\"a\": [1, -2.5, true, null], \"b\": {\"c\": \"d\"}, \"e\": []}");
+
+			Assert.Empty(data.Errors);
+			Assert.Equal("{\"a\": [1, -2.5, true, null]6-27, \"b\": {\"c\": \"d\"}34-44, \"e\": []51-53}0-54", ShowJson(data.Ast));
+			var array = (ArrayInitializerExpression)((ObjectInitializerExpression)data.Ast).Properties[0].PropertyValue;
+			Assert.Equal(new[] { "Number", "Number", "Boolean", "Null" }, array.Initializers.Cast<LiteralExpression>().Select(l => l.Kind.ToString()));
+			Assert.Same(data.Ast, array.Parent.Parent);
+		}
+
+		[Fact]
+		public void BadJsonIsReportedAndTheRestStillParses()
+		{
+			IJsonParseData data = ParseJson("{\"a\": , \"b\" 2, \"c\": [1, {\"x\": }, 3],\n \"d\": 4");
+
+			Assert.Equal(new[] { "(0,6) Expected a value.", "(0,12) Expected ':'.", "(0,30) Expected a value.", "(1,7) Expected '}'." },
+				data.Errors.Select(e => e.PositionRange.StartPosition + " " + e.Description));
+			Assert.Equal("{\"a\": null, \"b\": 2, \"c\": [1, {\"x\": null}24-31, 3]20-35, \"d\": 4}0-44", ShowJson(data.Ast));
+			Assert.Equal("(0,10) Parsing completed before the end of the input was reached.",
+				ParseJson("[1, 2, 3] [4] ").Errors.Select(e => e.PositionRange.StartPosition + " " + e.Description).Single());
 		}
 
 	}
