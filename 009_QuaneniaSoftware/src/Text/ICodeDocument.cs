@@ -30,6 +30,11 @@ namespace QuaneniaSoftware.Text
 		event EventHandler<SyntaxLanguageChangedEventArgs> LanguageChanged;
 
 		/// <summary>
+		/// Occurs after <see cref="ParseData"/> changed.
+		/// </summary>
+		event EventHandler ParseDataChanged;
+
+		/// <summary>
 		/// Adds a handler of <see cref="LanguageChanged"/> that runs before the handlers of lower priority.
 		/// </summary>
 		void AddLanguageChangedEventHandler(EventHandler<SyntaxLanguageChangedEventArgs> handler, EventHandlerPriority priority);

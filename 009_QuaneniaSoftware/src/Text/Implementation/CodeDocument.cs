@@ -111,11 +111,15 @@ namespace QuaneniaSoftware.Text.Implementation
 			OnParseDataChanged(EventArgs.Empty);
 		}
 
+		/// <inheritdoc/>
+		public event EventHandler ParseDataChanged;
+
 		/// <summary>
-		/// Called after <see cref="ParseData"/> changed.
+		/// Raises the <see cref="ParseDataChanged"/> event.
 		/// </summary>
 		protected virtual void OnParseDataChanged(EventArgs e)
 		{
+			ParseDataChanged?.Invoke(this, e);
 		}
 
 		/// <inheritdoc/>

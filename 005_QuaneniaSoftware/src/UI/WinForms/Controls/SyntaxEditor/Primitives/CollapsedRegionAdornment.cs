@@ -28,7 +28,7 @@ public class CollapsedRegionAdornment : UIElement
 
 	private Point m_LastPressPosition;
 
-	private TagSnapshotRange<o83> m_TagRange;
+	private TagSnapshotRange<ICollapsedRegionTag> m_TagRange;
 
 	private string m_Content;
 
@@ -44,7 +44,7 @@ public class CollapsedRegionAdornment : UIElement
 
 	private int m_AdornmentTopOffset;
 
-	internal CollapsedRegionAdornment(TagSnapshotRange<o83> tagRange)
+	internal CollapsedRegionAdornment(TagSnapshotRange<ICollapsedRegionTag> tagRange)
 	{
 		// Seeded before the null check. The first press is compared against this start-of-day time
 		// and the default (0,0) position.

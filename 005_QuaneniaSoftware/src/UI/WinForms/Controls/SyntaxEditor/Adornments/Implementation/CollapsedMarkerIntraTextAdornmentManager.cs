@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 	/// Represents the intra-text adornment manager used by <see cref="ITextView"/> to show the markers for collapsed code regions.
 	/// </summary>
 	partial class CollapsedMarkerIntraTextAdornmentManager
-		: IntraTextAdornmentManagerBase<ITextView, RNY>
+		: IntraTextAdornmentManagerBase<ITextView, ICollapsedRegionTag>
 	{
 		/// <summary>
 		/// Creates a new instance of the <see cref="CollapsedMarkerIntraTextAdornmentManager"/> class.
@@ -39,7 +39,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		/// <param name="viewLine">The <see cref="ITextViewLine"/> the adornment is located on.</param>
 		/// <param name="tagRange">The tagged range relative to the <see cref="ITextView"/> snapshot.</param>
 		/// <param name="bounds">A <see cref="TextBounds"/> containing the bounds.</param>
-		protected override void AddAdornment(AdornmentChangeReason reason, ITextViewLine viewLine, TagSnapshotRange<RNY> tagRange, TextBounds bounds)
+		protected override void AddAdornment(AdornmentChangeReason reason, ITextViewLine viewLine, TagSnapshotRange<ICollapsedRegionTag> tagRange, TextBounds bounds)
 		{
 			// The tag range is needed for both the print and the screen adornment, so it is
 			// checked before branching.
@@ -65,21 +65,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 			else
 			{
 				CollapsedRegionAdornment adornment = new CollapsedRegionAdornment(tagRange);
-				adornment.y0c(width);
-				adornment.n0f(height);
+				adornment.AdornmentWidth = width;
+				adornment.AdornmentHeight = height;
 				adornment.Content = tagRange.Tag.Text;
 
 				adornment.FontSize = View.DefaultFontSize;
 				// Aligns the marker text with the line's baseline; a line baseline of 14.5 over a
 				// tag baseline of 12 rounds to an offset of 3.
 				int baselineOffset = (int)Math.Round(viewLine.Baseline - tagRange.Tag.Baseline, MidpointRounding.AwayFromZero);
-				adornment.h0g(baselineOffset);
+				adornment.AdornmentTopOffset = baselineOffset;
 
 				adornment.FontFamilyName = View.DefaultFontFamilyName;
 				var hRegistry = View.HighlightingStyleRegistry;
 
 				// The registry may be missing; then the adornment keeps its default foreground.
-				IHighlightingStyle hStyle = hRegistry?[jb.CollapsedText];
+				IHighlightingStyle hStyle = hRegistry?[DisplayItemClassificationTypes.CollapsedText];
 				if (hStyle != null)
 				{
 					if (hStyle.Foreground.HasValue)
@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		/// <param name="adornment">The <see cref="IAdornment"/> relevant to the event.</param>
 		private void CallbackRenderPrintCollapsedRegionMarker(TextViewDrawContext context, IAdornment adornment)
 		{
-			RNY marker = adornment.Tag as RNY;
+			ICollapsedRegionTag marker = adornment.Tag as ICollapsedRegionTag;
 			ITextView view = this.View;
 			Rectangle textAreaBounds = context.TextAreaBounds;
 			// Adornment locations are relative to the text area and unscrolled, so the text area
@@ -133,7 +133,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 				// Render the visual pattern
 				IHighlightingStyleRegistry hRegistry = View.HighlightingStyleRegistry;
 
-				IHighlightingStyle hStyle = hRegistry?[jb.CollapsedText];
+				IHighlightingStyle hStyle = hRegistry?[DisplayItemClassificationTypes.CollapsedText];
 
 				// Gray is used when no collapsed text style or foreground is set.
 				Color textColor = Color.Gray;
