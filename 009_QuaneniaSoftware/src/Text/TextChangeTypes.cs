@@ -22,6 +22,7 @@ namespace QuaneniaSoftware.Text
 		public static readonly ITextChangeType MoveSelectedLinesDown = new TextChangeTypeInfo("MoveSelectedLinesDown", "Move selected lines down");
 		public static readonly ITextChangeType MoveSelectedLinesUp = new TextChangeTypeInfo("MoveSelectedLinesUp", "Move selected lines up");
 		public static readonly ITextChangeType OpenLine = new TextChangeTypeInfo("OpenLine", "Open line");
+		public static readonly ITextChangeType Paste = new TextChangeTypeInfo("Paste", "Paste");
 		public static readonly ITextChangeType Replace = new TextChangeTypeInfo("Replace", "Replace");
 		public static readonly ITextChangeType ReplaceAll = new TextChangeTypeInfo("ReplaceAll", "Replace all");
 		public static readonly ITextChangeType TextReplacement = new TextChangeTypeInfo("TextReplacement", "Text replacement");
@@ -29,5 +30,6 @@ namespace QuaneniaSoftware.Text
 		public static readonly ITextChangeType TransposeLines = new TextChangeTypeInfo("TransposeLines", "Transpose lines");
 		public static readonly ITextChangeType TransposeWords = new TextChangeTypeInfo("TransposeWords", "Transpose words");
 		public static readonly ITextChangeType TrimTrailingWhitespace = new TextChangeTypeInfo("TrimTrailingWhitespace", "Trim trailing whitespace");
+		public static readonly ITextChangeType Typing = new TextChangeTypeInfo("Typing", "Typing");
 	}
 }

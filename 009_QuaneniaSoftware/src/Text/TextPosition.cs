@@ -45,6 +45,15 @@ namespace QuaneniaSoftware.Text
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="TextPosition"/> struct at the line and character of another position.
+		/// </summary>
+		/// <param name="position">The position whose line and character are taken.</param>
+		/// <param name="hasFarAffinity">Whether the position belongs to the end of the previous view line when a line wraps there.</param>
+		public TextPosition(TextPosition position, bool hasFarAffinity) : this(position.Line, position.Character, hasFarAffinity)
+		{
+		}
+
+		/// <summary>
 		/// Gets the zero-based character index within the line.
 		/// </summary>
 		public int Character

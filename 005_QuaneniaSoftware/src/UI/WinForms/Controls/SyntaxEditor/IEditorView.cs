@@ -99,10 +99,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <summary>
 		/// Deletes the selected text.
 		/// </summary>
-		/// <param name="type">The <see cref="TextChangeTypes"/> of the change.</param>
+		/// <param name="type">The <see cref="ITextChangeType"/> of the change, one of <see cref="TextChangeTypes"/>.</param>
 		/// <param name="options">The <see cref="EditorViewTextChangeOptions"/>.</param>
 		/// <returns><c>true</c> if text was deleted; otherwise, <c>false</c>.</returns>
-		bool DeleteSelectedText(TextChangeTypes type, EditorViewTextChangeOptions options);
+		bool DeleteSelectedText(ITextChangeType type, EditorViewTextChangeOptions options);
 
 		/// <summary>
 		/// Runs an edit action on the view, recording it in a macro that is being recorded.
@@ -195,11 +195,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <summary>
 		/// Replaces the selected text.
 		/// </summary>
-		/// <param name="type">The <see cref="TextChangeTypes"/> of the change.</param>
+		/// <param name="type">The <see cref="ITextChangeType"/> of the change, one of <see cref="TextChangeTypes"/>.</param>
 		/// <param name="text">The text that replaces the selection.</param>
 		/// <param name="options">The <see cref="EditorViewTextChangeOptions"/>.</param>
 		/// <returns><c>true</c> if the text was replaced; otherwise, <c>false</c>.</returns>
-		bool ReplaceSelectedText(TextChangeTypes type, string text, EditorViewTextChangeOptions options);
+		bool ReplaceSelectedText(ITextChangeType type, string text, EditorViewTextChangeOptions options);
 
 		/// <summary>
 		/// Starts a selection with the pointer, from a press of a pointer button.

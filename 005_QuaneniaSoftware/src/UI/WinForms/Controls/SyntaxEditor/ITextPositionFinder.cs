@@ -27,6 +27,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta);
 
 		/// <summary>
+		/// Returns the position a number of view lines above or below another, nearest to a horizontal location, in virtual
+		/// space where the editor allows it.
+		/// </summary>
+		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>
+		/// <param name="lineDelta">The number of view lines, negative for up.</param>
+		/// <param name="horizontalLocation">The horizontal location, in pixels, that the caret keeps to.</param>
+		/// <returns>The <see cref="TextPosition"/>.</returns>
+		TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int horizontalLocation);
+
+		/// <summary>
 		/// Returns the position a number of view lines above or below another, nearest to a horizontal location.
 		/// </summary>
 		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>

@@ -22,6 +22,13 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
     /// <summary>
     /// Initializes a new instance of the <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions.ChangeCharacterCasingAction" /> class.
     /// </summary>
+    protected ChangeCharacterCasingAction()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions.ChangeCharacterCasingAction" /> class.
+    /// </summary>
     /// <param name="text">The text.</param>
     protected ChangeCharacterCasingAction(string text)
         : base(text)

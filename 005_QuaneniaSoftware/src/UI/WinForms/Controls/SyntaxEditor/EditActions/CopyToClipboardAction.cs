@@ -14,6 +14,13 @@ public class CopyToClipboardAction : EditActionBase
 	{/// <summary>
 /// Initializes a new instance of the <see cref="CopyToClipboardAction"/> class.
 /// </summary>
+public CopyToClipboardAction()
+		{
+		}
+	
+/// <summary>
+/// Initializes a new instance of the <see cref="CopyToClipboardAction"/> class.
+/// </summary>
 /// <param name="text">The action's display text.</param>
 protected CopyToClipboardAction(string text) : base(text)
 		{

@@ -10,6 +10,13 @@ public class CutToClipboardAction : EditActionBase
 	{/// <summary>
 /// Initializes a new instance of the <see cref="CutToClipboardAction"/> class.
 /// </summary>
+public CutToClipboardAction()
+		{
+		}
+	
+/// <summary>
+/// Initializes a new instance of the <see cref="CutToClipboardAction"/> class.
+/// </summary>
 /// <param name="text">The action's display text.</param>
 protected CutToClipboardAction(string text) : base(text)
 		{

@@ -200,6 +200,11 @@ public abstract class SearchActionBase : EditActionBase {
 	/// <summary>
 	/// Initializes a new instance of the <see cref="SearchActionBase" /> class.
 	/// </summary>
+	protected SearchActionBase() { }
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="SearchActionBase" /> class.
+	/// </summary>
 	/// <param name="text">The text.</param>
 	protected SearchActionBase(string text) : base(text) { }
 

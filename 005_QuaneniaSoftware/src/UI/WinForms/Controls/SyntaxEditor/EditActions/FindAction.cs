@@ -11,6 +11,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		/// <summary>
 		/// Initializes a new instance of the FindAction class.
 		/// </summary>
+		public FindAction()
+		{ }
+
+		/// <summary>
+		/// Initializes a new instance of the FindAction class.
+		/// </summary>
 		/// <param name="text">The search text.</param>
 		protected FindAction(string? text)
 			: base(text)

@@ -13,6 +13,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		/// <summary>
 		/// Initializes a new instance.
 		/// </summary>
+		public IndentAction()
+		{ }
+
+		/// <summary>
+		/// Initializes a new instance.
+		/// </summary>
 		/// <param name="text">The text of the edit action.</param>
 		protected IndentAction(string text)
 			: base(text)

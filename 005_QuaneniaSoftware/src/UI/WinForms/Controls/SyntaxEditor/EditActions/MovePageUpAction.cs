@@ -1,5 +1,7 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
 
+using System;
+using System.Linq;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 

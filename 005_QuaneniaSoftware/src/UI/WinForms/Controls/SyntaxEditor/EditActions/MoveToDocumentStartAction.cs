@@ -1,5 +1,6 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
 
+using System;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 /// <summary>

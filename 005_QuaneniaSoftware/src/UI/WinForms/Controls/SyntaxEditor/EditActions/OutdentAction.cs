@@ -15,6 +15,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 		/// <summary>
 		/// Initializes a new instance of the <see cref="OutdentAction"/> class.
 		/// </summary>
+		public OutdentAction() {
+        }
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="OutdentAction"/> class.
+		/// </summary>
 		protected OutdentAction(string text) : base(text) {
         }
 

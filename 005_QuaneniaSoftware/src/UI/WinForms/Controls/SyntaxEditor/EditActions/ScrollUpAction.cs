@@ -19,6 +19,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		{ }
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="ScrollUpAction"/> class.
+		/// </summary>
+		/// <param name="canKeepCaretVisible">Whether the caret is kept within the visible lines after scrolling.</param>
+		public ScrollUpAction(bool canKeepCaretVisible)
+		{
+			CanKeepCaretVisible = canKeepCaretVisible;
+		}
+
+		/// <summary>
 		/// Gets whether the caret is kept within the visible lines after scrolling.
 		/// </summary>
 		public bool CanKeepCaretVisible { get; private set; }
