@@ -1,6 +1,8 @@
 namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 	using QuaneniaSoftware.Text.Analysis.Implementation;
 	using QuaneniaSoftware.Text.Languages.JavaScript;
+	using QuaneniaSoftware.Text.Languages.JavaScript.Ast;
+	using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
   using QuaneniaSoftware.Text.Parsing;
 
 	/// <summary>
@@ -17,24 +19,20 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 			this.Filter = (astNode) => {
 				if (astNode != null) {
 					switch (astNode.Id) {
-           case JavaScriptNodeIds.UnaryDeleteExpression:
-						break;
-           case JavaScriptNodeIds.UnaryLogicalNotExpression:
+           case JavaScriptAstNodeId.UnaryOperatorExpression:
 						// A nested logical-not is skipped so that "!!x" selects as one block
 						// rather than stepping through each "!".
 						if (astNode.Parent != null) {
-							if (astNode.Parent.Id == JavaScriptNodeIds.UnaryLogicalNotExpression)
+							if ((((UnaryOperatorExpression)astNode).Operator == OperatorKind.Negation) && ((astNode.Parent as UnaryOperatorExpression)?.Operator == OperatorKind.Negation))
 								return false;
 						}
 						break;
           default:
-            // Children of conditional expressions, formal parameters and new-member nodes are
-            // skipped, so selection expands straight to the parent.
+            // Children of conditional expressions are skipped, so selection expands straight to
+            // the parent.
             if (astNode.Parent != null) {
               switch (astNode.Parent.Id) {
-                case JavaScriptNodeIds.ConditionalExpression:
-                case JavaScriptNodeIds.FormalParameterArg:
-                case JavaScriptNodeIds.NewMember:
+                case JavaScriptAstNodeId.ConditionalExpression:
                   return false;
               }
 						}

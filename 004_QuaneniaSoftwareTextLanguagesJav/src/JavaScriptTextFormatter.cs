@@ -46,7 +46,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       /// Initializes a new instance of the FormatterContext class.
       /// </summary>
       protected FormatterContext(ITextChange change, TextSnapshotRange range) {
-        if (change == null) throw new ArgumentNullException(StringResources.Ssl(1908));
+        if (change == null) throw new ArgumentNullException(ResourceStrings.GetString(1908));
         SetChange(change);
         SetSnapshotRange(range);
         ITextSnapshot snapshot = range.Snapshot ?? change.Snapshot;
@@ -156,7 +156,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     internal class IndentEntry {
       private bool isActive;
-      private OX kind;
+      private IndentKind kind;
 
       /// <summary>
       /// Gets whether the entry is active.
@@ -175,16 +175,27 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       /// <summary>
       /// Gets the kind.
       /// </summary>
-      public OX GetKind() { 
+      public IndentKind GetKind() { 
         return kind; 
       }
 
       /// <summary>
       /// Sets the kind.
       /// </summary>
-      public void SetKind(OX value) {
+      public void SetKind(IndentKind value) {
         kind = value;
       }
+    }
+
+    /// <summary>
+    /// Specifies the kind of an <see cref="IndentEntry"/>: an indent inherited from the text before the range, the body of a
+    /// case label without braces, an open brace, or the switch whose body the next open brace starts.
+    /// </summary>
+    internal enum IndentKind {
+      Implied,
+      ImpliedOpen,
+      Open,
+      Switch,
     }
 
     #endregion
@@ -214,7 +225,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         // range can unindent below the range's starting level.
         for (int index = 0; index < GetIndentLevel(); index++) {
           var entry = new IndentEntry();
-          entry.SetKind(OX.Implied);
+          entry.SetKind(IndentKind.Implied);
           GetIndentStack().Insert(0, entry);
         }
         if (GetReader() != null) {
@@ -351,12 +362,12 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     private static void ProcessCloseBrace(FormatState ctx, IToken token) {
       if (ctx.GetIndentStack().Count > 0) {
         switch (ctx.GetIndentStack()[0].GetKind()) {
-          case OX.Open: {
+          case IndentKind.Open: {
               ctx.SetIndentLevel(Math.Max(0, ctx.GetIndentLevel() - 1));
               ctx.GetIndentStack().RemoveAt(0);
               // A Switch entry sits directly under the switch body's Open entry, so closing that
               // body also drops the switch marker.
-              if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == OX.Switch) {
+              if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.Switch) {
                 ctx.GetIndentStack().RemoveAt(0);
               }
               break;
@@ -364,21 +375,21 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           // When a case body without braces is still open at the switch's closing brace, three
           // entries unwind together: the case's ImpliedOpen, the switch body's Open, and the
           // Switch marker.
-          case OX.ImpliedOpen: {
+          case IndentKind.ImpliedOpen: {
               ctx.SetIndentLevel(Math.Max(0, ctx.GetIndentLevel() - 1));
               ctx.GetIndentStack().RemoveAt(0);
-              if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == OX.Open) {
+              if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.Open) {
                 ctx.SetIndentLevel(Math.Max(0, ctx.GetIndentLevel() - 1));
                 ctx.GetIndentStack().RemoveAt(0);
               }
-              if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == OX.Switch) {
+              if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.Switch) {
                 ctx.GetIndentStack().RemoveAt(0);
               }
               break;
             }
           // Implied entries stand for indentation inherited from text before the range, so a
           // closing brace that matches no brace inside the range pops one of them.
-          case OX.Implied: {
+          case IndentKind.Implied: {
               ctx.SetIndentLevel(Math.Max(0, ctx.GetIndentLevel() - 1));
               ctx.GetIndentStack().RemoveAt(0);
               break;
@@ -538,7 +549,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       if (ctx.GetIndentStack().Count < 1000) {
         ctx.SetIndentLevel(ctx.GetIndentLevel() + 1);
         var entry = new IndentEntry();
-        entry.SetKind(OX.Open);
+        entry.SetKind(IndentKind.Open);
         ctx.GetIndentStack().Insert(0, entry);
       }
 
@@ -572,7 +583,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         case 13043: {
             // A new case or default label ends the unbraced body of the one before it, so that
             // body's ImpliedOpen is popped before the label is indented.
-            if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == OX.ImpliedOpen) {
+            if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.ImpliedOpen) {
               ctx.SetIndentLevel(Math.Max(0, ctx.GetIndentLevel() - 1));
               ctx.GetIndentStack().RemoveAt(0);
             }
@@ -580,7 +591,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           }
         case 13063: {
             var entry = new IndentEntry();
-            entry.SetKind(OX.Switch);
+            entry.SetKind(IndentKind.Switch);
             ctx.GetIndentStack().Insert(0, entry);
             break;
           }
@@ -626,11 +637,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
             // followed by a block of its own; a braced case body is indented by its own brace
             // instead.
             if (ctx.GetIndentStack().Count > 1 &&
-              (ctx.GetIndentStack()[0].GetKind() == OX.Open && ctx.GetIndentStack()[1].GetKind() == OX.Switch)
+              (ctx.GetIndentStack()[0].GetKind() == IndentKind.Open && ctx.GetIndentStack()[1].GetKind() == IndentKind.Switch)
               && !IsLabelFollowedByBlock(ctx.GetReader())) {
               ctx.SetIndentLevel(ctx.GetIndentLevel() + 1);
               var entry = new IndentEntry();
-              entry.SetKind(OX.ImpliedOpen);
+              entry.SetKind(IndentKind.ImpliedOpen);
               ctx.GetIndentStack().Insert(0, entry);
             }
             break;
@@ -959,7 +970,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       // After this token, the pending indent follows the innermost brace's active flag, which is
       // set and cleared by the tokens handled in ProcessDefaultToken.
       if (nonWhitespaceId == 13012) {
-        if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == OX.Open)
+        if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.Open)
           return ctx.GetIndentStack()[0].IsActive();
       }
 
@@ -1004,7 +1015,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       if (parseData != null) {
         if (parseData.Snapshot != null) {
           if (offset.Snapshot.Document == parseData.Snapshot.Document)
-            offset = offset.TranslateTo(parseData.Snapshot);
+            offset = offset.TranslateTo(parseData.Snapshot, TextOffsetTrackingMode.Negative);
         }
       }
 

@@ -176,8 +176,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 				if (insertedSegmentCount == 1) {
 					var typedText = e.TypedText;
 
-					if ((typedText == StringResources.Ssl(572)) || (typedText == StringResources.Ssl(578))
-						|| (typedText == StringResources.Ssl(820)) || (typedText == StringResources.Ssl(826))) {
+					if ((typedText == ResourceStrings.GetString(572)) || (typedText == ResourceStrings.GetString(578))
+						|| (typedText == ResourceStrings.GetString(820)) || (typedText == ResourceStrings.GetString(826))) {
 						var offset = ((ITextChangeRangedOperation)e.TextChange.Operations[0]).InsertionEndOffset;
 						var snapshotOffset = new TextSnapshotOffset(e.NewSnapshot, offset);
 						// The tester makes re-indenting happen only when the typed text is the

@@ -112,7 +112,11 @@ namespace QuaneniaSoftware.Internal
 			IToken token = this.Token;
 			int nextOffset = (token != null) ? token.EndOffset : this.offset + 1;
 			if (nextOffset >= this.snapshot.Length)
+			{
+				// Past the last token the reader stands at the snapshot end, where it has no token.
+				this.offset = this.snapshot.Length;
 				return false;
+			}
 			this.offset = nextOffset;
 			this.GoToCurrentTokenStart();
 			return this.Token != null;

@@ -199,6 +199,20 @@ namespace QuaneniaSoftware.Tests.Languages
 		}
 
 		[Fact]
+		public void CodeBlocksSkipANestedLogicalNotAndTheOperandsOfAConditional()
+		{
+			var language = new SyntaxLanguage("JavaScript");
+			language.RegisterService<ILexer>(new JavaScriptLexer());
+			language.RegisterParser(new JavaScriptParser(Grammar));
+			var document = new CodeDocument("x = !!a ? b : c;") { Language = language };
+			var finder = new JavaScriptCodeBlockFinder();
+
+			// From "a" the first block is "!!a", not "!a"; from "b" it is the whole conditional.
+			Assert.Equal(new TextRange(4, 7), finder.FindContaining(new TextSnapshotRange(document.CurrentSnapshot, 6, 7)).TextRange);
+			Assert.Equal(new TextRange(4, 15), finder.FindContaining(new TextSnapshotRange(document.CurrentSnapshot, 10, 11)).TextRange);
+		}
+
+		[Fact]
 		public void JsonTextParsesIntoObjectArrayAndLiteralNodes()
 		{
 			IJsonParseData data = ParseJson("{\"a\": [1, -2.5, true, null], \"b\": {\"c\": \"d\"}, \"e\": []}");

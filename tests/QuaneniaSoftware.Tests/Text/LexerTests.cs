@@ -231,6 +231,9 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.True(reader.GoToNextToken(t => t.Id == Identifier));
 			Assert.Equal(6, reader.Offset);
 			Assert.False(reader.GoToNextToken(t => t.Id == Number));
+			// Past the last token the reader stands at the end, where it has no token.
+			Assert.True(reader.IsAtSnapshotEnd);
+			Assert.Null(reader.Token);
 		}
 
 		[Fact]
