@@ -8,6 +8,7 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
@@ -141,7 +142,7 @@ internal class CompletionFilterBar : DpiAwareControl
 			ICompletionSession session = filterBar.session;
 			if (session != null)
 			{
-				session.View.Focus();
+				session.View.Focus(FocusState.Programmatic);
 			}
 		}
 
@@ -320,7 +321,7 @@ internal class CompletionFilterBar : DpiAwareControl
 			ICompletionSession session = filterBar.session;
 			if (session != null)
 			{
-				session.View.Focus();
+				session.View.Focus(FocusState.Programmatic);
 			}
 		}
 
@@ -582,7 +583,7 @@ internal class CompletionFilterBar : DpiAwareControl
 			this.completionList = completionList;
 			// Prefers the editor's own colour scheme so the strip matches its theme; when the
 			// session has no view or editor, the global renderer scheme is used.
-			colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.AO3() ?? UIRendererManager.ColorScheme;
+			colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.GetColorScheme() ?? UIRendererManager.ColorScheme;
 			// Filters must be sorted into tabs and toggle buttons before the child controls are
 			// built from those lists.
 			CategorizeFilters();

@@ -106,9 +106,9 @@ internal class EditorServiceLocator
 	/// <param name="services">The located services.</param>
 	private void AddEditorServices<TService>(List<TService> services) where TService : class
 	{
-		// Editor-level services are added first, so with no sorting they come before session, view
+		// The editor itself is the first service, so with no sorting it comes before session, view
 		// and language services.
-		TService val = syntaxEditor.YSH() as TService;
+		TService val = syntaxEditor as TService;
 		if (val != null)
 		{
 			services.Add(val);
@@ -345,9 +345,9 @@ internal class EditorServiceLocator
 	/// <param name="language">The language.</param>
 	public void NotifyLanguageAttached(ISyntaxLanguage? language)
 	{
-		// With no view manager there are no views to notify, and no services are looked up.
-		b3z viewManager = syntaxEditor.NS0();
-		if (viewManager == null)
+		// With no document there are no views to notify, and no services are looked up.
+		IEditorDocument document = syntaxEditor.Document;
+		if (document == null)
 		{
 			return;
 		}
@@ -355,7 +355,7 @@ internal class EditorServiceLocator
 		// use a language that is not yet current.
 		IEnumerable<IAdornmentManagerProvider> enumerable = LocateServices<IAdornmentManagerProvider>(useCache: true, null, language);
 		IEnumerable<ITextViewLifecycleEventSink> enumerable2 = LocateServices<ITextViewLifecycleEventSink>(useCache: true, null, language);
-		foreach (EditorView item in viewManager.EEm())
+		foreach (EditorView item in document.EditorViews)
 		{
 			foreach (IAdornmentManagerProvider item2 in enumerable)
 			{
@@ -376,14 +376,14 @@ internal class EditorServiceLocator
 	/// <param name="language">The language.</param>
 	public void NotifyLanguageDetached(ISyntaxLanguage? language)
 	{
-		b3z viewManager = syntaxEditor.NS0();
-		if (viewManager == null)
+		IEditorDocument document = syntaxEditor.Document;
+		if (document == null)
 		{
 			return;
 		}
 		// Uses the language that is going away, so its sinks hear about each view being detached.
 		IEnumerable<ITextViewLifecycleEventSink> enumerable = LocateServices<ITextViewLifecycleEventSink>(useCache: true, null, language);
-		foreach (EditorView item in viewManager.EEm())
+		foreach (EditorView item in document.EditorViews)
 		{
 			foreach (ITextViewLifecycleEventSink item2 in enumerable)
 			{
@@ -398,7 +398,7 @@ internal class EditorServiceLocator
 	/// <param name="view">The text view.</param>
 	public void NotifyViewAttached(ITextView view)
 	{
-		if (syntaxEditor.NS0() == null)
+		if (syntaxEditor.Document == null)
 		{
 			return;
 		}
@@ -419,10 +419,10 @@ internal class EditorServiceLocator
 	public void NotifyViewDetached(ITextView view)
 	{
 		// The view's lists are removed before the early return, so they are dropped even when
-		// there is no view manager.
+		// there is no document.
 		cachedViewServices.Remove(view);
 		uncachedViewServices.Remove(view);
-		if (syntaxEditor.NS0() == null)
+		if (syntaxEditor.Document == null)
 		{
 			return;
 		}

@@ -16,7 +16,7 @@ internal class CompletionFilterCollection : KeyedObservableCollection<
 /// <summary>
 /// Represents a collection of <see cref="ICompletionItem"/> objects.
 /// </summary>
-internal partial class CompletionItemCollection : ja<
+internal partial class CompletionItemCollection : SimpleObservableCollection<
 	ICompletionItem>,
 	ICompletionItemCollection {
 
@@ -27,8 +27,8 @@ internal partial class CompletionItemCollection : ja<
 	public System.IDisposable CreateBatch() => new BatchScope(this);
 
 	/// <summary>
-	/// Construction calls XoT on the owner and disposal calls yok, so a using block pairs the two
-	/// even when its body throws.
+	/// Construction calls BeginBatch on the owner and disposal calls EndBatch, so a using block pairs
+	/// the two even when its body throws.
 	/// </summary>
 	private class BatchScope : QuaneniaSoftware.UI.WinForms.DisposableObject {
 
@@ -36,15 +36,15 @@ internal partial class CompletionItemCollection : ja<
 
 		public BatchScope(CompletionItemCollection owner) {
 			this.owner = owner;
-			owner.XoT();
+			owner.BeginBatch();
 		}
 
 		/// <summary>
-		/// owner is cleared after the first call, so disposing again never calls yok a second time.
+		/// owner is cleared after the first call, so disposing again never calls EndBatch a second time.
 		/// </summary>
 		protected override void Dispose(bool disposing) {
 			if (this.owner != null) {
-				this.owner.yok();
+				this.owner.EndBatch();
 				this.owner = null;
 			}
 			base.Dispose(disposing);

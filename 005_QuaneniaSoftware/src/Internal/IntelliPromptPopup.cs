@@ -80,7 +80,7 @@ namespace QuaneniaSoftware.Internal
 			// Only a quick-info child receives the width limit; any other child keeps its own
 			// sizing before the popup takes its preferred size.
 			if (this.FirstControlChild is IntelliPromptQuickInfo quickInfo)
-				quickInfo.SetMaximumWidth(maximumWidth);
+				quickInfo.SetMaxWidthRecursive(maximumWidth);
 
 			this.Size = this.PreferredSize;
 		}

@@ -21,6 +21,16 @@ namespace QuaneniaSoftware.Products.SyntaxEditor
 		}
 
 		/// <summary>
+		/// Gets the string with the name.
+		/// </summary>
+		/// <param name="name">The string name.</param>
+		/// <returns>The string.</returns>
+		public static string GetString(string name)
+		{
+			return resourceManager.GetString(name, CultureInfo.CurrentUICulture);
+		}
+
+		/// <summary>
 		/// Gets the string with the name, formatted with the arguments.
 		/// </summary>
 		/// <param name="name">The string name.</param>

@@ -53,7 +53,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 	}
 
 	/// <summary>Gets the scaled border thickness.</summary>
-	private int LogicalBorderThickness => Extensions.ScaleLogicalValue(this, 1);
+	private int LogicalBorderThickness => Extensions.DpiAwareElementExtensions.ScaleLogicalValue(this, 1);
 
 	/// <summary>Gets the color scheme used for rendering.</summary>
 	private IWindowsColorScheme ColorScheme => colorScheme;
@@ -74,10 +74,10 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 	}
 
 	/// <summary>Gets the scaled padding reserved for a directory membership separator.</summary>
-	private int LogicalDirectoryMembershipSeparatorPadding => Extensions.ScaleLogicalValue(this, 15);
+	private int LogicalDirectoryMembershipSeparatorPadding => Extensions.DpiAwareElementExtensions.ScaleLogicalValue(this, 15);
 
 	/// <summary>Gets the scaled preferred width.</summary>
-	private int PreferredWidth => Extensions.ScaleLogicalValue(this, 450);
+	private int PreferredWidth => Extensions.DpiAwareElementExtensions.ScaleLogicalValue(this, 450);
 	
 	/// <summary>Gets a value indicating the horizontal offset of the current input text.</summary>
 	/// <value>The horizontal offset of the current input text.</value>
@@ -118,6 +118,18 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 	/// <returns>A <see cref="Size"/> representing the measured size.</returns>
 	protected override Size MeasureOverride(Graphics g, Size availableSize) {
 		this.MeasureHistoryEntries(g);
+
+		// The typed text and its path are drawn inside the border, after the bold label.
+		int labelWidth = 0;
+		if (this.Session.Label != null) {
+			using Font font = DpiHelper.AutoScaleFont(SystemInformation.MenuFont, this.DpiScaleFactor);
+			using Font boldFont = new(font, FontStyle.Bold);
+			using StringFormat sf = DrawingHelper.GetStringFormat(StringAlignment.Near, StringAlignment.Center, StringTrimming.None, false, false);
+			labelWidth = (int)DrawingHelper.MeasureString(g, this.Session.Label, boldFont, sf).Width + this.LogicalDirectoryMembershipSeparatorPadding;
+		}
+		int inset = 1 + this.LogicalBorderThickness;
+		this.currentInputRectangle = new Rectangle(inset + labelWidth, inset, Math.Max(0, availableSize.Width - 2 * inset - labelWidth), Math.Max(0, availableSize.Height - 2 * inset));
+
 		base.MeasureOverride(g, availableSize);
 		// The control takes all of the space it is offered. The measure pass exists to refresh the
 		// entry widths before layout and paint.
@@ -130,7 +142,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 		// Focus is handed straight back to the editor view so keystrokes keep going to the editor,
 		// which feeds this control.
 		base.OnGotFocus(e);
-		((IIntelliPromptSession)this.Session).View.Focus();
+		((IIntelliPromptSession)this.Session).View.Focus(FocusState.Programmatic);
 	}
 
 	/// <summary>Raises the <see cref="Control.MouseDown"/> event.</summary>

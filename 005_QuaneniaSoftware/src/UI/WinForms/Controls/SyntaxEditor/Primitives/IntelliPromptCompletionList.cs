@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private	ICompletionSession					session;
 		private	int									lastPreferredWidth;
 		private	Dictionary<ICompletionItem, int>	itemWidthCache;
-		private	Hj									footerControl;
+		private	CompletionFilterBar					footerControl;
 		private	bool								isUpdatingItems;
 		private	bool								isPartialSelection;
 		private	CompletionListBox					listBox;
@@ -82,7 +82,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			// list from the session's current filtered items.
 			AttachSessionEvents(Session as CompletionSession, true);
 
-			colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.AO3() ?? UIRendererManager.ColorScheme;
+			colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.GetColorScheme() ?? UIRendererManager.ColorScheme;
 			ForeColor = CurrentColorScheme.GetKnownColor(KnownColor.WindowText);
 			BackColor = CurrentColorScheme.GetKnownColor(KnownColor.Window);
 
@@ -96,12 +96,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if (attach) {
 				session.Closed += OnSessionClosed;
 				session.FilteredItems.CollectionChanged += OnFilteredItemsCollectionChanged;
-				session.xgM(OnSessionInvalidated);
+				session.Invalidated += OnSessionInvalidated;
 				return;
 			}
 			session.Closed -= OnSessionClosed;
 			session.FilteredItems.CollectionChanged -= OnFilteredItemsCollectionChanged;
-			session.lgI(OnSessionInvalidated);
+			session.Invalidated -= OnSessionInvalidated;
 		}
 
 		/// <summary>
@@ -245,16 +245,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 					if (render) {
 						// Try to draw composite text
 						var completionSession = Session as CompletionSession;
-						var array = completionSession != null ? completionSession.s2m(item).ToArray() : null;
+						var array = completionSession != null ? completionSession.GetHighlightedTextRanges(item).ToArray() : null;
 						List<string> list = null;
 						if (array != null) {
 							int tmp = 0;
 							list = new List<string>();
 							foreach (var drawDescription in array)
-								if (drawDescription != null && drawDescription.NPz() >= tmp && drawDescription.NPz() + drawDescription.hAo() <= text.Length) {
-									list.Add(text.Substring(tmp, drawDescription.NPz() - tmp));
-									list.Add(text.Substring(drawDescription.NPz(), drawDescription.hAo()));
-									tmp = drawDescription.NPz() + drawDescription.hAo();
+								if (drawDescription.StartOffset >= tmp && drawDescription.StartOffset + drawDescription.Length <= text.Length) {
+									list.Add(text.Substring(tmp, drawDescription.StartOffset - tmp));
+									list.Add(text.Substring(drawDescription.StartOffset, drawDescription.Length));
+									tmp = drawDescription.StartOffset + drawDescription.Length;
 								}
 							// The trailing plain piece is always added, even when it is empty, so
 							// the alternation stays paired.
@@ -380,7 +380,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			}
 		}
 
-		internal Hj FooterControl {
+		internal CompletionFilterBar FooterControl {
 			get {
 				return footerControl;
 			}
@@ -436,7 +436,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			Controls.Add(listBox);
 
 			// Process footer control
-			footerControl = new Hj(Session, this);
+			footerControl = new CompletionFilterBar(Session, this);
 			if (footerControl != null) {
 				footerControl.Dock = DockStyle.Bottom;
 				Controls.Add(footerControl);
@@ -451,8 +451,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 			// The parent is told about the new item set after the list is refilled, so it sees the
 			// new count.
-			var parent = Parent as @do;
-			parent?.G1s();
+			var parent = Parent as IntelliPromptPopup;
+			parent?.AutoFit();
 
 			InvalidateList();
 			// Hiding an empty list box lets the control's own OnRender show the "no items" text
@@ -530,7 +530,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			// Focus returns to the editor view so typing continues there while the list changes
 			// selection.
 			if (listBox.ContainsFocus && ((IIntelliPromptSession)Session).View != null)
-				((IIntelliPromptSession)Session).View.Focus();
+				((IIntelliPromptSession)Session).View.Focus(FocusState.Programmatic);
 
 			// Selection changes made while refilling items are not reported as user changes.
 			if (isUpdatingItems)
@@ -798,7 +798,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			protected override void OnHandleCreated(EventArgs e) {
 				base.OnHandleCreated(e);
 				if (isDarkColorScheme)
-					QuaneniaSoftware.Internal.CU.uQ(this, true, true);
+					QuaneniaSoftware.Internal.CU.ApplyTheme(this, true, true);
 			}
 
 			protected override void OnPaint(PaintEventArgs e) {

@@ -1,3 +1,4 @@
+using QuaneniaSoftware.Products.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using System.ComponentModel;

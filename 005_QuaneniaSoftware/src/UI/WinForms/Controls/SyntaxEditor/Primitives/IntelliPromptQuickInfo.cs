@@ -9,6 +9,7 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using Padding = System.Windows.Forms.Padding;
 
 #pragma warning disable 419
 
