@@ -7,6 +7,14 @@ namespace QuaneniaSoftware.Text
 	public static partial class SyntaxLanguageExtensions
 	{
 		/// <summary>
+		/// Returns the auto-corrector of the language, or <c>null</c>.
+		/// </summary>
+		public static IAutoCorrector GetAutoCorrector(this ISyntaxLanguage language)
+		{
+			return language.GetService<IAutoCorrector>();
+		}
+
+		/// <summary>
 		/// Returns the code block finder of the language, or <c>null</c>.
 		/// </summary>
 		public static ICodeBlockFinder GetCodeBlockFinder(this ISyntaxLanguage language)
@@ -28,6 +36,14 @@ namespace QuaneniaSoftware.Text
 		public static IStructureMatcher GetStructureMatcher(this ISyntaxLanguage language)
 		{
 			return language.GetService<IStructureMatcher>();
+		}
+
+		/// <summary>
+		/// Registers the auto-corrector of the language.
+		/// </summary>
+		public static void RegisterAutoCorrector(this ISyntaxLanguage language, IAutoCorrector autoCorrector)
+		{
+			language.RegisterService<IAutoCorrector>(autoCorrector);
 		}
 
 		/// <summary>

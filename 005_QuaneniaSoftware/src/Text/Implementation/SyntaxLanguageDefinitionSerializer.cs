@@ -7,6 +7,7 @@ using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Analysis.Implementation;
 using QuaneniaSoftware.Text.Lexing;
 using QuaneniaSoftware.Text.Lexing.Implementation;
+using QuaneniaSoftware.Text.RegularExpressions;
 using QuaneniaSoftware.Text.Tagging.Implementation;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
