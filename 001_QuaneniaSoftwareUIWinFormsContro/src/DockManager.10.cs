@@ -43,12 +43,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 						// Undo data is captured before the state change, so it records the layout
 						// from before the command.
-						BuildUndoData_TabbedMdiWindowContextMenu(toolWindow);
+						UpdateAllToolWindowDockStateInfo();
 						AutoHideToolWindows(new ToolWindow[] { toolWindow }, toolWindow, DockStyle.None);
 						break;
 					}
 				case TabbedMdiWindowContextMenuItemType.Close: {
-						BuildUndoData_TabbedMdiWindowContextMenu(tabbedMdiWindow);
+						UpdateAllToolWindowDockStateInfo();
 						tabbedMdiWindow.Close(TabbedMdiWindowCloseReason.User);
 						break;
 					}
@@ -65,10 +65,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						}
 						var toolWindow = tabbedMdiWindow as ToolWindow;
 
-						BuildUndoData_TabbedMdiWindowContextMenu(toolWindow);
+						UpdateAllToolWindowDockStateInfo();
 						CopyWindowToTabbedMdiContainer(toolWindow,
 							delegate () {
-								toolWindow.State = ToolWindowState.Docked;
+								toolWindow.State = ToolWindowState.DockableInsideHost;
 							});
 						break;
 					}
@@ -93,35 +93,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				case TabbedMdiWindowContextMenuItemType.MoveToNextTabbedMdiContainer: {
 						CopyWindowToTabbedMdiContainer(tabbedMdiWindow,
 							delegate () {
-								// Set the state before reading TabbedMdiContainer, so the index
-								// lookup below uses the container the window is in after the state
-								// change.
+								// Set the state before moving, so the window is in a tabbed MDI
+								// container after the state change.
 								if (tabbedMdiWindow.DockObjectType == DockObjectType.ToolWindow)
-									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.Docked;
+									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.TabbedDocument;
 								else
 									((DocumentWindow)tabbedMdiWindow).State = DocumentWindowState.TabbedDocument;
 
-								// Get the next container or the last one
-								TabbedMdiContainer indexContainer = tabbedMdiWindow.TabbedMdiContainer;
-								int curIndex = TabbedMdiContainers.IndexOf(indexContainer);
-								TabbedMdiContainer newContainer;
-								int newTabID;
-								// In the last container there is no next one, so the window goes
-								// back into its own container at its own index.
-								if (curIndex + 1 >= TabbedMdiContainers.Count) {
-									newContainer = TabbedMdiContainers[curIndex];
-									newTabID = newContainer.TabbedMdiWindows.IndexOf(tabbedMdiWindow);
-								}
-								else {
-									newContainer = TabbedMdiContainers[curIndex + 1];
-									// Inserting at Count appends the window as the last tab of the
-									// next container.
-									newTabID = newContainer.TabbedMdiWindows.Count;
-								}
-
-								// Add it to the end of the next container
-								newContainer.TabbedMdiWindows.Insert(newTabID ,tabbedMdiWindow);
-								newContainer.SelectedTabbedMdiWindow = tabbedMdiWindow;
+								MoveTabbedMdiWindowToAdjacentTabbedMdiContainer(tabbedMdiWindow, true);
 							});
 						break;
 					}
@@ -129,33 +108,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						CopyWindowToTabbedMdiContainer(tabbedMdiWindow,
 							delegate () {
 								if (tabbedMdiWindow.DockObjectType == DockObjectType.ToolWindow)
-									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.Docked;
+									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.TabbedDocument;
 								else
 									((DocumentWindow)tabbedMdiWindow).State = DocumentWindowState.TabbedDocument;
 
-								// Get the previous container or the first one
-								TabbedMdiContainer indexContainer = tabbedMdiWindow.TabbedMdiContainer;
-								int curIndex = TabbedMdiContainers.IndexOf(indexContainer);
-								TabbedMdiContainer newContainer;
-								int newTabID;
-								// In the first container there is no previous one, so the window
-								// is put at the front of the first container.
-								if (curIndex - 1 < 0) {
-									newContainer = TabbedMdiContainers[0];
-									newTabID = 0;
-								}
-								else {
-									newContainer = TabbedMdiContainers[curIndex - 1];
-									// Keep the tab's current index, but no larger than the
-									// previous container's tab count. For example, a tab at index
-									// 5 moving into a container of 3 tabs is inserted at index 3,
-									// the end.
-									newTabID = Math.Min(indexContainer.TabbedMdiWindows.IndexOf(tabbedMdiWindow), newContainer.TabbedMdiWindows.Count);
-								}
-
-								// Add it to the previous container
-								newContainer.TabbedMdiWindows.Insert(newTabID, tabbedMdiWindow);
-								newContainer.SelectedTabbedMdiWindow = tabbedMdiWindow;
+								MoveTabbedMdiWindowToAdjacentTabbedMdiContainer(tabbedMdiWindow, false);
 							});
 						break;
 					}
@@ -163,12 +120,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						CopyWindowToTabbedMdiContainer(tabbedMdiWindow,
 							delegate () {
 								if (tabbedMdiWindow.DockObjectType == DockObjectType.ToolWindow)
-									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.Docked;
+									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.TabbedDocument;
 								else
 									((DocumentWindow)tabbedMdiWindow).State = DocumentWindowState.TabbedDocument;
 
-								AddNewTabbedMdiContainer(DockStyle.Fill, Orientation.Vertical, true)
-									.TabbedMdiWindows.Add(tabbedMdiWindow);
+								MoveTabbedMdiWindowToNewTabbedMdiContainer(tabbedMdiWindow, Orientation.Horizontal);
 							});
 						break;
 					}
@@ -176,12 +132,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						CopyWindowToTabbedMdiContainer(tabbedMdiWindow,
 							delegate () {
 								if (tabbedMdiWindow.DockObjectType == DockObjectType.ToolWindow)
-									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.Docked;
+									((ToolWindow)tabbedMdiWindow).State = ToolWindowState.TabbedDocument;
 								else
 									((DocumentWindow)tabbedMdiWindow).State = DocumentWindowState.TabbedDocument;
 
-								AddNewTabbedMdiContainer(DockStyle.Fill, Orientation.Horizontal, true)
-									.TabbedMdiWindows.Add(tabbedMdiWindow);
+								MoveTabbedMdiWindowToNewTabbedMdiContainer(tabbedMdiWindow, Orientation.Vertical);
 							});
 						break;
 					}
@@ -234,7 +189,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					// If AutoHide menu, create it from the ToolWindows of the AutoHideContainer
 					if (source == TabbedMdiWindowContextMenuSource.AutoHideContainerTab) {
-						foreach (var item in toolWindow.AutoHideContainer.ToolWindows) {
+						foreach (ToolWindow item in toolWindow.AutoHideContainer.ToolWindows) {
 							// ToolStrip treats a single '&' as a mnemonic marker. Doubling it
 							// makes a title such as "A&B" show the ampersand literally.
 							eventArgs.DefaultContextMenu.Items.Add(new ToolStripMenuItem(item.Text?.Replace("&", "&&"), null, delegate (object sender, EventArgs e) {
@@ -426,6 +381,31 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		internal int SplitterPadding => 30;
 
+		/// <summary>
+		/// Moves a window by a context menu command: the selected document change is reported once the window has
+		/// arrived, and the window is activated in its new place.
+		/// </summary>
+		/// <param name="tabbedMdiWindow">The <see cref="TabbedMdiWindow"/> being moved.</param>
+		/// <param name="moveWindow">The action that moves the window.</param>
+		private void CopyWindowToTabbedMdiContainer(TabbedMdiWindow tabbedMdiWindow, Action moveWindow) {
+			AddInitializingReference();
+			try {
+				moveWindow();
+			}
+			finally {
+				CheckForSelectedDocumentChangeIfNotDeferred();
+			}
+			tabbedMdiWindow.Activate();
+		}
+
+		/// <summary>
+		/// Returns the exception thrown when a tool window command is executed for a document window.
+		/// </summary>
+		/// <returns>An <see cref="ArgumentException"/>.</returns>
+		private Exception GetNeedToolWindowButWasDocumentWindowException() {
+			return new ArgumentException("The menu item applies to tool windows only, not to document windows.", "tabbedMdiWindow");
+		}
+
 		#region AddInitializingReference
 
 		/// <summary>
@@ -483,8 +463,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				if (parentTabbedMdiContainer != null) {
 					// Attach events
 					parentTabbedMdiContainer.MouseMove += new System.Windows.Forms.MouseEventHandler(this.OnTabbedMdiWindowDragMouseMove);
-					parentTabbedMdiContainer.MouseUp += new System.Windows.Forms.MouseEventHandler(this.activeDragControl_MouseUp);
-					parentTabbedMdiContainer.MouseCaptureChanged += new System.EventHandler(this.activeDragControl_MouseCaptureChanged);
+					parentTabbedMdiContainer.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnTabbedMdiWindowDragEnd);
+					parentTabbedMdiContainer.MouseCaptureChanged += new System.EventHandler(this.OnTabbedMdiWindowDragStart);
 				}
 			}
 
@@ -632,7 +612,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							// window out of it.
 							if (activeDragContainer.TabStripIsDraggingInternally)
 								activeDragContainer.TabStripInternalDragTerminate(false);
-							TabbedMdiContainerWindowDropHere_Core(tabbedMdiWindowDragInfo.DropTarget,
+							ShowTabbedMdiContainerHint(tabbedMdiWindowDragInfo.DropTarget,
 								tabbedMdiWindowDragInfo.DropTargetCreateAdjacent ? (Orientation?)tabbedMdiWindowDragInfo.DropTargetCreateOrientation : null);
 							return;
 						}
@@ -640,10 +620,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					// Update the view
 					if (undockSize.HasValue) {
-						UpdateTabbedMdiWindowDragView_Undock(undockSize.Value, tabbedMdiWindowDragInfo.DragStartDeviceDpi);
+						ShowFloatingHintAtCursor(undockSize.Value, tabbedMdiWindowDragInfo.DragStartDeviceDpi);
 					}
 					else {
-						UpdateTabbedMdiWindowDragView();
+						HideReversibleAreaOnScreen();
 					}
 
 					// Perform drag handling

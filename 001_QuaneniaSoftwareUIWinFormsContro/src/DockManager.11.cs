@@ -269,7 +269,7 @@
 			/// <summary>Gets the command for the default auto hide operation.</summary>
 			[Browsable(false)]
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-			public static Command AutoHideCommand => HQa;
+			public static Command AutoHideCommand => autoHideWindowCommand;
 			/// <summary>Gets or sets the number of steps to use for animation when hiding auto-hide tool windows.</summary>
 			[Description("The number of steps to use for animation when hiding auto-hide tool windows.")]
 			[Category("Behavior")]
@@ -399,7 +399,7 @@
 			/// <summary>Gets the command for the default close operation.</summary>
 			[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 			[Browsable(false)]
-			public static Command CloseCommand => QQz;
+			public static Command CloseCommand => closeWindowCommand;
 			/// <summary>Gets or sets the default FormWindowState to assign to MDI windows when they are created.</summary>
 			[DefaultValue(FormWindowState.Normal)]
 			[Description("The default FormWindowState to assign to MDI windows when they are created.")]

@@ -75,8 +75,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		private void OnHostContainerControlChanged(EventArgs e) {
-			if (this.sJJ != null)
-				this.sJJ.Invoke(this, e);
+			if (this.HostContainerControlChanged != null)
+				this.HostContainerControlChanged.Invoke(this, e);
+		}
+
+		#endregion
+		
+		#region NextWindowNavigationActiveChanged
+
+		/// <summary>
+		/// Raises the <see cref="NextWindowNavigationActiveChanged"/> event.
+		/// </summary>
+		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
+		private void OnNextWindowNavigationActiveChanged(EventArgs e) {
+			this.nextWindowNavigationActiveChanged?.Invoke(this, e);
 		}
 
 		#endregion
@@ -106,6 +118,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (this.saveCustomToolWindowLayoutData != null) {
 				this.saveCustomToolWindowLayoutData(this, e);
 			}
+		}
+
+		#endregion
+		
+		#region StateChanged
+
+		/// <summary>
+		/// Raises the <see cref="StateChanged"/> event.
+		/// </summary>
+		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
+		private void OnStateChanged(EventArgs e) {
+			this.StateChanged?.Invoke(this, e);
 		}
 
 		#endregion
@@ -430,6 +454,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					if ((this.parentContainer != null) && ((this.toolWindows.Count + this.documentWindows.Count) > 0))
 						throw new ApplicationException(SR.GetString(SRName.HostContainerControlChangeDeniedError));
 					this.ChangeHostControl(value);
+					this.OnHostContainerControlChanged(EventArgs.Empty);
 				}
 			}
 		}
@@ -670,7 +695,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public static Command OptionsCommand {
-			get { return YJ8; }
+			get { return optionsWindowCommand; }
 		}
 
 		/// <summary>
@@ -790,10 +815,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 				// Navigation runs before the form is updated, so the form shows the newly selected
 				// window. The created event is raised last, after the form holds its first state.
-				this.NavigateNextWindow(toolWindowMode, selectNext);
-				this.UpdateNextWindowNavForm();
+				this.FlipToNextMDIWindow(toolWindowMode, selectNext);
+				this.RegisterMessageFilter();
 				if (created)
-					this.OnNextWindowNavFormCreated(EventArgs.Empty);
+					this.OnNextWindowNavigationActiveChanged(EventArgs.Empty);
 				return true;
 			}
 			return false;

@@ -256,7 +256,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 					// The layout is invalidated as well as the paint, since a different renderer
 					// can change tab metrics.
-					Invalidate(InvalidationTypes.Layout | InvalidationTypes.Paint);
+					InvalidateItems(InvalidationTypes.Layout | InvalidationTypes.Paint);
 				}
 			}
 		}
@@ -787,8 +787,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// and the dictionary is left unchanged.
 				if (!dockGuideForms.TryGetValue(dockStyle, out DockGuideForm dockGuideForm) && create)
 				{
-					InitializedInternal();
-
 					dockGuideForm = new DockGuideForm(DockRendererResolved.ResolvedColorScheme());
 					
 					dockGuideForms[dockStyle] = dockGuideForm;
@@ -987,7 +985,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// drawn.
 					if (toolWindowDragInfo != null)
 						// Show a rubber band that reflects the dragged tool window size
-						PositionReversibleArea(GetToolWindowMovingBounds(dockContainer, toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, false), dockHintStyle, DockStyle.None);
+						PositionReversibleArea(GetDesiredBoundsFromDragAction(dockContainer, toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, false), dockHintStyle, DockStyle.None);
 				}
 				finally
 				{
@@ -1011,8 +1009,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </returns>
 		private bool ShowDockGuideForms(object dockContainer, Rectangle screenBounds, bool left, bool top, bool right, bool bottom, bool attach)
 		{
-			// Nothing is shown and false is returned when InitializedInternal reports zero.
-			if (InitializedInternal() == 0)
+			// Nothing is shown and false is returned when dock guides are turned off.
+			if (DockGuideStyleInternal == DockGuideStyle.None)
 				return false;
 
 			DockGuideTypes guides = 0;
@@ -1035,7 +1033,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// Any set flag makes the value positive; with no guides requested, only the Fill
 				// guide form is hidden and false is returned.
 				if (guides > 0)
-					result = ShowDockGuideForms(guides, dockContainer, screenBounds, false);
+					result = ShowToolWindowDockGuideForm(guides, dockContainer, screenBounds, false);
 				else
 					HideDockGuideForm(DockStyle.Fill);
 				return result;

@@ -24,8 +24,8 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 	/// <see langword="true" /> if any guide was shown; otherwise <see langword="false" />.
 	/// </returns>
 	private bool DrawGuideShow(object owner, Rectangle bounds, bool showLeft, bool showTop, bool showRight, bool showBottom) {
-		// When ek5 returns zero nothing is shown or hidden and the result is false.
-		if (ek5() == 0)
+		// With dock guides turned off nothing is shown or hidden and the result is false.
+		if (DockGuideStyleInternal == DockGuideStyle.None)
 			return false;
 
 		var returnValue = false;
@@ -164,7 +164,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 				if (toolWindowDragInfo == null)
 					return;
 
-				bounds = qkb(toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, xku(toolWindowDragInfo.DockOperationType), false);
+				bounds = GetDesiredBoundsFromDragAction(toolWindowDragInfo.DockedSize, toolWindowDragInfo.DragStartDeviceDpi, dockStyle, IsValidInnerDockOperationType(toolWindowDragInfo.DockOperationType), false);
 			}
 
 			PositionReversibleArea(bounds, dockHintStyle, DockStyle.None, null, false);

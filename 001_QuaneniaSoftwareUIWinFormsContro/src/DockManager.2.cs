@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -13,13 +14,37 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 	{
 		
 		#region Shared
+		// The commands of the title bar buttons and of the window states.
+		private static readonly Command autoHideWindowCommand;
+		private static readonly Command closeWindowCommand;
+		private static readonly Command floatingWindowCommand;
+		private static readonly Command optionsWindowCommand;
+		private static readonly Command tabbedDocumentWindowCommand;
+
 		static DockManager()
 		{
 			closeWindowCommand = new Command(SR.GetString("CloseWindowCommandText"));
 			floatingWindowCommand = new Command(SR.GetString("FloatingWindowCommandText"));
 			tabbedDocumentWindowCommand = new Command(SR.GetString("TabbedDocumentWindowCommandText"));
+			autoHideWindowCommand = new Command(SR.GetString("Dock_Command_AutoHide_Text"));
+			optionsWindowCommand = new Command(SR.GetString("Dock_Command_Options_Text"));
 		}
 		#endregion
+
+		/// <summary>
+		/// Initializes a new instance of the DockManager class.
+		/// </summary>
+		public DockManager()
+		{
+			this.forms = new TabbedMdiWindowCollection();
+			this.toolWindows = new ToolWindowCollection();
+			this.documentWindows = new DocumentWindowCollection();
+			this.dockGuideForms = new Dictionary<DockStyle, DockGuideForm>();
+			this.initializationAutoHideControls = new List<Control>();
+			this.dockGuideStyle = DockGuideStyle.Modern;
+			this.dockHintStyle = DockHintStyle.Translucent;
+			this.tabbedMdiContainerButtonStyle = TabbedMdiContainerButtonStyle.DropDownButton;
+		}
 		
 		/// <summary>
 		/// Initializes a new instance of the DockManager class.
@@ -86,6 +111,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		[Category("Action")]
 		[Description("Occurs before a tool tip is displayed for a window tab and gives an opportunity to update the windows's tool tip text.")]
 		public event QuaneniaSoftware.UI.WinForms.Controls.Docking.TabbedMdiWindowEventHandler WindowTabToolTipDisplaying;
+		
+		/// <summary>
+		/// Occurs after the value of the HostContainerControl property changes.
+		/// </summary>
+		[Category("Property Changed")]
+		[Description("Occurs after the value of the HostContainerControl property changes.")]
+		public event EventHandler HostContainerControlChanged;
+		
+		/// <summary>
+		/// Occurs after the state of the docked windows changes.
+		/// </summary>
+		[Category("Action")]
+		[Description("Occurs after the state of the docked windows changes.")]
+		public event EventHandler StateChanged;
 		
 		/// <summary>
 		/// Returns the DockManager assigned to the <see cref="DockManager"/>.
@@ -205,10 +244,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								// Set the hover timer delay start time to now
 								//  NOTE:  This is done to terminate any pending hide operation by causing
 								//  the hover timer to see that the delay is processing for a new time period.
-								this.hoverTimerDelayStart = DateTime.Now;
+								this.autoHideCloseTimerStartTime = DateTime.Now;
 								
 								// Make sure timer for auto hide mode is going
-								if (this.isHoverTimerDelayEnabled && !this.hoverTimer.Enabled) 
+								if (this.hideUnfocusedAutoHideToolWindowsOnMouseLeave && !this.hoverTimer.Enabled) 
 									this.hoverTimer.Start();
 							}
 							catch
@@ -316,12 +355,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				var now = DateTime.Now;
 				// WM_MOUSEMOVE in the container resets hoverTimerDelayStart. For example, with
 				// AutoHideCloseDelay at 500, a move 300 ms ago leaves 200 ms more to wait.
-				var timeSpan = now.Subtract(this.hoverTimerDelayStart);
+				var timeSpan = now.Subtract(this.autoHideCloseTimerStartTime);
 				
 				var hoveTimerDelayOver = false;
 				
 				// Make sure the delay period is over and that the mouse has left the container...
-				if ((timeSpan.TotalMilliseconds >= this.AutoHideCloseDelay) && this.isHoverTimerDelayEnabled)
+				if ((timeSpan.TotalMilliseconds >= this.AutoHideCloseDelay) && this.hideUnfocusedAutoHideToolWindowsOnMouseLeave)
 				{
 					if ((this.autoHideClosePendingToolWindow != null) && (this.autoHideClosePendingToolWindow.AutoHideContainer != null))
 					{
@@ -340,7 +379,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				
 				// If the timer period was not over yet, try to re-enable the timer and try again...
-				if (!hoveTimerDelayOver && this.isHoverTimerDelayEnabled)
+				if (!hoveTimerDelayOver && this.hideUnfocusedAutoHideToolWindowsOnMouseLeave)
 				{
 					try
 					{
@@ -381,9 +420,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// This block runs at most once, on the first change. It recomputes desired sizes for
 			// the main host and then for each floating container form.
-			if (!this.isAppActiveApproximation)
+			if (!this.hasBeenInitialized)
 			{
-				this.isAppActiveApproximation = true;
+				this.hasBeenInitialized = true;
 				this.UpdateAllToolWindowDesiredSizes(null, true);
 				
 				foreach (System.Windows.Forms.Form form in this.hostedForms)
@@ -410,7 +449,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// run on every change, unlike the sizing work above.
 			this.NotifyTabbedMdiWindowFocused(this.FocusedTabbedMdiWindow);
 			this.CheckForSelectedDocumentChange();
-			this.FocusedToolWindow;
+			_ = this.FocusedToolWindow;
 		}
 		
 		private void OnLookChanged(object sender, EventArgs e)
@@ -464,6 +503,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				this.parentContainer.BeginInvoke(new Action(() => this.OnInnerRendererDataChanged(sender)));
 			else
 				this.OnInnerRendererDataChanged(sender);
+		}
+		
+		private void OnInnerRendererDataChanged(object sender)
+		{
+			// The tab strips take the changed renderers first, then every dock control is repainted
+			if (this.tabbedMdiRootContainer != null)
+			{
+				foreach (TabbedMdiContainer tabbedMdiContainer in this.tabbedMdiRootContainer.TabbedMdiContainers)
+					tabbedMdiContainer.UpdateRenderer();
+			}
+			
+			foreach (ToolWindow toolWindow in this.toolWindows)
+			{
+				if (toolWindow.Active && toolWindow.ToolWindowContainer != null)
+					toolWindow.ToolWindowContainer.UpdateRenderer();
+			}
+			
+			this.InvalidateItems(InvalidationTypes.All);
 		}
 
         private void OnMenuItemClickMDIActivate(object sender, System.EventArgs e)

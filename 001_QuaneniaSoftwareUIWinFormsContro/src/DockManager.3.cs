@@ -143,7 +143,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private void DragSource_MouseUp(object sender, MouseEventArgs e) {
 			lock (uiObjectLock) {
 				if (toolWindowDragInfo?.IsDragging ?? false)
-					ToolWindowDragTerminate(true);
+					EndToolWindowDrag();
 			}
 		}
 		
@@ -167,7 +167,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (e.Button != MouseButtons.Left) return;
 
 			lock (uiObjectLock)
-				ToolWindowDragStart();
+				ToolWindowDragMouseMove();
 		}
 
 		/// <summary>
@@ -203,6 +203,36 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			}
 
 			return null;
+		}
+
+		/// <summary>
+		/// Gets the auto-hide tab strip panel or dock container of this manager that holds the mouse capture.
+		/// </summary>
+		/// <returns>The <see cref="Control"/> that holds the mouse capture, or <see langword="null"/> if none does.</returns>
+		private Control GetMouseCapturedByDockContainer() {
+			foreach (Control control in new Control[] { autoHideTabStripPanelLeft, autoHideTabStripPanelTop, autoHideTabStripPanelRight, autoHideTabStripPanelBottom }) {
+				if ((control != null) && control.Capture) return control;
+			}
+
+			if (parentContainer != null) {
+				foreach (Control control in parentContainer.Controls) {
+					if ((control is DockContainer) && control.Capture) return control;
+				}
+			}
+
+			return null;
+		}
+
+		/// <summary>
+		/// Gets whether one of the tool windows of this manager holds the mouse capture.
+		/// </summary>
+		/// <returns><see langword="true"/> if a tool window holds the mouse capture; otherwise, <see langword="false"/>.</returns>
+		private bool IsMouseCapturedByToolWindow() {
+			foreach (ToolWindow toolWindow in toolWindows) {
+				if (toolWindow.Capture) return true;
+			}
+
+			return false;
 		}
 
 		/// <summary>
@@ -310,11 +340,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		private Rectangle GetDesiredBoundsFromDragAction(Size initialDockContainerSize,
 				int initialDockContainerDeviceDpi, DockStyle dockStyle, bool isNested, bool useWholeScreenArea) {
 
-			// The caps always use the working area from GetWorkingAreaRectangle(false), even when
+			// The caps always use the working area from GetAvailableScreenRectangle(false), even when
 			// the rectangle is anchored to the working area under the mouse. The two areas can
 			// differ in size on multi-monitor setups.
-			Rectangle screenBounds = parentContainer.RectangleToClient(GetWorkingAreaRectangle(false));
-			Rectangle client = useWholeScreenArea ? parentContainer.RectangleToClient(GetWorkingAreaFromMousePosition()) : screenBounds;
+			Rectangle screenBounds = parentContainer.RectangleToClient(GetAvailableScreenRectangle(false));
+			Rectangle client = useWholeScreenArea ? parentContainer.RectangleToClient(GetAvailableScreenRectangleNoDockContainer()) : screenBounds;
 
 			int deviceDpi = DpiHelper.GetDeviceDpi(parentContainer);
 			int width = client.Width;

@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="autoHideDock">The dock area to auto-hide the tool windows in.</param>
 		/// <returns><strong>True</strong> if the tool windows were auto-hidden; otherwise <strong>false</strong>.</returns>
 		internal bool AutoHideToolWindows(ToolWindow[] toolWindows, ToolWindow toolWindowToDisplay, DockStyle autoHideDock) {
-			this.BeginLayoutUpdate();
+			this.AddSuspendUpdatesReference();
 
 			try {
 				// Raise window activating events for any windows about to become active
@@ -120,13 +120,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 			finally {
-				this.EndLayoutUpdate();
+				this.CheckForWindowFocusedChangeIfNotDeferred();
 			}
 
 			// Always returns true once no exception escapes.
 			return true;
 		}
 		#endregion
+
+		/// <summary>
+		/// Sets whether the tool windows are in an auto-hide container, where they skip their layout until they slide out.
+		/// </summary>
+		/// <param name="toolWindows">The <see cref="ToolWindow"/> objects.</param>
+		/// <param name="autoHiding">Whether the tool windows are auto-hiding.</param>
+		private void SetWindowsAutoHiding(ToolWindow[] toolWindows, bool autoHiding) {
+			foreach (ToolWindow toolWindow in toolWindows)
+				toolWindow.SuspendOnLayout = autoHiding;
+		}
 
 		private void UpdateShowAndHideTimer() {
 			// Any existing timer is disposed first so a second Tick handler is never attached. A
@@ -539,7 +549,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 				catch {}
 
-				this.OnNextWindowNavFormDisplaying(System.EventArgs.Empty);
+				this.OnNextWindowNavigationActiveChanged(System.EventArgs.Empty);
 			}
 
 			if (this.SelectedDocument != null) {

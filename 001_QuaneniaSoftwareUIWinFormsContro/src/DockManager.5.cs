@@ -141,7 +141,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				autoHideContainerBottom.Arrange(autoHideContainerBottom.Visible ? GetAutoHideContainerDisplayedBounds(autoHideContainerBottom, autoHideContainerBottom.Size) : GetAutoHideContainerHiddenBounds(autoHideContainerBottom));
 
 			// Calculate remaining width/height for sizing
-			Rectangle contentBounds = GetDockContainerContentBounds(true);
+			Rectangle contentBounds = GetAvailableScreenRectangle(true);
 			// Positive when the content area is smaller than the minimum (docked containers must
 			// shrink); negative when there is spare room, which lets undersized containers grow
 			// toward their desired size.
@@ -265,9 +265,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					RestoreToolWindowDockedInsideHostLocation(toolWindow);
 					break;
 				case ToolWindowState.DockableOutsideHost:
-					// From Normal the state is set directly; from any other state the last
+					// From Floating the state is set directly; from any other state the last
 					// docked-outside location is restored.
-					if (toolWindow.State == ToolWindowState.Normal) toolWindow.SetState(state);
+					if (toolWindow.State == ToolWindowState.Floating) toolWindow.SetState(state);
 					else RestoreToolWindowDockedOutsideHostLocation(toolWindow);
 					break;
 				case ToolWindowState.Floating:
@@ -346,7 +346,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="predicate">A <see cref="Predicate{T}"/> function delegate that determines which <see cref="TabbedMdiWindow"/> objects are ignored.</param>
 		private	void CloseAllTabbedMdiWindows(bool force, TabbedMdiWindowCloseReason reason, Predicate<TabbedMdiWindow> predicate) {
 			// We must use a separate array since closing documents updates the tabbedMdiWindows collection
-			this.LockTabbedMdiWindows();
+			this.AddInitializingReference();
 			try {
 				// Works on a copy, going from the end, because each close removes entries from the
 				// live collection.
@@ -362,7 +362,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 				return;
 			} finally {
-				UnlockTabbedMdiWindows();
+				CheckForSelectedDocumentChangeIfNotDeferred();
 			}
 		}
 
@@ -380,7 +380,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		///   <c>true</c> if the close was successfully performed; otherwise, <c>false</c> if it was cancelled.
 		/// </returns>
 		internal bool CloseTabbedMdiWindows(TabbedMdiWindow[] tabbedMdiWindows, bool force, TabbedMdiWindowCloseReason reason) {
-			this.LockTabbedMdiWindows();
+			this.AddInitializingReference();
 			try {
 				// Check each window if the close (if not forced) is cancelled
 				foreach (TabbedMdiWindow tabbedMdiWindow in tabbedMdiWindows) {
@@ -411,7 +411,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// The finally restores the inner fill and layout even if closing throws, keeping
 				// them paired with the removal and suspension above.
 				try {
-					this.CloseTabbedMdiWindowsCore(tabbedMdiWindows, true);
+					this.RemoveTabbedMdiWindows(tabbedMdiWindows, true);
 				} finally {
 					this.AddInnerFill();
 					if (parentContainer != null)
@@ -438,7 +438,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				foreach (TabbedMdiWindow window in tabbedMdiWindows)
 					OnWindowClosed(new TabbedMdiWindowEventArgs(window));
 			} finally {
-				this.UnlockTabbedMdiWindows();
+				this.CheckForSelectedDocumentChangeIfNotDeferred();
 			}
 
 			// Check for automatic disposal of documents

@@ -41,7 +41,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					d.Visible = false;
 					d.SetDock(ResolveDockStyleFromDockOperationType(dockType));
 
-					d.DesiredContainerSize = GetDockedBounds(
+					d.DesiredContainerSize = GetDesiredBoundsFromDragAction(
 						availableSourceWindowBounds,
 						desiredDockClientDimension,
 						d.Dock,
@@ -51,7 +51,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 					// The desired size is in container terms and is transformed for the dock style
 					// before being applied as the actual size.
-					d.Size = TransformDockedSize(d.DesiredContainerSize, d.Dock);
+					d.Size = GetDesiredSizeFromDragAction(d.DesiredContainerSize, d.Dock);
 
 					this.HostContainerControl.Controls.Add(d);
 					// Outer docks take the lowest index of the dock range and inner docks the
@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 					// Setup the standard MDI document style to fill all but the tool window docked with IsFilled = true
 					if (this.documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill)
-						SetFillDockObject(ResolveOrientationFromDockOperationType(dockType), d, false);
+						DockInnerFill(GetDockOperationTypeFromDockStyle(GetOppositeDockStyle(ResolveDockStyleFromDockOperationType(dockType)), true), d, false);
 					break;
 
 				// Add control to a tool window or dock container
@@ -105,7 +105,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							existingContainerContainer.SuspendLayout();
 
 							// Update the dimensions from the existing one
-							Size newDimensions = GetDockedBoundsForContainer(
+							Size newDimensions = GetDesiredBoundsFromDragAction(
 								existingContainer, 
 								availableSourceWindowBounds,
 								desiredDockClientDimension, 
@@ -244,7 +244,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							existingContainerContainer.AddDockContainer(existingContainerIndex, newDockContainerContainer);
 
 							// Update the dimensions of the new container
-							Size newDimensions = GetDockedBoundsForContainer(
+							Size newDimensions = GetDesiredBoundsFromDragAction(
 								newDockContainerContainer, 
 								availableSourceWindowBounds,
 								desiredDockClientDimension, 
@@ -285,10 +285,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					{
 						// Adding as a plain sibling on the form requires the same orientation and
 						// an equal shared edge. Otherwise the target is wrapped.
-						bool sameOrientation = IsSameOrientationAsDock(ResolveDockStyleFromDockOperationType(dockType), existingContainer.Dock);
+						bool sameOrientation = IsDockOperationValid(ResolveDockStyleFromDockOperationType(dockType), existingContainer.Dock);
 
 						// Update the dimensions from the existing one
-						Size newDimensions = GetDockedBoundsForContainer(
+						Size newDimensions = GetDesiredBoundsFromDragAction(
 							existingContainer,
 							availableSourceWindowBounds,
 							desiredDockClientDimension,
@@ -361,7 +361,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									Size newDockSize = new Size(newDimensions.Width, existingContainer.Height);
 									
 									d.DesiredContainerSize = newDockSize;
-									newDockSize = TransformDockedSize(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType));
+									newDockSize = GetDesiredSizeFromDragAction(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType));
 
 									d.Size = newDockSize;
 									
@@ -373,7 +373,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									}
 									else
 									{
-										Rectangle hostControlClientOffsets = GetHostControlClientOffsets(false);
+										Rectangle hostControlClientOffsets = GetAvailableScreenRectangle(false);
 
 										existingContainer.Width = hostControlClientOffsets.Width - newDockSize.Width;
 									}
@@ -385,7 +385,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									Size newDockSize2 = new Size(existingContainer.Width, newDimensions.Height);
 									
 									d.DesiredContainerSize = newDockSize2;
-									newDockSize2 = TransformDockedSize(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType)); 
+									newDockSize2 = GetDesiredSizeFromDragAction(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType)); 
 									
 									d.Size = newDockSize2;
 									
@@ -397,7 +397,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									}
 									else
 									{
-										Rectangle hostControlClientOffsets = GetHostControlClientOffsets(false);
+										Rectangle hostControlClientOffsets = GetAvailableScreenRectangle(false);
 
 										existingContainer.Height = hostControlClientOffsets.Height - newDockSize2.Height;
 									}
@@ -479,7 +479,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			this.UpdateAllToolWindowDesiredSizes((d.FindForm() as ToolWindowFloatingContainerForm), false);
 			
 			// Update states
-			if (IsFloatingInDockRegion(d))
+			if (IsInsideDockContainerForm(d))
 				d.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
 			else
 				d.UpdateToolWindowStates(ToolWindowState.DockableInsideHost);

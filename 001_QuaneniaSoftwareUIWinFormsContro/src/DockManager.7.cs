@@ -631,6 +631,51 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		}
 
 		/// <summary>
+		/// Gets the <see cref="DockContainer"/> in the host control that is docked with the specified <see cref="DockStyle"/>.
+		/// </summary>
+		/// <param name="dockStyle">A <see cref="DockStyle"/>.</param>
+		/// <returns>The matching <see cref="DockContainer"/>, or <c>null</c> if none is found.</returns>
+		private DockContainer GetHostDockedObject(DockStyle dockStyle) {
+			if (this.parentContainer != null) {
+				foreach (Control childControl in this.parentContainer.Controls) {
+					if ((childControl is DockContainer) && (childControl.Dock == dockStyle)) {
+						return (DockContainer)childControl;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Docks a container of the host while the documents are a tool window inner fill.
+		/// </summary>
+		/// <param name="dockOperationType">The <see cref="DockOperationType"/> whose side the container takes, or for a container that
+		/// joins the host, the side the inner fill container takes when it no longer fills.</param>
+		/// <param name="dockContainer">The <see cref="DockContainer"/>.</param>
+		/// <param name="isInnerFillContainer">Whether the container is the one that holds the inner fill; it then leaves the fill
+		/// to the next container.</param>
+		private void DockInnerFill(DockOperationType dockOperationType, DockContainer dockContainer, bool isInnerFillContainer) {
+			DockStyle dockStyle = this.ResolveDockStyleFromDockOperationType(dockOperationType);
+			if (isInnerFillContainer) {
+				if (dockContainer == this.hiddenInnerFillContainer) {
+					this.hiddenInnerFillContainer.Visible = true;
+					this.hiddenInnerFillContainer = null;
+				}
+				dockContainer.SetDock(dockStyle);
+			}
+			else if ((this.hiddenInnerFillContainer != null) && (this.hiddenInnerFillContainer != dockContainer) && (this.hiddenInnerFillContainer.Parent == this.parentContainer)) {
+				// The container that filled keeps the fill: AddInnerFill gives it to the first dock container of the host
+				this.hiddenInnerFillContainer.SetDock(dockStyle);
+				for (int index = 0; index < this.parentContainer.Controls.Count; index++) {
+					if (this.parentContainer.Controls[index] is DockContainer) {
+						this.parentContainer.Controls.SetChildIndex(this.hiddenInnerFillContainer, index);
+						break;
+					}
+				}
+			}
+		}
+
+		/// <summary>
 		/// Determines whether a dock operation can be performed given the specified source and target <see cref="DockStyle"/> members.
 		/// </summary>
 		/// <param name="dockStyleSource">A <see cref="DockStyle"/> describing the source of the dock operation.</param>

@@ -20,13 +20,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		internal void MoveTabbedMdiWindowToAnotherTabbedMdiContainer(TabbedMdiWindow tabbedMdiWindow, TabbedMdiContainer tabbedMdiContainer)
 		{
 			// Defer services
-			DeferWindowManagerLayoutServices();
+			AddInitializingReference();
 			// The nested try blocks resume builds and then layout services in the reverse order of
 			// deferral, even when the move throws.
 			try
 			{
 				// Defer builds
-				this.DeferBuilds();
+				this.AddSuspendUpdatesReference();
 				try
 				{
 					// Suspend layout
@@ -72,13 +72,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				finally
 				{
-					this.ResumeBuilds();
+					this.CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			finally
 			{
 				// Resume services
-				this.ResumeWindowManagerLayoutServices();
+				this.CheckForSelectedDocumentChangeIfNotDeferred();
 			}
 		}
 
@@ -136,11 +136,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			int index)
 		{
 			// Defer services
-			this.DeferWindowManagerLayoutServices();
+			this.AddInitializingReference();
 			try
 			{
 				// Defer builds
-				this.DeferBuilds();
+				this.AddSuspendUpdatesReference();
 				try
 				{
 					// Suspend layout
@@ -198,13 +198,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				finally
 				{
-					this.ResumeBuilds();
+					this.CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			finally
 			{
 				// Resume services
-				this.ResumeWindowManagerLayoutServices();
+				this.CheckForSelectedDocumentChangeIfNotDeferred();
 			}
 		}
 
@@ -227,11 +227,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			#endregion
 
 			// Defer services
-			this.DeferWindowManagerLayoutServices();
+			this.AddInitializingReference();
 			try
 			{
 				// Defer builds
-				this.DeferBuilds();
+				this.AddSuspendUpdatesReference();
 				try
 				{
 					// Remove the item from current place and move it to new one.
@@ -242,13 +242,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				finally
 				{
-					this.ResumeBuilds();
+					this.CheckForWindowFocusedChangeIfNotDeferred();
 				}
 			}
 			finally
 			{
 				// Resume services
-				this.ResumeWindowManagerLayoutServices();
+				this.CheckForSelectedDocumentChangeIfNotDeferred();
 			}
 		}
 
@@ -265,7 +265,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 		internal void NotifyDockContainerTitleBarButtonClick(DockContainerTitleBarButton button)
 		{
-			if (button.CommandLink.Command == QQz)
+			if (button.CommandLink.Command == closeWindowCommand)
 			{
 				#region << Close button clicked >>
 				// << Close button clicked >>
@@ -305,7 +305,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 				#endregion
 			}
-			else if (button.CommandLink.Command == YJ8)
+			else if (button.CommandLink.Command == optionsWindowCommand)
 			{
 				#region << Show a Window Menu >>
 				// << Show a Window Menu >>
@@ -314,7 +314,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					button.DockContainer.RectangleToScreen(button.Bounds), TabbedMdiWindowContextMenuSource.ToolWindowContainerTitleBarOptionsButton);
 				#endregion
 			}
-			else if (button.CommandLink.Command == HQa)
+			else if (button.CommandLink.Command == autoHideWindowCommand)
 			{
 				#region << Restore button >>
 				// << Restore button >>
@@ -817,7 +817,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						(toolWindowContainer.Parent == this.parentContainer) &&
 						toolWindowContainer.ToolWindows.Cast<ToolWindow>().All(toolWindow => tabbedMdiWindows.Contains(toolWindow)))
 					{
-						this.DockToolWindowContainer(this.ResolveDockOperationType(this.GetDockOperationTypeFromDockStyle(toolWindowContainer.RealDockStyle, true)), toolWindowContainer, true);
+						this.DockInnerFill(this.GetDockOperationTypeFromDockStyle(toolWindowContainer.RealDockStyle, true), toolWindowContainer, true);
 					}
 
 					foreach (ToolWindow toolWindow in tabbedMdiWindows)
@@ -849,7 +849,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						{
 							this.OnAutoHideToolWindowHiding(new TabbedMdiWindowEventArgs(this.autoHideClosePendingToolWindow));
 							this.autoHideClosePendingToolWindow = null;
-							this.UpdateAutoHideTabStrips();
+							this.InvalidateItems(InvalidationTypes.All);
 							this.UnregisterMessageFilter();
 						}
 					}

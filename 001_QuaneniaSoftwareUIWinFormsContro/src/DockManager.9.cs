@@ -89,7 +89,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             }
 
             // Update the host control's location
-            DockContainer separatorContainer = GetSeparatorContainer(dockContainer);
+            DockContainer separatorContainer = GetVisibleMdiClientNoRecursion(dockContainer);
 
             // The container and its separator neighbour are resized inside one suspended layout so
             // the host never lays out a state where only one of them has changed.
@@ -219,7 +219,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                             // Focus-change notifications are deferred until the rebuild finishes.
                             // The matching call in the outer finally decrements the counter, so
                             // the two must stay paired.
-                            this.DeferWindowFocusedChange();
+                            this.AddSuspendUpdatesReference();
                             try {
 
                                 ToolWindowContainer separatorContainer = null;
@@ -236,7 +236,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                                     // The tool window's state is reset without detaching it.
                                     // Detaching or resizing it here would recompute its RootDock
                                     // and spoil the index and dock values used below.
-                                    ResetToolWindows(toolWindows, false);
+                                    RemoveTabbedMdiWindows(toolWindows, false);
 
                                     // Store off needed information before re-docking
                                     Int32 toolWindowContainerIndex = parentContainer.Controls.IndexOf(dockContainer);
@@ -249,7 +249,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                                     // resumes.
                                     separatorContainer.Visible = false;
                                     separatorContainer.SetDock(stateInfo.RootDock);
-                                    separatorContainer.DesiredContainerSize = ConvertDockedSizeToDeviceBounds(toolWindow.DockedSize, DpiHelper.GetDeviceDpi(toolWindow), stateInfo.RootDock, false, true).Size;
+                                    separatorContainer.DesiredContainerSize = GetDesiredBoundsFromDragAction(toolWindow.DockedSize, DpiHelper.GetDeviceDpi(toolWindow), stateInfo.RootDock, false, true).Size;
                                     separatorContainer.Size = new Size(0, 0);
                                     parentContainer.Controls.Add(separatorContainer);
                                     // The new container is placed at the neighbour's index,
@@ -258,7 +258,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                                     parentContainer.Controls.SetChildIndex(separatorContainer, Math.Max(dockControlIndexRange.Min, Math.Min(dockControlIndexRange.Max, toolWindowContainerIndex)));
                                     separatorContainer.Visible = true;
                                     if (documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill)
-                                        DockInnerFill(GetOppositeDockOperationType(GetDockOperationTypeFromDockStyle(separatorContainer.RealDockStyle, true)), separatorContainer, false);
+                                        DockInnerFill(GetDockOperationTypeFromDockStyle(GetOppositeDockStyle(separatorContainer.RealDockStyle), true), separatorContainer, false);
                                 }
                                 finally {
 
@@ -270,7 +270,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                                 // The size is set after ResumeLayout so it is computed against the
                                 // final docking layout rather than the suspended one.
                                 if (separatorContainer != null)
-                                    separatorContainer.Size = CalculateDockContainerSizeFromDesiredSize(separatorContainer.DesiredContainerSize, stateInfo.RootDock);
+                                    separatorContainer.Size = GetDesiredSizeFromDragAction(separatorContainer.DesiredContainerSize, stateInfo.RootDock);
                                 toolWindow.SetState(ToolWindowState.DockableInsideHost);
 
                                 // If the tool window isn't active, activate it now
@@ -416,7 +416,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 if ((newStyle == DocumentMdiStyle.Standard) || (newStyle == DocumentMdiStyle.ToolWindowInnerFill))
                     closedAll &= this.CloseTabbedMdiWindows(new TabbedMdiWindow[1] { tabbedMdiWindow }, false, TabbedMdiWindowCloseReason.Programmatic);
                 else
-                    this.ResetToolWindows(new TabbedMdiWindow[1] { tabbedMdiWindow }, false);
+                    this.RemoveTabbedMdiWindows(new TabbedMdiWindow[1] { tabbedMdiWindow }, false);
             }
 
             // If any window was unable to be closed, do not change the DocumentMdiStyle
@@ -471,7 +471,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
             // If in a begin/end update call, don't update the layout yet
             if (!(isDisposing))
-                UpdateDockManagerLayout();
+                ArrangeDockContainersOnHostContainerIfPossible(false);
         }
 
         /// <summary>
@@ -482,7 +482,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
             // Destroy old containers
             if (parentContainer != null)
-                parentContainer.Resize -= hostControl_Resize;
+                parentContainer.Resize -= OnMenuItemClickReplaceTabbedDocumentsWithFloated;
             // The root tabbed container is detached but not destroyed, so it can be moved under
             // the new host below.
             if (tabbedMdiRootContainer != null)
@@ -537,7 +537,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 }
 
                 // Hook the Resize event of the host control
-                parentContainer.Resize += hostControl_Resize;
+                parentContainer.Resize += OnMenuItemClickReplaceTabbedDocumentsWithFloated;
             }
         }
 
@@ -554,8 +554,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             if (parentForm != null) {
                 // Handlers are unhooked before the field is replaced, so the old form no longer
                 // sends events to this manager.
-                parentForm.Activated -= new EventHandler(hostForm_Activated);
-                parentForm.Deactivate -= new EventHandler(hostForm_Deactivate);
+                parentForm.Activated -= new EventHandler(OnListObjectChanged);
+                parentForm.Deactivate -= new EventHandler(OnLookChanged);
                 parentForm.MdiChildActivate -= new EventHandler(OnParentFormMdiChildActivate);
                 parentForm.ParentChanged -= new EventHandler(OnParentFormParentChanged);
             }
@@ -565,8 +565,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
             // Hook form events
             if (parentForm != null) {
-                parentForm.Activated += new EventHandler(hostForm_Activated);
-                parentForm.Deactivate += new EventHandler(hostForm_Deactivate);
+                parentForm.Activated += new EventHandler(OnListObjectChanged);
+                parentForm.Deactivate += new EventHandler(OnLookChanged);
                 parentForm.MdiChildActivate += new EventHandler(OnParentFormMdiChildActivate);
                 parentForm.ParentChanged += new EventHandler(OnParentFormParentChanged);
             }

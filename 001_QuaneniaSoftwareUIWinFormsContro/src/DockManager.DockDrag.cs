@@ -50,20 +50,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			if (parent != null) {
 				// Unhook the capture handler before releasing capture, because setting Capture to
 				// false raises MouseCaptureChanged and would otherwise re-enter the drag handling.
-				parent.MouseCaptureChanged -= InternalTabbedMdiWindow_MouseCaptureChanged;
+				parent.MouseCaptureChanged -= OnTabbedMdiWindowDragStart;
 				parent.Capture = false;
 				parent.MouseMove -= OnTabbedMdiWindowDragMouseMove;
-				parent.MouseUp -= InternalTabbedMdiWindow_MouseUp;
+				parent.MouseUp -= OnTabbedMdiWindowDragEnd;
 			}
 
 			if (!cancel) {
 				if (dragInfo.DropTargetFound) {
-					SuspendLayoutInternal();
+					this.parentContainer.SuspendLayout();
 					try {
 						// Splitter lengths are cached before containers are added or moved and
 						// reapplied in the finally block, so they come back even if the move
 						// throws.
-						UpdateSplitterLengthsCache();
+						this.tabbedMdiRootContainer.SuspendLayout();
 						try {
 							if (dragInfo.DropTargetCreateAdjacent) {
 								int index = this.tabbedMdiRootContainer.TabbedMdiContainers.IndexOf(dragInfo.DropTarget);
@@ -73,11 +73,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								if (this.tabbedMdiRootContainer.TabbedMdiContainers.Count == 1) this.tabbedMdiRootContainer.Orientation = dragInfo.DropTargetCreateOrientation;
 
 								if (dragInfo.DropTargetCreateOrientation == Orientation.Horizontal) {
-									CreateAdjacentTabbedMdiContainer(tabbedMdiWindow, index);
+									MoveTabbedMdiWindowToPositionInDifferentTabbedMdiContainer(tabbedMdiWindow, index);
 									tabbedMdiWindow.Activate();
 								}
 								else {
-									CreateAdjacentTabbedMdiContainer(tabbedMdiWindow, index);
+									MoveTabbedMdiWindowToPositionInDifferentTabbedMdiContainer(tabbedMdiWindow, index);
 									tabbedMdiWindow.Activate();
 								}
 							}
@@ -87,11 +87,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							}
 						}
 						finally {
-							ApplySplitterLengthsCache();
+							this.tabbedMdiRootContainer.ResumeLayout();
 						}
 					}
 					finally {
-						ResumeLayoutInternal();
+						this.parentContainer.ResumeLayout();
 					}
 				}
 				else {
@@ -103,7 +103,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 					if (clientRect.Contains(pt)) {
 						// Don't show the context menu if released over the tab strip of the same container
-						Control control = GetChildAtPointImproved(Control.MousePosition);
+						Control control = GetControlUnderPoint(Control.MousePosition);
 						// The menu shows only when multipleTabbedMdiGroupsEnabled is set and the release is not over the tab
 						// strip of the container the tab came from.
 						if ((!(control is DockTabStrip) || (parent != control.Parent)) && (this.multipleTabbedMdiGroupsEnabled))
@@ -149,11 +149,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				this.toolWindowDragInfo = toolWindowDragInfo;
 
 			// Host dock bounds are captured once at drag start and reused on every mouse move.
-			toolWindowDragInfo.HostContainerInnerDockBounds = GetHostContainerInnerDockBounds(false);
-			toolWindowDragInfo.HostContainerOuterDockBounds = GetHostContainerOuterDockBounds();
+			toolWindowDragInfo.HostContainerInnerDockBounds = GetAvailableScreenRectangle(false);
+			toolWindowDragInfo.HostContainerOuterDockBounds = GetAvailableScreenRectangleNoDockContainer();
 
 			// These handlers are removed again in ToolWindowDragTerminate.
-			dragDockObject.MouseCaptureChanged += ToolWindow_MouseCaptureChanged;
+			dragDockObject.MouseCaptureChanged += DesignerHost_Deactivate;
 			dragDockObject.MouseDown += DragSource_MouseDown;
 			dragDockObject.MouseMove += DragSource_MouseMove;
 			dragDockObject.MouseUp += DragSource_MouseUp;
@@ -192,7 +192,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// An internal tab strip drag stays inside its container. Any other drag
 						// turns the dragged object into a floating top-level form straight away.
 						if (!this.toolWindowDragInfo.IsInternalTabStripDrag)
-							DockToTopLevelFormCore(this.toolWindowDragInfo.FloatingSize, false, this.toolWindowDragInfo.DragStartDeviceDpi);
+							ShowFloatingHintAtDragOffset(this.toolWindowDragInfo.FloatingSize, false, this.toolWindowDragInfo.DragStartDeviceDpi);
 					}
 
 					// Either continue the internal tab strip drag or leave it
@@ -210,7 +210,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							this.toolWindowDragInfo.IsInternalTabStripDrag = false;
 							if (((ToolWindow)this.dragSource).ToolWindowContainer.TabStripIsDraggingInternally)
 								((ToolWindow)this.dragSource).ToolWindowContainer.TabStripInternalDragTerminate(false);
-							DockToTopLevelFormCore(this.dragSource.ClientRectangle.Size, false, this.toolWindowDragInfo.DragStartDeviceDpi);
+							ShowFloatingHintAtDragOffset(this.dragSource.ClientRectangle.Size, false, this.toolWindowDragInfo.DragStartDeviceDpi);
 						}
 					}
 
@@ -222,7 +222,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						// only float.
 						this.toolWindowDragInfo.CanDrop = ((Control.ModifierKeys & Keys.Control) != Keys.Control);
 						if ((DockGuideStyleInternal != DockGuideStyle.None) && (!isControlledByDocumentWindow) && (this.toolWindowDragInfo.CanDrop))
-							isHostContainerDockGuideVisible |= ShowHostDockGuides(this.parentContainer, this.toolWindowDragInfo.HostContainerOuterDockBounds, this.toolWindowDragInfo.CanDockHostLeft, this.toolWindowDragInfo.CanDockHostTop, this.toolWindowDragInfo.CanDockHostRight, this.toolWindowDragInfo.CanDockHostBottom);
+							isHostContainerDockGuideVisible |= DrawGuideShow(this.parentContainer, this.toolWindowDragInfo.HostContainerOuterDockBounds, this.toolWindowDragInfo.CanDockHostLeft, this.toolWindowDragInfo.CanDockHostTop, this.toolWindowDragInfo.CanDockHostRight, this.toolWindowDragInfo.CanDockHostBottom);
 
 						this.toolWindowDragInfo.DropTargetFound = false;
 						DockContainer targetDockContainer = GetDockContainerUnderMouse();
@@ -242,7 +242,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						bool isInnerFillEnabled = ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) && (this.toolWindowDragInfo.HostContainerInnerDockBounds != Rectangle.Empty) && (this.toolWindowDragInfo.HostContainerInnerDockBounds.Contains(Control.MousePosition)));
 						System.ComponentModel.Component overDockObject = targetDockContainer;
 						if (isInnerFillEnabled) {
-							if ((targetDockContainer == null) || (!IsAncestorOfDockManager(targetDockContainer)))
+							if ((targetDockContainer == null) || (!IsInsideDockContainerForm(targetDockContainer)))
 								overDockObject = this;
 						}
 
@@ -265,14 +265,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								// Show the dock guides over the target
 								if ((this.toolWindowDragInfo.CanDrop) && (GetHostDockedObject(DockStyle.Fill) != overDockObject)) {
 									if ((isInnerFillEnabled) && (overDockObject == this))
-										isHostContainerDockGuideVisible |= ShowDockGuides(this, this.toolWindowDragInfo.HostContainerInnerDockBounds, !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Left), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Top), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Right), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Bottom), this.toolWindowDragInfo.CanBecomeDocument && ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) && (this.documentMdiStyle != DocumentMdiStyle.None)));
-									else if ((!isControlledByDocumentWindow) && ((IsAncestorOfDockManager(targetDockContainer)) || ((this.toolWindowDragInfo.CanDrop) && (this.toolWindowDragInfo.AllowHostSide(targetDockContainer.RootDock)))))
-										isHostContainerDockGuideVisible |= ShowDockGuides(targetDockContainer, targetDockContainer.RectangleToScreen(targetDockContainer.ClientRectangle), true, true, true, true, this.toolWindowDragInfo.CanAttach && (!(targetDockContainer is ToolWindowContainer) || ((ToolWindowContainer)targetDockContainer).AllowAttach));
+										isHostContainerDockGuideVisible |= ShowDockGuideForms(this, this.toolWindowDragInfo.HostContainerInnerDockBounds, !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Left), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Top), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Right), !isControlledByDocumentWindow && this.toolWindowDragInfo.AllowHostSide(DockStyle.Bottom), this.toolWindowDragInfo.CanBecomeDocument && ((this.documentMdiStyle != DocumentMdiStyle.ToolWindowInnerFill) && (this.documentMdiStyle != DocumentMdiStyle.None)));
+									else if ((!isControlledByDocumentWindow) && ((IsInsideDockContainerForm(targetDockContainer)) || ((this.toolWindowDragInfo.CanDrop) && (this.toolWindowDragInfo.AllowHostSide(targetDockContainer.RootDock)))))
+										isHostContainerDockGuideVisible |= ShowDockGuideForms(targetDockContainer, targetDockContainer.RectangleToScreen(targetDockContainer.ClientRectangle), true, true, true, true, this.toolWindowDragInfo.CanAttach && (!(targetDockContainer is ToolWindowContainer) || ((ToolWindowContainer)targetDockContainer).AllowAttach));
 									else
 										HideDockGuideForm(DockStyle.Fill);
 								}
 
-								DockStyle dock = HitTestDockGuides(out bool isHostContainerDock);
+								DockStyle dock = PerformDockGuideFormHitTest(out bool isHostContainerDock);
 								if (dock != DockStyle.None) {
 									this.toolWindowDragInfo.DropTargetFound = true;
 									this.toolWindowDragInfo.DockOperationType = GetDockOperationTypeFromDockStyle(dock, isHostContainerDock);
@@ -343,7 +343,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 											ShowDockedHint(this.toolWindowDragInfo.DockOperationType, dock);
 										}
 									}
-									else if ((!isControlledByDocumentWindow) && (IsAncestorOfDockManager(targetDockContainer))) {
+									else if ((!isControlledByDocumentWindow) && (IsInsideDockContainerForm(targetDockContainer))) {
 										DockStyle dock = targetDockContainer.HitTestForDock(targetDockContainer.PointToClient(Control.MousePosition));
 										if (dock == DockStyle.None) {
 											// When the container's own hit test misses, the edges
@@ -430,7 +430,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							if (DockGuideStyleInternal != DockGuideStyle.None) {
 
 								// Test top-level dock
-								DockStyle dock = HitTestDockGuides(out bool isHostContainerDock);
+								DockStyle dock = PerformDockGuideFormHitTest(out bool isHostContainerDock);
 								if (dock != DockStyle.None) {
 									this.toolWindowDragInfo.DropTargetFound = true;
 									this.toolWindowDragInfo.DropTarget = this;
@@ -486,7 +486,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							this.toolWindowDragInfo.DropTarget = null;
 							this.toolWindowDragInfo.DockOperationType = DockOperationType.Attach;
 							// Passing true here moves the floating form along with the cursor.
-							DockToTopLevelFormCore(this.toolWindowDragInfo.FloatingSize, true, this.toolWindowDragInfo.DragStartDeviceDpi);
+							ShowFloatingHintAtDragOffset(this.toolWindowDragInfo.FloatingSize, true, this.toolWindowDragInfo.DragStartDeviceDpi);
 						}
 					}
 
@@ -538,7 +538,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			HideReversibleAreaOnScreen();
 
 			if (toolWindowDrag.DropTargetFound && !cancel) {
-				SuspendLayoutInternal();
+				this.parentContainer.SuspendLayout();
 				try {
 
 					ToolWindowFloatingContainerForm toolWindowFloatingContainerForm = control as ToolWindowFloatingContainerForm;
@@ -682,17 +682,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						formControl.Activate();
 				}
 				finally {
-					ResumeLayoutInternal();
+					this.parentContainer.ResumeLayout();
 				}
 			}
 
 			HideReversibleAreaOnScreen();
 
-			HideDockGuides();
+			HideDockGuideForms();
 
 			// The capture handler is removed before capture is released, for the same re-entrance
 			// reason as in the document drag.
-			control.MouseCaptureChanged -= ToolWindow_MouseCaptureChanged;
+			control.MouseCaptureChanged -= DesignerHost_Deactivate;
 			control.Capture = false;
 			control.MouseDown -= DragSource_MouseDown;
 			control.MouseMove -= DragSource_MouseMove;
@@ -717,7 +717,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				bounds = EnsureBoundsOnScreen(bounds);
 			}
 
-			SuspendLayoutInternal();
+			this.parentContainer.SuspendLayout();
 			try {
 				// The activating event is raised before the window is removed and the activated
 				// event after it floats, so handlers see both.
@@ -761,7 +761,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				documentWindow.Activate();
 			}
 			finally {
-				ResumeLayoutInternal();
+				this.parentContainer.ResumeLayout();
 			}
 		}
 

@@ -216,7 +216,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		// State of auto-hide, floating forms, initialization and the tool window tab strip renderer.
 		private ToolWindow autoHideClosePendingToolWindow;
 		private System.Windows.Forms.Timer hoverTimer;
-		private bool isHoverTimerDelayEnabled;
 		private readonly ArrayList hostedForms = new ArrayList();
 		private readonly object uiObjectLock = new object();
 		private Keys initialBlipKeys;

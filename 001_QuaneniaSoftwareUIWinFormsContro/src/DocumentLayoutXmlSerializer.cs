@@ -9,7 +9,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {
 	internal class DocumentLayoutXmlSerializer
 	{
-		private string GetNodeValue(XmlTextReader reader, string name, string attribute)
+		internal static string GetNodeValue(XmlTextReader reader, string name, string attribute)
 		{
 			// Attempts to get a non-empty string attribute from the current node
 			string value = reader.GetAttribute(attribute);
@@ -390,12 +390,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			writer.WriteEndElement();
 		}
 
-		private void ThrowXmlException(XmlTextReader reader, string message)
+		internal static void ThrowXmlException(XmlTextReader reader, string message)
 		{
 			throw new ApplicationException("Error in the application's XML configuration: " + message + " Line " + reader.LineNumber.ToString() + ", position " + reader.LinePosition.ToString());
 		}
 
-		private void ThrowInvalidXmlExceptionForNode(XmlTextReader reader, string expectedNode)
+		internal static void ThrowInvalidXmlExceptionForNode(XmlTextReader reader, string expectedNode)
 		{
 			ThrowXmlException(reader, "Node <" + expectedNode + "> expected, but got invalid node <" + reader.Name + ">.");
 		}

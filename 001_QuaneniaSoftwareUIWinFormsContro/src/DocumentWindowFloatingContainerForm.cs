@@ -117,9 +117,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// At 100% scale the document's own image is used. A scaled copy is made only
 				// otherwise, and only that copy is disposed afterwards, never the document's
 				// image.
-				if (image != null && ((DpiAwareControl)this).DpiScaleFactor != DrawingHelper.UnscaledFactor)
+				if (image != null && this.DpiScaleFactor != DrawingHelper.UnscaledFactor)
 				{
-					image = QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.GetScaledImage(image, ((DpiAwareControl)this).DpiScaleFactor);
+					image = QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.GetScaledImage(image, this.DpiScaleFactor);
 					flag = true;
 				}
 				// Only bitmaps can become an icon. Other image types leave the form with no icon.

@@ -531,7 +531,7 @@ internal class NextWindowNavControl : UIControl {
 		if (this.toolWindowColumnCount > 0) {
 			DrawingHelper.DrawString(
 				e.Graphics,
-				Products.Docking.SR.Strings.DockingTabStripRecentToolWindows,
+				Products.Docking.SR.GetString("NextWindowNavForm_ActiveToolWindows"),
 				categoryFont,
 				colorScheme.GetKnownColor(KnownColor.ControlText),
 				this.GetToolWindowBounds(-1),
@@ -543,7 +543,7 @@ internal class NextWindowNavControl : UIControl {
 		if (this.documentWindowColumnCount > 0) {
 			DrawingHelper.DrawString(
 				e.Graphics,
-				Products.Docking.SR.Strings.DockingTabStripListRecentDocuments,
+				Products.Docking.SR.GetString("NextWindowNavForm_ActiveFiles"),
 				categoryFont,
 				colorScheme.GetKnownColor(KnownColor.ControlText),
 				this.GetDocumentWindowBounds(-1),

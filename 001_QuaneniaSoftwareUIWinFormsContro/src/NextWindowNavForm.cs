@@ -82,7 +82,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				createParams.ExStyle |= 0x08000000; // WS_EX_NOACTIVATE
 				// CS_DROPSHADOW is only added on XP or later; the drop shadow class style is not
 				// available on earlier releases.
-				if (EnvironmentHelper.IsWindowsMinimumRelease(WindowsRelease.XP))
+				if (EnvironmentHelper.IsWindowsMinimumRelease(WindowsRelease.WindowsXPOrHigher))
 					createParams.ClassStyle |= 0x00020000; // CS_DROPSHADOW
 				return createParams;
 			}

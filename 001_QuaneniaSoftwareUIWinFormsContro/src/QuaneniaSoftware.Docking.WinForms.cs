@@ -382,7 +382,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				} else if (this.dockManager == null) {
 					this.dockManager = value;
 				} else if (!this.dockManager.DesignModeInternal) {
-					throw new System.ApplicationException(AP.DockingNET);
+					throw new System.ApplicationException(QuaneniaSoftware.Products.Docking.SR.GetString("DockingNET"));
 				} else {
 					this.dockManager = value;
 				}

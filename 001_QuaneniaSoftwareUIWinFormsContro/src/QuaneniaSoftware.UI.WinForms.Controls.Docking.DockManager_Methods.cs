@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			
 			// Auto-hide state updates are held off for the whole operation, and the finally block
 			// always resumes them, even when adding or activating throws.
-			this.SuspendAutoHideStateUpdate();
+			this.AddSuspendUpdatesReference();
 
 			try {
 				// Activating is raised before any layout change and Activated only after it. Both
@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// operator and stay paired.
 				this.parentContainer?.SuspendLayout();
 				try {
-					this.AddTabbedMdiWindowInternal(new TabbedMdiWindow[] {tabbedMdiWindow}, true);
+					this.RemoveTabbedMdiWindows(new TabbedMdiWindow[] {tabbedMdiWindow}, true);
 					
 					if (this.documentMdiStyle == DocumentMdiStyle.Standard) {
 						System.Drawing.Rectangle bounds = tabbedMdiWindow.StandardMdiBounds;
@@ -143,7 +143,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 			finally {
-				this.ResumeAutoHideStateUpdate();
+				this.CheckForWindowFocusedChangeIfNotDeferred();
 			}
 		}
 	
@@ -186,7 +186,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						
 					}
 					
-					this.SuspendAutoHideStateUpdate();
+					this.AddSuspendUpdatesReference();
 					try {
 						foreach (ToolWindow toolWindow in toolWindows) {
 							if (! toolWindow.Active)
@@ -201,7 +201,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						
 						try {
 							TabbedMdiWindow[] toolWindows2 = toolWindows;
-							this.AddTabbedMdiWindowInternal(toolWindows2, false);
+							this.RemoveTabbedMdiWindows(toolWindows2, false);
 							if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore) {
 								desiredDockObjectType = targetDockObject.DockObjectType;
 								if (desiredDockObjectType == DockObjectType.ToolWindowContainer || desiredDockObjectType == DockObjectType.ToolWindow || desiredDockObjectType == DockObjectType.AutoHideContainer) {
@@ -255,7 +255,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										// The container's windows take the outside-host or
 										// inside-host docked state, depending on whether this
 										// container may dock outside the host.
-										if (this.IsToolWindowContainerAllowedDockableOutsideHost(toolWindowContainer))
+										if (this.IsInsideDockContainerForm(toolWindowContainer))
 											toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
 										else
 											toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableInsideHost);
@@ -286,11 +286,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						}
 					}
 					finally {
-						this.ResumeAutoHideStateUpdate();
+						this.CheckForWindowFocusedChangeIfNotDeferred();
 					}
 					
 					break;
 			}
+		}
+		
+		/// <summary>
+		/// Places a whole dock container beside a target, sized from the desired size; the container leaves its current
+		/// parent first.
+		/// </summary>
+		internal void DockTo(DockContainer sourceDockContainer, IDockObject targetDockObject, DockOperationType dockOperationType, System.Drawing.Size desiredSize, int desiredSizeDpi, bool isProgrammatic, string[] dockedByGuids) {
+			if (sourceDockContainer.Parent != null) {
+				this.MoveFocusOutOfControl(sourceDockContainer);
+				sourceDockContainer.Parent.Controls.Remove(sourceDockContainer);
+			}
+			this.ActivateDockControl(sourceDockContainer, targetDockObject, dockOperationType, desiredSize, desiredSizeDpi, false, dockedByGuids);
 		}
 		
 		/// <summary>
@@ -329,7 +341,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						
 					}
 					
-					this.SuspendAutoHideStateUpdate();
+					this.AddSuspendUpdatesReference();
 					
 					try {
 						// The floating form is captured before docking, because docking reparents
@@ -351,7 +363,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									ToolWindow[] toolWindows = (ToolWindow[])toWindows.ToArray(typeof(ToolWindow));
 									
 									TabbedMdiWindow[] toolWindows2 = toolWindows;
-									this.AddTabbedMdiWindowInternal(toolWindows2, false);
+									this.RemoveTabbedMdiWindows(toolWindows2, false);
 									
 									// Convert the collected tool windows into auto-hide tool windows or to a tool window container
 									int index;
@@ -392,7 +404,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										foreach (ToolWindow toolWindow3 in toWindows)
 											toolWindowContainer.AddToolWindow(index++, toolWindow3);
 										
-										if (this.IsToolWindowContainerAllowedDockableOutsideHost(toolWindowContainer))
+										if (this.IsInsideDockContainerForm(toolWindowContainer))
 											toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
 										else
 											toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableInsideHost);
@@ -420,7 +432,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							sourceFloatingForm.Close();
 					}
 					finally {
-						this.ResumeAutoHideStateUpdate();
+						this.CheckForWindowFocusedChangeIfNotDeferred();
 					}
 					
 					break;

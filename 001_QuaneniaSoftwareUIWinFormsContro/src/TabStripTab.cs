@@ -171,13 +171,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		}
 
 		/// <summary>
-		/// Gets the arranged size of the tab.
-		/// </summary>
-		[Browsable(false)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public Size Size => this.Bounds.Size;
-
-		/// <summary>
 		/// Gets the <see cref="TabStrip"/> that contains the tab.
 		/// </summary>
 		[Browsable(false)]

@@ -180,13 +180,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>
 		/// Draws the tabs, clipped to the element.
 		/// </summary>
-		/// <param name="e">The paint data, in the element's coordinates.</param>
+		/// <param name="e">The paint data, in the host control's client coordinates.</param>
 		protected override void OnRenderChildElements(PaintEventArgs e)
 		{
 			var state = e.Graphics.Save();
 			try
 			{
-				e.Graphics.IntersectClip(new Rectangle(Point.Empty, this.Bounds.Size));
+				e.Graphics.IntersectClip(this.Bounds);
 				base.OnRenderChildElements(e);
 			}
 			finally

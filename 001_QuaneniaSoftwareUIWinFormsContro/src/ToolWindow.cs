@@ -6,6 +6,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.Products.Docking;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {
@@ -694,6 +695,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
         }
 
         /// <summary>
+        /// Gets or sets whether this <see cref="ToolWindow"/> is the one selected in its tab group of the auto-hide container;
+        /// setting <c>true</c> selects it there.
+        /// </summary>
+        internal bool IsSelectedInAutoHideContainer
+        {
+            get { return (this.AutoHideContainer != null) && (this.AutoHideContainer.SelectedToolWindow == this); }
+            set
+            {
+                if (value && (this.AutoHideContainer != null))
+                    this.AutoHideContainer.AutoHideTabStripPanel.SelectToolWindow(this);
+            }
+        }
+
+        /// <summary>
         /// Gets or sets the size of the window when in an auto-hide state.
         /// </summary>
         /// <value>The size of the window when in an auto-hide state.</value>
@@ -995,7 +1010,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                 // Once a manager is assigned, it can only be replaced while that manager reports
                 // design mode. Outside design mode a second assignment throws.
                 if (this.dockManager != null && !this.dockManager.DesignModeInternal)
-                    throw new ApplicationException(BND.A4aKSew("䌉쎛筝讟鈡诣䌥퓧簩讫辭뤯懱観讵육箷鈹缻璽騿졁赃䌅쎇等訋鈍诏䌑퓓簕讗辙뤛懝觟计륣朥轧縩鞫齭闯嵱赳䌵쎷筹讻鉽诿䌁퓃簅譇辉뤋懍見譏車毓觕讗륙柛轝縟鞡默嵣在䌥쎧筩訫鉭误䌱퓳簵讷辺뤼懾覀讂륄柆轈縊鞌黎嵒檔"));
+                    throw new ApplicationException(SR.GetString("䌉쎛筝讟鈡诣䌥퓧簩讫辭뤯懱観讵육箷鈹缻璽騿졁赃䌅쎇等訋鈍诏䌑퓓簕讗辙뤛懝觟计륣朥轧縩鞫齭闯嵱赳䌵쎷筹讻鉽诿䌁퓃簅譇辉뤋懍見譏車毓觕讗륙柛轝縟鞡默嵣在䌥쎧筩訫鉭误䌱퓳簵讷辺뤼懾覀讂륄柆轈縊鞌黎嵒檔"));
 
                 this.dockManager = value;
                 // The manager is told about the window before the saved state is applied, so the
@@ -1439,7 +1454,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
         public override string ToString()
         {
             // The Key is formatted into a fixed string, so a null Key still yields a string.
-            return string.Format(BND.A4aKSew("䌔쎂答讆轈鋎趐伒팔策試趌鋎趐"), this.Key);
+            return string.Format(SR.GetString("䌔쎂答讆轈鋎趐伒팔策試趌鋎趐"), this.Key);
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ public class VisualStudioToolWindowTabStripRenderer : MetroToolWindowTabStripRen
 	}
 	
 	/// <summary>
+	/// Gets or sets the amount by which the glyph color of tab item buttons is shifted.
+	/// </summary>
+	internal int TabItemButtonGlyphColorShift { get; set; }
+
+	/// <summary>
 	/// Gets whether the tab strip tab container border is visible by default.
 	/// </summary>
 	internal override bool DefaultTabStripTabContainerBorderVisible => false;

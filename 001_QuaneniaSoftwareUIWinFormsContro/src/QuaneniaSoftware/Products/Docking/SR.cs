@@ -25,10 +25,10 @@ namespace QuaneniaSoftware.Products.Docking
 		/// Gets a string based on its name.
 		/// </summary>
 		/// <param name="name">The string name.</param>
-		/// <returns>The value associated with the name.</returns>
+		/// <returns>The value associated with the name, or an empty string if the resource holds none.</returns>
 		internal static string GetString(string name)
 		{
-			return Resources.ResourceManager.GetString(name, Resources.Culture);
+			return Resources.ResourceManager.GetString(name, Resources.Culture) ?? String.Empty;
 		}
 
 		/// <summary>

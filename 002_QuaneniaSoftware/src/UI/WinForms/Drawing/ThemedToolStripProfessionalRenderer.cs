@@ -26,6 +26,13 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing
 		/// <summary>
 		/// Initializes a new instance of the `ThemedToolStripProfessionalRenderer` class.
 		/// </summary>
+		public ThemedToolStripProfessionalRenderer() : this(new ThemedProfessionalColorTable())
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the `ThemedToolStripProfessionalRenderer` class.
+		/// </summary>
 		/// <param name="colorTable">The associated <see cref="ThemedProfessionalColorTable"/>.</param>
 		private ThemedToolStripProfessionalRenderer(ThemedProfessionalColorTable colorTable) : base(colorTable)
 		{

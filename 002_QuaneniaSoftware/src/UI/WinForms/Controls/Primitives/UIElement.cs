@@ -105,6 +105,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 		[Browsable(false)]
 		public Size DesiredSize => desiredSize;
 
+		/// <summary>Gets the arranged size of the element, the size of its <see cref="Bounds"/>.</summary>
+		[Browsable(false)]
+		public Size Size => Bounds.Size;
+
 		/// <summary>Gets the DPI scale factor of the element, taken from its parent until it is set.</summary>
 		[Browsable(false)]
 		public virtual SizeF DpiScaleFactor
