@@ -4,6 +4,7 @@ using QuaneniaSoftware.Text.Exporters;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation;
 using System.Collections.Generic;
@@ -17,7 +18,7 @@ namespace QuaneniaSoftware.Internal;
 /// <summary>
 /// Handles exporting text to HTML for use with the Clipboard and Drag/Drop operations.
 /// </summary>
-internal abstract class HtmlTextExporter : TextExporter, IHtmlTextExporter, ITextExporter
+internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, ITextExporter
 {
   // Fields
   private string fTitle;
@@ -217,7 +218,7 @@ internal abstract class HtmlTextExporter : TextExporter, IHtmlTextExporter, ITex
     Dictionary<IHighlightingStyle, string[]> cssClasses = this.UseCssClasses ? new Dictionary<IHighlightingStyle, string[]>() : (Dictionary<IHighlightingStyle, string[]>) null;
     // The plain-text style becomes the base formatting for all output. It is dropped when it has
     // default formatting, so no wrapper span or "span" rule is emitted for it.
-    IHighlightingStyle overrideStyle = styleRegistry[HighlightingStyleRegistrySurrogateRegistrationKeys.PlainText];
+    IHighlightingStyle overrideStyle = styleRegistry[DisplayItemClassificationTypes.PlainText];
     if (overrideStyle != null && overrideStyle.HasDefaultFormatting)
       overrideStyle = (IHighlightingStyle) null;
     // In inline mode the base style wraps the whole output in one span. In class mode it becomes a

@@ -12,6 +12,7 @@ namespace QuaneniaSoftware.Internal {
 	using QuaneniaSoftware.Text.Exporters;
 	using QuaneniaSoftware.Text.Tagging;
 	using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 
 	/// <summary>
@@ -163,7 +164,7 @@ namespace QuaneniaSoftware.Internal {
 			var registry = this.HighlightingStyleRegistry ?? AmbientHighlightingStyleRegistry.Instance;
 
 			StringBuilder bodyBuilder = new StringBuilder();
-			var plainTextHighlightingStyle = registry[HighlightingStyleNames.PlainText];
+			var plainTextHighlightingStyle = registry[DisplayItemClassificationTypes.PlainText];
 
 			List<Color> colors = new List<Color>();
 			// The plain-text foreground is always colour 1. Styles missing a foreground fall back

@@ -1,0 +1,47 @@
+using System.Linq;
+using System.Windows.Forms;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Exporters;
+using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Tagging;
+using QuaneniaSoftware.Text.Tagging.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.SyntaxEditor
+{
+
+	public class FeaturesExportTests
+	{
+
+		[Fact]
+		public void HtmlExportStylesTheTokensOfTheLanguageAndEscapesTheText()
+		{
+			var registry = new HighlightingStyleRegistry();
+			var document = new CodeDocument { Language = FeaturesLanguageDefinitionTests.LoadSimpleBasic(registry) };
+			document.SetText("If a < 1 Then\n\tPrint \"x\"");
+			// The token tagger comes into being when the document's tags are first asked for, as the editor does.
+			new TagAggregator<IClassificationTag>(document).GetTags(new[] { document.CurrentSnapshot.SnapshotRange }).ToList();
+			var factory = new TextExporterFactory(registry);
+			var ranges = new[] { document.CurrentSnapshot.SnapshotRange.TextRange };
+
+			IHtmlTextExporter page = factory.CreateHtmlInline();
+			page.Title = "Example";
+			string html = page.Export(document.CurrentSnapshot, ranges);
+			Assert.StartsWith("<!doctype html", html);
+			Assert.Contains("<title>Example</title>", html);
+			Assert.Contains("<span style=\"color:#0000ff;font-weight:bold;\">If</span> a &lt; <span style=\"color:#098658;\">1</span> <span style=\"color:#0000ff;font-weight:bold;\">Then</span>\r\n", html);
+			Assert.Contains("<span style=\"color:#a31515;\">&quot;x&quot;</span></pre>", html);
+
+			string classes = factory.CreateHtmlClassBased().Export(document.CurrentSnapshot, ranges);
+			Assert.Contains(".Keyword{color:#0000ff;font-weight:bold;}", classes);
+			Assert.Contains("<span class=\"Keyword\">If</span>", classes);
+
+			ITextExporter clipboard = factory.CreateHtmlClipboard();
+			Assert.Equal(DataFormats.Html, clipboard.DataFormat);
+			Assert.StartsWith("Version:0.9\r\nStartHTML:", clipboard.Export(document.CurrentSnapshot, ranges));
+		}
+
+	}
+
+}
