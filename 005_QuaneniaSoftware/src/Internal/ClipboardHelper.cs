@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 namespace QuaneniaSoftware.Internal;
 
@@ -39,11 +40,9 @@ internal abstract class ClipboardHelper
   /// <returns>A new <see cref="IDataStore"/>.</returns>
   public static IDataStore CreateDataStore()
   {
-    // The store type follows the current mode, so a store made in one mode is meant for
-    // SetDataStore in that mode.
-    return IsUsingWindowsClipboard()
-      ? new DataObjectDataStore()
-      : new GenericDataStore();
+    // A store over a new data object serves both modes: SetDataStore puts its data object on the
+    // clipboard, or keeps the store itself in memory.
+    return new DataObjectDataStore();
   }
 
   /// <summary>

@@ -64,6 +64,23 @@ namespace QuaneniaSoftware.Text
 		bool Apply();
 
 		/// <summary>
+		/// Applies the change to its document; the text ranges, followed through the change, are the selection afterwards.
+		/// </summary>
+		/// <param name="selectionTextRanges">The ranges to select, in the snapshot the change is based on.</param>
+		/// <param name="primaryIndex">The index of the primary range.</param>
+		/// <param name="trackingModes">How the ranges follow the change.</param>
+		/// <returns><c>true</c> if the change was applied.</returns>
+		bool Apply(IList<TextRange> selectionTextRanges, int primaryIndex, TextRangeTrackingModes trackingModes);
+
+		/// <summary>
+		/// Applies the change to its document; the ranges, followed through the change, are the selection afterwards.
+		/// </summary>
+		/// <param name="selectionPositionRanges">The ranges to select, in the snapshot the change is based on.</param>
+		/// <param name="trackingModes">How the ranges follow the change.</param>
+		/// <returns><c>true</c> if the change was applied.</returns>
+		bool Apply(ITextPositionRangeCollection selectionPositionRanges, TextRangeTrackingModes trackingModes);
+
+		/// <summary>
 		/// Adds an operation that deletes text.
 		/// </summary>
 		bool DeleteText(int offset, int length);

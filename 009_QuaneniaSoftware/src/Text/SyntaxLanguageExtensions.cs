@@ -6,6 +6,14 @@ namespace QuaneniaSoftware.Text
 	public static partial class SyntaxLanguageExtensions
 	{
 		/// <summary>
+		/// Returns the indent provider of the language, or <c>null</c>.
+		/// </summary>
+		public static IIndentProvider GetIndentProvider(this ISyntaxLanguage language)
+		{
+			return language.GetService<IIndentProvider>();
+		}
+
+		/// <summary>
 		/// Returns the line commenter of the language, or <c>null</c>.
 		/// </summary>
 		public static ILineCommenter GetLineCommenter(this ISyntaxLanguage language)

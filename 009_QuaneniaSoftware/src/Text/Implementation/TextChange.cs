@@ -122,6 +122,59 @@ namespace QuaneniaSoftware.Text.Implementation
 		}
 
 		/// <inheritdoc/>
+		public bool Apply(IList<TextRange> selectionTextRanges, int primaryIndex, TextRangeTrackingModes trackingModes)
+		{
+			return ApplyWithSelection(selectionTextRanges, primaryIndex, false, trackingModes);
+		}
+
+		/// <inheritdoc/>
+		public bool Apply(ITextPositionRangeCollection selectionPositionRanges, TextRangeTrackingModes trackingModes)
+		{
+			List<TextRange> textRanges = new List<TextRange>();
+			foreach (TextPositionRange positionRange in selectionPositionRanges)
+				textRanges.Add(snapshot.PositionRangeToTextRange(positionRange));
+			return ApplyWithSelection(textRanges, selectionPositionRanges.PrimaryIndex, selectionPositionRanges.IsBlock, trackingModes);
+		}
+
+		private bool ApplyWithSelection(IList<TextRange> textRanges, int primaryIndex, bool isBlock, TextRangeTrackingModes trackingModes)
+		{
+			selectionTracking = new Tuple<IList<TextRange>, int, bool, TextRangeTrackingModes>(textRanges, primaryIndex, isBlock, trackingModes);
+			try
+			{
+				return Apply();
+			}
+			finally
+			{
+				selectionTracking = null;
+			}
+		}
+
+		private Tuple<IList<TextRange>, int, bool, TextRangeTrackingModes> selectionTracking;
+
+		/// <summary>
+		/// Sets <see cref="PostSelectionPositionRanges"/> from the ranges that an Apply overload follows through the change,
+		/// once the change has made its snapshot.
+		/// </summary>
+		/// <param name="resultSnapshot">The snapshot the change made.</param>
+		internal void TrackSelection(ITextSnapshot resultSnapshot)
+		{
+			if (selectionTracking == null)
+				return;
+			List<TextPositionRange> positionRanges = new List<TextPositionRange>();
+			foreach (TextRange textRange in selectionTracking.Item1)
+			{
+				TextRange range = textRange.Translate(snapshot.Version, resultSnapshot.Version, selectionTracking.Item4);
+				if (!textRange.IsNormalized)
+					range = new TextRange(range.EndOffset, range.StartOffset);
+				positionRanges.Add(resultSnapshot.TextRangeToPositionRange(range));
+			}
+			if (positionRanges.Count > 0)
+				PostSelectionPositionRanges = selectionTracking.Item3 && (positionRanges.Count == 1)
+					? TextPositionRange.CreateCollection(positionRanges[0], true)
+					: TextPositionRange.CreateCollection(positionRanges, selectionTracking.Item2);
+		}
+
+		/// <inheritdoc/>
 		public bool DeleteText(int offset, int length)
 		{
 			return ReplaceText(offset, length, null);

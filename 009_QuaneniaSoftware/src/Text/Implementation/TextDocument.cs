@@ -141,6 +141,7 @@ namespace QuaneniaSoftware.Text.Implementation
 			previousSnapshot = currentSnapshot;
 			currentSnapshot = new TextBuffer(this, version, rope);
 			change.ResultVersion = version;
+			change.TrackSelection(currentSnapshot);
 			return true;
 		}
 

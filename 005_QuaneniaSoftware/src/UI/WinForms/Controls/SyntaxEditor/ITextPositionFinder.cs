@@ -19,6 +19,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		TextPosition GetPositionForCharacterDelta(TextPosition position, int characterDelta, bool allowStreamOnLineBoundary, bool allowVirtualSpace);
 
 		/// <summary>
+		/// Returns the position a number of characters before or after another, in virtual space where the editor allows it.
+		/// </summary>
+		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>
+		/// <param name="characterDelta">The number of characters, negative for backward.</param>
+		/// <param name="allowStreamOnLineBoundary">Whether the position may move on to the next or previous line.</param>
+		/// <returns>The <see cref="TextPosition"/>.</returns>
+		TextPosition GetPositionForCharacterDelta(TextPosition position, int characterDelta, bool allowStreamOnLineBoundary);
+
+		/// <summary>
 		/// Returns the position a number of view lines above or below another, at the same horizontal location.
 		/// </summary>
 		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Text;
+using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Text;
 
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions{/// <summary>
@@ -42,7 +44,7 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 			{
 			// The old clipboard text must be read now, because the store added later replaces the
 			// clipboard contents.
-			clipboardData = DataStoreSerializerRegistry.DefaultRegistry.CreateSnapshotFromClipboard();
+			clipboardData = ClipboardHelper.GetDataStore();
 			if (clipboardData != null)
 				prependText = clipboardData.GetText();
 			}
@@ -52,11 +54,11 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 			prependText = String.Empty;
 		
 		// If no transfer store can be created, nothing is copied and a cut deletes nothing.
-		clipboardData = DataStoreSerializerRegistry.DefaultRegistry.CreateTransferDataStore();
+		clipboardData = ClipboardHelper.CreateDataStore();
 		if (clipboardData == null)
 			return;
 		
-		HighlightingStyleRegistry highlightingStyleRegistry = (view.SyntaxEditor.PrintSettings != null ? view.SyntaxEditor.PrintSettings.HighlightingStyleRegistry : null);
+		IHighlightingStyleRegistry highlightingStyleRegistry = (view.SyntaxEditor.PrintSettings != null ? view.SyntaxEditor.PrintSettings.HighlightingStyleRegistry : null);
 		if (highlightingStyleRegistry == null)
 			highlightingStyleRegistry = view.SyntaxEditor.HighlightingStyleRegistry;
 		
@@ -90,7 +92,7 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 				// A cut still removes the blank line and its terminator, but the clipboard is left
 				// unchanged.
 				if (cut)
-					((ITextDocument)view.SyntaxEditor.Document).DeleteText(TextChangeTypes.Cut, new TextRange(cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator), new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
+					((ITextDocument)view.SyntaxEditor.Document).DeleteText(TextChangeTypes.Cut, cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator - cutStartLine.StartOffset, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
 				return;
 				}
 			
@@ -131,18 +133,18 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 			if ((!String.IsNullOrEmpty(prependText)) && (textRangeList.Count > 1))
 				transferText.Insert(0, "\r\n");
 			
-			DataStoreTextKind dataStoreTextKind = (isBlockModeEnabled ? DataStoreTextKind.Block : DataStoreTextKind.Text);
+			DataStoreTextKind dataStoreTextKind = (isBlockModeEnabled ? DataStoreTextKind.Block : DataStoreTextKind.Default);
 			clipboardData.SetText(prependText + transferText?.ToString(), dataStoreTextKind);
 			}
 			
 		// Allow derived classes to perform special actions with this transfer object before it gets sent off to the clipboard
-		DataStore dataStore = clipboardData as DataStore;
-		dataStore?.HandleOnCopy(view.SyntaxEditor, snapshot, textRangeList);
+		DataStoreBase dataStore = clipboardData as DataStoreBase;
+		dataStore?.AddExportData(view.SyntaxEditor, snapshot, textRangeList);
 		
 		// Handlers see the finished store before it reaches the clipboard.
-		view.SyntaxEditor.OnCutCopyDrag(new CutCopyDragEventArgs((cut ? CutCopyDragAction.Cut : CutCopyDragAction.Copy), clipboardData));
+		view.SyntaxEditor.SendCutCopyDrag(new CutCopyDragEventArgs((cut ? CutCopyDragAction.Cut : CutCopyDragAction.Copy), clipboardData));
 		
-		DataStoreSerializerRegistry.DefaultRegistry.AddDataStoreToClipboard(clipboardData);
+		ClipboardHelper.SetDataStore(clipboardData);
 		
 		if (cut)
 			{
@@ -151,7 +153,7 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 				// We need to delete the text *after* the dataStoreSerializerRegistry.AddDataStoreToClipboardOrDragData operation
 				// to allow other editors to obtain the proper selection information.
 				if (cutStartLine.StartOffset < cutEndLine.EndOffsetIncludingLineTerminator)
-					((ITextDocument)view.SyntaxEditor.Document).DeleteText(TextChangeTypes.Cut, new TextRange(cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator), new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
+					((ITextDocument)view.SyntaxEditor.Document).DeleteText(TextChangeTypes.Cut, cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator - cutStartLine.StartOffset, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
 				}
 			else
 				view.DeleteSelectedText(TextChangeTypes.Cut, new EditorViewTextChangeOptions(view) { CanApplyToMultipleSelections = true, CheckReadOnly = true, VirtualCharacterFill = false });

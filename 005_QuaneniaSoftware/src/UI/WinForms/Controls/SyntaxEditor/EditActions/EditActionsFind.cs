@@ -39,7 +39,7 @@ public class FindNextSelectedAction : FindAction {
 
 			// An open search pane only has its no-results flag cleared; only a newly added pane
 			// gets the scope forced to the whole document.
-			var pane = view.OverlayPanes[OverlayPaneDefinition.SearchPaneKey] as SearchOverlayPane;
+			var pane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as SearchOverlayPane;
 			if (pane is not null) {
 				pane.HasNoSearchResults = false;
 			}
@@ -95,7 +95,7 @@ public class FindPreviousSelectedAction : FindAction {
 		if (this.UpdateSearchOptionsFindTextFromSelection(view)) {
 			var searchOptions = view.SyntaxEditor.SearchOptions;
 
-			var pane =  view.OverlayPanes[OverlayPaneDefinition.SearchPaneKey] as SearchOverlayPane;
+			var pane =  view.OverlayPanes[EditorOverlayPaneKeys.Search] as SearchOverlayPane;
 			if (pane is not null) {
 				pane.HasNoSearchResults = false;
 			}
@@ -127,7 +127,7 @@ public class IncrementalSearchAction : EditActionBase {
 		
 		// Incremental search is not started while a search pane is open, so the two modes do not
 		// run together.
-		if (!view.OverlayPanes.Contains(OverlayPaneDefinition.SearchPaneKey)) {
+		if (!view.OverlayPanes.Contains(EditorOverlayPaneKeys.Search)) {
 			view.Searcher.FindNextIncremental(false);
 		}
 	}
@@ -158,7 +158,7 @@ public class ReplaceAction : SearchActionBase {
 			}
 		}
 
-		var replacePane = view.OverlayPanes[OverlayPaneDefinition.SearchPaneKey] as SearchOverlayPane;
+		var replacePane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as SearchOverlayPane;
 		if (replacePane is not null) {
 			replacePane.HasNoSearchResults = false;
 			replacePane.IsReplaceVisible = true;
@@ -183,7 +183,7 @@ public class ReverseIncrementalSearchAction : EditActionBase {
 	public override void Execute(IEditorView view) {
 		if (view is null) throw new ArgumentNullException("view");
 		
-		if (!view.OverlayPanes.Contains(OverlayPaneDefinition.SearchPaneKey)) {
+		if (!view.OverlayPanes.Contains(EditorOverlayPaneKeys.Search)) {
 			view.Searcher.FindNextIncremental(true);
 		}
 	}
@@ -256,7 +256,7 @@ public abstract class SearchActionBase : EditActionBase {
 				// Drops the last character so the trailing line break is left out, e.g. a
 				// selection of length 6 reads 5 characters; Math.Max keeps the length at 0 or
 				// more.
-				newText = view.CurrentSnapshot.GetSubstring(view.Selection.FirstOffset, Math.Max(0, view.Selection.Length - 1), LineTerminator.None);
+				newText = view.CurrentSnapshot.GetSubstring(TextRange.FromSpan(view.Selection.FirstOffset, Math.Max(0, view.Selection.Length - 1)), LineTerminator.None);
 			}
 			else {
 				newText = view.CurrentSnapshot.GetSubstring(view.Selection.TextRange, LineTerminator.None);
@@ -267,11 +267,11 @@ public abstract class SearchActionBase : EditActionBase {
 				// Multi-line text is cut to one line: the last line for a normalized selection,
 				// the first line for a reversed one.
 				var lastLinefeedOffset = newText.LastIndexOf('\n');
-				if (lastLinefeedOffset != -1) newText = newText[(lastLinefeedOffset + 1)..];
+				if (lastLinefeedOffset != -1) newText = newText.Substring(lastLinefeedOffset + 1);
 			}
 			else {
 				var firstLinefeedOffset = newText.IndexOf('\n');
-				if (firstLinefeedOffset != -1) newText = newText[0..firstLinefeedOffset];
+				if (firstLinefeedOffset != -1) newText = newText.Substring(0, firstLinefeedOffset);
 			}
 			
 			// Update search options

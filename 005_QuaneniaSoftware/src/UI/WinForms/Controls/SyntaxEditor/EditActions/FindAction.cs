@@ -45,13 +45,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 				// limits the search to it; a single-line selection leaves the scope as it is.
 				if (view.Selection.IsZeroLength)
 					searchOptions.Scope = EditorSearchScope.Document;
-				else if (!IsSelectionInSingleLine(view))
+				else if (!ShouldUseFullLines(view))
 					searchOptions.Scope = EditorSearchScope.Selection;
 			}
 
 			// An existing search pane is reused and reset, so earlier result and replace state
 			// does not carry over.
-			var searchPane = view.OverlayPanes[SpecialOverlayKind.Search] as SearchOverlayPane;
+			var searchPane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as SearchOverlayPane;
 			if (searchPane == null)
 				searchPane = view.OverlayPanes.AddSearch(false) as SearchOverlayPane;
 			else

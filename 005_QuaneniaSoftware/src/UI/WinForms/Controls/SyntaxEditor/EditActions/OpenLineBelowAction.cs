@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 
 			// Setup our batch
 			using (view.Selection.CreateBatch()) {
-				QuaneniaSoftware.Text.IEditorDocument document = view.SyntaxEditor.Document;
+				IEditorDocument document = view.SyntaxEditor.Document;
 
 				// Get the current snapshot
 				QuaneniaSoftware.Text.ITextSnapshot snapshot = view.CurrentSnapshot;

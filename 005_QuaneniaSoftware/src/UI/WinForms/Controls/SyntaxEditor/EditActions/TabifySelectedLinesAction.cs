@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 
 			// ExpandBothEdges tracks each affected range as the text changes length; the primary
 			// range index is passed through unchanged.
-			ConvertSpacesToTabsAction.GetConvertSpacesToTabsChange(snapshot, affectedRanges, new EditorViewTextChangeOptions(view) { CheckReadOnly = true }, view.SyntaxEditor.Document.TabSize, true).Apply(affectedRanges, view.Selection.Ranges.PrimaryIndex, TextRangeTrackingModes.ExpandBothEdges);
+			ConvertSpacesToTabsAction.CreateConvertTextChange(snapshot, affectedRanges, new EditorViewTextChangeOptions(view) { CheckReadOnly = true }, view.SyntaxEditor.Document.TabSize, true).Apply(affectedRanges, view.Selection.Ranges.PrimaryIndex, TextRangeTrackingModes.ExpandBothEdges);
 		}
 	}
 }

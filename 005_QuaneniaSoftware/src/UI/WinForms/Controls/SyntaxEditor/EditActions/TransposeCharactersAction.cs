@@ -54,8 +54,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 			// "ab" with the cursor between them, the result is "ba".
 			view.SyntaxEditor.Document.ReplaceText(
 				TextChangeTypes.TransposeCharacters,
-				cursorOffset - 1,
-				2,
+				TextRange.FromSpan(cursorOffset - 1, 2),
 				reader.Snapshot[cursorOffset].ToString() + reader.Snapshot[cursorOffset - 1],
 				new EditorViewTextChangeOptions(view) { CheckReadOnly = true }
 			);

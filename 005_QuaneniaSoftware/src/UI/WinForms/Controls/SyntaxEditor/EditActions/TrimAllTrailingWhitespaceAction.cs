@@ -33,7 +33,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 			// Optimize the selection
 			using (view.Selection.CreateBatch()) {
 				// Trim the whole document while retaining the selection
-				TrimTrailingWhitespaceAction.TrimWhitespace(view.CurrentSnapshot, new QuaneniaSoftware.Text.TextRange[] { view.CurrentSnapshot.TextRange }, new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation.EditorViewTextChangeOptions(view) { CheckReadOnly = true, RetainSelection = true });
+				TrimTrailingWhitespaceAction.TrimWhitespace(view.CurrentSnapshot, new QuaneniaSoftware.Text.TextRange[] { view.CurrentSnapshot.SnapshotRange.TextRange }, new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation.EditorViewTextChangeOptions(view) { CheckReadOnly = true, RetainSelection = true });
 			}
 		}
 	}

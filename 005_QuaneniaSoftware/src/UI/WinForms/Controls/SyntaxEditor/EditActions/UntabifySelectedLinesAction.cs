@@ -52,7 +52,7 @@ public class UntabifySelectedLinesAction : EditActionBase
 		}
 
 		var options = new EditorViewTextChangeOptions(view) { CheckReadOnly = true };
-		var convertTextChange = ConvertTabsToSpacesAction.ConvertTabsToSpaces(snapshot, ranges, options, view.SyntaxEditor.Document.TabSize, true);
+		var convertTextChange = ConvertTabsToSpacesAction.CreateTextChange(snapshot, ranges, options, view.SyntaxEditor.Document.TabSize, true);
 		// Reapplies the line ranges as the new selection, expanding both edges so they cover the
 		// converted text.
 		convertTextChange.Apply(ranges, view.Selection.Ranges.PrimaryIndex, TextRangeTrackingModes.ExpandBothEdges);

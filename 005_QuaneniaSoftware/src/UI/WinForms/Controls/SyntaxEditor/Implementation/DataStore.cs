@@ -21,6 +21,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 		private readonly IDataObject dataObject;
 	
 		/// <summary>
+		/// Initializes a new instance of the DataObjectDataStore class over a new, empty data object.
+		/// </summary>
+		internal DataObjectDataStore() : this(new DataObject()) {
+		}
+
+		/// <summary>
 		/// Initializes a new instance of the DataObjectDataStore class.
 		/// </summary>
 		internal DataObjectDataStore(IDataObject dataObject) {
