@@ -66,7 +66,7 @@ namespace QuaneniaSoftware.Example
 			// LicenseException) and the refusal stands in their place.
 			try
 			{
-				this.Controls.Add(CreateBars());
+				CreateBars();
 			}
 			catch (LicenseException ex)
 			{
@@ -143,18 +143,19 @@ namespace QuaneniaSoftware.Example
 		}
 
 		/// <summary>
-		/// Creates the panel that hosts the bars: a menu bar and a toolbar that run the Greet command, and a status bar.
+		/// Adds the panel that hosts the bars: a menu bar and a toolbar that run the Greet command, and a status bar. The
+		/// panel is on the form before the bar manager is initialized, as the manager finds its host form then.
 		/// </summary>
-		/// <returns>The panel.</returns>
-		private Panel CreateBars()
+		private void CreateBars()
 		{
+			var barManager = new BarManager();
 			var statusBar = new QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBar { Dock = DockStyle.Bottom, Height = 22, Name = "statusBar" };
 			var statusPanel = new StatusBarLabelPanel("Status", 200, "Ready", QuaneniaSoftware.UI.WinForms.Controls.Bars.StatusBarPanelAutoSize.Spring);
 			statusBar.Panels.Add(statusPanel);
 			var barsHost = new Panel { Dock = DockStyle.Bottom, Height = 80, Name = "barsHost" };
 			barsHost.Controls.Add(statusBar);
+			this.Controls.Add(barsHost);
 
-			var barManager = new BarManager();
 			((ISupportInitialize)barManager).BeginInit();
 			barManager.HostContainerControl = barsHost;
 			var greetCommand = new BarButtonCommand("Help", "Greet", "&Greet", -1);
@@ -176,7 +177,6 @@ namespace QuaneniaSoftware.Example
 				if (e.Command == greetCommand)
 					statusPanel.Text = "Hello from the bars (" + DateTime.Now.ToLongTimeString() + ")";
 			};
-			return barsHost;
 		}
 
 	}

@@ -709,7 +709,7 @@ public class WindowsColorScheme : IWindowsColorScheme
 		BarButtonPressedBorder = pressedBorder;
 		BarButtonSelectedBorder = border;
 		BarButtonText = text;
-		BarButtonTextAlternate = textDisabled;
+		BarButtonTextAlternate = text;
 		BarButtonTextDisabled = textDisabled;
 		BarLabelBack = back;
 		DockContainerTitleBarBack = backDark;

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 /// </summary>
 [ToolboxBitmap(typeof(MarkupLabel))]
 [DefaultProperty("Text")]
-[DefaultEvent("LinkClicked")]
+[DefaultEvent("LinkClick")]
 [ToolboxItem(true)]
 public class MarkupLabel : UIControl
 {
