@@ -21,7 +21,7 @@ namespace QuaneniaSoftware.Internal
             if (bookmarkIndicatorTag is null)
                 throw new System.ArgumentNullException(EncodedStrings.Get(219000));
 
-            QuaneniaSoftware.Text.IEditorDocument _document = this.IndicatorManager.Document;
+            QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument _document = this.IndicatorManager.Document;
             // The tagger is only looked up here, never created, so toggling a tag on a document
             // without bookmarks does nothing.
             if (_document != null &&
@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.Internal
             if (breakpointIndicatorTag is null)
                 throw new System.ArgumentNullException(EncodedStrings.Get(219000));
 
-            QuaneniaSoftware.Text.IEditorDocument _document = this.IndicatorManager.Document;
+            QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument _document = this.IndicatorManager.Document;
             if (_document != null &&
                 _document.Properties.TryGetValue<QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTagger>(typeof(QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTagger),
                                                                                                                             out QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTagger _tagger) &&
@@ -97,12 +97,12 @@ namespace QuaneniaSoftware.Internal
     internal class IndicatorManager : QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators.IIndicatorManager 
 
     {
-        private QuaneniaSoftware.Text.IEditorDocument _document;
+        private QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument _document;
         private QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators.IBookmarkIndicatorManager _bookmarkIndicatorManager;
         private QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators.IBreakpointIndicatorManager _breakpointIndicatorManager;
         private QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators.ICurrentStatementIndicatorManager _currentStatementIndicatorManager;
 
-        public IndicatorManager(QuaneniaSoftware.Text.IEditorDocument document)
+        public IndicatorManager(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument document)
         {
             if (document is null)
                 throw new System.ArgumentNullException(EncodedStrings.Get(622));
@@ -193,7 +193,7 @@ namespace QuaneniaSoftware.Internal
             }
         }
 
-        public QuaneniaSoftware.Text.IEditorDocument Document => _document;
+        public QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument Document => _document;
 
         public QuaneniaSoftware.Text.Tagging.TagVersionRange<TG> FindNext<T, TG>(QuaneniaSoftware.Text.ITextSnapshotLine startingLine, QuaneniaSoftware.Text.Tagging.ITagSearchOptions<TG> searchOptions) where T : class, QuaneniaSoftware.Text.Tagging.ICollectionTagger<TG>
                                                                                                                                                                                          where TG : QuaneniaSoftware.Text.Tagging.IIndicatorTag
