@@ -14,5 +14,14 @@ namespace QuaneniaSoftware.Internal
 		{
 			return string.Empty;
 		}
+
+		/// <summary>
+		/// Returns the hidden string that a lookup by key names, which is empty here.
+		/// </summary>
+		/// <param name="key">The key of the string.</param>
+		internal static string GetString(object key)
+		{
+			return string.Empty;
+		}
 	}
 }

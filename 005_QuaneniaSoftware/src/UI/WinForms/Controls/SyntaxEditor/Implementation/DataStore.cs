@@ -1,3 +1,4 @@
+using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Exporters;
 using QuaneniaSoftware.Text.Parsing;
@@ -444,7 +445,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 
 				// Update rich formats that are present
 				if (this.GetDataPresent(DataFormats.Html))
-					this.SetDataInner(DataFormats.Html, HtmlClipboardHelper.EncodeHtmlToClipboard(HtmlContentProvider.GetTextAsHtmlContainer(text, false)), false);
+					this.SetDataInner(DataFormats.Html, ClipboardHtmlTextExporter.FormatClipboardHtmlFragment(HtmlContentProvider.GetEscapedText(text, false)), false);
 				// HTML and RTF are regenerated from the plain text only when they are already
 				// present; neither is added otherwise.
 				if (this.GetDataPresent(DataFormats.Rtf))
