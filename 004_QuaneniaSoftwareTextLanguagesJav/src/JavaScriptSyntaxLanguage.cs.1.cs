@@ -3,17 +3,10 @@
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Languages.JavaScript;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
-using QuaneniaSoftware.Text.Languages.JavaScript.Implementation.LexicalAnalysis;
 using QuaneniaSoftware.Text.Lexing.Implementation;
 using QuaneniaSoftware.Text.Lexing;
-using QuaneniaSoftware.Text.Outlining;
-using QuaneniaSoftware.Text.Outlining.Implementation;
 using QuaneniaSoftware.Text.Parsing;
-using QuaneniaSoftware.Text.Formatting.Implementation;
-using QuaneniaSoftware.Text.TaskLists;
-using QuaneniaSoftware.Text.TaskLists.Implementation;
 using System.Drawing.Design;
-using QuaneniaSoftware.Text.Languages.JavaScript.Profiles.Implementation;
 using QuaneniaSoftware.Text.Implementation;
 using System.Diagnostics.CodeAnalysis;
 
@@ -23,6 +16,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 	/// </summary>
 	[SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
 	public partial class JavaScriptSyntaxLanguage : SyntaxLanguage {
+		private static JavaScriptSyntaxLanguage instance;
 
 		/// <summary>
 		/// Reports true while the shared instance field is still unset.

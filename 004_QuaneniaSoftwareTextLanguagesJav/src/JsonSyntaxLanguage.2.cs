@@ -10,6 +10,9 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation
 	public partial class JsonSyntaxLanguage : SyntaxLanguage
 	{
 
+		private static JsonSyntaxLanguage sharedInstance;
+
+#if JSON_RIVAL_COPIES
 		/// <summary>
 		/// Initializes a new instance of the <see cref="JsonSyntaxLanguage"/> class.
 		/// </summary>
@@ -17,17 +20,18 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation
 		{
             QuaneniaSoftware.Internal.GR.moCGBz();
         }
+#endif
 
 		internal static bool IsSharedInstanceUnset()
 		{
             // The cast to object makes this a reference comparison, so any == operator overloaded
             // on the type is bypassed.
-            return (object)Fx == null;
+            return (object)sharedInstance == null;
         }
 		internal static JsonSyntaxLanguage GetSharedInstance()
 		{
-            // Returns null while Fx is unset, so callers should check IsSharedInstanceUnset first.
-            return Fx;
+            // Returns null while sharedInstance is unset, so callers should check IsSharedInstanceUnset first.
+            return sharedInstance;
         }
     }
 }

@@ -7,6 +7,8 @@ using QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.Text.Lexing;
 using QuaneniaSoftware.Text.Parsing;
+using QuaneniaSoftware.Text.Parsing.LLParser;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Languages
@@ -75,6 +77,23 @@ namespace QuaneniaSoftware.Tests.Languages
 				default:
 					return (node == null) ? "null" : Show(node);
 			}
+		}
+
+		/// <summary>
+		/// Reads the edges of the outlining source that the outliner makes for the parsed document, as "Start key@offset".
+		/// </summary>
+		private static string[] Outline(IOutliner outliner, ILLParseData data)
+		{
+			IOutliningSource source = outliner.GetOutliningSource(data.Snapshot);
+			var edges = new System.Collections.Generic.List<string>();
+			for (int offset = 0; offset <= data.Snapshot.Length; offset++)
+			{
+				int at = offset;
+				OutliningNodeAction action = source.GetNodeAction(ref at, out IOutliningNodeDefinition definition);
+				if (action != OutliningNodeAction.None)
+					edges.Add(action + " " + definition.Key + "@" + offset);
+			}
+			return edges.ToArray();
 		}
 
 		private static string ShowExpression(string text) => Show(ParseWithoutErrors(text).Statements.Single());
@@ -210,6 +229,17 @@ namespace QuaneniaSoftware.Tests.Languages
 			// From "a" the first block is "!!a", not "!a"; from "b" it is the whole conditional.
 			Assert.Equal(new TextRange(4, 7), finder.FindContaining(new TextSnapshotRange(document.CurrentSnapshot, 6, 7)).TextRange);
 			Assert.Equal(new TextRange(4, 15), finder.FindContaining(new TextSnapshotRange(document.CurrentSnapshot, 10, 11)).TextRange);
+		}
+
+		[Fact]
+		public void OutlinersFoldObjectsArraysClassesAndFunctions()
+		{
+			Assert.Equal(new[] { "Start Document@0", "Start Implementation@6", "End Implementation@12", "Start Document@21", "End Document@28", "End Document@29" },
+				Outline(new JsonOutliner(), ParseJson("{\"a\": [1,\n 2],\n \"b\": {\"c\": 3}}")));
+
+			// A body on the next line folds from the end of the line before it.
+			Assert.Equal(new[] { "Start class@8", "Start function()@15", "End function()@18", "End class@20", "Start function@34", "Start function()@52", "End function()@55", "End function@59" },
+				Outline(new JavaScriptOutliner(), Parse("class A {\n m() {\n }\n}\nfunction f()\n{\n g(function () {\n });\n}")));
 		}
 
 		[Fact]
