@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.Internal
 			var regexString = new StringBuilder();
 
 			if (char.IsLetter(filter[0]))
-				regexString.Append("(" + Regex.Escape(char.ToLowerInvariant(filter[0]).ToString()) + Regex.Escape(char.ToUpperInvariant(filter[0]).ToString()) + ")");
+				regexString.Append("([" + Regex.Escape(char.ToLowerInvariant(filter[0]).ToString()) + Regex.Escape(char.ToUpperInvariant(filter[0]).ToString()) + "])");
 			else
 				regexString.Append("(" + Regex.Escape(filter[0].ToString()) + ")");
 

@@ -216,6 +216,10 @@ namespace QuaneniaSoftware.Internal
 			if (placementTargetControl == null)
 				return;
 
+			// Bounds relative to an element inside the control are moved by the element's place in the control.
+			if ((this.PlacementTarget != null) && (this.PlacementTarget != this.PlacementTargetControl))
+				desiredBounds.Offset(this.PlacementTarget.Bounds.Location);
+
 			// Determine the screen location where we should attempt to position the control
 			System.Drawing.Point p = placementTargetControl.PointToScreen(desiredBounds.Location);
 

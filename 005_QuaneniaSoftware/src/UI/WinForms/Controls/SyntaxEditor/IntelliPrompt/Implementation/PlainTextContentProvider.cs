@@ -123,6 +123,30 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		}
 
 		/// <summary>
+		/// Returns a provider whose text is that of a range without its first and last characters, at most
+		/// <see cref="MaximumLineCount"/> lines and <see cref="MaximumLength"/> characters long.
+		/// </summary>
+		/// <param name="range">The range of text.</param>
+		/// <param name="startChars">The number of characters left out at the start of the range.</param>
+		/// <param name="endChars">The number of characters left out at the end of the range.</param>
+		/// <returns>The provider.</returns>
+		internal static PlainTextContentProvider Create(TextSnapshotRange range, int startChars, int endChars)
+		{
+			int startOffset = Math.Min(range.EndOffset, range.StartOffset + Math.Max(0, startChars));
+			return CreateFromRange(new TextSnapshotRange(range.Snapshot, startOffset, Math.Max(startOffset, range.EndOffset - Math.Max(0, endChars))), MaximumLineCount, MaximumLength);
+		}
+
+		/// <summary>
+		/// The most lines that <see cref="Create"/> takes from a range.
+		/// </summary>
+		internal const int MaximumLineCount = 20;
+
+		/// <summary>
+		/// The most characters that <see cref="Create"/> takes from a range.
+		/// </summary>
+		internal const int MaximumLength = 2000;
+
+		/// <summary>
 		/// Gets the content used to display the tip.
 		/// </summary>
 		/// <returns>The content used to display the tip.</returns>
