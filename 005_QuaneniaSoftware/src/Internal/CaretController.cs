@@ -27,7 +27,7 @@ namespace QuaneniaSoftware.Internal {
 		private bool isOverwriteModeActive;
 		private bool isStateValid;
 		private bool isVisible;
-		private QQm blinkTimer;
+		private EditorTimer blinkTimer;
 		private bool isBlinkingSuspended;
 		private SyntaxEditor editor;
 		
@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.Internal {
 			this.editor = editor;
 			// The timer is created through the editor so that each tick calls back into
 			// OnBlinkTimerTick.
-			this.blinkTimer = editor.tc7().iPR("CaretTimer", new Action(this.OnBlinkTimerTick));
+			this.blinkTimer = editor.GetTimerFactory().CreateTimer("CaretTimer", new Action(this.OnBlinkTimerTick));
 		}
 		
 		/// <summary>
@@ -187,7 +187,7 @@ namespace QuaneniaSoftware.Internal {
             if (this.HasFixedPosition) {
                 this.fixedView = null;
                 this.fixedPosition = null;
-                this.editor.ycq(sFM.CaretBounds);
+                this.editor.InvalidateViews(EditorViewChangeKind.CaretBounds);
             }
             // Suspending with false hides the caret until Show is called or the timer is
             // restarted.
@@ -254,7 +254,7 @@ namespace QuaneniaSoftware.Internal {
 				// same value cause no extra updates.
 				if (this.isVisible != value) {
 					this.isVisible = value;
-					this.editor.ycq(sFM.CaretVisibility);
+					this.editor.InvalidateViews(EditorViewChangeKind.CaretVisibility);
 				}
 			}
 		}
@@ -288,8 +288,8 @@ namespace QuaneniaSoftware.Internal {
 			if ((this.fixedView != view) || (this.fixedPosition != position)) { 
 				this.fixedView = view; 
 				this.fixedPosition = position; 
-                this.editor.ycq(sFM.CaretBounds);
-                this.editor.ycq(sFM.CaretVisibility);
+                this.editor.InvalidateViews(EditorViewChangeKind.CaretBounds);
+                this.editor.InvalidateViews(EditorViewChangeKind.CaretVisibility);
             } 
 			// A fixed caret is shown steadily, without blinking.
 			this.SuspendBlinking(true); 

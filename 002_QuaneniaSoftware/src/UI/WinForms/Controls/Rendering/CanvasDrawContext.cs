@@ -54,7 +54,7 @@ public class CanvasDrawContext : IDisposable {
 	/// <summary>
 	/// Hands the device context back from the native renderer, so that the <see cref="System.Drawing.Graphics"/> can draw.
 	/// </summary>
-	private void EndNativeRendering() {
+	protected void EndNativeRendering() {
 		renderer?.Dispose();
 		renderer = null;
 	}

@@ -35,7 +35,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 			mYm = value;
 			// A scroll bar that appears or disappears changes the area left for text, so a full
 			// render is requested rather than a redraw of the text view alone.
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("HorizontalScrollBarVisibility");
 		}
 	}
@@ -84,7 +84,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 			HYL = value;
 			// Changing the width moves every column to the right of the margin, which is why a
 			// full render is requested even when the margin is hidden.
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("IndicatorMarginWidth");
 		}
 	}
@@ -151,7 +151,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				iYr = value;
 				// Only the active view's current line changes, but this setting triggers a full
 				// render rather than a partial one.
-				Render(RenderFlags.Full);
+				InvalidateViews(EditorViewChangeKind.All);
 				NotifyPropertyChanged("IsCurrentLineHighlightingEnabled");
 			}
 		}
@@ -174,7 +174,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				return;
 			}
 			fYv = value;
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("IsCurrentLineNumberHighlightingEnabled");
 		}
 	}
@@ -237,7 +237,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				return;
 			}
 			xYX = value;
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("IsDelimiterHighlightingEnabled");
 		}
 	}
@@ -321,7 +321,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				// A margin being shown or hidden only changes the layout of the editor view, so
 				// the narrower EditorViewLayout flag is enough here. The width settings, by
 				// contrast, use Full.
-				Render(RenderFlags.EditorViewLayout);
+				InvalidateViews(EditorViewChangeKind.Layout);
 				NotifyPropertyChanged("IsIndicatorMarginVisible");
 			}
 		}
@@ -343,7 +343,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				return;
 			}
 			sQU = value;
-			Render(RenderFlags.EditorViewLayout);
+			InvalidateViews(EditorViewChangeKind.Layout);
 			NotifyPropertyChanged("IsLineNumberMarginVisible");
 		}
 	}
@@ -391,7 +391,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				return;
 			}
 			vQM = value;
-			Render(RenderFlags.EditorViewLayout);
+			InvalidateViews(EditorViewChangeKind.Layout);
 			NotifyPropertyChanged("IsOutliningMarginVisible");
 		}
 	}
@@ -432,7 +432,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 		set {
 			if (rQa != value) {
 				rQa = value;
-				Render(RenderFlags.EditorViewLayout);
+				InvalidateViews(EditorViewChangeKind.Layout);
 				NotifyPropertyChanged("IsRulerMarginVisible");
 			}
 		}
@@ -480,7 +480,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				return;
 			}
 			xQ3 = value;
-			Render(RenderFlags.EditorViewLayout);
+			InvalidateViews(EditorViewChangeKind.Layout);
 			NotifyPropertyChanged("IsSelectionMarginVisible");
 		}
 	}
@@ -584,7 +584,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 			EQZ = value;
 			// Showing whitespace changes only glyphs within the text, so only the editor view is
 			// re-rendered and the layout is not recalculated.
-			Render(RenderFlags.EditorView);
+			InvalidateViews(EditorViewChangeKind.Render);
 			NotifyPropertyChanged("IsWhitespaceVisible");
 		}
 	}
@@ -628,7 +628,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 		private set {
 			if (uQJ != value) {
 				uQJ = value;
-				Render(RenderFlags.EditorViewLayout);
+				InvalidateViews(EditorViewChangeKind.Layout);
 				NotifyPropertyChanged("IsWordWrapGlyphMarginVisible");
 			}
 		}
@@ -648,7 +648,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 		set {
 			if (NQC != value) {
 				NQC = value;
-				Render(RenderFlags.Full);
+				InvalidateViews(EditorViewChangeKind.All);
 				NotifyPropertyChanged("LineNumberMarginMinWidth");
 			}
 		}
@@ -860,7 +860,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				return;
 			}
 			NQ7 = value;
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("SelectionMarginWidth");
 		}
 	}
@@ -973,7 +973,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 			cQ8 = value;
 			// A change in the vertical bar affects the width left for text and any wrapping, so a
 			// full render is done, the same as for the horizontal bar.
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("VerticalScrollBarVisibility");
 		}
 	}
@@ -1023,7 +1023,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 			// The indent of wrapped lines changes where each wrapped segment starts, so the whole
 			// control is rendered again. For example, with an amount of 2, a primary line indented
 			// by 4 characters wraps to column 6.
-			Render(RenderFlags.Full);
+			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("WrappedLineIndentAmount");
 		}
 	}

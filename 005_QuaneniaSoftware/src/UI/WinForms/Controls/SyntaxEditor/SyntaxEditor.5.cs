@@ -67,18 +67,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			}
 		}
 
-		internal void Invalidate(UIInvalidation changes) {
-			if ((changes & UIInvalidation.RenderData) == UIInvalidation.RenderData) {
-				if (this._renderDataCache != null)
-					this._renderDataCache.Invalidate();
-			}
+		internal void InvalidateViews(EditorViewChangeKind changes) {
 			if (this._editorViews != null) {
 				foreach (EditorView editorView in this._editorViews.EnumerateAllViews()) editorView.Invalidate(changes);
 			}
 		}
 
 		private void OnDebugViewDataPropertyChanged(object sender, EventArgs e) {
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		private void OnFocusedViewPropertyChanged(object sender, EventArgs e) {
@@ -141,7 +137,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		/// <summary>Invalidates the highlighting for all editor views.</summary>
 		public void InvalidateViews() {
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		/// <summary>
@@ -202,7 +198,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			foreach (EditorView editorView in this.AllViews) editorView.OnHighlightingStyleRegistryChanged();
 			// Render data is invalidated after the views are notified, so cached data built from
 			// the old registry is dropped.
-			this.Invalidate(UIInvalidation.RenderData);
+			this.InvalidateViews(EditorViewChangeKind.RenderData);
 		}
 
 		/// <summary>
@@ -250,7 +246,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 					editorView.HighlightedResultSearchOptions = null;
 				}
 			}
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		/// <summary>
@@ -269,7 +265,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			this.IsOutliningMarginVisible = newValue;
 			this.IsSelectionMarginVisible = newValue;
 			this._editorViews.EnsureHorizontalSplitState(this);
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		/// <summary>
@@ -334,7 +330,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 				this.IsWordWrapEnabled = isEnabled;
 			}
 			this.UpdateIsWordWrapGlyphMarginVisible();
-			this.Invalidate(UIInvalidation.WordWrap);
+			this.InvalidateViews(EditorViewChangeKind.WordWrap);
 		}
 
 		/// <summary>Resets the views and margins.</summary>

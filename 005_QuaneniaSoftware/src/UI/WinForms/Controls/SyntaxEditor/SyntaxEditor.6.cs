@@ -100,7 +100,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       set {
         if (this.jQn != value) {
           this.jQn = value;
-          this.OnInvalidateRequired(InvalidateRequiredReasons.Default);
+          this.InvalidateViews(EditorViewChangeKind.RenderData);
         }
       }
     }
@@ -160,7 +160,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
     /// <param name="e">An EventArgs that contains the event data.</param>
     protected override void OnFontChanged(EventArgs e) {
       base.OnFontChanged(e);
-      this.OnInvalidateRequired(InvalidateRequiredReasons.Default);
+      this.InvalidateViews(EditorViewChangeKind.RenderData);
     }
 
     /// <summary>Raises the GotFocus event.</summary>

@@ -205,7 +205,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 
 	private void NotifyColumnGuidesCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 	{
-		this.QueueInvalidation(InvalidationKind.Render);
+		this.InvalidateViews(EditorViewChangeKind.Render);
 	}
 
 	private void NotifyDocumentUndoHistoryCleared(object sender, object e)
@@ -213,7 +213,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		// Clearing the undo history changes what can be undone, so tracked state and measure are
 		// refreshed. When data binding is on, bound text is resynced from the document.
 		this.UpdateTrackedState(null, this.GetTrackedState());
-		this.QueueInvalidation(InvalidationKind.Measure);
+		this.InvalidateViews(EditorViewChangeKind.Layout);
 
 		if (this.IsTextDataBindingEnabled)
 			this.SynchronizeText(true);
@@ -339,7 +339,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		if (newValue != null)
 			newValue.CollectionChanged += NotifyColumnGuidesCollectionChanged;
 
-		this.QueueInvalidation(InvalidationKind.Render);
+		this.InvalidateViews(EditorViewChangeKind.Render);
 	}
 
 	/// <summary>
@@ -440,7 +440,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	private void NotifyDocumentSettingsChanged(object sender, EventArgs e)
 	{
 		this.ApplyDocumentSettings();
-		this.QueueInvalidation(InvalidationKind.Render);
+		this.InvalidateViews(EditorViewChangeKind.Render);
 	}
 
 	private void NotifyDocumentIsReadOnlyChanged(object sender, EventArgs e)
@@ -469,7 +469,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		if ((e.NewLanguage != null) && (this.languageManager != null))
 			this.languageManager.AttachLanguage(e.NewLanguage);
 
-		this.QueueInvalidation(InvalidationKind.Measure);
+		this.InvalidateViews(EditorViewChangeKind.Layout);
 	}
 
 	private void NotifyDocumentChangedDeferred(object sender, EventArgs e)
@@ -653,7 +653,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		if (!this.IsMultiLine)
 			this.TruncateToFirstLine();
 
-		this.QueueInvalidation(InvalidationKind.Measure);
+		this.InvalidateViews(EditorViewChangeKind.Layout);
 		// Each document change, like each text change, calls Start again on the cached-text timer.
 		// The cached text is processed when it ticks.
 		this.cachedTextTimer.Start(1000);

@@ -161,8 +161,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
         }
         
         /// <summary>
-        /// Clears every cached default so the next read recomputes it. The editor's event handler
-        /// set is invalidated only when both the editor and the set are non-null.
+        /// Clears every cached default so the next read recomputes it.
         /// </summary>
         internal void ResetDefaults() {
             this.defaultBackgroundColor = default(Nullable<Color>);
@@ -174,15 +173,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
             this.defaultCharacterWidth = 0;
             this.defaultLineHeight = 0;
             this.defaultSpaceWidth = 0;
-            SyntaxEditor editor = this.syntaxEditor;
-            if (editor == null) {
-                return;
-            }
-            SyntaxEditorEventHandlerSet handlerSet = editor.GetEventHandlerSet();
-            if (handlerSet == null) {
-                return;
-            }
-            handlerSet.Invalidate();
         }
         
         internal bool IsSettingScrollState {

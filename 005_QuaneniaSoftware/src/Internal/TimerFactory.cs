@@ -9,18 +9,18 @@ namespace QuaneniaSoftware.Internal
 	/// <summary>
 	/// Manages a set of thread-safe timers where the callback occur on the UI thread.
 	/// </summary>
-	internal class TimerManager
+	internal class TimerFactory
 	{
 		/// <summary>
 		/// Provides a timer where the callback occurs on the UI thread.
 		/// </summary>
-		private class Timer : YLi, QuaneniaSoftware.Text.Utility.IKeyedObject
+		private class Timer : EditorTimer, QuaneniaSoftware.Text.Utility.IKeyedObject
 		{
 			/// <summary>
 			/// Key is kept only for identity; lookups here go by reference, not by key.
 			/// </summary>
 			private string key;
-			private TimerManager timerManager;
+			private TimerFactory timerManager;
 			private System.Action callback;
 			private int interval;
 			private System.DateTime startTime;
@@ -28,10 +28,10 @@ namespace QuaneniaSoftware.Internal
 			/// <summary>
 			/// Initializes a new instance of the <see cref="Timer"/> class.
 			/// </summary>
-			/// <param name="timerManager">A <see cref="TimerManager"/> that owns the timer manager.</param>
+			/// <param name="timerManager">A <see cref="TimerFactory"/> that owns the timer manager.</param>
 			/// <param name="key">The key.</param>
 			/// <param name="callback">A callback <see cref="Action"/> delegate.</param>
-			public Timer(TimerManager timerManager, string key, System.Action callback)
+			public Timer(TimerFactory timerManager, string key, System.Action callback)
 			{
 				if (timerManager == null)
 				{
@@ -184,15 +184,15 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Guarded by syncRoot in every method that reads or changes it.
 		/// </summary>
-		private System.Collections.Generic.List < TimerManager.Timer > timers = null;
+		private System.Collections.Generic.List < TimerFactory.Timer > timers = null;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="TimerManager"/> class.
+		/// Initializes a new instance of the <see cref="TimerFactory"/> class.
 		/// </summary>
-		public TimerManager()
+		public TimerFactory()
 		{
 			syncRoot = new object();
-			timers = new System.Collections.Generic.List<TimerManager.Timer>();
+			timers = new System.Collections.Generic.List<TimerFactory.Timer>();
 			
 			PrepareTimer();
 		}
@@ -215,7 +215,7 @@ namespace QuaneniaSoftware.Internal
 		/// Removes the given timer.
 		/// </summary>
 		/// <param name="timer">A <see cref="Timer"/>.</param>
-		private void RemoveTimer(TimerManager.Timer timer)
+		private void RemoveTimer(TimerFactory.Timer timer)
 		{
 			this.StopTimer(timer);
 			object localLockObject = syncRoot;
@@ -273,7 +273,7 @@ namespace QuaneniaSoftware.Internal
 					{
 						if (i >= this.timers.Count)
 							continue;
-						TimerManager.Timer timer = this.timers[i];
+						TimerFactory.Timer timer = this.timers[i];
 						if (timer.IsEnabled)
 						{
 							int elapsedDuration = (int)((System.DateTime.Now).Subtract(timer.GetStartTime()).TotalMilliseconds);
@@ -325,11 +325,11 @@ namespace QuaneniaSoftware.Internal
 		}
 		
 		/// <summary>
-		/// Starts or resets the given <see cref="TimerManager.Timer"/> with the given interval.
+		/// Starts or resets the given <see cref="TimerFactory.Timer"/> with the given interval.
 		/// </summary>
 		/// <param name="timer">A <see cref="Timer"/>.</param>
 		/// <param name="interval">The interval, in milliseconds.</param>
-		private void StartTimer(TimerManager.Timer timer, int interval)
+		private void StartTimer(TimerFactory.Timer timer, int interval)
 		{
 			this.StopTimer(timer);
 			// Intervals are capped at 32767 ms, so a longer request fires early, after about 32.8
@@ -342,10 +342,10 @@ namespace QuaneniaSoftware.Internal
 		}
 		
 		/// <summary>
-		/// Stops the given <see cref="TimerManager.Timer"/>.
+		/// Stops the given <see cref="TimerFactory.Timer"/>.
 		/// </summary>
 		/// <param name="timer">A <see cref="Timer"/>.</param>
-		private void StopTimer(TimerManager.Timer timer)
+		private void StopTimer(TimerFactory.Timer timer)
 		{
 			if (!timer.IsEnabled)
 				return;
@@ -355,14 +355,14 @@ namespace QuaneniaSoftware.Internal
 		}
 		
 		/// <summary>
-		/// Returns a new <see cref="YLi"/> instance.
+		/// Returns a new <see cref="EditorTimer"/> instance.
 		/// </summary>
 		/// <param name="key">The key.</param>
 		/// <param name="callback">A callback <see cref="Action"/> delegate.</param>
-		/// <returns>A <see cref="YLi"/>.</returns>
-		public YLi CreateTimer(string key, System.Action callback)
+		/// <returns>A <see cref="EditorTimer"/>.</returns>
+		public EditorTimer CreateTimer(string key, System.Action callback)
 		{
-			TimerManager.Timer timer = new TimerManager.Timer(this, key, callback);
+			TimerFactory.Timer timer = new TimerFactory.Timer(this, key, callback);
 			
 			object localLockObject = syncRoot;
 			bool isLockAcquired = false;

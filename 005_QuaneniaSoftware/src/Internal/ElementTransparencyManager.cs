@@ -6,20 +6,20 @@ using QuaneniaSoftware.UI.WinForms.Input;
 
 namespace QuaneniaSoftware.Internal
 {
-	internal class ControlKeyOpacityManager
+	internal class ElementTransparencyManager
 	{
-		public ControlKeyOpacityManager(SyntaxEditor syntaxEditor)
+		public ElementTransparencyManager(SyntaxEditor syntaxEditor)
 		{
 			if (syntaxEditor == null)
 			{
 				throw new ArgumentNullException(EncodedStrings.Get(29552));
 			}
-			this.timer = syntaxEditor.Q1k().flp(EncodedStrings.Get(219684), new Action(this.OnTimerTick));
+			this.timer = syntaxEditor.GetTimerFactory().CreateTimer(EncodedStrings.Get(219684), new Action(this.OnTimerTick));
 		}
 
 		private static bool IsFadeModifierPressed()
 		{
-			ModifierKeys modifierKeys = H2C.eK9();
+			ModifierKeys modifierKeys = PlatformHelper.CurrentModifierKeys;
 			// True only when the bit-1 modifier is held without the bit-4 one.
 			bool flag = ((int)modifierKeys & 1) == 1;
 			bool flag2 = ((int)modifierKeys & 4) == 4;
@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		private void OnTimerTick()
 		{
-			if (this.state != ControlKeyOpacityManager.FadeState.Pending)
+			if (this.state != ElementTransparencyManager.FadeState.Pending)
 			{
 				return;
 			}
@@ -81,7 +81,7 @@ namespace QuaneniaSoftware.Internal
 
 		private void RestoreOpacity()
 		{
-			if (this.state != ControlKeyOpacityManager.FadeState.Normal)
+			if (this.state != ElementTransparencyManager.FadeState.Normal)
 			{
 				if (this.entries != null)
 				{
@@ -94,17 +94,17 @@ namespace QuaneniaSoftware.Internal
 						}
 						else
 						{
-							ControlKeyOpacityManager.SetOpacity(control, 1.0, 100);
+							ElementTransparencyManager.SetOpacity(control, 1.0, 100);
 						}
 					}
 				}
-				this.state = ControlKeyOpacityManager.FadeState.Normal;
+				this.state = ElementTransparencyManager.FadeState.Normal;
 			}
 		}
 
 		private void FadeOut()
 		{
-			if (this.state != ControlKeyOpacityManager.FadeState.Faded)
+			if (this.state != ElementTransparencyManager.FadeState.Faded)
 			{
 				if (this.entries != null)
 				{
@@ -117,11 +117,11 @@ namespace QuaneniaSoftware.Internal
 						}
 						else
 						{
-							ControlKeyOpacityManager.SetOpacity(control, this.entries[i].ControlKeyDownOpacity, 200);
+							ElementTransparencyManager.SetOpacity(control, this.entries[i].ControlKeyDownOpacity, 200);
 						}
 					}
 				}
-				this.state = ControlKeyOpacityManager.FadeState.Faded;
+				this.state = ElementTransparencyManager.FadeState.Faded;
 			}
 		}
 
@@ -144,11 +144,11 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		private void StartPending()
 		{
-			if (this.state != ControlKeyOpacityManager.FadeState.Normal)
+			if (this.state != ElementTransparencyManager.FadeState.Normal)
 			{
 				return;
 			}
-			this.state = ControlKeyOpacityManager.FadeState.Pending;
+			this.state = ElementTransparencyManager.FadeState.Pending;
 			if (this.timer.IsEnabled)
 			{
 				return;
@@ -166,7 +166,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			// Non-fade keys are ignored while Normal, but any key while Pending or Faded rechecks
 			// the modifiers so the fade can be cancelled.
-			if (!ControlKeyOpacityManager.IsFadeKey(e) && this.state == ControlKeyOpacityManager.FadeState.Normal)
+			if (!ElementTransparencyManager.IsFadeKey(e) && this.state == ElementTransparencyManager.FadeState.Normal)
 			{
 				return;
 			}
@@ -187,11 +187,11 @@ namespace QuaneniaSoftware.Internal
 			}
 			if (this.entries == null)
 			{
-				this.entries = new List<ControlKeyOpacityManager.ControlEntry>();
+				this.entries = new List<ElementTransparencyManager.ControlEntry>();
 			}
 			if (this.IndexOf(control) == -1)
 			{
-				this.entries.Add(new ControlKeyOpacityManager.ControlEntry(control, controlKeyDownOpacity));
+				this.entries.Add(new ElementTransparencyManager.ControlEntry(control, controlKeyDownOpacity));
 			}
 			// Registering a control stops any pending timer, so a fade already underway is not
 			// triggered by the tick.
@@ -210,11 +210,11 @@ namespace QuaneniaSoftware.Internal
 			}
 		}
 
-		private List<ControlKeyOpacityManager.ControlEntry> entries;
+		private List<ElementTransparencyManager.ControlEntry> entries;
 
-		private L2G timer;
+		private EditorTimer timer;
 
-		private ControlKeyOpacityManager.FadeState state;
+		private ElementTransparencyManager.FadeState state;
 
 		private enum FadeState
 		{

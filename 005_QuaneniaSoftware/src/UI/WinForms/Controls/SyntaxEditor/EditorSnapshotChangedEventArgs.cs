@@ -1,0 +1,27 @@
+using QuaneniaSoftware.Text;
+
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
+
+	/// <summary>
+	/// Provides data for the events that report a change of an editor document's text snapshot.
+	/// </summary>
+	public class EditorSnapshotChangedEventArgs : TextSnapshotChangedEventArgs {
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="EditorSnapshotChangedEventArgs"/> class.
+		/// </summary>
+		/// <param name="oldSnapshot">The snapshot before the change.</param>
+		/// <param name="newSnapshot">The snapshot after the change.</param>
+		/// <param name="textChange">The <see cref="ITextChange"/> that made the change.</param>
+		public EditorSnapshotChangedEventArgs(ITextSnapshot oldSnapshot, ITextSnapshot newSnapshot, ITextChange textChange) : base(oldSnapshot, newSnapshot, textChange) {
+		}
+
+		/// <summary>
+		/// Gets or sets whether an event sink has handled the change, so that later sinks skip it.
+		/// </summary>
+		/// <value><c>true</c> if the change has been handled; otherwise, <c>false</c>.</value>
+		public bool Handled { get; set; }
+
+	}
+
+}
