@@ -11,6 +11,7 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using SyntaxEditorControl = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.SyntaxEditor;
@@ -18,6 +19,9 @@ using SyntaxEditorControl = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.S
 namespace QuaneniaSoftware.Internal {
 	// The highlighting style layer
 	internal partial class HighlightingStyleLayer : TextViewLayerBase {
+		public HighlightingStyleLayer() : base(AdornmentLayerDefinitions.TextBackground.Key, AdornmentLayerDefinitions.TextBackground.Orderings) {
+		}
+
 		// Draws a highlight using the given style
 		private static void DrawHighlight(TextViewDrawContext context, Rectangle bounds, IHighlightingStyle style) {
 			bool hasBackground = style.HasBackground;
@@ -46,11 +50,11 @@ namespace QuaneniaSoftware.Internal {
 		// Draws the highlights of the visible lines
 		private static void DrawHighlights(TextViewDrawContext context, int xOffset, int yOffset, ITextViewLineCollection lines) {
 			foreach (ViewLine line in lines) {
-				foreach (HighlightedRange range in line.GetHighlightedRanges()) {
+				foreach (HighlightedRange range in line.GetIntersectingItems()) {
 					IHighlightingStyle style = range.GetStyle();
 					Rectangle? pendingBounds = null;
 
-					foreach (TextBounds textBounds in line.GetTextBounds(range.GetTextRange())) {
+					foreach (TextBounds textBounds in line.GetTextBounds(range.GetRange())) {
 						// Empty runs are skipped so they cannot start a pending box or join a
 						// merge.
 						if (textBounds.Width <= 0)
@@ -114,11 +118,14 @@ namespace QuaneniaSoftware.Internal {
 
 	// The text layer
 	internal partial class TextLayer : TextViewLayerBase {
+		public TextLayer() : base(AdornmentLayerDefinitions.Text.Key, AdornmentLayerDefinitions.Text.Orderings) {
+		}
+
 		// Draws the text of the visible lines
 		private static void DrawText(TextViewDrawContext context, int x, int y, ITextViewLineCollection lines) {
 			foreach (ViewLine line in lines) {
 				Rectangle textBounds = line.TextBounds;
-				context.DrawText(new Point(x + textBounds.X, y + textBounds.Y), line.GetTextLayoutLine());
+				context.DrawText(new Point(x + textBounds.X, y + textBounds.Y), line.GetLayoutLine());
 			}
 		}
 
@@ -265,7 +272,10 @@ namespace QuaneniaSoftware.Internal {
 
 	// The overlay pane layer
 	internal partial class OverlayPaneLayer : TextViewLayerBase {
-		private OverlayPaneContainer container;
+		private OverlayPaneContainer container = new OverlayPaneContainer();
+
+		public OverlayPaneLayer() : base(AdornmentLayerDefinitions.OverlayPanes.Key, AdornmentLayerDefinitions.OverlayPanes.Orderings) {
+		}
 
 		// Adds an overlay pane
 		public void AddOverlayPane(IOverlayPane pane) {
@@ -313,6 +323,9 @@ namespace QuaneniaSoftware.Internal {
 
 	// The selection layer
 	internal partial class SelectionLayer : TextViewLayerBase {
+		public SelectionLayer() : base(AdornmentLayerDefinitions.Selection.Key, AdornmentLayerDefinitions.Selection.Orderings) {
+		}
+
 		// Draws the selected ranges
 		private static void DrawSelection(TextViewDrawContext context, ITextPositionRangeCollection ranges, int x, int y, ITextViewLineCollection lines, bool isActive) {
 			IEditorView view = context.View as IEditorView;

@@ -23,6 +23,25 @@ namespace QuaneniaSoftware.Internal {
             // null view makes that test false, so a null argument still reaches this throw.
             if (textView == null) throw new ArgumentNullException("textView");
             this.textView = textView;
+            // The view's editor keeps the focus, and takes the keys, when the canvas is clicked.
+            this.SetStyle(System.Windows.Forms.ControlStyles.Selectable, false);
+        }
+
+        /// <summary>
+        /// Creates the collection of the canvas's elements: the view's margins and the elements of its layers.
+        /// </summary>
+        /// <returns>A <see cref="UIElementCollection"/>.</returns>
+        protected override System.Collections.IList CreateChildren() {
+            return new QuaneniaSoftware.UI.WinForms.Controls.UIElementCollection(this);
+        }
+
+        /// <summary>
+        /// Keeps the places that the view gives its margins and layers.
+        /// </summary>
+        /// <param name="finalSize">The size of the canvas.</param>
+        /// <returns>The size of the canvas.</returns>
+        protected override Size ArrangeOverride(Size finalSize) {
+            return finalSize;
         }
 
         /// <summary>
@@ -59,7 +78,7 @@ namespace QuaneniaSoftware.Internal {
             // The field is read once into a local, so the null test and the following call act on
             // the same reference.
             TextView view = this.textView;
-            if (view != null) view.cwW().sfN();
+            if (view != null) view.ExtensionHost.OnDpiScaleChanged();
         }
 
         internal static bool HasNoInstance() {

@@ -236,8 +236,8 @@ namespace QuaneniaSoftware.Internal {
 		/// <param name="context">The <see cref="TextViewDrawContext"/>.</param>
 		private void DrawAdornments(TextViewDrawContext context) {
 			// When this is null, no adornments are drawn.
-			if (this.textView.pwh() != null) {
-				foreach (var adornment in this.textView.pwh().AwS())
+			if (this.textView.ExtensionHost != null) {
+				foreach (var adornment in this.textView.ExtensionHost.Layers)
 					adornment.Draw(context);
 			}
 		}
@@ -250,7 +250,7 @@ namespace QuaneniaSoftware.Internal {
 			// Check for required values
 			if (e == null) return;
 
-			textView.cwW().Qfn();
+			textView.ExtensionHost.EnsureLayerOrder();
 
 			// Calculate the TextArea's bounds
 			TextViewDrawContext context = (TextViewDrawContext)e.Context;
@@ -260,8 +260,8 @@ namespace QuaneniaSoftware.Internal {
 			_ = this.textView.VisibleViewLines;
 
 			// Calculate the x/y offset compensation
-			int xOffset = (context.Bounds.X + ((viewportBounds.X - this.textView.fwr().Left) / zoomLevel)) - viewportBounds.X;
-			int yOffset = (context.Bounds.Y + ((viewportBounds.Y - this.textView.fwr().Top) / zoomLevel)) - viewportBounds.Y;
+			int xOffset = (context.Bounds.X + ((viewportBounds.X - this.textView.BorderPadding.Left) / zoomLevel)) - viewportBounds.X;
+			int yOffset = (context.Bounds.Y + ((viewportBounds.Y - this.textView.BorderPadding.Top) / zoomLevel)) - viewportBounds.Y;
 			// Only the position is adjusted for zoom. The width and height are the unscaled
 			// TextAreaSize.
 			context.TextAreaBounds = new Rectangle(viewportBounds.X + xOffset, viewportBounds.Y + yOffset, textAreaSize.Width, textAreaSize.Height);

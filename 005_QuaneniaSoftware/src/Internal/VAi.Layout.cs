@@ -44,7 +44,7 @@ internal partial class TextAreaLayoutManager {
 		// a collapsed or tiny text area never passes zero or a negative width to the layout.
 		// Example: width 300, left padding 20 gives 279.
 		var textFormatter = new VisibleTextFormatter(virtualTextSource, layoutContext.CanvasControl.CreateTextLayout(virtualTextSource, textWidth,
-			layoutContext.DefaultFontFamilyName, layoutContext.DefaultFontSize, layoutContext.DefaultForegroundColor, layoutContext.DefaultFontWeight, layoutContext.DefaultFontStyle, (IEnumerable<ITextSpacer>)null), intraLineSpacerTags);
+			layoutContext.DefaultFontFamilyName, layoutContext.DefaultFontSize, layoutContext.DefaultForegroundColor, layoutContext.DefaultFontWeight == FontWeights.Bold, layoutContext.DefaultFontStyle == FontStyles.Italic, (IEnumerable<ITextSpacer>)null), intraLineSpacerTags);
 		textFormatter.TabSize = layoutContext.TabSize;
 		textFormatter.TextWrapping = layoutContext.TextWrapping;
 		textFormatter.WrappedLineIndentAmount = layoutContext.WrappedLineIndentAmount;
@@ -172,7 +172,7 @@ internal partial class TextAreaLayoutManager {
 		// still queried. Any() forces the lazy tag sequence to enumerate so tagging actually runs.
 		if ((visibleRanges == null) || !visibleRanges.Any()) {
 			// When nothing is visible, still request the tags of the last character so that tagging takes place
-			int snapshotLength = textProvider.Translate(textProvider.Length, TextProviderTranslateModes.Reverse);
+			int snapshotLength = textProvider.Translate(textProvider.Length, TextProviderTranslateModes.ToSourceText);
 			// The reverse-translated length must match the current snapshot, so a formatter built
 			// on an older snapshot never builds a range past its end.
 			if ((snapshotLength > 0) && (snapshot.Length == snapshotLength)) {
@@ -283,7 +283,7 @@ internal partial class TextAreaLayoutManager {
 	/// text between them shrinks the length.
 	/// </summary>
 	private static Range TranslateTextRange(ITextProvider textProvider, TextRange textRange) {
-		return new Range(textProvider.Translate(textRange.StartOffset, TextProviderTranslateModes.Position), textProvider.Translate(textRange.EndOffset, TextProviderTranslateModes.Position));
+		return new Range(textProvider.Translate(textRange.StartOffset, TextProviderTranslateModes.FromSourceText), textProvider.Translate(textRange.EndOffset, TextProviderTranslateModes.FromSourceText));
 	}
 
     #endregion // Layout

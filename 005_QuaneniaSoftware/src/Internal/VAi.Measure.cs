@@ -93,7 +93,7 @@ internal partial class TextAreaLayoutManager {
 		// Create the layout context to use for one pass
 		LayoutContext layoutContext = new LayoutContext();
 		layoutContext.PartiallyVisibleViewLinesAllowed = textView.ArePartiallyVisibleViewLinesAllowed;
-		layoutContext.CanvasControl = textView.GetCanvasControl();
+		layoutContext.CanvasControl = textView.CanvasControl;
 		layoutContext.ClassificationTagAggregator = textView.ClassificationTagAggregator;
 		layoutContext.DefaultFontFamilyName = textView.DefaultFontFamilyName;
 		layoutContext.DefaultFontSize = textView.DefaultFontSize;
@@ -175,7 +175,7 @@ internal partial class TextAreaLayoutManager {
 		// A negative amount means the scroll has gone past the widest line for the new width, so
 		// layout must run to pull it back; otherwise only the scroll bars need refreshing.
 		if (GetHorizontalAmount(newSize.Width) >= 0)
-			textView.RefreshScrollBars();
+			textView.RaiseScrollBarUpdateRequested();
 		else
 			isLayoutValid = false;
 	}
@@ -210,12 +210,11 @@ internal partial class TextAreaLayoutManager {
 
 			// Measure the view lines on the canvas control
 			HashSet<ITextViewLine> initialViewLines = null;
-			var canvasControl = textView.GetCanvasControl();
+			var canvasControl = textView.CanvasControl;
 			if (canvasControl != null)
-				initialViewLines = canvasControl.ExecuteFunc<HashSet<ITextViewLine>>(MeasureViewLines);
+				initialViewLines = MeasureViewLines();
 
-			if (textView.GetTextArea() != null)
-				textView.GetTextArea().OnBeforeLayout();
+			textView.OnBeforeLayout();
 
 			// Raise the event and permit parties to perform content layout updates
 			var eventArgs = new TextViewTextAreaLayoutEventArgs(textView, initialViewLines, hasSnapshotChanged, previousTextAreaSize, previousScrollState);
@@ -301,7 +300,7 @@ internal partial class TextAreaLayoutManager {
 			UpdateViewLineStates(layoutContext);
 			isLayoutValid = true;
 			if (isScrollStateChanged)
-				textView.GetTextArea()?.InvalidateArrange();
+				textView.InvalidateArrange();
 
 			layoutContext.CanvasControl.InvalidateRender();
 		}
@@ -357,7 +356,7 @@ internal partial class TextAreaLayoutManager {
 				scrollState.HorizontalAmount = Math.Max(0, scrollState.HorizontalAmount + horizontalAmount);
 		}
 
-		bool isChanged = textView.ApplyScrollState(scrollState);
+		bool isChanged = textView.SetScrollStateSilently(scrollState);
 		isHorizontalAdjustmentPending = false;
 		return isChanged;
 	}

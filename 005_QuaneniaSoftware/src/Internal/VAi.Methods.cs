@@ -105,7 +105,7 @@ internal partial class TextAreaLayoutManager {
 			TextSnapshotRange snapshotRange = GetExpandedTextRange(offset, textPosition);
 			VisibleTextFormatter textFormatter = GetTextFormatter(layoutContext, snapshotRange);
 
-			int bufferOffset = textFormatter.TextProvider.Translate(offset, TextProviderTranslateModes.Position);
+			int bufferOffset = textFormatter.TextProvider.Translate(offset, TextProviderTranslateModes.FromSourceText);
 
 			foreach (ViewLine currentViewLine in viewLineGenerator.GenerateViewLines(textView, snapshotRange, textFormatter)) {
 				currentViewLine.SetHorizontalMargins(layoutContext.TextAreaPadding.Left, layoutContext.TextAreaPadding.Right);
@@ -116,8 +116,8 @@ internal partial class TextAreaLayoutManager {
 				//   The offset is at the end of the line and near affinity is used.
 				// NOTE: The offset comparisons are using buffer offsets so that adjacent hidden regions will have the same offset.
 				if (viewLine == null) {
-					int startOffset = currentViewLine.TextLine.StartCharacterIndex;
-					int characterCount = currentViewLine.TextLine.CharacterCount;
+					int startOffset = currentViewLine.GetLayoutLine().StartCharacterIndex;
+					int characterCount = currentViewLine.GetLayoutLine().CharacterCount;
 					// Buffer offsets are compared so that adjacent hidden regions share one
 					// offset. Far affinity at a soft wrap boundary selects the next line.
 					if ((bufferOffset >= startOffset) && ((bufferOffset < startOffset + characterCount) || (currentViewLine.HasHardLineBreak) || (currentViewLine.IsLastLine) || ((isFarAffinity == false) && (bufferOffset <= startOffset + characterCount)))) {

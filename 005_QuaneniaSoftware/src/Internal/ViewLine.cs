@@ -16,6 +16,7 @@ using WinFormsPadding = System.Windows.Forms.Padding;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 
 namespace QuaneniaSoftware.Internal;
 
@@ -33,7 +34,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     private int? cachedIndentAmount;
     private IList<TagSnapshotRange<IIntraLineSpacerTag>> intraLineSpacerTags;
     private bool? cachedIsPureWhitespace;
-    private CDn lineGroup;
+    private VisibleTextFormatter lineGroup;
     private ITextLayoutLine layoutLine;
     private int wrapIndex;
     private WinFormsPadding margins;
@@ -41,6 +42,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     private int startOffset;
     private TextPosition cachedVisibleStartPosition = TextPosition.Empty;
     private int translationY;
+    private bool isVirtualLine;
     private ITextView textView;
     private int top;
     private IEnumerable<TextSnapshotRange> visibleSnapshotRanges;
@@ -49,9 +51,9 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     /// Initializes a new instance of the <see cref="ViewLine"/> class.
     /// </summary>
     /// <param name="view">The <see cref="ITextView"/> that owns the line.</param>
-    /// <param name="linesGrouping">The <see cref="CDn"/> that this line is part of.</param>
+    /// <param name="linesGrouping">The <see cref="VisibleTextFormatter"/> that this line is part of.</param>
     /// <param name="wordWrapIndex">The 0-based index within the word-wrap sequence; 0 for the original (non-wrapped) line start.</param>
-    public ViewLine(ITextView view, CDn linesGrouping, int wordWrapIndex)
+    public ViewLine(ITextView view, VisibleTextFormatter linesGrouping, int wordWrapIndex)
     {
         if (view == null)
             throw new ArgumentNullException(nameof(view));
@@ -73,14 +75,37 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         // Character indices include any spacer or virtual characters the group's text provider
         // adds, so they are translated to buffer offsets instead of being used as offsets
         // directly.
-        startOffset = textProvider.Translate(layoutLine.StartCharacterIndex, TextProviderTranslateModes.ToOffsetExclusive);
+        startOffset = textProvider.Translate(layoutLine.StartCharacterIndex, TextProviderTranslateModes.ToSourceText);
         // The end is translated with the inclusive mode and the start with the exclusive mode. For
         // a layout line starting at character 10 with 6 characters, the end is taken from
         // character 16.
-        endOffsetIncludingLineTerminator = textProvider.Translate(layoutLine.StartCharacterIndex + layoutLine.CharacterCount, TextProviderTranslateModes.ToOffsetInclusive);
+        endOffsetIncludingLineTerminator = textProvider.Translate(layoutLine.StartCharacterIndex + layoutLine.CharacterCount, TextProviderTranslateModes.ToSourceText | TextProviderTranslateModes.PositiveTracking);
         // This must run after the offsets are set, because it reads
         // TextRangeIncludingLineTerminator.
         UpdateIntraLineSpacers();
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="ViewLine"/> class that is a virtual line past the end of the snapshot, where
+    /// there is no text.
+    /// </summary>
+    /// <param name="view">The <see cref="ITextView"/> that owns the line.</param>
+    /// <param name="position">The position of the line's start.</param>
+    public ViewLine(ITextView view, TextPosition position)
+    {
+        textView = view ?? throw new ArgumentNullException(nameof(view));
+        snapshot = view.CurrentSnapshot;
+        CanvasControl canvas = ((TextView)view).CanvasControl;
+        var source = new VirtualTextSource(new TextSnapshotRange(snapshot, snapshot.Length, snapshot.Length), null, null, canvas, null);
+        lineGroup = new VisibleTextFormatter(source, canvas.CreateTextLayout(source, float.MaxValue, view.DefaultFontFamilyName, view.DefaultFontSize, view.DefaultForegroundColor, false, false, null), null);
+        layoutLine = lineGroup.Lines[0];
+        startOffset = snapshot.Length;
+        endOffsetIncludingLineTerminator = snapshot.Length;
+        isVirtualLine = true;
+        // The line has no characters, so its start and end are the position at column 0.
+        cachedStartPosition = new TextPosition(position.Line, 0);
+        cachedEndPosition = cachedStartPosition;
+        cachedVisibleStartPosition = cachedStartPosition;
     }
 
     /// <summary>
@@ -89,7 +114,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     private void UpdateIntraLineSpacers()
     {
         // Returns null when the group has no spacer tags, and then the margins stay at zero.
-        IList<TagSnapshotRange<IIntraLineSpacerTag>> list = lineGroup.Bnx();
+        IList<TagSnapshotRange<IIntraLineSpacerTag>> list = lineGroup.GetIntraLineSpacerTags();
         if (list != null)
         {
             TextRange textRange = TextRangeIncludingLineTerminator;
@@ -133,15 +158,15 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     /// Gets the items of the line group whose ranges intersect with the line.
     /// </summary>
     /// <returns>The intersecting items.</returns>
-    internal IEnumerable<bDr> GetIntersectingItems()
+    internal IEnumerable<HighlightedRange> GetIntersectingItems()
     {
-        IList<bDr> items = lineGroup.Cn0();
+        IList<HighlightedRange> items = lineGroup.GetHighlightedRanges();
         if (items == null)
             yield break;
 
-        foreach (bDr item in items)
+        foreach (HighlightedRange item in items)
         {
-            TextRange range = item.Enn();
+            TextRange range = item.GetRange();
             // This is a strict overlap test against the range that includes the line terminator.
             // An item that ends exactly at StartOffset, or starts at
             // EndOffsetIncludingLineTerminator, is left out.
@@ -151,9 +176,9 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     }
 
     /// <summary>
-    /// Gets the <see cref="CDn"/> that this line is part of.
+    /// Gets the <see cref="VisibleTextFormatter"/> that this line is part of.
     /// </summary>
-    internal CDn GetLineGroup()
+    internal VisibleTextFormatter GetLineGroup()
     {
         return lineGroup;
     }
@@ -179,7 +204,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         cachedStartPosition = TextPosition.Empty;
         visibleSnapshotRanges = null;
         cachedVisibleStartPosition = TextPosition.Empty;
-        lineGroup.snX(locationOriginSnapshot);
+        lineGroup.SetSnapshot(locationOriginSnapshot);
     }
 
     /// <summary>
@@ -240,7 +265,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         // The group is shifted only once, through its first wrapped segment. This stops groups
         // with several segments from being shifted once per segment.
         if (wrapIndex == 0)
-            lineGroup.qnO(offset);
+            lineGroup.ShiftOffsets(offset);
     }
 
     /// <summary>
@@ -308,7 +333,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         // The index is clamped to the range 0 through CharacterCount, so indices past the end map
         // to the offset just before the terminator.
         characterIndex = Math.Max(0, Math.Min(CharacterCount, characterIndex));
-        return lineGroup.TextProvider.Translate(layoutLine.StartCharacterIndex + characterIndex, TextProviderTranslateModes.ToOffsetExclusive);
+        return lineGroup.TextProvider.Translate(layoutLine.StartCharacterIndex + characterIndex, TextProviderTranslateModes.ToSourceText);
     }
 
 	/// <summary>
@@ -390,7 +415,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
             // The group's result is an index counted from the group's start, so the segment's
             // start is subtracted to make it relative to the line. The reader is created lazily
             // from the whole snapshot and only if the group needs it.
-            cachedFirstNonWhitespaceCharacterIndex ??= lineGroup.Mn9(new Lazy<ITextBufferReader>(CreateBufferReader), ref tempTextBufferReader, wrapIndex) - layoutLine.StartCharacterIndex;
+            cachedFirstNonWhitespaceCharacterIndex ??= lineGroup.GetFirstNonWhitespaceCharacterIndex(new Lazy<ITextBufferReader>(CreateBufferReader), ref tempTextBufferReader, wrapIndex) - layoutLine.StartCharacterIndex;
 			return cachedFirstNonWhitespaceCharacterIndex.Value;
 		}
 	}
@@ -484,7 +509,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
     {
         // This shares its cache with FirstNonWhitespaceCharacterIndex, so whichever runs first
         // decides the value.
-        cachedFirstNonWhitespaceCharacterIndex ??= lineGroup.Mn9(readerLazy, ref textBufferReader, wrapIndex) - layoutLine.StartCharacterIndex;
+        cachedFirstNonWhitespaceCharacterIndex ??= lineGroup.GetFirstNonWhitespaceCharacterIndex(readerLazy, ref textBufferReader, wrapIndex) - layoutLine.StartCharacterIndex;
         return cachedFirstNonWhitespaceCharacterIndex.Value;
     }
 
@@ -766,7 +791,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
 	/// <summary>
 	/// Gets a value indicating whether this line is a virtual line that doesn't represent an actual buffer line.
 	/// </summary>
-	public bool IsVirtualLine => false;
+	public bool IsVirtualLine => isVirtualLine;
 
 	/// <summary>
 	/// Gets a value indicating whether the line is word-wrapped as a continuation of a previous line.
@@ -915,7 +940,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         // The offset is clamped to the line text before translating, and negative results become
         // 0.
         offset = Math.Max(StartOffset, Math.Min(EndOffset, offset));
-        int callCharacterIndex = lineGroup.TextProvider.Translate(offset, TextProviderTranslateModes.ToCharacterExclusive) - layoutLine.StartCharacterIndex;
+        int callCharacterIndex = lineGroup.TextProvider.Translate(offset, TextProviderTranslateModes.FromSourceText) - layoutLine.StartCharacterIndex;
         return Math.Max(0, callCharacterIndex);
     }
 
@@ -1076,7 +1101,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         get
         {
             TextRange lineRange = TextRangeIncludingLineTerminator;
-            using IEnumerator<TextRange> callRangeIteratorEnumerator = lineGroup.vnD().GetEnumerator();
+            using IEnumerator<TextRange> callRangeIteratorEnumerator = lineGroup.GetVisibleRanges().GetEnumerator();
 
             while (callRangeIteratorEnumerator.MoveNext())
             {
@@ -1099,7 +1124,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
             if (cachedVisibleStartPosition.IsEmpty)
             {
                 int visibleStartOffset = 0;
-                TextRange visibleRange = lineGroup.vnD().FirstOrDefault();
+                TextRange visibleRange = lineGroup.GetVisibleRanges().FirstOrDefault();
                 // The line starts inside a hidden range. A zero-width collapsed spacer at index 0
                 // moves the visible start to the spacer's end.
                 if (StartOffset < visibleRange.StartOffset)

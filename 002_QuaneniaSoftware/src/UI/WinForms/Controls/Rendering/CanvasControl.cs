@@ -42,6 +42,11 @@ public class CanvasControl : UIControl, ICanvas {
 	internal CanvasDrawCache DrawCache => drawCache;
 
 	/// <summary>
+	/// Gets the text batch that is open, if any.
+	/// </summary>
+	internal TextBatch CurrentTextBatch => currentTextBatch;
+
+	/// <summary>
 	/// Gets whether the canvas renders for a printer.
 	/// </summary>
 	public bool IsForPrinter { get; }
@@ -75,7 +80,7 @@ public class CanvasControl : UIControl, ICanvas {
 		// Layouts made inside an open text batch share its renderer; otherwise a batch is opened for this layout.
 		var batch = currentTextBatch != null && currentTextBatch.Renderer != null ? null : new TextBatch(this);
 		try {
-			return new TextLayout((batch ?? currentTextBatch).Renderer, drawCache, textProvider, maxWidth, format, spacerList);
+			return new TextLayout(this, (batch ?? currentTextBatch).Renderer, drawCache, textProvider, maxWidth, format, spacerList);
 		}
 		finally {
 			batch?.Dispose();

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Drawing;
+
 namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 
 /// <summary>
@@ -39,5 +42,38 @@ public interface ITextLayoutLine {
 	/// Gets the width of the line.
 	/// </summary>
 	int Width { get; }
+
+
+	/// <summary>
+	/// Returns the bounds of a character, relative to the line.
+	/// </summary>
+	/// <param name="characterIndex">The index of the character in the layout's text.</param>
+	/// <param name="allowVirtualSpace">Whether an index past the end of the line gives bounds in the virtual space after it,
+	/// one space wide per character; otherwise such an index gives the bounds at the end of the line.</param>
+	/// <returns>The bounds.</returns>
+	ITextBounds GetCharacterBounds(int characterIndex, bool allowVirtualSpace);
+
+	/// <summary>
+	/// Returns the index of the character that follows a character as the caret moves right.
+	/// </summary>
+	/// <param name="characterIndex">The index of the character in the layout's text.</param>
+	/// <returns>The index of the next caret stop.</returns>
+	int GetNextCaretCharacterIndex(int characterIndex);
+
+	/// <summary>
+	/// Returns the bounds that a range of characters covers, relative to the line.
+	/// </summary>
+	/// <param name="characterIndex">The index of the first character in the layout's text.</param>
+	/// <param name="characterCount">The number of characters.</param>
+	/// <param name="allowVirtualSpace">Whether characters past the end of the line count one space wide each.</param>
+	/// <returns>The bounds, one for each run of the range.</returns>
+	IEnumerable<ITextBounds> GetTextBounds(int characterIndex, int characterCount, bool allowVirtualSpace);
+
+	/// <summary>
+	/// Returns the index of the character under a point.
+	/// </summary>
+	/// <param name="point">The point, relative to the line.</param>
+	/// <returns>The index of the character in the layout's text, or -1 if the point is before or after the line.</returns>
+	int HitTest(Point point);
 
 }

@@ -11,4 +11,22 @@ public interface ITextSpacer {
 	/// <value>The index of the character the spacer is associated with.</value>
 	int CharacterIndex { get; }
 
+	/// <summary>
+	/// Gets the baseline of the spacer, measured from its top.
+	/// </summary>
+	/// <value>The baseline of the spacer.</value>
+	float Baseline { get; }
+
+	/// <summary>
+	/// Gets the key that identifies the spacer.
+	/// </summary>
+	/// <value>The key of the spacer.</value>
+	object Key { get; }
+
+	/// <summary>
+	/// Gets the size that the spacer takes in the line.
+	/// </summary>
+	/// <value>The size of the spacer.</value>
+	System.Drawing.Size Size { get; }
+
 }

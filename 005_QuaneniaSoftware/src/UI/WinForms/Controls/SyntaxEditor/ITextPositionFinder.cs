@@ -9,6 +9,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 	public interface ITextPositionFinder {
 
 		/// <summary>
+		/// Returns the position a number of characters from a position, within the text.
+		/// </summary>
+		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>
+		/// <param name="characterDelta">The number of characters, negative for left.</param>
+		/// <param name="allowStreamOnLineBoundary">Whether the position may move past a line's start or end to the next line.</param>
+		/// <returns>The <see cref="TextPosition"/>.</returns>
+		TextPosition GetPositionForCharacterDelta(TextPosition position, int characterDelta, bool allowStreamOnLineBoundary);
+
+		/// <summary>
 		/// Returns the position a number of characters before or after another.
 		/// </summary>
 		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>
@@ -32,19 +41,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>
 		/// <param name="lineDelta">The number of view lines, negative for up.</param>
-		/// <param name="horizontalLocation">The horizontal location, in pixels, that the caret keeps to.</param>
+		/// <param name="horizontalLocation">The horizontal location, in pixels, that the caret keeps to, or <c>null</c> to keep to the position's own.</param>
 		/// <returns>The <see cref="TextPosition"/>.</returns>
-		TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int horizontalLocation);
+		TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int? horizontalLocation);
 
 		/// <summary>
 		/// Returns the position a number of view lines above or below another, nearest to a horizontal location.
 		/// </summary>
 		/// <param name="position">The <see cref="TextPosition"/> to start from.</param>
 		/// <param name="lineDelta">The number of view lines, negative for up.</param>
-		/// <param name="horizontalLocation">The horizontal location, in pixels, that the caret keeps to.</param>
+		/// <param name="horizontalLocation">The horizontal location, in pixels, that the caret keeps to, or <c>null</c> to keep to the position's own.</param>
 		/// <param name="allowVirtualSpace">Whether the position may be past the end of its line.</param>
 		/// <returns>The <see cref="TextPosition"/>.</returns>
-		TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int horizontalLocation, bool allowVirtualSpace);
+		TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int? horizontalLocation, bool allowVirtualSpace);
 
 	}
 

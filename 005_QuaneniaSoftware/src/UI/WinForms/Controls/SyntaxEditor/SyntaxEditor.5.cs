@@ -68,8 +68,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		}
 
 		internal void InvalidateViews(EditorViewChangeKind changes) {
-			if (this._editorViews != null) {
-				foreach (EditorView editorView in this._editorViews.EnumerateAllViews()) editorView.Invalidate(changes);
+			if (this.LayoutManager != null) {
+				foreach (EditorView editorView in this.LayoutManager.Views) editorView.Invalidate(changes);
 			}
 		}
 
@@ -87,8 +87,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		}
 
 		private void ViewMarginsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
-			if (this._editorViews != null) {
-				foreach (EditorView editorView in this._editorViews.EnumerateAllViews()) {
+			if (this.LayoutManager != null) {
+				foreach (EditorView editorView in this.LayoutManager.Views) {
 					editorView.RecreateMargins();
 				}
 			}
@@ -114,8 +114,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// Returns null if the EditorViewPlacement does not correspond to a view.
 		/// </returns>
 		public IEditorView GetView(EditorViewPlacement viewPlacement) {
-			if (this._editorViews == null) return null;
-			return this._editorViews.GetEditorView(viewPlacement);
+			if (this.LayoutManager == null) return null;
+			return this.LayoutManager.GetView(viewPlacement);
 		}
 
 		/// <summary>
@@ -156,7 +156,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="newValue">The new value.</param>
 		/// <see cref="CanSplitHorizontally"/>
 		protected virtual void OnCanSplitHorizontallyPropertyChanged(bool oldValue, bool newValue) {
-			this._editorViews.EnsureHorizontalSplitState(this);
+			this.LayoutManager.UpdateSplitAvailability(this);
 		}
 
 		/// <summary>
@@ -213,10 +213,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		protected virtual void OnHorizontalSplitPercentagePropertyChanged(double oldValue, double newValue) {
 			// Splitters are arranged before HasHorizontalSplit is derived, and the value is read
 			// back from the view container rather than from newValue.
-			this._editorViews.ArrangeSplitters(this);
+			this.LayoutManager.UpdateHorizontalSplit(this);
 
 			// Update HasHorizontalSplit value
-			this.HasHorizontalSplit = (this._editorViews.HorizontalSplitPercentage > 0);
+			this.HasHorizontalSplit = (this.LayoutManager.HorizontalSplitPercentage > 0);
 		}
 
 		/// <summary>
@@ -264,7 +264,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			this.AcceptsTab = newValue;
 			this.IsOutliningMarginVisible = newValue;
 			this.IsSelectionMarginVisible = newValue;
-			this._editorViews.EnsureHorizontalSplitState(this);
+			this.LayoutManager.UpdateSplitAvailability(this);
 			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
@@ -335,7 +335,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		/// <summary>Resets the views and margins.</summary>
 		public void ResetViews() {
-			this._editorViews.ResetViews(this);
+			this.LayoutManager.SynchronizeViews(this);
 		}
 
 		/// <summary>
@@ -405,7 +405,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 					this._renderer = null;
 				}
 				HookRenderer(false);
-				this._editorViews.ResetViews(this);
+				this.LayoutManager.SynchronizeViews(this);
 				this.Document = null;
 				this._typingTimer?.Dispose();
 			}

@@ -79,7 +79,7 @@ public partial class EditorViewHost : UIElement {
 		// The 16-pixel bands at the top and bottom count as a request to collapse the split rather
 		// than to resize it. isNearTop tells ToggleSplit which edge the splitter was dropped on.
 		var isNearTop = applyMinMaxToValue <= 16;
-		if (applyMinMaxToValue >= height - 16 || isNearTop) layoutManager.ToggleSplit(syntaxEditor, isNearTop);
+		if (applyMinMaxToValue >= height - 16 || isNearTop) layoutManager.RemoveHorizontalSplit(syntaxEditor, isNearTop);
 	}
 
 	/// <summary>
@@ -160,8 +160,8 @@ public partial class EditorViewHost : UIElement {
 			// Collect views
 			if (!forceRemoveAll && layoutManager != null) {
 				verticalViews = [
-								layoutManager.GetDocumentView(EditorViewPlacement.Default),
-								layoutManager.GetDocumentView(EditorViewPlacement.Upper),
+								layoutManager.GetView(EditorViewPlacement.Default),
+								layoutManager.GetView(EditorViewPlacement.Upper),
 				];
 			}
 		}
@@ -201,14 +201,14 @@ public partial class EditorViewHost : UIElement {
 			if (layoutManager.HasHorizontalSplit) availableHeight = Math.Max(0, availableHeight - this.splitter.DesiredSize.Height);
 
 			// Layout views
-			var upperView = layoutManager.GetDocumentView(EditorViewPlacement.Upper);
+			var upperView = layoutManager.GetView(EditorViewPlacement.Upper);
 			// Rounding goes away from zero here, while MeasureOverride truncates. The two passes
 			// can therefore differ by one pixel for the upper view.
 			var document1Height = (int)Math.Round(availableHeight * layoutManager.HorizontalSplitPercentage, MidpointRounding.AwayFromZero);
 			if (upperView != null) {
 				upperView.Arrange(new Rectangle(padding.X, padding.Y, padding.Width, document1Height));
 			}
-			var lowerView = layoutManager.GetDocumentView(EditorViewPlacement.Default);
+			var lowerView = layoutManager.GetView(EditorViewPlacement.Default);
 			// The lower view gets whatever remains and is anchored to the bottom edge, so the two
 			// heights always sum to availableHeight.
 			var document2Height = availableHeight - document1Height;
@@ -245,14 +245,14 @@ public partial class EditorViewHost : UIElement {
 			var firstDocumentViewHeight = (int)(availableHeight * layoutManager.HorizontalSplitPercentage);
 			var secondDocumentViewHeight = availableHeight - firstDocumentViewHeight;
 
-			var firstDocumentView = layoutManager.GetDocumentView(EditorViewPlacement.Upper);
+			var firstDocumentView = layoutManager.GetView(EditorViewPlacement.Upper);
 			if (firstDocumentView != null) {
 				firstDocumentView.Measure(g, new Size(availableSize.Width, firstDocumentViewHeight));
 				desiredSize.Width = Math.Max(desiredSize.Width, firstDocumentView.DesiredSize.Width);
 				desiredSize.Height = desiredSize.Height + firstDocumentView.DesiredSize.Height;
 			}
 
-			var secondDocumentView = layoutManager.GetDocumentView(EditorViewPlacement.Default);
+			var secondDocumentView = layoutManager.GetView(EditorViewPlacement.Default);
 			if (secondDocumentView != null) {
 				secondDocumentView.Measure(g, new Size(availableSize.Width, secondDocumentViewHeight));
 				desiredSize.Width = Math.Max(desiredSize.Width, secondDocumentView.DesiredSize.Width);

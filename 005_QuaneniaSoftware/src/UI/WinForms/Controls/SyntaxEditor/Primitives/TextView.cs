@@ -80,7 +80,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
         
         private Guid uniqueId;
         
-        private RenderManager renderManager;
+        private TextAreaLayoutManager renderManager;
         
         private ITextViewLineCollection visibleViewLines;
         
@@ -111,11 +111,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
             this.uniqueId = Guid.NewGuid();
             if (syntaxEditor != null) {
                 this.syntaxEditor = syntaxEditor;
-                this.displayItemClassificationTypeProvider = new DisplayItemClassificationTypeProvider(this);
+                this.displayItemClassificationTypeProvider = new DisplayItemClassificationTypeProvider(syntaxEditor.HighlightingStyleRegistryResolved);
                 this.extensionHost = new ExtensionHost(this);
-                this.renderManager = new RenderManager(this, initialSnapshot, default(Nullable<System.Drawing.Size>));
+                this.renderManager = new TextAreaLayoutManager(this, initialSnapshot, default(Nullable<System.Drawing.Size>));
                 this.visibleViewLines = new ViewLineCollection();
-                this.CanvasControl = new CanvasControl(this);
+                this.CanvasControl = new TextViewCanvasControl(this);
                 return;
             }
             throw new ArgumentNullException(QuaneniaSoftware.Internal.EncodedStrings.Get(29668));
@@ -212,7 +212,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
             }
         }
         
-        internal RenderManager RenderManager {
+        internal TextAreaLayoutManager RenderManager {
             get {
                 return this.renderManager;
             }
@@ -229,7 +229,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 if (this.renderManager == null) {
                     return null;
                 }
-                return this.renderManager.GetCurrentSnapshot();
+                return this.renderManager.Snapshot;
             }
         }
         
@@ -248,7 +248,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                     this.defaultBackgroundColor = backColor;
                 }
                 if (!this.defaultBackgroundColor.HasValue) {
-                    IHighlightingStyle style = this.HighlightingStyleRegistry[HighlightingStyleName.PlainText];
+                    IHighlightingStyle style = this.HighlightingStyleRegistry[DisplayItemClassificationTypes.PlainText];
                     if (style != null) {
                         this.defaultBackgroundColor = style.Background;
                     }
@@ -256,7 +256,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 if (this.defaultBackgroundColor.HasValue) {
                     return this.defaultBackgroundColor.Value;
                 }
-                this.defaultBackgroundColor = this.DisplayItemClassificationTypeProvider.GetBackgroundColor(QuaneniaSoftware.Internal.EncodedStrings.Get(24896), default(Nullable<bool>)).GetValueOrDefault(System.Drawing.Color.White);
+                this.defaultBackgroundColor = DisplayItemClassificationTypeProvider.GetBackColor(QuaneniaSoftware.Internal.EncodedStrings.Get(24896), default(Nullable<bool>)).GetValueOrDefault(System.Drawing.Color.White);
                 return this.defaultBackgroundColor.Value;
             }
         }
@@ -288,7 +288,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                     return this.defaultFontFamilyName;
                 }
                 if (string.IsNullOrEmpty(this.defaultFontFamilyName)) {
-                    IHighlightingStyle style = this.HighlightingStyleRegistry[HighlightingStyleName.PlainText];
+                    IHighlightingStyle style = this.HighlightingStyleRegistry[DisplayItemClassificationTypes.PlainText];
                     if (style != null) {
                         this.defaultFontFamilyName = style.FontFamilyName;
                     }
@@ -315,7 +315,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
         public float DefaultFontSize {
             get {
                 if (this.defaultFontSize <= 0) {
-                    IHighlightingStyle style = this.HighlightingStyleRegistry[HighlightingStyleName.PlainText];
+                    IHighlightingStyle style = this.HighlightingStyleRegistry[DisplayItemClassificationTypes.PlainText];
                     if (style != null) {
                         this.defaultFontSize = style.FontSize;
                     }
@@ -342,7 +342,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 if (this.defaultFontStyle.HasValue) {
                     return this.defaultFontStyle.Value;
                 }
-                IHighlightingStyle style = this.HighlightingStyleRegistry[HighlightingStyleName.PlainText];
+                IHighlightingStyle style = this.HighlightingStyleRegistry[DisplayItemClassificationTypes.PlainText];
                 if (style != null) {
                     Nullable<bool> isItalic = style.Italic;
                     if (isItalic.HasValue) {
@@ -372,7 +372,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 if (this.defaultFontWeight.HasValue) {
                     return this.defaultFontWeight.Value;
                 }
-                IHighlightingStyle style = this.HighlightingStyleRegistry[HighlightingStyleName.PlainText];
+                IHighlightingStyle style = this.HighlightingStyleRegistry[DisplayItemClassificationTypes.PlainText];
                 if (style != null) {
                     Nullable<bool> isBold = style.Bold;
                     if (isBold.HasValue) {
@@ -408,7 +408,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                     }
                 }
                 if (!this.defaultForegroundColor.HasValue) {
-                    IHighlightingStyle style = this.HighlightingStyleRegistry[HighlightingStyleName.PlainText];
+                    IHighlightingStyle style = this.HighlightingStyleRegistry[DisplayItemClassificationTypes.PlainText];
                     if (style != null) {
                         this.defaultForegroundColor = style.Foreground;
                     }
@@ -417,7 +417,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                     return this.defaultForegroundColor.Value;
                 }
                 Nullable<bool> printerFlag = (isPrinterView ? new Nullable<bool>(false) : default(Nullable<bool>));
-                this.defaultForegroundColor = this.DisplayItemClassificationTypeProvider.GetForegroundColor(QuaneniaSoftware.Internal.EncodedStrings.Get(24896), printerFlag).GetValueOrDefault(System.Drawing.Color.Black);
+                this.defaultForegroundColor = DisplayItemClassificationTypeProvider.GetForeColor(QuaneniaSoftware.Internal.EncodedStrings.Get(24896), printerFlag).GetValueOrDefault(System.Drawing.Color.Black);
                 return this.defaultForegroundColor.Value;
             }
         }
@@ -461,8 +461,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
         public ITextViewLine GetViewLine(int offset, bool hasFarAffinity) {
             ITextViewLine line = null;
             if (this.renderManager != null) {
-                this.renderManager.EnsureLayout();
-                line = this.renderManager.FindViewLine(offset, hasFarAffinity);
+                this.renderManager.PerformMeasure();
+                line = this.renderManager.MoveToViewLine(offset, hasFarAffinity);
                 if (line == null) {
                     return null;
                 }
@@ -592,6 +592,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
         }
         
         /// <summary>
+        /// Called before the text area lays its lines out.
+        /// </summary>
+        protected internal virtual void OnBeforeLayout() {
+        }
+        
+        /// <summary>
         /// Returns early during SetScrollStateSilently, so the caller controls when layout reruns.
         /// </summary>
         protected virtual void OnScrollStatePropertyChanged(TextViewScrollState oldValue, TextViewScrollState newValue) {
@@ -599,7 +605,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
                 return;
             }
             if ((this.renderManager != null)) {
-                this.renderManager.InvalidateLayout();
+                this.renderManager.InvalidateMeasure();
             }
         }
         
@@ -607,7 +613,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
             if (this.renderManager == null) {
                 return;
             }
-            this.renderManager.EnsureLayout();
+            this.renderManager.PerformMeasure();
         }
         
         /// <summary>
@@ -668,7 +674,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
             get {
                 if ((this.renderManager != null) 
                             && (!this.IsDisposed)) {
-                    this.renderManager.EnsureLayout();
+                    this.renderManager.PerformMeasure();
                 }
                 return this.visibleViewLines;
             }

@@ -9,7 +9,7 @@ namespace QuaneniaSoftware.Internal;
 /// <summary>
 /// Manages the behavior and layout of split views.
 /// </summary>
-internal class EditorViewManager
+internal class SyntaxEditorLayoutManager
 {
     /// <summary>
     /// Represents the percentage of the view that should be used for the top view when
@@ -65,17 +65,17 @@ internal class EditorViewManager
             upperView = editorView;
 
         // Add the editor view to the view host
-        EditorViewHost editorViewHost = editor.CaA();
+        EditorViewHost editorViewHost = editor.GetEditorViewHost();
         // The host is refreshed only when one exists; a null host is skipped, not treated as an
         // error.
         if (editorViewHost != null)
-            editorViewHost.LW2(editor, false);
+            editorViewHost.UpdateChildren(editor, false);
 
         // Runs after the field is set, so the new view counts when the split flags are recomputed.
         UpdateSplitAvailability(editor);
 
         // Fire event
-        editor.A4Q(new TextViewEventArgs(editorView));
+        editor.SendViewOpened(new TextViewEventArgs(editorView));
     }
 
     /// <summary>
@@ -115,11 +115,11 @@ internal class EditorViewManager
             upperView = null;
 
         // Remove the editor view from the view host
-        EditorViewHost editorViewHost = editor.CaA();
+        EditorViewHost editorViewHost = editor.GetEditorViewHost();
         // The host is refreshed only after the field is cleared, so it no longer sees the closed
         // view.
         if (editorViewHost != null)
-            editorViewHost.LW2(editor, false);
+            editorViewHost.UpdateChildren(editor, false);
 
         // Closing the upper view sets HasHorizontalSplit to false, so this call resets no
         // percentage.
@@ -195,17 +195,17 @@ internal class EditorViewManager
             // Focus moves between views only while the editor holds focus; otherwise just the
             // IsActive flags change.
             if (editorView.SyntaxEditor.ContainsFocus)
-                activeEditorView.iKk();
+                activeEditorView.HandleFocusLost();
         }
 
         editorView.SyntaxEditor.ActiveView = editorView;
         editorView.IsActive = true;
 
         if (editorView.SyntaxEditor.ContainsFocus)
-            editorView.BKH();
+            editorView.HandleFocusGot();
 
         // The event carries the previously active view, which is null when no view was active.
-        editorView.SyntaxEditor.C47(new EditorViewChangedEventArgs(activeEditorView, editorView));
+        editorView.SyntaxEditor.SendActiveViewChanged(new EditorViewChangedEventArgs(activeEditorView, editorView));
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ internal class EditorViewManager
     {
         // Apply to all of the views
         foreach (EditorView editorView in Views)
-            editorView.fKp(e);
+            editorView.NotifySnapshotChanged(e);
     }
 
     /// <summary>
@@ -284,7 +284,7 @@ internal class EditorViewManager
         {
             // Close the split view
             CloseView(editor, EditorViewPlacement.Upper);
-            editor.u4J();
+            editor.SendViewSplitRemoved();
         }
         else
         {
@@ -298,7 +298,7 @@ internal class EditorViewManager
 
             if (HasHorizontalSplit)
             {
-                editor.R4j();
+                editor.SendViewSplitMoved();
             }
             else
             {
@@ -307,17 +307,17 @@ internal class EditorViewManager
                 OpenView(editor, EditorViewPlacement.Upper);
 
                 // Sync the top to the bottom
-                GetView(EditorViewPlacement.Upper).uOW(GetView(EditorViewPlacement.Default).ScrollState);
+                GetView(EditorViewPlacement.Upper).Scroller.ScrollTo(GetView(EditorViewPlacement.Default).ScrollState);
 
                 // Only runs when the split is newly created; an existing split goes through the
                 // R4j call above.
-                editor.Y4D();
+                editor.SendViewSplitAdded();
             }
         }
 
-        EditorViewHost editorViewHost = editor.CaA();
+        EditorViewHost editorViewHost = editor.GetEditorViewHost();
         if (editorViewHost != null)
-            editorViewHost.nWL();
+            editorViewHost.InvalidateSize();
     }
 
     /// <summary>

@@ -1,0 +1,950 @@
+namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
+	using System;
+	using System.Collections;
+	using System.Collections.Generic;
+	using System.Drawing;
+	using System.Linq;
+	using System.Text;
+	using System.Windows.Forms;
+	using QuaneniaSoftware.Internal;
+	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Tagging;
+	using QuaneniaSoftware.Text.Tagging.Implementation;
+	using QuaneniaSoftware.Text.Utility;
+	using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
+	using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementation;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation;
+	using QuaneniaSoftware.UI.WinForms.Input;
+	using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
+	using Range = QuaneniaSoftware.Text.Utility.Range;
+
+	/// <summary>
+	/// Represents a view of a <see cref="SyntaxEditor"/>'s document: its margins, text area, adornments and scroll bars. The
+	/// text area and margins are drawn on a canvas control, and the scroll bars are controls, that the view places in the editor.
+	/// </summary>
+	public class EditorView : TextView, IEditorView {
+
+		private CaretAdornmentManager caretAdornmentManager;
+		private bool canSplitHorizontally;
+		private ITagAggregator<IClassificationTag> classificationTagAggregator;
+		private IEditorDocument document;
+		private IEditorSearchOptions highlightedResultSearchOptions;
+		private ITagAggregator<IIntraLineSpacerTag> intraLineSpacerTagAggregator;
+		private ITagAggregator<IIntraTextSpacerTag> intraTextSpacerTagAggregator;
+		private bool isActive;
+		private bool isClosed;
+		private bool isPointerSelecting;
+		private EditorViewMarginCollection margins;
+		private readonly OverlayPaneCollection overlayPanes;
+		private EditorViewPlacement placement;
+		private readonly TextPositionFinder positionFinder;
+		private Rectangle scrollableContentHostBounds;
+		private readonly ScrollBarBlock scrollBarBlock;
+		private readonly ScrollBarSplitter scrollBarSplitter;
+		private readonly ViewScroller scroller;
+		private readonly EditorViewSelection selection;
+		private Rectangle textAreaViewportBounds;
+		private ITagAggregator<IUnusedRegionTag> unusedRegionTagAggregator;
+
+		/// <summary>
+		/// Occurs when the value of <see cref="HighlightedResultSearchOptions"/> changes.
+		/// </summary>
+		public event EventHandler HighlightedResultSearchOptionsChanged;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="EditorView"/> class.
+		/// </summary>
+		/// <param name="syntaxEditor">The <see cref="SyntaxEditor"/> that owns the view.</param>
+		/// <param name="placement">Where the view sits in the editor.</param>
+		public EditorView(SyntaxEditor syntaxEditor, EditorViewPlacement placement) : base(syntaxEditor, syntaxEditor.Document.CurrentSnapshot) {
+			this.placement = placement;
+			selection = new EditorViewSelection(this);
+			positionFinder = new TextPositionFinder(this);
+			scroller = new ViewScroller(this);
+			overlayPanes = new OverlayPaneCollection(this);
+
+			// The scroll bar block and the split button sit beside the scroll bars, drawn by the editor.
+			scrollBarBlock = new ScrollBarBlock();
+			scrollBarSplitter = new ScrollBarSplitter();
+			Children.Add(scrollBarBlock);
+			Children.Add(scrollBarSplitter);
+
+			// The layers of the text area, bottom up, and the canvas's own children: margins and adornments
+			ExtensionHost.AddLayer(new SelectionLayer());
+			ExtensionHost.AddLayer(new HighlightingStyleLayer());
+			ExtensionHost.AddLayer(new TextLayer());
+			CanvasControl.Cursor = Cursors.IBeam;
+			CanvasControl.MouseDown += OnCanvasMouseDown;
+			CanvasControl.MouseMove += OnCanvasMouseMove;
+			CanvasControl.MouseUp += OnCanvasMouseUp;
+			CanvasControl.MouseWheel += OnCanvasMouseWheel;
+			CanvasControl.MouseDoubleClick += OnCanvasMouseDoubleClick;
+
+			AttachToDocument(syntaxEditor.Document);
+			syntaxEditor.DocumentChanged += OnSyntaxEditorDocumentChanged;
+			syntaxEditor.ViewSelectionChanged += OnSyntaxEditorViewSelectionChanged;
+
+			RecreateMargins();
+			caretAdornmentManager = CaretAdornmentManager.New(this);
+			CurrentLineHighlightManager.New(this);
+			new ColumnGuidesLayerAdornmentManager(this);
+			new IndentationGuideAdornmentManager(this);
+		}
+
+		#region Document
+
+		private void AttachToDocument(IEditorDocument newDocument) {
+			document = newDocument;
+			if (document != null) {
+				document.EditorViews.Add(this);
+				classificationTagAggregator = CreateTagAggregator<IClassificationTag>();
+				classificationTagAggregator.TagsChanged += OnClassificationTagsChanged;
+				intraLineSpacerTagAggregator = CreateTagAggregator<IIntraLineSpacerTag>();
+				intraTextSpacerTagAggregator = CreateTagAggregator<IIntraTextSpacerTag>();
+				unusedRegionTagAggregator = CreateTagAggregator<IUnusedRegionTag>();
+			}
+		}
+
+		private void OnClassificationTagsChanged(object sender, TagsChangedEventArgs e) {
+			RenderManager.InvalidateMeasure();
+			InvalidateRender();
+		}
+
+		private void DetachFromDocument() {
+			if (classificationTagAggregator != null)
+				classificationTagAggregator.TagsChanged -= OnClassificationTagsChanged;
+			if (document != null)
+				document.EditorViews.Remove(this);
+			document = null;
+			classificationTagAggregator = null;
+			intraLineSpacerTagAggregator = null;
+			intraTextSpacerTagAggregator = null;
+			unusedRegionTagAggregator = null;
+		}
+
+		private void OnSyntaxEditorDocumentChanged(object sender, EditorDocumentChangedEventArgs e) {
+			DetachFromDocument();
+			AttachToDocument(SyntaxEditor.Document);
+			RenderManager.UpdateTextSnapshot();
+			RenderManager.InvalidateMeasure();
+			selection.SelectRange(TextPosition.Zero, TextPosition.Zero, SelectionModes.ContinuousStream);
+			SetScrollStateSilently(default(TextViewScrollState));
+			InvalidateRender();
+		}
+
+		/// <summary>
+		/// Follows a change of the document's text: the lines that changed are laid out again and the selection moves with the text.
+		/// </summary>
+		/// <param name="e">The data of the change.</param>
+		internal void NotifySnapshotChanged(EditorSnapshotChangedEventArgs e) {
+			if (isClosed || (e == null))
+				return;
+			RenderManager.UpdateTextSnapshot(e.TextChange);
+			if (e.NewSnapshot != null)
+				RenderManager.OnTextChanged(new TextSnapshotRange(e.NewSnapshot, 0, e.NewSnapshot.Length));
+			selection.OnDocumentTextChanged(e);
+			InvalidateRender();
+		}
+
+		#endregion
+
+		#region Layout
+
+		/// <summary>
+		/// Creates the collection of the view's children.
+		/// </summary>
+		/// <returns>A <see cref="UIElementCollection"/>.</returns>
+		protected override IList CreateChildren() => new UIElementCollection(this);
+
+		/// <summary>
+		/// Measures the view: it takes the whole size it is given.
+		/// </summary>
+		protected override Size MeasureOverride(Graphics g, Size availableSize) {
+			scrollBarBlock.Measure(g, availableSize);
+			scrollBarSplitter.Measure(g, availableSize);
+			return availableSize;
+		}
+
+		/// <summary>
+		/// Places the scroll bars, the canvas and the margins, and the elements beside the scroll bars.
+		/// </summary>
+		protected override Size ArrangeOverride(Size finalSize) {
+			LayoutView(finalSize);
+			return finalSize;
+		}
+
+		/// <summary>
+		/// Lays the view out again in its current size.
+		/// </summary>
+		internal void LayoutView() {
+			LayoutView(Bounds.Size);
+			InvalidateRender();
+		}
+
+		private void LayoutView(Size size) {
+			SyntaxEditor editor = SyntaxEditor;
+			if ((editor == null) || isClosed)
+				return;
+
+			ScrollBar verticalScrollBar = scroller.GetVerticalScrollBar();
+			ScrollBar horizontalScrollBar = scroller.GetHorizontalScrollBar();
+			EnsureChildControl(verticalScrollBar);
+			EnsureChildControl(horizontalScrollBar);
+			EnsureChildControl(CanvasControl);
+			verticalScrollBar.Renderer = editor.RendererResolved;
+			horizontalScrollBar.Renderer = editor.RendererResolved;
+
+			Rectangle bounds = Bounds;
+			Padding border = BorderPadding;
+			bool isVerticalVisible = editor.IsMultiLine && (editor.VerticalScrollBarVisibility != ScrollBarVisibility.Hidden) && verticalScrollBar.Visible;
+			bool isHorizontalVisible = (editor.HorizontalScrollBarVisibility != ScrollBarVisibility.Hidden) && horizontalScrollBar.Visible;
+			int verticalWidth = isVerticalVisible ? scrollBarBlock.DesiredSize.Width : 0;
+			int horizontalHeight = isHorizontalVisible ? scrollBarBlock.DesiredSize.Height : 0;
+			bool isSplitterVisible = isVerticalVisible && canSplitHorizontally;
+			int splitterHeight = isSplitterVisible ? Math.Min(scrollBarSplitter.DesiredSize.Height / 2 + 1, size.Height) : 0;
+
+			Rectangle inner = new Rectangle(bounds.X + border.Left, bounds.Y + border.Top, Math.Max(0, size.Width - border.Left - border.Right), Math.Max(0, size.Height - border.Top - border.Bottom));
+			Rectangle canvasBounds = new Rectangle(inner.X, inner.Y, Math.Max(0, inner.Width - verticalWidth), Math.Max(0, inner.Height - horizontalHeight));
+			CanvasControl.Bounds = canvasBounds;
+			verticalScrollBar.Visible = isVerticalVisible;
+			verticalScrollBar.Bounds = new Rectangle(inner.Right - verticalWidth, inner.Y + splitterHeight, verticalWidth, Math.Max(0, inner.Height - horizontalHeight - splitterHeight));
+			horizontalScrollBar.Visible = isHorizontalVisible;
+			horizontalScrollBar.Bounds = new Rectangle(inner.X, inner.Bottom - horizontalHeight, canvasBounds.Width, horizontalHeight);
+
+			scrollBarSplitter.Visibility = isSplitterVisible ? Visibility.Visible : Visibility.Collapsed;
+			scrollBarSplitter.Arrange(new Rectangle(inner.Right - verticalWidth - bounds.X, inner.Y - bounds.Y, verticalWidth, splitterHeight));
+			scrollBarBlock.Visibility = (isVerticalVisible && isHorizontalVisible) ? Visibility.Visible : Visibility.Collapsed;
+			scrollBarBlock.Arrange(new Rectangle(inner.Right - verticalWidth - bounds.X, inner.Bottom - horizontalHeight - bounds.Y, verticalWidth, horizontalHeight));
+
+			LayoutMargins(canvasBounds.Size);
+		}
+
+		private void EnsureChildControl(Control control) {
+			SyntaxEditor editor = SyntaxEditor;
+			if (control.Parent != editor)
+				editor.Controls.Add(control);
+		}
+
+		/// <summary>
+		/// Measures the visible margins and places them around the text area of the canvas, as the view's renderer draws them.
+		/// </summary>
+		private void LayoutMargins(Size canvasSize) {
+			Size oldTextAreaSize = textAreaViewportBounds.Size;
+			int left = 0, right = 0, top = 0, bottom = 0;
+			var placed = new List<KeyValuePair<IEditorViewMargin, Rectangle>>();
+			if (margins != null) {
+				using (Graphics g = CanvasControl.CreateGraphics()) {
+					// Fixed margins stack inward from the edges of the canvas, the last margin outermost.
+					for (int index = margins.Count - 1; index >= 0; index--) {
+						IEditorViewMargin margin = margins[index];
+						margin.UpdateVisibility();
+						IUIElement element = margin.VisualElement;
+						if ((element == null) || (margin.Visibility != Visibility.Visible))
+							continue;
+						element.Measure(g, canvasSize);
+						Size desired = element.DesiredSize;
+						Rectangle? marginBounds = null;
+						switch (margin.Placement) {
+							case EditorViewMarginPlacement.FixedLeft:
+								marginBounds = new Rectangle(left, top, desired.Width, Math.Max(0, canvasSize.Height - top - bottom));
+								left += desired.Width;
+								break;
+							case EditorViewMarginPlacement.FixedRight:
+								marginBounds = new Rectangle(canvasSize.Width - right - desired.Width, top, desired.Width, Math.Max(0, canvasSize.Height - top - bottom));
+								right += desired.Width;
+								break;
+							case EditorViewMarginPlacement.FixedTop:
+								marginBounds = new Rectangle(left, top, Math.Max(0, canvasSize.Width - left - right), desired.Height);
+								top += desired.Height;
+								break;
+							case EditorViewMarginPlacement.FixedBottom:
+								marginBounds = new Rectangle(left, canvasSize.Height - bottom - desired.Height, Math.Max(0, canvasSize.Width - left - right), desired.Height);
+								bottom += desired.Height;
+								break;
+						}
+						if (marginBounds.HasValue)
+							placed.Add(new KeyValuePair<IEditorViewMargin, Rectangle>(margin, marginBounds.Value));
+					}
+					scrollableContentHostBounds = new Rectangle(left, top, Math.Max(0, canvasSize.Width - left - right), Math.Max(0, canvasSize.Height - top - bottom));
+
+					// Scrollable margins stack inward from the edges of the scrollable content
+					Rectangle host = scrollableContentHostBounds;
+					left = top = right = bottom = 0;
+					for (int index = margins.Count - 1; index >= 0; index--) {
+						IEditorViewMargin margin = margins[index];
+						IUIElement element = margin.VisualElement;
+						if ((element == null) || (margin.Visibility != Visibility.Visible))
+							continue;
+						Size desired = element.DesiredSize;
+						Rectangle? marginBounds = null;
+						switch (margin.Placement) {
+							case EditorViewMarginPlacement.ScrollableLeft:
+								marginBounds = new Rectangle(host.X + left, host.Y + top, desired.Width, Math.Max(0, host.Height - top - bottom));
+								left += desired.Width;
+								break;
+							case EditorViewMarginPlacement.ScrollableRight:
+								marginBounds = new Rectangle(host.Right - right - desired.Width, host.Y + top, desired.Width, Math.Max(0, host.Height - top - bottom));
+								right += desired.Width;
+								break;
+							case EditorViewMarginPlacement.ScrollableTop:
+								marginBounds = new Rectangle(host.X + left, host.Y + top, Math.Max(0, host.Width - left - right), desired.Height);
+								top += desired.Height;
+								break;
+							case EditorViewMarginPlacement.ScrollableBottom:
+								marginBounds = new Rectangle(host.X + left, host.Bottom - bottom - desired.Height, Math.Max(0, host.Width - left - right), desired.Height);
+								bottom += desired.Height;
+								break;
+						}
+						if (marginBounds.HasValue)
+							placed.Add(new KeyValuePair<IEditorViewMargin, Rectangle>(margin, marginBounds.Value));
+					}
+					Padding border = BorderPadding;
+					textAreaViewportBounds = new Rectangle(border.Left + host.X + left, border.Top + host.Y + top, Math.Max(0, host.Width - left - right), Math.Max(0, host.Height - top - bottom));
+				}
+				foreach (IEditorViewMargin margin in margins) {
+					IUIElement element = margin.VisualElement;
+					if (element == null)
+						continue;
+					Rectangle marginBounds = placed.Where(pair => pair.Key == margin).Select(pair => pair.Value).FirstOrDefault();
+					element.Arrange(marginBounds);
+				}
+			}
+			else {
+				scrollableContentHostBounds = new Rectangle(Point.Empty, canvasSize);
+				textAreaViewportBounds = new Rectangle(BorderPadding.Left, BorderPadding.Top, canvasSize.Width, canvasSize.Height);
+			}
+
+			if (oldTextAreaSize != textAreaViewportBounds.Size)
+				RenderManager.OnTextAreaSizeChanged(oldTextAreaSize, textAreaViewportBounds.Size);
+			ExtensionHost.ArrangeLayers(CanvasControl.ClientSize);
+		}
+
+		/// <summary>
+		/// Creates the margins again, from the editor's margin factories.
+		/// </summary>
+		internal void RecreateMargins() {
+			if (margins != null) {
+				foreach (IEditorViewMargin margin in margins) {
+					if (margin.VisualElement is IUIElement element)
+						CanvasControl.Children.Remove(element);
+					(margin.VisualElement as IDisposable)?.Dispose();
+				}
+				RaiseMarginsDestroyed();
+			}
+			margins = new EditorViewMarginCollection();
+			foreach (IEditorViewMarginFactory factory in SyntaxEditor.ViewMarginFactories) {
+				IEditorViewMarginCollection created = factory.CreateMargins(this);
+				if (created == null)
+					continue;
+				foreach (IEditorViewMargin margin in created)
+					margins.Add(margin);
+			}
+			foreach (IEditorViewMargin margin in margins) {
+				if (margin.VisualElement != null)
+					CanvasControl.Children.Add(margin.VisualElement);
+			}
+			InvalidateMeasure();
+		}
+
+		/// <summary>
+		/// Updates the view after a setting of its editor changed.
+		/// </summary>
+		/// <param name="changes">What changed.</param>
+		internal void Invalidate(EditorViewChangeKind changes) {
+			if (isClosed)
+				return;
+			if ((changes & (EditorViewChangeKind.RenderData | EditorViewChangeKind.WordWrap)) != 0) {
+				ResetDefaults();
+				RenderManager.InvalidateMeasure();
+			}
+			if ((changes & (EditorViewChangeKind.Caret | EditorViewChangeKind.CaretBounds | EditorViewChangeKind.CaretVisibility)) != 0) {
+				if ((changes & EditorViewChangeKind.Caret) != 0)
+					SyntaxEditor.GetCaretController().Reset();
+				caretAdornmentManager?.UpdateIsCaretVisible();
+				caretAdornmentManager?.UpdateCarets();
+				caretAdornmentManager?.UpdateCaretColors();
+			}
+			if ((changes & (EditorViewChangeKind.Layout | EditorViewChangeKind.ScrollExtent | EditorViewChangeKind.WordWrap)) != 0) {
+				InvalidateArrange();
+				LayoutView();
+			}
+			InvalidateRender();
+		}
+
+		/// <summary>
+		/// Called when the registry of highlighting styles changed.
+		/// </summary>
+		internal void OnHighlightingStyleRegistryChanged() {
+			Invalidate(EditorViewChangeKind.RenderData);
+		}
+
+		/// <summary>
+		/// Called before a layout pass of the text area.
+		/// </summary>
+		protected internal override void OnBeforeLayout() {
+		}
+
+		/// <summary>
+		/// Gets whether lines that the text area cuts off at its bottom are laid out.
+		/// </summary>
+		protected internal override bool ArePartiallyVisibleViewLinesAllowed => true;
+
+		/// <summary>
+		/// Gets the bounds of the content that scrolls, the text area with its scrollable margins, relative to the canvas.
+		/// </summary>
+		protected internal override Rectangle ScrollableContentHostBounds => scrollableContentHostBounds;
+
+		/// <summary>
+		/// Gets the size of the text area.
+		/// </summary>
+		public override Size TextAreaSize => textAreaViewportBounds.Size;
+
+		/// <summary>
+		/// Gets the padding of the text area.
+		/// </summary>
+		public override Padding TextAreaPadding => new Padding(2, 0, 0, 0);
+
+		/// <summary>
+		/// Gets the bounds of the text area, relative to the view.
+		/// </summary>
+		public override Rectangle TextAreaViewportBounds => textAreaViewportBounds;
+
+		/// <inheritdoc/>
+		public override Rectangle TransformFromTextArea(Rectangle bounds) => new Rectangle(TransformFromTextArea(bounds.Location), bounds.Size);
+
+		/// <inheritdoc/>
+		public override Point TransformFromTextArea(Point location) => new Point(location.X + textAreaViewportBounds.X - ScrollState.HorizontalAmount, location.Y + textAreaViewportBounds.Y);
+
+		/// <inheritdoc/>
+		public override Rectangle TransformToTextArea(Rectangle bounds) => new Rectangle(TransformToTextArea(bounds.Location), bounds.Size);
+
+		/// <inheritdoc/>
+		public override Point TransformToTextArea(Point location) => new Point(location.X - textAreaViewportBounds.X + ScrollState.HorizontalAmount, location.Y - textAreaViewportBounds.Y);
+
+		/// <summary>
+		/// Returns the width of the widest line that the text area has laid out.
+		/// </summary>
+		internal int GetMaxLineWidth() => RenderManager.InformationCalculator.MaxWidth;
+
+		#endregion
+
+		#region Pointer
+
+		private bool IsInTextArea(Point canvasLocation) {
+			Rectangle textArea = textAreaViewportBounds;
+			textArea.Offset(-BorderPadding.Left, -BorderPadding.Top);
+			return textArea.Contains(canvasLocation);
+		}
+
+		/// <summary>
+		/// Returns the position at a location of the text area.
+		/// </summary>
+		/// <param name="location">The location, relative to the view.</param>
+		/// <param name="algorithm">How a location between characters is resolved.</param>
+		/// <returns>The position, or <see cref="TextPosition.Empty"/>.</returns>
+		public TextPosition LocationToPosition(Point location, LocationToPositionAlgorithm algorithm) {
+			Point textAreaLocation = TransformToTextArea(location);
+			ITextViewLineCollection lines = VisibleViewLines;
+			if (lines.Count == 0)
+				return TextPosition.Zero;
+			ITextViewLine line = lines.FirstOrDefault(l => textAreaLocation.Y < l.Bounds.Bottom) ?? lines[lines.Count - 1];
+			if (textAreaLocation.Y < lines[0].Bounds.Y)
+				line = lines[0];
+			TextPosition position = line.LocationToPosition(textAreaLocation.X, algorithm);
+			return position.IsEmpty ? line.EndPosition : position;
+		}
+
+		private Point CanvasToView(Point canvasLocation) => new Point(canvasLocation.X + BorderPadding.Left, canvasLocation.Y + BorderPadding.Top);
+
+		private void OnCanvasMouseDown(object sender, MouseEventArgs e) {
+			SyntaxEditor editor = SyntaxEditor;
+			if (!editor.Focused)
+				editor.Focus();
+			Activate();
+			if (!IsInTextArea(e.Location) || (e.Button != MouseButtons.Left))
+				return;
+
+			TextPosition position = LocationToPosition(CanvasToView(e.Location), LocationToPositionAlgorithm.CharacterBounds);
+			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
+				selection.SelectRange(selection.StartPosition, position, selection.Mode);
+			else
+				selection.SelectRange(position, position, SelectionModes.ContinuousStream);
+			isPointerSelecting = true;
+			CanvasControl.Capture = true;
+		}
+
+		private void OnCanvasMouseDoubleClick(object sender, MouseEventArgs e) {
+			if ((e.Button == MouseButtons.Left) && IsInTextArea(e.Location))
+				selection.SelectWord();
+		}
+
+		private void OnCanvasMouseMove(object sender, MouseEventArgs e) {
+			if (!isPointerSelecting || (e.Button != MouseButtons.Left))
+				return;
+			TextPosition position = LocationToPosition(CanvasToView(e.Location), LocationToPositionAlgorithm.CharacterBounds);
+			selection.SelectRange(selection.StartPosition, position, selection.Mode);
+		}
+
+		private void OnCanvasMouseUp(object sender, MouseEventArgs e) {
+			isPointerSelecting = false;
+			CanvasControl.Capture = false;
+		}
+
+		private void OnCanvasMouseWheel(object sender, MouseEventArgs e) {
+			if (!SyntaxEditor.IsMultiLine || (e.Delta == 0))
+				return;
+			int lines = Math.Max(1, SystemInformation.MouseWheelScrollLines) * Math.Abs(e.Delta) / 120;
+			scroller.ScrollVerticallyByLine(e.Delta > 0 ? -Math.Max(1, lines) : Math.Max(1, lines));
+		}
+
+		/// <inheritdoc/>
+		public void StartPointerSelection(InputPointerButtonEventArgs e) {
+			if (e == null)
+				return;
+			SyntaxEditor editor = SyntaxEditor;
+			if (!editor.Focused)
+				editor.Focus();
+			Activate();
+			// A press in a margin selects the whole line beside it.
+			Point location = e.GetPosition(CanvasControl);
+			TextPosition position = LocationToPosition(CanvasToView(new Point(textAreaViewportBounds.X, location.Y)), LocationToPositionAlgorithm.CharacterBounds);
+			ITextViewLine line = GetViewLine(position);
+			if (line == null)
+				return;
+			TextPosition end = line.IsLastLine ? line.EndPosition : line.EndPositionIncludingLineTerminator;
+			if (line.HasHardLineBreak && !line.IsLastLine)
+				end = new TextPosition(line.EndPosition.Line + 1, 0);
+			selection.SelectRange(line.StartPosition, end, SelectionModes.ContinuousStream);
+		}
+
+		#endregion
+
+		#region Focus and keys
+
+		/// <inheritdoc/>
+		public void Activate() {
+			SyntaxEditor.LayoutManager?.ActivateView(this, SyntaxEditor.ContainsFocus);
+		}
+
+		/// <summary>
+		/// Gets whether the view's editor has the focus.
+		/// </summary>
+		public bool ContainsFocus => (SyntaxEditor != null) && SyntaxEditor.ContainsFocus;
+
+		/// <inheritdoc/>
+		public bool Focus(FocusState state) {
+			SyntaxEditor editor = SyntaxEditor;
+			if ((editor == null) || !editor.CanFocus)
+				return false;
+			Activate();
+			return editor.Focused || editor.Focus();
+		}
+
+		/// <summary>
+		/// Called when the editor got the focus while the view is active.
+		/// </summary>
+		internal void HandleFocusGot() {
+			SyntaxEditor.GetCaretController().Show();
+			caretAdornmentManager?.UpdateIsCaretVisible();
+			InvalidateRender();
+		}
+
+		/// <summary>
+		/// Called when the editor lost the focus while the view is active.
+		/// </summary>
+		internal void HandleFocusLost() {
+			SyntaxEditor.GetCaretController().SuspendBlinking(false);
+			caretAdornmentManager?.UpdateIsCaretVisible();
+			InvalidateRender();
+		}
+
+		/// <inheritdoc/>
+		public bool HasFocus => isActive && ContainsFocus;
+
+		/// <summary>
+		/// Called when a key is pressed while the view is active.
+		/// </summary>
+		/// <param name="e">The key data.</param>
+		internal void OnViewKeyDownInternal(KeyEventArgs e) {
+			SyntaxEditor.ElementTransparencyManager?.ProcessKey(e);
+		}
+
+		/// <summary>
+		/// Called when a key is released while the view is active.
+		/// </summary>
+		/// <param name="e">The key data.</param>
+		internal void OnViewKeyUpInternal(KeyEventArgs e) {
+			SyntaxEditor.ElementTransparencyManager?.ProcessKey(e);
+		}
+
+		/// <summary>
+		/// Types text at the selection: the text replaces the selected text, or in overwrite mode the characters after the caret.
+		/// </summary>
+		/// <param name="e">The typed text.</param>
+		internal void OnPreviewTextComposition(TextCompositionEventArgs e) {
+			if ((e == null) || e.Handled || string.IsNullOrEmpty(e.Text))
+				return;
+			e.Handled = true;
+			if (SyntaxEditor.IsOverwriteModeActive && selection.IsZeroLength) {
+				// Overwriting replaces as many characters of the line as are typed.
+				TextPosition caret = selection.CaretPosition;
+				ITextSnapshotLine line = CurrentSnapshot.Lines[Math.Min(caret.Line, CurrentSnapshot.Lines.Count - 1)];
+				int length = Math.Max(0, Math.Min(e.Text.Length, line.Length - caret.Character));
+				if (length > 0) {
+					using (selection.CreateBatch(EditorViewSelectionBatchOptions.None))
+						selection.SelectRange(caret, new TextPosition(caret.Line, caret.Character + length), SelectionModes.ContinuousStream);
+				}
+			}
+			ReplaceSelectedText(TextChangeTypes.Typing, e.Text, new EditorViewTextChangeOptions(this) { CanMergeIntoPreviousChange = true });
+		}
+
+		/// <inheritdoc/>
+		public void ExecuteEditAction(IEditAction action) {
+			if (action == null)
+				throw new ArgumentNullException(nameof(action));
+			var e = new EditActionEventArgs(this, action);
+			SyntaxEditor.SendViewActionExecuting(e);
+			if (e.Cancel || !action.CanExecute(this))
+				return;
+			IMacroRecording recording = SyntaxEditor.MacroRecording;
+			if ((recording != null) && (recording.State == MacroRecordingState.Recording) && action.CanRecordInMacro)
+				recording.AddAction(action);
+			action.Execute(this);
+		}
+
+		#endregion
+
+		#region Text changes
+
+		/// <inheritdoc/>
+		public bool DeleteSelectedText(ITextChangeType type, EditorViewTextChangeOptions options) {
+			if (selection.IsZeroLength && selection.Ranges.All(range => range.IsZeroLength))
+				return false;
+			return ReplaceSelectedText(type, string.Empty, options);
+		}
+
+		/// <inheritdoc/>
+		public bool ReplaceSelectedText(ITextChangeType type, string text, EditorViewTextChangeOptions options) {
+			if (options == null)
+				options = new EditorViewTextChangeOptions(this);
+			ITextChange change = CurrentSnapshot.CreateTextChange(type, options);
+			text = text ?? string.Empty;
+			var caretOffsets = new List<int>();
+			int shift = 0;
+			// Each range, in document order, takes the text, and a caret follows each inserted text.
+			foreach (TextRange range in selection.GetTextRanges().Select(r => r.NormalizedTextRange).OrderBy(r => r.StartOffset)) {
+				if (options.CheckReadOnly && SyntaxEditor.Document.IsTextRangeReadOnly(range))
+					return false;
+				change.ReplaceText(range, text);
+				caretOffsets.Add(range.StartOffset + shift + text.Length);
+				shift += text.Length - range.Length;
+			}
+			if ((change.Operations.Count == 0) || !change.Apply())
+				return false;
+			ITextSnapshot snapshot = CurrentSnapshot;
+			selection.SelectRanges(caretOffsets.Select(offset => {
+				TextPosition position = snapshot.OffsetToPosition(Math.Min(offset, snapshot.Length));
+				return new TextPositionRange(position, position);
+			}).ToArray());
+			return true;
+		}
+
+		#endregion
+
+		#region Positions and characters
+
+		/// <inheritdoc/>
+		public ITextViewLine CurrentViewLine => GetViewLine(selection.CaretPosition);
+
+		/// <inheritdoc/>
+		public int FindNextWordStart() {
+			ITextSnapshot snapshot = CurrentSnapshot;
+			int offset = selection.EndOffset;
+			string text = snapshot.Text;
+			if (offset >= text.Length)
+				return text.Length;
+			// A word start follows the end of the current run of word or punctuation characters and the white space after it.
+			int kind = GetCharacterKind(text[offset]);
+			while ((offset < text.Length) && (GetCharacterKind(text[offset]) == kind) && (text[offset] != '\n'))
+				offset++;
+			while ((offset < text.Length) && char.IsWhiteSpace(text[offset]) && (text[offset] != '\n'))
+				offset++;
+			return offset;
+		}
+
+		/// <inheritdoc/>
+		public int FindPreviousWordStart() {
+			ITextSnapshot snapshot = CurrentSnapshot;
+			int offset = selection.EndOffset;
+			string text = snapshot.Text;
+			if (offset <= 0)
+				return 0;
+			offset--;
+			while ((offset > 0) && char.IsWhiteSpace(text[offset]) && (text[offset] != '\n'))
+				offset--;
+			int kind = GetCharacterKind(text[offset]);
+			while ((offset > 0) && (GetCharacterKind(text[offset - 1]) == kind) && (text[offset - 1] != '\n') && (kind != 0))
+				offset--;
+			return offset;
+		}
+
+		private static int GetCharacterKind(char ch) {
+			if (char.IsWhiteSpace(ch))
+				return 0;
+			return (char.IsLetterOrDigit(ch) || (ch == '_')) ? 1 : 2;
+		}
+
+		/// <inheritdoc/>
+		public TextBounds GetCharacterBounds(TextPosition position) {
+			ITextViewLine line = GetViewLine(position);
+			return (line != null) ? line.GetCharacterBounds(position) : TextBounds.Empty;
+		}
+
+		/// <inheritdoc/>
+		public int GetCharacterColumn(TextPosition position) {
+			ITextViewLine line = GetViewLine(position);
+			return (line != null) ? line.GetCharacterColumn(position) : position.Character;
+		}
+
+		/// <inheritdoc/>
+		public IList<Range> GetCharacterIndexRanges(TextPositionRange positionRange) {
+			var result = new List<Range>();
+			int startColumn = GetCharacterColumn(positionRange.StartPosition);
+			int endColumn = GetCharacterColumn(positionRange.EndPosition);
+			int firstColumn = Math.Min(startColumn, endColumn), lastColumn = Math.Max(startColumn, endColumn);
+			int spaceWidth = Math.Max(1, DefaultSpaceWidth);
+			// Each line of a block takes the characters between the block's columns.
+			for (int lineIndex = positionRange.FirstPosition.Line; lineIndex <= positionRange.LastPosition.Line; lineIndex++) {
+				ITextViewLine line = GetViewLine(new TextPosition(lineIndex, 0));
+				if (line == null) {
+					result.Add(new Range(firstColumn, lastColumn));
+					continue;
+				}
+				TextPosition first = line.LocationToPosition(line.TextBounds.X + firstColumn * spaceWidth, LocationToPositionAlgorithm.CharacterBounds, true);
+				TextPosition last = line.LocationToPosition(line.TextBounds.X + lastColumn * spaceWidth, LocationToPositionAlgorithm.CharacterBounds, true);
+				result.Add(new Range(first.Character, last.Character));
+			}
+			return result;
+		}
+
+		/// <inheritdoc/>
+		public TextRange GetCurrentWordTextRange() {
+			string text = CurrentSnapshot.Text;
+			int offset = Math.Min(selection.EndOffset, text.Length);
+			int start = offset, end = offset;
+			while ((start > 0) && (char.IsLetterOrDigit(text[start - 1]) || (text[start - 1] == '_')))
+				start--;
+			while ((end < text.Length) && (char.IsLetterOrDigit(text[end]) || (text[end] == '_')))
+				end++;
+			return new TextRange(start, end);
+		}
+
+		/// <inheritdoc/>
+		public ITextSnapshotReader GetReader() => CurrentSnapshot.GetReader(selection.EndOffset);
+
+		/// <inheritdoc/>
+		public string GetVirtualCharacterFillString(TextPosition position, bool allowTabs) {
+			ITextSnapshotLine line = CurrentSnapshot.Lines[Math.Min(position.Line, CurrentSnapshot.Lines.Count - 1)];
+			int count = Math.Max(0, position.Character - line.Length);
+			if (count == 0)
+				return string.Empty;
+			int tabSize = Math.Max(1, SyntaxEditor.Document.TabSize);
+			if (!allowTabs || SyntaxEditor.Document.AutoConvertTabsToSpaces)
+				return new string(' ', count);
+			int startColumn = GetCharacterColumn(new TextPosition(position.Line, line.Length));
+			int endColumn = startColumn + count;
+			var builder = new StringBuilder();
+			int column = startColumn;
+			while (((column / tabSize) + 1) * tabSize <= endColumn) {
+				builder.Append('\t');
+				column = ((column / tabSize) + 1) * tabSize;
+			}
+			builder.Append(' ', endColumn - column);
+			return builder.ToString();
+		}
+
+		/// <inheritdoc/>
+		public bool IsVirtualCharacter(TextPosition position, bool includeLineBreak) {
+			ITextSnapshotLine line = CurrentSnapshot.Lines[Math.Min(position.Line, CurrentSnapshot.Lines.Count - 1)];
+			return (position.Line >= CurrentSnapshot.Lines.Count) || (position.Character > line.Length) || (includeLineBreak && (position.Character == line.Length));
+		}
+
+		/// <inheritdoc/>
+		public bool IsVirtualLine(int lineIndex) => lineIndex >= CurrentSnapshot.Lines.Count;
+
+		/// <inheritdoc/>
+		public bool IsVirtualLine(TextPosition position) => IsVirtualLine(position.Line);
+
+		/// <inheritdoc/>
+		public string SelectedText {
+			get {
+				ITextSnapshot snapshot = CurrentSnapshot;
+				return string.Join("\n", selection.GetTextRanges().Select(range => snapshot.GetSubstring(range.NormalizedTextRange)));
+			}
+		}
+
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// Gets or sets whether the view offers its split button.
+		/// </summary>
+		public bool CanSplitHorizontally {
+			get { return canSplitHorizontally; }
+			internal set {
+				if (canSplitHorizontally == value)
+					return;
+				canSplitHorizontally = value;
+				InvalidateArrange();
+				LayoutView();
+			}
+		}
+
+		/// <inheritdoc/>
+		public override ICollapsedRegionManager CollapsedRegionManager => null;
+
+		/// <inheritdoc/>
+		public IEditorSearchOptions HighlightedResultSearchOptions {
+			get { return highlightedResultSearchOptions; }
+			set {
+				if (highlightedResultSearchOptions == value)
+					return;
+				highlightedResultSearchOptions = value;
+				HighlightedResultSearchOptionsChanged?.Invoke(this, EventArgs.Empty);
+				InvalidateRender();
+			}
+		}
+
+		/// <summary>
+		/// Gets the registry of the highlighting styles that the view draws with.
+		/// </summary>
+		public override IHighlightingStyleRegistry HighlightingStyleRegistry => SyntaxEditor.HighlightingStyleRegistryResolved;
+
+		/// <inheritdoc/>
+		public bool IsActive {
+			get { return isActive; }
+			internal set {
+				if (isActive == value)
+					return;
+				isActive = value;
+				caretAdornmentManager?.UpdateIsCaretVisible();
+				InvalidateRender();
+			}
+		}
+
+		/// <inheritdoc/>
+		public bool IsIncrementalSearchActive { get; internal set; }
+
+		/// <inheritdoc/>
+		public override bool IsWhitespaceVisible => SyntaxEditor.IsWhitespaceVisible;
+
+		/// <inheritdoc/>
+		public IEditorViewMarginCollection Margins => margins;
+
+		/// <inheritdoc/>
+		public IEditorViewOverlayPaneCollection OverlayPanes => overlayPanes;
+
+		/// <summary>
+		/// Gets or sets where the view sits in the editor.
+		/// </summary>
+		public EditorViewPlacement Placement {
+			get { return placement; }
+			internal set { placement = value; }
+		}
+
+		/// <inheritdoc/>
+		public ITextPositionFinder PositionFinder => positionFinder;
+
+		/// <inheritdoc/>
+		public IEditorViewScroller Scroller => scroller;
+
+		/// <inheritdoc/>
+		public IEditorViewSearcher Searcher { get; internal set; }
+
+		/// <inheritdoc/>
+		public IEditorViewSelection Selection => selection;
+
+		/// <inheritdoc/>
+		protected internal override bool UseSyntaxEditorDisplayItemProperties => true;
+
+		/// <inheritdoc/>
+		protected internal override WordWrapMode WordWrapMode => SyntaxEditor.IsMultiLine ? SyntaxEditor.WordWrapMode : WordWrapMode.None;
+
+		#endregion
+
+		#region Tags and adornments
+
+		/// <inheritdoc/>
+		protected internal override ITagAggregator<IClassificationTag> ClassificationTagAggregator => classificationTagAggregator;
+
+		/// <inheritdoc/>
+		protected internal override ITagAggregator<IIntraLineSpacerTag> IntraLineSpacerTagAggregator => intraLineSpacerTagAggregator;
+
+		/// <inheritdoc/>
+		protected internal override ITagAggregator<IIntraTextSpacerTag> IntraTextSpacerTagAggregator => intraTextSpacerTagAggregator;
+
+		/// <inheritdoc/>
+		protected internal override ITagAggregator<IUnusedRegionTag> UnusedRegionTagAggregator => unusedRegionTagAggregator;
+
+		/// <inheritdoc/>
+		public override ITagAggregator<T> CreateTagAggregator<T>() {
+			IEditorDocument editorDocument = SyntaxEditor.Document;
+			if (editorDocument == null)
+				return null;
+			return new TagAggregator<T>(editorDocument);
+		}
+
+		/// <inheritdoc/>
+		public override IAdornmentLayer GetAdornmentLayer(AdornmentLayerDefinition layerDefinition) => ExtensionHost.GetAdornmentLayer(layerDefinition);
+
+		#endregion
+
+		#region Caret and selection
+
+		private void OnSyntaxEditorViewSelectionChanged(object sender, EditorViewSelectionEventArgs e) {
+			if (e.View != this)
+				return;
+			caretAdornmentManager?.UpdateCarets();
+			SyntaxEditor.GetCaretController().RestartBlinking();
+			InvalidateRender();
+		}
+
+		#endregion
+
+		#region Close
+
+		/// <summary>
+		/// Closes the view: its controls leave the editor and it stops following the document.
+		/// </summary>
+		protected internal override void Close() {
+			if (isClosed)
+				return;
+			overlayPanes.Clear();
+			RaiseClosed();
+			isClosed = true;
+			SyntaxEditor editor = SyntaxEditor;
+			editor.DocumentChanged -= OnSyntaxEditorDocumentChanged;
+			editor.ViewSelectionChanged -= OnSyntaxEditorViewSelectionChanged;
+			DetachFromDocument();
+			editor.Controls.Remove(CanvasControl);
+			editor.Controls.Remove(scroller.GetVerticalScrollBar());
+			editor.Controls.Remove(scroller.GetHorizontalScrollBar());
+			editor.SendViewClosed(new TextViewEventArgs(this));
+		}
+
+		/// <summary>
+		/// Gets whether the view is closed.
+		/// </summary>
+		internal bool IsClosed => isClosed;
+
+		#endregion
+
+	}
+
+}
