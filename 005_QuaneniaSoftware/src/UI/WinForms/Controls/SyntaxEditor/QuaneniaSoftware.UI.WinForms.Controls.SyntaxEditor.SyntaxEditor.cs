@@ -27,12 +27,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 		// store the new value, run any redraw or follow-up work, and only then raise
 		// PropertyChanged. Listeners therefore always see the stored value and the finished
 		// redraw, and assigning the current value never raises an event or causes a repaint.
-		get => mYm;
+		get => horizontalScrollBarVisibility;
 		set {
-			if (mYm == value) {
+			if (horizontalScrollBarVisibility == value) {
 				return;
 			}
-			mYm = value;
+			horizontalScrollBarVisibility = value;
 			// A scroll bar that appears or disappears changes the area left for text, so a full
 			// render is requested rather than a redraw of the text view alone.
 			InvalidateViews(EditorViewChangeKind.All);
@@ -50,18 +50,18 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Appearance")]
 	[Description("The percentage across the height of the editor at which the horizontal split is located.")]
 	public double HorizontalSplitPercentage {
-		get => qYp;
+		get => horizontalSplitPercentage;
 		set {
-			if (qYp == value) {
+			if (horizontalSplitPercentage == value) {
 				return;
 			}
 			// The old value is captured before the field is overwritten, because the change
 			// handler receives both the old and the new value.
-			var previousValue = qYp;
-			qYp = value;
+			var previousValue = horizontalSplitPercentage;
+			horizontalSplitPercentage = value;
 			// The handler runs before the notification, so listeners that read the split see it
 			// already applied.
-			OnHorizontalSplitPercentagePropertyChanged(previousValue, qYp);
+			OnHorizontalSplitPercentagePropertyChanged(previousValue, horizontalSplitPercentage);
 			NotifyPropertyChanged("HorizontalSplitPercentage");
 		}
 	}
@@ -76,12 +76,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The width of the indicator margin.")]
 	[Category("Appearance")]
 	public int IndicatorMarginWidth {
-		get => HYL;
+		get => indicatorMarginWidth;
 		set {
-			if (HYL == value) {
+			if (indicatorMarginWidth == value) {
 				return;
 			}
-			HYL = value;
+			indicatorMarginWidth = value;
 			// Changing the width moves every column to the right of the margin, which is why a
 			// full render is requested even when the margin is hidden.
 			InvalidateViews(EditorViewChangeKind.All);
@@ -101,12 +101,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Behavior")]
 	[Description("Whether auto-correct, such as case correction, is enabled.")]
 	public bool IsAutoCorrectEnabled {
-		get => lY0;
+		get => isAutoCorrectEnabled;
 		set {
 			// This setter and the others with no render call only store the flag and notify. Their
 			// effect shows up the next time the behavior is used.
-			if (lY0 != value) {
-				lY0 = value;
+			if (isAutoCorrectEnabled != value) {
+				isAutoCorrectEnabled = value;
 				NotifyPropertyChanged("IsAutoCorrectEnabled");
 			}
 	
@@ -124,12 +124,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Appearance")]
 	[Description("Whether collapsible regions highlight when the mouse is over the outlining margin.")]
 	public bool IsCollapsibleRegionHighlightingEnabled {
-		get => fYV;
+		get => isOutliningMarginHighlightEnabled;
 		set {
-			if (fYV == value) {
+			if (isOutliningMarginHighlightEnabled == value) {
 				return;
 			}
-			fYV = value;
+			isOutliningMarginHighlightEnabled = value;
 			NotifyPropertyChanged("IsCollapsibleRegionHighlightingEnabled");
 		}
 	}
@@ -145,10 +145,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether current line highlighting is enabled for the active view.")]
 	[Category("Appearance")]
 	public bool IsCurrentLineHighlightingEnabled {
-		get => iYr;
+		get => isCurrentLineHighlightingEnabled;
 		set {
-			if (iYr != value) {
-				iYr = value;
+			if (isCurrentLineHighlightingEnabled != value) {
+				isCurrentLineHighlightingEnabled = value;
 				// Only the active view's current line changes, but this setting triggers a full
 				// render rather than a partial one.
 				InvalidateViews(EditorViewChangeKind.All);
@@ -168,12 +168,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether highlighting of the current line number in the line number margin is enabled for the active view.")]
 	[Category("Appearance")]
 	public bool IsCurrentLineNumberHighlightingEnabled {
-		get => fYv;
+		get => isCurrentLineNumberHighlightingEnabled;
 		set {
-			if (fYv == value) {
+			if (isCurrentLineNumberHighlightingEnabled == value) {
 				return;
 			}
-			fYv = value;
+			isCurrentLineNumberHighlightingEnabled = value;
 			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("IsCurrentLineNumberHighlightingEnabled");
 		}
@@ -190,10 +190,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the default context menu is enabled.")]
 	[Category("Behavior")]
 	public bool IsDefaultContextMenuEnabled {
-		get => KYq;
+		get => isDefaultContextMenuEnabled;
 		set {
-			if (KYq != value) {
-				KYq = value;
+			if (isDefaultContextMenuEnabled != value) {
+				isDefaultContextMenuEnabled = value;
 				NotifyPropertyChanged("IsDefaultContextMenuEnabled");
 			}
 		}
@@ -210,12 +210,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether delimiter auto-complete is enabled for the active view.")]
 	[Category("Behavior")]
 	public bool IsDelimiterAutoCompleteEnabled {
-		get => CYW;
+		get => isDelimiterAutoCompleteEnabled;
 		set {
-			if (CYW == value) {
+			if (isDelimiterAutoCompleteEnabled == value) {
 				return;
 			}
-			CYW = value;
+			isDelimiterAutoCompleteEnabled = value;
 			NotifyPropertyChanged("IsDelimiterAutoCompleteEnabled");
 		}
 	}
@@ -231,12 +231,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether delimiter highlighting is enabled for the active view.")]
 	[Category("Appearance")]
 	public bool IsDelimiterHighlightingEnabled {
-		get => xYX;
+		get => isDelimiterHighlightingEnabled;
 		set {
-			if (xYX == value) {
+			if (isDelimiterHighlightingEnabled == value) {
 				return;
 			}
-			xYX = value;
+			isDelimiterHighlightingEnabled = value;
 			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("IsDelimiterHighlightingEnabled");
 		}
@@ -251,14 +251,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Browsable(false)]
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public bool IsDocumentReadOnly {
-		get => kYz;
+		get => isDocumentReadOnly;
 		// The setter is private, so callers can only read this state. The control updates it
 		// internally and raises the same notification as the public settings.
 		private set {
-			if (kYz == value) {
+			if (isDocumentReadOnly == value) {
 				return;
 			}
-			kYz = value;
+			isDocumentReadOnly = value;
 			NotifyPropertyChanged("IsDocumentReadOnly");
 		}
 	}
@@ -274,10 +274,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Behavior")]
 	[Description("Whether to reselect text that is dragged and dropped into the control.")]
 	public bool IsDragDropTextReselectEnabled {
-		get => IQb;
+		get => isDragDropTextReselectEnabled;
 		set {
-			if (IQb != value) {
-				IQb = value;
+			if (isDragDropTextReselectEnabled != value) {
+				isDragDropTextReselectEnabled = value;
 				NotifyPropertyChanged("IsDragDropTextReselectEnabled");
 			}
 		}
@@ -294,12 +294,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Behavior")]
 	[Description("Whether support for IME (Input Method Editor) is enabled.")]
 	public bool IsImeEnabled {
-		get => rQ4;
+		get => isImeEnabled;
 		set {
-			if (rQ4 == value) {
+			if (isImeEnabled == value) {
 				return;
 			}
-			rQ4 = value;
+			isImeEnabled = value;
 			NotifyPropertyChanged("IsImeEnabled");
 		}
 	}
@@ -314,10 +314,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the indicator margin is visible.")]
 	[Category("Appearance")]
 	public bool IsIndicatorMarginVisible {
-		get => QQo;
+		get => isIndicatorMarginVisible;
 		set {
-			if (QQo != value) {
-				QQo = value;
+			if (isIndicatorMarginVisible != value) {
+				isIndicatorMarginVisible = value;
 				// A margin being shown or hidden only changes the layout of the editor view, so
 				// the narrower EditorViewLayout flag is enough here. The width settings, by
 				// contrast, use Full.
@@ -337,12 +337,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the line number margin is visible.")]
 	[Category("Appearance")]
 	public bool IsLineNumberMarginVisible {
-		get => sQU;
+		get => isLineNumberMarginVisible;
 		set {
-			if (sQU == value) {
+			if (isLineNumberMarginVisible == value) {
 				return;
 			}
-			sQU = value;
+			isLineNumberMarginVisible = value;
 			InvalidateViews(EditorViewChangeKind.Layout);
 			NotifyPropertyChanged("IsLineNumberMarginVisible");
 		}
@@ -361,14 +361,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the editor allows multiple lines of text.")]
 	[Category("Appearance")]
 	public bool IsMultiLine {
-		get => XQe;
+		get => isMultiLine;
 		set {
-			if (XQe != value) {
+			if (isMultiLine != value) {
 				// The old value is kept so the change handler can react to the direction of the
 				// switch, from single-line to multi-line or back.
-				var previousIsMultiLine = XQe;
-				XQe = value;
-				OnIsMultiLinePropertyChanged(previousIsMultiLine, XQe);
+				var previousIsMultiLine = isMultiLine;
+				isMultiLine = value;
+				OnIsMultiLinePropertyChanged(previousIsMultiLine, isMultiLine);
 				NotifyPropertyChanged("IsMultiLine");
 			}
 		}
@@ -385,12 +385,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the outlining margin is visible.")]
 	[Category("Appearance")]
 	public bool IsOutliningMarginVisible {
-		get => vQM;
+		get => isOutliningMarginVisible;
 		set {
-			if (vQM == value) {
+			if (isOutliningMarginVisible == value) {
 				return;
 			}
-			vQM = value;
+			isOutliningMarginVisible = value;
 			InvalidateViews(EditorViewChangeKind.Layout);
 			NotifyPropertyChanged("IsOutliningMarginVisible");
 		}
@@ -404,12 +404,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the editor is in overwrite mode, where typing overwrites the character at the caret's offset.")]
 	[Category("Appearance")]
 	public bool IsOverwriteModeActive {
-		get => eQI;
+		get => isOverwriteModeActive;
 		set {
-			if (eQI == value) {
+			if (isOverwriteModeActive == value) {
 				return;
 			}
-			eQI = value;
+			isOverwriteModeActive = value;
 			// The change handler runs before UpdateCaret, so the caret is refreshed only after any
 			// mode-dependent state has been updated.
 			OnIsOverwriteModeActivePropertyChanged();
@@ -428,10 +428,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the ruler margin is visible.")]
 	[Category("Appearance")]
 	public bool IsRulerMarginVisible {
-		get => rQa;
+		get => isRulerMarginVisible;
 		set {
-			if (rQa != value) {
-				rQa = value;
+			if (isRulerMarginVisible != value) {
+				isRulerMarginVisible = value;
 				InvalidateViews(EditorViewChangeKind.Layout);
 				NotifyPropertyChanged("IsRulerMarginVisible");
 			}
@@ -449,16 +449,16 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether search result highlighting is enabled for the active view.")]
 	[Category("Appearance")]
 	public bool IsSearchResultHighlightingEnabled {
-		get => jQt;
+		get => isSearchResultHighlightingEnabled;
 		set {
-			if (jQt == value) {
+			if (isSearchResultHighlightingEnabled == value) {
 				return;
 			}
 			// The change handler receives the old and new flag, so it can react to highlighting
 			// being turned on or off.
-			var previousIsSearchResultHighlightingEnabled = jQt;
-			jQt = value;
-			OnIsSearchResultHighlightingEnabledPropertyChanged(previousIsSearchResultHighlightingEnabled, jQt);
+			var previousIsSearchResultHighlightingEnabled = isSearchResultHighlightingEnabled;
+			isSearchResultHighlightingEnabled = value;
+			OnIsSearchResultHighlightingEnabledPropertyChanged(previousIsSearchResultHighlightingEnabled, isSearchResultHighlightingEnabled);
 			NotifyPropertyChanged("IsSearchResultHighlightingEnabled");
 		}
 	}
@@ -474,12 +474,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the selection margin is visible.")]
 	[Category("Appearance")]
 	public bool IsSelectionMarginVisible {
-		get => xQ3;
+		get => isSelectionMarginVisible;
 		set {
-			if (xQ3 == value) {
+			if (isSelectionMarginVisible == value) {
 				return;
 			}
-			xQ3 = value;
+			isSelectionMarginVisible = value;
 			InvalidateViews(EditorViewChangeKind.Layout);
 			NotifyPropertyChanged("IsSelectionMarginVisible");
 		}
@@ -496,21 +496,21 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether data binding on the Text property is currently enabled.")]
 	[Category("Behavior")]
 	public bool IsTextDataBindingEnabled {
-		get => WQO;
+		get => isTextDataBindingEnabled;
 		set {
-			if (WQO == value) {
+			if (isTextDataBindingEnabled == value) {
 				return;
 			}
-			WQO = value;
+			isTextDataBindingEnabled = value;
 			// Turning binding on copies the document text into the base Text. This happens only
 			// when CanSynchronizeText allows it, so the base value can stay stale until a later
 			// sync. Turning binding off clears the base Text to the empty string.
-			if (WQO) {
+			if (isTextDataBindingEnabled) {
 				if (CanSynchronizeText())
-					SynchronizeBaseText(true);
+					SynchronizeText(true);
 			}
 			else
-				SetBaseText(string.Empty);
+				SetTextWithoutRaisingEvent(string.Empty);
 			// The notification is raised after the base text has been synced or cleared, so
 			// listeners reading Text see the result for the new mode.
 			NotifyPropertyChanged("IsTextDataBindingEnabled");
@@ -530,10 +530,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	internal bool IsVirtualSpaceAtDocumentEndEnabled {
 		// This property is internal, but it still raises PropertyChanged, so outside listeners can
 		// observe a property they cannot set.
-		get => tQY;
+		get => isVirtualSpaceAtDocumentEndEnabled;
 		set {
-			if (tQY != value) {
-				tQY = value;
+			if (isVirtualSpaceAtDocumentEndEnabled != value) {
+				isVirtualSpaceAtDocumentEndEnabled = value;
 				NotifyPropertyChanged("IsVirtualSpaceAtDocumentEndEnabled");
 			}
 		}
@@ -550,16 +550,16 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Appearance")]
 	[Description("Whether virtual space at the end of lines is enabled.")]
 	public bool IsVirtualSpaceAtLineEndEnabled {
-		get => xQQ;
+		get => isVirtualSpaceAtLineEndEnabled;
 		set {
-			if (xQQ == value) {
+			if (isVirtualSpaceAtLineEndEnabled == value) {
 				return;
 			}
 			// The previous value is passed on so that changes depending on turning the setting off
 			// can be handled.
-			var previousIsVirtualSpaceAtLineEndEnabled = xQQ;
-			xQQ = value;
-			OnIsVirtualSpaceAtLineEndEnabledPropertyChanged(previousIsVirtualSpaceAtLineEndEnabled, xQQ);
+			var previousIsVirtualSpaceAtLineEndEnabled = isVirtualSpaceAtLineEndEnabled;
+			isVirtualSpaceAtLineEndEnabled = value;
+			OnIsVirtualSpaceAtLineEndEnabledPropertyChanged(previousIsVirtualSpaceAtLineEndEnabled, isVirtualSpaceAtLineEndEnabled);
 			NotifyPropertyChanged("IsVirtualSpaceAtLineEndEnabled");
 		}
 	}
@@ -576,12 +576,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Appearance")]
 	[SuppressMessage("Microsoft.Naming", "CA1702:CompoundWordsShouldBeCasedCorrectly", MessageId="Whitespace")]
 	public bool IsWhitespaceVisible {
-		get => EQZ;
+		get => areWhitespaceGlyphsVisible;
 		set {
-			if (EQZ == value) {
+			if (areWhitespaceGlyphsVisible == value) {
 				return;
 			}
-			EQZ = value;
+			areWhitespaceGlyphsVisible = value;
 			// Showing whitespace changes only glyphs within the text, so only the editor view is
 			// re-rendered and the layout is not recalculated.
 			InvalidateViews(EditorViewChangeKind.Render);
@@ -598,16 +598,16 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Browsable(false)]
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public bool IsWordWrapEnabled {
-		get => yQG;
+		get => isWordWrapEnabled;
 		set {
-			if (yQG == value) {
+			if (isWordWrapEnabled == value) {
 				return;
 			}
-			var previousValue = yQG;
-			yQG = value;
+			var previousValue = isWordWrapEnabled;
+			isWordWrapEnabled = value;
 			// Word wrap is hidden from the designer and is not serialized. It is switched at
 			// runtime, and its handler gets both the old and the new value.
-			OnIsWordWrapEnabledPropertyChanged(previousValue, yQG);
+			OnIsWordWrapEnabledPropertyChanged(previousValue, isWordWrapEnabled);
 			NotifyPropertyChanged("IsWordWrapEnabled");
 		}
 	}
@@ -622,12 +622,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the word wrap glyph margin is visible.")]
 	[Category("Appearance")]
 	public bool IsWordWrapGlyphMarginVisible {
-		get => uQJ;
+		get => isWordWrapGlyphMarginVisible;
 		// The setter is private, yet the property still carries designer attributes. Its value
 		// follows internal state rather than direct assignment.
 		private set {
-			if (uQJ != value) {
-				uQJ = value;
+			if (isWordWrapGlyphMarginVisible != value) {
+				isWordWrapGlyphMarginVisible = value;
 				InvalidateViews(EditorViewChangeKind.Layout);
 				NotifyPropertyChanged("IsWordWrapGlyphMarginVisible");
 			}
@@ -644,10 +644,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The minimum width of the line number margin.")]
 	[Category("Appearance")]
 	public int LineNumberMarginMinWidth {
-		get => NQC;
+		get => lineNumberMarginWidth;
 		set {
-			if (NQC != value) {
-				NQC = value;
+			if (lineNumberMarginWidth != value) {
+				lineNumberMarginWidth = value;
 				InvalidateViews(EditorViewChangeKind.All);
 				NotifyPropertyChanged("LineNumberMarginMinWidth");
 			}
@@ -663,15 +663,15 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	[Browsable(false)]
 	public Cursor OverrideCursor {
-		get => FQR;
+		get => overrideCursor;
 		set {
 			// This is the reference-or-operator inequality of Cursor, negated. Assigning an equal
 			// cursor does nothing, while a different one, including null, updates the displayed
 			// cursor.
-			if (!(FQR != value)) {
+			if (!(overrideCursor != value)) {
 				return;
 			}
-			FQR = value;
+			overrideCursor = value;
 			// UpdateCursor runs before the notification, so the visible cursor already matches
 			// when listeners are told.
 			UpdateCursor();
@@ -688,14 +688,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 	public IPrintSettings PrintSettings {
-		get => tQs;
+		get => printSettings;
 		set {
 			// Only the reference is compared. Changing fields inside the same settings object
 			// raises no notification from here.
-			if (tQs == value) {
+			if (printSettings == value) {
 				return;
 			}
-			tQs = value;
+			printSettings = value;
 			NotifyPropertyChanged("PrintSettings");
 		}
 	}
@@ -709,13 +709,13 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The TimeSpan that indicates the amount of time it takes to increase the number of ScrollBar units scrolled per small change during ScrollBar acceleration.")]
 	[Category("Behavior")]
 	public TimeSpan ScrollBarAccelerationInterval {
-		get => DQF;
+		get => scrollBarAccelerationInterval;
 		set {
 			// This property has no DefaultValue attribute, because a TimeSpan cannot be given as
 			// an attribute constant. The designer instead uses the Reset and ShouldSerialize pair
 			// below.
-			if (DQF != value) {
-				DQF = value;
+			if (scrollBarAccelerationInterval != value) {
+				scrollBarAccelerationInterval = value;
 				NotifyPropertyChanged("ScrollBarAccelerationInterval");
 			}
 		}
@@ -751,11 +751,11 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("A value between 1 and 10 that indicates the maximum number of ScrollBar units that are scrolled during peak ScrollBar acceleration.")]
 	[Category("Behavior")]
 	public int ScrollBarAccelerationMaximum {
-		get => gQl;
+		get => scrollBarAccelerationMaximum;
 		set {
 			// The documented range of 1 to 10 is not checked here. Any int is stored and reported.
-			if (gQl != value) {
-				gQl = value;
+			if (scrollBarAccelerationMaximum != value) {
+				scrollBarAccelerationMaximum = value;
 				NotifyPropertyChanged("ScrollBarAccelerationMaximum");
 			}
 		}
@@ -772,12 +772,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether to scroll to the caret when selecting all text in a view.")]
 	[Category("Behavior")]
 	public bool ScrollToCaretOnSelectAll {
-		get => QQ1;
+		get => scrollToCaretOnSelectAll;
 		set {
-			if (QQ1 == value) {
+			if (scrollToCaretOnSelectAll == value) {
 				return;
 			}
-			QQ1 = value;
+			scrollToCaretOnSelectAll = value;
 			NotifyPropertyChanged("ScrollToCaretOnSelectAll");
 		}
 	}
@@ -791,14 +791,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 	public IEditorSearchOptions SearchOptions {
-		get => jQi;
+		get => searchOptions;
 		set {
 			// As with print settings, a new options instance is needed to raise a notification.
 			// Changes inside the same instance go unnoticed here.
-			if (jQi == value) {
+			if (searchOptions == value) {
 				return;
 			}
-			jQi = value;
+			searchOptions = value;
 			NotifyPropertyChanged("SearchOptions");
 		}
 	}
@@ -814,12 +814,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the selection collapses when a copy operation occurs.")]
 	[Category("Behavior")]
 	public bool SelectionCollapsesOnCopy {
-		get => KQ5;
+		get => selectionCollapsesOnCopy;
 		set {
-			if (KQ5 == value) {
+			if (selectionCollapsesOnCopy == value) {
 				return;
 			}
-			KQ5 = value;
+			selectionCollapsesOnCopy = value;
 			NotifyPropertyChanged("SelectionCollapsesOnCopy");
 		}
 	}
@@ -835,10 +835,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Behavior")]
 	[Description("Whether the selection collapses to the anchor of the selection.")]
 	public bool SelectionCollapsesToAnchor {
-		get => eQS;
+		get => selectionCollapsesToAnchor;
 		set {
-			if (eQS != value) {
-				eQS = value;
+			if (selectionCollapsesToAnchor != value) {
+				selectionCollapsesToAnchor = value;
 				NotifyPropertyChanged("SelectionCollapsesToAnchor");
 			}
 		}
@@ -854,12 +854,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The width of the selection margin.")]
 	[Category("Appearance")]
 	public int SelectionMarginWidth {
-		get => NQ7;
+		get => selectionMarginWidth;
 		set {
-			if (NQ7 == value) {
+			if (selectionMarginWidth == value) {
 				return;
 			}
-			NQ7 = value;
+			selectionMarginWidth = value;
 			InvalidateViews(EditorViewChangeKind.All);
 			NotifyPropertyChanged("SelectionMarginWidth");
 		}
@@ -876,12 +876,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[DefaultValue(SelectionModes.ContinuousStream | SelectionModes.Block)]
 	[Category("Behavior")]
 	public SelectionModes SelectionModesAllowed {
-		get => vQH;
+		get => selectionModesAllowed;
 		set {
 			// SelectionModesAllowed is a flags value, so any combination is stored as given,
 			// including none.
-			if (vQH != value) {
-				vQH = value;
+			if (selectionModesAllowed != value) {
+				selectionModesAllowed = value;
 				NotifyPropertyChanged("SelectionModesAllowed");
 			}
 		}
@@ -944,12 +944,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Appearance")]
 	[Description("Whether to invert the caret over its background.")]
 	public bool UseInvertedCaret {
-		get => rQu;
+		get => useInvertedCaret;
 		set {
-			if (rQu == value) {
+			if (useInvertedCaret == value) {
 				return;
 			}
-			rQu = value;
+			useInvertedCaret = value;
 			NotifyPropertyChanged("UseInvertedCaret");
 		}
 	}
@@ -965,12 +965,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Appearance")]
 	[Description("The vertical scrollbar visibility.")]
 	public ScrollBarVisibility VerticalScrollBarVisibility {
-		get => cQ8;
+		get => verticalScrollBarVisibility;
 		set {
-			if (cQ8 == value) {
+			if (verticalScrollBarVisibility == value) {
 				return;
 			}
-			cQ8 = value;
+			verticalScrollBarVisibility = value;
 			// A change in the vertical bar affects the width left for text and any wrapping, so a
 			// full render is done, the same as for the horizontal bar.
 			InvalidateViews(EditorViewChangeKind.All);
@@ -989,16 +989,16 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Category("Behavior")]
 	[DefaultValue(WordWrapMode.None)]
 	public WordWrapMode WordWrapMode {
-		get => qQx;
+		get => wordWrapMode;
 		set {
-			if (qQx == value) {
+			if (wordWrapMode == value) {
 				return;
 			}
-			var previousValue = qQx;
-			qQx = value;
+			var previousValue = wordWrapMode;
+			wordWrapMode = value;
 			// The mode handler runs first and listeners are notified next. The wrap information is
 			// recalculated only after that, so listeners run before the new wrap layout exists.
-			OnWordWrapModePropertyChanged(previousValue, qQx);
+			OnWordWrapModePropertyChanged(previousValue, wordWrapMode);
 			NotifyPropertyChanged("WordWrapMode");
 			RecalculateWrapInformation();
 		}
@@ -1014,12 +1014,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The number of characters to indent any wrapped lines beyond the original indent level of the primary line.")]
 	[Category("Appearance")]
 	public int WrappedLineIndentAmount {
-		get => TQ2;
+		get => wordWrapIndentAmount;
 		set {
-			if (TQ2 == value) {
+			if (wordWrapIndentAmount == value) {
 				return;
 			}
-			TQ2 = value;
+			wordWrapIndentAmount = value;
 			// The indent of wrapped lines changes where each wrapped segment starts, so the whole
 			// control is rendered again. For example, with an amount of 2, a primary line indented
 			// by 4 characters wraps to column 6.
@@ -1048,7 +1048,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	protected virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
 		// The delegate is copied to a local first, so a handler removed on another thread between
 		// the check and the call cannot cause a null invocation.
-		var propertyChanged = QQg;
+		var propertyChanged = propertyChanged;
 		if (propertyChanged != null) {
 			propertyChanged.Invoke(this, e);
 		}

@@ -164,20 +164,20 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	/// </summary>
 	public event PropertyChangedEventHandler PropertyChanged
 	{
-		// Lock-free add: the combined delegate is stored only if QQg still holds the value read,
+		// Lock-free add: the combined delegate is stored only if propertyChanged still holds the value read,
 		// otherwise the loop retries with the newer list, so concurrent subscribers are never
 		// lost.
 		add
 		{
-			PropertyChangedEventHandler handler = QQg;
+			PropertyChangedEventHandler handler = propertyChanged;
 			PropertyChangedEventHandler comparand;
 			do
 			{
 				comparand = handler;
 				var combined = (PropertyChangedEventHandler)Delegate.Combine(comparand, value);
-				// CompareExchange returns the value that was in QQg; when it equals comparand the
+				// CompareExchange returns the value that was in propertyChanged; when it equals comparand the
 				// swap succeeded and the loop ends.
-				handler = Interlocked.CompareExchange(ref QQg, combined, comparand);
+				handler = Interlocked.CompareExchange(ref propertyChanged, combined, comparand);
 			}
 			while (handler != comparand);
 		}
@@ -185,13 +185,13 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 		// list unchanged and still ends the loop after one pass.
 		remove
 		{
-			PropertyChangedEventHandler handler = QQg;
+			PropertyChangedEventHandler handler = propertyChanged;
 			PropertyChangedEventHandler comparand;
 			do
 			{
 				comparand = handler;
 				var removed = (PropertyChangedEventHandler)Delegate.Remove(comparand, value);
-				handler = Interlocked.CompareExchange(ref QQg, removed, comparand);
+				handler = Interlocked.CompareExchange(ref propertyChanged, removed, comparand);
 			}
 			while (handler != comparand);
 		}
@@ -210,8 +210,8 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	private void DoResetCaretBlinkTimer()
 	{
 		InvalidateViews(EditorViewChangeKind.Caret);
-		if (uOD != null)
-			uOD.Restart();
+		if (caretController != null)
+			caretController.RestartBlinking();
 	}
 
 	/// <summary>
@@ -226,12 +226,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the Tab key is accepted, allowing for the insertion of tab stops and/or indenting blocks of text.")]
 	public bool AcceptsTab
 	{
-		get => AYl;
+		get => acceptsTab;
 		set
 		{
-			if (AYl != value)
+			if (acceptsTab != value)
 			{
-				AYl = value;
+				acceptsTab = value;
 
 				NotifyPropertyChanged("AcceptsTab");
 			}
@@ -246,12 +246,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public IEditorView ActiveView
 	{
-		get => eY1;
+		get => activeView;
 		internal set
 		{
-			if (eY1 != value)
+			if (activeView != value)
 			{
-				eY1 = value;
+				activeView = value;
 
 				NotifyPropertyChanged("ActiveView");
 			}
@@ -269,12 +269,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether dragging text from the editor is allowed.")]
 	public bool AllowDrag
 	{
-		get => EYi;
+		get => allowDrag;
 		set
 		{
-			if (EYi != value)
+			if (allowDrag != value)
 			{
-				EYi = value;
+				allowDrag = value;
 
 				NotifyPropertyChanged("AllowDrag");
 			}
@@ -292,12 +292,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether column guides are visible.")]
 	public bool AreColumnGuidesVisible
 	{
-		get => cY5;
+		get => areColumnGuidesVisible;
 		set
 		{
-			if (cY5 != value)
+			if (areColumnGuidesVisible != value)
 			{
-				cY5 = value;
+				areColumnGuidesVisible = value;
 				// Column guides are drawn as adornments, so only that layer is invalidated.
 				InvalidateViews(EditorViewChangeKind.Adornments);
 
@@ -317,12 +317,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether indentation guides are visible.")]
 	public bool AreIndentationGuidesVisible
 	{
-		get => HYS;
+		get => areIndentationGuidesVisible;
 		set
 		{
-			if (HYS != value)
+			if (areIndentationGuidesVisible != value)
 			{
-				HYS = value;
+				areIndentationGuidesVisible = value;
 				InvalidateViews(EditorViewChangeKind.IndentationGuides);
 
 				NotifyPropertyChanged("AreIndentationGuidesVisible");
@@ -341,12 +341,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether line modification marks are visible.")]
 	public bool AreLineModificationMarksVisible
 	{
-		get => oY7;
+		get => areLineModificationMarksVisible;
 		set
 		{
-			if (oY7 != value)
+			if (areLineModificationMarksVisible != value)
 			{
-				oY7 = value;
+				areLineModificationMarksVisible = value;
 				InvalidateViews(EditorViewChangeKind.Adornments);
 
 				NotifyPropertyChanged("AreLineModificationMarksVisible");
@@ -366,12 +366,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether multiple selection range features (and related carets) are enabled.")]
 	public bool AreMultipleSelectionRangesEnabled
 	{
-		get => JYH;
+		get => areMultipleSelectionRangesEnabled;
 		set
 		{
-			if (JYH != value)
+			if (areMultipleSelectionRangesEnabled != value)
 			{
-				JYH = value;
+				areMultipleSelectionRangesEnabled = value;
 
 				NotifyPropertyChanged("AreMultipleSelectionRangesEnabled");
 			}
@@ -389,12 +389,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether selection grippers (when touching a view) are enabled.")]
 	public bool AreSelectionGrippersEnabled
 	{
-		get => fYu;
+		get => areSelectionGrippersEnabled;
 		set
 		{
-			if (fYu != value)
+			if (areSelectionGrippersEnabled != value)
 			{
-				fYu = value;
+				areSelectionGrippersEnabled = value;
 
 				NotifyPropertyChanged("AreSelectionGrippersEnabled");
 			}
@@ -412,16 +412,16 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether word wrap glyphs are visible when word wrap is enabled.")]
 	public bool AreWordWrapGlyphsVisible
 	{
-		get => lY8;
+		get => areWordWrapGlyphsVisible;
 		set
 		{
-			if (lY8 != value)
+			if (areWordWrapGlyphsVisible != value)
 			{
 				// The previous value is captured before the field is overwritten so the change
 				// handler receives both values.
-				bool oldValue = lY8;
-				lY8 = value;
-				OnAreWordWrapGlyphsVisiblePropertyChanged(oldValue, lY8);
+				bool oldValue = areWordWrapGlyphsVisible;
+				areWordWrapGlyphsVisible = value;
+				OnAreWordWrapGlyphsVisiblePropertyChanged(oldValue, areWordWrapGlyphsVisible);
 
 				NotifyPropertyChanged("AreWordWrapGlyphsVisible");
 			}
@@ -437,16 +437,16 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The border style for editor views.")]
 	public BorderStyle BorderStyle
 	{
-		get => AYx;
+		get => borderStyle;
 		set
 		{
-			if (AYx != value)
+			if (borderStyle != value)
 			{
-				AYx = value;
+				borderStyle = value;
 
 				// A border change alters the size of each view, so every view is re-measured, not
 				// just repainted.
-				using (var enumerator = GetEditorViews().GetEnumerator())
+				using (var enumerator = AllEditorViews.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 						enumerator.Current.InvalidateMeasure();
@@ -466,12 +466,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether a Backspace key pressed before the first non-whitespace character of a line will backspace to the previous tab stop.")]
 	public bool CanBackspaceOverSpacesToTabStop
 	{
-		get => CY2;
+		get => canBackspaceOverSpacesToTabStop;
 		set
 		{
-			if (CY2 != value)
+			if (canBackspaceOverSpacesToTabStop != value)
 			{
-				CY2 = value;
+				canBackspaceOverSpacesToTabStop = value;
 				NotifyPropertyChanged(nameof(CanBackspaceOverSpacesToTabStop));
 			}
 		}
@@ -486,14 +486,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether cut/copy operations on a blank line with no selection overwrites the clipboard with the blank line.")]
 	public bool CanCutCopyBlankLineWhenNoSelection
 	{
-		get => DYg;
+		get => canCutCopyBlankLine;
 		set
 		{
 			// Setting the current value again does not raise PropertyChanged.
-			if (DYg == value)
+			if (canCutCopyBlankLine == value)
 				return;
 
-			DYg = value;
+			canCutCopyBlankLine = value;
 			NotifyPropertyChanged(nameof(CanCutCopyBlankLineWhenNoSelection));
 		}
 	}
@@ -509,12 +509,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the cutting and copying of text to the clipboard or dragging text also copies the text in HTML format, which retains syntax highlighting.")]
 	public bool CanCutCopyDragWithHtml
 	{
-		get => vY6;
+		get => canCutCopyDragWithHtml;
 		set
 		{
-			if (vY6 != value)
+			if (canCutCopyDragWithHtml != value)
 			{
-				vY6 = value;
+				canCutCopyDragWithHtml = value;
 				NotifyPropertyChanged("CanCutCopyDragWithHtml");
 			}
 		}
@@ -531,12 +531,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the cutting and copying of text to the clipboard or dragging text also copies the text in RTF format, which retains syntax highlighting.")]
 	public bool CanCutCopyDragWithRtf
 	{
-		get => TY9;
+		get => canCutCopyDragWithRtf;
 		set
 		{
-			if (TY9 != value)
+			if (canCutCopyDragWithRtf != value)
 			{
-				TY9 = value;
+				canCutCopyDragWithRtf = value;
 				NotifyPropertyChanged("CanCutCopyDragWithRtf");
 			}
 		}
@@ -553,12 +553,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether incremental search can ignore typed characters appended to the find text when no match was found for the previous find text.")]
 	public bool CanIncrementalSearchTrimUnmatchedFindText
 	{
-		get => VYD;
+		get => canIncrementalSearchTrimUnmatchedFindText;
 		set
 		{
-			if (VYD != value)
+			if (canIncrementalSearchTrimUnmatchedFindText != value)
 			{
-				VYD = value;
+				canIncrementalSearchTrimUnmatchedFindText = value;
 				NotifyPropertyChanged("CanIncrementalSearchTrimUnmatchedFindText");
 			}
 		}
@@ -573,12 +573,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether to move the caret when a secondary pointer button (e.g. a right mouse button) is pressed outside of the current selection.")]
 	public bool CanMoveCaretForSecondaryPointerButton
 	{
-		get => aYE;
+		get => canMoveCaretForSecondaryPointerButton;
 		set
 		{
-			if (aYE != value)
+			if (canMoveCaretForSecondaryPointerButton != value)
 			{
-				aYE = value;
+				canMoveCaretForSecondaryPointerButton = value;
 				NotifyPropertyChanged(nameof(CanMoveCaretForSecondaryPointerButton));
 			}
 		}
@@ -593,12 +593,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether to move the caret to the next view line when pressing the right-arrow key at the end of a view line.")]
 	public bool CanMoveCaretToNextLineAtLineEnd
 	{
-		get => rYy;
+		get => canMoveCaretToNextLineAtLineEnd;
 		set
 		{
-			if (rYy != value)
+			if (canMoveCaretToNextLineAtLineEnd != value)
 			{
-				rYy = value;
+				canMoveCaretToNextLineAtLineEnd = value;
 				NotifyPropertyChanged(nameof(CanMoveCaretToNextLineAtLineEnd));
 			}
 		}
@@ -613,12 +613,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether to move the caret to the next view line when pressing the left-arrow key at the end of a view line.")]
 	public bool CanMoveCaretToPreviousLineAtLineStart
 	{
-		get => aYK;
+		get => canMoveCaretToPreviousLineAtLineStart;
 		set
 		{
-			if (aYK != value)
+			if (canMoveCaretToPreviousLineAtLineStart != value)
 			{
-				aYK = value;
+				canMoveCaretToPreviousLineAtLineStart = value;
 				NotifyPropertyChanged(nameof(CanMoveCaretToPreviousLineAtLineStart));
 			}
 		}
@@ -633,12 +633,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether pointer (mouse) wheels can scroll unfocused editor views.")]
 	public bool CanPointerWheelScrollUnfocusedViews
 	{
-		get => aYn;
+		get => canPointerWheelScrollUnfocusedViews;
 		set
 		{
-			if (aYn != value)
+			if (canPointerWheelScrollUnfocusedViews != value)
 			{
-				aYn = value;
+				canPointerWheelScrollUnfocusedViews = value;
 				NotifyPropertyChanged(nameof(CanPointerWheelScrollUnfocusedViews));
 			}
 		}
@@ -655,12 +655,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether it is possible to scroll past the end of the document.")]
 	public bool CanScrollPastDocumentEnd
 	{
-		get => vYd;
+		get => canScrollPastDocumentEnd;
 		set
 		{
-			if (vYd != value)
+			if (canScrollPastDocumentEnd != value)
 			{
-				vYd = value;
+				canScrollPastDocumentEnd = value;
 				// The scrollable extent depends on this flag, so views recompute it.
 				InvalidateViews(EditorViewChangeKind.ScrollExtent);
 
@@ -680,14 +680,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the editor can be split horizontally to show more than one view.")]
 	public bool CanSplitHorizontally
 	{
-		get => uYN;
+		get => canSplitHorizontally;
 		set
 		{
-			if (uYN != value)
+			if (canSplitHorizontally != value)
 			{
-				bool old = uYN;
-				uYN = value;
-				OnCanSplitHorizontallyPropertyChanged(old, uYN);
+				bool old = canSplitHorizontally;
+				canSplitHorizontally = value;
+				OnCanSplitHorizontallyPropertyChanged(old, canSplitHorizontally);
 
 				NotifyPropertyChanged("CanSplitHorizontally");
 			}
@@ -703,12 +703,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The interval at which the caret blinks.")]
 	public int CaretBlinkInterval
 	{
-		get => dYw;
+		get => caretBlinkInterval;
 		set
 		{
-			if (dYw != value)
+			if (caretBlinkInterval != value)
 			{
-				dYw = value;
+				caretBlinkInterval = value;
 				// Caret settings go through DoResetCaretBlinkTimer so the new interval or shape is
 				// shown without waiting for the next blink.
 				DoResetCaretBlinkTimer();
@@ -727,12 +727,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The kind of the caret when in insert mode.")]
 	public CaretKind CaretInsertKind
 	{
-		get => oYc;
+		get => caretInsertKind;
 		set
 		{
-			if (oYc != value)
+			if (caretInsertKind != value)
 			{
-				oYc = value;
+				caretInsertKind = value;
 				DoResetCaretBlinkTimer();
 
 				NotifyPropertyChanged("CaretInsertKind");
@@ -751,12 +751,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The width of the caret when in insert mode, if a non-block caret style is used.")]
 	public int CaretInsertWidth
 	{
-		get => AYj;
+		get => caretInsertWidth;
 		set
 		{
-			if (AYj != value)
+			if (caretInsertWidth != value)
 			{
-				AYj = value;
+				caretInsertWidth = value;
 				DoResetCaretBlinkTimer();
 
 				NotifyPropertyChanged("CaretInsertWidth");
@@ -773,12 +773,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The kind of the caret when in overwrite mode.")]
 	public CaretKind CaretOverwriteKind
 	{
-		get => jYT;
+		get => caretOverwriteKind;
 		set
 		{
-			if (jYT != value)
+			if (caretOverwriteKind != value)
 			{
-				jYT = value;
+				caretOverwriteKind = value;
 				DoResetCaretBlinkTimer();
 
 				NotifyPropertyChanged("CaretOverwriteKind");
@@ -797,12 +797,12 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("The width of the caret when in overwrite mode, if a non-block caret style is used.")]
 	public int CaretOverwriteWidth
 	{
-		get => yYk;
+		get => caretOverwriteWidth;
 		set
 		{
-			if (yYk != value)
+			if (caretOverwriteWidth != value)
 			{
-				yYk = value;
+				caretOverwriteWidth = value;
 				DoResetCaretBlinkTimer();
 
 				NotifyPropertyChanged("CaretOverwriteWidth");
@@ -818,14 +818,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public IColumnGuideCollection ColumnGuides
 	{
-		get => VYh;
+		get => columnGuides;
 		set
 		{
-			if (VYh != value)
+			if (columnGuides != value)
 			{
-				IColumnGuideCollection oldValue = VYh;
-				VYh = value;
-				OnColumnGuidesPropertyChanged(oldValue, VYh);
+				IColumnGuideCollection oldValue = columnGuides;
+				columnGuides = value;
+				OnColumnGuidesPropertyChanged(oldValue, columnGuides);
 
 				NotifyPropertyChanged("ColumnGuides");
 			}
@@ -840,10 +840,10 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 	public IEditorDocument Document
 	{
-		get => tYP;
+		get => document;
 		set
 		{
-			if (tYP != value)
+			if (document != value)
 			{
 				// Null is never stored: a fresh empty EditorDocument replaces it, so Document is
 				// non-null once it has been assigned.
@@ -852,9 +852,9 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 
 				// The old document is passed on so the change handler can detach from it before
 				// the new one is used.
-				IEditorDocument oldValue = tYP;
-				tYP = value;
-				OnDocumentPropertyChanged(oldValue, tYP);
+				IEditorDocument oldValue = document;
+				document = value;
+				OnDocumentPropertyChanged(oldValue, document);
 
 				NotifyPropertyChanged("Document");
 			}
@@ -872,14 +872,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the editor is currently split horizontally to show more than one view.")]
 	public bool HasHorizontalSplit
 	{
-		get => mYA;
+		get => hasHorizontalSplit;
 		set
 		{
-			if (mYA != value)
+			if (hasHorizontalSplit != value)
 			{
-				bool oldValue = mYA;
-				mYA = value;
-				OnHasHorizontalSplitPropertyChanged(oldValue, mYA);
+				bool oldValue = hasHorizontalSplit;
+				hasHorizontalSplit = value;
+				OnHasHorizontalSplitPropertyChanged(oldValue, hasHorizontalSplit);
 
 				NotifyPropertyChanged("HasHorizontalSplit");
 			}
@@ -897,14 +897,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[Description("Whether the editor has key bindings (hotkeys) that trigger the built-in search overlay pane.")]
 	public bool HasSearchOverlayPaneKeyBindings
 	{
-		get => tYf;
+		get => hasSearchOverlayPaneKeyBindings;
 		set
 		{
-			if (tYf != value)
+			if (hasSearchOverlayPaneKeyBindings != value)
 			{
-				bool oldValue = tYf;
-				tYf = value;
-				OnHasSearchOverlayPaneKeyBindingsPropertyChanged(oldValue, tYf);
+				bool oldValue = hasSearchOverlayPaneKeyBindings;
+				hasSearchOverlayPaneKeyBindings = value;
+				OnHasSearchOverlayPaneKeyBindingsPropertyChanged(oldValue, hasSearchOverlayPaneKeyBindings);
 
 				NotifyPropertyChanged(nameof(HasSearchOverlayPaneKeyBindings));
 			}
@@ -919,14 +919,14 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 	public IHighlightingStyleRegistry? HighlightingStyleRegistry
 	{
-		get => hYB;
+		get => highlightingStyleRegistry;
 		set
 		{
-			if (hYB != value)
+			if (highlightingStyleRegistry != value)
 			{
-				var oldValue = hYB;
-				hYB = value;
-				OnHighlightingStyleRegistryPropertyChanged(oldValue, hYB);
+				var oldValue = highlightingStyleRegistry;
+				highlightingStyleRegistry = value;
+				OnHighlightingStyleRegistryPropertyChanged(oldValue, highlightingStyleRegistry);
 				NotifyPropertyChanged("HighlightingStyleRegistry");
 			}
 		}

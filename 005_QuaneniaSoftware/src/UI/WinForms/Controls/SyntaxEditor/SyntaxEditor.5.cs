@@ -25,19 +25,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			if (oldValue == newValue) return;
 			// Detach from the previous registry first so that at most one Changed subscription
 			// exists at a time.
-			if (this._styleRegistryChanged != null) {
-				this._styleRegistryChanged.Detach();
-				this._styleRegistryChanged = null;
+			if (this.styleRegistryChanged != null) {
+				this.styleRegistryChanged.Detach();
+				this.styleRegistryChanged = null;
 			}
 			if (newValue != null) {
 				// The listener holds the editor weakly, so a long-lived registry does not keep a
 				// disposed editor alive through its Changed event.
-				this._styleRegistryChanged = new QuaneniaSoftware.Text.Utility.WeakEventListener<SyntaxEditor, EventArgs>(this, (SyntaxEditor @this, object sender, EventArgs e) => {
+				this.styleRegistryChanged = new QuaneniaSoftware.Text.Utility.WeakEventListener<SyntaxEditor, EventArgs>(this, (SyntaxEditor @this, object sender, EventArgs e) => {
 					@this.OnStyleRegistryChanged();
 				}, (listener) => {
 					newValue.Changed -= listener.OnEvent;
 				});
-				newValue.Changed += this._styleRegistryChanged.OnEvent;
+				newValue.Changed += this.styleRegistryChanged.OnEvent;
 			}
 		}
 
@@ -53,10 +53,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// Initialize margin factories.
 		/// </summary>
 		private void InitializeMarginFactories() {
-			this._viewMarginFactories = new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.EditorViewMarginFactoryCollection();
+			this.viewMarginFactories = new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.EditorViewMarginFactoryCollection();
 			// Add a default factory
-			this._viewMarginFactories.Add(new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.DefaultEditorViewMarginFactory());
-			this._viewMarginFactories.CollectionChanged += this.ViewMarginsCollectionChanged;
+			this.viewMarginFactories.Add(new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.DefaultEditorViewMarginFactory());
+			this.viewMarginFactories.CollectionChanged += this.ViewMarginsCollectionChanged;
 		}
 
 		internal IHighlightingStyleRegistry HighlightingStyleRegistryResolved {
@@ -81,8 +81,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// The counter is captured so the deferred idle callback can tell whether a newer focus
 			// change has been queued since; wrapping at 100000 keeps it bounded, for example 99999
 			// + 1 becomes 0.
-			this._focusedViewChangedCounter = (this._focusedViewChangedCounter + 1) % 100000;
-			int counter = this._focusedViewChangedCounter;
+			this.focusedViewChangedCounter = (this.focusedViewChangedCounter + 1) % 100000;
+			int counter = this.focusedViewChangedCounter;
 			ControlDispatcher.BeginInvokeIdle<object>(this, new Action<object>((state) => this.OnFocusedViewChangedDeferred(counter)), null);
 		}
 
@@ -124,7 +124,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="point">A <see cref="Point"/> that specifies the mouse position to hit test against in client coordinates.</param>
 		/// <returns>A <see cref="IHitTestResult"/> object containing the results of the hit test.</returns>
 		public IHitTestResult HitTest(Point point) {
-			return new SyntaxEditorHitTestResult(this, point, false);
+			return new HitTestResult(this, point, false);
 		}
 
 		bool IWeakEventListener.ReceiveWeakEvent(Type managerType, object sender, EventArgs e) {
@@ -195,7 +195,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			IHighlightingStyleRegistry oldRegistry = oldValue ?? AmbientHighlightingStyleRegistry.Instance,
 				newRegistry = newValue ?? AmbientHighlightingStyleRegistry.Instance;
 			this.SetHighlightingStyleRegistry(oldRegistry, newRegistry);
-			foreach (EditorView editorView in this.AllViews) editorView.OnHighlightingStyleRegistryChanged();
+			foreach (EditorView editorView in this.AllEditorViews) editorView.OnHighlightingStyleRegistryChanged();
 			// Render data is invalidated after the views are notified, so cached data built from
 			// the old registry is dropped.
 			this.InvalidateViews(EditorViewChangeKind.RenderData);
@@ -232,7 +232,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Turning highlighting on picks up the options from any open search pane per view;
 			// turning it off clears them on every view.
 			if (newValue) { // Toggled On
-				foreach (EditorView editorView in this.AllViews) {
+				foreach (EditorView editorView in this.AllEditorViews) {
 					// If a SearchOverlayPane instance exists on a view, set its search options as the
 					// highlighted search options
 					SearchOverlayPane searchOverlayPane = editorView.OverlayPanes.FirstOrDefault(p => (p is SearchOverlayPane)) as SearchOverlayPane;
@@ -241,7 +241,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 				}
 			}
 			else { // Toggled Off
-				foreach (EditorView editorView in this.AllViews) {
+				foreach (EditorView editorView in this.AllEditorViews) {
 					// Always disable search results highlighting
 					editorView.HighlightedResultSearchOptions = null;
 				}
@@ -260,7 +260,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Single-line mode is prepared before tabs and margins are turned off, then the split
 			// state is rechecked because a single-line editor may not allow a split.
 			if (!newValue)
-				this.PrepareSingleLineMode();
+				this.TruncateToFirstLine();
 			this.AcceptsTab = newValue;
 			this.IsOutliningMarginVisible = newValue;
 			this.IsSelectionMarginVisible = newValue;
@@ -283,7 +283,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// When virtual space is turned off, any selection endpoint that lies in virtual space
 			// is reselected over its text range, so no caret is left past a line end.
 			if (!newValue) {
-				foreach (EditorView editorView in this.AllViews) {
+				foreach (EditorView editorView in this.AllEditorViews) {
 					bool update = false;
 					foreach (TextPositionRange textPositionRange in editorView.Selection.Ranges) {
 						if (editorView.IsVirtualCharacter(textPositionRange.StartPosition, false) || editorView.IsVirtualCharacter(textPositionRange.EndPosition, false)) {
@@ -343,7 +343,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <value>A <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.IEditorViewMarginFactoryCollection"></see> instance of IEditorViewMarginFactory objects.</value>
 		public Margins.IEditorViewMarginFactoryCollection ViewMarginFactories {
-			get { return this._viewMarginFactories; }
+			get { return this.viewMarginFactories; }
 		}
 
 		/// <summary>
@@ -353,13 +353,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		private void HookRenderer(bool adding) {
 			// The renderer usage count and the listener are changed together under one lock; the
-			// _rendererPropertyChanged flag makes repeated adds or removes no-ops, so the count is
+			// isRendererHooked flag makes repeated adds or removes no-ops, so the count is
 			// incremented and decremented at most once per hook.
 			lock (this) {
 				if (adding) {
 					// Add event handler
-					if (!_rendererPropertyChanged) {
-						_rendererPropertyChanged = true;
+					if (!isRendererHooked) {
+						isRendererHooked = true;
 						// The factory is passed so the manager can create the shared renderer if
 						// this is its first user.
 						UIRendererManager.IncrementUsageCount(typeof(ISyntaxEditorRenderer), new SyntaxEditorRendererFactory());
@@ -370,9 +370,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 						base.Invalidate();
 					}
 				}
-				else if (_rendererPropertyChanged) {
+				else if (isRendererHooked) {
 					// Remove event handler if exists
-					_rendererPropertyChanged = false;
+					isRendererHooked = false;
 					UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(ISyntaxEditorRenderer));
 					if (rendererData != null)
 						rendererData.RemoveRendererPropertyChangedListener(this);
@@ -400,14 +400,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		protected override void Dispose(bool disposing) {
 			base.Dispose(disposing);
 			if (disposing) {
-				if (this._renderer != null) {
+				if (this.renderer != null) {
 					((IUIRenderer)this.RendererResolved).PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
-					this._renderer = null;
+					this.renderer = null;
 				}
 				HookRenderer(false);
 				this.LayoutManager.SynchronizeViews(this);
 				this.Document = null;
-				this._typingTimer?.Dispose();
+				this.cachedTextTimer?.Destroy();
 			}
 		}
 
@@ -419,8 +419,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Auto-sizing only applies to single-line mode; a desired height of 2 or less is
 			// ignored, so the control does not collapse before its content has been measured.
 			if (!this.IsMultiLine) {
-				if (this._mainContainer != null) {
-					int viewHeight = this._mainContainer.DesiredSize.Height;
+				if (this.editorViewHost != null) {
+					int viewHeight = this.editorViewHost.DesiredSize.Height;
 					if (viewHeight > 2) {
 						if (this.Height != viewHeight) {
 							this.Height = viewHeight;
@@ -472,7 +472,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			Command result = null;
 			// Keys.None never maps to a command; when several links apply, the first one wins.
 			if (keys != Keys.None) {
-				CommandLink[] applicableCommandLinks = this._commandLinks.GetApplicableCommandLinks(keys);
+				CommandLink[] applicableCommandLinks = this.inputBindings.GetApplicableCommandLinks(keys);
 				if (applicableCommandLinks.Length != 0) {
 					result = applicableCommandLinks[0].Command;
 				}
@@ -482,10 +482,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		internal bool IsInitialized {
 			get {
-				return this._initialized;
+				return this.isInitialized;
 			}
 			private set {
-				this._initialized = value;
+				this.isInitialized = value;
 			}
 		}
 
@@ -503,7 +503,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// open the default menu before any command binding is checked.
 			if (keys == Keys.Apps || keys == (Keys.Shift | Keys.F10)) {
 				SyntaxEditorMenuEventArgs instance = new SyntaxEditorMenuEventArgs(SyntaxEditorMenuKind.DefaultContextMenu, null);
-				this.OnSyntaxEditorMenu(instance);
+				this.OnContextMenuInternal(instance);
 				return true;
 			}
 
@@ -518,7 +518,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 				}
 			}
 			else {
-				CommandLink[] applicableCommandLinks = this._commandLinks.GetApplicableCommandLinks(keys);
+				CommandLink[] applicableCommandLinks = this.inputBindings.GetApplicableCommandLinks(keys);
 				if (applicableCommandLinks.Length != 0) {
 					editAction = applicableCommandLinks[0].Command as EditActionBase;
 				}
@@ -539,12 +539,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		private void SetTextWithoutRaisingEvent(string value) {
 			// The flag is cleared in finally, so an exception from the base setter cannot leave
 			// change events suppressed.
-			this._settingTextWithoutChangeEvent = true;
+			this.settingTextWithoutChangeEvent = true;
 			try {
 				base.Text = value;
 			}
 			finally {
-				this._settingTextWithoutChangeEvent = false;
+				this.settingTextWithoutChangeEvent = false;
 			}
 		}
 
@@ -553,12 +553,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// The view is held weakly; once it has been collected the reference is cleared and
 				// null is returned.
-				if (this._viewWeakReference != null && this._viewWeakReference.IsAlive) return this._viewWeakReference.Target as EditorView;
-				this._viewWeakReference = null;
+				if (this.lastFocusedView != null && this.lastFocusedView.IsAlive) return this.lastFocusedView.Target as EditorView;
+				this.lastFocusedView = null;
 				return null;
 			}
 			set {
-				this._viewWeakReference = ((value != null) ? new WeakReference(value) : null);
+				this.lastFocusedView = ((value != null) ? new WeakReference(value) : null);
 			}
 		}
 		#endregion
@@ -580,8 +580,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="finalSize">A <see cref="Size"/> representing the final area allocated by the parent to display the element.</param>
 		/// <returns>A <see cref="Size"/> representing the actual portion of the control's content that was used.</returns>
 		protected override Size ArrangeOverride(Size finalSize) {
-			if (this._mainContainer != null) {
-				this._mainContainer.Arrange(new Rectangle(default(Point), finalSize));
+			if (this.editorViewHost != null) {
+				this.editorViewHost.Arrange(new Rectangle(default(Point), finalSize));
 			}
 			return finalSize;
 		}
@@ -594,11 +594,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <value>The background color.</value>
 		public override Color BackColor {
 			get {
-				return this._backColor;
+				return this.backColor;
 			}
 			set {
-				if (this._backColor != value) {
-					this._backColor = value;
+				if (this.backColor != value) {
+					this.backColor = value;
 					base.Invalidate();
 				}
 			}
@@ -615,14 +615,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// Color.Empty means no explicit colour, so the default follows the current colour
 				// scheme.
-				if (this._borderColor == Color.Empty) {
+				if (this.borderColor == Color.Empty) {
 					return this.DefaultBorderColor;
 				}
-				return this._borderColor;
+				return this.borderColor;
 			}
 			set {
-				if (this._borderColor != value) {
-					this._borderColor = value;
+				if (this.borderColor != value) {
+					this.borderColor = value;
 					base.Invalidate();
 				}
 			}
@@ -653,7 +653,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <value>The collection of command links.</value>
 		public CommandLinkCollection CommandLinks {
 			get {
-				return this._commandLinks;
+				return this.inputBindings;
 			}
 		}
 		#endregion

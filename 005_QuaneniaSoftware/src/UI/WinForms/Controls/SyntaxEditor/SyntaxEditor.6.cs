@@ -24,13 +24,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       get {
         // A renderer set on the control always wins; the shared manager renderer is only consulted
         // when none is set.
-        if (this.jQw != null) return this.jQw;
+        if (this.renderer != null) return this.renderer;
 
-        // The lock guards the one-time manager update flagged by mQd so concurrent first reads do
+        // The lock guards the one-time manager update flagged by isRendererHooked so concurrent first reads do
         // not each run it.
         lock (this) {
-          if (!this.mQd) {
-            this.UpdateRendererFromManager(true);
+          if (!this.isRendererHooked) {
+            this.HookRenderer(true);
           }
 
           return (ISyntaxEditorRenderer)UIRendererManager.GetRendererData(typeof(ISyntaxEditorRenderer)).Renderer;
@@ -42,25 +42,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
     [Category("Appearance")]
     [Description("The control-specific ISyntaxEditorRenderer used to render the control.")]
     public ISyntaxEditorRenderer Renderer {
-      get => this.jQw;
+      get => this.renderer;
       set {
-        if (this.jQw != value) {
+        if (this.renderer != value) {
           // The old renderer is unhooked before being replaced so it no longer invalidates this
           // control.
-          if (this.jQw != null) this.jQw.PropertyChanged -= new EventHandler(renderer_PropertyChanged);
-          this.jQw = value;
-          if (this.jQw != null) {
+          if (this.renderer != null) this.renderer.PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
+          this.renderer = value;
+          if (this.renderer != null) {
             // The manager update runs before hooking the new renderer's PropertyChanged, so no
             // change notification fires during that setup.
-            this.UpdateRendererFromManager(false);
-            this.jQw.PropertyChanged += new EventHandler(renderer_PropertyChanged);
+            this.HookRenderer(false);
+            this.renderer.PropertyChanged += new EventHandler(OnRendererPropertyChanged);
           }
 
-          this.UpdateRendererState();
+          this.EnsureChildrenRendererSet();
           base.Invalidate(InvalidationLevels.All, InvalidationTypes.All);
           // The change notification is raised only after state update and invalidation, so
           // handlers see the new renderer already in effect.
-          this.tQj?.Invoke(this, EventArgs.Empty);
+          this.RendererPropertyChanged?.Invoke(this, EventArgs.Empty);
         }
       }
     }
@@ -96,10 +96,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
     /// <summary>Gets or sets the foreground color of the control.</summary>
     public override Color ForeColor {
-      get => this.jQn;
+      get => this.foreColor;
       set {
-        if (this.jQn != value) {
-          this.jQn = value;
+        if (this.foreColor != value) {
+          this.foreColor = value;
           this.InvalidateViews(EditorViewChangeKind.RenderData);
         }
       }
@@ -151,7 +151,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
       // The view layout is refreshed on each measure pass, but the measured size from the base
       // class is returned unchanged.
-      this.UpdateViewLayout();
+      this.InvalidateDesiredHeight();
 
       return result;
     }
@@ -183,7 +183,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
       // Alt-key gestures of completion filters are routed to the view
       if (!result && (keyData & Keys.Alt) == Keys.Alt) {
-        var completionSession = this.bOn?.Sessions[IntelliPromptSessionTypes.Completion] as ICompletionSession;
+        var completionSession = this.intelliPromptManager?.Sessions[IntelliPromptSessionTypes.Completion] as ICompletionSession;
         if (completionSession?.Filters?.Count > 0) {
           if (this.ActiveView is EditorView view) {
             foreach (var filter in completionSession.Filters) {
@@ -278,7 +278,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
     protected override void OnResize(EventArgs e) {
       // When the layout update reports true the base Resize is skipped, so Resize handlers do not
       // run for that change.
-      if (this.UpdateViewLayout()) return;
+      if (this.InvalidateDesiredHeight()) return;
       base.OnResize(e);
     }
 
@@ -288,7 +288,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       base.OnTextChanged(e);
       // The flag skips syncing while the control's own text is being set from the document, which
       // would otherwise loop back into the document.
-      if (this.dQN) return;
+      if (this.settingTextWithoutChangeEvent) return;
 
       var document = this.Document;
       if (document == null) return;
@@ -394,7 +394,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
         if (this.ActiveView is EditorView imeView)
           imeView.GetImeHandler().UpdateCompositionWindow();
       }
-      else if (msg == 0x0119/*WM_GESTURE*/ && this.KOT != null) {
+      else if (msg == 0x0119/*WM_GESTURE*/ && this.LayoutManager != null) {
         if (PlatformHelper.TryGetGestureInfo(m.LParam, out var gestureInfo)) {
           EditorView gestureView = null;
           var location = this.PointToClient(new Point(gestureInfo.GetX(), gestureInfo.GetY()));
@@ -402,7 +402,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
           // later points of the same gesture go to that view even if they move outside its bounds.
           if (gestureInfo.IsBegin()) {
             // Find the view under the gesture start point
-            foreach (var view in this.KOT.GetEditorViews()) {
+            foreach (var view in this.LayoutManager.Views) {
               if (view.Bounds.Contains(location)) {
                 gestureView = view;
                 break;
@@ -439,13 +439,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       this.CancelDeferredUpdate();
       // Each request restarts the one-second wait, so a burst of requests leads to one update a
       // second after the last.
-      this.jOc.Start(1000);
+      this.userInterfaceUpdateTimer.Start(1000);
     }
 
     /// <summary>Refreshes the renderer state and invalidates the control.</summary>
     /// <param name="state">The callback state.</param>
     private void OnRendererInvalidated(object state) {
-      this.UpdateRendererState();
+      this.EnsureChildrenRendererSet();
       base.Invalidate(InvalidationLevels.All, InvalidationTypes.All);
     }
   }

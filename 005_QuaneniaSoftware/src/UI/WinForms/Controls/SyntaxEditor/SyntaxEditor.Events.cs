@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Threading;
 using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Text;
@@ -19,26 +20,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// if the field still holds that value. If another thread changed the field in the
 			// meantime, CompareExchange returns the newer value and the loop retries with it.
 			add {
-				EventHandler current = zYR;
+				EventHandler current = viewSplitMovedHandler;
 				EventHandler previous;
 				do {
 					previous = current;
 					// Delegate.Combine with a null previous value returns the added handler alone,
 					// so the first subscription needs no special case.
-					current = Interlocked.CompareExchange(ref zYR, (EventHandler)Delegate.Combine(previous, value), previous);
+					current = Interlocked.CompareExchange(ref viewSplitMovedHandler, (EventHandler)Delegate.Combine(previous, value), previous);
 				} while (current != previous);
 			}
 			// This mirrors the add accessor, so concurrent add and remove calls cannot lose each
 			// other's changes.
 			remove {
-				EventHandler current = zYR;
+				EventHandler current = viewSplitMovedHandler;
 				EventHandler previous;
 				do {
 					previous = current;
 					// Delegate.Remove returns the list unchanged when the handler was never added,
 					// and returns null when the last handler is removed. In both cases the loop
 					// ends after one successful exchange.
-					current = Interlocked.CompareExchange(ref zYR, (EventHandler)Delegate.Remove(previous, value), previous);
+					current = Interlocked.CompareExchange(ref viewSplitMovedHandler, (EventHandler)Delegate.Remove(previous, value), previous);
 				} while (current != previous);
 			}
 		}
@@ -50,19 +51,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// This uses the same compare-and-swap retry loop as the ViewSplitMoved accessors. It
 			// only differs in the backing field.
 			add {
-				EventHandler current = IYs;
+				EventHandler current = viewSplitRemovedHandler;
 				EventHandler previous;
 				do {
 					previous = current;
-					current = Interlocked.CompareExchange(ref IYs, (EventHandler)Delegate.Combine(previous, value), previous);
+					current = Interlocked.CompareExchange(ref viewSplitRemovedHandler, (EventHandler)Delegate.Combine(previous, value), previous);
 				} while (current != previous);
 			}
 			remove {
-				EventHandler current = IYs;
+				EventHandler current = viewSplitRemovedHandler;
 				EventHandler previous;
 				do {
 					previous = current;
-					current = Interlocked.CompareExchange(ref IYs, (EventHandler)Delegate.Remove(previous, value), previous);
+					current = Interlocked.CompareExchange(ref viewSplitRemovedHandler, (EventHandler)Delegate.Remove(previous, value), previous);
 				} while (current != previous);
 			}
 		}
@@ -74,19 +75,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// This uses the same compare-and-swap retry loop as the ViewSplitMoved accessors. It
 			// only differs in the backing field.
 			add {
-				EventHandler current = bYF;
+				EventHandler current = wordWrapModeChangedHandler;
 				EventHandler previous;
 				do {
 					previous = current;
-					current = Interlocked.CompareExchange(ref bYF, (EventHandler)Delegate.Combine(previous, value), previous);
+					current = Interlocked.CompareExchange(ref wordWrapModeChangedHandler, (EventHandler)Delegate.Combine(previous, value), previous);
 				} while (current != previous);
 			}
 			remove {
-				EventHandler current = bYF;
+				EventHandler current = wordWrapModeChangedHandler;
 				EventHandler previous;
 				do {
 					previous = current;
-					current = Interlocked.CompareExchange(ref bYF, (EventHandler)Delegate.Remove(previous, value), previous);
+					current = Interlocked.CompareExchange(ref wordWrapModeChangedHandler, (EventHandler)Delegate.Remove(previous, value), previous);
 				} while (current != previous);
 			}
 		}
@@ -142,12 +143,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EditorSnapshotChangedEventArgs"/> that contains the event data.</param>
 		internal void SendDocumentTextChanged(EditorSnapshotChangedEventArgs e) {
-			// KOT sees the change before any event sink or public handler. A handler that inspects
-			// state kept by KOT therefore already observes this edit.
-			if (KOT != null)
-				KOT.eyD(e);
+			// LayoutManager sees the change before any event sink or public handler. A handler that inspects
+			// state kept by LayoutManager therefore already observes this edit.
+			if (LayoutManager != null)
+				LayoutManager.NotifySnapshotChanged(e);
 
-			// This runs even when KOT is null, so the public event does not depend on KOT being
+			// This runs even when LayoutManager is null, so the public event does not depend on LayoutManager being
 			// set.
 			OnDocumentTextChanged(e);
 		}
@@ -183,7 +184,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="propertyName">Name of the property.</param>
 		internal static void SendPropertyChanged(string propertyName) =>
-			mYM?.Invoke(null, new QuaneniaSoftware.Internal.YAo(propertyName));
+			staticNotificationHandler?.Invoke(null, new PropertyChangedEventArgs(propertyName));
 
 		/// <summary>
 		/// Raises the <see cref="OverlayPaneClosed"/> event.
@@ -255,7 +256,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// The timer is restarted on every selection change, before handlers run. Rapid
 			// selection changes keep pushing its expiry back rather than queuing one tick per
 			// change.
-			jOc.Start(1000);
+			userInterfaceUpdateTimer.Start(1000);
 			OnViewSelectionChanged(e);
 		}
 
@@ -289,7 +290,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="e">An <see cref="EditorViewChangedEventArgs"/> that contains the event data.</param>
 		protected virtual void OnActiveViewChanged(EditorViewChangedEventArgs e) {
 			// Notify any active event sinks
-			var eventSinks = qON.LND<IActiveEditorViewChangeEventSink>(true, null);
+			var eventSinks = languageManager.GetServices<IActiveEditorViewChangeEventSink>(true, null);
 			// LND may return null when there are no sinks, and that case is treated the same as an
 			// empty set.
 			if (eventSinks != null) {
@@ -299,7 +300,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 			// Event sinks are notified before the public ActiveViewChanged handlers. Reordering
 			// these would change which code first sees the new active view.
-			JOV?.Invoke(this, e);
+			ActiveViewChanged?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -307,7 +308,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="CutCopyDragEventArgs"/> that contains the event data.</param>
 		protected virtual void OnCutCopyDrag(CutCopyDragEventArgs e) {
-			oOr?.Invoke(this, e);
+			cutCopyDragHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -315,7 +316,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EditorDocumentChangedEventArgs"/> that contains the event data.</param>
 		protected virtual void OnDocumentChanged(EditorDocumentChangedEventArgs e) {
-			cOv?.Invoke(this, e);
+			documentChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -323,7 +324,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnDocumentIsModifiedChanged(EventArgs e) {
-			jOq?.Invoke(this, e);
+			documentIsModifiedChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -331,7 +332,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnDocumentIsReadOnlyChanged(EventArgs e) {
-			SOW?.Invoke(this, e);
+			documentIsReadOnlyChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -339,7 +340,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EditorDocumentLanguageChangedEventArgs"/> that contains the event data.</param>
 		protected virtual void OnDocumentLanguageChanged(EditorDocumentLanguageChangedEventArgs e) {
-			iOX?.Invoke(this, e);
+			documentLanguageChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -347,7 +348,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnDocumentParseDataChanged(EventArgs e) {
-			dOz?.Invoke(this, e);
+			documentParseDataChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -359,7 +360,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			if ((e != null) && (!e.Handled)) {
 				// Sinks are skipped entirely when the args are null or already marked handled. The
 				// public event below is still raised in both cases.
-				var eventSinks = qON.LND<IEditorDocumentTextChangeEventSink>(true, null);
+				var eventSinks = languageManager.GetServices<IEditorDocumentTextChangeEventSink>(true, null);
 				if (eventSinks != null) {
 					// Sinks are notified in the order returned. As soon as one sets Handled, the
 					// remaining sinks are not called.
@@ -375,7 +376,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 			// The public event fires whether or not a sink handled the change. Handlers should
 			// check e.Handled themselves if they must respect it.
-			YYb?.Invoke(this, e);
+			documentTextChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -387,7 +388,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			if ((e != null) && (!e.Handled)) {
 				// This follows the same rules as the changed notification. Sinks are skipped when
 				// the args are null or already handled.
-				var eventSinks = qON.LND<IEditorDocumentTextChangeEventSink>(true, null);
+				var eventSinks = languageManager.GetServices<IEditorDocumentTextChangeEventSink>(true, null);
 				if (eventSinks != null) {
 					// A sink that sets Handled stops later sinks from seeing this pending change.
 					// The public DocumentTextChanging event is still raised afterwards.
@@ -401,7 +402,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 			// The public event is raised after all sinks, so handlers see any Handled value a sink
 			// set.
-			mY4?.Invoke(this, e);
+			documentTextChangingHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -409,7 +410,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnIsOverwriteModeActiveChanged(EventArgs e) {
-			SYo?.Invoke(this, e);
+			isOverwriteModeActiveChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -417,7 +418,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnMacroRecordingStateChanged(EventArgs e) {
-			iYU?.Invoke(this, e);
+			macroRecordingStateChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -425,7 +426,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="SyntaxEditorMenuEventArgs"/> that contains the event data.</param>
 		protected virtual void OnMenuRequested(SyntaxEditorMenuEventArgs e) {
-			SYe?.Invoke(this, e);
+			menuRequestedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -433,7 +434,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="OverlayPaneEventArgs"/> that contains the event data.</param>
 		protected virtual void OnOverlayPaneClosed(OverlayPaneEventArgs e) {
-			DYI?.Invoke(this, e);
+			overlayPaneClosedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -441,7 +442,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="OverlayPaneEventArgs"/> that contains the event data.</param>
 		protected virtual void OnOverlayPaneOpened(OverlayPaneEventArgs e) {
-			cYa?.Invoke(this, e);
+			overlayPaneOpenedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -449,7 +450,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="PasteDragDropEventArgs"/> that contains the event data.</param>
 		protected virtual void OnPasteDragDrop(PasteDragDropEventArgs e) {
-			dYt?.Invoke(this, e);
+			pasteDragDropHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -457,7 +458,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnUserInterfaceUpdate(EventArgs e) {
-			gY3?.Invoke(this, e);
+			userInterfaceUpdateHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -465,7 +466,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EditActionEventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewActionExecuting(EditActionEventArgs e) {
-			rYO?.Invoke(this, e);
+			viewActionExecutingHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -473,13 +474,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="TextViewEventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewClosed(TextViewEventArgs e) {
-			// With null args, the view cannot be passed to qON, but the ViewClosed event is still
+			// With null args, the view cannot be passed to languageManager, but the ViewClosed event is still
 			// raised with the null args.
 			if (e != null)
-				qON.uNn(e.View);
+				languageManager.NotifyViewDetached(e.View);
 
-			// Handlers run after qON.uNn has been given the view.
-			BYY?.Invoke(this, e);
+			// Handlers run after languageManager.uNn has been given the view.
+			viewClosedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -487,7 +488,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="TextViewEventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewIsIncrementalSearchActiveChanged(TextViewEventArgs e) {
-			sYQ?.Invoke(this, e);
+			viewIsIncrementalSearchActiveChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -495,14 +496,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="TextViewEventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewOpened(TextViewEventArgs e) {
-			// With null args, qON is not told about a view, but the ViewOpened event is still
+			// With null args, languageManager is not told about a view, but the ViewOpened event is still
 			// raised.
 			if (e != null)
-				qON.NNK(e.View);
+				languageManager.NotifyViewAttached(e.View);
 
-			// Handlers run after qON.NNK has received the view, so code reached from qON already
+			// Handlers run after languageManager.NNK has received the view, so code reached from languageManager already
 			// knows about it.
-			PYG?.Invoke(this, e);
+			viewOpenedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -510,7 +511,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="EditorViewSearchEventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewSearch(EditorViewSearchEventArgs e) {
-			iYJ?.Invoke(this, e);
+			viewSearchHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -518,7 +519,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">A <see cref="EditorViewSelectionEventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewSelectionChanged(EditorViewSelectionEventArgs e) {
-			UYZ?.Invoke(this, e);
+			viewSelectionChangedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -526,7 +527,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewSplitAdded(EventArgs e) {
-			FYC?.Invoke(this, e);
+			viewSplitAddedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -537,7 +538,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// The null-conditional call reads the field once. If another thread removes the last
 			// handler between the check and the call, no NullReferenceException can occur, because
 			// the already-read delegate is invoked.
-			zYR?.Invoke(this, e);
+			viewSplitMovedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -545,7 +546,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnViewSplitRemoved(EventArgs e) {
-			IYs?.Invoke(this, e);
+			viewSplitRemovedHandler?.Invoke(this, e);
 		}
 
 		/// <summary>
@@ -553,7 +554,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <param name="e">An <see cref="EventArgs"/> that contains the event data.</param>
 		protected virtual void OnWordWrapModeChanged(EventArgs e) {
-			bYF?.Invoke(this, e);
+			wordWrapModeChangedHandler?.Invoke(this, e);
 		}
 	}
 }

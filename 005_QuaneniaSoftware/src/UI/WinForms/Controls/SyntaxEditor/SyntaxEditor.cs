@@ -35,7 +35,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	private ElementAbstracter elementAbstracter;
 	private EditorIntelliPromptManager intelliPromptManager;
 	private IMacroRecording macroRecording;
-	private LanguageServiceManager languageManager;
+	private EditorServiceLocator languageManager;
 	private TimerFactory timerFactory;
 	private EditorTimer cachedTextTimer;
 	private EditorViewHost editorViewHost;
@@ -137,6 +137,68 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	private WeakReference lastFocusedView;
 	private bool isInitialized;
 	private static SyntaxEditor lastActiveEditor;
+	private SyntaxEditorLayoutManager layoutManager;
+	private EditorTimer userInterfaceUpdateTimer;
+	private WeakEventListener<SyntaxEditor, EventArgs> styleRegistryChanged;
+	private int focusedViewChangedCounter;
+	private bool isRendererHooked;
+	private bool settingTextWithoutChangeEvent;
+	private Color backColor = Color.Empty;
+	private Color borderColor = Color.Empty;
+	private Color foreColor = Color.Empty;
+	private double horizontalSplitPercentage;
+	private bool hasHorizontalSplit;
+	private bool hasSearchOverlayPaneKeyBindings = true;
+	private bool isCurrentLineNumberHighlightingEnabled = true;
+	private bool isDefaultContextMenuEnabled = true;
+	private bool isImeEnabled = true;
+	private bool isVirtualSpaceAtDocumentEndEnabled;
+	private bool isVirtualSpaceAtLineEndEnabled;
+	private bool isWordWrapEnabled;
+	private bool isWordWrapGlyphMarginVisible;
+	private TimeSpan scrollBarAccelerationInterval = TimeSpan.FromSeconds(3);
+	private int scrollBarAccelerationMaximum = 4;
+	private bool scrollToCaretOnSelectAll = true;
+	private bool selectionCollapsesOnCopy;
+	private bool selectionCollapsesToAnchor;
+	private bool useInvertedCaret;
+	private bool areColumnGuidesVisible = true;
+	private bool areSelectionGrippersEnabled = true;
+	private bool canBackspaceOverSpacesToTabStop = true;
+	private bool canCutCopyDragWithHtml;
+	private bool canCutCopyDragWithRtf = true;
+	private bool canIncrementalSearchTrimUnmatchedFindText = true;
+	private bool canMoveCaretForSecondaryPointerButton = true;
+	private bool canMoveCaretToNextLineAtLineEnd = true;
+	private bool canMoveCaretToPreviousLineAtLineStart = true;
+	private bool canPointerWheelScrollUnfocusedViews = true;
+	private PropertyChangedEventHandler propertyChanged;
+	private EventHandler<CutCopyDragEventArgs> cutCopyDragHandler;
+	private EventHandler<EditorDocumentChangedEventArgs> documentChangedHandler;
+	private EventHandler documentIsModifiedChangedHandler;
+	private EventHandler documentIsReadOnlyChangedHandler;
+	private EventHandler<EditorDocumentLanguageChangedEventArgs> documentLanguageChangedHandler;
+	private EventHandler documentParseDataChangedHandler;
+	private EventHandler<EditorSnapshotChangedEventArgs> documentTextChangedHandler;
+	private EventHandler<EditorSnapshotChangingEventArgs> documentTextChangingHandler;
+	private EventHandler isOverwriteModeActiveChangedHandler;
+	private EventHandler macroRecordingStateChangedHandler;
+	private EventHandler<SyntaxEditorMenuEventArgs> menuRequestedHandler;
+	private static EventHandler<PropertyChangedEventArgs> staticNotificationHandler;
+	private EventHandler<OverlayPaneEventArgs> overlayPaneClosedHandler;
+	private EventHandler<OverlayPaneEventArgs> overlayPaneOpenedHandler;
+	private EventHandler<PasteDragDropEventArgs> pasteDragDropHandler;
+	private EventHandler userInterfaceUpdateHandler;
+	private EventHandler<EditActionEventArgs> viewActionExecutingHandler;
+	private EventHandler<TextViewEventArgs> viewClosedHandler;
+	private EventHandler<TextViewEventArgs> viewIsIncrementalSearchActiveChangedHandler;
+	private EventHandler<TextViewEventArgs> viewOpenedHandler;
+	private EventHandler<EditorViewSearchEventArgs> viewSearchHandler;
+	private EventHandler<EditorViewSelectionEventArgs> viewSelectionChangedHandler;
+	private EventHandler viewSplitAddedHandler;
+	private EventHandler viewSplitMovedHandler;
+	private EventHandler viewSplitRemovedHandler;
+	private EventHandler wordWrapModeChangedHandler;
 	#endregion
 
 	#region Constructors and Destructor
@@ -160,13 +222,13 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		// A derived class may return null from CreateMacroRecording. The default recording is then
 		// used, so MacroRecording is never null after construction.
 		this.macroRecording = this.CreateMacroRecording() ?? new MacroRecording(this);
-		this.languageManager = new LanguageServiceManager(this);
+		this.languageManager = new EditorServiceLocator(this);
 		this.documentTextTracker = new DocumentTextTracker();
 		this.ColumnGuides = new ColumnGuideCollection();
 		this.PrintSettings = new PrintSettings();
 		// The timer must exist before InitializeComponentProperties. Setting Document calls
 		// cachedTextTimer.Start, which would fail on a null timer.
-		this.cachedTextTimer = this.GetTimerFactory().CreateTimer(25520, new Action(this.OnCachedTextSnapshotTimerTick));
+		this.cachedTextTimer = this.GetTimerFactory().CreateTimer(EncodedStrings.Get(25520), new Action(this.OnCachedTextSnapshotTimerTick));
 		this.InitializeComponentProperties();
 
 		// The tracker is attached after the first document is set. OnDocumentPropertyChanged
@@ -234,7 +296,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	}
 
 	[SpecialName]
-	internal LanguageServiceManager GetLanguageManager()
+	internal EditorServiceLocator GetLanguageManager()
 	{
 		return this.languageManager;
 	}
@@ -347,7 +409,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	/// </summary>
 	public void ResumeCaretBlinking()
 	{
-		this.caretController.ResumeBlinking();
+		this.caretController.RestartBlinking();
 	}
 
 	/// <summary>
@@ -457,17 +519,17 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	{
 		if ((e.OldLanguage != null) && (this.languageManager != null))
 		{
+			this.languageManager.NotifyLanguageDetached(e.OldLanguage);
 			this.languageManager.DetachLanguage(e.OldLanguage);
-			this.languageManager.UnregisterLanguage(e.OldLanguage);
 		}
 
 		if ((e.NewLanguage != null) && (this.languageManager != null))
-			this.languageManager.RegisterLanguage(e.NewLanguage);
+			this.languageManager.AttachLanguage(e.NewLanguage);
 
-		this.OnDocumentLanguagePropertyChanged(new EditorDocumentLanguageChangedEventArgs(e.OldLanguage, e.NewLanguage));
+		this.SendDocumentLanguageChanged(new EditorDocumentLanguageChangedEventArgs(e.OldLanguage, e.NewLanguage));
 
 		if ((e.NewLanguage != null) && (this.languageManager != null))
-			this.languageManager.AttachLanguage(e.NewLanguage);
+			this.languageManager.NotifyLanguageAttached(e.NewLanguage);
 
 		this.InvalidateViews(EditorViewChangeKind.Layout);
 	}
@@ -505,7 +567,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	private void SyncNewSnapshotToEditorDocument(TextSnapshotChangedEventArgs e)
 	{
 		var eventArgs = new EditorSnapshotChangedEventArgs(e.OldSnapshot, e.NewSnapshot, e.TextChange);
-		this.OnDocumentSnapshotChanged(eventArgs);
+		this.SendDocumentTextChanged(eventArgs);
 
 		if (this.IsTextDataBindingEnabled)
 			this.SynchronizeText(true);
@@ -524,7 +586,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		}
 
 		var eventArgs = new EditorSnapshotChangingEventArgs(e.OldSnapshot, e.NewSnapshot, e.TextChange);
-		this.OnDocumentSnapshotChanging(eventArgs);
+		this.SendDocumentTextChanging(eventArgs);
 
 		// Only set cancel to true if it's not already true to avoid over-writing the value
 		if (eventArgs.Cancel)
@@ -587,7 +649,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 			return;
 
 		this.IsDocumentReadOnly = newValue;
-		this.OnIsDocumentReadOnlyChanged();
+		this.SendDocumentIsReadOnlyChanged();
 	}
 
 	/// <summary>
@@ -613,13 +675,13 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 
 			if (this.languageManager != null)
 			{
+				this.languageManager.NotifyLanguageDetached(oldValue.Language);
 				this.languageManager.DetachLanguage(oldValue.Language);
-				this.languageManager.UnregisterLanguage(oldValue.Language);
 			}
 		}
 
 		if (this.languageManager != null)
-			this.languageManager.ResetLanguage();
+			this.languageManager.ResetCache();
 
 		// The tracker gets a change with no old snapshot, so it treats the new document's text as
 		// a fresh start.
@@ -632,14 +694,14 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		// Handlers therefore see a registered but not yet attached language.
 		// Document_LanguageChanged keeps the same order.
 		if ((newValue != null) && (this.languageManager != null))
-			this.languageManager.RegisterLanguage(newValue.Language);
+			this.languageManager.AttachLanguage(newValue.Language);
 
 		this.OnDocumentChanged(new EditorDocumentChangedEventArgs(oldValue, newValue));
 
 		if (newValue != null)
 		{
 			if (this.languageManager != null)
-				this.languageManager.AttachLanguage(newValue.Language);
+				this.languageManager.NotifyLanguageAttached(newValue.Language);
 
 			// Events from the new document are hooked only after DocumentChanged has been raised.
 			this.AttachToDocument(newValue);
