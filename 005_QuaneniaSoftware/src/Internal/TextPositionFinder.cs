@@ -1,12 +1,12 @@
-using System;
-using QuaneniaSoftware.Text;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-
 namespace QuaneniaSoftware.Internal
 {
+	using System;
+	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+
 	/// <summary>
-	/// Finds the positions that the caret moves to in an editor view: a number of characters along the text, or a number of
-	/// view lines up or down at a horizontal location.
+	/// Finds the positions that the caret moves to in an <see cref="IEditorView"/>: by characters along the text, which
+	/// steps over collapsed regions and surrogate pairs, and by view lines, which keeps to a horizontal location.
 	/// </summary>
 	internal class TextPositionFinder : ITextPositionFinder
 	{
@@ -22,28 +22,28 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <inheritdoc/>
-		public TextPosition GetPositionForCharacterDelta(TextPosition position, int characterDelta, bool allowStreamOnLineBoundary) =>
-			GetPositionForCharacterDelta(position, characterDelta, allowStreamOnLineBoundary, false);
+		public TextPosition GetPositionForCharacterDelta(TextPosition position, int characterDelta, bool allowStreamOnLineBoundary)
+		{
+			return GetPositionForCharacterDelta(position, characterDelta, allowStreamOnLineBoundary, view.SyntaxEditor.IsVirtualSpaceAtLineEndEnabled);
+		}
 
 		/// <inheritdoc/>
 		public TextPosition GetPositionForCharacterDelta(TextPosition position, int characterDelta, bool allowStreamOnLineBoundary, bool allowVirtualSpace)
 		{
-			ITextSnapshot snapshot = view.CurrentSnapshot;
-			allowVirtualSpace |= view.SyntaxEditor.IsVirtualSpaceAtLineEndEnabled;
-			int lineCount = snapshot.Lines.Count;
-			int line = Math.Max(0, Math.Min(lineCount - 1, position.Line));
-			int character = Math.Max(0, position.Character);
-			if (!allowVirtualSpace)
-				character = Math.Min(character, snapshot.Lines[line].Length);
-
-			for (int step = Math.Abs(characterDelta), direction = Math.Sign(characterDelta); step > 0; step--)
+			var snapshot = view.CurrentSnapshot;
+			var lines = snapshot.Lines;
+			var line = Math.Max(0, Math.Min(lines.Count - 1, position.Line));
+			var character = Math.Max(0, position.Character);
+			for (var step = Math.Abs(characterDelta); step > 0; step--)
 			{
-				int length = snapshot.Lines[line].Length;
-				if (direction > 0)
+				var lineLength = lines[line].Length;
+				if (characterDelta > 0)
 				{
-					if ((character < length) || allowVirtualSpace)
+					if (character < lineLength)
+						character = GetVisibleOffset(snapshot, lines[line].StartOffset + character + 1, true) - lines[line].StartOffset;
+					else if (allowVirtualSpace)
 						character++;
-					else if (allowStreamOnLineBoundary && (line < lineCount - 1))
+					else if (allowStreamOnLineBoundary && (line < lines.Count - 1))
 					{
 						line++;
 						character = 0;
@@ -53,46 +53,61 @@ namespace QuaneniaSoftware.Internal
 				}
 				else
 				{
-					if (character > 0)
+					if (character > lineLength)
 						character--;
+					else if (character > 0)
+						character = GetVisibleOffset(snapshot, lines[line].StartOffset + character - 1, false) - lines[line].StartOffset;
 					else if (allowStreamOnLineBoundary && (line > 0))
 					{
 						line--;
-						character = snapshot.Lines[line].Length;
+						character = lines[line].Length;
 					}
 					else
 						break;
+				}
+
+				// A collapsed region may reach over a line end; the position follows the offset there
+				if ((character < 0) || (character > lineLength))
+				{
+					var moved = snapshot.OffsetToPosition(lines[line].StartOffset + character);
+					line = moved.Line;
+					character = moved.Character;
 				}
 			}
 			return new TextPosition(line, character);
 		}
 
 		/// <inheritdoc/>
-		public TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta) => GetPositionForLineDelta(position, lineDelta, null, false);
-
-		/// <inheritdoc/>
-		public TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int? horizontalLocation) => GetPositionForLineDelta(position, lineDelta, horizontalLocation, false);
-
-		/// <inheritdoc/>
-		public TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int? horizontalLocation, bool allowVirtualSpace)
+		public TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta)
 		{
-			ITextViewLine viewLine = view.GetViewLine(position);
-			if (viewLine == null)
-				return position;
+			return GetPositionForLineDelta(position, lineDelta, view.GetCharacterBounds(position).Left);
+		}
 
-			// The horizontal location is where the position is, unless the caret keeps to another one.
-			int location = horizontalLocation ?? viewLine.GetCharacterBounds(position).X;
-			ITextViewLine targetLine = view.GetViewLine(viewLine, lineDelta, allowVirtualSpace && view.SyntaxEditor.IsVirtualSpaceAtDocumentEndEnabled);
-			if (targetLine == null)
-				return position;
-			if (targetLine.IsVirtualLine)
-				return targetLine.StartPosition;
+		/// <inheritdoc/>
+		public TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int horizontalLocation)
+		{
+			return GetPositionForLineDelta(position, lineDelta, horizontalLocation, view.SyntaxEditor.IsVirtualSpaceAtLineEndEnabled);
+		}
 
-			allowVirtualSpace |= view.SyntaxEditor.IsVirtualSpaceAtLineEndEnabled;
-			TextPosition result = targetLine.LocationToPosition(location, LocationToPositionAlgorithm.CharacterBounds, allowVirtualSpace);
-			if (result.IsEmpty)
-				result = (location < targetLine.TextBounds.X) ? targetLine.StartPosition : targetLine.EndPosition;
-			return result;
+		/// <inheritdoc/>
+		public TextPosition GetPositionForLineDelta(TextPosition position, int lineDelta, int horizontalLocation, bool allowVirtualSpace)
+		{
+			var viewLine = view.GetViewLine(position);
+			var targetViewLine = (viewLine != null) ? view.GetViewLine(viewLine, lineDelta) : null;
+			if (targetViewLine == null)
+				return position;
+			return targetViewLine.LocationToPosition(horizontalLocation, allowVirtualSpace ? LocationToPositionAlgorithm.Block : LocationToPositionAlgorithm.BestFit, true);
+		}
+
+		private int GetVisibleOffset(ITextSnapshot snapshot, int offset, bool hasFarAffinity)
+		{
+			// A surrogate pair is one character to the caret
+			if ((offset > 0) && (offset < snapshot.Length) && char.IsLowSurrogate(snapshot[offset]))
+				offset += hasFarAffinity ? 1 : -1;
+
+			// An offset in a collapsed region goes to its edge on the side the caret moves to
+			var collapsedRegionManager = view.CollapsedRegionManager;
+			return (collapsedRegionManager != null) ? collapsedRegionManager.GetVisibleOffset(new TextSnapshotOffset(snapshot, offset), hasFarAffinity) : offset;
 		}
 	}
 }

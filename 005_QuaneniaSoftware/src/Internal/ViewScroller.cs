@@ -867,7 +867,7 @@ namespace QuaneniaSoftware.Internal {
 			// Scrolling down never goes past the document end. Scrolling up or by zero follows the
 			// editor setting.
 			newViewState.CanScrollPastDocumentEnd = ((amount <= 0) && this.view.SyntaxEditor.CanScrollPastDocumentEndResolved);
-			newViewState.VerticalAnchorTextPosition = this.view.PositionFinder.GetPositionForLineDelta(newViewState.VerticalAnchorTextPosition, amount, null, false);
+			newViewState.VerticalAnchorTextPosition = this.view.PositionFinder.GetPositionForLineDelta(newViewState.VerticalAnchorTextPosition, amount);
 			this.view.GetScroller().ScrollTo(newViewState);
 
 			// Scroll back if an earlier position became visible
