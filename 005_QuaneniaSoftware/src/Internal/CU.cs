@@ -224,7 +224,7 @@ namespace QuaneniaSoftware.Internal
 
 			public readonly Rect ButtonRect;
 
-			public readonly u8u ButtonState;
+			public readonly uint ButtonState;
 
 			public readonly nint ComboHandle;
 

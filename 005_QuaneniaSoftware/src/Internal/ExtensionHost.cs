@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using QuaneniaSoftware.Text.Utility;
-using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
+using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;

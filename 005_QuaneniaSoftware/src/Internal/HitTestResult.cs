@@ -47,7 +47,7 @@ namespace QuaneniaSoftware.Internal {
       Position = TextPosition.Empty;
 
       Point textAreaPoint = Point.Empty;
-      IEnumerable<EditorView> editorViews = syntaxEditor.GetEditorViews();
+      IEnumerable<EditorView> editorViews = syntaxEditor.LayoutManager?.Views;
       if (editorViews != null) {
         try {
           foreach (EditorView candidateView in editorViews) {

@@ -1,5 +1,5 @@
 using QuaneniaSoftware.Text.Utility;
-using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
+using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 namespace QuaneniaSoftware.Internal

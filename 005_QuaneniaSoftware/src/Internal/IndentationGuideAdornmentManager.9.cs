@@ -47,6 +47,19 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="IndentationGuideAdornmentManager"/> class, whose adornment draws a guide
+		/// at each indent level of the visible lines while the guides are visible.
+		/// </summary>
+		/// <param name="view">The <see cref="ITextView"/> to which the adornment manager applies.</param>
+		public IndentationGuideAdornmentManager(ITextView view) : base(view, AdornmentLayerDefinitions.Guides, false)
+		{
+			this.cachedIndentationAmounts = new Dictionary<ITextViewLine, int>();
+			this.View.TextAreaLayout += this.OnTextAreaLayout;
+			this.indentAdornment = this.AdornmentLayer.AddAdornment(AdornmentChangeReason.Other, new DrawAdornmentCallback(this.OnDrawAdornment), Rectangle.Empty, this, null);
+			this.UpdatePrinting();
+		}
+
+		/// <summary>
 		/// Returns the indentation amount from an inner line.
 		/// </summary>
 		/// <param name="viewLine">The <see cref="ITextViewLine"/> for which to retrieve the indentation amount.</param>
@@ -98,7 +111,7 @@ namespace QuaneniaSoftware.Internal
 							while (cachedViewLine != null)
 							{
 								// Test if the line has a first non-whitespace character
-								if (((TextViewLineImpl)cachedViewLine).GetFirstNonWhitespaceCharacterOffset(bufferReader, ref lazyBufferReader) < cachedViewLine.CharacterCount)
+								if (((ViewLine)cachedViewLine).GetFirstNonWhitespaceCharacterIndex(bufferReader, ref lazyBufferReader) < cachedViewLine.CharacterCount)
 								{
 									isIndentationAmountFound = true;
 									indentationAmount = Math.Max(indentationAmount, cachedViewLine.IndentAmount);
@@ -186,7 +199,7 @@ namespace QuaneniaSoftware.Internal
 								// offset by the line's text start and the horizontal scroll.
 								var x = clipBounds.X + ((viewLine.TextBounds.X + (guideIndex * spaceWidth * indentWidth)) - view.ScrollState.HorizontalAmount);
 								// A one-pixel-wide rectangle spanning the full height of the line.
-								var line = new Rectangle(x, clipBounds.Y + viewLine.Bounds.Y, 1, viewLine.Bounds.Height).ToCorrectedRectangle();
+								var line = RectangleHelper.Adjust(new Rectangle(x, clipBounds.Y + viewLine.Bounds.Y, 1, viewLine.Bounds.Height));
 
 								drawContext.FillRectangle(line, drawContext.IndentationGuidesBackground);
 							}
@@ -240,7 +253,7 @@ namespace QuaneniaSoftware.Internal
 				{
 					// Inferred (negative) amounts below the earliest change may depend on text
 					// that changed, so they are dropped. Real amounts of unchanged lines are kept.
-					foreach (TextViewLineImpl viewLine in e.View.VisibleViewLines)
+					foreach (ViewLine viewLine in e.View.VisibleViewLines)
 					{
 						int indentAmount;
 						if ((viewLine.StartPosition > affectedSnapshotRange) && this.cachedIndentationAmounts.TryGetValue(viewLine, out indentAmount) && (indentAmount < 0))
@@ -254,13 +267,13 @@ namespace QuaneniaSoftware.Internal
 			ITextBufferReader lazyBufferReader = null;
 
 			// Cache the indentation amounts of visible view lines that are not cached yet
-			foreach (TextViewLineImpl viewLine in e.View.VisibleViewLines)
+			foreach (ViewLine viewLine in e.View.VisibleViewLines)
 			{
 				if (!this.cachedIndentationAmounts.ContainsKey(viewLine))
 				{
 					// A first non-whitespace offset at or past the character count means the line
 					// is blank, so its indent is inferred and stored complemented.
-					if (viewLine.GetFirstNonWhitespaceCharacterOffset(bufferReader, ref lazyBufferReader) < viewLine.CharacterCount)
+					if (viewLine.GetFirstNonWhitespaceCharacterIndex(bufferReader, ref lazyBufferReader) < viewLine.CharacterCount)
 						this.cachedIndentationAmounts[viewLine] = viewLine.IndentAmount;
 					else
 						this.cachedIndentationAmounts[viewLine] = ~this.GetIndentationAmount(viewLine, bufferReader, ref lazyBufferReader);

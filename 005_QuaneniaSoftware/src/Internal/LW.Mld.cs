@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Internal {
     }
     
     public SyntaxEditorRendererFactory() {
-      AssemblyInitializer.Initialize();
+      RuntimeInitializer.Initialize();
     }
     
     internal static bool HasNoDefaultInstance() {

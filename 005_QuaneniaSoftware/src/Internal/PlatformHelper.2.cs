@@ -89,7 +89,7 @@ namespace QuaneniaSoftware.Internal
 
         public static Control GetStaticFocusedControl()
         {
-            return iQD.sJW();
+            return Form.ActiveForm?.ActiveControl;
         }
 
         public static Rectangle GetScaledBounds(this Rectangle rect)

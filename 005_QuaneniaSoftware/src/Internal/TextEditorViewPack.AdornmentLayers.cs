@@ -9,6 +9,7 @@ using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
@@ -172,7 +173,7 @@ namespace QuaneniaSoftware.Internal {
 				return;
 
 			foreach (ViewLine line in lines) {
-				ITextLayoutLine layoutLine = line.GetTextLayoutLine();
+				ITextLayoutLine layoutLine = line.GetLayoutLine();
 				int firstHit = layoutLine.HitTest(new Point(-scrollOffset, 0));
 				// HitTest returns -1 when no character is hit; the scan then starts at the first
 				// character of the line.

@@ -263,7 +263,7 @@ internal partial class TextAreaLayoutManager {
 				if (tagHighlightingStyle.HasBackground || tagHighlightingStyle.HasBorder) {
 					// Find results get a fixed background opacity; every other classification
 					// passes null.
-					double? backgroundOpacity = (((IKeyedObject)tagClassificationType).Key == PredefinedClassificationTypeNames.FindResult ? DisplayItemClassificationTypeProvider.FindResultBackgroundOpacity : (double?)null);
+					double? backgroundOpacity = (((IKeyedObject)tagClassificationType).Key == DisplayItemClassificationTypeKeys.FindMatchHighlight ? DisplayItemClassificationTypeProvider.FindResultBackgroundOpacity : (double?)null);
 					// The background uses the untranslated, unclipped tag range, unlike the other
 					// setters, which use the translated buffer range.
 					textFormatter.SetBackground((TextRange)classificationTagSnapshotRange.SnapshotRange, tagHighlightingStyle, backgroundOpacity);

@@ -14,6 +14,7 @@ using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
+using Padding = QuaneniaSoftware.UI.WinForms.Drawing.Padding;
 
 /// <content>
 /// Provides layout logic for a <see cref="TextArea"/>.
@@ -217,7 +218,7 @@ internal partial class TextAreaLayoutManager {
 			textView.OnBeforeLayout();
 
 			// Raise the event and permit parties to perform content layout updates
-			var eventArgs = new TextViewTextAreaLayoutEventArgs(textView, initialViewLines, hasSnapshotChanged, previousTextAreaSize, previousScrollState);
+			var eventArgs = new TextViewTextAreaLayoutEventArgs(textView, initialViewLines, hasSnapshotChanged, previousTextAreaSize.GetValueOrDefault(), previousScrollState);
 			textView.RaiseTextAreaLayout(eventArgs);
 
 			// Remember the state of this pass

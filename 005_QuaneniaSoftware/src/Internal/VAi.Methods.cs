@@ -133,6 +133,7 @@ internal partial class TextAreaLayoutManager {
 			// variants ignore the line margins.
 			switch (verticalAnchorPlacement.GetValueOrDefault()) {
 				case TextViewVerticalAnchorPlacement.Bottom:
+				case TextViewVerticalAnchorPlacement.NearBottom:
 					viewLine.SetTop(yOffset - viewLine.Size.Height, false);
 					break;
 				case TextViewVerticalAnchorPlacement.Center:
@@ -163,6 +164,7 @@ internal partial class TextAreaLayoutManager {
 		int anchorY = -scrollState.VerticalAmountOffset;
 		switch (scrollState.VerticalAnchorPlacement) {
 			case TextViewVerticalAnchorPlacement.Top:
+			case TextViewVerticalAnchorPlacement.NearTop:
 			case TextViewVerticalAnchorPlacement.TextTop:
 				anchorY += layoutContext.TextAreaPadding.Top;
 				break;
@@ -171,6 +173,7 @@ internal partial class TextAreaLayoutManager {
 				anchorY += layoutContext.TextAreaSize.Height / 2;
 				break;
 			case TextViewVerticalAnchorPlacement.Bottom:
+			case TextViewVerticalAnchorPlacement.NearBottom:
 			case TextViewVerticalAnchorPlacement.TextBottom:
 				anchorY += layoutContext.TextAreaSize.Height - layoutContext.TextAreaPadding.Bottom;
 				break;

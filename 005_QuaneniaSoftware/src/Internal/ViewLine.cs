@@ -811,7 +811,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         {
             // Misses return -1 unless the algorithm allows clamping. With clamping, a miss to the
             // right gives the end and a miss to the left gives the start.
-            if ((locationToPositionAlgorithm != LocationToPositionAlgorithm.CharacterBounds) &&
+            if ((locationToPositionAlgorithm != LocationToPositionAlgorithm.BestFit) &&
                 (locationToPositionAlgorithm != LocationToPositionAlgorithm.Absolute))
                 return -1;
 
@@ -825,7 +825,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
             int characterIndex = hitCharacterIndex - layoutLine.StartCharacterIndex;
             switch (locationToPositionAlgorithm)
             {
-                case LocationToPositionAlgorithm.CharacterBounds:
+                case LocationToPositionAlgorithm.BestFit:
                     ITextBounds bounds = layoutLine.GetCharacterBounds(hitCharacterIndex, true);
                     // A point past the horizontal middle of the character in reading direction
                     // moves to the next caret stop. For right-to-left text the comparison is
@@ -891,7 +891,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
                 // space width of 7 gives 1.
                 int offsetCharacters = ((location - lineBounds.Right) +
                                         (locationToPositionAlgorithm ==
-                                         LocationToPositionAlgorithm.CharacterBounds
+                                         LocationToPositionAlgorithm.BestFit
                                             ? (characterSpaceWidth / 2)
                                             : 0)) / characterSpaceWidth;
                 return new TextPosition(endPosition.Line, endPosition.Character + offsetCharacters);
@@ -1023,7 +1023,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
                 ? new string(' ', View.SyntaxEditor.Document.TabSize * tabStopLevel)
                 : new string('\t', tabStopLevel);
 
-            ITextChange textChange = View.CurrentSnapshot.CreateTextChange(TextChangeTypes.AutoIndent, new EditorViewTextChangeOptions(View) { RetainSelection = true });
+            ITextChange textChange = View.CurrentSnapshot.CreateTextChange(TextChangeTypes.AutoIndent, new EditorViewTextChangeOptions(View as IEditorView) { RetainSelection = true });
             // The whole leading whitespace is replaced as one AutoIndent change that keeps the
             // selection.
             textChange.ReplaceText(new TextRange(StartOffset, FirstNonWhitespaceOffset), indentText);
@@ -1050,6 +1050,15 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
 	/// Gets the <see cref="TextRange"/> containing the text for the line, not including the line terminator.
 	/// </summary>
 	public TextRange TextRange => new TextRange(StartOffset, EndOffset);
+
+	/// <summary>
+	/// Gets the <see cref="TextRange"/> of the line; a view line's range follows its layout, so it cannot be set.
+	/// </summary>
+	TextRange ITextRangeProvider.TextRange
+	{
+		get => TextRange;
+		set => throw new NotSupportedException();
+	}
 
 	/// <summary>
 	/// Gets the range containing the text for the line, including the line terminator.

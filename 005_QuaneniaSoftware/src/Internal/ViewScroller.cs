@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Internal {
 		/// Created lazily on the first small increment or decrement and dropped on any other scroll
 		/// type, so acceleration only builds up across a run of the same kind of click.
 		/// </summary>
-		private RepeatClickHelper repeatClickHelper;
+		private ScrollAccelerator repeatClickHelper;
 		private QuaneniaSoftware.UI.WinForms.Controls.ScrollBar horizontalScrollBar;
 		/// <summary>
 		/// Set while UpdateScrollBars runs so ScrollToCore does not start a second scroll bar
@@ -98,13 +98,13 @@ namespace QuaneniaSoftware.Internal {
 						// adds 15% of the viewport as lookahead. Example: with a 400 px viewport
 						// and a character 10 px past the right edge, the amount grows by 10 + 60 =
 						// 70.
-						horizontalAmount += (int)Math.Round(((tb.Left - textAreaViewportArea.Right) + (((tb.Right > viewLine.Bounds.Right) || this.view.IsMouseOver()) ? 1 : 0.15 * textAreaViewportArea.Width)), MidpointRounding.AwayFromZero);
+						horizontalAmount += (int)Math.Round(((tb.Left - textAreaViewportArea.Right) + (((tb.Right > viewLine.Bounds.Right) || this.view.IsMouseOver) ? 1 : 0.15 * textAreaViewportArea.Width)), MidpointRounding.AwayFromZero);
 					}
 					else if (tb.X < textAreaViewportArea.X) {
 						// The same 15% margin applies when scrolling left, clamped so the amount
 						// never goes below 0. The margin is left out while the mouse is over the
 						// view so drag selection moves in small steps.
-						double diff = (this.view.IsMouseOver() ? 0d : (0.15 * textAreaViewportArea.Width));
+						double diff = (this.view.IsMouseOver ? 0d : (0.15 * textAreaViewportArea.Width));
 						horizontalAmount = (int)Math.Round(Math.Max(0, (newViewState.HorizontalAmount - (textAreaViewportArea.X - tb.X)) - diff), MidpointRounding.AwayFromZero);
 					}
 				}
@@ -115,7 +115,7 @@ namespace QuaneniaSoftware.Internal {
 					bool ignoreScrollUntilFarLeft = false;
 
 					if (tb.Left >= textAreaViewportArea.Right) {
-						horizontalAmount += (int)Math.Round((tb.Left - textAreaViewportArea.Right) + 1, MidpointRounding.AwayFromZero);
+						horizontalAmount += (int)Math.Round((double)((tb.Left - textAreaViewportArea.Right) + 1), MidpointRounding.AwayFromZero);
 					}
 					else if (tb.X < textAreaViewportArea.X) {
 						double diff = 0;
@@ -169,16 +169,16 @@ namespace QuaneniaSoftware.Internal {
 			// A click of a different orientation or type, or the first click after a clear, starts
 			// a new helper, which resets acceleration. With no view there are no settings to read,
 			// so the multiplier is 1.
-			if ((this.repeatClickHelper == null) || !this.repeatClickHelper.IsValidClickMatch(orientation, type)) {
+			if ((this.repeatClickHelper == null) || !this.repeatClickHelper.Update(orientation, type)) {
 				if (this.view != null) {
 					ParentEntity syntaxEditor = this.view.SyntaxEditor;
-					this.repeatClickHelper = new RepeatClickHelper(orientation, type, (int)syntaxEditor.ScrollBarAccelerationInterval.TotalMilliseconds, syntaxEditor.ScrollBarAccelerationMaximum);
+					this.repeatClickHelper = new ScrollAccelerator(orientation, type, (int)syntaxEditor.ScrollBarAccelerationInterval.TotalMilliseconds, syntaxEditor.ScrollBarAccelerationMaximum);
 				}
 				else
 					return 1;
 			}
 
-			return this.repeatClickHelper.GetDeltaMultiplier();
+			return this.repeatClickHelper.Multiplier;
 		}
 
 		/// <summary>
@@ -228,7 +228,7 @@ namespace QuaneniaSoftware.Internal {
 
 			// Give the focus back to the view
 			if (!this.view.ContainsFocus && (e.Type != ScrollEventType.ThumbTrack))
-				this.view.Focus(default(QuaneniaSoftware.UI.WinForms.FocusState));
+				this.view.Focus(default(FocusState));
 		}
 
 		/// <summary>
@@ -289,7 +289,7 @@ namespace QuaneniaSoftware.Internal {
 
 			// Give the focus back to the view
 			if (!this.view.ContainsFocus && (e.Type != ScrollEventType.ThumbTrack))
-				this.view.Focus(default(QuaneniaSoftware.UI.WinForms.FocusState));
+				this.view.Focus(default(FocusState));
 		}
 
 		private void View_ScrollBarUpdateRequested(object sender, EventArgs e) {
@@ -353,20 +353,19 @@ namespace QuaneniaSoftware.Internal {
 
 			// Update vertical scroll position
 			if (this.verticalScrollBar != null) {
-				ScrollMap scrollMap = this.view.GetScrollMap();
 				// Under word wrap the vertical bar is measured in character offsets, because
 				// wrapped lines have no fixed count. Otherwise it is measured in document lines.
 				if (this.view.SyntaxEditor.IsWordWrapEnabled) {
 					// Base the scroll bar value on the offset of the vertical anchor
 					int offset = this.view.CurrentSnapshot.PositionToOffset(newViewState.VerticalAnchorTextPosition);
-					int newVerticalScrollBarValue = (scrollMap != null) ? scrollMap.OffsetToScrollValue(offset) : offset;  
+					int newVerticalScrollBarValue = offset;  
 					if (this.verticalScrollBar.Value != newVerticalScrollBarValue)
 						this.verticalScrollBar.Value = newVerticalScrollBarValue;
 				}
 				else { // Split vertical scroll bar up evenly for each document line
 					TextPosition position = newViewState.VerticalAnchorTextPosition;
 					int line = position.Line;
-					int newVerticalScrollBarValue = (scrollMap != null) ? scrollMap.LineToScrollValue(line) : line;
+					int newVerticalScrollBarValue = line;
 					if (this.verticalScrollBar.Value != newVerticalScrollBarValue)
 						this.verticalScrollBar.Value = newVerticalScrollBarValue;
 				}
@@ -376,12 +375,6 @@ namespace QuaneniaSoftware.Internal {
 			if (this.view.ScrollState != newViewState)
 				this.view.ScrollState = newViewState;
 
-			// Update document formatter
-			if (this.view.IsActive) {
-				DocumentFormatter docFormatter = this.view.SyntaxEditor.GetDocumentFormatter();
-				if (docFormatter != null)
-					docFormatter.QueueFormat();
-			}
 		}
 
 		/// <summary>
@@ -446,12 +439,8 @@ namespace QuaneniaSoftware.Internal {
 				}
 				else {        
 					int lineWidth = visibleLines.MaxWidth;
-					IScreen screen = this.view.GetScreen();
-					if (screen != null) {
-						ScreenRenderer screenRenderer = screen.GetRenderer();
-						if (screenRenderer != null)
-							lineWidth = Math.Max(lineWidth, screenRenderer.GetMaxLineWidth());
-					}
+					// The widest line laid out so far counts too, so the bar keeps its range while narrower lines show.
+					lineWidth = Math.Max(lineWidth, this.view.GetMaxLineWidth());
 					// Leaves 15% of the viewport empty past the widest line, and never drops below
 					// the current value so the thumb is not pushed back. Example: widest 1000,
 					// viewport 400, so the maximum is 1000 - 340 = 660.
@@ -471,13 +460,12 @@ namespace QuaneniaSoftware.Internal {
 			// Update the vertical scroll bar's max value
 			if (this.verticalScrollBar != null) {
 				int verticalScrollBarValue = this.verticalScrollBar.Value;
-				ScrollMap scrollMap = this.view.GetScrollMap();
 				int offset;
 
 				// Update vertical values if word wrap is enable
 				if (isWordWrap) {
 					// Maximum = Offset of the start of the last line
-					offset = Math.Max(0, (scrollMap != null) ? (scrollMap.GetTextLength() - scrollMap.GetLastLineLength()) : (this.view.CurrentSnapshot.Length - this.view.CurrentSnapshot.Lines[this.view.CurrentSnapshot.Lines.Count - 1].Length));
+					offset = Math.Max(0, this.view.CurrentSnapshot.Length - this.view.CurrentSnapshot.Lines[this.view.CurrentSnapshot.Lines.Count - 1].Length);
 					// Rough count of visible characters, assuming about 300 square pixels per
 					// character.
 					int visibleCharacterEstimate = textAreaSize.Width * textAreaSize.Height / 300;
@@ -490,23 +478,17 @@ namespace QuaneniaSoftware.Internal {
 					// otherwise a full screen is excluded so the last page stays filled.
 					int linesToExclude = (this.view.SyntaxEditor.CanScrollPastDocumentEndResolved ? 1 : this.view.VisibleViewLines.FullyVisibleCount);
 					int defaultLineHeight = Math.Max(1, this.view.DefaultLineHeight);
-					offset = Math.Max(0, ((scrollMap != null) ? scrollMap.GetLineCount() : this.view.CurrentSnapshot.Lines.Count) - linesToExclude);
+					offset = Math.Max(0, (this.view.CurrentSnapshot.Lines.Count) - linesToExclude);
 
 					// Adjust for lines visible in window
 					this.verticalScrollBar.LargeChange = Math.Max(1, textAreaSize.Height / defaultLineHeight);
 				}
 
-				// A range change invalidates values the view derives lazily from the bar, so they
-				// are reset before the new Maximum takes effect.
-				if (offset != this.verticalScrollBar.Maximum) 
-					this.view.ResetLazyProperties(true);
-
 				this.verticalScrollBar.Maximum = offset;
 				if (!this.ignoreScroll) {
 					// Re-applies the current state when the old value is now beyond the shrunk
-					// range, or when smooth scrolling is on, so view and bar stay aligned.
-					if ((verticalScrollBarValue > offset) || this.view.IsActualSmoothScrollingEnabled()) {
-						this.view.ResetLazyProperties(false);
+					// range, so view and bar stay aligned.
+					if (verticalScrollBarValue > offset) {
 						this.ScrollTo(this.view.ScrollState);
 					}
 				}
@@ -526,15 +508,14 @@ namespace QuaneniaSoftware.Internal {
 		/// <returns>The corresponding <see cref="TextPosition"/>.</returns>
 		private TextPosition ConvertVerticalScrollBarValueToTextPosition(int amount) {
 			if (this.view != null) {
-				ScrollMap scrollMap = this.view.GetScrollMap();
 				if (this.view.SyntaxEditor.IsWordWrapEnabled) {
-					int documentOffset = (scrollMap != null) ? scrollMap.ScrollValueToOffset(amount) : amount;
+					int documentOffset = amount;
 					ITextViewLine viewLine = this.view.GetViewLine(documentOffset);
 					// Returns the start of the wrapped view line that holds the offset, or the
 					// document start if no view line exists there.
 					return (viewLine != null) ? viewLine.StartPosition : TextPosition.Zero;
 				} else {
-					return new TextPosition((scrollMap != null) ? scrollMap.ScrollValueToLine(amount) : amount, 0, false);
+					return new TextPosition(amount, 0, false);
 				}
 			}
 			// With no view the value is taken directly as a line number.
@@ -576,7 +557,7 @@ namespace QuaneniaSoftware.Internal {
 				Orientation = Orientation.Horizontal, 
 				SmallChange = 10,
 				LargeChange = 100, 
-				AccessibleName = SR.GetString(32746)
+				AccessibleName = EncodedStrings.Get(32746)
 			};
 		}
 
@@ -588,7 +569,7 @@ namespace QuaneniaSoftware.Internal {
 				Orientation = Orientation.Vertical,
 				SmallChange = 1,
 				LargeChange = 3,
-				AccessibleName = SR.GetString(32788)
+				AccessibleName = EncodedStrings.Get(32788)
 			};
 		}
 
@@ -868,7 +849,7 @@ namespace QuaneniaSoftware.Internal {
 			// editor setting.
 			newViewState.CanScrollPastDocumentEnd = ((amount <= 0) && this.view.SyntaxEditor.CanScrollPastDocumentEndResolved);
 			newViewState.VerticalAnchorTextPosition = this.view.PositionFinder.GetPositionForLineDelta(newViewState.VerticalAnchorTextPosition, amount);
-			this.view.GetScroller().ScrollTo(newViewState);
+			this.view.Scroller.ScrollTo(newViewState);
 
 			// Scroll back if an earlier position became visible
 			if (amount > 0)
@@ -895,15 +876,16 @@ namespace QuaneniaSoftware.Internal {
 		/// Scrolls to a client point while the mouse is being dragged.
 		/// </summary>
 		/// <param name="clientPoint">The point where the mouse is currently located.</param>
-		/// <param name="dragState">The state of the mouse drag.</param>
-		public void ScrollToMouseDragPoint(Point clientPoint, MouseHandler.DragState dragState) {
-			if (dragState.IsDragStart())
+		/// <param name="isDragStart">Whether the drag starts at the point.</param>
+		/// <param name="isDragging">Whether the mouse is dragging.</param>
+		public void ScrollToMouseDragPoint(Point clientPoint, bool isDragStart, bool isDragging) {
+			if (isDragStart)
 				this.mouseDragStartPoint = clientPoint;
 			// Delta is measured from the previous call, not from the drag start, because the start
 			// point moves on every call.
 			Point delta = new Point(clientPoint.X - this.mouseDragStartPoint.X, clientPoint.Y - this.mouseDragStartPoint.Y);
-			if (dragState.IsDragging())
-				this.view.GetScroller().ScrollByPixels(-delta.X, -delta.Y);
+			if (isDragging)
+				this.view.Scroller.ScrollByPixels(-delta.X, -delta.Y);
 			this.mouseDragStartPoint = clientPoint;
 		}
 

@@ -42,7 +42,7 @@ namespace QuaneniaSoftware.Internal {
 				if (this.editorView.VisibleViewLines.FirstVisiblePosition < this.FirstOldVisibleViewLinePosition) {
 					TextViewScrollState scrollState = this.ScrollState;
 					scrollState.HorizontalAmount = this.editorView.ScrollState.HorizontalAmount;
-					this.editorView.GetScroller().ScrollTo(scrollState);
+					this.editorView.Scroller.ScrollTo(scrollState);
 				}
 			}
 

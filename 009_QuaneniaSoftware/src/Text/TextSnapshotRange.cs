@@ -221,6 +221,14 @@ namespace QuaneniaSoftware.Text
 		}
 
 		/// <summary>
+		/// Returns whether the offset lies in the range or on one of its edges.
+		/// </summary>
+		public bool IntersectsWith(int offset)
+		{
+			return textRange.IntersectsWith(offset);
+		}
+
+		/// <summary>
 		/// Returns whether the other range, translated to this snapshot, shares an offset with this range or touches it.
 		/// </summary>
 		public bool IntersectsWith(TextSnapshotRange range)

@@ -57,6 +57,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// Margins render with these font names and point sizes.
 		/// </summary>
 		internal static string MarginFontName = "Consolas";
+		internal static string DefaultFontFamilyName = "Consolas";
+		internal static float DefaultFontSize = 10f;
+		internal static double FindResultBackgroundOpacity = 1d;
 		internal static float LineNumberMarginFontSize = 10f;
 		internal static string IndicatorMarginFontName = "Webdings";
 		internal static float IndicatorMarginFontSize = 8f;

@@ -26,6 +26,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		ITextViewLine CurrentViewLine { get; }
 
 		/// <summary>
+		/// Gets whether the view's editor, or a control in it, has the focus.
+		/// </summary>
+		/// <value><c>true</c> if the editor contains the focus; otherwise, <c>false</c>.</value>
+		bool ContainsFocus { get; }
+
+		/// <summary>
 		/// Gets whether the view has the keyboard focus.
 		/// </summary>
 		/// <value><c>true</c> if the view has the focus; otherwise, <c>false</c>.</value>
@@ -177,6 +183,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="includeLineBreak">Whether the position of the line break counts as virtual.</param>
 		/// <returns><c>true</c> if the position is virtual; otherwise, <c>false</c>.</returns>
 		bool IsVirtualCharacter(TextPosition position, bool includeLineBreak);
+
+		/// <summary>
+		/// Returns the view line at a vertical location of the text area.
+		/// </summary>
+		/// <param name="location">The vertical location, in the text area's coordinates.</param>
+		/// <param name="locationToPositionAlgorithm">Whether a location outside the lines gives the nearest line or none.</param>
+		/// <returns>The <see cref="ITextViewLine"/>, or <c>null</c>.</returns>
+		ITextViewLine GetViewLine(int location, LocationToPositionAlgorithm locationToPositionAlgorithm);
+
+		/// <summary>
+		/// Returns the text position at a location of the text area.
+		/// </summary>
+		/// <param name="location">The location, in the text area's coordinates.</param>
+		/// <param name="locationToPositionAlgorithm">How a location between or outside characters is resolved.</param>
+		/// <returns>The <see cref="TextPosition"/>, or <see cref="TextPosition.Empty"/> if the algorithm finds none.</returns>
+		TextPosition LocationToPosition(System.Drawing.Point location, LocationToPositionAlgorithm locationToPositionAlgorithm);
 
 		/// <summary>
 		/// Returns whether a line is past the end of the document.

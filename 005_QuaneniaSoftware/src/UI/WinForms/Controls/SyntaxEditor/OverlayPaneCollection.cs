@@ -1,3 +1,4 @@
+using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
@@ -129,11 +130,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor
 
             base.InsertItem(index, pane);
 
-            var layer = view.GetAdornmentLayerManager().GetOrCreateLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<AdornmentLayerBase>(() => new OverlayPanesAdornmentLayer())) as OverlayPanesAdornmentLayer;
-            layer?.AddOrReplaceAdornments(pane);
+            var layer = view.ExtensionHost.GetOrCreateLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<TextViewLayerBase>(() => new OverlayPaneLayer())) as OverlayPaneLayer;
+            layer?.AddOverlayPane(pane);
 
             var eventArgs = new OverlayPaneEventArgs(view, pane);
-            view.SyntaxEditor.OnOverlayPaneOpening(eventArgs);
+            view.SyntaxEditor.SendOverlayPaneOpened(eventArgs);
         }
 
         /// <inheritdoc/>
@@ -155,12 +156,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor
 
             // Focus the view if focus was inside the closing pane
             Control ctrl;
-            if (((ctrl = pane.VisualElement) != null) && ControlHelper.ContainsFocus(ctrl))
-                view.Focus();
+            if (((ctrl = pane.VisualElement) != null) && PlatformHelper.IsInputFocused(ctrl))
+                view.Focus(FocusState.Programmatic);
 
-            var layer = view.GetAdornmentLayerManager().GetOrCreateLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<AdornmentLayerBase>(() => new OverlayPanesAdornmentLayer())) as OverlayPanesAdornmentLayer;
+            var layer = view.ExtensionHost.GetOrCreateLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<TextViewLayerBase>(() => new OverlayPaneLayer())) as OverlayPaneLayer;
 
-            layer?.RemoveAdornments(pane);
+            layer?.RemoveOverlayPane(pane);
 
             // Unsubscribe before pane.Close() so the pane's own Closed event does not call Remove
             // again on a pane that is already gone.
@@ -173,7 +174,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor
 
             // Whether Cancel is set or not, removal always occurs in this collection
             var eventArgs = new OverlayPaneEventArgs(view, pane);
-            view.SyntaxEditor.OnOverlayPaneClosing(eventArgs);
+            view.SyntaxEditor.SendOverlayPaneClosed(eventArgs);
         }
 
         /// <inheritdoc/>

@@ -1,5 +1,6 @@
 using System;
 using QuaneniaSoftware.Internal;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 	/// <summary>Provides event data for the PasteDragDrop event.</summary>
@@ -34,7 +35,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
             this.DragEventArgs = dragEventArgs;
             // The drag data is wrapped so handlers read both paste and drag/drop sources through
             // the same IDataStore property.
-            this.DataStore = new DraggedDataStore(dragEventArgs.Data);
+            this.DataStore = new DataObjectDataStore(dragEventArgs.Data);
             this.Text = text;
         }
 

@@ -1048,7 +1048,7 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 	protected virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
 		// The delegate is copied to a local first, so a handler removed on another thread between
 		// the check and the call cannot cause a null invocation.
-		var propertyChanged = propertyChanged;
+		var propertyChanged = this.propertyChanged;
 		if (propertyChanged != null) {
 			propertyChanged.Invoke(this, e);
 		}

@@ -19,6 +19,7 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
@@ -89,8 +90,8 @@ public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEven
 				// Only hits on text, the modification-mark margin, the selection, a gripper or the
 				// selection margin get the default menu; other regions such as other margins or
 				// scroll bars leave args.Menu as it was.
-				showMenu = hitTestType is HitTestResultType.TextArea or HitTestResultType.LineModificationMarkMargin or HitTestResultType.Selection or HitTestResultType.SelectionGripper
-					or HitTestResultType.SelectionMargin;
+				showMenu = hitTestType is HitTestResultType.ViewTextArea or HitTestResultType.ViewTextAreaOverCharacter or HitTestResultType.ViewTextAreaOverLine
+					or HitTestResultType.ViewMargin;
 			}
 			if (showMenu)
 			{

@@ -83,7 +83,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// + 1 becomes 0.
 			this.focusedViewChangedCounter = (this.focusedViewChangedCounter + 1) % 100000;
 			int counter = this.focusedViewChangedCounter;
-			ControlDispatcher.BeginInvokeIdle<object>(this, new Action<object>((state) => this.OnFocusedViewChangedDeferred(counter)), null);
+			PlatformHelper.InvokeIfHandleCreated<object>(this, new Action<object>((state) => this.OnFocusedViewChangedDeferred(counter)), null);
 		}
 
 		private void ViewMarginsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
@@ -124,7 +124,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="point">A <see cref="Point"/> that specifies the mouse position to hit test against in client coordinates.</param>
 		/// <returns>A <see cref="IHitTestResult"/> object containing the results of the hit test.</returns>
 		public IHitTestResult HitTest(Point point) {
-			return new HitTestResult(this, point, false);
+			return new QuaneniaSoftware.Internal.HitTestResult(this, point, false);
 		}
 
 		bool IWeakEventListener.ReceiveWeakEvent(Type managerType, object sender, EventArgs e) {
@@ -385,11 +385,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// A light border is used on dark schemes and a dark border on light ones, so the
 				// border stays visible.
-				bool value = QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.ColorSchemeResolved.Intent);
+				bool value = QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.GetColorScheme().Intent);
 				if (!value) {
-					return this.ColorSchemeResolved.GetKnownColor(KnownColor.ControlDark);
+					return this.GetColorScheme().GetKnownColor(KnownColor.ControlDark);
 				}
-				return this.ColorSchemeResolved.GetKnownColor(KnownColor.ControlLight);
+				return this.GetColorScheme().GetKnownColor(KnownColor.ControlLight);
 			}
 		}
 
@@ -492,7 +492,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		private void OnRendererPropertyChanged(object sender, EventArgs e) {
 			// The view update is queued through the dispatcher, but subscribers are notified
 			// straight away.
-			ControlDispatcher.BeginInvoke<object>(this, new Action<object>(OnUpdateView), null);
+			PlatformHelper.InvokeIfHandleCreated<object>(this, new Action<object>(OnUpdateView), null);
 
 			EventHandler del = this.RendererPropertyChanged;
 			if (del != null) del(this, e);

@@ -214,7 +214,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       if (!e.Handled) {
         // Character keys are skipped here because OnKeyPress handles them; handling them in both
         // places would insert twice.
-        if (!PlatformHelper.IsCharacterKey(e))
+        if (!CU.IsTextInputKey(e))
           e.Handled = this.ProcessKeyInput(this.ActiveView, e.KeyData, '\0');
       }
     }
@@ -270,7 +270,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
     /// </summary>
     /// <param name="e">A <see cref="PaintEventArgs" /> that contains the event data.</param>
     protected override void OnPrint(PaintEventArgs e) {
-      base.Render(e);
+      this.OnPaint(e);
     }
 
     /// <summary>Raises the <see cref="Control.Resize" /> event.</summary>
@@ -376,7 +376,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
         if (msg == 0x011A/*WM_GESTURENOTIFY*/) {
           // Returning 1 is only set when gesture configuration succeeds; otherwise the
           // notification goes to the base handler for default processing.
-          if (PlatformHelper.ConfigureGestures(m.HWnd)) {
+          if (CU.EnableAllGestures(m.HWnd)) {
             m.Result = new IntPtr(1);
             return;
           }
@@ -395,12 +395,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
           imeView.GetImeHandler().UpdateCompositionWindow();
       }
       else if (msg == 0x0119/*WM_GESTURE*/ && this.LayoutManager != null) {
-        if (PlatformHelper.TryGetGestureInfo(m.LParam, out var gestureInfo)) {
+        if (CU.TryGetGestureInfo(m.LParam, out var gestureInfo)) {
           EditorView gestureView = null;
-          var location = this.PointToClient(new Point(gestureInfo.GetX(), gestureInfo.GetY()));
+          var location = this.PointToClient(new Point(gestureInfo.X, gestureInfo.Y));
           // The target view is chosen once, at the gesture's begin message, and remembered, so
           // later points of the same gesture go to that view even if they move outside its bounds.
-          if (gestureInfo.IsBegin()) {
+          if (gestureInfo.IsBegin) {
             // Find the view under the gesture start point
             foreach (var view in this.LayoutManager.Views) {
               if (view.Bounds.Contains(location)) {
@@ -420,10 +420,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
             m.Result = IntPtr.Zero;
             // The gesture info handle is closed only when a view consumed the message; unconsumed
             // gestures keep the handle for the base handler.
-            PlatformHelper.CloseGestureInfoHandle(m.LParam);
+            CU.CloseGestureInfoHandle(m.LParam);
             // Clearing the remembered view at the end message keeps a finished gesture from
             // routing into the next one.
-            if (gestureInfo.IsEnd())
+            if (gestureInfo.IsEnd)
               this.SetGestureView(null);
             return;
           }

@@ -16,9 +16,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
   /// <summary>
   /// Represents a control that provides powerful source code editing functionality.
   /// </summary>
-  [ToolboxItem(true), Designer("QuaneniaSoftware.Products.SyntaxEditor.Design.Designers.SyntaxEditorDesigner, QuaneniaSoftware.SyntaxEditor.WinForms.DesignTools.Server, Version=25.1.1.0, Culture=neutral, PublicKeyToken=c27e062d3c1a4763")]
   [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-  [ToolboxBitmap(typeof(SyntaxEditor))]
   public partial class SyntaxEditor : UIControl, INotifyPropertyChanged, IWeakEventListener {
 
     #region Private Properties

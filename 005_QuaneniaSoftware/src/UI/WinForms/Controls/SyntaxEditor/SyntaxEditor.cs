@@ -384,6 +384,8 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		this.SetEditorViewHost(new EditorViewHost());
 
 		((ILogicalTreeNode)this).Children.Add(this.GetEditorViewHost());
+		// The default view opens now that the host can hold it.
+		this.LayoutManager.SynchronizeViews(this);
 	}
 
 	/// <summary>
@@ -538,7 +540,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	{
 		// The update is posted with BeginInvoke, so it runs later on the control's thread rather
 		// than inside the document's notification.
-		DispatchHelper.BeginInvoke<object>(this, new Action<object>(this.OnDeferredDocumentUpdate), null);
+		PlatformHelper.InvokeIfHandleCreated<object>(this, new Action<object>(this.OnDeferredDocumentUpdate), null);
 	}
 
 	private void NotifyNewDocumentTextChanged(object sender, QuaneniaSoftware.Text.TextSnapshotChangedEventArgs e)

@@ -39,19 +39,19 @@ public struct TextViewScrollState : IEquatable<TextViewScrollState> {
 	/// Gets the vertical offset, in pixels, from the place of the anchor's line.
 	/// </summary>
 	/// <value>The vertical offset.</value>
-	public int VerticalAmountOffset { get; }
+	public int VerticalAmountOffset { get; set; }
 
 	/// <summary>
 	/// Gets where in the view the anchor's line is placed.
 	/// </summary>
 	/// <value>A <see cref="TextViewVerticalAnchorPlacement"/>.</value>
-	public TextViewVerticalAnchorPlacement VerticalAnchorPlacement { get; }
+	public TextViewVerticalAnchorPlacement VerticalAnchorPlacement { get; set; }
 
 	/// <summary>
 	/// Gets the text position that the view is anchored at.
 	/// </summary>
 	/// <value>A <see cref="TextPosition"/>.</value>
-	public TextPosition VerticalAnchorTextPosition { get; }
+	public TextPosition VerticalAnchorTextPosition { get; set; }
 
 	/// <inheritdoc/>
 	public bool Equals(TextViewScrollState other) => this.VerticalAnchorTextPosition == other.VerticalAnchorTextPosition && this.VerticalAnchorPlacement == other.VerticalAnchorPlacement

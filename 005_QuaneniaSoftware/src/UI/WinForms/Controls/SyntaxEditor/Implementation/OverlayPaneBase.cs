@@ -114,7 +114,7 @@ public abstract class OverlayPaneBase : UIControl, IOverlayPane, IKeyedObject
 		// result, discarding any value a subscriber set.
 		base.OnKeyDown(e);
 		Keys key = e.KeyCode;
-		e.Handled = ProcessKeyDown(KeyboardHelper.GetModifierKeys(), key);
+		e.Handled = ProcessKeyDown(PlatformHelper.CurrentModifierKeys, key);
 	}
 
 	/// <summary>
@@ -141,7 +141,7 @@ public abstract class OverlayPaneBase : UIControl, IOverlayPane, IKeyedObject
 	/// Gets the <see cref="IWindowsColorScheme"/> associated with the overlay pane's editor or, if none is available, the color scheme of the <see cref="UIRendererManager"/>.
 	/// </summary>
 	protected IWindowsColorScheme ColorScheme 
-		=> view.SyntaxEditor?.ResolveColorScheme() ?? UIRendererManager.ColorScheme;
+		=> view.SyntaxEditor?.GetColorScheme() ?? UIRendererManager.ColorScheme;
 
 	/// <summary>
 	/// Renders the control to the specified device context.
@@ -178,7 +178,7 @@ public abstract class OverlayPaneBase : UIControl, IOverlayPane, IKeyedObject
 		Keys keyData2 = keyData & Keys.KeyCode;
 		if (keyData2 == Keys.Escape)
 		{
-			this.ProcessKeyDown(KeyboardHelper.GetModifierKeys(), keyData2);
+			this.ProcessKeyDown(PlatformHelper.CurrentModifierKeys, keyData2);
 			// Escape is always reported as processed, even when AllowEscKeyToClose is false, so it
 			// never reaches base command-key handling.
 			return true;
@@ -193,7 +193,7 @@ public abstract class OverlayPaneBase : UIControl, IOverlayPane, IKeyedObject
 	{
 		Keys code = keyData & Keys.KeyCode;
 		// Dialog keys reach base handling only when ProcessKeyDown leaves them unprocessed.
-		if (ProcessKeyDown(KeyboardHelper.GetModifierKeys(), code))
+		if (ProcessKeyDown(PlatformHelper.CurrentModifierKeys, code))
 		{
 			return true;
 		}

@@ -8,6 +8,8 @@ using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
+using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Input;
@@ -32,6 +34,18 @@ public class EditorOutliningMargin : EditorViewMarginBase
 	private TextSnapshotRange? highlightedRange;
 	private DateTime lastClickTime;
 	private Point lastClickPoint;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="EditorOutliningMargin"/> class, which shows the outlining nodes beside the
+	/// text and collapses or expands the node that is clicked.
+	/// </summary>
+	/// <param name="view">The <see cref="IEditorView"/> that owns the margin.</param>
+	public EditorOutliningMargin(IEditorView view)
+		: base(view, EditorViewMarginKeys.Outlining, EditorViewMarginPlacement.FixedLeft, new[] { new Ordering(EditorViewMarginKeys.Selection, OrderPlacement.Before) })
+	{
+		this.InitializeInputAdapter();
+		this.AddHighlightAdornment();
+	}
 
 	private void AddHighlightAdornment()
 	{

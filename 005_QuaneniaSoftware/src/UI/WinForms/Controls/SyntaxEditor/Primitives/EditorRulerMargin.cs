@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
@@ -14,6 +15,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 	[ToolboxItem(false)]
 	public class EditorRulerMargin : EditorViewMarginBase
 	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="EditorRulerMargin"/> class, a ruler of character columns above the text.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> that owns the margin.</param>
+		public EditorRulerMargin(IEditorView view) : base(view, EditorViewMarginKeys.Ruler, EditorViewMarginPlacement.ScrollableTop, null)
+		{
+		}
+
 		/// <summary>Draws the margin.</summary>
 		/// <param name="context">The draw context.</param>
 		public override void Draw(TextViewDrawContext context)
@@ -33,11 +42,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 			ICanvas canvas = context.Canvas;
 			Size textAreaSize = view.TextAreaSize;
 			int defaultCharacterWidth = view.DefaultCharacterWidth;
-			Padding textAreaPadding = view.TextAreaPadding;
+			var textAreaPadding = view.TextAreaPadding;
 			int zoomLevel = view.ZoomLevel;
 			Rectangle textAreaViewportBounds = view.TextAreaViewportBounds;
-			Color foreground = TextViewDrawContext.ResolveColor(context.RulerMarginForeground)
-				?? DisplayItemClassificationTypeProvider.GetDefaultForeground("SyntaxEditorHighlightSearchSingleWordNavigatorPopupAdapter", null)
+			Color foreground = TextViewDrawContext.GetBrushColor(context.RulerMarginForeground)
+				?? DisplayItemClassificationTypeProvider.GetForeColor(DisplayItemClassificationTypeKeys.LineNumbers, null)
 				?? Color.Black;
 			// A one-pixel border line along the bottom edge separates the ruler from the text
 			// below.
@@ -67,7 +76,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 						tickTop = (int)(height * 0.15f);
 						using (ITextLayout textLayout = canvas.CreateTextLayout(tick.ToString(CultureInfo.CurrentCulture), 0f, typeface, fontSize, foreground))
 						{
-							textLayout.RunTextFormatter(textBatch);
+							textLayout.Update();
 							// The label is drawn 2 pixels right of its tick so the number does not
 							// overlap the tick line.
 							context.DrawText(new Point(x + 2, top), textLayout.Lines[0]);

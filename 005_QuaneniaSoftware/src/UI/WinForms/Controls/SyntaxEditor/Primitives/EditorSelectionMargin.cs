@@ -10,6 +10,8 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.Text.Utility;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
 using QuaneniaSoftware.UI.WinForms.Input;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
@@ -21,6 +23,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 		private InputAdapter? _inputAdapter;
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="EditorSelectionMargin"/> class, which selects the line beside a press.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> that owns the margin.</param>
+		public EditorSelectionMargin(IEditorView view)
+			: base(view, EditorViewMarginKeys.Selection, EditorViewMarginPlacement.FixedLeft, new[] { new Ordering(EditorViewMarginKeys.LineNumber, OrderPlacement.Before) })
+		{
+			this.AttachDetachEvents();
+		}
+
+		/// <summary>
 		/// Despite the name, this only attaches: it creates a new adapter each time it is called
 		/// and subscribes to pointer events only.
 		/// </summary>
@@ -28,7 +40,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 		{
 			_inputAdapter = new InputAdapter(this);
 			_inputAdapter.PointerPressed += AdapterPointerPressed;
-			_inputAdapter.AttachedEventKinds = InputAdapterEventKinds.Pointer;
+			_inputAdapter.AttachedEventKinds = InputAdapterEventKinds.PointerPressed;
 		}
 
 		private void AdapterPointerPressed(object sender, InputPointerButtonEventArgs e)
@@ -90,15 +102,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 					{
 					case SavePointChangeType.RevertedChanges:
 						// A style registered for the scope overrides the built-in default color.
-						color = color ?? (highlightingStyleRegistry?[HighlightingScopeIds.RevertedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetDefaultBackground("RevertedChangesMarkColor", null));
+						color = color ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.RevertedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.RevertedChangesMark, null));
 						color4 = color;
 						break;
 					case SavePointChangeType.SavedChanges:
-						color2 = color2 ?? (highlightingStyleRegistry?[HighlightingScopeIds.SavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetDefaultBackground("SavedChangesMarkColor", null));
+						color2 = color2 ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.SavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.SavedChangesMark, null));
 						color4 = color2;
 						break;
 					case SavePointChangeType.UnsavedChanges:
-						color3 = color3 ?? (highlightingStyleRegistry?[HighlightingScopeIds.UnsavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetDefaultBackground("UnsavedChangesMarkColor", null));
+						color3 = color3 ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.UnsavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.UnsavedChangesMark, null));
 						color4 = color3;
 						break;
 					}

@@ -33,7 +33,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private bool canSplitHorizontally;
 		private ITagAggregator<IClassificationTag> classificationTagAggregator;
 		private IEditorDocument document;
+		private EditorViewGestureHandler gestureHandler;
 		private IEditorSearchOptions highlightedResultSearchOptions;
+		private EditorViewImeHandler imeHandler;
 		private ITagAggregator<IIntraLineSpacerTag> intraLineSpacerTagAggregator;
 		private ITagAggregator<IIntraTextSpacerTag> intraTextSpacerTagAggregator;
 		private bool isActive;
@@ -191,8 +193,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if ((editor == null) || isClosed)
 				return;
 
-			ScrollBar verticalScrollBar = scroller.GetVerticalScrollBar();
-			ScrollBar horizontalScrollBar = scroller.GetHorizontalScrollBar();
+			QuaneniaSoftware.UI.WinForms.Controls.ScrollBar verticalScrollBar = scroller.GetVerticalScrollBar();
+			QuaneniaSoftware.UI.WinForms.Controls.ScrollBar horizontalScrollBar = scroller.GetHorizontalScrollBar();
 			EnsureChildControl(verticalScrollBar);
 			EnsureChildControl(horizontalScrollBar);
 			EnsureChildControl(CanvasControl);
@@ -201,8 +203,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 			Rectangle bounds = Bounds;
 			Padding border = BorderPadding;
-			bool isVerticalVisible = editor.IsMultiLine && (editor.VerticalScrollBarVisibility != ScrollBarVisibility.Hidden) && verticalScrollBar.Visible;
-			bool isHorizontalVisible = (editor.HorizontalScrollBarVisibility != ScrollBarVisibility.Hidden) && horizontalScrollBar.Visible;
+			// The scroller shows or hides the bars as the editor's scroll bar visibility says.
+			bool isVerticalVisible = editor.IsMultiLine && scroller.IsVerticalScrollBarVisible;
+			bool isHorizontalVisible = scroller.IsHorizontalScrollBarVisible;
 			int verticalWidth = isVerticalVisible ? scrollBarBlock.DesiredSize.Width : 0;
 			int horizontalHeight = isHorizontalVisible ? scrollBarBlock.DesiredSize.Height : 0;
 			bool isSplitterVisible = isVerticalVisible && canSplitHorizontally;
@@ -211,9 +214,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			Rectangle inner = new Rectangle(bounds.X + border.Left, bounds.Y + border.Top, Math.Max(0, size.Width - border.Left - border.Right), Math.Max(0, size.Height - border.Top - border.Bottom));
 			Rectangle canvasBounds = new Rectangle(inner.X, inner.Y, Math.Max(0, inner.Width - verticalWidth), Math.Max(0, inner.Height - horizontalHeight));
 			CanvasControl.Bounds = canvasBounds;
-			verticalScrollBar.Visible = isVerticalVisible;
 			verticalScrollBar.Bounds = new Rectangle(inner.Right - verticalWidth, inner.Y + splitterHeight, verticalWidth, Math.Max(0, inner.Height - horizontalHeight - splitterHeight));
-			horizontalScrollBar.Visible = isHorizontalVisible;
 			horizontalScrollBar.Bounds = new Rectangle(inner.X, inner.Bottom - horizontalHeight, canvasBounds.Width, horizontalHeight);
 
 			scrollBarSplitter.Visibility = isSplitterVisible ? Visibility.Visible : Visibility.Collapsed;
@@ -336,14 +337,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				}
 				RaiseMarginsDestroyed();
 			}
-			margins = new EditorViewMarginCollection();
+			// The margins are sorted by their orderings, which place them outward from the text area.
+			var created = new List<IEditorViewMargin>();
 			foreach (IEditorViewMarginFactory factory in SyntaxEditor.ViewMarginFactories) {
-				IEditorViewMarginCollection created = factory.CreateMargins(this);
-				if (created == null)
-					continue;
-				foreach (IEditorViewMargin margin in created)
-					margins.Add(margin);
+				IEditorViewMarginCollection factoryMargins = factory.CreateMargins(this);
+				if (factoryMargins != null)
+					created.AddRange(factoryMargins);
 			}
+			margins = new EditorViewMarginCollection();
+			foreach (IEditorViewMargin margin in OrderableHelper.Sort(created))
+				margins.Add(margin);
 			foreach (IEditorViewMargin margin in margins) {
 				if (margin.VisualElement != null)
 					CanvasControl.Children.Add(margin.VisualElement);
@@ -441,23 +444,37 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			return textArea.Contains(canvasLocation);
 		}
 
-		/// <summary>
-		/// Returns the position at a location of the text area.
-		/// </summary>
-		/// <param name="location">The location, relative to the view.</param>
-		/// <param name="algorithm">How a location between characters is resolved.</param>
-		/// <returns>The position, or <see cref="TextPosition.Empty"/>.</returns>
-		public TextPosition LocationToPosition(Point location, LocationToPositionAlgorithm algorithm) {
-			Point textAreaLocation = TransformToTextArea(location);
+		/// <inheritdoc/>
+		public ITextViewLine GetViewLine(int location, LocationToPositionAlgorithm locationToPositionAlgorithm) {
 			ITextViewLineCollection lines = VisibleViewLines;
 			if (lines.Count == 0)
-				return TextPosition.Zero;
-			ITextViewLine line = lines.FirstOrDefault(l => textAreaLocation.Y < l.Bounds.Bottom) ?? lines[lines.Count - 1];
-			if (textAreaLocation.Y < lines[0].Bounds.Y)
-				line = lines[0];
-			TextPosition position = line.LocationToPosition(textAreaLocation.X, algorithm);
-			return position.IsEmpty ? line.EndPosition : position;
+				return null;
+			foreach (ITextViewLine line in lines) {
+				if ((location >= line.Bounds.Y) && (location < line.Bounds.Bottom))
+					return line;
+			}
+			// A location above or below the lines gives the nearest line, unless only the line at the location is wanted.
+			if (locationToPositionAlgorithm == LocationToPositionAlgorithm.Absolute)
+				return null;
+			return (location < lines[0].Bounds.Y) ? lines[0] : lines[lines.Count - 1];
 		}
+
+		/// <inheritdoc/>
+		public TextPosition LocationToPosition(Point location, LocationToPositionAlgorithm locationToPositionAlgorithm) {
+			ITextViewLine line = GetViewLine(location.Y, locationToPositionAlgorithm);
+			if (line == null)
+				return TextPosition.Empty;
+			TextPosition position = line.LocationToPosition(location.X, locationToPositionAlgorithm);
+			if (position.IsEmpty && (locationToPositionAlgorithm != LocationToPositionAlgorithm.Absolute))
+				position = (location.X < line.TextBounds.X) ? line.StartPosition : line.EndPosition;
+			return position;
+		}
+
+		/// <summary>
+		/// Returns the position nearest a location of the canvas.
+		/// </summary>
+		private TextPosition CanvasLocationToPosition(Point canvasLocation) =>
+			LocationToPosition(TransformToTextArea(CanvasToView(canvasLocation)), LocationToPositionAlgorithm.BestFit);
 
 		private Point CanvasToView(Point canvasLocation) => new Point(canvasLocation.X + BorderPadding.Left, canvasLocation.Y + BorderPadding.Top);
 
@@ -469,7 +486,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if (!IsInTextArea(e.Location) || (e.Button != MouseButtons.Left))
 				return;
 
-			TextPosition position = LocationToPosition(CanvasToView(e.Location), LocationToPositionAlgorithm.CharacterBounds);
+			TextPosition position = CanvasLocationToPosition(e.Location);
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 				selection.SelectRange(selection.StartPosition, position, selection.Mode);
 			else
@@ -486,7 +503,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnCanvasMouseMove(object sender, MouseEventArgs e) {
 			if (!isPointerSelecting || (e.Button != MouseButtons.Left))
 				return;
-			TextPosition position = LocationToPosition(CanvasToView(e.Location), LocationToPositionAlgorithm.CharacterBounds);
+			TextPosition position = CanvasLocationToPosition(e.Location);
 			selection.SelectRange(selection.StartPosition, position, selection.Mode);
 		}
 
@@ -512,7 +529,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			Activate();
 			// A press in a margin selects the whole line beside it.
 			Point location = e.GetPosition(CanvasControl);
-			TextPosition position = LocationToPosition(CanvasToView(new Point(textAreaViewportBounds.X, location.Y)), LocationToPositionAlgorithm.CharacterBounds);
+			TextPosition position = CanvasLocationToPosition(new Point(textAreaViewportBounds.X - BorderPadding.Left, location.Y));
 			ITextViewLine line = GetViewLine(position);
 			if (line == null)
 				return;
@@ -544,6 +561,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			Activate();
 			return editor.Focused || editor.Focus();
 		}
+
+		/// <summary>
+		/// Returns the handler that keeps the input method editor's composition window at the caret.
+		/// </summary>
+		/// <returns>The <see cref="EditorViewImeHandler"/>.</returns>
+		internal EditorViewImeHandler GetImeHandler() => imeHandler ?? (imeHandler = new EditorViewImeHandler(this));
+
+		/// <summary>
+		/// Returns the handler that scrolls the view as touch gestures move over it.
+		/// </summary>
+		/// <returns>The <see cref="EditorViewGestureHandler"/>.</returns>
+		internal EditorViewGestureHandler GetGestureHandler() => gestureHandler ?? (gestureHandler = new EditorViewGestureHandler(this));
 
 		/// <summary>
 		/// Called when the editor got the focus while the view is active.
@@ -611,9 +640,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			SyntaxEditor.SendViewActionExecuting(e);
 			if (e.Cancel || !action.CanExecute(this))
 				return;
-			IMacroRecording recording = SyntaxEditor.MacroRecording;
-			if ((recording != null) && (recording.State == MacroRecordingState.Recording) && action.CanRecordInMacro)
-				recording.AddAction(action);
 			action.Execute(this);
 		}
 
@@ -725,8 +751,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 					result.Add(new Range(firstColumn, lastColumn));
 					continue;
 				}
-				TextPosition first = line.LocationToPosition(line.TextBounds.X + firstColumn * spaceWidth, LocationToPositionAlgorithm.CharacterBounds, true);
-				TextPosition last = line.LocationToPosition(line.TextBounds.X + lastColumn * spaceWidth, LocationToPositionAlgorithm.CharacterBounds, true);
+				TextPosition first = line.LocationToPosition(line.TextBounds.X + firstColumn * spaceWidth, LocationToPositionAlgorithm.BestFit, true);
+				TextPosition last = line.LocationToPosition(line.TextBounds.X + lastColumn * spaceWidth, LocationToPositionAlgorithm.BestFit, true);
 				result.Add(new Range(first.Character, last.Character));
 			}
 			return result;

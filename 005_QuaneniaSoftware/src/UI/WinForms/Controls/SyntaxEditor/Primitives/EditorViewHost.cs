@@ -1,5 +1,6 @@
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 
+using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
@@ -17,6 +18,7 @@ using System.Linq;
 public partial class EditorViewHost : UIElement {
 
 	private EditorViewSplitter splitter;
+	private SyntaxEditor syntaxEditor;
 
 	/// <summary>
 	/// Initializes a new instance of the <see cref="EditorViewHost"/> class.
@@ -105,6 +107,31 @@ public partial class EditorViewHost : UIElement {
 	/// Invalidates the measurement.
 	/// </summary>
 	internal void InvalidateSize() => this.InvalidateMeasure();
+
+	/// <summary>
+	/// Gets the <see cref="SyntaxEditor"/> whose views the host holds.
+	/// </summary>
+	/// <value>The <see cref="SyntaxEditor"/>, or <c>null</c> if the host belongs to no editor.</value>
+	internal SyntaxEditor SyntaxEditor => this.syntaxEditor;
+
+	/// <summary>
+	/// Called when the host becomes, or stops being, the view host of an editor.
+	/// </summary>
+	/// <param name="owner">The editor.</param>
+	/// <param name="isRemoving"><c>true</c> if the host is leaving the editor; <c>false</c> if it is joining it.</param>
+	internal void NotifyOwnerChanged(SyntaxEditor owner, bool isRemoving) {
+		if (isRemoving) {
+			this.UpdateChildren(owner, true);
+			this.syntaxEditor = null;
+		}
+		else
+			this.syntaxEditor = owner;
+	}
+
+	/// <summary>
+	/// Lays the editor, and the host's views, out again.
+	/// </summary>
+	private void UpdateLayout() => this.syntaxEditor?.UpdateLayout();
 
 	/// <summary>
 	/// Called when the splitter has started dragging.

@@ -101,7 +101,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 		/// </summary>
 		private Point GetPointFromPointerEvent(InputPointerEventArgs e)
 		{
-			EditorViewHost viewHost = ElementHelper.FindAncestor<EditorViewHost>(this);
+			EditorViewHost viewHost = ((ILogicalTreeNode)this).FindAncestor(typeof(EditorViewHost)) as EditorViewHost;
 			if (viewHost != null)
 				return e.GetPosition(viewHost);
 			return e.GetPosition(this);
@@ -156,7 +156,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 			{
 				// Left and right presses move focus to the editor's active view. This happens even
 				// for a right press, which then returns below without being handled.
-				SyntaxEditor editor = ElementHelper.FindAncestor<SyntaxEditor>(this);
+				SyntaxEditor editor = ((ILogicalTreeNode)this).FindAncestor(typeof(SyntaxEditor)) as SyntaxEditor;
 				if (editor != null)
 					editor.ActiveView.Focus(FocusState.Programmatic);
 			}
@@ -169,7 +169,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 			e.Handled = true;
 
 			// Determine if this is a double-click
-			if (MouseHelper.IsDoubleClick(lastPointerDownPoint, _lastPointerClickPoint, lastPointerDownTime, _lastPointerClickTime, e.DeviceKind == InputDeviceKind.Mouse))
+			if (PlatformHelper.WithinSystemDoubleClickTime(lastPointerDownPoint, _lastPointerClickPoint, lastPointerDownTime, _lastPointerClickTime, e.DeviceKind == InputDeviceKind.Mouse))
 			{
 				// Unsplit
 				this.OnToggled();

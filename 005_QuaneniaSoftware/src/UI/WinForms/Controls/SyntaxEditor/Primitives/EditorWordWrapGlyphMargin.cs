@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 {
@@ -16,6 +17,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
     [System.ComponentModel.ToolboxItem(false)]
     public class EditorWordWrapGlyphMargin : EditorViewMarginBase
     {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="EditorWordWrapGlyphMargin"/> class, which shows a glyph beside each line
+        /// that word wrap breaks.
+        /// </summary>
+        /// <param name="view">The <see cref="IEditorView"/> that owns the margin.</param>
+        public EditorWordWrapGlyphMargin(IEditorView view) : base(view, EditorViewMarginKeys.WordWrapGlyph, EditorViewMarginPlacement.FixedRight, null)
+        {
+        }
+
         /// <summary>
         /// Draws the element again after its visual representation has been invalidated.
         /// </summary>
@@ -40,8 +50,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
             }
 
             // Get the color for the glyph
-            var glyphColor = TextViewDrawContext.ConvertColor(context.WordWrapGlyphMarginForeground) ??
-                             DisplayItemClassificationTypeProvider.GetForegroundColor("", null) ??
+            var glyphColor = TextViewDrawContext.GetBrushColor(context.WordWrapGlyphMarginForeground) ??
+                             DisplayItemClassificationTypeProvider.GetForeColor(DisplayItemClassificationTypeKeys.WordWrapGlyph, null) ??
                              Color.Empty;
 
             // The glyph colour comes first from the context foreground, then from the provider,

@@ -110,7 +110,7 @@ public class ScrollBarSplitter : UIElement {
 		// Focus is moved for a secondary press as well, but only the primary button goes on to the
 		// split logic below.
 		if ((buttonKind == InputPointerButtonKind.Primary) || (buttonKind == InputPointerButtonKind.Secondary)) {
-			EditorView view = CH.Nov<EditorView>(this);
+			EditorView view = ((ILogicalTreeNode)this).FindAncestor(typeof(EditorView)) as EditorView;
 			if (view != null)
 				view.Focus(FocusState.Programmatic);
 		}
@@ -122,17 +122,17 @@ public class ScrollBarSplitter : UIElement {
 		e.Handled = true;
 
 		// Touch input is passed on so the double-click test can treat it as a touch press.
-		if (MAR.zPh(lastClickPoint, (this).lastClickPoint, lastClickTime, (this).lastClickTime, e.DeviceKind == InputDeviceKind.Touch)) {
+		if (PlatformHelper.WithinSystemDoubleClickTime(lastClickPoint, (this).lastClickPoint, lastClickTime, (this).lastClickTime, e.DeviceKind == InputDeviceKind.Touch)) {
 			// A double click splits the editor horizontally
-			SyntaxEditor syntaxEditor = CH.Nov<SyntaxEditor>(this);
+			SyntaxEditor syntaxEditor = ((ILogicalTreeNode)this).FindAncestor(typeof(SyntaxEditor)) as SyntaxEditor;
 			if (syntaxEditor != null)
 				syntaxEditor.HasHorizontalSplit = true;
 		}
 		else {
-			EditorViewHost host = CH.Nov<EditorViewHost>(this);
+			EditorViewHost host = ((ILogicalTreeNode)this).FindAncestor(typeof(EditorViewHost)) as EditorViewHost;
 			// A single press is handed to the host, which takes over from there.
 			if (host != null)
-				host.HsD(e);
+				host.OnSplitterDragStarted(e);
 		}
 	}
 

@@ -34,6 +34,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="CaretAdornmentManager"/> class, which places the carets after each
+		/// layout of the view's text area.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> to manage.</param>
+		public CaretAdornmentManager(IEditorView view) : base(view, AdornmentLayerDefinitions.Caret, false)
+		{
+			view.TextAreaLayout += new EventHandler<TextViewTextAreaLayoutEventArgs>(View_TextAreaLayout);
+			this.UpdateIsCaretVisible();
+		}
+
+		/// <summary>
 		/// Gets whether the carets are visible.
 		/// </summary>
 		public bool IsCaretVisible
@@ -50,7 +61,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 				isCaretVisible = value;
 				// Only opacity changes with visibility; adornments stay in place so showing them
 				// again does not rebuild them.
-				UpdateCaretOpacities(View.SyntaxEditor.WAo());
+				UpdateCaretOpacities(View.SyntaxEditor.GetCaretController());
 			}
 		}
 
@@ -87,14 +98,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		/// <param name="caretInfo">The caret information of the editor.</param>
 		/// <param name="index">The index of the caret.</param>
 		/// <returns>The caret adornment.</returns>
-		private IAdornment GetCaretAdornment(ErX caretInfo, int index)
+		private IAdornment GetCaretAdornment(CaretController caretInfo, int index)
 		{
 			if (caretAdornments == null)
 				caretAdornments = new List<IAdornment>();
 
 			if (index >= caretAdornments.Count)
 			{
-				UIElement element = CreateCaretElement(View, caretInfo.Fh0(), GetCaretOpacity(caretInfo));
+				UIElement element = CreateCaretElement(View, caretInfo.CaretColor, GetCaretOpacity(caretInfo));
 				// New carets start at the origin; the caller moves them right after.
 				IAdornment adornment = AdornmentLayer.AddAdornment(AdornmentChangeReason.Other, element, new Point(0, 0), this, null);
 				caretAdornments.Add(adornment);
@@ -110,7 +121,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		/// </summary>
 		/// <param name="caretInfo">The caret information of the editor.</param>
 		/// <returns>The opacity.</returns>
-		private double GetCaretOpacity(ErX caretInfo)
+		private double GetCaretOpacity(CaretController caretInfo)
 		{
 			if (!this.IsCaretVisible)
 				return 0.0;
@@ -159,7 +170,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 					TextPosition position = ranges[rangeIndex].EndPosition;
 					// Ranges are assumed sorted, so one forward walk over ranges and lines places
 					// every caret.
-					ErX caretInfo = View.SyntaxEditor.WAo();
+					CaretController caretInfo = View.SyntaxEditor.GetCaretController();
 
 					foreach (ITextViewLine viewLine in viewLines)
 					{
@@ -176,7 +187,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 								if ((position.HasFarAffinity) && (position == maxPosition) && (!viewLine.HasHardLineBreak) && (!viewLine.IsLastLine))
 									break;
 
-								Rectangle caretBounds = caretInfo.WhR(viewLine, position);
+								Rectangle caretBounds = caretInfo.GetCaretBounds(viewLine, position);
 								IAdornment adornment = GetCaretAdornment(caretInfo, caretIndex++);
 								// Caret bounds are relative to the line, so the line's top is
 								// added to place the caret in the text area.
@@ -209,14 +220,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 			// Adornments beyond the number of carets placed are dropped, so carets scrolled out of
 			// view disappear.
 			RemoveCaretAdornments(caretIndex);
-			UpdateCaretOpacities(View.SyntaxEditor.WAo());
+			UpdateCaretOpacities(View.SyntaxEditor.GetCaretController());
 		}
 
 		/// <summary>
 		/// Updates the opacity of each caret adornment.
 		/// </summary>
 		/// <param name="caretInfo">The caret information of the editor.</param>
-		private void UpdateCaretOpacities(ErX caretInfo)
+		private void UpdateCaretOpacities(CaretController caretInfo)
 		{
 			if ((caretAdornments != null) && (caretAdornments.Count > 0))
 			{
@@ -238,16 +249,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 			if ((caretAdornments == null) || (caretAdornments.Count <= 0))
 				return;
 
-			ErX caretInfo = View.SyntaxEditor.WAo();
+			CaretController caretInfo = View.SyntaxEditor.GetCaretController();
 			UpdateCaretOpacities(caretInfo);
 			// The color is only set where it differs, so unchanged carets are left alone.
-			caretInfo.Fh0();
 
 			foreach (IAdornment adornment in caretAdornments)
 			{
 				CaretElement element = adornment.VisualElement as CaretElement;
-				if ((element != null) && (element.CaretColor != caretInfo.Fh0()))
-					element.CaretColor = caretInfo.Fh0();
+				if ((element != null) && (element.CaretColor != caretInfo.CaretColor))
+					element.CaretColor = caretInfo.CaretColor;
 			}
 		}
 
@@ -262,7 +272,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 				ITextViewLineCollection viewLines = view.VisibleViewLines;
 				if (viewLines != null)
 				{
-					TextPosition? position = view.SyntaxEditor.WAo().Qhi(view);
+					TextPosition? position = view.SyntaxEditor.GetCaretController().GetFixedPosition(view);
 					ITextPositionRangeCollection ranges = (position.HasValue)
 						? TextPositionRange.CreateCollection(new TextPositionRange[] { new TextPositionRange(position.Value) }, 0)
 						: view.Selection.Ranges;
@@ -278,15 +288,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		public void UpdateIsCaretVisible()
 		{
 			IEditorView view = this.View;
-			ErX caretInfo = view.SyntaxEditor.WAo();
+			CaretController caretInfo = view.SyntaxEditor.GetCaretController();
 
 			bool isVisible;
 			// Carets show only when the editor allows it; then either that reported position or
 			// the view being active decides.
-			if (caretInfo.MhH())
+			if (caretInfo.IsVisible)
 			{
-				if (caretInfo.AhY())
-					isVisible = caretInfo.Qhi(view).HasValue;
+				if (caretInfo.HasFixedPosition)
+					isVisible = caretInfo.GetFixedPosition(view).HasValue;
 				else
 					isVisible = view.IsActive;
 			}

@@ -34,6 +34,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="ColumnGuidesLayerAdornmentManager"/> class, whose adornment draws the
+		/// editor's column guides while they are visible.
+		/// </summary>
+		/// <param name="view">The <see cref="ITextView"/> to manage.</param>
+		public ColumnGuidesLayerAdornmentManager(ITextView view) : base(view, AdornmentLayerDefinitions.Guides, false)
+		{
+			view.TextAreaLayout += new EventHandler<TextViewTextAreaLayoutEventArgs>(View_TextAreaLayout);
+			showColumnGuidesAdornment = this.AdornmentLayer.AddAdornment(AdornmentChangeReason.Other, new DrawAdornmentCallback(ShowColumnGuidesAdornment_Render), Rectangle.Empty, this, null);
+			UpdateIsAdornmentActive();
+		}
+
+		/// <summary>
 		/// Called when the <see cref="IIsClosable.Close"/> method is called.
 		/// </summary>
 		protected override void OnClosed()
@@ -92,7 +104,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 						case ColumnGuidePlacement.Absolute:
 							offset = columnGuide.PlacementValue;
 							break;
-						case ColumnGuidePlacement.Character:
+						case ColumnGuidePlacement.Column:
 							int columnIndex = columnGuide.PlacementValue;
 							// Character placement assumes a fixed-width font: column 80 at a width
 							// of 8 lands 640 pixels right of the origin.
@@ -109,7 +121,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 					var end = new Point(start.X, start.Y + bounds.Height);
 					// A guide without its own color falls back to the context's column guide
 					// color.
-					Color color = columnGuide.Color ?? TextViewDrawContext.kjA(context.ColumnGuidesBackground).Value;
+					Color color = columnGuide.Color ?? TextViewDrawContext.GetBrushColor(context.ColumnGuidesBackground).Value;
 					context.DrawLine(start, end, color, columnGuide.LineKind, (float)(columnGuide.Thickness * scaledPenThickness));
 				}
 			}

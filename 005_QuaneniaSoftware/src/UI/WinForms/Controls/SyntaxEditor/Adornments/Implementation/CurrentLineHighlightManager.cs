@@ -35,6 +35,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="CurrentLineHighlightManager"/> class, whose adornment draws the current
+		/// line's highlight while highlighting is enabled and the view is active.
+		/// </summary>
+		/// <param name="view">The <see cref="IEditorView"/> to manage.</param>
+		public CurrentLineHighlightManager(IEditorView view) : base(view, AdornmentLayerDefinitions.CurrentLine, false)
+		{
+			view.SyntaxEditor.ActiveViewChanged += new EventHandler<EditorViewChangedEventArgs>(View_ActiveViewChanged);
+			view.TextAreaLayout += new EventHandler<TextViewTextAreaLayoutEventArgs>(View_TextAreaLayout);
+			currentLineHighlight = this.AdornmentLayer.AddAdornment(AdornmentChangeReason.Other, new DrawAdornmentCallback(ShowCurrentLine_Render), Rectangle.Empty, this, null);
+			UpdateIsAdornmentActive();
+		}
+
+		/// <summary>
 		/// Called when the <see cref="IIsClosable.Close"/> method is called.
 		/// </summary>
 		protected override void OnClosed()
@@ -70,13 +83,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 			{
 				// The highlight follows the selection end, which is where the caret sits.
 				ITextViewLine viewLine = ((ITextView)view).GetViewLine(view.Selection.EndPosition);
-				if (viewLine.Visibility != ITextViewLineVisibility.Hidden)
+				if (viewLine.Visibility != TextViewLineVisibility.Hidden)
 				{
 					Rectangle textAreaBounds = context.TextAreaBounds;
 					Rectangle textBounds = viewLine.TextBounds;
 					// Spans the full text area width, not just the text, so the highlight reaches
 					// across the viewport.
-					Rectangle rectangle = dez.Ekh(new Rectangle(textAreaBounds.X, textAreaBounds.Y + textBounds.Y, textAreaBounds.Width, textBounds.Height));
+					Rectangle rectangle = RectangleHelper.Adjust(new Rectangle(textAreaBounds.X, textAreaBounds.Y + textBounds.Y, textAreaBounds.Width, textBounds.Height));
 
 					// Fill and border are each optional; with neither set nothing is drawn even
 					// while active.
