@@ -167,7 +167,7 @@ internal class CompletionFilterBar : DpiAwareControl
 			// Tooltips are set on the whole bar, so the child under the cursor is found by hit
 			// testing. The text is only changed when the cursor moves onto a different child, to
 			// avoid resetting the tooltip on every move.
-			IUIElement element = ((HitTestResult)((IUIElement)this).HitTestRecursive(new PointHitTestParameters(new Point(e.X, e.Y)))).Element;
+			IUIElement element = ((QuaneniaSoftware.UI.WinForms.Controls.HitTestResult)((IUIElement)this).HitTestRecursive(new PointHitTestParameters(new Point(e.X, e.Y)))).Element;
 			hoveredButton = element as FilterToggleButton;
 			if (hoveredButton != null)
 			{
@@ -343,7 +343,7 @@ internal class CompletionFilterBar : DpiAwareControl
 				return;
 			}
 			FilterTab previousTab = hoveredTab;
-			IUIElement element = ((HitTestResult)((IUIElement)this).HitTestRecursive(new PointHitTestParameters(new Point(e.X, e.Y)))).Element;
+			IUIElement element = ((QuaneniaSoftware.UI.WinForms.Controls.HitTestResult)((IUIElement)this).HitTestRecursive(new PointHitTestParameters(new Point(e.X, e.Y)))).Element;
 			hoveredTab = element as FilterTab;
 			if (hoveredTab != null)
 			{

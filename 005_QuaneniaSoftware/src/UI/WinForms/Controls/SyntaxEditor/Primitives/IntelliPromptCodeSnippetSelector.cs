@@ -40,7 +40,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 			throw new ArgumentNullException("session");
 		// The editor's color scheme is used when the session exposes one; otherwise the global
 		// renderer scheme is used.
-		colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.ColorScheme ?? UIRendererManager.ColorScheme;
+		colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.GetColorScheme() ?? UIRendererManager.ColorScheme;
 
 		// Standard initialization
 		this.SetStyle(ControlStyles.Selectable, true);

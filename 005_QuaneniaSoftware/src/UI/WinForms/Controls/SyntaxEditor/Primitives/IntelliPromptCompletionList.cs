@@ -499,7 +499,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnListBoxMouseDown(object sender, MouseEventArgs e) {
 			var location = e.Location;
 			// The double-click test uses the previous press before it is overwritten.
-			var isDoubleClick = MAR.zPh(lastMouseDownLocation, location, lastMouseDownTime, DateTime.Now, false);
+			var isDoubleClick = PlatformHelper.WithinSystemDoubleClickTime(lastMouseDownLocation, location, lastMouseDownTime, DateTime.Now, false);
 			lastMouseDownTime = DateTime.Now;
 			lastMouseDownLocation = location;
 
