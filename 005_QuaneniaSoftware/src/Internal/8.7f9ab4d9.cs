@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal;
 internal class ClipboardHtmlTextExporter : InlineCssHtmlFragmentTextExporter
 {
   // Methods
-  private static string FormatClipboardHtmlFragment(string fragment)
+  internal static string FormatClipboardHtmlFragment(string fragment)
   {
     string meta = "<meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\">\r\n";
     string prefix = "<html>\r\n<head>" + meta + "</head>\r\n<body>\r\n";

@@ -96,8 +96,11 @@ namespace QuaneniaSoftware.Internal
         /// <returns>A <see cref="Control"/> object that represents the control currently with input focus.</returns>
         public static Control GetFocusedControl()
         {
-            // The focused control comes from native code and may belong to no managed form.
-            return NativeMethods.GetFocusedControl();
+            // The active form's innermost active control holds the focus; its containers are passed through.
+            Control control = Form.ActiveForm;
+            while (control is ContainerControl container && container.ActiveControl != null)
+                control = container.ActiveControl;
+            return control != null && control.Focused ? control : control?.ContainsFocus == true ? control : null;
         }
 
         /// <summary>

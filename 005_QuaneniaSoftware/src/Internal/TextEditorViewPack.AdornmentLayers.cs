@@ -363,7 +363,7 @@ namespace QuaneniaSoftware.Internal {
 					continue;
 
 				Brush brush = (isActive ? context.SelectedTextBackground : context.InactiveSelectedTextBackground);
-				geometry.Draw(context, x, y, brush);
+				geometry.Fill(context, x, y, brush);
 			}
 		}
 

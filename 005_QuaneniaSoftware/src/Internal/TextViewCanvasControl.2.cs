@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
@@ -49,6 +50,26 @@ namespace QuaneniaSoftware.Internal {
         /// </summary>
         /// <param name="graphics">The <see cref="Graphics"/> in which to draw.</param>
         /// <param name="bounds">The bounds in which to draw.</param>
+        /// <summary>
+        /// Gets the view that this canvas renders.
+        /// </summary>
+        internal TextView View => this.textView;
+
+        /// <summary>
+        /// Returns the view whose canvas holds the specified element (the margins, adornments and other elements of a
+        /// view live in its canvas's element tree), or the view itself when the element is one.
+        /// </summary>
+        /// <param name="node">The element.</param>
+        internal static TextView FindView(ILogicalTreeNode node) {
+            for (; node != null; node = node.Parent) {
+                if (node is TextViewCanvasControl canvas)
+                    return canvas.textView;
+                if (node is TextView view)
+                    return view;
+            }
+            return null;
+        }
+
         internal void Print(Graphics graphics, Rectangle bounds) {
             RenderToPrinter(graphics, bounds);
         }

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override bool CanExecute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			IEditorDocument document = view.SyntaxEditor.Document;
 			// The action is offered only when outlining is on and the language supplies an
 			// outliner.
@@ -31,7 +31,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			// Execute does not repeat the language and outliner checks, so it relies on CanExecute
 			// having passed.
 			IOutliningManager outliningManager = view.SyntaxEditor.Document.OutliningManager;

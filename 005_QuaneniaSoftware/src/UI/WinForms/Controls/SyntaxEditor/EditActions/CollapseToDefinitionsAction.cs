@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override bool CanExecute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			IEditorDocument document = view.SyntaxEditor.Document;
 			if (document == null || document.OutliningManager == null)
 				return false;
@@ -33,7 +33,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			IOutliningManager outliningManager = view.SyntaxEditor.Document.OutliningManager;
 			if (outliningManager == null)
 				return;

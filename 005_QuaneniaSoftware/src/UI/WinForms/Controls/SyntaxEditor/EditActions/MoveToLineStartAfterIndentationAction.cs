@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			// Each selection range is collapsed to a caret. The array is rebuilt in place and
 			// applied in one call so every range moves together.
 			TextPositionRange[] ranges = view.Selection.Ranges.ToArray();

@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override bool CanExecute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 
 			IEditorDocument document = view.SyntaxEditor.Document;
 			if ((document?.Language) != null)
@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 
 			IEditorDocument document = view.SyntaxEditor.Document;
 			if (document?.Language == null)

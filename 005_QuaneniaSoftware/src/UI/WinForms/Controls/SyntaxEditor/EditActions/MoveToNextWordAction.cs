@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			TextPositionRange[] ranges = view.Selection.Ranges.ToArray();
 			// A language without its own word break finder falls back to the default rules.
 			IWordBreakFinder wordBreakFinder = view.SyntaxEditor.Document.Language.GetWordBreakFinder() ?? new DefaultWordBreakFinder();

@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			TextPositionRange[] ranges = view.Selection.Ranges.ToArray();
 			IWordBreakFinder wordBreakFinder = view.SyntaxEditor.Document.Language.GetWordBreakFinder() ?? new DefaultWordBreakFinder();
 			for (var index = ranges.Length - 1; index >= 0; index--)

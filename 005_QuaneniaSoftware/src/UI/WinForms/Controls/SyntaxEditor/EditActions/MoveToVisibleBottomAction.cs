@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			// Partly visible lines are skipped so the caret lands on a line the view will not
 			// scroll. When no line is fully visible, nothing happens.
 			ITextViewLine line = view.VisibleViewLines.LastOrDefault(l => l.Visibility == TextViewLineVisibility.FullyVisible);

@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			// This is the same as moving to the visible bottom, but uses the first fully visible
 			// line.
 			ITextViewLine textLine = view.VisibleViewLines.FirstOrDefault(l => l.Visibility == TextViewLineVisibility.FullyVisible);

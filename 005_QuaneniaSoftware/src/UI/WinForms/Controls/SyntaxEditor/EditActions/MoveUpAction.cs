@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 		public override void Execute(IEditorView view)
 		{
 			if (view == null)
-				throw new ArgumentNullException(LanguageResourceManager.GetString(view));
+				throw new ArgumentNullException(nameof(view));
 			TextPositionRange[] ranges = view.Selection.Ranges.ToArray();
 			IList<int> preferredCaretHorizontalLocations = view.Selection.GetPreferredCaretHorizontalLocations();
 			ITextPositionFinder positionFinder = view.PositionFinder;

@@ -156,6 +156,37 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 	/// Provides a base class for working with data transfer operations.
 	/// </summary>
 	internal abstract class DataStoreBase : IDataStore {
+
+		/// <summary>
+		/// Returns plain text as an RTF document: backslashes and braces escaped, line ends as paragraphs, other
+		/// characters above 0x7F as Unicode escapes.
+		/// </summary>
+		/// <param name="text">The plain text.</param>
+		internal static string ConvertTextToRtf(string text) {
+			System.Text.StringBuilder builder = new System.Text.StringBuilder("{\\rtf1\\ansi\\deff0 ");
+			foreach (char ch in text ?? string.Empty) {
+				switch (ch) {
+					case '\r':
+						break;
+					case '\n':
+						builder.Append("\\par ");
+						break;
+					case '\\':
+					case '{':
+					case '}':
+						builder.Append('\\').Append(ch);
+						break;
+					default:
+						if (ch < 0x80)
+							builder.Append(ch);
+						else
+							builder.Append("\\u").Append(((short)ch).ToString(System.Globalization.CultureInfo.InvariantCulture)).Append('?');
+						break;
+				}
+			}
+			return builder.Append('}').ToString();
+		}
+
 		
 		/// <summary>
 		/// Returns the data associated with the specified data format.
@@ -444,11 +475,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 
 				// Update rich formats that are present
 				if (this.GetDataPresent(DataFormats.Html))
-					this.SetDataInner(DataFormats.Html, HtmlClipboardHelper.EncodeHtmlToClipboard(HtmlContentProvider.GetTextAsHtmlContainer(text, false)), false);
+					this.SetDataInner(DataFormats.Html, QuaneniaSoftware.Internal.ClipboardHtmlTextExporter.FormatClipboardHtmlFragment("<pre>" + System.Net.WebUtility.HtmlEncode(text) + "</pre>"), false);
 				// HTML and RTF are regenerated from the plain text only when they are already
 				// present; neither is added otherwise.
 				if (this.GetDataPresent(DataFormats.Rtf))
-					this.SetDataInner(DataFormats.Rtf, RtfHelper.ConvertTextToRtf(text), false);
+					this.SetDataInner(DataFormats.Rtf, ConvertTextToRtf(text), false);
 
 				// Set the text kind
 				if (textKind == DataStoreTextKind.Block)

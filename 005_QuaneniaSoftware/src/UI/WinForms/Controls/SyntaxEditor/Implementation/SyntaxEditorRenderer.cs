@@ -16,6 +16,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation
 		private BackgroundFill scrollBarBlockBackgroundFill;
 		private IScrollBarRenderer scrollBarRenderer;
 
+		/// <summary>Initializes a new instance of the <see cref="SyntaxEditorRenderer"/> class with the system's default color scheme.</summary>
+		public SyntaxEditorRenderer() : this(WindowsColorScheme.WindowsDefault)
+		{
+		}
+
 		/// <summary>Initializes a new instance of the <see cref="SyntaxEditorRenderer"/> class.</summary>
 		/// <param name="colorScheme">The <see cref="IWindowsColorScheme"/> whose color values will be used.</param>
 		protected SyntaxEditorRenderer(IWindowsColorScheme colorScheme):base(colorScheme)

@@ -100,7 +100,7 @@ public class CollapsedRegionAdornment : UIElement
 			return;
 		}
 
-		EditorView editorView = CH.Nov<EditorView>(this);
+		EditorView editorView = TextViewCanvasControl.FindView(this) as EditorView;
 		if (editorView == null)
 		{
 			return;
@@ -112,12 +112,12 @@ public class CollapsedRegionAdornment : UIElement
 		{
 			nodeRange = nodeRange.TranslateTo(editorView.CurrentSnapshot, TrackingModes);
 		}
-		editorView.Focus();
+		editorView.Focus(FocusState.Programmatic);
 		// The stored position is converted to editor-view coordinates, so the next press is
 		// compared in the same space.
-		m_LastPressPosition = MAR.UPL(this, editorView).Transform(m_LastPressPosition);
+		m_LastPressPosition = editorView.CanvasToView(this.TransformToAncestor(editorView.CanvasControl).Transform(m_LastPressPosition));
 
-		if (MAR.zPh(lastPressPosition, m_LastPressPosition, lastPress, m_LastPress, e.DeviceKind == TouchDeviceKind))
+		if (ControlHelper.IsDoubleClick(lastPressPosition, m_LastPressPosition, lastPress, m_LastPress, e.DeviceKind == TouchDeviceKind))
 		{
 			// For a node that cannot collapse, the press stays handled and nothing expands.
 			if (!outliningNode.Definition.IsCollapsible)

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using QuaneniaSoftware.Text.Utility;
+using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;

@@ -63,7 +63,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		this.inputAdapter.PointerExited += new EventHandler<InputPointerEventArgs>(this.OnInputAdapterPointerExited);
 		this.inputAdapter.PointerMoved += new EventHandler<InputPointerEventArgs>(this.OnInputAdapterPointerMoved);
 		this.inputAdapter.PointerPressed += new EventHandler<InputPointerButtonEventArgs>(this.OnInputAdapterPointerPressed);
-		this.inputAdapter.AttachedEventKinds = InputAdapterEventKinds.PointerButtons | InputAdapterEventKinds.PointerMovement | InputAdapterEventKinds.PointerEnterExit;
+		this.inputAdapter.AttachedEventKinds = InputAdapterEventKinds.PointerPressed | InputAdapterEventKinds.PointerReleased | InputAdapterEventKinds.PointerMoved | InputAdapterEventKinds.PointerEntered | InputAdapterEventKinds.PointerExited;
 	}
 
 	private void CollapseNodeRecursive(IOutliningNode node)
@@ -201,7 +201,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 				this.highlightedRange = value;
 				if (base.View is EditorView editorView)
 				{
-					editorView.InvalidateAdornments(AdornmentInvalidationReason.CollapsibleRegionHighlight, null);
+					editorView.InvalidateRender();
 				}
 			}
 		}
@@ -218,7 +218,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		{
 			return;
 		}
-		Rectangle? rectangle = TextViewBoundsHelper.GetTextRangeBounds(base.View, this.highlightedRange.Value);
+		Rectangle? rectangle = SelectionGeometry.GetTextRangeBounds(base.View, new HighlightedRangeProvider { TextRange = this.highlightedRange.Value.TextRange });
 		if (!rectangle.HasValue)
 		{
 			return;
@@ -269,7 +269,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		Point previousClickPoint = this.lastClickPoint;
 		this.lastClickTime = DateTime.Now;
 		this.lastClickPoint = e.GetPosition(view.SyntaxEditor);
-		bool isDoubleClick = PointerClickHelper.IsDoubleClick(previousClickPoint, this.lastClickPoint, previousClickTime, this.lastClickTime, e.DeviceKind == InputDeviceKind.Touch);
+		bool isDoubleClick = ControlHelper.IsDoubleClick(previousClickPoint, this.lastClickPoint, previousClickTime, this.lastClickTime, e.DeviceKind == InputDeviceKind.Touch);
 		// Focus is taken even when the press is later ignored for lack of outlining.
 		view.Focus(FocusState.Programmatic);
 
@@ -341,7 +341,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 				{
 					// Resetting the click time keeps a quick second click on the glyph from
 					// counting as a double-click.
-					this.lastClickTime = EditorView.NoClickTime;
+					this.lastClickTime = DateTime.MinValue;
 					return;
 				}
 			}
@@ -630,4 +630,13 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		}
 		return new Size(this.MarginWidth, availableSize.Height);
 	}
+
+	/// <summary>
+	/// Hands the highlighted range to the bounds lookup.
+	/// </summary>
+	private sealed class HighlightedRangeProvider : ITextRangeProvider
+	{
+		public TextRange TextRange { get; set; }
+	}
 }
+

@@ -476,7 +476,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private TextPosition CanvasLocationToPosition(Point canvasLocation) =>
 			LocationToPosition(TransformToTextArea(CanvasToView(canvasLocation)), LocationToPositionAlgorithm.BestFit);
 
-		private Point CanvasToView(Point canvasLocation) => new Point(canvasLocation.X + BorderPadding.Left, canvasLocation.Y + BorderPadding.Top);
+		internal Point CanvasToView(Point canvasLocation) => new Point(canvasLocation.X + BorderPadding.Left, canvasLocation.Y + BorderPadding.Top);
 
 		private void OnCanvasMouseDown(object sender, MouseEventArgs e) {
 			SyntaxEditor editor = SyntaxEditor;

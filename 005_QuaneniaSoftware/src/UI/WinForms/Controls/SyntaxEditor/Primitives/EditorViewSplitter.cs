@@ -8,6 +8,7 @@ using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 using QuaneniaSoftware.UI.WinForms.Input;
+using QuaneniaSoftware.Internal;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 {
