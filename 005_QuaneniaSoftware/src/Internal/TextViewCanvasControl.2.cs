@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
@@ -23,6 +24,25 @@ namespace QuaneniaSoftware.Internal {
             // null view makes that test false, so a null argument still reaches this throw.
             if (textView == null) throw new ArgumentNullException("textView");
             this.textView = textView;
+            // The view's editor keeps the focus, and takes the keys, when the canvas is clicked.
+            this.SetStyle(System.Windows.Forms.ControlStyles.Selectable, false);
+        }
+
+        /// <summary>
+        /// Creates the collection of the canvas's elements: the view's margins and the elements of its layers.
+        /// </summary>
+        /// <returns>A <see cref="UIElementCollection"/>.</returns>
+        protected override System.Collections.IList CreateChildren() {
+            return new QuaneniaSoftware.UI.WinForms.Controls.UIElementCollection(this);
+        }
+
+        /// <summary>
+        /// Keeps the places that the view gives its margins and layers.
+        /// </summary>
+        /// <param name="finalSize">The size of the canvas.</param>
+        /// <returns>The size of the canvas.</returns>
+        protected override Size ArrangeOverride(Size finalSize) {
+            return finalSize;
         }
 
         /// <summary>
@@ -30,6 +50,26 @@ namespace QuaneniaSoftware.Internal {
         /// </summary>
         /// <param name="graphics">The <see cref="Graphics"/> in which to draw.</param>
         /// <param name="bounds">The bounds in which to draw.</param>
+        /// <summary>
+        /// Gets the view that this canvas renders.
+        /// </summary>
+        internal TextView View => this.textView;
+
+        /// <summary>
+        /// Returns the view whose canvas holds the specified element (the margins, adornments and other elements of a
+        /// view live in its canvas's element tree), or the view itself when the element is one.
+        /// </summary>
+        /// <param name="node">The element.</param>
+        internal static TextView FindView(ILogicalTreeNode node) {
+            for (; node != null; node = node.Parent) {
+                if (node is TextViewCanvasControl canvas)
+                    return canvas.textView;
+                if (node is TextView view)
+                    return view;
+            }
+            return null;
+        }
+
         internal void Print(Graphics graphics, Rectangle bounds) {
             RenderToPrinter(graphics, bounds);
         }
@@ -59,7 +99,7 @@ namespace QuaneniaSoftware.Internal {
             // The field is read once into a local, so the null test and the following call act on
             // the same reference.
             TextView view = this.textView;
-            if (view != null) view.cwW().sfN();
+            if (view != null) view.ExtensionHost.OnDpiScaleChanged();
         }
 
         internal static bool HasNoInstance() {

@@ -25,19 +25,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			if (oldValue == newValue) return;
 			// Detach from the previous registry first so that at most one Changed subscription
 			// exists at a time.
-			if (this._styleRegistryChanged != null) {
-				this._styleRegistryChanged.Detach();
-				this._styleRegistryChanged = null;
+			if (this.styleRegistryChanged != null) {
+				this.styleRegistryChanged.Detach();
+				this.styleRegistryChanged = null;
 			}
 			if (newValue != null) {
 				// The listener holds the editor weakly, so a long-lived registry does not keep a
 				// disposed editor alive through its Changed event.
-				this._styleRegistryChanged = new QuaneniaSoftware.Text.Utility.WeakEventListener<SyntaxEditor, EventArgs>(this, (SyntaxEditor @this, object sender, EventArgs e) => {
+				this.styleRegistryChanged = new QuaneniaSoftware.Text.Utility.WeakEventListener<SyntaxEditor, EventArgs>(this, (SyntaxEditor @this, object sender, EventArgs e) => {
 					@this.OnStyleRegistryChanged();
 				}, (listener) => {
 					newValue.Changed -= listener.OnEvent;
 				});
-				newValue.Changed += this._styleRegistryChanged.OnEvent;
+				newValue.Changed += this.styleRegistryChanged.OnEvent;
 			}
 		}
 
@@ -53,10 +53,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// Initialize margin factories.
 		/// </summary>
 		private void InitializeMarginFactories() {
-			this._viewMarginFactories = new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.EditorViewMarginFactoryCollection();
+			this.viewMarginFactories = new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.EditorViewMarginFactoryCollection();
 			// Add a default factory
-			this._viewMarginFactories.Add(new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.DefaultEditorViewMarginFactory());
-			this._viewMarginFactories.CollectionChanged += this.ViewMarginsCollectionChanged;
+			this.viewMarginFactories.Add(new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.Implementation.DefaultEditorViewMarginFactory());
+			this.viewMarginFactories.CollectionChanged += this.ViewMarginsCollectionChanged;
 		}
 
 		internal IHighlightingStyleRegistry HighlightingStyleRegistryResolved {
@@ -67,32 +67,28 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			}
 		}
 
-		internal void Invalidate(UIInvalidation changes) {
-			if ((changes & UIInvalidation.RenderData) == UIInvalidation.RenderData) {
-				if (this._renderDataCache != null)
-					this._renderDataCache.Invalidate();
-			}
-			if (this._editorViews != null) {
-				foreach (EditorView editorView in this._editorViews.EnumerateAllViews()) editorView.Invalidate(changes);
+		internal void InvalidateViews(EditorViewChangeKind changes) {
+			if (this.LayoutManager != null) {
+				foreach (EditorView editorView in this.LayoutManager.Views) editorView.Invalidate(changes);
 			}
 		}
 
 		private void OnDebugViewDataPropertyChanged(object sender, EventArgs e) {
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		private void OnFocusedViewPropertyChanged(object sender, EventArgs e) {
 			// The counter is captured so the deferred idle callback can tell whether a newer focus
 			// change has been queued since; wrapping at 100000 keeps it bounded, for example 99999
 			// + 1 becomes 0.
-			this._focusedViewChangedCounter = (this._focusedViewChangedCounter + 1) % 100000;
-			int counter = this._focusedViewChangedCounter;
-			ControlDispatcher.BeginInvokeIdle<object>(this, new Action<object>((state) => this.OnFocusedViewChangedDeferred(counter)), null);
+			this.focusedViewChangedCounter = (this.focusedViewChangedCounter + 1) % 100000;
+			int counter = this.focusedViewChangedCounter;
+			PlatformHelper.InvokeIfHandleCreated<object>(this, new Action<object>((state) => this.OnFocusedViewChangedDeferred(counter)), null);
 		}
 
 		private void ViewMarginsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
-			if (this._editorViews != null) {
-				foreach (EditorView editorView in this._editorViews.EnumerateAllViews()) {
+			if (this.LayoutManager != null) {
+				foreach (EditorView editorView in this.LayoutManager.Views) {
 					editorView.RecreateMargins();
 				}
 			}
@@ -118,8 +114,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// Returns null if the EditorViewPlacement does not correspond to a view.
 		/// </returns>
 		public IEditorView GetView(EditorViewPlacement viewPlacement) {
-			if (this._editorViews == null) return null;
-			return this._editorViews.GetEditorView(viewPlacement);
+			if (this.LayoutManager == null) return null;
+			return this.LayoutManager.GetView(viewPlacement);
 		}
 
 		/// <summary>
@@ -128,7 +124,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="point">A <see cref="Point"/> that specifies the mouse position to hit test against in client coordinates.</param>
 		/// <returns>A <see cref="IHitTestResult"/> object containing the results of the hit test.</returns>
 		public IHitTestResult HitTest(Point point) {
-			return new SyntaxEditorHitTestResult(this, point, false);
+			return new QuaneniaSoftware.Internal.HitTestResult(this, point, false);
 		}
 
 		bool IWeakEventListener.ReceiveWeakEvent(Type managerType, object sender, EventArgs e) {
@@ -141,7 +137,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		/// <summary>Invalidates the highlighting for all editor views.</summary>
 		public void InvalidateViews() {
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		/// <summary>
@@ -160,7 +156,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="newValue">The new value.</param>
 		/// <see cref="CanSplitHorizontally"/>
 		protected virtual void OnCanSplitHorizontallyPropertyChanged(bool oldValue, bool newValue) {
-			this._editorViews.EnsureHorizontalSplitState(this);
+			this.LayoutManager.UpdateSplitAvailability(this);
 		}
 
 		/// <summary>
@@ -199,10 +195,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			IHighlightingStyleRegistry oldRegistry = oldValue ?? AmbientHighlightingStyleRegistry.Instance,
 				newRegistry = newValue ?? AmbientHighlightingStyleRegistry.Instance;
 			this.SetHighlightingStyleRegistry(oldRegistry, newRegistry);
-			foreach (EditorView editorView in this.AllViews) editorView.OnHighlightingStyleRegistryChanged();
+			foreach (EditorView editorView in this.AllEditorViews) editorView.OnHighlightingStyleRegistryChanged();
 			// Render data is invalidated after the views are notified, so cached data built from
 			// the old registry is dropped.
-			this.Invalidate(UIInvalidation.RenderData);
+			this.InvalidateViews(EditorViewChangeKind.RenderData);
 		}
 
 		/// <summary>
@@ -217,10 +213,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		protected virtual void OnHorizontalSplitPercentagePropertyChanged(double oldValue, double newValue) {
 			// Splitters are arranged before HasHorizontalSplit is derived, and the value is read
 			// back from the view container rather than from newValue.
-			this._editorViews.ArrangeSplitters(this);
+			this.LayoutManager.UpdateHorizontalSplit(this);
 
 			// Update HasHorizontalSplit value
-			this.HasHorizontalSplit = (this._editorViews.HorizontalSplitPercentage > 0);
+			this.HasHorizontalSplit = (this.LayoutManager.HorizontalSplitPercentage > 0);
 		}
 
 		/// <summary>
@@ -236,7 +232,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Turning highlighting on picks up the options from any open search pane per view;
 			// turning it off clears them on every view.
 			if (newValue) { // Toggled On
-				foreach (EditorView editorView in this.AllViews) {
+				foreach (EditorView editorView in this.AllEditorViews) {
 					// If a SearchOverlayPane instance exists on a view, set its search options as the
 					// highlighted search options
 					SearchOverlayPane searchOverlayPane = editorView.OverlayPanes.FirstOrDefault(p => (p is SearchOverlayPane)) as SearchOverlayPane;
@@ -245,12 +241,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 				}
 			}
 			else { // Toggled Off
-				foreach (EditorView editorView in this.AllViews) {
+				foreach (EditorView editorView in this.AllEditorViews) {
 					// Always disable search results highlighting
 					editorView.HighlightedResultSearchOptions = null;
 				}
 			}
-			this.Invalidate(UIInvalidation.All);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		/// <summary>
@@ -264,12 +260,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Single-line mode is prepared before tabs and margins are turned off, then the split
 			// state is rechecked because a single-line editor may not allow a split.
 			if (!newValue)
-				this.PrepareSingleLineMode();
+				this.TruncateToFirstLine();
 			this.AcceptsTab = newValue;
 			this.IsOutliningMarginVisible = newValue;
 			this.IsSelectionMarginVisible = newValue;
-			this._editorViews.EnsureHorizontalSplitState(this);
-			this.Invalidate(UIInvalidation.All);
+			this.LayoutManager.UpdateSplitAvailability(this);
+			this.InvalidateViews(EditorViewChangeKind.All);
 		}
 
 		/// <summary>
@@ -287,7 +283,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// When virtual space is turned off, any selection endpoint that lies in virtual space
 			// is reselected over its text range, so no caret is left past a line end.
 			if (!newValue) {
-				foreach (EditorView editorView in this.AllViews) {
+				foreach (EditorView editorView in this.AllEditorViews) {
 					bool update = false;
 					foreach (TextPositionRange textPositionRange in editorView.Selection.Ranges) {
 						if (editorView.IsVirtualCharacter(textPositionRange.StartPosition, false) || editorView.IsVirtualCharacter(textPositionRange.EndPosition, false)) {
@@ -334,12 +330,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 				this.IsWordWrapEnabled = isEnabled;
 			}
 			this.UpdateIsWordWrapGlyphMarginVisible();
-			this.Invalidate(UIInvalidation.WordWrap);
+			this.InvalidateViews(EditorViewChangeKind.WordWrap);
 		}
 
 		/// <summary>Resets the views and margins.</summary>
 		public void ResetViews() {
-			this._editorViews.ResetViews(this);
+			this.LayoutManager.SynchronizeViews(this);
 		}
 
 		/// <summary>
@@ -347,7 +343,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		/// <value>A <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins.IEditorViewMarginFactoryCollection"></see> instance of IEditorViewMarginFactory objects.</value>
 		public Margins.IEditorViewMarginFactoryCollection ViewMarginFactories {
-			get { return this._viewMarginFactories; }
+			get { return this.viewMarginFactories; }
 		}
 
 		/// <summary>
@@ -357,13 +353,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		private void HookRenderer(bool adding) {
 			// The renderer usage count and the listener are changed together under one lock; the
-			// _rendererPropertyChanged flag makes repeated adds or removes no-ops, so the count is
+			// isRendererHooked flag makes repeated adds or removes no-ops, so the count is
 			// incremented and decremented at most once per hook.
 			lock (this) {
 				if (adding) {
 					// Add event handler
-					if (!_rendererPropertyChanged) {
-						_rendererPropertyChanged = true;
+					if (!isRendererHooked) {
+						isRendererHooked = true;
 						// The factory is passed so the manager can create the shared renderer if
 						// this is its first user.
 						UIRendererManager.IncrementUsageCount(typeof(ISyntaxEditorRenderer), new SyntaxEditorRendererFactory());
@@ -374,9 +370,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 						base.Invalidate();
 					}
 				}
-				else if (_rendererPropertyChanged) {
+				else if (isRendererHooked) {
 					// Remove event handler if exists
-					_rendererPropertyChanged = false;
+					isRendererHooked = false;
 					UIRendererManager.RendererData rendererData = UIRendererManager.GetRendererData(typeof(ISyntaxEditorRenderer));
 					if (rendererData != null)
 						rendererData.RemoveRendererPropertyChangedListener(this);
@@ -389,11 +385,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// A light border is used on dark schemes and a dark border on light ones, so the
 				// border stays visible.
-				bool value = QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.ColorSchemeResolved.Intent);
+				bool value = QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.GetColorScheme().Intent);
 				if (!value) {
-					return this.ColorSchemeResolved.GetKnownColor(KnownColor.ControlDark);
+					return this.GetColorScheme().GetKnownColor(KnownColor.ControlDark);
 				}
-				return this.ColorSchemeResolved.GetKnownColor(KnownColor.ControlLight);
+				return this.GetColorScheme().GetKnownColor(KnownColor.ControlLight);
 			}
 		}
 
@@ -404,14 +400,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		protected override void Dispose(bool disposing) {
 			base.Dispose(disposing);
 			if (disposing) {
-				if (this._renderer != null) {
+				if (this.renderer != null) {
 					((IUIRenderer)this.RendererResolved).PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
-					this._renderer = null;
+					this.renderer = null;
 				}
 				HookRenderer(false);
-				this._editorViews.ResetViews(this);
+				this.LayoutManager.SynchronizeViews(this);
 				this.Document = null;
-				this._typingTimer?.Dispose();
+				this.cachedTextTimer?.Destroy();
 			}
 		}
 
@@ -423,8 +419,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// Auto-sizing only applies to single-line mode; a desired height of 2 or less is
 			// ignored, so the control does not collapse before its content has been measured.
 			if (!this.IsMultiLine) {
-				if (this._mainContainer != null) {
-					int viewHeight = this._mainContainer.DesiredSize.Height;
+				if (this.editorViewHost != null) {
+					int viewHeight = this.editorViewHost.DesiredSize.Height;
 					if (viewHeight > 2) {
 						if (this.Height != viewHeight) {
 							this.Height = viewHeight;
@@ -476,7 +472,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			Command result = null;
 			// Keys.None never maps to a command; when several links apply, the first one wins.
 			if (keys != Keys.None) {
-				CommandLink[] applicableCommandLinks = this._commandLinks.GetApplicableCommandLinks(keys);
+				CommandLink[] applicableCommandLinks = this.inputBindings.GetApplicableCommandLinks(keys);
 				if (applicableCommandLinks.Length != 0) {
 					result = applicableCommandLinks[0].Command;
 				}
@@ -486,17 +482,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 
 		internal bool IsInitialized {
 			get {
-				return this._initialized;
+				return this.isInitialized;
 			}
 			private set {
-				this._initialized = value;
+				this.isInitialized = value;
 			}
 		}
 
 		private void OnRendererPropertyChanged(object sender, EventArgs e) {
 			// The view update is queued through the dispatcher, but subscribers are notified
 			// straight away.
-			ControlDispatcher.BeginInvoke<object>(this, new Action<object>(OnUpdateView), null);
+			PlatformHelper.InvokeIfHandleCreated<object>(this, new Action<object>(OnUpdateView), null);
 
 			EventHandler del = this.RendererPropertyChanged;
 			if (del != null) del(this, e);
@@ -507,7 +503,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// open the default menu before any command binding is checked.
 			if (keys == Keys.Apps || keys == (Keys.Shift | Keys.F10)) {
 				SyntaxEditorMenuEventArgs instance = new SyntaxEditorMenuEventArgs(SyntaxEditorMenuKind.DefaultContextMenu, null);
-				this.OnSyntaxEditorMenu(instance);
+				this.OnContextMenuInternal(instance);
 				return true;
 			}
 
@@ -522,7 +518,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 				}
 			}
 			else {
-				CommandLink[] applicableCommandLinks = this._commandLinks.GetApplicableCommandLinks(keys);
+				CommandLink[] applicableCommandLinks = this.inputBindings.GetApplicableCommandLinks(keys);
 				if (applicableCommandLinks.Length != 0) {
 					editAction = applicableCommandLinks[0].Command as EditActionBase;
 				}
@@ -543,12 +539,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		private void SetTextWithoutRaisingEvent(string value) {
 			// The flag is cleared in finally, so an exception from the base setter cannot leave
 			// change events suppressed.
-			this._settingTextWithoutChangeEvent = true;
+			this.settingTextWithoutChangeEvent = true;
 			try {
 				base.Text = value;
 			}
 			finally {
-				this._settingTextWithoutChangeEvent = false;
+				this.settingTextWithoutChangeEvent = false;
 			}
 		}
 
@@ -557,12 +553,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// The view is held weakly; once it has been collected the reference is cleared and
 				// null is returned.
-				if (this._viewWeakReference != null && this._viewWeakReference.IsAlive) return this._viewWeakReference.Target as EditorView;
-				this._viewWeakReference = null;
+				if (this.lastFocusedView != null && this.lastFocusedView.IsAlive) return this.lastFocusedView.Target as EditorView;
+				this.lastFocusedView = null;
 				return null;
 			}
 			set {
-				this._viewWeakReference = ((value != null) ? new WeakReference(value) : null);
+				this.lastFocusedView = ((value != null) ? new WeakReference(value) : null);
 			}
 		}
 		#endregion
@@ -584,8 +580,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <param name="finalSize">A <see cref="Size"/> representing the final area allocated by the parent to display the element.</param>
 		/// <returns>A <see cref="Size"/> representing the actual portion of the control's content that was used.</returns>
 		protected override Size ArrangeOverride(Size finalSize) {
-			if (this._mainContainer != null) {
-				this._mainContainer.Arrange(new Rectangle(default(Point), finalSize));
+			if (this.editorViewHost != null) {
+				this.editorViewHost.Arrange(new Rectangle(default(Point), finalSize));
 			}
 			return finalSize;
 		}
@@ -598,11 +594,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <value>The background color.</value>
 		public override Color BackColor {
 			get {
-				return this._backColor;
+				return this.backColor;
 			}
 			set {
-				if (this._backColor != value) {
-					this._backColor = value;
+				if (this.backColor != value) {
+					this.backColor = value;
 					base.Invalidate();
 				}
 			}
@@ -619,14 +615,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// Color.Empty means no explicit colour, so the default follows the current colour
 				// scheme.
-				if (this._borderColor == Color.Empty) {
+				if (this.borderColor == Color.Empty) {
 					return this.DefaultBorderColor;
 				}
-				return this._borderColor;
+				return this.borderColor;
 			}
 			set {
-				if (this._borderColor != value) {
-					this._borderColor = value;
+				if (this.borderColor != value) {
+					this.borderColor = value;
 					base.Invalidate();
 				}
 			}
@@ -657,7 +653,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <value>The collection of command links.</value>
 		public CommandLinkCollection CommandLinks {
 			get {
-				return this._commandLinks;
+				return this.inputBindings;
 			}
 		}
 		#endregion
