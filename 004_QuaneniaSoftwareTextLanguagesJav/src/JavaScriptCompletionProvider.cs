@@ -12,6 +12,12 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
   /// <summary>Provides completion information for JavaScript.</summary>
   public class JavaScriptCompletionProvider : CompletionProviderBase {
 
+    /// <summary>
+    /// Initializes a new instance of the <see cref="JavaScriptCompletionProvider"/> class.
+    /// </summary>
+    public JavaScriptCompletionProvider() : base("JavaScript") {
+    }
+
     private static void AddKeyword(Dictionary<string, ICompletionItem> items, string name) {
       items[name] = new CompletionItem(name, new CommonImageSourceProvider(CommonImageKind.Keyword));
     }

@@ -139,7 +139,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
               returnOffset = reader.SnapshotLine.Index;
             }
             break;
-          case JavaScriptTokenId.Semicolon:
+          case JavaScriptTokenId.SemiColon:
             foundSemicolon = true;
             break;
           case JavaScriptTokenId.Arrow:
@@ -149,7 +149,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
               // function, while a return with a value is treated as an ordinary statement.
               reader.ReadToken();
               token = reader.Token;
-              bool nextTokenIsSemicolon = (token != null) && (token.Id == JavaScriptTokenId.Semicolon);
+              bool nextTokenIsSemicolon = (token != null) && (token.Id == JavaScriptTokenId.SemiColon);
               reader.ReadTokenReverse();
               if (!nextTokenIsSemicolon)
                 break;
@@ -163,7 +163,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
               (foundSemicolon ? document.TabSize : 0);
           case JavaScriptTokenId.KeywordNew:
           case JavaScriptTokenId.KeywordThrow:
-          case JavaScriptTokenId.Equal:
+          case JavaScriptTokenId.OperatorAssignment:
           case JavaScriptTokenId.KeywordCase:
           case JavaScriptTokenId.KeywordDefault:
             if (startsWithOpenCurly)

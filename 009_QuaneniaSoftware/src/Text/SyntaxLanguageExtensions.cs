@@ -38,6 +38,14 @@ namespace QuaneniaSoftware.Text
 		}
 
 		/// <summary>
+		/// Registers the indent provider of the language.
+		/// </summary>
+		public static void RegisterIndentProvider(this ISyntaxLanguage language, IIndentProvider indentProvider)
+		{
+			language.RegisterService<IIndentProvider>(indentProvider);
+		}
+
+		/// <summary>
 		/// Registers the text formatter of the language.
 		/// </summary>
 		public static void RegisterTextFormatter(this ISyntaxLanguage language, ITextFormatter textFormatter)

@@ -22,6 +22,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <value><c>true</c> if the change has been handled; otherwise, <c>false</c>.</value>
 		public bool Handled { get; set; }
 
+		/// <summary>
+		/// Gets the text that was typed, when the change is typing at one place.
+		/// </summary>
+		/// <value>The typed text; or <c>null</c> if the change is no typing or was made at several places.</value>
+		public string TypedText {
+			get {
+				ITextChange change = this.TextChange;
+				if ((change == null) || (change.Type != TextChangeTypes.Typing) || (change.Operations.Count != 1))
+					return null;
+				return change.Operations[0].InsertedText;
+			}
+		}
+
 	}
 
 }

@@ -1,0 +1,87 @@
+using System.Collections;
+using System.Collections.Generic;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
+using QuaneniaSoftware.Text.Lexing;
+using QuaneniaSoftware.Text.Parsing;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.Languages
+{
+
+	public class LanguageServiceTests
+	{
+
+		/// <summary>
+		/// Test helper: the selected ranges handed to a formatter.
+		/// </summary>
+		private sealed class Selection : ITextPositionRangeCollection
+		{
+			private readonly TextPositionRange[] ranges;
+
+			public Selection(params TextPositionRange[] ranges)
+			{
+				this.ranges = ranges;
+			}
+
+			public int Count => this.ranges.Length;
+			public bool IsBlock => false;
+			public TextPositionRange Primary => this.ranges[0];
+			public int PrimaryIndex => 0;
+			public TextPositionRange this[int index] => this.ranges[index];
+			public int BinarySearch(TextPosition position) => 0;
+			public IEnumerator<TextPositionRange> GetEnumerator() => ((IEnumerable<TextPositionRange>)this.ranges).GetEnumerator();
+			IEnumerator IEnumerable.GetEnumerator() => this.ranges.GetEnumerator();
+		}
+
+		private static CodeDocument CreateDocument(string text, bool isJson)
+		{
+			var language = new SyntaxLanguage(isJson ? "JSON" : "JavaScript");
+			language.RegisterService<ILexer>(isJson ? new JsonLexer() : new JavaScriptLexer());
+			language.RegisterParser(isJson ? (IParser)new JsonParser(new JsonGrammar()) : new JavaScriptParser(new JavaScriptGrammar()));
+			return new CodeDocument(text) { Language = language };
+		}
+
+		private static string Format(ITextFormatter formatter, string text, bool isJson, TextFormatMode mode, TextPositionRange range)
+		{
+			CodeDocument document = CreateDocument(text, isJson);
+			formatter.Format(document.CurrentSnapshot, new Selection(range), mode);
+			return document.CurrentSnapshot.Text;
+		}
+
+		[Fact]
+		public void FormattersFormatTheDocumentOrTheSelection()
+		{
+			var start = new TextPositionRange(new TextPosition(0, 0));
+			Assert.Equal("function f(a) {\n\tif (a) {\n\t\treturn [1, 2];\n\t}\n\telse\n\t\tg();\n}\n",
+				Format(new JavaScriptTextFormatter(), "function f(a){if(a){return [1,2];}\nelse\ng();}", false, TextFormatMode.All, start));
+			Assert.Equal("{\n\t\"a\": 1,\n\t\"b\": [\n\t\t2,\n\t\t3\n\t],\n\t\"c\": {}\n}",
+				Format(new JsonTextFormatter(), "{\"a\":1,\"b\" :[2, 3],\"c\":{ }}", true, TextFormatMode.All, start));
+
+			// Only the selected second line is formatted.
+			var secondLine = new TextPositionRange(new TextPosition(1, 0), new TextPosition(1, 9));
+			Assert.Equal("a=[1,2];\nb = [3, 4];", Format(new JavaScriptTextFormatter(), "a=[1,2];\nb=[3,4];", false, TextFormatMode.Selection, secondLine));
+		}
+
+		[Fact]
+		public void IndentProvidersIndentWithinBlocksAndOutdentClosers()
+		{
+			CodeDocument document = CreateDocument("function f() {\n  if (a) {\n    b();\n  }\n}", false);
+			var provider = new JavaScriptIndentProvider();
+			document.TabSize = 2;
+			// Inside the if block, at its closing brace and at the function's.
+			Assert.Equal(4, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 26), 0));
+			Assert.Equal(2, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 37), 0));
+			Assert.Equal(0, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 39), 0));
+
+			document = CreateDocument("{\n  \"a\": [\n    1\n  ]\n}", true);
+			document.TabSize = 2;
+			var jsonProvider = new JsonIndentProvider();
+			Assert.Equal(4, jsonProvider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 11), 0));
+			Assert.Equal(2, jsonProvider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 20), 0));
+		}
+
+	}
+
+}
