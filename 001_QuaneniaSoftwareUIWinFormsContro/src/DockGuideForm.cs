@@ -10,24 +10,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {
     internal class DockGuideForm : NoActivateForm
     {
-        private const string GuideXamlStart = "";
-        private const string GuideXamlButtonBorder = "";
-        private const string GuideXamlGlyphBack = "";
-        private const string GuideXamlGlyphBorderRepeat = "";
-        private const string LeftGuideXamlGlyphBorder = "";
-        private const string LeftGuideXamlArrow = "";
-        private const string LeftGuideXamlEnd = "";
-        private const string TopGuideXamlGlyphBorder = "";
-        private const string TopGuideXamlArrow = "";
-        private const string TopGuideXamlEnd = "";
-        private const string RightGuideXamlGlyphBorder = "";
-        private const string RightGuideXamlArrow = "";
-        private const string RightGuideXamlEnd = "";
-        private const string BottomGuideXamlGlyphBorder = "";
-        private const string BottomGuideXamlArrow = "";
-        private const string BottomGuideXamlEnd = "";
-        private const string FillGuideXamlGlyphBorder = "";
-        private const string FillGuideXamlEnd = "";
+        // Placeholder markup: the guide glyphs are not in this source. The pieces join with the colours into a drawing
+        // that loads and draws nothing, so a guide button shows its background and border only (DECISIONS.md section 5).
+        private const string GuideXamlStart = "<DrawingGroup ButtonBack=\"";
+        private const string GuideXamlButtonBorder = "\" ButtonBorder=\"";
+        private const string GuideXamlGlyphBack = "\" GlyphBack=\"";
+        private const string GuideXamlGlyphBorderRepeat = "\" GlyphBorderRepeat=\"";
+        private const string LeftGuideXamlGlyphBorder = "\" GlyphBorder=\"";
+        private const string LeftGuideXamlArrow = "\" Arrow=\"";
+        private const string LeftGuideXamlEnd = "\"/>";
+        private const string TopGuideXamlGlyphBorder = "\" GlyphBorder=\"";
+        private const string TopGuideXamlArrow = "\" Arrow=\"";
+        private const string TopGuideXamlEnd = "\"/>";
+        private const string RightGuideXamlGlyphBorder = "\" GlyphBorder=\"";
+        private const string RightGuideXamlArrow = "\" Arrow=\"";
+        private const string RightGuideXamlEnd = "\"/>";
+        private const string BottomGuideXamlGlyphBorder = "\" GlyphBorder=\"";
+        private const string BottomGuideXamlArrow = "\" Arrow=\"";
+        private const string BottomGuideXamlEnd = "\"/>";
+        private const string FillGuideXamlGlyphBorder = "\" GlyphBorder=\"";
+        private const string FillGuideXamlEnd = "\"/>";
 
         private static readonly Dictionary<ImageResource, Image> imageCache = new Dictionary<ImageResource, Image>();
 

@@ -63,7 +63,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				this.RemoveInnerFill();
 
 				try {
-					this.SetWindowsAutoHiding(toolWindows, true);
+					this.RemoveTabbedMdiWindows(toolWindows, true);
 
 					// Figure out the auto-hide tab strip panel
 					AutoHideTabStripPanel autoHideTabStripPanelForDockStyle = this.GetAutoHideTabStripPanelForDockStyle(autoHideDock);
@@ -127,16 +127,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			return true;
 		}
 		#endregion
-
-		/// <summary>
-		/// Sets whether the tool windows are in an auto-hide container, where they skip their layout until they slide out.
-		/// </summary>
-		/// <param name="toolWindows">The <see cref="ToolWindow"/> objects.</param>
-		/// <param name="autoHiding">Whether the tool windows are auto-hiding.</param>
-		private void SetWindowsAutoHiding(ToolWindow[] toolWindows, bool autoHiding) {
-			foreach (ToolWindow toolWindow in toolWindows)
-				toolWindow.SuspendOnLayout = autoHiding;
-		}
 
 		private void UpdateShowAndHideTimer() {
 			// Any existing timer is disposed first so a second Tick handler is never attached. A

@@ -399,6 +399,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			return Sides.Right;
 		}
 
+		/// <summary>
+		/// Lays the tab groups out and gives the strip the thickness they use: its height when it docks at the top or
+		/// bottom, its width when it docks at a side.
+		/// </summary>
+		public override void UpdateLayout() {
+			base.UpdateLayout();
+			System.Drawing.Size usedSize = this.ArrangeOverride(this.ClientSize);
+			if (this.Orientation == System.Windows.Forms.Orientation.Horizontal) {
+				if (this.ClientSize.Height != usedSize.Height)
+					this.ClientSize = new System.Drawing.Size(this.ClientSize.Width, usedSize.Height);
+			} else if (this.ClientSize.Width != usedSize.Width)
+				this.ClientSize = new System.Drawing.Size(usedSize.Width, this.ClientSize.Height);
+		}
+
 		public AutoHideTab HitTest(System.Drawing.Point point) {
 			HitTestResult result = ((IUIElement)this).HitTestRecursive(new PointHitTestParameters(point));
 			// Returns null when the point is over a group, margin or background rather than a tab.

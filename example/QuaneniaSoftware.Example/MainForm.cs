@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
@@ -26,20 +27,22 @@ namespace QuaneniaSoftware.Example
 		public MainForm()
 		{
 			this.Text = "Quanenia WinForms Controls";
-			this.ClientSize = new Size(800, 600);
+			this.ClientSize = new Size(1000, 700);
 			this.StartPosition = FormStartPosition.CenterScreen;
+			this.LayoutFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Quanenia", "Example");
 
 			// A color picker, as a host shows one: the picked color is reported when the user picks it.
-			var colorPicker = new StandardColorPicker { Location = new Point(12, 36), Name = "colorPicker" };
-			var pickedColorLabel = new Label { Location = new Point(12, 216), AutoSize = true, Name = "pickedColorLabel", Text = "Picked color: none" };
+			var colorsPanel = new Panel { Name = "colorsPanel" };
+			var colorPicker = new StandardColorPicker { Location = new Point(8, 8), Name = "colorPicker" };
+			var pickedColorLabel = new Label { Location = new Point(8, 196), AutoSize = true, Name = "pickedColorLabel", Text = "Picked color: none" };
 			colorPicker.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPicker.SelectedColor).ToWebColor();
-			this.Controls.Add(colorPicker);
-			this.Controls.Add(pickedColorLabel);
+			colorsPanel.Controls.Add(colorPicker);
+			colorsPanel.Controls.Add(pickedColorLabel);
 
 			// A color drop-down, as a host opens one from a button: it shows below the button without taking the focus and
 			// closes when a color is picked from it.
 			var colorPopup = new StandardColorPickerPopup();
-			var colorButton = new Button { Location = new Point(220, 210), AutoSize = true, Name = "colorButton", Text = "More colors..." };
+			var colorButton = new Button { Location = new Point(8, 220), AutoSize = true, Name = "colorButton", Text = "More colors..." };
 			colorButton.Click += (sender, e) =>
 			{
 				colorPopup.NegotiateLocation(colorButton.RectangleToScreen(colorButton.ClientRectangle), 0);
@@ -47,19 +50,26 @@ namespace QuaneniaSoftware.Example
 			};
 			colorPopup.SelectedColorChanged += (sender, e) => pickedColorLabel.Text = "Picked color: " + UIColor.FromColor(colorPopup.SelectedColor).ToWebColor();
 			this.Disposed += (sender, e) => colorPopup.Dispose();
-			this.Controls.Add(colorButton);
+			colorsPanel.Controls.Add(colorButton);
 
 			// A host asks the user for a file through the prompt service, which the suite's controls use as well.
-			var openButton = new Button { Location = new Point(12, 244), AutoSize = true, Name = "openButton", Text = "Open File..." };
-			var openedFileLabel = new Label { Location = new Point(120, 250), AutoSize = true, Name = "openedFileLabel", Text = "Opened file: none" };
+			var outputPanel = new Panel { Name = "outputPanel" };
+			var openButton = new Button { Location = new Point(8, 8), AutoSize = true, Name = "openButton", Text = "Open File..." };
+			var openedFileLabel = new Label { Location = new Point(116, 14), AutoSize = true, Name = "openedFileLabel", Text = "Opened file: none" };
 			openButton.Click += (sender, e) =>
 			{
 				IOpenFileResult result = UserPromptService.Default.BuildOpenFilePrompt().WithTitle("Open File").WithFilterForAllFiles(select: true).Show();
 				if (result.DialogResult == DialogResult.OK)
 					openedFileLabel.Text = "Opened file: " + result.Options.FileName;
 			};
-			this.Controls.Add(openButton);
-			this.Controls.Add(openedFileLabel);
+			outputPanel.Controls.Add(openButton);
+			outputPanel.Controls.Add(openedFileLabel);
+
+			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
+			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
+			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
+			markupLabel.LinkClick += (sender, e) => this.Text = e.Element.HRef;
+			outputPanel.Controls.Add(markupLabel);
 
 			// Menus, toolbars and a status bar: a bar manager docks a menu bar and a toolbar in a host panel, whose Greet
 			// command writes in the status bar. Without a licence the bars are refused (the licence form, then a
@@ -75,9 +85,10 @@ namespace QuaneniaSoftware.Example
 
 			// A TabStrip with three pages; its close button closes the selected page. The TabStrip checks the Docking
 			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
+			Control startContent;
 			try
 			{
-				var tabStrip = new TabStrip { Location = new Point(320, 60), Size = new Size(460, 200), Name = "tabStrip", CloseButtonVisible = true, TabOverflowStyle = TabStripTabOverflowStyle.ScrollButtons };
+				var tabStrip = new TabStrip { Dock = DockStyle.Fill, Name = "tabStrip", CloseButtonVisible = true, TabOverflowStyle = TabStripTabOverflowStyle.ScrollButtons };
 				foreach (string name in new[] { "Start", "Colors", "Notes" })
 				{
 					var page = new TabStripPage(name.ToLowerInvariant(), name, null);
@@ -89,27 +100,87 @@ namespace QuaneniaSoftware.Example
 					if ((e.Command == TabStrip.CloseCommand) && (tabStrip.SelectedPage != null))
 						tabStrip.Pages.Remove(tabStrip.SelectedPage);
 				};
-				this.Controls.Add(tabStrip);
+				startContent = tabStrip;
 			}
 			catch (LicenseException ex)
 			{
-				this.Controls.Add(new Label { Location = new Point(320, 60), Size = new Size(460, 40), Name = "tabStripRefusal", Text = ex.Message });
+				startContent = new Label { Dock = DockStyle.Fill, Name = "tabStripRefusal", Text = ex.Message };
 			}
 
-			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.
-			var markupLabel = new MarkupLabel { Dock = DockStyle.Bottom, Height = 40 };
-			markupLabel.Text = "<b>Quanenia</b> <i>WinForms</i> <u>controls</u>: <span style='color: #C00000'>MarkupLabel</span><br/><a href='https://example.org/'>A link</a>";
-			markupLabel.LinkClick += (sender, e) => this.Text = e.Element.HRef;
-			this.Controls.Add(markupLabel);
+			// A dock manager hosts the colors and output panels in tool windows docked left and bottom, and tabbed
+			// documents in the middle. It checks no licence.
+			this.dockManager = new DockManager();
+			((ISupportInitialize)this.dockManager).BeginInit();
+			this.dockManager.HostContainerControl = this;
+			this.dockManager.DocumentMdiStyle = DocumentMdiStyle.Tabbed;
+			this.dockManager.DocumentWindowsCanFloat = true;
+			((ISupportInitialize)this.dockManager).EndInit();
+			new ToolWindow(this.dockManager, "colors", "Colors", null, colorsPanel) { DockedSize = new Size(250, 250) }.DockTo(this.dockManager, DockOperationType.LeftOuter);
+			new ToolWindow(this.dockManager, "output", "Output", null, outputPanel) { DockedSize = new Size(200, 120) }.DockTo(this.dockManager, DockOperationType.BottomOuter);
+			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
+			this.CreateDocument("notes", "Notes");
 
-			// A menu command runs a wizard dialog; without a licence for the Wizard it is refused.
+			// The View menu saves the tool window and document layouts to files and loads them back; the Window menu
+			// arranges the documents. A menu command runs a wizard dialog; without a licence for the Wizard it is refused.
 			var menu = new MenuStrip { Name = "menu" };
+			var viewMenu = new ToolStripMenuItem("&View") { Name = "viewMenu" };
+			viewMenu.DropDownItems.Add(new ToolStripMenuItem("&Save Layout", null, (sender, e) => this.SaveLayout()) { Name = "saveLayoutMenuItem" });
+			viewMenu.DropDownItems.Add(new ToolStripMenuItem("&Load Layout", null, (sender, e) => this.LoadLayout()) { Name = "loadLayoutMenuItem" });
+			var windowMenu = new ToolStripMenuItem("&Window") { Name = "windowMenu" };
+			windowMenu.DropDownItems.Add(new ToolStripMenuItem("&New Document", null, (sender, e) => this.CreateDocument("document" + (++this.documentCount), "Document " + this.documentCount)) { Name = "newDocumentMenuItem" });
+			foreach (DocumentMdiStyle style in new[] { DocumentMdiStyle.Tabbed, DocumentMdiStyle.Standard, DocumentMdiStyle.ToolWindowInnerFill, DocumentMdiStyle.None })
+				windowMenu.DropDownItems.Add(new ToolStripMenuItem(style.ToString(), null, (sender, e) => this.dockManager.DocumentMdiStyle = style) { Name = style + "MenuItem" });
+			windowMenu.DropDownItems.Add(new ToolStripMenuItem("&Cascade", null, (sender, e) => this.dockManager.CascadeDocuments()) { Name = "cascadeMenuItem" });
+			windowMenu.DropDownItems.Add(new ToolStripMenuItem("Tile &Horizontally", null, (sender, e) => this.dockManager.TileDocumentsHorizontally()) { Name = "tileHorizontallyMenuItem" });
+			windowMenu.DropDownItems.Add(new ToolStripMenuItem("Tile &Vertically", null, (sender, e) => this.dockManager.TileDocumentsVertically()) { Name = "tileVerticallyMenuItem" });
 			var toolsMenu = new ToolStripMenuItem("&Tools");
 			toolsMenu.DropDownItems.Add(new ToolStripMenuItem("&Setup Wizard...", null, (sender, e) => this.ShowSetupWizard()) { Name = "setupWizardMenuItem" });
+			menu.Items.Add(viewMenu);
+			menu.Items.Add(windowMenu);
 			menu.Items.Add(toolsMenu);
 			this.MainMenuStrip = menu;
 			this.Controls.Add(menu);
-			menu.BringToFront();
+		}
+
+		/// <summary>
+		/// Gets the dock manager that hosts the tool windows and documents.
+		/// </summary>
+		public DockManager DockManager => this.dockManager;
+
+		/// <summary>
+		/// Gets or sets the folder where the View menu saves the layouts.
+		/// </summary>
+		public string LayoutFolder { get; set; }
+
+		private DockManager dockManager;
+		private int documentCount;
+
+		/// <summary>
+		/// Creates a document holding a text box, in the dock manager's document style.
+		/// </summary>
+		private void CreateDocument(string key, string text)
+		{
+			var textBox = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, Name = key + "TextBox" };
+			new DocumentWindow(this.dockManager, key, text, null, textBox).Activate();
+		}
+
+		/// <summary>
+		/// Saves the tool window and document layouts in the layout folder.
+		/// </summary>
+		public void SaveLayout()
+		{
+			Directory.CreateDirectory(this.LayoutFolder);
+			this.dockManager.SaveToolWindowLayoutToFile(Path.Combine(this.LayoutFolder, "ToolWindowLayout.xml"));
+			this.dockManager.SaveDocumentLayoutToFile(Path.Combine(this.LayoutFolder, "DocumentLayout.xml"));
+		}
+
+		/// <summary>
+		/// Loads the tool window and document layouts from the layout folder.
+		/// </summary>
+		public void LoadLayout()
+		{
+			this.dockManager.LoadToolWindowLayoutFromFile(Path.Combine(this.LayoutFolder, "ToolWindowLayout.xml"));
+			this.dockManager.LoadDocumentLayoutFromFile(Path.Combine(this.LayoutFolder, "DocumentLayout.xml"));
 		}
 
 		private void ShowSetupWizard()

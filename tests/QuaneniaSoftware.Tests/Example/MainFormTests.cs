@@ -21,7 +21,7 @@ namespace QuaneniaSoftware.Tests.Example
 				form.Show();
 				Application.DoEvents();
 				Assert.True(form.Visible);
-				Assert.Equal(3, ((TabStrip)form.Controls["tabStrip"]).Pages.Count);
+				Assert.Equal(3, ((TabStrip)form.Controls.Find("tabStrip", true)[0]).Pages.Count);
 				form.Close();
 			}
 		}

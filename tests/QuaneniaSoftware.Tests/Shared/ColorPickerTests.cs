@@ -50,7 +50,7 @@ namespace QuaneniaSoftware.Tests.Shared
 				form.Show();
 				Application.DoEvents();
 				var picker = Find<StandardColorPicker>(form);
-				var label = form.Controls["pickedColorLabel"];
+				var label = form.Controls.Find("pickedColorLabel", true)[0];
 				int changes = 0;
 				picker.SelectedColorChanged += (sender, e) => changes++;
 

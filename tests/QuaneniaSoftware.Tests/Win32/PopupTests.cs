@@ -43,7 +43,7 @@ namespace QuaneniaSoftware.Tests.Win32
 			{
 				form.Show();
 				Pump();
-				var button = (Button)form.Controls["colorButton"];
+				var button = (Button)form.Controls.Find("colorButton", true)[0];
 				button.Focus();
 				button.PerformClick();
 				Pump();
@@ -74,7 +74,7 @@ namespace QuaneniaSoftware.Tests.Win32
 				Pump();
 				Assert.False(popup.Visible);
 				Assert.Equal(DialogResult.OK, popup.DialogResult);
-				Assert.Equal("Picked color: " + UIColor.FromColor(palette.Colors[10]).ToWebColor(), form.Controls["pickedColorLabel"].Text);
+				Assert.Equal("Picked color: " + UIColor.FromColor(palette.Colors[10]).ToWebColor(), form.Controls.Find("pickedColorLabel", true)[0].Text);
 				form.Close();
 			}
 		}
