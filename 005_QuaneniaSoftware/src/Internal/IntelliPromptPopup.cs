@@ -80,7 +80,7 @@ namespace QuaneniaSoftware.Internal
 			// Only a quick-info child receives the width limit; any other child keeps its own
 			// sizing before the popup takes its preferred size.
 			if (this.FirstControlChild is IntelliPromptQuickInfo quickInfo)
-				quickInfo.SetMaximumWidth(maximumWidth);
+				quickInfo.SetMaxWidthRecursive(maximumWidth);
 
 			this.Size = this.PreferredSize;
 		}
@@ -215,6 +215,10 @@ namespace QuaneniaSoftware.Internal
 			// popup is neither resized nor moved.
 			if (placementTargetControl == null)
 				return;
+
+			// Bounds relative to an element inside the control are moved by the element's place in the control.
+			if ((this.PlacementTarget != null) && (this.PlacementTarget != this.PlacementTargetControl))
+				desiredBounds.Offset(this.PlacementTarget.Bounds.Location);
 
 			// Determine the screen location where we should attempt to position the control
 			System.Drawing.Point p = placementTargetControl.PointToScreen(desiredBounds.Location);

@@ -1,3 +1,4 @@
+using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Exporters;
 using QuaneniaSoftware.Text.Parsing;
@@ -20,6 +21,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 		/// </summary>
 		private readonly IDataObject dataObject;
 	
+		/// <summary>
+		/// Initializes a new instance of the DataObjectDataStore class over a new, empty data object.
+		/// </summary>
+		internal DataObjectDataStore() : this(new DataObject()) {
+		}
+
 		/// <summary>
 		/// Initializes a new instance of the DataObjectDataStore class.
 		/// </summary>
@@ -438,7 +445,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 
 				// Update rich formats that are present
 				if (this.GetDataPresent(DataFormats.Html))
-					this.SetDataInner(DataFormats.Html, HtmlClipboardHelper.EncodeHtmlToClipboard(HtmlContentProvider.GetTextAsHtmlContainer(text, false)), false);
+					this.SetDataInner(DataFormats.Html, ClipboardHtmlTextExporter.FormatClipboardHtmlFragment(HtmlContentProvider.GetEscapedText(text, false)), false);
 				// HTML and RTF are regenerated from the plain text only when they are already
 				// present; neither is added otherwise.
 				if (this.GetDataPresent(DataFormats.Rtf))
