@@ -1,10 +1,17 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
+using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Languages.JavaScript;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.Text.Lexing;
 using QuaneniaSoftware.Text.Parsing;
+using QuaneniaSoftware.Text.Tagging;
+using QuaneniaSoftware.Text.Tagging.Implementation;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Languages
@@ -48,6 +55,64 @@ namespace QuaneniaSoftware.Tests.Languages
 			CodeDocument document = CreateDocument(text, isJson);
 			formatter.Format(document.CurrentSnapshot, new Selection(range), mode);
 			return document.CurrentSnapshot.Text;
+		}
+
+		private static readonly Products.AssemblyInfo Product = Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance;
+
+		/// <summary>
+		/// Reads the tags of a type that the document's language gives its text, as "key:text".
+		/// </summary>
+		private static string[] Tags<T>(CodeDocument document, System.Func<T, string> key) where T : ITag
+		{
+			using (var aggregator = new TagAggregator<T>(document))
+			{
+				return aggregator.GetTags(new[] { document.CurrentSnapshot.SnapshotRange })
+					.Select(t => key(t.Tag) + ":" + document.CurrentSnapshot.GetSubstring(t.SnapshotRange.TextRange)).ToArray();
+			}
+		}
+
+		[Fact]
+		public void LanguagesHighlightTheirTokens()
+		{
+			LicenseTestHelper.AddValidLicense(Product);
+			var json = new CodeDocument("{\"a\": [1, true]}") { Language = new JsonSyntaxLanguage() };
+			Assert.Equal(new[] { "JsonPropertyName:\"a\"", "Punctuation::", "Number:1", "Punctuation:,", "Keyword:true" },
+				Tags<IClassificationTag>(json, tag => tag.ClassificationType.Key));
+			var javaScript = new CodeDocument("var s = \"x\"; // c") { Language = new JavaScriptSyntaxLanguage() };
+			Assert.Equal(new[] { "Keyword:var", "Identifier:s", "Operator:=", "String:\"x\"", "Punctuation:;", "Comment:// c" },
+				Tags<IClassificationTag>(javaScript, tag => tag.ClassificationType.Key));
+		}
+
+		[Fact]
+		public void LanguagesParseIntoAnAstWithASymbolTableAndSquiggleTheirErrors()
+		{
+			LicenseTestHelper.AddValidLicense(Product);
+			var javaScript = new CodeDocument("var a = 1;\nvar = 2;\na++;") { Language = new JavaScriptSyntaxLanguage() };
+			var data = (IJavaScriptParseData)javaScript.ParseData;
+			Assert.Equal(new[] { "a:2" }, data.SymbolTable.Symbols.Select(s => s.Name + ":" + s.UsageCount));
+			Assert.Equal(new[] { "Expected a variable name.:=" }, Tags<ISquiggleTag>(javaScript, tag => ((UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation.PlainTextContentProvider)tag.ContentProvider).Text));
+
+			var json = new CodeDocument("{\"a\": }") { Language = new JsonSyntaxLanguage() };
+			Assert.IsAssignableFrom<IJsonParseData>(json.ParseData);
+			Assert.Equal(new[] { "Expected a value.:}" }, Tags<ISquiggleTag>(json, tag => ((UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation.PlainTextContentProvider)tag.ContentProvider).Text));
+		}
+
+		[Fact]
+		public void LanguagesWithoutALicenseAreRefused()
+		{
+			LicenseTestHelper.AddValidLicense(Product);
+			LicenseTestHelper.RemoveLicense(Product);
+			using (var closer = new Timer { Interval = 200 })
+			{
+				closer.Tick += (s, e) =>
+				{
+					foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "LicenseForm").ToList())
+						form.Close();
+				};
+				closer.Start();
+				Assert.Throws<LicenseException>(() => new JsonSyntaxLanguage());
+				Assert.Throws<LicenseException>(() => new JavaScriptSyntaxLanguage());
+			}
 		}
 
 		[Fact]

@@ -34,6 +34,19 @@ namespace QuaneniaSoftware.Tests.Shared
 				store[assemblyInfo.ProductCode] = license;
 		}
 
+		/// <summary>
+		/// Takes the licence for the product of the specified assembly out of the licence manager's store again.
+		/// </summary>
+		/// <param name="assemblyInfo">The <see cref="AssemblyInfo"/> of the product.</param>
+		public static void RemoveLicense(AssemblyInfo assemblyInfo)
+		{
+			var store = (Dictionary<string, QuaneniaLicense>)typeof(AssemblyInfo).Assembly
+				.GetType("QuaneniaSoftware.Products.QuaneniaLicenseManager", true)
+				.GetField("licenses", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			lock (store)
+				store.Remove(assemblyInfo.ProductCode);
+		}
+
 		private static void Set(QuaneniaLicense license, string property, object value)
 		{
 			typeof(QuaneniaLicense).GetProperty(property).GetSetMethod(true).Invoke(license, new[] { value });

@@ -265,7 +265,7 @@ namespace QuaneniaSoftware.Tests.Wizard
 		{
 			var product = Products.Wizard.AssemblyInfo.Instance;
 			LicenseTestHelper.AddValidLicense(product);
-			RemoveLicense(product);
+			LicenseTestHelper.RemoveLicense(product);
 
 			using (var closer = new Timer { Interval = 200 })
 			{
@@ -278,15 +278,6 @@ namespace QuaneniaSoftware.Tests.Wizard
 				Assert.Throws<LicenseException>(() => new UI.WinForms.Controls.Wizard.Wizard());
 				Assert.Throws<LicenseException>(() => new WizardDialogForm());
 			}
-		}
-
-		private static void RemoveLicense(Products.AssemblyInfo product)
-		{
-			var store = (Dictionary<string, Products.QuaneniaLicense>)typeof(Products.AssemblyInfo).Assembly
-				.GetType("QuaneniaSoftware.Products.QuaneniaLicenseManager", true)
-				.GetField("licenses", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-			lock (store)
-				store.Remove(product.ProductCode);
 		}
 
 		private static Bitmap Draw(Control control)

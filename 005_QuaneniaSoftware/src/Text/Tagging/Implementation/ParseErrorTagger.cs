@@ -17,6 +17,18 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation {
 		private int maximumParseErrorCount = 50;
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="ParseErrorTagger"/> class.
+		/// </summary>
+		/// <param name="document">The <see cref="ICodeDocument"/> whose parse errors are tagged.</param>
+		public ParseErrorTagger(ICodeDocument document) : base("ParseError", null, document, true) {
+			weakCodeDocumentParseDataParsed = new WeakEventListener<ParseErrorTagger, EventArgs>(this,
+				(ParseErrorTagger tagger, object source, EventArgs e) => tagger.OnCodeDocumentParseDataParsed(source, e),
+				listener => document.ParseDataChanged -= listener.OnEvent);
+			document.ParseDataChanged += weakCodeDocumentParseDataParsed.OnEvent;
+			UpdateTags();
+		}
+
+		/// <summary>
 		/// Gets or sets the maximum number of parse errors to show.  The default is 50.
 		/// </summary>
 		public int MaximumParseErrorCount {

@@ -1,0 +1,107 @@
+namespace QuaneniaSoftware.Text.Analysis.Implementation {
+	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Implementation;
+	using QuaneniaSoftware.Text.Lexing;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+
+	/// <summary>
+	/// Completes delimiters as they are typed: an open curly brace, parenthesis or square brace, or the quote that opens a
+	/// string, gets its closer after the caret, and typing that closer just before it steps over it.
+	/// </summary>
+	/// <remarks>The token identifiers tell a delimiter from the same character inside a comment or a string.</remarks>
+	public class DelimiterAutoCompleter : IEditorDocumentTextChangeEventSink {
+
+		private TextSnapshotOffset? insertedCloserOffset;
+
+		/// <summary>
+		/// Gets or sets whether strings that a single quote opens are completed.
+		/// </summary>
+		/// <value><c>true</c> if single quotes are completed; otherwise, <c>false</c>.</value>
+		public bool CanCompleteSingleQuotes { get; set; }
+
+		/// <summary>
+		/// Gets or sets the token identifier of an open curly brace.
+		/// </summary>
+		public int OpenCurlyBraceTokenId { get; set; } = -1;
+
+		/// <summary>
+		/// Gets or sets the token identifier of a string that a double quote opens.
+		/// </summary>
+		public int OpenDoubleQuoteTokenId { get; set; } = -1;
+
+		/// <summary>
+		/// Gets or sets the token identifier of an open parenthesis.
+		/// </summary>
+		public int OpenParenthesisTokenId { get; set; } = -1;
+
+		/// <summary>
+		/// Gets or sets the token identifier of a string that a single quote opens.
+		/// </summary>
+		public int OpenSingleQuoteTokenId { get; set; } = -1;
+
+		/// <summary>
+		/// Gets or sets the token identifier of an open square brace.
+		/// </summary>
+		public int OpenSquareBraceTokenId { get; set; } = -1;
+
+		/// <summary>
+		/// Returns the closer of a typed delimiter whose token is at the offset, or <c>null</c>.
+		/// </summary>
+		private string GetCloser(ITextSnapshot snapshot, int offset, char character) {
+			IToken token = snapshot.GetReader(offset).Token;
+			if ((token == null) || (token.StartOffset != offset))
+				return null;
+			switch (character) {
+				case '{':
+					return (token.Id == this.OpenCurlyBraceTokenId) ? "}" : null;
+				case '(':
+					return (token.Id == this.OpenParenthesisTokenId) ? ")" : null;
+				case '[':
+					return (token.Id == this.OpenSquareBraceTokenId) ? "]" : null;
+				case '"':
+				case '\'':
+					// Only a string that the quote leaves open, which runs to the end of its line
+					if (((character == '"') ? (token.Id != this.OpenDoubleQuoteTokenId) : (!this.CanCompleteSingleQuotes || (token.Id != this.OpenSingleQuoteTokenId)))
+						|| ((token.Length > 1) && (snapshot[token.EndOffset - 1] == character)))
+						return null;
+					return character.ToString();
+				default:
+					return null;
+			}
+		}
+
+		void IEditorDocumentTextChangeEventSink.NotifyDocumentTextChanged(SyntaxEditor editor, EditorSnapshotChangedEventArgs e) {
+			string typedText = e?.TypedText;
+			if ((editor == null) || editor.Document.IsReadOnly || (typedText?.Length != 1))
+				return;
+
+			// Another service may have changed the text since, such as an indent provider
+			ITextSnapshot snapshot = editor.Document.CurrentSnapshot;
+			int offset = new TextSnapshotOffset(e.NewSnapshot, e.TextChange.Operations[0].InsertionEndOffset - 1).TranslateTo(snapshot, TextOffsetTrackingMode.Negative).Offset;
+			char character = typedText[0];
+
+			// A closer typed just before the one inserted for it steps over that one
+			TextSnapshotOffset? closerOffset = this.insertedCloserOffset;
+			this.insertedCloserOffset = null;
+			if ((closerOffset != null) && (closerOffset.Value.Snapshot.Document == snapshot.Document)
+				&& (closerOffset.Value.TranslateTo(snapshot, TextOffsetTrackingMode.Positive).Offset == offset + 1) && (snapshot[offset + 1] == character)) {
+				ITextChange deletion = snapshot.CreateTextChange(TextChangeTypes.AutoCorrect, new TextChangeOptions() { RetainSelection = true });
+				deletion.DeleteText(new TextRange(offset + 1, offset + 2));
+				deletion.Apply();
+				return;
+			}
+
+			string closer = this.GetCloser(snapshot, offset, character);
+			if (closer == null)
+				return;
+			ITextChange change = snapshot.CreateTextChange(TextChangeTypes.AutoCorrect, new TextChangeOptions() { RetainSelection = true });
+			change.InsertText(offset + 1, closer);
+			change.Apply();
+			this.insertedCloserOffset = new TextSnapshotOffset(editor.Document.CurrentSnapshot, offset + 1);
+		}
+
+		void IEditorDocumentTextChangeEventSink.NotifyDocumentTextChanging(SyntaxEditor editor, EditorSnapshotChangingEventArgs e) {
+		}
+
+	}
+}
