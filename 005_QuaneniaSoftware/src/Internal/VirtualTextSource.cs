@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			segments.Add(new Segment(start, end, builder.Length));
 			if (end > start)
-				builder.Append(snapshot.GetSubstring(TextRange.FromSpan(start, end)));
+				builder.Append(snapshot.GetSubstring(new TextRange(start, end)));
 		}
 
 		/// <summary>

@@ -439,7 +439,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       this.CancelDeferredUpdate();
       // Each request restarts the one-second wait, so a burst of requests leads to one update a
       // second after the last.
-      this.userInterfaceUpdateTimer.Start(1000);
+      this.UserInterfaceUpdateTimer.Start(1000);
     }
 
     /// <summary>Refreshes the renderer state and invalidates the control.</summary>

@@ -41,7 +41,20 @@ public partial class SyntaxEditor
 	{
 		this.layoutManager = new SyntaxEditorLayoutManager();
 		this.InitializeMarginFactories();
-		this.userInterfaceUpdateTimer = this.GetTimerFactory().CreateTimer("UserInterfaceUpdate", new Action(this.SendUserInterfaceUpdate));
+	}
+
+	/// <summary>
+	/// Gets the timer that raises <see cref="UserInterfaceUpdate"/> a while after the caret or selection moves; it is
+	/// made on first use, since the constructor makes the timer factory after <see cref="InitializeComponent"/>.
+	/// </summary>
+	private EditorTimer UserInterfaceUpdateTimer
+	{
+		get
+		{
+			if (this.userInterfaceUpdateTimer == null)
+				this.userInterfaceUpdateTimer = this.GetTimerFactory().CreateTimer("UserInterfaceUpdate", new Action(this.SendUserInterfaceUpdate));
+			return this.userInterfaceUpdateTimer;
+		}
 	}
 
 	/// <summary>
@@ -251,7 +264,7 @@ public partial class SyntaxEditor
 	/// </summary>
 	private void CancelDeferredUpdate()
 	{
-		this.userInterfaceUpdateTimer.Stop();
+		this.UserInterfaceUpdateTimer.Stop();
 	}
 
 	/// <summary>

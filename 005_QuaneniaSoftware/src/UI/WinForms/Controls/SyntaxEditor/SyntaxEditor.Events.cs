@@ -256,7 +256,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			// The timer is restarted on every selection change, before handlers run. Rapid
 			// selection changes keep pushing its expiry back rather than queuing one tick per
 			// change.
-			userInterfaceUpdateTimer.Start(1000);
+			this.UserInterfaceUpdateTimer.Start(1000);
 			OnViewSelectionChanged(e);
 		}
 
