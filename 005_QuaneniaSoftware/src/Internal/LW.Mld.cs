@@ -25,7 +25,15 @@ namespace QuaneniaSoftware.Internal {
     internal static SyntaxEditorRendererFactory defaultInstance = null;
     
     IUIRenderer QuaneniaSoftware.UI.WinForms.Controls.IUIRendererFactory.CreateRenderer() {
-      return new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation.SyntaxEditorRenderer();
+      // The modern light and dark schemes get the Metro renderer in their colors (as in SyntaxEditorRendererFactory.2.cs)
+      QuaneniaSoftware.UI.WinForms.Drawing.IWindowsColorScheme colorScheme = UIRendererManager.ColorScheme;
+      switch (colorScheme.BaseColorSchemeType) {
+        case QuaneniaSoftware.UI.WinForms.Drawing.WindowsColorSchemeType.VsModernLight:
+        case QuaneniaSoftware.UI.WinForms.Drawing.WindowsColorSchemeType.VsModernDark:
+          return new MetroSyntaxEditorRenderer(colorScheme);
+        default:
+          return new QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation.SyntaxEditorRenderer();
+      }
     }
     
     public SyntaxEditorRendererFactory() {

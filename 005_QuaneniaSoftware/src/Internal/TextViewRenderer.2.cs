@@ -23,6 +23,11 @@ namespace QuaneniaSoftware.Internal {
 			this.textView = textView;
 		}
 
+		private static Rectangle GetArrangedBounds(TextViewDrawContext context, IUIElement marginContent) {
+			Rectangle arranged = marginContent.Bounds;
+			return new Rectangle(context.Bounds.X + arranged.X, context.Bounds.Y + arranged.Y, arranged.Width, arranged.Height);
+		}
+
 		/// <summary>
 		/// Draws all the fixed <see cref="IEditorViewMargin"/> objects registered with the text view.
 		/// </summary>
@@ -73,6 +78,11 @@ namespace QuaneniaSoftware.Internal {
 										topOffset += marginContent.DesiredSize.Height;
 										break;
 								}
+
+								// The view has arranged the margin where it draws it (the side margins span the text
+								// area's height, so that their lines meet the text's lines)
+								if (marginBounds != null)
+									marginBounds = GetArrangedBounds(context, marginContent);
 
 								// If there are margin bounds available, draw it
 								if (marginBounds != null) {
@@ -144,6 +154,11 @@ namespace QuaneniaSoftware.Internal {
 										topOffset += marginContent.DesiredSize.Height;
 										break;
 								}
+
+								// The view has arranged the margin where it draws it (the side margins span the text
+								// area's height, so that their lines meet the text's lines)
+								if (marginBounds != null)
+									marginBounds = GetArrangedBounds(context, marginContent);
 
 								// If there are margin bounds available, draw it
 								if (marginBounds != null) {

@@ -130,8 +130,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 					AddDarkThemeColors(DisplayItemClassificationTypeKeys.InactiveSelectedText, null, "#38383A", null);
 					AddDarkThemeColors(DisplayItemClassificationTypeKeys.IndentationGuides, null, "#2E2E30", null);
 					AddDarkThemeColors(DisplayItemClassificationTypeKeys.IndicatorMargin, null, "#2A2A2C", null);
-					AddDarkThemeColors(DisplayItemClassificationTypeKeys.LineNumberCurrent, "#26221F", null, null);
-					AddDarkThemeColors(DisplayItemClassificationTypeKeys.LineNumbers, "#5C5958", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.LineNumberCurrent, "#DADBF0", null, null);
+					AddDarkThemeColors(DisplayItemClassificationTypeKeys.LineNumbers, "#F4F2F1", null, null);
 					AddDarkThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginSquare, "#636160", "#DADBF0", null);
 					AddDarkThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginVerticalRule, "#3E3C3B", null, null);
 					AddDarkThemeColors(DisplayItemClassificationTypeKeys.RevertedChangesMark, null, "#FF5233", null);
@@ -171,8 +171,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 					AddLightThemeColors(DisplayItemClassificationTypeKeys.InactiveSelectedText, null, "#EFEFED", null);
 					AddLightThemeColors(DisplayItemClassificationTypeKeys.IndentationGuides, null, "#F8F8F6", null);
 					AddLightThemeColors(DisplayItemClassificationTypeKeys.IndicatorMargin, null, "#F6F2F2", null);
-					AddLightThemeColors(DisplayItemClassificationTypeKeys.LineNumberCurrent, "#DADBF0", null, null);
-					AddLightThemeColors(DisplayItemClassificationTypeKeys.LineNumbers, "#F4F2F1", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.LineNumberCurrent, "#26221F", null, null);
+					AddLightThemeColors(DisplayItemClassificationTypeKeys.LineNumbers, "#5C5958", null, null);
 					AddLightThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginSquare, "#BCB7B3", null, null);
 					AddLightThemeColors(DisplayItemClassificationTypeKeys.OutliningMarginVerticalRule, "#CECAC7", null, null);
 					AddLightThemeColors(DisplayItemClassificationTypeKeys.RevertedChangesMark, null, "#FF5233", null);

@@ -306,6 +306,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 					}
 					Padding border = BorderPadding;
 					textAreaViewportBounds = new Rectangle(border.Left + host.X + left, border.Top + host.Y + top, Math.Max(0, host.Width - left - right), Math.Max(0, host.Height - top - bottom));
+
+					// The side margins draw their lines at the lines' text-area tops, so they span the text area's height
+					// (beside the ruler and other top or bottom margins is empty space).
+					for (int index = 0; index < placed.Count; index++) {
+						switch (placed[index].Key.Placement) {
+							case EditorViewMarginPlacement.FixedLeft:
+							case EditorViewMarginPlacement.FixedRight:
+							case EditorViewMarginPlacement.ScrollableLeft:
+							case EditorViewMarginPlacement.ScrollableRight:
+								Rectangle sideBounds = placed[index].Value;
+								placed[index] = new KeyValuePair<IEditorViewMargin, Rectangle>(placed[index].Key, new Rectangle(sideBounds.X, textAreaViewportBounds.Y - border.Top, sideBounds.Width, textAreaViewportBounds.Height));
+								break;
+						}
+					}
 				}
 				foreach (IEditorViewMargin margin in margins) {
 					IUIElement element = margin.VisualElement;
