@@ -238,6 +238,10 @@ namespace QuaneniaSoftware.Internal {
 			// becomes 20. Sizes of 0.1 or less are omitted.
 			string result = string.Format(CultureInfo.InvariantCulture, EncodedStrings.Get(4802), EncodedStrings.Get(4870), fontTableBuilder, colorTableBuilder, (FontFamily != null ? EncodedStrings.Get(4894) : string.Empty), ((FontSizeInPoints > 0.1) ? EncodedStrings.Get(4904) + (Math.Round(FontSizeInPoints) * 2).ToString() : string.Empty), bodyBuilder, EncodedStrings.Get(4796));
 
+			// While the hidden line ending is empty there is nothing to replace (String.Replace refuses an empty value).
+			if (string.IsNullOrEmpty(EncodedStrings.Get(4430)))
+				return result;
+
 			// Line endings in the built text are replaced according to LineTerminator.
 			// CarriageReturnNewline keeps the text as built, and any other value falls through to
 			// the final replacement.

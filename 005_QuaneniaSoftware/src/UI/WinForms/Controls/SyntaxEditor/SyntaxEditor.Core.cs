@@ -305,10 +305,23 @@ public partial class SyntaxEditor
 	/// <param name="keys">The key with its modifiers, or <see cref="Keys.None"/> for a typed character.</param>
 	/// <param name="ch">The typed character.</param>
 	/// <returns><c>true</c> if the key or character was handled; otherwise, <c>false</c>.</returns>
+	/// <remarks>
+	/// While an incremental search runs, a key other than a modifier or the incremental search commands goes to the search
+	/// first: Backspace and Escape stay there, and any other key ends the search and then does its own work.
+	/// </remarks>
 	private bool ProcessKeyInput(IEditorView view, Keys keys, char ch)
 	{
 		if (view == null)
 			return false;
+		if ((keys != Keys.None) && (view.Searcher is EditorViewSearcher searcher) && searcher.IsIncrementalSearchActive)
+		{
+			Keys keyCode = keys & Keys.KeyCode;
+			Commands.Command command = this.PerformCommand(keys);
+			if ((keyCode != Keys.ShiftKey) && (keyCode != Keys.ControlKey) && (keyCode != Keys.Menu)
+				&& !(command is EditActions.IncrementalSearchAction) && !(command is EditActions.ReverseIncrementalSearchAction)
+				&& searcher.ProcessIncrementalSearchKey(keys))
+				return true;
+		}
 		return this.PerformEditAction(view, keys, ch);
 	}
 

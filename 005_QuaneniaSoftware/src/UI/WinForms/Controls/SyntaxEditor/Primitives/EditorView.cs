@@ -626,24 +626,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		}
 
 		/// <summary>
-		/// Types text at the selection: the text replaces the selected text, or in overwrite mode the characters after the caret.
+		/// Types text at the selection: the text replaces the selected text (of every range), or in overwrite mode the characters
+		/// after the caret; while an incremental search runs, the text goes to the search instead.
 		/// </summary>
 		/// <param name="e">The typed text.</param>
 		internal void OnPreviewTextComposition(TextCompositionEventArgs e) {
 			if ((e == null) || e.Handled || string.IsNullOrEmpty(e.Text))
 				return;
-			e.Handled = true;
-			if (SyntaxEditor.IsOverwriteModeActive && selection.IsZeroLength) {
-				// Overwriting replaces as many characters of the line as are typed.
-				TextPosition caret = selection.CaretPosition;
-				ITextSnapshotLine line = CurrentSnapshot.Lines[Math.Min(caret.Line, CurrentSnapshot.Lines.Count - 1)];
-				int length = Math.Max(0, Math.Min(e.Text.Length, line.Length - caret.Character));
-				if (length > 0) {
-					using (selection.CreateBatch(EditorViewSelectionBatchOptions.None))
-						selection.SelectRange(caret, new TextPosition(caret.Line, caret.Character + length), SelectionModes.ContinuousStream);
-				}
+
+			// While an incremental search runs, typed text is its find text
+			if (((EditorViewSearcher)Searcher).ProcessIncrementalSearchText(e.Text)) {
+				e.Handled = true;
+				return;
 			}
-			ReplaceSelectedText(TextChangeTypes.Typing, e.Text, new EditorViewTextChangeOptions(this) { CanMergeIntoPreviousChange = true });
+
+			e.Handled = ReplaceSelectedText(TextChangeTypes.Typing, e.Text,
+				new EditorViewTextChangeOptions(this) { CanApplyToMultipleSelections = true, CanMergeIntoPreviousChange = true, CheckReadOnly = true });
 		}
 
 		/// <inheritdoc/>
@@ -663,34 +661,151 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 		/// <inheritdoc/>
 		public bool DeleteSelectedText(ITextChangeType type, EditorViewTextChangeOptions options) {
-			if (selection.IsZeroLength && selection.Ranges.All(range => range.IsZeroLength))
+			options ??= new EditorViewTextChangeOptions(this);
+			var snapshot = CurrentSnapshot;
+			var deletions = new List<TextRange>();
+			var carets = new List<int>();
+
+			if (selection.Mode == SelectionModes.Block) {
+				// Each line of the block loses the characters the block covers on it; virtual space has none to lose
+				var viewLine = GetViewLine(selection.PositionRange.FirstPosition);
+				foreach (var characterRange in GetCharacterIndexRanges(selection.PositionRange)) {
+					if (viewLine == null)
+						break;
+					var range = (options.BlockEditRangeAdjustFunc != null) ? options.BlockEditRangeAdjustFunc(viewLine, characterRange) : characterRange;
+					deletions.Add(new TextRange(viewLine.CharacterIndexToOffset(range.Min), viewLine.CharacterIndexToOffset(range.Max)));
+					viewLine = viewLine.NextLine;
+				}
+			}
+			else {
+				var ranges = options.CanApplyToMultipleSelections ? selection.Ranges.ToArray() : new[] { selection.PositionRange };
+				foreach (var range in ranges) {
+					var editRange = (range.IsZeroLength && (options.ZeroLengthEditRangeAdjustFunc != null)) ? options.ZeroLengthEditRangeAdjustFunc(range.EndPosition) : range;
+					deletions.Add(snapshot.PositionRangeToTextRange(editRange).NormalizedTextRange);
+				}
+			}
+
+			var change = snapshot.CreateTextChange(type, options);
+			var shift = 0;
+			foreach (var deletion in deletions.OrderBy(r => r.StartOffset)) {
+				carets.Add(deletion.StartOffset + shift);
+				if (!deletion.IsZeroLength) {
+					change.DeleteText(deletion);
+					shift -= deletion.Length;
+				}
+			}
+			if (change.Operations.Count == 0)
 				return false;
-			return ReplaceSelectedText(type, string.Empty, options);
+
+			using (selection.CreateBatch()) {
+				if (!change.Apply())
+					return false;
+				snapshot = CurrentSnapshot;
+				if (selection.Mode == SelectionModes.Block) {
+					// The block becomes a zero-width block at its left edge
+					var lastCaret = snapshot.OffsetToPosition(carets[carets.Count - 1]);
+					selection.SelectRange(new TextPositionRange(snapshot.OffsetToPosition(carets[0]), lastCaret), SelectionModes.Block);
+				}
+				else
+					selection.SelectRanges(carets.Select(offset => new TextPositionRange(snapshot.OffsetToPosition(offset))).ToArray(), selection.Ranges.PrimaryIndex);
+				change.PostSelectionPositionRanges = TextPositionRange.CreateCollection(selection.Ranges, selection.Ranges.PrimaryIndex);
+			}
+			return true;
 		}
 
 		/// <inheritdoc/>
 		public bool ReplaceSelectedText(ITextChangeType type, string text, EditorViewTextChangeOptions options) {
-			if (options == null)
-				options = new EditorViewTextChangeOptions(this);
-			ITextChange change = CurrentSnapshot.CreateTextChange(type, options);
-			text = text ?? string.Empty;
-			var caretOffsets = new List<int>();
-			int shift = 0;
-			// Each range, in document order, takes the text, and a caret follows each inserted text.
-			foreach (TextRange range in selection.GetTextRanges().Select(r => r.NormalizedTextRange).OrderBy(r => r.StartOffset)) {
-				if (options.CheckReadOnly && SyntaxEditor.Document.IsTextRangeReadOnly(range))
-					return false;
-				change.ReplaceText(range, text);
-				caretOffsets.Add(range.StartOffset + shift + text.Length);
-				shift += text.Length - range.Length;
+			options ??= new EditorViewTextChangeOptions(this);
+			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
+			var snapshot = CurrentSnapshot;
+			var isOverwrite = (type == TextChangeTypes.Typing) && SyntaxEditor.IsOverwriteModeActive;
+
+			// The edits: the range each replaces, the text that goes in (virtual space filled first), and what is selected after
+			var edits = new List<Tuple<TextRange, string>>();
+			var isBlockResult = false;
+			if ((selection.Mode == SelectionModes.Block) && !text.Contains('\n')) {
+				// Typing in a block puts the text on each of its lines, in place of what the block covers there
+				var viewLine = GetViewLine(selection.PositionRange.FirstPosition);
+				foreach (var characterRange in GetCharacterIndexRanges(selection.PositionRange)) {
+					if (viewLine == null)
+						break;
+					var start = viewLine.CharacterIndexToPosition(characterRange.Min);
+					var fill = options.VirtualCharacterFill ? GetVirtualCharacterFillString(start, true) : string.Empty;
+					edits.Add(Tuple.Create(new TextRange(viewLine.CharacterIndexToOffset(characterRange.Min), viewLine.CharacterIndexToOffset(characterRange.Max)), fill + text));
+					viewLine = viewLine.NextLine;
+				}
+				isBlockResult = true;
 			}
-			if ((change.Operations.Count == 0) || !change.Apply())
+			else if (options.IsBlock) {
+				// A block of text goes in line by line at the caret's column, from the caret's line down, in place of the
+				// selection
+				if (!selection.IsZeroLength) {
+					DeleteSelectedText(type, new EditorViewTextChangeOptions(this) { CheckReadOnly = options.CheckReadOnly, VirtualCharacterFill = false });
+					snapshot = CurrentSnapshot;
+				}
+				var caret = selection.FirstPosition;
+				var location = GetCharacterBounds(caret).Left;
+				var blockLines = text.Split('\n');
+				var lines = snapshot.Lines;
+				for (var index = 0; index < blockLines.Length; index++) {
+					var lineIndex = caret.Line + index;
+					if (lineIndex >= lines.Count) {
+						// Lines past the end of the document are added, filled to the column with spaces
+						var padding = new string(' ', Math.Max(0, GetCharacterColumn(caret) ));
+						edits.Add(Tuple.Create(new TextRange(snapshot.Length), "\n" + padding + blockLines[index]));
+						continue;
+					}
+					var position = (index == 0) ? caret : GetViewLine(new TextPosition(lineIndex, 0)).LocationToPosition(location, LocationToPositionAlgorithm.Block, true);
+					var fill = options.VirtualCharacterFill ? GetVirtualCharacterFillString(position, true) : string.Empty;
+					edits.Add(Tuple.Create(new TextRange(snapshot.PositionToOffset(position)), fill + blockLines[index]));
+				}
+			}
+			else {
+				var ranges = options.CanApplyToMultipleSelections ? selection.Ranges.ToArray() : new[] { selection.PositionRange };
+				foreach (var range in ranges) {
+					var textRange = snapshot.PositionRangeToTextRange(range).NormalizedTextRange;
+
+					// Overwrite mode types over the characters after the caret, up to the line end
+					if (isOverwrite && textRange.IsZeroLength && !IsVirtualCharacter(range.FirstPosition, true)) {
+						var line = snapshot.Lines[range.FirstPosition.Line];
+						textRange = new TextRange(textRange.StartOffset, Math.Min(line.EndOffset, textRange.StartOffset + text.Length));
+					}
+					var fill = (options.VirtualCharacterFill && !string.IsNullOrEmpty(text)) ? GetVirtualCharacterFillString(range.FirstPosition, true) : string.Empty;
+					edits.Add(Tuple.Create(textRange, fill + text));
+				}
+			}
+
+			var change = snapshot.CreateTextChange(type, options);
+			var shift = 0;
+			var resultRanges = new List<TextRange>();
+			foreach (var edit in edits.OrderBy(e => e.Item1.StartOffset)) {
+				change.ReplaceText(edit.Item1, edit.Item2);
+				var start = edit.Item1.StartOffset + shift;
+				var end = start + edit.Item2.Length;
+				resultRanges.Add(options.SelectInsertedText ? new TextRange(start, end) : new TextRange(end));
+				shift += edit.Item2.Length - edit.Item1.Length;
+			}
+			if (change.Operations.Count == 0)
 				return false;
-			ITextSnapshot snapshot = CurrentSnapshot;
-			selection.SelectRanges(caretOffsets.Select(offset => {
-				TextPosition position = snapshot.OffsetToPosition(Math.Min(offset, snapshot.Length));
-				return new TextPositionRange(position, position);
-			}).ToArray());
+
+			using (selection.CreateBatch()) {
+				if (!change.Apply())
+					return false;
+				snapshot = CurrentSnapshot;
+				if (isBlockResult && (resultRanges.Count > 0)) {
+					// The caret stays a zero-width block, after the typed text on each line
+					selection.SelectRange(new TextPositionRange(snapshot.OffsetToPosition(resultRanges[0].EndOffset), snapshot.OffsetToPosition(resultRanges[resultRanges.Count - 1].EndOffset)), SelectionModes.Block);
+				}
+				else if (options.IsBlock) {
+					var last = resultRanges[resultRanges.Count - 1];
+					selection.SelectRange(snapshot.OffsetToPosition(last.EndOffset), snapshot.OffsetToPosition(last.EndOffset), SelectionModes.ContinuousStream);
+				}
+				else
+					selection.SelectRanges(resultRanges.Select(range => snapshot.TextRangeToPositionRange(range)).ToArray(), selection.Ranges.PrimaryIndex);
+				change.PostSelectionPositionRanges = (selection.Mode == SelectionModes.Block)
+					? TextPositionRange.CreateCollection(selection.PositionRange, true)
+					: TextPositionRange.CreateCollection(selection.Ranges, selection.Ranges.PrimaryIndex);
+			}
 			return true;
 		}
 
@@ -879,7 +994,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		}
 
 		/// <inheritdoc/>
-		public bool IsIncrementalSearchActive { get; internal set; }
+		public bool IsIncrementalSearchActive => (searcher != null) && searcher.IsIncrementalSearchActive;
 
 		/// <inheritdoc/>
 		public override bool IsWhitespaceVisible => SyntaxEditor.IsWhitespaceVisible;
@@ -905,7 +1020,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		public IEditorViewScroller Scroller => scroller;
 
 		/// <inheritdoc/>
-		public IEditorViewSearcher Searcher { get; internal set; }
+		public IEditorViewSearcher Searcher => searcher ??= new EditorViewSearcher(this);
+
+		/// <summary>
+		/// The searcher, made on first use.
+		/// </summary>
+		private EditorViewSearcher searcher;
+
+		/// <summary>
+		/// Returns the range of the current snapshot that a search with a scope covers.
+		/// </summary>
+		/// <param name="scope">The <see cref="EditorSearchScope"/>.</param>
+		/// <returns>The <see cref="TextSnapshotRange"/>.</returns>
+		internal TextSnapshotRange GetEditorSearchRange(EditorSearchScope scope) => ((EditorViewSearcher)Searcher).GetEditorSearchRange(scope);
 
 		/// <inheritdoc/>
 		public IEditorViewSelection Selection => selection;

@@ -1,0 +1,128 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.SyntaxEditor
+{
+
+	public class EditingTests
+	{
+
+		public EditingTests()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
+		}
+
+		/// <summary>
+		/// An editor whose key input the tests send as the form would.
+		/// </summary>
+		private class KeyedEditor : UI.WinForms.Controls.SyntaxEditor.SyntaxEditor
+		{
+			public void Press(Keys keyData)
+			{
+				var e = new KeyEventArgs(keyData);
+				OnKeyDown(e);
+			}
+
+			public void Type(string text)
+			{
+				foreach (char ch in text)
+					OnKeyPress(new KeyPressEventArgs(ch));
+			}
+		}
+
+		private static Form Show(UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor)
+		{
+			var form = new Form { ClientSize = new Size(500, 300) };
+			editor.Dock = DockStyle.Fill;
+			form.Controls.Add(editor);
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		[Fact]
+		public void TypesEntersTabsAndOverwrites()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				editor.Type("ab");
+				editor.Press(Keys.Enter);
+				editor.Type("cd");
+				Assert.Equal("ab\ncd", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Home);
+				editor.Press(Keys.Tab);
+				Assert.Equal("ab\n\tcd", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Insert);
+				editor.Type("X");
+				Assert.Equal("ab\n\tXd", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void MovesAndSelectsByKeys()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("one two\nthree four\nfive");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.Home);
+				editor.Press(Keys.Down);
+				editor.Press(Keys.Right);
+				Assert.Equal(new TextPosition(1, 1), view.Selection.CaretPosition);
+				editor.Press(Keys.Shift | Keys.End);
+				Assert.Equal("hree four", view.SelectedText);
+				editor.Press(Keys.Control | Keys.A);
+				Assert.Equal(editor.Document.CurrentSnapshot.Length, view.Selection.Length);
+			}
+		}
+
+		[Fact]
+		public void UndoesAndRedoes()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				editor.Type("abc");
+				editor.Press(Keys.Enter);
+				editor.Type("d");
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("abc\n", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Z);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Y);
+				Assert.Equal("abc", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal(new TextPosition(0, 3), editor.ActiveView.Selection.CaretPosition);
+			}
+		}
+
+		[Fact]
+		public void CutsCopiesAndPastesThroughTheClipboard()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("alpha beta");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				view.Selection.SelectRange(0, 5, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.C);
+				Assert.Equal("alpha", Clipboard.GetText());
+				view.Selection.SelectRange(6, 10, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.X);
+				Assert.Equal("alpha ", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.V);
+				editor.Press(Keys.Control | Keys.V);
+				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+	}
+
+}
