@@ -40,7 +40,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 			throw new ArgumentNullException("session");
 		// The editor's color scheme is used when the session exposes one; otherwise the global
 		// renderer scheme is used.
-		colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.ColorScheme ?? UIRendererManager.ColorScheme;
+		colorScheme = (session as IntelliPromptSessionBase)?.View?.SyntaxEditor?.GetColorScheme() ?? UIRendererManager.ColorScheme;
 
 		// Standard initialization
 		this.SetStyle(ControlStyles.Selectable, true);
@@ -128,7 +128,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 			labelWidth = (int)DrawingHelper.MeasureString(g, this.Session.Label, boldFont, sf).Width + this.LogicalDirectoryMembershipSeparatorPadding;
 		}
 		int inset = 1 + this.LogicalBorderThickness;
-		this.currentInputRectangle = new Rectangle(inset + labelWidth, inset, Math.Max(0, availableSize.Width - 2 * inset - labelWidth), Math.Max(0, availableSize.Height - 2 * inset));
+		this.currentInputRectangle = new Rectangle(inset + labelWidth, this.LogicalBorderThickness, Math.Max(0, availableSize.Width - 2 * inset - labelWidth), Math.Max(0, availableSize.Height - 2 * this.LogicalBorderThickness));
 
 		base.MeasureOverride(g, availableSize);
 		// The control takes all of the space it is offered. The measure pass exists to refresh the

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using QuaneniaSoftware.Internal;
@@ -83,6 +84,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		}
 
 		/// <summary>
+		/// Returns whether the folder or one of its sub-folders holds a snippet of the offered type.
+		/// </summary>
+		private bool HasSnippets(ICodeSnippetFolder folder) {
+			return folder.Items.Any(metadata => (metadata.SnippetTypes & this.SnippetTypes) != 0) || folder.Folders.Any(this.HasSnippets);
+		}
+
+		/// <summary>
 		/// Fills the list with the sub-folders and the snippets of the current folder that have the offered type.
 		/// </summary>
 		private void LoadItems() {
@@ -90,7 +98,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			using (this.Items.CreateBatch()) {
 				this.Items.Clear();
 				foreach (var subFolder in folder.Folders)
-					this.Items.Add(new CompletionItem(subFolder.Name, null) { Tag = subFolder });
+					if (this.HasSnippets(subFolder))
+						this.Items.Add(new CompletionItem(subFolder.Name, null) { Tag = subFolder });
 				foreach (var metadata in folder.Items)
 					if ((metadata.SnippetTypes & this.SnippetTypes) != 0)
 						this.Items.Add(new CompletionItem(metadata.Title, new CommonImageSourceProvider(CommonImageKind.CodeSnippet)) { Tag = metadata, InlineDescription = metadata.Shortcut });
@@ -152,7 +161,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			this.folders.Push(this.RootFolder);
 			this.LoadItems();
 
-			this.selector = new IntelliPromptCodeSnippetSelector(this);
+			this.selector = new IntelliPromptCodeSnippetSelector(this) { Dock = DockStyle.Fill };
 			this.selectorPopup = new IntelliPromptPopup() { PlacementMode = PlacementMode.Bottom, PlacementTarget = view.VisualElement };
 			this.selectorPopup.Controls.Add(this.selector);
 			var caretBounds = GetTextRangeBounds(view, new TextRange(view.Selection.EndOffset));

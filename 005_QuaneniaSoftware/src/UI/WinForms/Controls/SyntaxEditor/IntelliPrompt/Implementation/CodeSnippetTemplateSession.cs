@@ -70,8 +70,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				}
 
 				string text;
-				if (id == SelectedFieldId)
-					text = selectedText;
+				if (id == SelectedFieldId) {
+					// The lines of the selected text after its first are indented as far as the line of the field.
+					var lineStart = code.LastIndexOf('\n', Math.Max(0, start - 1)) + 1;
+					var fieldIndentation = code.Substring(lineStart, start - lineStart);
+					text = selectedText.Replace("\n", "\n" + (fieldIndentation.Trim().Length == 0 ? fieldIndentation : string.Empty));
+				}
 				else if (id == EndFieldId)
 					text = string.Empty;
 				else {

@@ -546,7 +546,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		private static Image CreateXamlImage(CommonImageSet set, CommonImageKind kind) {
 			// Only MetroDark selects the dark strings; MetroLight and every other set get the
 			// light ones.
+			// Auto has no drawing of its own (the image strings have no case for it), so it shows no image.
+			if (kind == CommonImageKind.Auto)
+				return null;
 			string xaml = (set == CommonImageSet.MetroDark) ? GetXamlImageDark(kind) : GetXamlImageLight(kind);
+			// The image strings are among those the code hides, which this source does not hold: with no drawing there
+			// is no image.
+			if (string.IsNullOrEmpty(xaml))
+				return null;
 			// Create a default size of 16x16
 			var defaultSize = new Size(16, 16);
 			// Scale it according to the dpi

@@ -283,6 +283,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				return;
 
 			// The description is shown to the right of the selected item, or to its left when there is no room.
+			content.Dock = DockStyle.Fill;
 			this.descriptionTipPopup = new IntelliPromptPopup() { PlacementMode = PlacementMode.Right, PlacementTarget = this.completionList };
 			this.descriptionTipPopup.Controls.Add(content);
 			this.descriptionTipPopup.NegotiatePlacement(itemBounds);

@@ -198,6 +198,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 
 			var content = this.CreatePopupContent();
 			if (content != null) {
+				// The popup takes the size its control prefers, and the control fills it.
+				content.Dock = DockStyle.Fill;
 				this.popup = new IntelliPromptPopup() { PlacementMode = placementMode, PlacementTarget = this.placementTarget };
 				this.popup.Controls.Add(content);
 				this.Reposition();
