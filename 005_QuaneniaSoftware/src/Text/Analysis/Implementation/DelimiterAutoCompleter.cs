@@ -1,4 +1,5 @@
 namespace QuaneniaSoftware.Text.Analysis.Implementation {
+	using System.Collections.Generic;
 	using QuaneniaSoftware.Text;
 	using QuaneniaSoftware.Text.Implementation;
 	using QuaneniaSoftware.Text.Lexing;
@@ -11,7 +12,7 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation {
 	/// <remarks>The token identifiers tell a delimiter from the same character inside a comment or a string.</remarks>
 	public class DelimiterAutoCompleter : IEditorDocumentTextChangeEventSink {
 
-		private TextSnapshotOffset? insertedCloserOffset;
+		private readonly List<TextSnapshotOffset> insertedCloserOffsets = new List<TextSnapshotOffset>();
 
 		/// <summary>
 		/// Gets or sets whether strings that a single quote opens are completed.
@@ -80,15 +81,22 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation {
 			int offset = new TextSnapshotOffset(e.NewSnapshot, e.TextChange.Operations[0].InsertionEndOffset - 1).TranslateTo(snapshot, TextOffsetTrackingMode.Negative).Offset;
 			char character = typedText[0];
 
-			// A closer typed just before the one inserted for it steps over that one
-			TextSnapshotOffset? closerOffset = this.insertedCloserOffset;
-			this.insertedCloserOffset = null;
-			if ((closerOffset != null) && (closerOffset.Value.Snapshot.Document == snapshot.Document)
-				&& (closerOffset.Value.TranslateTo(snapshot, TextOffsetTrackingMode.Positive).Offset == offset + 1) && (snapshot[offset + 1] == character)) {
-				ITextChange deletion = snapshot.CreateTextChange(TextChangeTypes.AutoCorrect, new TextChangeOptions() { RetainSelection = true });
-				deletion.DeleteText(new TextRange(offset + 1, offset + 2));
-				deletion.Apply();
-				return;
+			// A closer typed just before one that was inserted for it steps over that one; closers of other documents, or
+			// whose text is gone, are forgotten
+			for (int index = this.insertedCloserOffsets.Count - 1; index >= 0; index--) {
+				TextSnapshotOffset closerOffset = this.insertedCloserOffsets[index];
+				if (closerOffset.Snapshot.Document == snapshot.Document)
+					closerOffset = closerOffset.TranslateTo(snapshot, TextOffsetTrackingMode.Positive);
+				if ((closerOffset.Snapshot != snapshot) || closerOffset.IsDeleted || (closerOffset.Offset >= snapshot.Length)) {
+					this.insertedCloserOffsets.RemoveAt(index);
+				}
+				else if ((closerOffset.Offset == offset + 1) && (snapshot[offset + 1] == character)) {
+					this.insertedCloserOffsets.RemoveAt(index);
+					ITextChange deletion = snapshot.CreateTextChange(TextChangeTypes.AutoCorrect, new TextChangeOptions() { RetainSelection = true });
+					deletion.DeleteText(new TextRange(offset + 1, offset + 2));
+					deletion.Apply();
+					return;
+				}
 			}
 
 			string closer = this.GetCloser(snapshot, offset, character);
@@ -97,7 +105,7 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation {
 			ITextChange change = snapshot.CreateTextChange(TextChangeTypes.AutoCorrect, new TextChangeOptions() { RetainSelection = true });
 			change.InsertText(offset + 1, closer);
 			change.Apply();
-			this.insertedCloserOffset = new TextSnapshotOffset(editor.Document.CurrentSnapshot, offset + 1);
+			this.insertedCloserOffsets.Add(new TextSnapshotOffset(editor.Document.CurrentSnapshot, offset + 1));
 		}
 
 		void IEditorDocumentTextChangeEventSink.NotifyDocumentTextChanging(SyntaxEditor editor, EditorSnapshotChangingEventArgs e) {
