@@ -8,6 +8,8 @@ using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
+using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Input;
@@ -33,6 +35,18 @@ public class EditorOutliningMargin : EditorViewMarginBase
 	private DateTime lastClickTime;
 	private Point lastClickPoint;
 
+	/// <summary>
+	/// Initializes a new instance of the <see cref="EditorOutliningMargin"/> class, which shows the outlining nodes beside the
+	/// text and collapses or expands the node that is clicked.
+	/// </summary>
+	/// <param name="view">The <see cref="IEditorView"/> that owns the margin.</param>
+	public EditorOutliningMargin(IEditorView view)
+		: base(view, EditorViewMarginKeys.Outlining, EditorViewMarginPlacement.FixedLeft, new[] { new Ordering(EditorViewMarginKeys.Selection, OrderPlacement.Before) })
+	{
+		this.InitializeInputAdapter();
+		this.AddHighlightAdornment();
+	}
+
 	private void AddHighlightAdornment()
 	{
 		IAdornmentLayer adornmentLayer = this.View.GetAdornmentLayer(AdornmentLayerDefinitions.Highlight);
@@ -49,7 +63,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		this.inputAdapter.PointerExited += new EventHandler<InputPointerEventArgs>(this.OnInputAdapterPointerExited);
 		this.inputAdapter.PointerMoved += new EventHandler<InputPointerEventArgs>(this.OnInputAdapterPointerMoved);
 		this.inputAdapter.PointerPressed += new EventHandler<InputPointerButtonEventArgs>(this.OnInputAdapterPointerPressed);
-		this.inputAdapter.AttachedEventKinds = InputAdapterEventKinds.PointerButtons | InputAdapterEventKinds.PointerMovement | InputAdapterEventKinds.PointerEnterExit;
+		this.inputAdapter.AttachedEventKinds = InputAdapterEventKinds.PointerPressed | InputAdapterEventKinds.PointerReleased | InputAdapterEventKinds.PointerMoved | InputAdapterEventKinds.PointerEntered | InputAdapterEventKinds.PointerExited;
 	}
 
 	private void CollapseNodeRecursive(IOutliningNode node)
@@ -187,7 +201,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 				this.highlightedRange = value;
 				if (base.View is EditorView editorView)
 				{
-					editorView.InvalidateAdornments(AdornmentInvalidationReason.CollapsibleRegionHighlight, null);
+					editorView.InvalidateRender();
 				}
 			}
 		}
@@ -204,7 +218,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		{
 			return;
 		}
-		Rectangle? rectangle = TextViewBoundsHelper.GetTextRangeBounds(base.View, this.highlightedRange.Value);
+		Rectangle? rectangle = SelectionGeometry.GetTextRangeBounds(base.View, new HighlightedRangeProvider { TextRange = this.highlightedRange.Value.TextRange });
 		if (!rectangle.HasValue)
 		{
 			return;
@@ -255,7 +269,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		Point previousClickPoint = this.lastClickPoint;
 		this.lastClickTime = DateTime.Now;
 		this.lastClickPoint = e.GetPosition(view.SyntaxEditor);
-		bool isDoubleClick = PointerClickHelper.IsDoubleClick(previousClickPoint, this.lastClickPoint, previousClickTime, this.lastClickTime, e.DeviceKind == InputDeviceKind.Touch);
+		bool isDoubleClick = ControlHelper.IsDoubleClick(previousClickPoint, this.lastClickPoint, previousClickTime, this.lastClickTime, e.DeviceKind == InputDeviceKind.Touch);
 		// Focus is taken even when the press is later ignored for lack of outlining.
 		view.Focus(FocusState.Programmatic);
 
@@ -327,7 +341,7 @@ public class EditorOutliningMargin : EditorViewMarginBase
 				{
 					// Resetting the click time keeps a quick second click on the glyph from
 					// counting as a double-click.
-					this.lastClickTime = EditorView.NoClickTime;
+					this.lastClickTime = DateTime.MinValue;
 					return;
 				}
 			}
@@ -616,4 +630,13 @@ public class EditorOutliningMargin : EditorViewMarginBase
 		}
 		return new Size(this.MarginWidth, availableSize.Height);
 	}
+
+	/// <summary>
+	/// Hands the highlighted range to the bounds lookup.
+	/// </summary>
+	private sealed class HighlightedRangeProvider : ITextRangeProvider
+	{
+		public TextRange TextRange { get; set; }
+	}
 }
+
