@@ -439,15 +439,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 tabbedMdiRootContainer = null;
             }
 
+            // If the control is a form, set its IsMdiContainer property
+            if (parentContainer is Form)
+                ((Form)parentContainer).IsMdiContainer = (documentMdiStyle == DocumentMdiStyle.Standard);
+
             // Documents are only shown again for the Tabbed and inner-fill styles. The Standard
             // style leaves the old windows closed.
             switch (documentMdiStyle) {
                 case DocumentMdiStyle.Tabbed:
                 case DocumentMdiStyle.ToolWindowInnerFill:
-
-                    // If the control is a form, set its IsMdiContainer property
-                    if (parentContainer is Form)
-                        ((Form)parentContainer).IsMdiContainer = (documentMdiStyle == DocumentMdiStyle.Standard);
 
                     // Create the tabbed MDI root container
                     if ((documentMdiStyle == DocumentMdiStyle.Tabbed) && (tabbedMdiRootContainer == null)) {
@@ -460,9 +460,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                         tabbedMdiRootContainer.Visible = true;
                     }
 
-                    // Display old MDI windows
-                    foreach (TabbedMdiWindow tabbedMdiWindow in oldDocumentWindows)
-                        this.DisplayTabbedMdiWindowAsDocument(tabbedMdiWindow);
+                    // Display old MDI windows; with the inner fill they were closed above
+                    if (documentMdiStyle == DocumentMdiStyle.Tabbed) {
+                        foreach (TabbedMdiWindow tabbedMdiWindow in oldDocumentWindows)
+                            this.DisplayTabbedMdiWindowAsDocument(tabbedMdiWindow);
+                    }
                     break;
             }
 

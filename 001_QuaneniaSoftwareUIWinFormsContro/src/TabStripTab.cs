@@ -145,7 +145,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			this.isDragStartPending = false;
 
 			if ((e.Button == MouseButtons.Right) && (this.TabStrip != null))
-				this.TabStrip.RaiseTabStripPageTabContextMenuEvent(new TabStripPageContextMenuEventArgs(this.tabStripPage, new Rectangle(e.X, e.Y, 0, 0)));
+				this.TabStrip.RaiseTabStripPageTabContextMenuEvent(new TabStripPageContextMenuEventArgs(this.tabStripPage, this.TabStrip.RectangleToScreen(new Rectangle(e.X, e.Y, 0, 0))));
 		}
 
 		/// <summary>

@@ -578,6 +578,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
         /// <returns><see langword="true"/> if the <see cref="TabbedMdiWindowContextMenuItemType"/> is visible; otherwise, <see langword="false"/>.</returns>
         public virtual bool IsMenuItemVisible(TabbedMdiWindowContextMenuItemType menuItemType) {
             switch (menuItemType) {
+                case TabbedMdiWindowContextMenuItemType.Close:
+                case TabbedMdiWindowContextMenuItemType.CloseAllButThis:
+                    return true;
+
                 case TabbedMdiWindowContextMenuItemType.NewHorizontalTabbedMdiContainer:
                 case TabbedMdiWindowContextMenuItemType.NewVerticalTabbedMdiContainer:
                 case TabbedMdiWindowContextMenuItemType.MoveToNextTabbedMdiContainer:
