@@ -221,6 +221,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                             // the two must stay paired.
                             this.AddSuspendUpdatesReference();
                             try {
+                                // The window that is about to become active is announced first, as on the other docking paths
+                                if (!toolWindow.Active)
+                                    RaiseWindowActivatingEvent(new TabbedMdiWindowEventArgs(toolWindow));
 
                                 ToolWindowContainer separatorContainer = null;
                                 parentContainer.SuspendLayout();
