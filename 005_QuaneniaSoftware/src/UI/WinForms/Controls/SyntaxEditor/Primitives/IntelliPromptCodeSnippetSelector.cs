@@ -128,7 +128,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 			labelWidth = (int)DrawingHelper.MeasureString(g, this.Session.Label, boldFont, sf).Width + this.LogicalDirectoryMembershipSeparatorPadding;
 		}
 		int inset = 1 + this.LogicalBorderThickness;
-		this.currentInputRectangle = new Rectangle(inset + labelWidth, inset, Math.Max(0, availableSize.Width - 2 * inset - labelWidth), Math.Max(0, availableSize.Height - 2 * inset));
+		this.currentInputRectangle = new Rectangle(inset + labelWidth, this.LogicalBorderThickness, Math.Max(0, availableSize.Width - 2 * inset - labelWidth), Math.Max(0, availableSize.Height - 2 * this.LogicalBorderThickness));
 
 		base.MeasureOverride(g, availableSize);
 		// The control takes all of the space it is offered. The measure pass exists to refresh the
