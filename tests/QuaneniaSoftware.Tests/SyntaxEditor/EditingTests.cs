@@ -123,6 +123,59 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
+		[Fact]
+		public void FindsAndReplacesInTheSearchPane()
+		{
+			var editor = new KeyedEditor { SearchOptions = new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions() };
+			editor.Document.SetText("red green red blue red");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.F);
+				var pane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as UI.WinForms.Controls.SyntaxEditor.Primitives.SearchOverlayPane;
+				Assert.NotNull(pane);
+				Assert.Equal("red", pane.SearchOptions.FindText);
+
+				editor.Press(Keys.F3);
+				editor.Press(Keys.F3);
+				Assert.Equal(new TextRange(10, 13), view.Selection.TextRange);
+				pane.SearchOptions.FindText = "purple";
+				editor.Press(Keys.F3);
+				Assert.True(pane.HasNoSearchResults);
+
+				editor.Press(Keys.Control | Keys.H);
+				Assert.True(pane.IsReplaceVisible);
+				pane.SearchOptions.FindText = "red";
+				pane.SearchOptions.ReplaceText = "black";
+				pane.Controls.OfType<Button>().Single(button => button.Text == "\u21CA").PerformClick();
+				Assert.Equal("black green black blue black", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("red green red blue red", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void SearchesIncrementally()
+		{
+			var editor = new KeyedEditor { SearchOptions = new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions() };
+			editor.Document.SetText("cat car cart");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.I);
+				Assert.True(view.IsIncrementalSearchActive);
+				editor.Type("car");
+				Assert.Equal(new TextRange(4, 7), view.Selection.TextRange);
+				editor.Press(Keys.Control | Keys.I);
+				Assert.Equal(new TextRange(8, 11), view.Selection.TextRange);
+				editor.Press(Keys.Back);
+				Assert.Equal("ca", editor.SearchOptions.FindText);
+				editor.Press(Keys.Escape);
+				Assert.False(view.IsIncrementalSearchActive);
+				Assert.Equal("cat car cart", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
 	}
 
 }

@@ -34,6 +34,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 		private bool isReplaceVisible;
 		private bool isUpdatingControls;
 		private IEditorSearchOptions searchOptions;
+		private Control parent;
+		private Size paneSize;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="SearchOverlayPane"/> class.
@@ -43,6 +45,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 			: base(EditorOverlayPaneKeys.Search, view)
 		{
 			this.view = view;
+			this.ForeColor = SystemColors.ControlText;
+			this.BackColor = SystemColors.Control;
 
 			InitializeButton(toggleReplaceButton, "\u25B8", SRName.UISearchOverlayPaneToggleReplaceButtonToolTip, (sender, e) => IsReplaceVisible = !IsReplaceVisible);
 			InitializeButton(findNextButton, "\u2192", SRName.UISearchOverlayPaneFindNextButtonToolTip, (sender, e) => FindNext());
@@ -129,7 +133,32 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 		/// <inheritdoc/>
 		protected override void OnParentChanged(EventArgs e)
 		{
+			if (parent != null)
+				parent.Resize -= OnParentResize;
+			parent = Parent;
+			if (parent != null)
+				parent.Resize += OnParentResize;
 			base.OnParentChanged(e);
+			BringToFront();
+			UpdatePlacement();
+		}
+
+		/// <inheritdoc/>
+		/// <remarks>The pane keeps its own size, at the top right of the control that holds it, whatever bounds it is given.</remarks>
+		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+		{
+			if (!paneSize.IsEmpty)
+			{
+				width = paneSize.Width;
+				height = paneSize.Height;
+				x = (parent != null) ? Math.Max(0, parent.ClientSize.Width - width - SystemInformation.VerticalScrollBarWidth - Spacing) : 0;
+				y = Spacing;
+			}
+			base.SetBoundsCore(x, y, width, height, BoundsSpecified.All);
+		}
+
+		private void OnParentResize(object sender, EventArgs e)
+		{
 			UpdatePlacement();
 		}
 
@@ -138,20 +167,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 		/// </summary>
 		public void UpdatePlacement()
 		{
-			var rowHeight = findTextBox.PreferredHeight;
-			var buttonWidth = rowHeight + Spacing;
-			var textBoxWidth = rowHeight * 10;
+			// Buttons are a little taller than the text boxes, which leaves room for their text
+			var rowHeight = findTextBox.PreferredHeight + Spacing;
+			var buttonWidth = rowHeight;
+			var textBoxWidth = rowHeight * 9;
 			var y = Spacing;
 
-			toggleReplaceButton.Bounds = new Rectangle(Spacing, y, buttonWidth / 2 + Spacing, isReplaceVisible ? rowHeight * 2 + Spacing : rowHeight);
+			toggleReplaceButton.Bounds = new Rectangle(Spacing, y, rowHeight * 2 / 3, isReplaceVisible ? rowHeight * 2 + Spacing : rowHeight);
 			var x = toggleReplaceButton.Right + Spacing;
-			findTextBox.Bounds = new Rectangle(x, y, textBoxWidth, rowHeight);
+			findTextBox.Bounds = new Rectangle(x, y + Spacing / 2, textBoxWidth, findTextBox.PreferredHeight);
 			findNextButton.Bounds = new Rectangle(findTextBox.Right + Spacing, y, buttonWidth, rowHeight);
 			closeButton.Bounds = new Rectangle(findNextButton.Right + Spacing, y, buttonWidth, rowHeight);
 			if (isReplaceVisible)
 			{
 				y += rowHeight + Spacing;
-				replaceTextBox.Bounds = new Rectangle(x, y, textBoxWidth, rowHeight);
+				replaceTextBox.Bounds = new Rectangle(x, y + Spacing / 2, textBoxWidth, replaceTextBox.PreferredHeight);
 				replaceNextButton.Bounds = new Rectangle(replaceTextBox.Right + Spacing, y, buttonWidth, rowHeight);
 				replaceAllButton.Bounds = new Rectangle(replaceNextButton.Right + Spacing, y, buttonWidth, rowHeight);
 			}
@@ -162,9 +192,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 				x = checkBox.Right + Spacing;
 			}
 
-			this.Size = new Size(closeButton.Right + Spacing, y + rowHeight + Spacing);
-			if (Parent != null)
-				this.Location = new Point(Math.Max(0, Parent.ClientSize.Width - Width - SystemInformation.VerticalScrollBarWidth - Spacing), Spacing);
+			paneSize = new Size(closeButton.Right + Spacing, y + rowHeight + Spacing);
+			SetBounds(0, 0, paneSize.Width, paneSize.Height);
 		}
 
 		/// <inheritdoc/>
