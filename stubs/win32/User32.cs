@@ -367,10 +367,11 @@ namespace QuaneniaSoftware.Win32.StandIn
 		/// </summary>
 		public static IntPtr WindowFromPoint(Point point)
 		{
-			// Open forms are in the order they were opened; the last one that holds the point is taken as the topmost.
+			// Open forms are in the order they were opened; the last one that holds the point is taken as the topmost. A
+			// form that answers the hit test as transparent (HTTRANSPARENT) lets the point through to the forms under it.
 			Control found = null;
 			foreach (Form form in Application.OpenForms)
-				if (form.Visible && form.Bounds.Contains(point))
+				if (form.Visible && form.Bounds.Contains(point) && (SendMessage(form.Handle, 0x0084, IntPtr.Zero, (IntPtr)((point.Y << 16) | (point.X & 0xFFFF))) != (IntPtr)(-1)))
 					found = form;
 			while (found != null)
 			{
