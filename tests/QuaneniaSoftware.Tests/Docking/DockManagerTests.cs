@@ -113,42 +113,62 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 
+		/// <summary>
+		/// Drags a tool window container by its title bar, as the user's mouse does, to the guide that the selector picks among
+		/// the dock guides shown during the drag, and drops it there.
+		/// </summary>
+		private static void DragToGuide(ToolWindowContainer container, Func<IEnumerable<Form>, Rectangle> selectGuide)
+		{
+			Rectangle titleBar = Elements(container).First(element => element.GetType().Name == "DockContainerTitleBar").Bounds;
+			Point start = new Point(titleBar.X + 40, titleBar.Y + titleBar.Height / 2);
+			Cursor.Position = container.PointToScreen(start);
+			Mouse(container, "OnMouseDown", MouseButtons.Left, start);
+			foreach (Point point in new[] { new Point(start.X + 20, start.Y - 40), new Point(start.X + 100, start.Y - 200) })
+			{
+				Cursor.Position = container.PointToScreen(point);
+				Mouse(container, "OnMouseMove", MouseButtons.Left, point);
+				Pump();
+			}
+			for (int step = 0; step < 2; step++)
+			{
+				// The first move brings the pointer over the guide's target, which shows the guides that dock to it.
+				Cursor.Position = Center(selectGuide(Application.OpenForms.Cast<Form>().Where(guide => (guide.GetType().Name == "DockGuideForm") && guide.Visible)));
+				Mouse(container, "OnMouseMove", MouseButtons.Left, container.PointToClient(Cursor.Position));
+				Pump();
+			}
+			Mouse(container, "OnMouseUp", MouseButtons.Left, container.PointToClient(Cursor.Position));
+			Pump();
+		}
+
 		[Fact]
 		public void DraggingAToolWindowOverADockGuideDocksItThere()
 		{
 			using (MainForm form = ShowMainForm())
 			{
 				DockManager dockManager = form.DockManager;
-				ToolWindowContainer output = dockManager.ToolWindows["output"].ToolWindowContainer;
+				ToolWindow output = dockManager.ToolWindows["output"];
 				int dragged = 0;
 				dockManager.ToolWindowDragged += (sender, e) => dragged++;
 
-				// The drag follows the pointer: a press on the title bar, then moves while the button is held.
-				Rectangle titleBar = Elements(output).First(element => element.GetType().Name == "DockContainerTitleBar").Bounds;
-				Point start = new Point(titleBar.X + 40, titleBar.Y + titleBar.Height / 2);
-				Cursor.Position = output.PointToScreen(start);
-				Mouse(output, "OnMouseDown", MouseButtons.Left, start);
-				foreach (Point point in new[] { new Point(start.X + 20, start.Y - 40), new Point(start.X + 100, start.Y - 200) })
-				{
-					Cursor.Position = output.PointToScreen(point);
-					Mouse(output, "OnMouseMove", MouseButtons.Left, point);
-					Pump();
-				}
-
 				// The host guides show at the host's edges; the rightmost is the one that docks on the right.
-				Form rightGuide = Application.OpenForms.Cast<Form>().Where(guide => (guide.GetType().Name == "DockGuideForm") && guide.Visible).OrderBy(guide => guide.Right).Last();
-				Cursor.Position = Center(rightGuide.Bounds);
-				Point over = output.PointToClient(Cursor.Position);
-				Mouse(output, "OnMouseMove", MouseButtons.Left, over);
-				Pump();
-				Mouse(output, "OnMouseUp", MouseButtons.Left, over);
-				Pump();
-
-				ToolWindowContainer docked = dockManager.ToolWindows["output"].ToolWindowContainer;
-				Assert.Equal(DockStyle.Right, docked.Dock);
-				Assert.Same(form, docked.Parent);
+				DragToGuide(output.ToolWindowContainer, guides => guides.OrderBy(guide => guide.Right).Last().Bounds);
+				Assert.Equal(DockStyle.Right, output.ToolWindowContainer.Dock);
+				Assert.Same(form, output.ToolWindowContainer.Parent);
 				Assert.Equal(1, dragged);
 				Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), guide => (guide.GetType().Name == "DockGuideForm") && guide.Visible);
+
+				// Over the Colors container the cross of guides shows; its right arm docks the window beside Colors.
+				ToolWindowContainer colors = dockManager.ToolWindows["colors"].ToolWindowContainer;
+				Point colorsCenter = colors.PointToScreen(Center(colors.ClientRectangle));
+				DragToGuide(output.ToolWindowContainer, guides =>
+				{
+					// The cross is three buttons wide and high; its right arm is the middle button of the right column.
+					Form cross = guides.FirstOrDefault(guide => guide.Bounds.Contains(colorsCenter));
+					return (cross == null) ? new Rectangle(colorsCenter, Size.Empty) : new Rectangle(cross.Right - cross.Width / 3, cross.Top + cross.Height / 3, cross.Width / 3, cross.Height / 3);
+				});
+				Assert.Equal(DockStyle.Left, output.ToolWindowContainer.Dock);
+				Assert.Equal(colors.Right, output.ToolWindowContainer.Left);
+				Assert.Equal(2, dragged);
 				form.Close();
 			}
 		}
