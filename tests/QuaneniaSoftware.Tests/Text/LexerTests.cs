@@ -198,6 +198,10 @@ namespace QuaneniaSoftware.Tests.Text
 			CodeDocument document = CreateDocument("f(g", lexer);
 
 			Assert.Equal(new[] { "10@1:f", "9@1:(", "2@1:g" }, ReadAll(document.CurrentSnapshot));
+
+			// A look-ahead that matches no text, such as the end of the text, still lets the match stand.
+			call.LookAheadPattern = "\\(|\\z";
+			Assert.Equal(new[] { "10@1:f", "9@1:(", "10@1:g" }, ReadAll(CreateDocument("f(g", lexer).CurrentSnapshot));
 		}
 
 		[Fact]

@@ -196,14 +196,17 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 		}
 
 		/// <summary>
-		/// Returns the regular expression interpreter of a pattern, compiled once per case sensitivity and direction.
+		/// Returns the regular expression interpreter of a pattern, compiled once per case sensitivity and direction; a
+		/// captured pattern is a capture group, as plain groups capture nothing in patterns that may name macros.
 		/// </summary>
-		private RegexInterpreter GetRegex(string pattern, CaseSensitivity caseSensitivity, bool rightToLeft)
+		private RegexInterpreter GetRegex(string pattern, CaseSensitivity caseSensitivity, bool rightToLeft, bool isCaptured = false)
 		{
-			string key = ((int)caseSensitivity).ToString() + (rightToLeft ? "<" : ">") + pattern;
+			string key = ((int)caseSensitivity).ToString() + (rightToLeft ? "<" : ">") + (isCaptured ? "()" : "") + pattern;
 			if (!this.regexCache.TryGetValue(key, out RegexInterpreter regex))
 			{
 				PatternNode node = new RegexParser().ParsePatternWithTransform(pattern, false, false, this.lexicalMacros, caseSensitivity);
+				if (isCaptured)
+					node = new PatternNode((byte)RegexNodeType.CaptureGroup, node);
 				regex = new PatternCompiler().Compile(node, rightToLeft);
 				this.regexCache[key] = regex;
 			}
@@ -283,17 +286,17 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 
 			if (bestLength > 0)
 			{
-				// Look-around patterns are wrapped in a group, so that a zero-length match such as an end anchor counts.
+				// Look-around patterns are captured, so that a zero-length match such as an end anchor counts.
 				if (!string.IsNullOrEmpty(group.LookAheadPattern))
 				{
 					reader.Offset = startOffset + bestLength;
-					if (this.GetRegex("(" + group.LookAheadPattern + ")", caseSensitivity, false).Match(reader, out _) == MatchType.NoMatch)
+					if (this.GetRegex(group.LookAheadPattern, caseSensitivity, false, true).Match(reader, out _) == MatchType.NoMatch)
 						bestLength = 0;
 					reader.Offset = startOffset;
 				}
 				if ((bestLength > 0) && !string.IsNullOrEmpty(group.LookBehindPattern))
 				{
-					if (this.GetRegex("(" + group.LookBehindPattern + ")", caseSensitivity, true).Match(reader, out _) == MatchType.NoMatch)
+					if (this.GetRegex(group.LookBehindPattern, caseSensitivity, true, true).Match(reader, out _) == MatchType.NoMatch)
 						bestLength = 0;
 					reader.Offset = startOffset;
 				}
