@@ -630,10 +630,8 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
             {
                 if (textSpacer.CharacterIndex >= lowerOffset && textSpacer.CharacterIndex < upperOffset)
                 {
-                    // As with line spacers, the tag type must match TTag exactly.
-                    if (textSpacer.Key is TagSnapshotRange<IIntraTextSpacerTag> { Tag: { } tag } tagRange)
-                        if (tag.GetType() == typeof(TTag))
-                            yield return new TagSnapshotRange<TTag>(tagRange.SnapshotRange, (TTag)tag);
+                    if (textSpacer.Key is TagSnapshotRange<IIntraTextSpacerTag> { Tag: TTag tag } tagRange)
+                        yield return new TagSnapshotRange<TTag>(tagRange.SnapshotRange, tag);
                 }
             }
         }

@@ -60,7 +60,9 @@ namespace QuaneniaSoftware.Internal
 					}
 					TagSnapshotRange<IIntraTextSpacerTag> tagRange = anchors[anchorIndex].Value;
 					spacers.Add(canvas.CreateTextSpacer(builder.Length, tagRange, tagRange.Tag.Size, tagRange.Tag.Baseline));
-					spacerOffsets.Add(anchor);
+					// A spacer anchored in hidden text, such as that of a collapsed region, shows at the next visible text
+					// but stands for its anchor.
+					spacerOffsets.Add(anchors[anchorIndex].Key);
 					builder.Append('_');
 					anchorIndex++;
 				}

@@ -6,10 +6,10 @@ namespace QuaneniaSoftware.Text.Lexing
 	public interface IToken
 	{
 		/// <summary>
-		/// Determines whether the token contains the specified offset; the end offset counts as contained.
+		/// Determines whether the token contains the specified offset; as with a text range, the end offset lies outside it.
 		/// </summary>
 		/// <param name="offset">The offset to examine.</param>
-		/// <returns><c>true</c> if the offset lies within the token or at its end; otherwise, <c>false</c>.</returns>
+		/// <returns><c>true</c> if the offset lies within the token; otherwise, <c>false</c>.</returns>
 		bool Contains(int offset);
 
 		/// <summary>

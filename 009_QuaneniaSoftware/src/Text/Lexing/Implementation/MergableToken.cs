@@ -44,7 +44,7 @@ namespace QuaneniaSoftware.Text.Lexing.Implementation
 
 		/// <inheritdoc/>
 		public bool Contains(int offset)
-			=> (offset >= this.StartOffset) && (offset <= this.EndOffset);
+			=> (offset >= this.StartOffset) && (offset < this.EndOffset);
 
 		/// <inheritdoc/>
 		public bool Contains(TextPosition position)

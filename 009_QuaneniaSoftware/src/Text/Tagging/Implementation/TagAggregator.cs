@@ -12,7 +12,9 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 		where T : ITag
 	{
 		private ICodeDocument document;
+		private ISyntaxLanguage language;
 		private List<ITagger<T>> languageTaggers = new List<ITagger<T>>();
+		private Func<ISyntaxLanguage, IEnumerable<ITagger<T>>> otherTaggers;
 
 		/// <summary>
 		/// Occurs when the tags of a range of text have changed in any of the aggregated taggers.
@@ -23,12 +25,23 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 		/// Initializes a new instance of the <see cref="TagAggregator{T}"/> class.
 		/// </summary>
 		/// <param name="document">The <see cref="ICodeDocument"/> whose taggers are aggregated.</param>
-		public TagAggregator(ICodeDocument document)
+		public TagAggregator(ICodeDocument document) : this(document, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="TagAggregator{T}"/> class that also aggregates other taggers, such as
+		/// the taggers that a view's providers make for it.
+		/// </summary>
+		/// <param name="document">The <see cref="ICodeDocument"/> whose taggers are aggregated.</param>
+		/// <param name="otherTaggers">Returns the other taggers for the document's language, which may be <c>null</c>.</param>
+		public TagAggregator(ICodeDocument document, Func<ISyntaxLanguage, IEnumerable<ITagger<T>>> otherTaggers)
 		{
 			if (document == null)
 				throw new ArgumentNullException("document");
 
 			this.document = document;
+			this.otherTaggers = otherTaggers;
 			this.document.LanguageChanged += this.OnDocumentLanguageChanged;
 			this.AttachLanguageTaggers();
 		}
@@ -41,24 +54,36 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 		}
 
 		/// <summary>
-		/// Asks every <see cref="ICodeDocumentTaggerProvider"/> service of the document's language for its tagger.
+		/// Asks every <see cref="ICodeDocumentTaggerProvider"/> service of the document's language for its tagger, and takes
+		/// the other taggers; a service registered later adds its tagger then.
 		/// </summary>
 		private void AttachLanguageTaggers()
 		{
-			ISyntaxLanguage language = this.document.Language;
-			if (language == null)
-				return;
-
-			foreach (Type serviceType in language.GetAllServiceTypes())
+			if (this.language == null)
 			{
-				if (language.GetService(serviceType) is ICodeDocumentTaggerProvider provider)
+				this.language = this.document.Language;
+				if (this.language != null)
+					this.language.ServiceAdded += this.OnLanguageServiceAdded;
+			}
+
+			List<ITagger<T>> taggers = new List<ITagger<T>>();
+			if (this.language != null)
+			{
+				foreach (Type serviceType in this.language.GetAllServiceTypes())
 				{
-					ITagger<T> tagger = provider.GetTagger<T>(this.document);
-					if ((tagger != null) && !this.languageTaggers.Contains(tagger))
-					{
-						this.languageTaggers.Add(tagger);
-						this.Attach(tagger);
-					}
+					if (this.language.GetService(serviceType) is ICodeDocumentTaggerProvider provider)
+						taggers.Add(provider.GetTagger<T>(this.document));
+				}
+			}
+			if (this.otherTaggers != null)
+				taggers.AddRange(this.otherTaggers(this.language));
+
+			foreach (ITagger<T> tagger in taggers)
+			{
+				if ((tagger != null) && !this.languageTaggers.Contains(tagger))
+				{
+					this.languageTaggers.Add(tagger);
+					this.Attach(tagger);
 				}
 			}
 		}
@@ -72,6 +97,9 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 
 		private void DetachLanguageTaggers()
 		{
+			if (this.language != null)
+				this.language.ServiceAdded -= this.OnLanguageServiceAdded;
+			this.language = null;
 			foreach (ITagger<T> tagger in this.languageTaggers)
 				this.Detach(tagger);
 			this.languageTaggers.Clear();
@@ -115,6 +143,9 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 			this.AttachLanguageTaggers();
 			this.TagsChanged?.Invoke(this, new TagsChangedEventArgs(this.document.CurrentSnapshot.SnapshotRange));
 		}
+
+		private void OnLanguageServiceAdded(object sender, CollectionChangeEventArgs<object> e)
+			=> this.AttachLanguageTaggers();
 
 		private void OnTaggerClosed(object sender, EventArgs e)
 		{

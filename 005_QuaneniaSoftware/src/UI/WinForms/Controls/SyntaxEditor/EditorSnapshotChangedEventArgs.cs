@@ -17,6 +17,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		}
 
 		/// <summary>
+		/// Gets the range of the new snapshot that the change touched: from the start of its first operation to the end of the
+		/// text its last one inserted.
+		/// </summary>
+		/// <value>The changed <see cref="TextSnapshotRange"/>; or <see cref="TextSnapshotRange.Deleted"/> if there is no change.</value>
+		public TextSnapshotRange ChangedSnapshotRange {
+			get {
+				ITextChange change = this.TextChange;
+				if ((change == null) || (this.NewSnapshot == null) || (change.Operations.Count == 0))
+					return TextSnapshotRange.Deleted;
+				int start = int.MaxValue, end = 0;
+				foreach (ITextChangeOperation operation in change.Operations) {
+					start = System.Math.Min(start, operation.StartOffset);
+					end = System.Math.Max(end, operation.InsertionEndOffset);
+				}
+				end = System.Math.Min(end, this.NewSnapshot.Length);
+				return new TextSnapshotRange(this.NewSnapshot, System.Math.Min(start, end), end);
+			}
+		}
+
+		/// <summary>
 		/// Gets or sets whether an event sink has handled the change, so that later sinks skip it.
 		/// </summary>
 		/// <value><c>true</c> if the change has been handled; otherwise, <c>false</c>.</value>

@@ -41,9 +41,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments {
 		/// <summary>
 		/// Moves the adornment by an amount.
 		/// </summary>
-		/// <param name="x">The horizontal amount.</param>
-		/// <param name="y">The vertical amount.</param>
-		void Translate(int x, int y);
+		/// <param name="horizontalOffset">The horizontal amount.</param>
+		/// <param name="verticalOffset">The vertical amount.</param>
+		void Translate(int horizontalOffset, int verticalOffset);
 
 	}
 

@@ -32,6 +32,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private CaretAdornmentManager caretAdornmentManager;
 		private bool canSplitHorizontally;
 		private ITagAggregator<IClassificationTag> classificationTagAggregator;
+		private CollapsedRegionManager collapsedRegionManager;
 		private IEditorDocument document;
 		private EditorViewGestureHandler gestureHandler;
 		private IEditorSearchOptions highlightedResultSearchOptions;
@@ -92,6 +93,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			syntaxEditor.ViewSelectionChanged += OnSyntaxEditorViewSelectionChanged;
 
 			RecreateMargins();
+			CreateCollapsedRegionManager();
+			CollapsedMarkerIntraTextAdornmentManager.New(this);
 			caretAdornmentManager = CaretAdornmentManager.New(this);
 			CurrentLineHighlightManager.New(this);
 			new ColumnGuidesLayerAdornmentManager(this);
@@ -110,6 +113,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				intraTextSpacerTagAggregator = CreateTagAggregator<IIntraTextSpacerTag>();
 				unusedRegionTagAggregator = CreateTagAggregator<IUnusedRegionTag>();
 			}
+		}
+
+		/// <summary>
+		/// Makes the manager of the collapsed regions that the view hides, which follows the tags of the editor's document.
+		/// </summary>
+		private void CreateCollapsedRegionManager() {
+			if (collapsedRegionManager != null) {
+				collapsedRegionManager.RegionsChanged -= OnCollapsedRegionsChanged;
+				collapsedRegionManager.Close();
+			}
+			collapsedRegionManager = new CollapsedRegionManager(this);
+			collapsedRegionManager.RegionsChanged += OnCollapsedRegionsChanged;
+		}
+
+		private void OnCollapsedRegionsChanged(object sender, TextSnapshotRangeEventArgs e) {
+			RenderManager.OnTextChanged(e.SnapshotRange);
+			InvalidateRender();
 		}
 
 		private void OnClassificationTagsChanged(object sender, TagsChangedEventArgs e) {
@@ -132,6 +152,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnSyntaxEditorDocumentChanged(object sender, EditorDocumentChangedEventArgs e) {
 			DetachFromDocument();
 			AttachToDocument(SyntaxEditor.Document);
+			CreateCollapsedRegionManager();
 			RenderManager.UpdateTextSnapshot();
 			RenderManager.InvalidateMeasure();
 			selection.SelectRange(TextPosition.Zero, TextPosition.Zero, SelectionModes.ContinuousStream);
@@ -147,6 +168,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if (isClosed || (e == null))
 				return;
 			RenderManager.UpdateTextSnapshot(e.TextChange);
+			collapsedRegionManager?.OnEditorSnapshotChanged(e);
 			if (e.NewSnapshot != null)
 				RenderManager.OnTextChanged(new TextSnapshotRange(e.NewSnapshot, 0, e.NewSnapshot.Length));
 			selection.OnDocumentTextChanged(e);
@@ -833,7 +855,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		}
 
 		/// <inheritdoc/>
-		public override ICollapsedRegionManager CollapsedRegionManager => null;
+		public override ICollapsedRegionManager CollapsedRegionManager => collapsedRegionManager;
 
 		/// <inheritdoc/>
 		public IEditorSearchOptions HighlightedResultSearchOptions {
@@ -923,7 +945,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			IEditorDocument editorDocument = SyntaxEditor.Document;
 			if (editorDocument == null)
 				return null;
-			return new TagAggregator<T>(editorDocument);
+			return new TagAggregator<T>(editorDocument, language => GetViewTaggers<T>(editorDocument, language));
+		}
+
+		/// <summary>
+		/// Returns the taggers that the document's outlining manager and the language's view tagger providers make for the view.
+		/// </summary>
+		private IEnumerable<ITagger<T>> GetViewTaggers<T>(IEditorDocument editorDocument, ISyntaxLanguage language) where T : ITag {
+			var providers = new List<object> { editorDocument.OutliningManager };
+			if (language != null)
+				providers.AddRange(language.GetAllServiceTypes().Select(language.GetService));
+			return providers.OfType<ITextViewTaggerProvider>().Select(provider => provider.GetTagger<T>(this)).Where(tagger => tagger != null).ToList();
 		}
 
 		/// <inheritdoc/>

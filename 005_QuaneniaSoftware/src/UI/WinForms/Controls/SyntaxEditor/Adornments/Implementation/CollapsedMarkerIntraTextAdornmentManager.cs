@@ -33,6 +33,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		}
 
 		/// <summary>
+		/// Initializes a new instance of the <see cref="CollapsedMarkerIntraTextAdornmentManager"/> class.
+		/// </summary>
+		/// <param name="view">The <see cref="ITextView"/> to manage.</param>
+		public CollapsedMarkerIntraTextAdornmentManager(ITextView view) : base(view, AdornmentLayerDefinitions.Decorations, false)
+		{
+		}
+
+		/// <summary>
 		/// Adds an adornment that renders a tagged range.
 		/// </summary>
 		/// <param name="reason">The reason the adornment is added.</param>

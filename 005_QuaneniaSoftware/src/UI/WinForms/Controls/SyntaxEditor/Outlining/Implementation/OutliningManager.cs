@@ -154,6 +154,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining.Implement
 		/// <returns>The outermost collapsed nodes that overlap the range.</returns>
 		internal IEnumerable<IOutliningNode> GetCollapsedNodes(TextSnapshotRange snapshotRange) {
 			List<IOutliningNode> nodes = new List<IOutliningNode>();
+			if (snapshotRange.IsDeleted || (snapshotRange.Snapshot.Document != document))
+				return nodes;
 			this.AddCollapsedNodes(rootNode, snapshotRange.TranslateTo(document.CurrentSnapshot, TextRangeTrackingModes.Default), nodes);
 			return nodes;
 		}
