@@ -80,6 +80,14 @@ namespace QuaneniaSoftware.Internal
 			AddAdornment(reason, callback, bounds, tag, viewLine);
 
 		/// <inheritdoc/>
+		public IAdornment AddAdornment(AdornmentChangeReason reason, DrawAdornmentCallback callback, Rectangle bounds, object tag, ITextViewLine viewLine, TextSnapshotRange snapshotRange, TextRangeTrackingModes trackingMode, Action<IAdornment> removedCallback)
+		{
+			var adornment = (Adornment)AddAdornment(reason, callback, bounds, tag, viewLine);
+			adornment.RemovedCallback = removedCallback;
+			return adornment;
+		}
+
+		/// <inheritdoc/>
 		public IAdornment[] FindAdornments(object tag) => adornments.Where(adornment => Equals(adornment.Tag, tag)).ToArray<IAdornment>();
 
 		/// <inheritdoc/>
@@ -90,6 +98,7 @@ namespace QuaneniaSoftware.Internal
 				return;
 			if (item.VisualElement != null)
 				container.Children.Remove(item.VisualElement);
+			item.RemovedCallback?.Invoke(item);
 			view.InvalidateRender();
 		}
 
@@ -152,6 +161,8 @@ namespace QuaneniaSoftware.Internal
 			}
 
 			public DrawAdornmentCallback Callback { get; }
+
+			public Action<IAdornment> RemovedCallback { get; set; }
 
 			public AdornmentLayer Layer { get; }
 

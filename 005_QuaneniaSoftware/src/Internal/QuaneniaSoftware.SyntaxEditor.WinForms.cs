@@ -61,7 +61,7 @@ namespace QuaneniaSoftware.Internal
             if (breakpointIndicatorTag is null)
                 throw new System.ArgumentNullException(EncodedStrings.Get(219000));
 
-            QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument _document = this.IndicatorManager.Document;
+            QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IEditorDocument _document = this.GetIndicatorManager().Document;
             if (_document != null &&
                 _document.Properties.TryGetValue<QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTagger>(typeof(QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTagger),
                                                                                                                             out QuaneniaSoftware.Text.Tagging.Implementation.BreakpointIndicatorTagger _tagger) &&

@@ -15,6 +15,15 @@ namespace QuaneniaSoftware.Internal
     /// </summary>
     internal partial class SquiggleAdornmentManager : DecorationAdornmentManagerBase<ITextView, ISquiggleTag>
     {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SquiggleAdornmentManager"/> class.
+        /// </summary>
+        /// <param name="view">The text view.</param>
+        public SquiggleAdornmentManager(ITextView view) : base(view, AdornmentLayerDefinitions.Decorations, false)
+        {
+            this.RefreshIsActive();
+        }
+
         // Private methods
         /// <summary>
         /// Draws the adornment.

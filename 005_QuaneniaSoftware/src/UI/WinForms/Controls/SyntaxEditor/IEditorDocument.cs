@@ -17,6 +17,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		IList<EditorView> EditorViews { get; }
 
 		/// <summary>
+		/// Gets the indicator manager of the document: its bookmarks, breakpoints and current statement.
+		/// </summary>
+		/// <value>The <see cref="Indicators.IIndicatorManager"/>.</value>
+		Indicators.IIndicatorManager IndicatorManager { get; }
+
+		/// <summary>
 		/// Gets the outlining manager of the document.
 		/// </summary>
 		/// <value>The <see cref="IOutliningManager"/>.</value>

@@ -74,6 +74,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments {
 		IAdornment AddAdornment(AdornmentChangeReason reason, DrawAdornmentCallback callback, Rectangle bounds, object tag, ITextViewLine viewLine, TextSnapshotRange snapshotRange, TextRangeTrackingModes trackingMode);
 
 		/// <summary>
+		/// Adds an adornment that a callback draws and that covers a range of text, with a callback called when it is removed.
+		/// </summary>
+		/// <param name="reason">Why the adornment is added.</param>
+		/// <param name="callback">The callback that draws the adornment.</param>
+		/// <param name="bounds">The bounds, relative to the unscrolled text area.</param>
+		/// <param name="tag">The data to attach to the adornment.</param>
+		/// <param name="viewLine">The view line, or <c>null</c>.</param>
+		/// <param name="snapshotRange">The range of text that the adornment covers.</param>
+		/// <param name="trackingMode">How the range follows text changes.</param>
+		/// <param name="removedCallback">The callback called when the adornment is removed, or <c>null</c>.</param>
+		/// <returns>The new <see cref="IAdornment"/>.</returns>
+		IAdornment AddAdornment(AdornmentChangeReason reason, DrawAdornmentCallback callback, Rectangle bounds, object tag, ITextViewLine viewLine, TextSnapshotRange snapshotRange, TextRangeTrackingModes trackingMode, System.Action<IAdornment> removedCallback);
+
+		/// <summary>
 		/// Returns the adornments whose data is an object.
 		/// </summary>
 		/// <param name="tag">The data.</param>

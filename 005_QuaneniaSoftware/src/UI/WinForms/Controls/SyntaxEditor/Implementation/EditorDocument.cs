@@ -13,6 +13,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 	public class EditorDocument : CodeDocument, IEditorDocument {
 
 		private readonly List<EditorView> editorViews = new List<EditorView>();
+		private Indicators.IIndicatorManager indicatorManager;
 		private OutliningManager outliningManager;
 		private OutliningMode outliningMode = OutliningMode.Automatic;
 
@@ -28,6 +29,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 		/// <value>The <see cref="EditorView"/> objects, in the order they opened.</value>
 		public IList<EditorView> EditorViews {
 			get { return editorViews; }
+		}
+
+		/// <summary>
+		/// Gets the indicator manager of the document, which is created on first use.
+		/// </summary>
+		/// <value>The <see cref="Indicators.IIndicatorManager"/>.</value>
+		public Indicators.IIndicatorManager IndicatorManager {
+			get {
+				if (indicatorManager == null)
+					indicatorManager = new QuaneniaSoftware.Internal.IndicatorManager(this);
+				return indicatorManager;
+			}
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.Extensions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
@@ -13,6 +14,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	/// </summary>
 	[ToolboxItem(false)]
 	public class EditorIndicatorMargin : EditorViewMarginBase {
+
+		private ITagAggregator<IIndicatorTag> tagAggregator;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="EditorIndicatorMargin"/> class.
@@ -31,6 +34,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			Color background = View.HighlightingStyleRegistry?[DisplayItemClassificationTypes.IndicatorMargin]?.Background
 				?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.IndicatorMargin) ?? View.DefaultBackgroundColor;
 			context.FillRectangle(context.Bounds, background);
+
+			// Each indicator tag on a visible line draws its glyph in the line's part of the margin.
+			if (tagAggregator == null) {
+				tagAggregator = View.CreateTagAggregator<IIndicatorTag>();
+				tagAggregator.TagsChanged += (sender, e) => View.InvalidateRender();
+			}
+			foreach (ITextViewLine viewLine in View.VisibleViewLines) {
+				if (viewLine.IsWrapped)
+					continue;
+				var bounds = new Rectangle(context.Bounds.X, context.Bounds.Y + viewLine.Bounds.Y, context.Bounds.Width, viewLine.Bounds.Height);
+				foreach (TagSnapshotRange<IIndicatorTag> tagRange in tagAggregator.GetTags(new[] { viewLine.SnapshotRange }))
+					tagRange.Tag.DrawGlyph(context, viewLine, tagRange, bounds);
+			}
 		}
 
 		/// <summary>

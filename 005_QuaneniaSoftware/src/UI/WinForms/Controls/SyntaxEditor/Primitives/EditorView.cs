@@ -95,6 +95,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			RecreateMargins();
 			CreateCollapsedRegionManager();
 			CollapsedMarkerIntraTextAdornmentManager.New(this);
+			SquiggleAdornmentManager.Create(this);
 			caretAdornmentManager = CaretAdornmentManager.New(this);
 			CurrentLineHighlightManager.New(this);
 			new ColumnGuidesLayerAdornmentManager(this);
