@@ -486,7 +486,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				focusedWindow.Activate();
 		}
 
-		internal void Serialize(DockManager dockManager, XmlTextWriter writer)
+		/// <summary>
+		/// Sets the writer up and starts a layout document: its comment, and its root element with version 1.
+		/// </summary>
+		internal static void WriteStartLayout(XmlTextWriter writer, string comment, string rootElement)
 		{
 			// Setup writer
 			writer.Formatting = Formatting.Indented;
@@ -495,9 +498,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 			// Setup document
 			writer.WriteStartDocument();
-			writer.WriteComment("Auto-generated document window layout configuration.");
-			writer.WriteStartElement("windows");
+			writer.WriteComment(comment);
+			writer.WriteStartElement(rootElement);
 			writer.WriteAttributeString("version", "1");
+		}
+
+		internal void Serialize(DockManager dockManager, XmlTextWriter writer)
+		{
+			WriteStartLayout(writer, "Auto-generated document window layout configuration.", "windows");
 			writer.WriteStartElement("locations");
 
 			// Write container nodes

@@ -186,14 +186,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			dockManager.UpdateAllToolWindowDesiredSizes(null, true);
 			dockManager.UpdateAllToolWindowDockStateInfo();
 
-			writer.Formatting = Formatting.Indented;
-			writer.Indentation = 1;
-			writer.IndentChar = '\t';
-
-			writer.WriteStartDocument();
-			writer.WriteComment("Auto-generated tool window layout configuration.");
-			writer.WriteStartElement("toolWindowLayout");
-			writer.WriteAttributeString("version", "1");
+			DocumentLayoutXmlSerializer.WriteStartLayout(writer, "Auto-generated tool window layout configuration.", "toolWindowLayout");
 
 			writer.WriteStartElement("toolWindows");
 			foreach (ToolWindow toolWindow in dockManager.ToolWindows)
