@@ -1,5 +1,6 @@
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Tagging;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 
 namespace QuaneniaSoftware.Internal {
@@ -9,8 +10,8 @@ namespace QuaneniaSoftware.Internal {
 				// An inactive dependent field gets no classification, so it is not colored until
 				// it becomes active.
 				if ((!IsActive) && (IsDependent)) return null;
-				if (IsDependent) return CodeSnippetClassificationTypes.CodeSnippetDependentField;
-				return CodeSnippetClassificationTypes.CodeSnippetField;
+				if (IsDependent) return DisplayItemClassificationTypes.CodeSnippetDependentField;
+				return DisplayItemClassificationTypes.CodeSnippetField;
 			}
 		}
 

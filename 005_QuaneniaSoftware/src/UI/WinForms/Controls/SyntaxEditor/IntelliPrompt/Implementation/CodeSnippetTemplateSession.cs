@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 
 		private readonly ICodeSnippet codeSnippet;
 		private readonly List<Field> fields = new List<Field>();
-		private ITextVersionRange endRange;
+		private TextSnapshotOffset? endOffset;
 		private int activeFieldIndex;
 		private bool isUpdatingDependentFields;
 
@@ -105,11 +105,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		/// </summary>
 		private void MoveToEndAndClose() {
 			var view = this.View;
-			if ((view != null) && (this.endRange != null)) {
-				var range = this.endRange.Translate(view.CurrentSnapshot);
-				if (!range.IsDeleted)
-					view.Selection.SelectRange(new TextRange(range.StartOffset));
-			}
+			if ((view != null) && (this.endOffset != null))
+				view.Selection.SelectRange(new TextRange(this.TranslateEndOffset(view.CurrentSnapshot)));
 			this.Close(false);
 		}
 
@@ -188,13 +185,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			var newSnapshot = document.CurrentSnapshot;
 			var editable = this.codeSnippet.Declarations?.Where(item => item.IsEditable).Select(item => item.Id).ToList() ?? new List<string>();
 			this.fields.Clear();
-			this.endRange = null;
+			this.endOffset = null;
 			foreach (var fieldRange in fieldRanges) {
-				var range = new TextSnapshotRange(newSnapshot, TextRange.FromSpan(selection.StartOffset + fieldRange.Offset, fieldRange.Length)).ToVersionRange(TextRangeTrackingModes.ExpandBothEdges);
 				if (fieldRange.Id == EndFieldId) {
-					this.endRange = range;
+					this.endOffset = new TextSnapshotOffset(newSnapshot, selection.StartOffset + fieldRange.Offset);
 					continue;
 				}
+				var range = new TextSnapshotRange(newSnapshot, TextRange.FromSpan(selection.StartOffset + fieldRange.Offset, fieldRange.Length)).ToVersionRange(TextRangeTrackingModes.ExpandBothEdges);
 				if (!editable.Contains(fieldRange.Id))
 					continue;
 				var field = this.fields.FirstOrDefault(item => item.Id == fieldRange.Id);
@@ -204,13 +201,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			}
 
 			if (this.fields.Count == 0) {
-				var end = (this.endRange != null) ? this.endRange.Translate(newSnapshot).StartOffset : selection.StartOffset + text.Length;
+				var end = (this.endOffset != null) ? this.endOffset.Value.Offset : selection.StartOffset + text.Length;
 				view.Selection.SelectRange(new TextRange(end));
 				return;
 			}
 
 			this.OpenCore(view, PlacementMode.Bottom, view.VisualElement, System.Drawing.Rectangle.Empty);
 			this.SelectField(0);
+		}
+
+		/// <summary>
+		/// Returns the offset of the <c>$end$</c> field in the snapshot; text typed at it goes before it.
+		/// </summary>
+		private int TranslateEndOffset(ITextSnapshot snapshot) {
+			return this.endOffset.Value.TranslateTo(snapshot, TextOffsetTrackingMode.Positive).Offset;
 		}
 
 		/// <summary>
