@@ -60,7 +60,9 @@ namespace QuaneniaSoftware.Internal
 					}
 					TagSnapshotRange<IIntraTextSpacerTag> tagRange = anchors[anchorIndex].Value;
 					spacers.Add(canvas.CreateTextSpacer(builder.Length, tagRange, tagRange.Tag.Size, tagRange.Tag.Baseline));
-					spacerOffsets.Add(anchor);
+					// A spacer anchored in hidden text, such as that of a collapsed region, shows at the next visible text
+					// but stands for its anchor.
+					spacerOffsets.Add(anchors[anchorIndex].Key);
 					builder.Append('_');
 					anchorIndex++;
 				}
@@ -73,7 +75,7 @@ namespace QuaneniaSoftware.Internal
 		{
 			segments.Add(new Segment(start, end, builder.Length));
 			if (end > start)
-				builder.Append(snapshot.GetSubstring(TextRange.FromSpan(start, end)));
+				builder.Append(snapshot.GetSubstring(new TextRange(start, end)));
 		}
 
 		/// <summary>

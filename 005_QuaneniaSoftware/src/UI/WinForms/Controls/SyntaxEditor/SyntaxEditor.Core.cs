@@ -41,7 +41,20 @@ public partial class SyntaxEditor
 	{
 		this.layoutManager = new SyntaxEditorLayoutManager();
 		this.InitializeMarginFactories();
-		this.userInterfaceUpdateTimer = this.GetTimerFactory().CreateTimer("UserInterfaceUpdate", new Action(this.SendUserInterfaceUpdate));
+	}
+
+	/// <summary>
+	/// Gets the timer that raises <see cref="UserInterfaceUpdate"/> a while after the caret or selection moves; it is
+	/// made on first use, since the constructor makes the timer factory after <see cref="InitializeComponent"/>.
+	/// </summary>
+	private EditorTimer UserInterfaceUpdateTimer
+	{
+		get
+		{
+			if (this.userInterfaceUpdateTimer == null)
+				this.userInterfaceUpdateTimer = this.GetTimerFactory().CreateTimer("UserInterfaceUpdate", new Action(this.SendUserInterfaceUpdate));
+			return this.userInterfaceUpdateTimer;
+		}
 	}
 
 	/// <summary>
@@ -251,7 +264,7 @@ public partial class SyntaxEditor
 	/// </summary>
 	private void CancelDeferredUpdate()
 	{
-		this.userInterfaceUpdateTimer.Stop();
+		this.UserInterfaceUpdateTimer.Stop();
 	}
 
 	/// <summary>
@@ -292,10 +305,23 @@ public partial class SyntaxEditor
 	/// <param name="keys">The key with its modifiers, or <see cref="Keys.None"/> for a typed character.</param>
 	/// <param name="ch">The typed character.</param>
 	/// <returns><c>true</c> if the key or character was handled; otherwise, <c>false</c>.</returns>
+	/// <remarks>
+	/// While an incremental search runs, a key other than a modifier or the incremental search commands goes to the search
+	/// first: Backspace and Escape stay there, and any other key ends the search and then does its own work.
+	/// </remarks>
 	private bool ProcessKeyInput(IEditorView view, Keys keys, char ch)
 	{
 		if (view == null)
 			return false;
+		if ((keys != Keys.None) && (view.Searcher is EditorViewSearcher searcher) && searcher.IsIncrementalSearchActive)
+		{
+			Keys keyCode = keys & Keys.KeyCode;
+			Commands.Command command = this.PerformCommand(keys);
+			if ((keyCode != Keys.ShiftKey) && (keyCode != Keys.ControlKey) && (keyCode != Keys.Menu)
+				&& !(command is EditActions.IncrementalSearchAction) && !(command is EditActions.ReverseIncrementalSearchAction)
+				&& searcher.ProcessIncrementalSearchKey(keys))
+				return true;
+		}
 		return this.PerformEditAction(view, keys, ch);
 	}
 
