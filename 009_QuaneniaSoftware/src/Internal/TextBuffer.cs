@@ -102,7 +102,10 @@ namespace QuaneniaSoftware.Internal
 		{
 			get
 			{
-				if (offset < 0 || offset >= rope.Length)
+				// The end of the text has no character; the edit actions read it there (Delete at the last character)
+				if (offset == rope.Length)
+					return '\0';
+				if (offset < 0 || offset > rope.Length)
 					throw new ArgumentOutOfRangeException(nameof(offset));
 				return rope[offset];
 			}

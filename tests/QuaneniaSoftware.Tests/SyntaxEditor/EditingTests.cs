@@ -46,7 +46,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
-		public void TypesEntersTabsAndOverwrites()
+		public void TypesEntersBackspacesDeletesTabsAndOverwrites()
 		{
 			var editor = new KeyedEditor();
 			using (Form form = Show(editor))
@@ -55,12 +55,16 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.Press(Keys.Enter);
 				editor.Type("cd");
 				Assert.Equal("ab\ncd", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Back);
 				editor.Press(Keys.Home);
 				editor.Press(Keys.Tab);
-				Assert.Equal("ab\n\tcd", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("ab\n\tc", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Delete);
+				editor.Type("de");
+				editor.Press(Keys.Home);
 				editor.Press(Keys.Insert);
 				editor.Type("X");
-				Assert.Equal("ab\n\tXd", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("ab\n\tXe", editor.Document.CurrentSnapshot.Text);
 			}
 		}
 
@@ -76,8 +80,10 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.Press(Keys.Down);
 				editor.Press(Keys.Right);
 				Assert.Equal(new TextPosition(1, 1), view.Selection.CaretPosition);
+				editor.Press(Keys.Control | Keys.Right);
+				Assert.Equal(new TextPosition(1, 6), view.Selection.CaretPosition);
 				editor.Press(Keys.Shift | Keys.End);
-				Assert.Equal("hree four", view.SelectedText);
+				Assert.Equal("four", view.SelectedText);
 				editor.Press(Keys.Control | Keys.A);
 				Assert.Equal(editor.Document.CurrentSnapshot.Length, view.Selection.Length);
 			}
@@ -173,6 +179,59 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.Press(Keys.Escape);
 				Assert.False(view.IsIncrementalSearchActive);
 				Assert.Equal("cat car cart", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void RunsTheLineAndFormatCommands()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				string Text() => editor.Document.CurrentSnapshot.Text;
+				void Run(IEditAction action) => view.ExecuteEditAction(action);
+
+				editor.Document.SetText("one\ntwo\nthree");
+				view.Selection.SelectRange(new TextPositionRange(0, 0, 1, 2));
+				editor.Press(Keys.Tab);
+				Assert.Equal("\tone\n\ttwo\nthree", Text());
+				editor.Press(Keys.Shift | Keys.Tab);
+				Assert.Equal("one\ntwo\nthree", Text());
+
+				editor.Document.SetText("one\ntwo\nthree");
+				view.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Alt | Keys.Down);
+				Assert.Equal("two\none\nthree", Text());
+				editor.Press(Keys.Alt | Keys.Up);
+				Assert.Equal("one\ntwo\nthree", Text());
+				editor.Press(Keys.Shift | Keys.Alt | Keys.T);
+				Assert.Equal("two\none\nthree", Text());
+				editor.Press(Keys.Control | Keys.Shift | Keys.L);
+				Assert.Equal("two\nthree", Text());
+
+				editor.Document.SetText("ab cd");
+				view.Selection.SelectRange(1, 1, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.T);
+				Assert.Equal("ba cd", Text());
+				view.Selection.SelectRange(0, 5, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.Shift | Keys.U);
+				Assert.Equal("BA CD", Text());
+				editor.Press(Keys.Control | Keys.U);
+				Assert.Equal("ba cd", Text());
+				view.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.Shift | Keys.T);
+				Assert.Equal("cd ba", Text());
+
+				editor.Document.SetText("x  \n\t\ty");
+				view.Selection.SelectRange(0, 7, SelectionModes.ContinuousStream);
+				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.TrimAllTrailingWhitespaceAction());
+				Assert.Equal("x\n\t\ty", Text());
+				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.UntabifySelectedLinesAction());
+				Assert.Equal("x\n        y", Text());
+				view.Selection.SelectRange(0, 1, SelectionModes.ContinuousStream);
+				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.DuplicateAction());
+				Assert.Equal("xx\n        y", Text());
 			}
 		}
 

@@ -9,9 +9,10 @@ namespace QuaneniaSoftware.Text.Implementation
 	/// Represents a set of operations that are applied to a document together, as one undoable change.
 	/// </summary>
 	/// <remarks>
-	/// Offsets given to <see cref="ReplaceText(int, int, string)"/> and the like are in <see cref="Snapshot"/>; each is moved by
-	/// the length that the earlier operations at or before it added or removed, so the operations hold offsets in the text
-	/// as the earlier operations leave it.
+	/// Offsets given to <see cref="ReplaceText(int, int, string)"/> and the like are in the text as the earlier operations
+	/// left it when the options' <see cref="ITextChangeOptions.OffsetDelta"/> is <see cref="TextChangeOffsetDelta.None"/>;
+	/// otherwise they are in <see cref="Snapshot"/>, and each is moved by the length that the earlier operations at or
+	/// before it added or removed, so the operations hold offsets in the text as the earlier operations leave it.
 	/// </remarks>
 	public class TextChange : IUndoableTextChange
 	{
@@ -195,10 +196,22 @@ namespace QuaneniaSoftware.Text.Implementation
 		/// <inheritdoc/>
 		public bool ReplaceText(int offset, int length, string text)
 		{
-			if (offset < 0 || length < 0 || offset + length > snapshot.Length)
-				throw new ArgumentOutOfRangeException(nameof(offset));
 			if (length == 0 && string.IsNullOrEmpty(text))
 				return false;
+			text = StringHelper.ToLineFeeds(text);
+			if ((options != null) && (options.OffsetDelta == TextChangeOffsetDelta.None))
+			{
+				// The offsets are in the text as the earlier operations left it
+				int currentLength = snapshot.Length;
+				foreach (ITextChangeOperation earlier in operations)
+					currentLength += earlier.LengthDelta;
+				if (offset < 0 || length < 0 || offset + length > currentLength)
+					throw new ArgumentOutOfRangeException(nameof(offset));
+				operations.Add(new TextChangeOperation(offset, length, text));
+				return true;
+			}
+			if (offset < 0 || length < 0 || offset + length > snapshot.Length)
+				throw new ArgumentOutOfRangeException(nameof(offset));
 			// Each earlier operation that starts at or before this offset moved the text here by its length delta.
 			int delta = 0;
 			foreach (ITextChangeRangedOperation earlier in snapshotOperations)
@@ -206,7 +219,6 @@ namespace QuaneniaSoftware.Text.Implementation
 				if (earlier.StartOffset <= offset)
 					delta += earlier.LengthDelta;
 			}
-			text = StringHelper.ToLineFeeds(text);
 			snapshotOperations.Add(new TextChangeRangedOperation(offset, length, text.Length));
 			operations.Add(new TextChangeOperation(offset + delta, length, text));
 			return true;

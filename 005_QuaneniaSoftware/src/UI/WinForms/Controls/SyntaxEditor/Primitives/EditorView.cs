@@ -685,6 +685,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// <inheritdoc/>
 		public bool DeleteSelectedText(ITextChangeType type, EditorViewTextChangeOptions options) {
 			options ??= new EditorViewTextChangeOptions(this);
+			// The edits below are given in the offsets of the current snapshot
+			options.OffsetDelta = TextChangeOffsetDelta.SequentialOnly;
 			var snapshot = CurrentSnapshot;
 			var deletions = new List<TextRange>();
 			var carets = new List<int>();
@@ -739,6 +741,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// <inheritdoc/>
 		public bool ReplaceSelectedText(ITextChangeType type, string text, EditorViewTextChangeOptions options) {
 			options ??= new EditorViewTextChangeOptions(this);
+			// The edits below are given in the offsets of the current snapshot
+			options.OffsetDelta = TextChangeOffsetDelta.SequentialOnly;
 			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
 			var snapshot = CurrentSnapshot;
 			var isOverwrite = (type == TextChangeTypes.Typing) && SyntaxEditor.IsOverwriteModeActive;
