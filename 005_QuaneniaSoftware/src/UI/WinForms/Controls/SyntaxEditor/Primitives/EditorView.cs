@@ -789,9 +789,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				return false;
 
 			using (selection.CreateBatch()) {
+				var appliedSnapshot = snapshot;
 				if (!change.Apply())
 					return false;
 				snapshot = CurrentSnapshot;
+				// The language's services told of the change may have changed the text since (an indent, a closing delimiter
+				// after the caret), so the ranges follow those changes and stay before text inserted at them
+				if ((appliedSnapshot.Version.Next != null) && (appliedSnapshot.Version.Next != snapshot.Version))
+					resultRanges = resultRanges.Select(range => range.Translate(appliedSnapshot.Version.Next, snapshot.Version, TextRangeTrackingModes.ExpandFirstEdge)).ToList();
 				if (isBlockResult && (resultRanges.Count > 0)) {
 					// The caret stays a zero-width block, after the typed text on each line
 					selection.SelectRange(new TextPositionRange(snapshot.OffsetToPosition(resultRanges[0].EndOffset), snapshot.OffsetToPosition(resultRanges[resultRanges.Count - 1].EndOffset)), SelectionModes.Block);

@@ -1,0 +1,167 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
+using QuaneniaSoftware.Text.Tagging;
+using QuaneniaSoftware.Text.Tagging.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.Languages
+{
+
+	/// <summary>
+	/// The JavaScript and JSON languages at work in a SyntaxEditor.
+	/// </summary>
+	public class LanguageEditorTests
+	{
+
+		public LanguageEditorTests()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+		}
+
+		/// <summary>
+		/// An editor whose key input the tests send as the form would.
+		/// </summary>
+		private class KeyedEditor : UI.WinForms.Controls.SyntaxEditor.SyntaxEditor
+		{
+			public void Press(Keys keyData)
+			{
+				OnKeyDown(new KeyEventArgs(keyData));
+			}
+
+			public void Type(string text)
+			{
+				foreach (char ch in text)
+					OnKeyPress(new KeyPressEventArgs(ch));
+			}
+		}
+
+		/// <summary>
+		/// Shows an editor of a document in the language, with the caret at the first '|' of the text, which is taken out.
+		/// </summary>
+		private static Form Show(KeyedEditor editor, ISyntaxLanguage language, string text)
+		{
+			editor.Document.Language = language;
+			editor.Document.SetText(text.Replace("|", ""));
+			var form = new Form { ClientSize = new Size(500, 300) };
+			editor.Dock = DockStyle.Fill;
+			form.Controls.Add(editor);
+			form.Show();
+			Application.DoEvents();
+			editor.ActiveView.Selection.SelectRange(text.IndexOf('|'), text.IndexOf('|'), SelectionModes.ContinuousStream);
+			return form;
+		}
+
+		private static string Text(KeyedEditor editor)
+		{
+			string text = editor.Document.CurrentSnapshot.Text;
+			return text.Insert(editor.ActiveView.Selection.EndOffset, "|");
+		}
+
+		[Fact]
+		public void TypedClosersAreIndentedAndNewLinesSmartIndented()
+		{
+			var editor = new KeyedEditor();
+			using (Show(editor, new JavaScriptSyntaxLanguage(), "function f() {\n\tif (a) {\n\t\tb();|\n\t}\n\t"))
+			{
+				editor.Press(Keys.Control | Keys.Shift | Keys.Enter);
+				Assert.Equal("function f() {\n\tif (a) {\n\t\tb();\n\t\t|\n\t}\n\t", Text(editor));
+				editor.Press(Keys.Control | Keys.End);
+				editor.Type("}");
+				Assert.Equal("function f() {\n\tif (a) {\n\t\tb();\n\t\t\n\t}\n}|", Text(editor));
+			}
+
+			editor = new KeyedEditor();
+			using (Show(editor, new JsonSyntaxLanguage(), "{\n\t\"a\": [\n\t\t1\n\t\t|"))
+			{
+				editor.Type("]");
+				Assert.Equal("{\n\t\"a\": [\n\t\t1\n\t]|", Text(editor));
+			}
+		}
+
+		[Fact]
+		public void TypedOpenersGetTheirClosersWhichTypingStepsOver()
+		{
+			var editor = new KeyedEditor();
+			using (Show(editor, new JavaScriptSyntaxLanguage(), "var a = |;"))
+			{
+				editor.Type("f(");
+				Assert.Equal("var a = f(|);", Text(editor));
+				editor.Type("\"x");
+				Assert.Equal("var a = f(\"x|\");", Text(editor));
+				editor.Type("\")");
+				Assert.Equal("var a = f(\"x\")|;", Text(editor));
+				// In a comment a parenthesis is no delimiter.
+				editor.Press(Keys.End);
+				editor.Type(" // (");
+				Assert.Equal("var a = f(\"x\"); // (|", Text(editor));
+			}
+		}
+
+		[Fact]
+		public void CompletionOffersKeywordsAndTheDocumentsIdentifiers()
+		{
+			var editor = new KeyedEditor();
+			using (Show(editor, new JavaScriptSyntaxLanguage(), "var alpha = 1;\nvar beta = alpha;\n|"))
+			{
+				// One match is put in at once; more open the list.
+				editor.Type("al");
+				editor.Press(Keys.Control | Keys.Space);
+				Assert.Equal("var alpha = 1;\nvar beta = alpha;\nalpha|", Text(editor));
+				editor.Type(" + b");
+				editor.Press(Keys.Control | Keys.Space);
+				ICompletionSession session = editor.IntelliPrompt.Sessions.OfType<ICompletionSession>().Single();
+				string[] items = session.Items.Select(item => item.Text).ToArray();
+				Assert.Contains("beta", items);
+				Assert.Contains("break", items);
+				// The word being typed, used nowhere else, is no identifier to offer.
+				Assert.DoesNotContain("b", items);
+				editor.IntelliPrompt.CloseAllSessions();
+			}
+		}
+
+		[Fact]
+		public void CodeBlockSelectionExpandsAndContracts()
+		{
+			var editor = new KeyedEditor();
+			using (Show(editor, new JavaScriptSyntaxLanguage(), "function f(alpha) {\n\treturn g(al|pha, 1);\n}"))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.Shift | Keys.Add);
+				Assert.Equal("alpha", view.SelectedText);
+				editor.Press(Keys.Control | Keys.Shift | Keys.Add);
+				Assert.Equal("g(alpha, 1)", view.SelectedText);
+				editor.Press(Keys.Control | Keys.Shift | Keys.Subtract);
+				Assert.Equal("alpha", view.SelectedText);
+			}
+		}
+
+		[Fact]
+		public void TheDelimiterAtTheCaretAndItsMatchAreHighlighted()
+		{
+			var editor = new KeyedEditor();
+			using (Show(editor, new JsonSyntaxLanguage(), "{\"a\": |[1, [2]]}"))
+			{
+				var provider = editor.Document.Language.GetService<TextViewTaggerProvider<DelimiterHighlightTagger>>();
+				ITagger<IDelimiterHighlightTag> tagger = provider.GetTagger<IDelimiterHighlightTag>(editor.ActiveView);
+				var snapshot = editor.Document.CurrentSnapshot;
+				var ranges = new NormalizedTextSnapshotRangeCollection(snapshot.SnapshotRange);
+				Assert.Equal(new[] { "[:Start", "]:End" }, tagger.GetTags(ranges, null).Select(t => snapshot.GetSubstring(t.SnapshotRange.TextRange) + ":" + t.Tag.MatchEdges));
+				Assert.Equal(new[] { new TextRange(6, 7), new TextRange(13, 14) }, tagger.GetTags(ranges, null).Select(t => t.SnapshotRange.TextRange));
+
+				// Away from a delimiter there is none.
+				editor.Press(Keys.Right);
+				editor.Press(Keys.Right);
+				Assert.Empty(tagger.GetTags(ranges, null));
+			}
+		}
+
+	}
+
+}
