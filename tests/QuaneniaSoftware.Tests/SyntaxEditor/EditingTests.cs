@@ -235,6 +235,71 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
+		[Fact]
+		public void OpensTheContextMenuAndRaisesTheEditorsEvents()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("some text");
+			var raised = new System.Collections.Generic.List<string>();
+			editor.ViewActionExecuting += (sender, e) => raised.Add("action " + e.Action.GetType().Name);
+			editor.ViewSelectionChanged += (sender, e) => raised.Add("selection");
+			editor.DocumentTextChanged += (sender, e) => raised.Add("text");
+			ContextMenuStrip menu = null;
+			editor.MenuRequested += (sender, e) => menu = e.Menu;
+			using (Form form = Show(editor))
+			{
+				editor.Press(Keys.Shift | Keys.F10);
+				Assert.Equal(new[] { "&Undo", "&Redo", "-", "Cu&t", "&Copy", "&Paste", "&Delete", "-", "Select &All" }, menu.Items.Cast<ToolStripItem>().Select(item => item.Text));
+				menu.Close();
+				menu.Items[8].PerformClick();
+				Assert.Equal(9, editor.ActiveView.Selection.Length);
+				editor.Press(Keys.Right);
+				editor.Type("x");
+				Assert.Equal(new[] { "selection", "action MoveRightAction", "selection", "text", "selection" }, raised);
+			}
+		}
+
+		[Fact]
+		public void SelectsByMouseInBlocksAndInSeveralRanges()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("alpha beta\ngamma beta\ndelta");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				Control canvas = editor.Controls.Cast<Control>().First(control => control.Cursor == Cursors.IBeam);
+				Point At(int line, int character)
+				{
+					TextBounds bounds = view.GetCharacterBounds(new TextPosition(line, character));
+					return view.TransformFromTextArea(new Point(bounds.Left + 2, bounds.Top + bounds.Height / 2));
+				}
+				void Mouse(string name, MouseButtons button, Point location, int clicks = 1) =>
+					typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+						.Invoke(canvas, new object[] { new MouseEventArgs(button, clicks, location.X, location.Y, 0) });
+
+				Mouse("OnMouseDown", MouseButtons.Left, At(0, 1));
+				Mouse("OnMouseMove", MouseButtons.Left, At(1, 3));
+				Mouse("OnMouseUp", MouseButtons.Left, At(1, 3));
+				Assert.Equal(new TextPositionRange(0, 1, 1, 3), view.Selection.PositionRange);
+				Mouse("OnMouseDown", MouseButtons.Left, At(1, 7));
+				Mouse("OnMouseUp", MouseButtons.Left, At(1, 7));
+				Mouse("OnMouseDoubleClick", MouseButtons.Left, At(1, 7), 2);
+				Assert.Equal("beta", view.SelectedText);
+
+				editor.Press(Keys.Control | Keys.D);
+				Assert.Equal(2, view.Selection.Ranges.Count);
+				editor.Type("B");
+				Assert.Equal("alpha B\ngamma B\ndelta", editor.Document.CurrentSnapshot.Text);
+
+				view.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Shift | Keys.Alt | Keys.Down);
+				editor.Press(Keys.Shift | Keys.Alt | Keys.Right);
+				Assert.Equal(SelectionModes.Block, view.Selection.Mode);
+				editor.Press(Keys.Delete);
+				Assert.Equal("lpha B\namma B\ndelta", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
 	}
 
 }

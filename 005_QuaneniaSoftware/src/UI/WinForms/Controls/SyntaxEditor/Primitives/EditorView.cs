@@ -520,7 +520,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if (!editor.Focused)
 				editor.Focus();
 			Activate();
-			if (!IsInTextArea(e.Location) || (e.Button != MouseButtons.Left))
+			if (!IsInTextArea(e.Location))
+				return;
+			if (e.Button == MouseButtons.Right) {
+				// A secondary press outside the selection moves the caret there first, where the editor allows it
+				TextPosition pressed = CanvasLocationToPosition(e.Location);
+				int pressedOffset = CurrentSnapshot.PositionToOffset(pressed);
+				if (editor.CanMoveCaretForSecondaryPointerButton && !selection.GetTextRanges().Any(range => range.Contains(pressedOffset)))
+					selection.SelectRange(pressed, pressed, SelectionModes.ContinuousStream);
+				return;
+			}
+			if (e.Button != MouseButtons.Left)
 				return;
 
 			TextPosition position = CanvasLocationToPosition(e.Location);
@@ -547,6 +557,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnCanvasMouseUp(object sender, MouseEventArgs e) {
 			isPointerSelecting = false;
 			CanvasControl.Capture = false;
+
+			// A secondary release opens the context menu at the pointer
+			if (e.Button == MouseButtons.Right) {
+				SyntaxEditor editor = SyntaxEditor;
+				Point location = editor.PointToClient(CanvasControl.PointToScreen(e.Location));
+				editor.OnContextMenuInternal(new SyntaxEditorMenuEventArgs(SyntaxEditorMenuKind.DefaultContextMenu, editor.HitTest(location)));
+			}
 		}
 
 		private void OnCanvasMouseWheel(object sender, MouseEventArgs e) {
