@@ -222,6 +222,10 @@ namespace QuaneniaSoftware.Internal {
 										break;
 								}
 
+								// The printer view has arranged the margin where it draws it, the side margins beside the text area
+								if (marginBounds != null)
+									marginBounds = GetArrangedBounds(context, marginContent);
+
 								// If there are margin bounds available, draw it
 								if (marginBounds != null) {
 									Rectangle clipBounds = marginBounds.Value;

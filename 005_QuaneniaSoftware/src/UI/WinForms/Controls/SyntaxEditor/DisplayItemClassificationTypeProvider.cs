@@ -53,6 +53,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// </summary>
 		internal static Color DefaultReadOnlyRegionBackColor = (Color)UIColor.FromWebColor("#FFFFE1");
 		internal static Color DefaultOverstrikeCaretBackColor = (Color)UIColor.FromWebColor("#FFD2D2");
+
+		/// <summary>
+		/// The color of the text of a printed page's margins, such as its title and page number.
+		/// </summary>
+		internal static Color PrinterMarginForeground = (Color)UIColor.FromWebColor("#404040");
+
+		/// <summary>
+		/// The color of the lines that separate a printed page's title and page number from its text.
+		/// </summary>
+		internal static Color PrinterMarginSeparator = (Color)UIColor.FromWebColor("#A0A0A0");
 		/// <summary>
 		/// Margins render with these font names and point sizes.
 		/// </summary>

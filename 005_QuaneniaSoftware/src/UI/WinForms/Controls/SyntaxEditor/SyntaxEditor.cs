@@ -230,6 +230,8 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		// cachedTextTimer.Start, which would fail on a null timer.
 		this.cachedTextTimer = this.GetTimerFactory().CreateTimer(EncodedStrings.Get(25520), new Action(this.OnCachedTextSnapshotTimerTick));
 		this.InitializeComponentProperties();
+		// The views follow the changes of the registry they draw with, the ambient one until another is set.
+		this.SetHighlightingStyleRegistry(null, this.HighlightingStyleRegistryResolved);
 
 		// The tracker is attached after the first document is set. OnDocumentPropertyChanged
 		// already seeded it with that document's snapshot.

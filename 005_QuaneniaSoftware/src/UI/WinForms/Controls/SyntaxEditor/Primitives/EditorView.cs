@@ -8,6 +8,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	using System.Windows.Forms;
 	using QuaneniaSoftware.Internal;
 	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Analysis;
 	using QuaneniaSoftware.Text.Tagging;
 	using QuaneniaSoftware.Text.Tagging.Implementation;
 	using QuaneniaSoftware.Text.Utility;
@@ -828,6 +829,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				change.PostSelectionPositionRanges = (selection.Mode == SelectionModes.Block)
 					? TextPositionRange.CreateCollection(selection.PositionRange, true)
 					: TextPositionRange.CreateCollection(selection.Ranges, selection.Ranges.PrimaryIndex);
+			}
+
+			// Typing a character that ends a word, or a line break, auto-corrects the text before it on its line, such as the case
+			// of the language's keywords
+			if (((type == TextChangeTypes.Typing) || (type == TextChangeTypes.Enter)) && SyntaxEditor.IsAutoCorrectEnabled && (text.Length > 0)
+				&& !char.IsLetterOrDigit(text[text.Length - 1]) && (text[text.Length - 1] != '_')) {
+				IAutoCorrector autoCorrector = SyntaxEditor.Document.Language?.GetAutoCorrector();
+				foreach (var range in (autoCorrector != null) ? resultRanges : new List<TextRange>()) {
+					var offset = Math.Max(0, range.EndOffset - text.Length);
+					var line = snapshot.Lines[snapshot.Lines.IndexOf(offset)];
+					autoCorrector.AutoCorrect(new TextSnapshotRange(snapshot, line.StartOffset, offset).TranslateTo(CurrentSnapshot, TextRangeTrackingModes.Default));
+				}
 			}
 			return true;
 		}

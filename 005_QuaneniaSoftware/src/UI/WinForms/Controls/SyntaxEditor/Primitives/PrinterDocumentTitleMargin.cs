@@ -13,12 +13,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	[ToolboxItem(false)]
 	public class PrinterDocumentTitleMargin : PrinterViewMarginBase {
 
-		private Padding separator;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding separator;
 		private string fontFamilyName;
 		private float fontSize;
-		private Padding margin;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding margin;
 		private int minimumHeight;
-		private Padding padding;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding padding;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PrinterDocumentTitleMargin"/> class: the title at the top of each page,
+		/// over a separator line, in the view's font.
+		/// </summary>
+		/// <param name="view">The <see cref="IPrinterView"/> that owns the margin.</param>
+		public PrinterDocumentTitleMargin(IPrinterView view) : base(view, "DocumentTitle", Margins.PrinterViewMarginPlacement.Top, null) {
+			fontFamilyName = view.DefaultFontFamilyName;
+			fontSize = view.DefaultFontSize;
+			margin = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(0, 0, 0, 10);
+			padding = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(0, 0, 0, 4);
+			separator = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(0, 0, 0, 1);
+		}
 
 		/// <summary>Gets the title of the document for the active view.</summary>
 		/// <value>The title of the document for the active view.</value>

@@ -14,7 +14,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	public class PrinterLineNumberMargin : PrinterViewMarginBase {
 
 		private int minimumWidth;
-		private Padding padding;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding padding;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PrinterLineNumberMargin"/> class: the numbers of the lines at the left of
+		/// the text.
+		/// </summary>
+		/// <param name="view">The <see cref="IPrinterView"/> that owns the margin.</param>
+		public PrinterLineNumberMargin(IPrinterView view) : base(view, Margins.EditorViewMarginKeys.LineNumber, Margins.PrinterViewMarginPlacement.Left, null) {
+			padding = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(4, 0, 8, 0);
+			minimumWidth = 20;
+		}
 		
 		/// <summary>
 		/// Resolves the line-number font from the LineNumbers highlighting style, falling back to
@@ -28,7 +38,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 			IPrinterView view = View;
 			IHighlightingStyle highlightingStyle = (view.HighlightingStyleRegistry != null) ?
-				view.HighlightingStyleRegistry[HighlightingStyleRegistryKey.LineNumbers] : null;
+				view.HighlightingStyleRegistry[DisplayItemClassificationTypes.LineNumbers] : null;
 
 			if (string.IsNullOrEmpty(fontFamilyName))
 				fontFamilyName = (highlightingStyle != null) ? highlightingStyle.FontFamilyName : null;
@@ -84,7 +94,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				context.FillRectangle(contentBounds, lineNumberMarginBackground);
 			
 			// Determine the color to use for the line number
-			Color lineNumberMarginForeground = TextViewDrawContext.GetBrushColor(context.LineNumberMarginForeground) ?? DisplayItemClassificationTypeProvider.GetColor("Gray", false) ?? Color.Empty;
+			Color lineNumberMarginForeground = TextViewDrawContext.GetBrushColor(context.LineNumberMarginForeground) ?? DisplayItemClassificationTypeProvider.GetForeColor("Gray", false) ?? Color.Empty;
 			if (!lineNumberMarginForeground.IsEmpty) {
 				// Create a TextBatch to increase performance
 				using (var batch = canvas.CreateTextBatch()) {
@@ -112,12 +122,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 						try {
 							// Apply the styles
 							if (bold)
-								lineNumberTextLayout.SetFontWeight(0, lineNumberText.Length, FontWeights.Bold);
+								lineNumberTextLayout.SetFontWeight(0, lineNumberText.Length, true);
 							if (italic)
-								lineNumberTextLayout.SetFontStyle(0, lineNumberText.Length, FontStyles.Italic);
+								lineNumberTextLayout.SetFontStyle(0, lineNumberText.Length, true);
 							
 							// Run the text formatter to generate one line
-							lineNumberTextLayout.RunTextFormatter(batch);
+							lineNumberTextLayout.Update();
 
 							// Update the layout bounds
 							ITextLayoutLine textLayoutLine = lineNumberTextLayout.Lines[0];

@@ -14,12 +14,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	[ToolboxItem(false)]
 	public class PrinterPageNumberMargin : PrinterViewMarginBase {
 
-		private Padding separator;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding separator;
 		private string fontFamilyName;
 		private float fontSize;
-		private Padding margin;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding margin;
 		private int minimumHeight;
-		private Padding padding;
+		private QuaneniaSoftware.UI.WinForms.Drawing.Padding padding;
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="PrinterPageNumberMargin"/> class: the page number at the bottom of each
+		/// page, under a separator line, in the view's font.
+		/// </summary>
+		/// <param name="view">The <see cref="IPrinterView"/> that owns the margin.</param>
+		public PrinterPageNumberMargin(IPrinterView view) : base(view, "PageNumber", Margins.PrinterViewMarginPlacement.Bottom, null) {
+			fontFamilyName = view.DefaultFontFamilyName;
+			fontSize = view.DefaultFontSize;
+			margin = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(0, 10, 0, 0);
+			padding = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(0, 4, 0, 0);
+			separator = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(0, 1, 0, 0);
+		}
 
 		/// <summary>Gets the text value of the current page number.</summary>
 		/// <value>The text value of the current page number.</value>

@@ -13,6 +13,15 @@ public class PrinterWordWrapGlyphMargin : PrinterViewMarginBase {
 
 	// Members
 	private int targetWidth = 0;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="PrinterWordWrapGlyphMargin"/> class: a glyph at the right of each line that
+	/// wraps.
+	/// </summary>
+	/// <param name="view">The <see cref="IPrinterView"/> that owns the margin.</param>
+	public PrinterWordWrapGlyphMargin(IPrinterView view) : base(view, Margins.EditorViewMarginKeys.WordWrapGlyph, Margins.PrinterViewMarginPlacement.Right, null) {
+		targetWidth = 11;
+	}
 	
 	/// <summary>
 	/// Draws any visual content to the specified drawing context.
@@ -33,7 +42,7 @@ public class PrinterWordWrapGlyphMargin : PrinterViewMarginBase {
 
 		// The foreground falls back to the classification color, then to Empty; with no color the
 		// background still paints but no glyphs are drawn.
-		Color foreColor = TextViewDrawContext.zcY(context.WordWrapGlyphMarginForeground) ?? DisplayItemClassificationTypeProvider.LU1(CommonClassificationTypes.WordWrapGlyph, false) ?? Color.Empty;
+		Color foreColor = TextViewDrawContext.GetBrushColor(context.WordWrapGlyphMarginForeground) ?? DisplayItemClassificationTypeProvider.GetForeColor(DisplayItemClassificationTypeKeys.WordWrapGlyph, false) ?? Color.Empty;
 		if (!foreColor.IsEmpty) {
 
 			// For each visual line...
@@ -46,7 +55,7 @@ public class PrinterWordWrapGlyphMargin : PrinterViewMarginBase {
 					// Draw the glyph
 					int glyphTop = marginBounds.Y + textBounds.Y;
 					Rectangle glyphBounds = new Rectangle(marginBounds.X, glyphTop, marginBounds.Width, textBounds.Height);
-					EditorWordWrapGlyphMargin.QFK(context, glyphBounds, foreColor, true);
+					EditorWordWrapGlyphMargin.DrawWordWarpSymbol(context, glyphBounds, foreColor, true);
 				}
 			}
 		}
