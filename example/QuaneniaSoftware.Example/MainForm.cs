@@ -1,11 +1,16 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Services;
@@ -94,6 +99,29 @@ namespace QuaneniaSoftware.Example
 			catch (LicenseException ex)
 			{
 				this.Controls.Add(new Label { Location = new Point(320, 60), Size = new Size(460, 40), Name = "tabStripRefusal", Text = ex.Message });
+			}
+
+			// A SyntaxEditor, as a host creates one, showing a document: the example text of the language that
+			// SimpleBasic.langdef (beside the program) defines, with line numbers. The editor checks the SyntaxEditor licence
+			// when it is created: without one the licence form shows, and the refusal stands in its place.
+			try
+			{
+				var syntaxEditor = new SyntaxEditor { Location = new Point(12, 280), Size = new Size(768, 190), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right, Name = "syntaxEditor", IsLineNumberMarginVisible = true };
+				var document = new EditorDocument();
+				string languagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimpleBasic.langdef");
+				if (File.Exists(languagePath))
+				{
+					document.Language = new SyntaxLanguageDefinitionSerializer().LoadFromFile(languagePath);
+					document.SetText(document.Language.GetService<IExampleTextProvider>().ExampleText);
+				}
+				else
+					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
+				syntaxEditor.Document = document;
+				this.Controls.Add(syntaxEditor);
+			}
+			catch (LicenseException ex)
+			{
+				this.Controls.Add(new Label { Location = new Point(12, 280), Size = new Size(768, 40), Name = "syntaxEditorRefusal", Text = ex.Message });
 			}
 
 			// A MarkupLabel shows formatted text; a click on its link puts the link's address in the title.

@@ -15,9 +15,10 @@ namespace QuaneniaSoftware.Tests.Example
 		[Fact]
 		public void MainFormOpensAndCloses()
 		{
-			// The example's TabStrip and bars check the Docking and Bars licences when the form is created.
+			// The example's TabStrip, bars and editor check the Docking, Bars and SyntaxEditor licences when the form is created.
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
@@ -34,6 +35,7 @@ namespace QuaneniaSoftware.Tests.Example
 			// The bar manager hears the keys of its host form, the active one, which only a window manager makes active.
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
 			using (WindowManagerHelper.Start())
 			using (var form = new MainForm())
 			{

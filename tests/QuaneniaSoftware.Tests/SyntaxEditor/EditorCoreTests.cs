@@ -1,10 +1,18 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.UI.WinForms;
+using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
+using QuaneniaSoftware.UI.WinForms.Drawing;
 using Xunit;
+using ScrollBar = QuaneniaSoftware.UI.WinForms.Controls.ScrollBar;
+using Editor = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.SyntaxEditor;
 
 namespace QuaneniaSoftware.Tests.SyntaxEditor
 {
@@ -22,39 +30,264 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			return string.Join("\n", Enumerable.Range(1, count).Select(index => "Line number " + index + " of the document"));
 		}
 
-		private static Form Show(UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor)
+		private static Form Show(Editor editor, string text)
 		{
-			var form = new Form { ClientSize = new Size(500, 300) };
+			editor.Document.SetText(text);
+			var form = new Form { ClientSize = new Size(500, 300), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
 			editor.Dock = DockStyle.Fill;
 			form.Controls.Add(editor);
 			form.Show();
+			editor.ActiveView.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
 			Application.DoEvents();
 			return form;
+		}
+
+		/// <summary>Takes what the screen shows of the editor, in its client coordinates.</summary>
+		private static Bitmap Capture(Editor editor)
+		{
+			for (int index = 0; index < 5; index++)
+				Application.DoEvents();
+			var bitmap = new Bitmap(editor.ClientSize.Width, editor.ClientSize.Height);
+			using (Graphics graphics = Graphics.FromImage(bitmap))
+				graphics.CopyFromScreen(editor.PointToScreen(Point.Empty), Point.Empty, bitmap.Size);
+			return bitmap;
+		}
+
+		/// <summary>Returns the bounds of a margin or of part of the text area in the editor's client coordinates.</summary>
+		private static Rectangle InEditor(Editor editor, IEditorView view, Rectangle viewBounds)
+		{
+			Point location = view.VisualElement.TransformToAncestor(editor).Transform(viewBounds.Location);
+			return new Rectangle(location, viewBounds.Size);
+		}
+
+		private static int Count(Bitmap bitmap, Rectangle area, Func<Color, bool> predicate)
+		{
+			int count = 0;
+			area.Intersect(new Rectangle(Point.Empty, bitmap.Size));
+			for (int x = area.Left; x < area.Right; x++)
+				for (int y = area.Top; y < area.Bottom; y++)
+					if (predicate(bitmap.GetPixel(x, y)))
+						count++;
+			return count;
+		}
+
+		private static bool Near(Color color, Color expected)
+		{
+			return Math.Abs(color.R - expected.R) + Math.Abs(color.G - expected.G) + Math.Abs(color.B - expected.B) < 24;
+		}
+
+		private static bool IsInked(Color color)
+		{
+			return color.R < 220 && color.G < 220;
+		}
+
+		private static bool IsDark(Color color)
+		{
+			return color.R + color.G + color.B < 300;
 		}
 
 		[Fact]
 		public void ShowsTheDocumentsTextWithLineNumbersAndScrollbarsAndScrolls()
 		{
-			var editor = new UI.WinForms.Controls.SyntaxEditor.SyntaxEditor { IsLineNumberMarginVisible = true };
-			editor.Document.SetText(Lines(100));
-			using (Form form = Show(editor))
+			var editor = new Editor { IsLineNumberMarginVisible = true };
+			using (Form form = Show(editor, Lines(100)))
 			{
 				IEditorView view = editor.ActiveView;
-				view.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
-				Application.DoEvents();
 				Assert.Equal("Line number 1 of the document", view.VisibleViewLines.First().Text);
 				Assert.InRange(view.VisibleViewLines.Count, 10, 30);
 
 				IEditorViewMargin lineNumbers = view.Margins[EditorViewMarginKeys.LineNumber];
 				Assert.True(lineNumbers.VisualElement.Bounds.Width > 10);
+				using (Bitmap bitmap = Capture(editor))
+				{
+					Assert.True(Count(bitmap, InEditor(editor, view, lineNumbers.VisualElement.Bounds), IsDark) > 20);
+					Assert.True(Count(bitmap, InEditor(editor, view, view.TextAreaViewportBounds), IsDark) > 500);
+				}
 
-				var scrollBars = editor.Controls.OfType<UI.WinForms.Controls.ScrollBar>().Where(bar => bar.Visible).ToList();
+				var scrollBars = editor.Controls.OfType<ScrollBar>().Where(bar => bar.Visible).ToList();
 				Assert.Contains(scrollBars, bar => bar.Orientation == Orientation.Vertical && bar.Maximum > 50);
 
 				view.Scroller.ScrollVerticallyByLine(10);
 				Application.DoEvents();
 				Assert.Equal("Line number 11 of the document", view.VisibleViewLines.First().Text);
-				Assert.Equal(11, scrollBars.Single(bar => bar.Orientation == Orientation.Vertical).Value + 1);
+				ScrollBar vertical = scrollBars.Single(bar => bar.Orientation == Orientation.Vertical);
+				Assert.Equal(10, vertical.Value);
+
+				// The scroll bar scrolls the view
+				vertical.Value = 40;
+				Application.DoEvents();
+				Assert.Equal("Line number 41 of the document", view.VisibleViewLines.First().Text);
+			}
+		}
+
+		[Fact]
+		public void MarginsStandBesideTheTextAndFollowTheirOptions()
+		{
+			var editor = new Editor
+			{
+				IsIndicatorMarginVisible = true,
+				IsLineNumberMarginVisible = true,
+				IsSelectionMarginVisible = true,
+				IsRulerMarginVisible = true,
+				AreWordWrapGlyphsVisible = true,
+				WordWrapMode = WordWrapMode.Word,
+			};
+			using (Form form = Show(editor, Lines(30) + " and more words that wrap at the edge of the text area"))
+			{
+				IEditorView view = editor.ActiveView;
+				string[] keys = { EditorViewMarginKeys.Indicator, EditorViewMarginKeys.LineNumber, EditorViewMarginKeys.Selection, EditorViewMarginKeys.Ruler, EditorViewMarginKeys.WordWrapGlyph };
+				foreach (string key in keys)
+				{
+					Assert.Equal(Visibility.Visible, view.Margins[key].Visibility);
+					Assert.False(view.Margins[key].VisualElement.Bounds.IsEmpty, key);
+				}
+
+				// The ruler stands over the text; the side margins start where the text area does, so their lines meet
+				Rectangle ruler = view.Margins[EditorViewMarginKeys.Ruler].VisualElement.Bounds;
+				Rectangle lineNumbers = view.Margins[EditorViewMarginKeys.LineNumber].VisualElement.Bounds;
+				Assert.Equal(ruler.Bottom, lineNumbers.Top);
+				Assert.True(view.Margins[EditorViewMarginKeys.Indicator].VisualElement.Bounds.Right <= lineNumbers.Left);
+
+				using (Bitmap bitmap = Capture(editor))
+				{
+					Rectangle indicator = InEditor(editor, view, view.Margins[EditorViewMarginKeys.Indicator].VisualElement.Bounds);
+					Assert.True(Count(bitmap, indicator, color => Near(color, ColorTranslator.FromHtml("#F6F2F2"))) > indicator.Width * indicator.Height / 2);
+					Assert.True(Count(bitmap, InEditor(editor, view, ruler), IsDark) > 20);
+					Assert.True(Count(bitmap, InEditor(editor, view, view.Margins[EditorViewMarginKeys.WordWrapGlyph].VisualElement.Bounds), color => color.R < 250) > 0);
+				}
+
+				editor.WordWrapMode = WordWrapMode.None;
+				editor.IsLineNumberMarginVisible = false;
+				Application.DoEvents();
+				Assert.Equal(Visibility.Collapsed, view.Margins[EditorViewMarginKeys.WordWrapGlyph].Visibility);
+				Assert.Equal(Visibility.Collapsed, view.Margins[EditorViewMarginKeys.LineNumber].Visibility);
+				Assert.True(view.TextAreaViewportBounds.Left < lineNumbers.Right);
+			}
+		}
+
+		[Fact]
+		public void TheViewSplitsHorizontallyIntoTwoViewsThatScrollApart()
+		{
+			var editor = new Editor();
+			using (Form form = Show(editor, Lines(100)))
+			{
+				Assert.True(editor.CanSplitHorizontally);
+				editor.HasHorizontalSplit = true;
+				Application.DoEvents();
+				IEditorView upper = editor.GetView(EditorViewPlacement.Upper);
+				IEditorView lower = editor.GetView(EditorViewPlacement.Lower);
+				Assert.NotNull(upper);
+				Assert.NotSame(upper, lower);
+				Assert.True(upper.VisualElement.Bounds.Bottom <= lower.VisualElement.Bounds.Top);
+				Assert.Equal("Line number 1 of the document", upper.VisibleViewLines.First().Text);
+
+				lower.Scroller.ScrollVerticallyByLine(20);
+				Application.DoEvents();
+				Assert.Equal("Line number 21 of the document", lower.VisibleViewLines.First().Text);
+				Assert.Equal("Line number 1 of the document", upper.VisibleViewLines.First().Text);
+
+				editor.HasHorizontalSplit = false;
+				Application.DoEvents();
+				Assert.Null(editor.GetView(EditorViewPlacement.Upper));
+			}
+		}
+
+		[Fact]
+		public void VisualOptionsDrawTheCurrentLineGuidesWhitespaceWrapAndCaretKinds()
+		{
+			var editor = new Editor { AreIndentationGuidesVisible = true };
+			editor.ColumnGuides.Add(new ColumnGuide(ColumnGuidePlacement.Column, 30, LineKind.Solid, 1, Color.Red));
+			string text = "class A\n{\n    void B()\n    {\n        x();\n    }\n}\n" + string.Join(" ", Enumerable.Repeat("wrapping words", 30));
+			using (Form form = Show(editor, text))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.SuspendCaretBlinking(true);
+				Rectangle textArea = InEditor(editor, view, view.TextAreaViewportBounds);
+				Rectangle firstLine = InEditor(editor, view, view.TransformFromTextArea(view.VisibleViewLines[0].Bounds));
+				Rectangle fifthLine = InEditor(editor, view, view.TransformFromTextArea(view.VisibleViewLines[4].Bounds));
+				int whitespaceGlyphs;
+				using (Bitmap bitmap = Capture(editor))
+				{
+					// The current line's border, the red column guide, the indentation guide beside x();
+					Assert.True(Count(bitmap, firstLine, color => Near(color, ColorTranslator.FromHtml("#D4C207"))) > firstLine.Width / 2);
+					Assert.True(Count(bitmap, textArea, color => color.R > 200 && color.G < 60 && color.B < 60) > textArea.Height / 2);
+					Assert.True(Count(bitmap, new Rectangle(fifthLine.X, fifthLine.Y, 40, fifthLine.Height), color => Near(color, ColorTranslator.FromHtml("#F8F8F6"))) > 0);
+					whitespaceGlyphs = Count(bitmap, fifthLine, IsInked);
+				}
+
+				editor.IsWhitespaceVisible = true;
+				using (Bitmap bitmap = Capture(editor))
+					Assert.True(Count(bitmap, fifthLine, IsInked) > whitespaceGlyphs);
+
+				int documentLines = editor.Document.CurrentSnapshot.Lines.Count;
+				Assert.Equal(documentLines, view.VisibleViewLines.Count);
+				editor.WordWrapMode = WordWrapMode.Word;
+				Application.DoEvents();
+				Assert.True(view.VisibleViewLines.Count > documentLines);
+
+				// An insertion caret is a thin line; the block caret of overwrite mode covers a character
+				Func<int> caretPixels = () =>
+				{
+					using (Bitmap bitmap = Capture(editor))
+						return Count(bitmap, new Rectangle(firstLine.X, firstLine.Y + 2, 30, firstLine.Height - 4), color => color.R < 200 && color.G < 200);
+				};
+				editor.ActiveView.Selection.SelectRange(1, 1, SelectionModes.ContinuousStream);
+				int lineCaret = caretPixels();
+				editor.CaretOverwriteKind = CaretKind.Block;
+				editor.IsOverwriteModeActive = true;
+				editor.SuspendCaretBlinking(true);
+				Assert.True(caretPixels() > lineCaret + 20);
+			}
+		}
+
+		[Fact]
+		public void TheRendererAndDisplayColorsFollowTheColorScheme()
+		{
+			IWindowsColorScheme original = UIRendererManager.ColorScheme;
+			try
+			{
+				var editor = new Editor { IsIndicatorMarginVisible = true };
+				using (Form form = Show(editor, Lines(50)))
+				{
+					Assert.IsType<SyntaxEditorRenderer>(editor.RendererResolved);
+
+					UIRendererManager.ColorScheme = WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.VsModernDark);
+					Application.DoEvents();
+					Assert.IsType<MetroSyntaxEditorRenderer>(editor.RendererResolved);
+					IEditorView view = editor.ActiveView;
+					view.Scroller.ScrollVerticallyByLine(1);
+					using (Bitmap bitmap = Capture(editor))
+					{
+						Rectangle indicator = InEditor(editor, view, view.Margins[EditorViewMarginKeys.Indicator].VisualElement.Bounds);
+						Assert.True(Count(bitmap, indicator, color => Near(color, ColorTranslator.FromHtml("#2A2A2C"))) > indicator.Width * indicator.Height / 2);
+						ScrollBar scrollBar = editor.Controls.OfType<ScrollBar>().First(bar => bar.Visible && bar.Orientation == Orientation.Vertical);
+						Rectangle bar = editor.RectangleToClient(scrollBar.RectangleToScreen(scrollBar.ClientRectangle));
+						Assert.True(Count(bitmap, bar, IsDark) > bar.Width * bar.Height / 2);
+					}
+				}
+			}
+			finally
+			{
+				UIRendererManager.ColorScheme = original;
+			}
+		}
+
+		[Fact]
+		public void TheExampleShowsItsDocumentInAnEditor()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new QuaneniaSoftware.Example.MainForm())
+			{
+				form.Show();
+				Application.DoEvents();
+				var editor = (Editor)form.Controls["syntaxEditor"];
+				IEditorView view = editor.ActiveView;
+				Assert.Equal("' Adds the numbers up to a limit", view.VisibleViewLines[0].Text);
+				Assert.Equal("Function Sum(limit As Integer) As Integer", view.VisibleViewLines[1].Text);
+				Assert.True(view.VisibleViewLines.Count >= 8);
+				Assert.Equal("SimpleBasic", editor.Document.Language.Key);
+				form.Close();
 			}
 		}
 
