@@ -281,7 +281,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			{
 				form.Show();
 				Application.DoEvents();
-				var editor = (Editor)form.Controls["syntaxEditor"];
+				var editor = (Editor)form.Controls.Find("syntaxEditor", true)[0];
 				IEditorView view = editor.ActiveView;
 				Assert.Equal("' Adds the numbers up to a limit", view.VisibleViewLines[0].Text);
 				Assert.Equal("Function Sum(limit As Integer) As Integer", view.VisibleViewLines[1].Text);

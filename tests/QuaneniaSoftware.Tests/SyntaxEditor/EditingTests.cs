@@ -1,0 +1,181 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.SyntaxEditor
+{
+
+	public class EditingTests
+	{
+
+		public EditingTests()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
+		}
+
+		/// <summary>
+		/// An editor whose key input the tests send as the form would.
+		/// </summary>
+		private class KeyedEditor : UI.WinForms.Controls.SyntaxEditor.SyntaxEditor
+		{
+			public void Press(Keys keyData)
+			{
+				var e = new KeyEventArgs(keyData);
+				OnKeyDown(e);
+			}
+
+			public void Type(string text)
+			{
+				foreach (char ch in text)
+					OnKeyPress(new KeyPressEventArgs(ch));
+			}
+		}
+
+		private static Form Show(UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor)
+		{
+			var form = new Form { ClientSize = new Size(500, 300) };
+			editor.Dock = DockStyle.Fill;
+			form.Controls.Add(editor);
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		[Fact]
+		public void TypesEntersTabsAndOverwrites()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				editor.Type("ab");
+				editor.Press(Keys.Enter);
+				editor.Type("cd");
+				Assert.Equal("ab\ncd", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Home);
+				editor.Press(Keys.Tab);
+				Assert.Equal("ab\n\tcd", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Insert);
+				editor.Type("X");
+				Assert.Equal("ab\n\tXd", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void MovesAndSelectsByKeys()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("one two\nthree four\nfive");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.Home);
+				editor.Press(Keys.Down);
+				editor.Press(Keys.Right);
+				Assert.Equal(new TextPosition(1, 1), view.Selection.CaretPosition);
+				editor.Press(Keys.Shift | Keys.End);
+				Assert.Equal("hree four", view.SelectedText);
+				editor.Press(Keys.Control | Keys.A);
+				Assert.Equal(editor.Document.CurrentSnapshot.Length, view.Selection.Length);
+			}
+		}
+
+		[Fact]
+		public void UndoesAndRedoes()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				editor.Type("abc");
+				editor.Press(Keys.Enter);
+				editor.Type("d");
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("abc\n", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Z);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Y);
+				Assert.Equal("abc", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal(new TextPosition(0, 3), editor.ActiveView.Selection.CaretPosition);
+			}
+		}
+
+		[Fact]
+		public void CutsCopiesAndPastesThroughTheClipboard()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("alpha beta");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				view.Selection.SelectRange(0, 5, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.C);
+				Assert.Equal("alpha", Clipboard.GetText());
+				view.Selection.SelectRange(6, 10, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.X);
+				Assert.Equal("alpha ", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.V);
+				editor.Press(Keys.Control | Keys.V);
+				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void FindsAndReplacesInTheSearchPane()
+		{
+			var editor = new KeyedEditor { SearchOptions = new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions() };
+			editor.Document.SetText("red green red blue red");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.F);
+				var pane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as UI.WinForms.Controls.SyntaxEditor.Primitives.SearchOverlayPane;
+				Assert.NotNull(pane);
+				Assert.Equal("red", pane.SearchOptions.FindText);
+
+				editor.Press(Keys.F3);
+				editor.Press(Keys.F3);
+				Assert.Equal(new TextRange(10, 13), view.Selection.TextRange);
+				pane.SearchOptions.FindText = "purple";
+				editor.Press(Keys.F3);
+				Assert.True(pane.HasNoSearchResults);
+
+				editor.Press(Keys.Control | Keys.H);
+				Assert.True(pane.IsReplaceVisible);
+				pane.SearchOptions.FindText = "red";
+				pane.SearchOptions.ReplaceText = "black";
+				pane.Controls.OfType<Button>().Single(button => button.Text == "\u21CA").PerformClick();
+				Assert.Equal("black green black blue black", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("red green red blue red", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void SearchesIncrementally()
+		{
+			var editor = new KeyedEditor { SearchOptions = new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions() };
+			editor.Document.SetText("cat car cart");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				editor.Press(Keys.Control | Keys.I);
+				Assert.True(view.IsIncrementalSearchActive);
+				editor.Type("car");
+				Assert.Equal(new TextRange(4, 7), view.Selection.TextRange);
+				editor.Press(Keys.Control | Keys.I);
+				Assert.Equal(new TextRange(8, 11), view.Selection.TextRange);
+				editor.Press(Keys.Back);
+				Assert.Equal("ca", editor.SearchOptions.FindText);
+				editor.Press(Keys.Escape);
+				Assert.False(view.IsIncrementalSearchActive);
+				Assert.Equal("cat car cart", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+	}
+
+}
