@@ -121,10 +121,8 @@ namespace QuaneniaSoftware.Example
 			((ISupportInitialize)this.dockManager).EndInit();
 			new ToolWindow(this.dockManager, "colors", "Colors", null, colorsPanel) { DockedSize = new Size(250, 250) }.DockTo(this.dockManager, DockOperationType.LeftOuter);
 			new ToolWindow(this.dockManager, "output", "Output", null, outputPanel) { DockedSize = new Size(200, 120) }.DockTo(this.dockManager, DockOperationType.BottomOuter);
-			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
-			this.CreateDocument("notes", "Notes");
 
-			// A SyntaxEditor in a document, as a host creates one, showing a document: the example text of the language
+			// A SyntaxEditor in the first document, as a host creates one, showing a document: the example text of the language
 			// that SimpleBasic.langdef (beside the program) defines, with line numbers. The editor checks the SyntaxEditor
 			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
 			Control codeContent;
@@ -148,6 +146,8 @@ namespace QuaneniaSoftware.Example
 				codeContent = new Label { Dock = DockStyle.Fill, Name = "syntaxEditorRefusal", Text = ex.Message };
 			}
 			new DocumentWindow(this.dockManager, "code", "Program.bas", null, codeContent).Activate();
+			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
+			this.CreateDocument("notes", "Notes");
 
 			// The View menu saves the tool window and document layouts to files and loads them back; the Window menu
 			// arranges the documents. A menu command runs a wizard dialog; without a licence for the Wizard it is refused.

@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.Tests.Docking
 
 	/// <summary>
 	/// The docking jobs, run on the example's MainForm, whose dock manager hosts the Colors tool window docked left, the
-	/// Output tool window docked bottom and the Start and Notes documents.
+	/// Output tool window docked bottom and the Program.bas (the editor), Start and Notes documents.
 	/// </summary>
 	public class DockManagerTests
 	{
@@ -32,6 +32,7 @@ namespace QuaneniaSoftware.Tests.Docking
 			// The example's TabStrip and bars check the Docking and Bars licences when the form is created.
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
 			var form = new MainForm { StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
 			form.Show();
 			Pump();
@@ -359,7 +360,7 @@ namespace QuaneniaSoftware.Tests.Docking
 					Assert.Equal(colorsBounds, colors.ToolWindowContainer.Bounds);
 					Assert.Equal(outputBounds, output.ToolWindowContainer.Bounds);
 					Assert.Same(form, output.FindForm());
-					Assert.Equal(new[] { "Start", "Notes" }, dockManager.TabbedMdiRootContainer.TabbedMdiContainers.Cast<TabbedMdiContainer>().SelectMany(group => group.TabbedMdiWindows.Cast<TabbedMdiWindow>()).Select(window => window.Text).ToArray());
+					Assert.Equal(new[] { "Program.bas", "Start", "Notes" }, dockManager.TabbedMdiRootContainer.TabbedMdiContainers.Cast<TabbedMdiContainer>().SelectMany(group => group.TabbedMdiWindows.Cast<TabbedMdiWindow>()).Select(window => window.Text).ToArray());
 					Assert.Single(dockManager.TabbedMdiRootContainer.TabbedMdiContainers);
 				}
 				finally

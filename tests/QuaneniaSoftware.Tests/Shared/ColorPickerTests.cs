@@ -45,6 +45,7 @@ namespace QuaneniaSoftware.Tests.Shared
 			// The example's TabStrip and bars check the Docking and Bars licences when the form is created.
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
 			using (var form = new MainForm())
 			{
 				form.Show();
