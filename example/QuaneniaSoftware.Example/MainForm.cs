@@ -3,10 +3,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Services;
@@ -117,6 +121,31 @@ namespace QuaneniaSoftware.Example
 			((ISupportInitialize)this.dockManager).EndInit();
 			new ToolWindow(this.dockManager, "colors", "Colors", null, colorsPanel) { DockedSize = new Size(250, 250) }.DockTo(this.dockManager, DockOperationType.LeftOuter);
 			new ToolWindow(this.dockManager, "output", "Output", null, outputPanel) { DockedSize = new Size(200, 120) }.DockTo(this.dockManager, DockOperationType.BottomOuter);
+
+			// A SyntaxEditor in the first document, as a host creates one, showing a document: the example text of the language
+			// that SimpleBasic.langdef (beside the program) defines, with line numbers. The editor checks the SyntaxEditor
+			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
+			Control codeContent;
+			try
+			{
+				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true };
+				var document = new EditorDocument();
+				string languagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimpleBasic.langdef");
+				if (File.Exists(languagePath))
+				{
+					document.Language = new SyntaxLanguageDefinitionSerializer().LoadFromFile(languagePath);
+					document.SetText(document.Language.GetService<IExampleTextProvider>().ExampleText);
+				}
+				else
+					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
+				syntaxEditor.Document = document;
+				codeContent = syntaxEditor;
+			}
+			catch (LicenseException ex)
+			{
+				codeContent = new Label { Dock = DockStyle.Fill, Name = "syntaxEditorRefusal", Text = ex.Message };
+			}
+			new DocumentWindow(this.dockManager, "code", "Program.bas", null, codeContent).Activate();
 			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
 			this.CreateDocument("notes", "Notes");
 

@@ -686,6 +686,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// <inheritdoc/>
 		public bool DeleteSelectedText(ITextChangeType type, EditorViewTextChangeOptions options) {
 			options ??= new EditorViewTextChangeOptions(this);
+			// The edits below are given in the offsets of the current snapshot
+			options.OffsetDelta = TextChangeOffsetDelta.SequentialOnly;
 			var snapshot = CurrentSnapshot;
 			var deletions = new List<TextRange>();
 			var carets = new List<int>();
@@ -740,6 +742,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// <inheritdoc/>
 		public bool ReplaceSelectedText(ITextChangeType type, string text, EditorViewTextChangeOptions options) {
 			options ??= new EditorViewTextChangeOptions(this);
+			// The edits below are given in the offsets of the current snapshot
+			options.OffsetDelta = TextChangeOffsetDelta.SequentialOnly;
 			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
 			var snapshot = CurrentSnapshot;
 			var isOverwrite = (type == TextChangeTypes.Typing) && SyntaxEditor.IsOverwriteModeActive;
@@ -813,9 +817,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				return false;
 
 			using (selection.CreateBatch()) {
+				var appliedSnapshot = snapshot;
 				if (!change.Apply())
 					return false;
 				snapshot = CurrentSnapshot;
+				// The language's services told of the change may have changed the text since (an indent, a closing delimiter
+				// after the caret), so the ranges follow those changes and stay before text inserted at them
+				if ((appliedSnapshot.Version.Next != null) && (appliedSnapshot.Version.Next != snapshot.Version))
+					resultRanges = resultRanges.Select(range => range.Translate(appliedSnapshot.Version.Next, snapshot.Version, TextRangeTrackingModes.ExpandFirstEdge)).ToList();
 				if (isBlockResult && (resultRanges.Count > 0)) {
 					// The caret stays a zero-width block, after the typed text on each line
 					selection.SelectRange(new TextPositionRange(snapshot.OffsetToPosition(resultRanges[0].EndOffset), snapshot.OffsetToPosition(resultRanges[resultRanges.Count - 1].EndOffset)), SelectionModes.Block);
