@@ -83,7 +83,7 @@ namespace QuaneniaSoftware.Internal
 
 		private DataStoreWrapper GetDataStore(EditorView view, DragEventArgs e)
 		{
-			ClipboardDataStore dataStore = new ClipboardDataStore(e.Data);
+			DataObjectDataStore dataStore = new DataObjectDataStore(e.Data);
 			string dataText = dataStore.GetText();
 
 			DataStoreWrapper result = new DataStoreWrapper()
@@ -98,7 +98,7 @@ namespace QuaneniaSoftware.Internal
 			// the data equals this document's id. Data with no id always counts as external.
 			result.IsDragSourceInDocument = !IsDragSourceOutsideDocument(view, dataStore);
 
-			Tuple<TextPositionRange, List<TextRange>> source = dataStore.GetSourceRanges();
+			Tuple<TextPositionRange, List<TextRange>> source = dataStore.GetCutOrCopyRange();
 			if (source != null)
 			{
 				result.SourceRange = source.Item1;
@@ -108,7 +108,7 @@ namespace QuaneniaSoftware.Internal
 			if (view == null)
 				return result;
 
-			EditorElement element = this.GetElementFromPoint(this.GetPoint(e), false);
+			HitTestResult element = this.GetElementFromPoint(this.GetPoint(e), false);
 			result.IsPointerInContentArea =
 				HitTestResultType.ViewTextArea == element.Type
 				|| HitTestResultType.ViewTextAreaOverCharacter == element.Type
@@ -149,13 +149,13 @@ namespace QuaneniaSoftware.Internal
 
 		private static void SetDragAndDropLock(SyntaxEditor syntaxEditor, bool value)
 		{
-			syntaxEditor.DocumentLock.IsLockedByDragAndDrop = value;
+			syntaxEditor.GetCaretController().ClearFixedPosition(value);
 		}
 
 		private static bool IsDragSourceOutsideDocument(IEditorView view, IDataStore dataStore)
 		{
 			string documentId = view.SyntaxEditor.Document.UniqueId.ToString();
-			string sourceDocumentId = dataStore.GetData(DataStoreFormats.DocumentId) as string;
+			string sourceDocumentId = dataStore.GetData("SyntaxEditorSource") as string;
 			return sourceDocumentId != documentId;
 		}
 
@@ -186,12 +186,12 @@ namespace QuaneniaSoftware.Internal
 				if (data.IsPointerInContentArea)
 				{
 					this.UpdateScrollPosition(view, e);
-					view.GetScroller().EnsureVisible(data.InsertionPosition, false);
+					view.Scroller.ScrollIntoView(data.InsertionPosition, false);
 				}
 
 				// The normal caret is hidden during the drag so that only the drop position is
 				// shown.
-				view.SyntaxEditor.GetCaretController().SetCaretVisible(view, false);
+				view.SyntaxEditor.GetCaretController().SuspendBlinking(false);
 
 				if (e.Data != null)
 				{
@@ -224,21 +224,21 @@ namespace QuaneniaSoftware.Internal
 			if (view.Selection.IsZeroLength)
 				return;
 
-			if (!DragDropAvailability.IsAvailable())
+			if (!this.control.AllowDrag)
 				return;
 
 			// IntelliPrompt sessions are closed before the drag starts.
 			view.SyntaxEditor.IntelliPrompt.CloseAllSessions();
 
-			ClipboardDataStore dataStore = new ClipboardDataStore();
+			DataObjectDataStore dataStore = new DataObjectDataStore();
 			dataStore.SetText(view.SelectedText, view.Selection.Mode == SelectionModes.Block ? DataStoreTextKind.Block : default(DataStoreTextKind));
 			// The source ranges are stored with the data. This lets a drop into the same document
 			// reject targets inside them.
-			dataStore.SetSourceRanges(view.SyntaxEditor, view.CurrentSnapshot, view.Selection.GetTextRanges());
-			dataStore.SetSourceView(view);
+			dataStore.AddExportData(view.SyntaxEditor, view.CurrentSnapshot, view.Selection.GetTextRanges());
+			dataStore.AddCopyData(view);
 
 			CutCopyDragEventArgs eventArgs = new CutCopyDragEventArgs(CutCopyDragAction.Drag, dataStore);
-			view.SyntaxEditor.HandleCutCopyDrag(eventArgs);
+			view.SyntaxEditor.SendCutCopyDrag(eventArgs);
 
 			this.DoDrop(view, e, dataStore);
 		}
@@ -300,7 +300,7 @@ namespace QuaneniaSoftware.Internal
 			if (dragDropEffect == DragDropEffects.None)
 				view.Activate();
 			else if (dragDropEffect == DragDropEffects.Move)
-				view.DeleteSelectedText(TextChangeTypes.DragAndDrop);
+				view.DeleteSelectedText(TextChangeTypes.DragAndDrop, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
 		}
 
 		private void OnViewDragDrop(EditorView view, DragEventArgs e)
@@ -316,7 +316,7 @@ namespace QuaneniaSoftware.Internal
 					{
 						DataStoreWrapper data = this.GetDataStore(view, e);
 						data.Text = args.Text;
-						view.SyntaxEditor.GetCaretController().SetCaretVisible(view, false);
+						view.SyntaxEditor.GetCaretController().SuspendBlinking(false);
 
 						EditorViewTextChangeOptions options = new EditorViewTextChangeOptions(view)
 						{
@@ -389,56 +389,54 @@ namespace QuaneniaSoftware.Internal
 			// area is taller or wider than 40 pixels, so the top and bottom zones never overlap.
 			SizeF availableMouseSpace = new SizeF(20F, 20F);
 
-			var textArea = view.GetTextArea();
-			if (textArea == null)
-				return;
+			Rectangle textArea = view.TextAreaViewportBounds;
 
-			if (textArea.ActualHeight > (availableMouseSpace.Height * 2))
+			if (textArea.Height > (availableMouseSpace.Height * 2))
 			{
 				var visibleViewLines = view.VisibleViewLines;
 				if ((visibleViewLines != null) && (visibleViewLines.Count > 0))
 				{
 					// Scroll up
 					if ((origin.Y <= availableMouseSpace.Height) && (visibleViewLines[0].StartOffset > 0))
-						view.GetScroller().ScrollUp(false);
+						((ViewScroller)view.Scroller).ScrollUp(false);
 
 					// Scroll down
-					else if ((origin.Y > textArea.ActualHeight - availableMouseSpace.Height)
+					else if ((origin.Y > textArea.Height - availableMouseSpace.Height)
 							&& (visibleViewLines[visibleViewLines.Count - 1].EndOffsetIncludingLineTerminator < view.CurrentSnapshot.Length))
-						view.GetScroller().ScrollDown(false);
+						((ViewScroller)view.Scroller).ScrollDown(false);
 				}
 			}
 
-			if (textArea.ActualWidth > (availableMouseSpace.Width * 2))
+			if (textArea.Width > (availableMouseSpace.Width * 2))
 			{
 				// Scroll left
 				if ((origin.X - view.ScrollState.HorizontalAmount <= availableMouseSpace.Width) && (view.ScrollState.HorizontalAmount > 0))
 				{
-					view.GetScroller().ScrollLeft();
+					((ViewScroller)view.Scroller).ScrollLeft();
 				}
 
 				// Scroll right
-				else if ((origin.X - view.ScrollState.HorizontalAmount > textArea.ActualWidth - availableMouseSpace.Width)
-						&& (view.ScrollState.HorizontalAmount < view.GetScroller().GetMaximumHorizontalAmount()))
+				else if ((origin.X - view.ScrollState.HorizontalAmount > textArea.Width - availableMouseSpace.Width)
+						&& (view.ScrollState.HorizontalAmount < ((ViewScroller)view.Scroller).HorizontalMaximum))
 				{
 					// The view scrolls right only when the pointer maps to an actual text
 					// position.
 					TextPosition pos = view.LocationToPosition(origin, LocationToPositionAlgorithm.Absolute);
 					if (!pos.IsEmpty)
-						view.GetScroller().ScrollRight();
+						((ViewScroller)view.Scroller).ScrollRight();
 				}
 			}
 		}
 
-		private EditorElement GetElementFromPoint(Point point, bool getPreviousElement)
+		private HitTestResult GetElementFromPoint(Point point, bool getPreviousElement)
 		{
-			return new EditorElement(control, point, getPreviousElement);
+			return new HitTestResult(control, point, getPreviousElement);
 		}
 
 		private PasteDragDropEventArgs CreatePasteDragDropEventArgs(EditorView view, PasteDragDropAction action, DragEventArgs e)
 		{
 			PasteDragDropEventArgs eventArgs = this.GetPasteDragDropEventArgs(view, action, e);
-			view.SyntaxEditor.NotifyPasteDragDrop(eventArgs);
+			view.SyntaxEditor.SendPasteDragDrop(eventArgs);
 			return eventArgs;
 		}
 
@@ -452,7 +450,7 @@ namespace QuaneniaSoftware.Internal
 
 			// Bit 1 of the modifier state forces a copy, as does a target effect that is already
 			// Copy. Otherwise Move wins whenever the source allows it.
-			bool isCopy = (((int)KeyboardState.GetModifiers() & 1) == 1) || (effect == DragDropEffects.Copy);
+			bool isCopy = (((int)PlatformHelper.CurrentModifierKeys & 1) == 1) || (effect == DragDropEffects.Copy);
 
 			if (!isCopy && result.HasFlag(DragDropEffects.Move))
 				return DragDropEffects.Move;
@@ -471,13 +469,13 @@ namespace QuaneniaSoftware.Internal
 		private EditorView GetViewFromPoint(DragEventArgs e)
 		{
 			// Passing true asks the hit test for the previous element, as used for drag events.
-			EditorElement element = this.GetElementFromPoint(this.GetPoint(e), true);
+			HitTestResult element = this.GetElementFromPoint(this.GetPoint(e), true);
 			return element.View as EditorView;
 		}
 
 		private static void MoveCaretTo(IEditorView view, TextPosition position)
 		{
-			view.SyntaxEditor.DocumentLock.UpdateDropPosition(view, position);
+			view.SyntaxEditor.GetCaretController().SetFixedPosition(view, position);
 		}
 
 		private void View_DragEnter(object sender, DragEventArgs e)

@@ -300,6 +300,28 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
+		[Fact]
+		public void DropsDraggedText()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("hello world");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				Control canvas = editor.Controls.Cast<Control>().First(control => control.Cursor == Cursors.IBeam);
+				TextBounds bounds = view.GetCharacterBounds(new TextPosition(0, 6));
+				Point screen = canvas.PointToScreen(view.TransformFromTextArea(new Point(bounds.Left + 1, bounds.Top + bounds.Height / 2)));
+				var data = new DataObject(DataFormats.UnicodeText, "big ");
+				foreach (string name in new[] { "OnDragEnter", "OnDragOver", "OnDragDrop" })
+				{
+					var e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy | DragDropEffects.Move, DragDropEffects.None);
+					typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(editor, new object[] { e });
+				}
+				Assert.Equal("hello big world", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("big ", view.SelectedText);
+			}
+		}
+
 	}
 
 }

@@ -30,6 +30,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 {
 	#region Fields
 	private CaretController caretController;
+	private DragDropManager dragDropManager;
 	private ElementTransparencyManager elementTransparencyDataManager;
 	private SyntaxEditorElementContainerMonitor iSyntaxEditorElementContainerMonitor;
 	private ElementAbstracter elementAbstracter;
@@ -219,6 +220,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		this.iSyntaxEditorElementContainerMonitor = new SyntaxEditorElementContainerMonitor(this);
 		this.elementAbstracter = new ElementAbstracter(this);
 		this.intelliPromptManager = new EditorIntelliPromptManager(this);
+		this.dragDropManager = new DragDropManager(this);
 		// A derived class may return null from CreateMacroRecording. The default recording is then
 		// used, so MacroRecording is never null after construction.
 		this.macroRecording = this.CreateMacroRecording() ?? new MacroRecording(this);
@@ -248,6 +250,14 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	internal CaretController GetCaretController()
 	{
 		return this.caretController;
+	}
+
+	/// <summary>
+	/// Returns the manager of the editor's text drag and drop.
+	/// </summary>
+	internal DragDropManager GetDragDropManager()
+	{
+		return this.dragDropManager;
 	}
 
 	[SpecialName]

@@ -43,6 +43,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private bool isActive;
 		private bool isClosed;
 		private bool isPointerSelecting;
+
+		/// <summary>
+		/// Whether a press in the selection may start a drag of its text, and where it was.
+		/// </summary>
+		private bool isDragPending;
+		private Point dragStartLocation;
 		private EditorViewMarginCollection margins;
 		private readonly OverlayPaneCollection overlayPanes;
 		private EditorViewPlacement placement;
@@ -535,6 +541,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				return;
 
 			TextPosition position = CanvasLocationToPosition(e.Location);
+
+			// A press in a single selected range, which the editor lets be dragged, waits to see whether the pointer drags it
+			int offset = CurrentSnapshot.PositionToOffset(position);
+			if ((e.Clicks == 1) && ((Control.ModifierKeys & Keys.Shift) == 0) && editor.AllowDrag && (selection.Ranges.Count == 1) && !selection.IsZeroLength
+				&& (offset > selection.FirstOffset) && (offset < selection.LastOffset)) {
+				isDragPending = true;
+				dragStartLocation = e.Location;
+				return;
+			}
+
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 				selection.SelectRange(selection.StartPosition, position, selection.Mode);
 			else
@@ -549,6 +565,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		}
 
 		private void OnCanvasMouseMove(object sender, MouseEventArgs e) {
+			if (isDragPending && (e.Button == MouseButtons.Left)) {
+				Size dragSize = SystemInformation.DragSize;
+				if ((Math.Abs(e.X - dragStartLocation.X) > dragSize.Width / 2) || (Math.Abs(e.Y - dragStartLocation.Y) > dragSize.Height / 2)) {
+					isDragPending = false;
+					SyntaxEditor.GetDragDropManager().HandlePointerDrag(this, null);
+				}
+				return;
+			}
 			if (!isPointerSelecting || (e.Button != MouseButtons.Left))
 				return;
 			TextPosition position = CanvasLocationToPosition(e.Location);
@@ -558,6 +582,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnCanvasMouseUp(object sender, MouseEventArgs e) {
 			isPointerSelecting = false;
 			CanvasControl.Capture = false;
+
+			// A press in the selection that dragged nothing puts the caret there
+			if (isDragPending) {
+				isDragPending = false;
+				TextPosition position = CanvasLocationToPosition(e.Location);
+				selection.SelectRange(position, position, SelectionModes.ContinuousStream);
+			}
 
 			// A secondary release opens the context menu at the pointer
 			if (e.Button == MouseButtons.Right) {
