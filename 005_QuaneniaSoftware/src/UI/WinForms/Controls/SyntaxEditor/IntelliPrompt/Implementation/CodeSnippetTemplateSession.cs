@@ -147,9 +147,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 					this.MoveToEndAndClose();
 					e.Handled = true;
 					break;
-				case Keys.Escape:
-					this.Close(true);
-					e.Handled = true;
+				default:
+					base.OnViewKeyDown(e);
 					break;
 			}
 		}

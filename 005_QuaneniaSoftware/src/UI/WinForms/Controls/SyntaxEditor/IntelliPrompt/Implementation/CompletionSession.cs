@@ -298,10 +298,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		/// <inheritdoc/>
 		protected internal override void OnViewKeyDown(KeyEventArgs e) {
 			switch (e.KeyData) {
-				case Keys.Escape:
-					this.Close(true);
-					e.Handled = true;
-					break;
 				case Keys.Enter:
 				case Keys.Tab:
 					// Enter commits only an item that the typed text fully selects, Tab any selected item; otherwise the
@@ -328,6 +324,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				case Keys.PageDown:
 					this.MoveSelection(1, true);
 					e.Handled = true;
+					break;
+				default:
+					base.OnViewKeyDown(e);
 					break;
 			}
 		}

@@ -144,10 +144,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 
 		/// <summary>
 		/// Called when a key is pressed in the view while the session is open; set <see cref="KeyEventArgs.Handled"/> to
-		/// keep the editor from processing it.
+		/// keep the editor from processing it. By default Escape cancels the session.
 		/// </summary>
 		/// <param name="e">The event data.</param>
 		protected internal virtual void OnViewKeyDown(KeyEventArgs e) {
+			if (e.KeyData == Keys.Escape) {
+				this.Close(true);
+				e.Handled = true;
+			}
 		}
 
 		/// <summary>

@@ -85,10 +85,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		/// <inheritdoc/>
 		protected internal override void OnViewKeyDown(KeyEventArgs e) {
 			switch (e.KeyData) {
-				case Keys.Escape:
-					this.Close(true);
-					e.Handled = true;
-					break;
 				case Keys.Up:
 				case Keys.Down:
 					// The arrows step through the signatures only when there are several; otherwise they move the caret.
@@ -96,6 +92,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 						this.SelectBy(e.KeyData == Keys.Down ? 1 : -1);
 						e.Handled = true;
 					}
+					break;
+				default:
+					base.OnViewKeyDown(e);
 					break;
 			}
 		}
