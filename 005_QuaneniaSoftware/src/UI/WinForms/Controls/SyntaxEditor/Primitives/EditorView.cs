@@ -8,6 +8,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	using System.Windows.Forms;
 	using QuaneniaSoftware.Internal;
 	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Analysis;
 	using QuaneniaSoftware.Text.Tagging;
 	using QuaneniaSoftware.Text.Tagging.Implementation;
 	using QuaneniaSoftware.Text.Utility;
@@ -685,6 +686,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// <inheritdoc/>
 		public bool DeleteSelectedText(ITextChangeType type, EditorViewTextChangeOptions options) {
 			options ??= new EditorViewTextChangeOptions(this);
+			// The edits below are given in the offsets of the current snapshot
+			options.OffsetDelta = TextChangeOffsetDelta.SequentialOnly;
 			var snapshot = CurrentSnapshot;
 			var deletions = new List<TextRange>();
 			var carets = new List<int>();
@@ -739,6 +742,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// <inheritdoc/>
 		public bool ReplaceSelectedText(ITextChangeType type, string text, EditorViewTextChangeOptions options) {
 			options ??= new EditorViewTextChangeOptions(this);
+			// The edits below are given in the offsets of the current snapshot
+			options.OffsetDelta = TextChangeOffsetDelta.SequentialOnly;
 			text = (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n');
 			var snapshot = CurrentSnapshot;
 			var isOverwrite = (type == TextChangeTypes.Typing) && SyntaxEditor.IsOverwriteModeActive;
@@ -812,9 +817,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				return false;
 
 			using (selection.CreateBatch()) {
+				var appliedSnapshot = snapshot;
 				if (!change.Apply())
 					return false;
 				snapshot = CurrentSnapshot;
+				// The language's services told of the change may have changed the text since (an indent, a closing delimiter
+				// after the caret), so the ranges follow those changes and stay before text inserted at them
+				if ((appliedSnapshot.Version.Next != null) && (appliedSnapshot.Version.Next != snapshot.Version))
+					resultRanges = resultRanges.Select(range => range.Translate(appliedSnapshot.Version.Next, snapshot.Version, TextRangeTrackingModes.ExpandFirstEdge)).ToList();
 				if (isBlockResult && (resultRanges.Count > 0)) {
 					// The caret stays a zero-width block, after the typed text on each line
 					selection.SelectRange(new TextPositionRange(snapshot.OffsetToPosition(resultRanges[0].EndOffset), snapshot.OffsetToPosition(resultRanges[resultRanges.Count - 1].EndOffset)), SelectionModes.Block);
@@ -828,6 +838,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				change.PostSelectionPositionRanges = (selection.Mode == SelectionModes.Block)
 					? TextPositionRange.CreateCollection(selection.PositionRange, true)
 					: TextPositionRange.CreateCollection(selection.Ranges, selection.Ranges.PrimaryIndex);
+			}
+
+			// Typing a character that ends a word, or a line break, auto-corrects the text before it on its line, such as the case
+			// of the language's keywords
+			if (((type == TextChangeTypes.Typing) || (type == TextChangeTypes.Enter)) && SyntaxEditor.IsAutoCorrectEnabled && (text.Length > 0)
+				&& !char.IsLetterOrDigit(text[text.Length - 1]) && (text[text.Length - 1] != '_')) {
+				IAutoCorrector autoCorrector = SyntaxEditor.Document.Language?.GetAutoCorrector();
+				foreach (var range in (autoCorrector != null) ? resultRanges : new List<TextRange>()) {
+					var offset = Math.Max(0, range.EndOffset - text.Length);
+					var line = snapshot.Lines[snapshot.Lines.IndexOf(offset)];
+					autoCorrector.AutoCorrect(new TextSnapshotRange(snapshot, line.StartOffset, offset).TranslateTo(CurrentSnapshot, TextRangeTrackingModes.Default));
+				}
 			}
 			return true;
 		}
