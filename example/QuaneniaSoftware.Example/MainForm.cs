@@ -139,6 +139,10 @@ namespace QuaneniaSoftware.Example
 				else
 					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
 				syntaxEditor.Document = document;
+				// Completion, quick info, parameter info and code snippets (Snippets, beside the program) for the language,
+				// as a host adds them.
+				if (File.Exists(languagePath))
+					SimpleBasicIntelliPrompt.Register(syntaxEditor, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Snippets"));
 				codeContent = syntaxEditor;
 			}
 			catch (LicenseException ex)

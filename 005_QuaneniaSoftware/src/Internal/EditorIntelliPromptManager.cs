@@ -35,12 +35,34 @@ namespace QuaneniaSoftware.Internal {
 			syntaxEditor.DocumentTextChanged += this.OnEditorDocumentTextChanged;
 			syntaxEditor.ViewSelectionChanged += this.OnEditorViewSelectionChanged;
 			syntaxEditor.Disposed += this.OnEditorDisposed;
+
+			// The views draw their text in child controls, whose mouse events the editor does not see.
+			syntaxEditor.ControlAdded += (sender, e) => this.AttachChildControl(e.Control, true);
+			syntaxEditor.ControlRemoved += (sender, e) => this.AttachChildControl(e.Control, false);
+			foreach (Control control in syntaxEditor.Controls)
+				this.AttachChildControl(control, true);
 		}
 
 		/// <summary>
 		/// Gets the collection of open sessions, in the order they were opened.
 		/// </summary>
 		public IIntelliPromptSessionCollection Sessions => this.sessions;
+
+		/// <summary>
+		/// Attaches to or detaches from the mouse events of a child control of the editor.
+		/// </summary>
+		private void AttachChildControl(Control control, bool attach) {
+			if (attach) {
+				control.MouseDown += this.OnChildControlMouseDown;
+				control.MouseMove += this.OnChildControlMouseMove;
+				control.MouseLeave += this.OnEditorMouseLeave;
+			}
+			else {
+				control.MouseDown -= this.OnChildControlMouseDown;
+				control.MouseMove -= this.OnChildControlMouseMove;
+				control.MouseLeave -= this.OnEditorMouseLeave;
+			}
+		}
 
 		/// <summary>
 		/// Adds an opening session; the other open session of its type closes.
@@ -68,6 +90,18 @@ namespace QuaneniaSoftware.Internal {
 			Array.Reverse(array);
 			return Array.ConvertAll(array, session => session as IntelliPromptSessionBase);
 		}
+
+		/// <summary>
+		/// Returns the mouse event of a child control in the editor's coordinates.
+		/// </summary>
+		private static MouseEventArgs ToEditor(object sender, MouseEventArgs e) {
+			var control = (Control)sender;
+			return new MouseEventArgs(e.Button, e.Clicks, e.X + control.Left, e.Y + control.Top, e.Delta);
+		}
+
+		private void OnChildControlMouseDown(object sender, MouseEventArgs e) => this.OnEditorMouseDown(sender, ToEditor(sender, e));
+
+		private void OnChildControlMouseMove(object sender, MouseEventArgs e) => this.OnEditorMouseMove(sender, ToEditor(sender, e));
 
 		private void OnEditorDisposed(object sender, EventArgs e) {
 			this.mouseHoverTimer.Dispose();

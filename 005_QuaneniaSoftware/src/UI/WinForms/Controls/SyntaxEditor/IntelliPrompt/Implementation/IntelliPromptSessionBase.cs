@@ -208,6 +208,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				this.popup.Controls.Add(content);
 				this.Reposition();
 				this.popup.ShowPopup(view.SyntaxEditor, false);
+				// Shown, the control has the popup's font, which may change the size it prefers.
+				this.Reposition();
 			}
 		}
 
