@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
@@ -9,7 +10,9 @@ using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
+using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
@@ -128,7 +131,7 @@ namespace QuaneniaSoftware.Example
 			Control codeContent;
 			try
 			{
-				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true };
+				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true, IsOutliningMarginVisible = true };
 				var document = new EditorDocument();
 				string languagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimpleBasic.langdef");
 				if (File.Exists(languagePath))
@@ -139,13 +142,16 @@ namespace QuaneniaSoftware.Example
 				else
 					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
 				syntaxEditor.Document = document;
+				this.codeDocuments["Program.bas"] = document;
+				this.syntaxEditor = syntaxEditor;
 				codeContent = syntaxEditor;
 			}
 			catch (LicenseException ex)
 			{
 				codeContent = new Label { Dock = DockStyle.Fill, Name = "syntaxEditorRefusal", Text = ex.Message };
 			}
-			new DocumentWindow(this.dockManager, "code", "Program.bas", null, codeContent).Activate();
+			this.codeWindow = new DocumentWindow(this.dockManager, "code", "Program.bas", null, codeContent);
+			this.codeWindow.Activate();
 			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
 			this.CreateDocument("notes", "Notes");
 
@@ -162,10 +168,21 @@ namespace QuaneniaSoftware.Example
 			windowMenu.DropDownItems.Add(new ToolStripMenuItem("&Cascade", null, (sender, e) => this.dockManager.CascadeDocuments()) { Name = "cascadeMenuItem" });
 			windowMenu.DropDownItems.Add(new ToolStripMenuItem("Tile &Horizontally", null, (sender, e) => this.dockManager.TileDocumentsHorizontally()) { Name = "tileHorizontallyMenuItem" });
 			windowMenu.DropDownItems.Add(new ToolStripMenuItem("Tile &Vertically", null, (sender, e) => this.dockManager.TileDocumentsVertically()) { Name = "tileVerticallyMenuItem" });
+			// The Code menu shows a JavaScript or a JSON document in the SyntaxEditor in place of the Simple Basic one, and
+			// formats the document or the selection as its language does. Each language checks the licence of the JavaScript
+			// add-on when it is created: without one the licence form shows, and the refusal is shown in a message.
+			var codeMenu = new ToolStripMenuItem("&Code") { Name = "codeMenu", Enabled = this.syntaxEditor != null };
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Program.&bas", null, (sender, e) => this.ShowCodeDocument("Program.bas", null, null)) { Name = "basicDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("&script.js", null, (sender, e) => this.ShowCodeDocument("script.js", () => new JavaScriptSyntaxLanguage(), JavaScriptText)) { Name = "javaScriptDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("&data.json", null, (sender, e) => this.ShowCodeDocument("data.json", () => new JsonSyntaxLanguage(), JsonText)) { Name = "jsonDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripSeparator());
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Format &Document", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new FormatDocumentAction())) { Name = "formatDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Format &Selection", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new FormatSelectionAction())) { Name = "formatSelectionMenuItem" });
 			var toolsMenu = new ToolStripMenuItem("&Tools");
 			toolsMenu.DropDownItems.Add(new ToolStripMenuItem("&Setup Wizard...", null, (sender, e) => this.ShowSetupWizard()) { Name = "setupWizardMenuItem" });
 			menu.Items.Add(viewMenu);
 			menu.Items.Add(windowMenu);
+			menu.Items.Add(codeMenu);
 			menu.Items.Add(toolsMenu);
 			this.MainMenuStrip = menu;
 			this.Controls.Add(menu);
@@ -183,6 +200,42 @@ namespace QuaneniaSoftware.Example
 
 		private DockManager dockManager;
 		private int documentCount;
+		private SyntaxEditor syntaxEditor;
+		private DocumentWindow codeWindow;
+		private readonly Dictionary<string, IEditorDocument> codeDocuments = new Dictionary<string, IEditorDocument>();
+
+		private const string JavaScriptText = "// Greets the users of a page.\n" +
+			"class Greeter {\n\tconstructor(name) {\n\t\tthis.name = name;\n\t}\n\n\tgreet(users) {\n" +
+			"\t\treturn users.filter(user => /^[A-Z]/.test(user)).map(user => `Hello, ${user}, from ${this.name}!`);\n\t}\n}\n\n" +
+			"function main() {\n\tvar greeter = new Greeter(\"Quanenia\");\n\tvar options = { loud: true, times: [1, 2, 3] };\n" +
+			"\tif (options.loud)\n\t\tconsole.log(greeter.greet([\"Ada\", \"bob\"]).join(\"\\n\"));\n}\n";
+
+		private const string JsonText = "{\n\t\"name\": \"quanenia-example\",\n\t\"version\": \"1.0.0\",\n\t\"private\": true,\n" +
+			"\t\"keywords\": [\"editor\", \"docking\", \"bars\"],\n\t\"settings\": {\n\t\t\"tabSize\": 4,\n" +
+			"\t\t\"wordWrap\": false,\n\t\t\"ratio\": -1.5e3,\n\t\t\"theme\": null\n\t}\n}\n";
+
+		/// <summary>
+		/// Shows a document in the SyntaxEditor, made in the language the first time with the text.
+		/// </summary>
+		private void ShowCodeDocument(string title, Func<ISyntaxLanguage> createLanguage, string text)
+		{
+			try
+			{
+				if (!this.codeDocuments.TryGetValue(title, out IEditorDocument document))
+				{
+					document = new EditorDocument { Language = createLanguage() };
+					document.SetText(text);
+					this.codeDocuments[title] = document;
+				}
+				this.syntaxEditor.Document = document;
+				this.codeWindow.Text = title;
+				this.codeWindow.Activate();
+			}
+			catch (LicenseException ex)
+			{
+				MessageBox.Show(this, ex.Message, title);
+			}
+		}
 
 		/// <summary>
 		/// Creates a document holding a text box, in the dock manager's document style.

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
@@ -62,6 +63,31 @@ namespace QuaneniaSoftware.Tests.Languages
 		{
 			string text = editor.Document.CurrentSnapshot.Text;
 			return text.Insert(editor.ActiveView.Selection.EndOffset, "|");
+		}
+
+		[Fact]
+		public void TheExamplesCodeMenuShowsAJavaScriptOrAJsonDocumentAndFormatsIt()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new MainForm())
+			{
+				form.Show();
+				Application.DoEvents();
+				var editor = (UI.WinForms.Controls.SyntaxEditor.SyntaxEditor)form.Controls.Find("syntaxEditor", true)[0];
+				ToolStripItemCollection items = ((ToolStripMenuItem)((MenuStrip)form.Controls.Find("menu", true)[0]).Items["codeMenu"]).DropDownItems;
+
+				items["javaScriptDocumentMenuItem"].PerformClick();
+				Assert.IsType<JavaScriptSyntaxLanguage>(editor.Document.Language);
+				Assert.StartsWith("// Greets", editor.Document.CurrentSnapshot.Text);
+				items["jsonDocumentMenuItem"].PerformClick();
+				Assert.IsType<JsonSyntaxLanguage>(editor.Document.Language);
+
+				editor.Document.SetText("{\"a\":[1,2]}");
+				items["formatDocumentMenuItem"].PerformClick();
+				Assert.Equal("{\n\t\"a\": [\n\t\t1,\n\t\t2\n\t]\n}", editor.Document.CurrentSnapshot.Text);
+				form.Close();
+			}
 		}
 
 		[Fact]
