@@ -20,6 +20,15 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 	public class EditorCoreTests
 	{
 
+		/// <summary>An editor whose pointer wheel the test can turn.</summary>
+		private class WheelEditor : Editor
+		{
+			public void TurnWheel(int notches)
+			{
+				OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, 100, 100, -120 * notches));
+			}
+		}
+
 		public EditorCoreTests()
 		{
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
@@ -89,7 +98,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		[Fact]
 		public void ShowsTheDocumentsTextWithLineNumbersAndScrollbarsAndScrolls()
 		{
-			var editor = new Editor { IsLineNumberMarginVisible = true };
+			var editor = new WheelEditor { IsLineNumberMarginVisible = true };
 			using (Form form = Show(editor, Lines(100)))
 			{
 				IEditorView view = editor.ActiveView;
@@ -117,6 +126,11 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				vertical.Value = 40;
 				Application.DoEvents();
 				Assert.Equal("Line number 41 of the document", view.VisibleViewLines.First().Text);
+
+				// The pointer wheel scrolls the view by the system's lines for each notch
+				editor.TurnWheel(2);
+				Application.DoEvents();
+				Assert.Equal("Line number " + (41 + 2 * SystemInformation.MouseWheelScrollLines) + " of the document", view.VisibleViewLines.First().Text);
 			}
 		}
 

@@ -326,4 +326,64 @@ public partial class SyntaxEditor
 	}
 
 	#endregion
+
+	#region Pointer
+
+	/// <summary>
+	/// Raises the editor's pointer events for the pointer over a view's canvas, a child control of the editor, at the
+	/// canvas location moved into the editor's coordinates (hosts and the IntelliPrompt hover listen to the editor's).
+	/// </summary>
+	/// <param name="canvas">The view's canvas.</param>
+	/// <param name="e">The canvas's event data.</param>
+	/// <param name="kind">The event.</param>
+	internal void OnViewCanvasMouseEvent(Control canvas, MouseEventArgs e, ViewMouseEventKind kind)
+	{
+		var args = new MouseEventArgs(e.Button, e.Clicks, e.X + canvas.Left, e.Y + canvas.Top, e.Delta);
+		switch (kind)
+		{
+			case ViewMouseEventKind.Down:
+				this.OnMouseDown(args);
+				break;
+			case ViewMouseEventKind.Move:
+				this.OnMouseMove(args);
+				break;
+			case ViewMouseEventKind.Up:
+				this.OnMouseUp(args);
+				break;
+			case ViewMouseEventKind.DoubleClick:
+				this.OnMouseDoubleClick(args);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// Raises the editor's <see cref="Control.MouseLeave"/> event when the pointer leaves a view's canvas.
+	/// </summary>
+	internal void OnViewCanvasMouseLeave()
+	{
+		if (!this.ClientRectangle.Contains(this.PointToClient(Control.MousePosition)))
+			this.OnMouseLeave(EventArgs.Empty);
+	}
+
+	/// <summary>
+	/// Scrolls the view under the pointer (the active view where unfocused views do not scroll) by the wheel's turn; the
+	/// wheel reaches the editor, the control with the focus, and not the views' canvases.
+	/// </summary>
+	/// <param name="e">The event data.</param>
+	protected override void OnMouseWheel(MouseEventArgs e)
+	{
+		base.OnMouseWheel(e);
+		EditorView view = this.ActiveView as EditorView;
+		if (this.CanPointerWheelScrollUnfocusedViews)
+		{
+			foreach (EditorViewPlacement placement in new[] { EditorViewPlacement.Upper, EditorViewPlacement.Lower })
+			{
+				if ((this.GetView(placement) is EditorView placed) && placed.CanvasControl.Bounds.Contains(e.Location))
+					view = placed;
+			}
+		}
+		view?.ScrollByPointerWheel(e.Delta);
+	}
+
+	#endregion
 }

@@ -85,7 +85,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			CanvasControl.MouseDown += OnCanvasMouseDown;
 			CanvasControl.MouseMove += OnCanvasMouseMove;
 			CanvasControl.MouseUp += OnCanvasMouseUp;
-			CanvasControl.MouseWheel += OnCanvasMouseWheel;
+			CanvasControl.MouseLeave += OnCanvasMouseLeave;
 			CanvasControl.MouseDoubleClick += OnCanvasMouseDoubleClick;
 
 			AttachToDocument(syntaxEditor.Document);
@@ -520,6 +520,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if (!editor.Focused)
 				editor.Focus();
 			Activate();
+			editor.OnViewCanvasMouseEvent(CanvasControl, e, ViewMouseEventKind.Down);
 			if (!IsInTextArea(e.Location) || (e.Button != MouseButtons.Left))
 				return;
 
@@ -535,9 +536,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnCanvasMouseDoubleClick(object sender, MouseEventArgs e) {
 			if ((e.Button == MouseButtons.Left) && IsInTextArea(e.Location))
 				selection.SelectWord();
+			SyntaxEditor.OnViewCanvasMouseEvent(CanvasControl, e, ViewMouseEventKind.DoubleClick);
 		}
 
 		private void OnCanvasMouseMove(object sender, MouseEventArgs e) {
+			SyntaxEditor.OnViewCanvasMouseEvent(CanvasControl, e, ViewMouseEventKind.Move);
 			if (!isPointerSelecting || (e.Button != MouseButtons.Left))
 				return;
 			TextPosition position = CanvasLocationToPosition(e.Location);
@@ -547,13 +550,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnCanvasMouseUp(object sender, MouseEventArgs e) {
 			isPointerSelecting = false;
 			CanvasControl.Capture = false;
+			SyntaxEditor.OnViewCanvasMouseEvent(CanvasControl, e, ViewMouseEventKind.Up);
 		}
 
-		private void OnCanvasMouseWheel(object sender, MouseEventArgs e) {
-			if (!SyntaxEditor.IsMultiLine || (e.Delta == 0))
+		private void OnCanvasMouseLeave(object sender, EventArgs e) {
+			SyntaxEditor.OnViewCanvasMouseLeave();
+		}
+
+		/// <summary>
+		/// Scrolls the view by the lines that a turn of the pointer wheel stands for.
+		/// </summary>
+		/// <param name="delta">The wheel's turn, 120 for each notch, positive away from the user.</param>
+		internal void ScrollByPointerWheel(int delta) {
+			if (!SyntaxEditor.IsMultiLine || (delta == 0))
 				return;
-			int lines = Math.Max(1, SystemInformation.MouseWheelScrollLines) * Math.Abs(e.Delta) / 120;
-			scroller.ScrollVerticallyByLine(e.Delta > 0 ? -Math.Max(1, lines) : Math.Max(1, lines));
+			int lines = Math.Max(1, SystemInformation.MouseWheelScrollLines) * Math.Abs(delta) / 120;
+			scroller.ScrollVerticallyByLine(delta > 0 ? -Math.Max(1, lines) : Math.Max(1, lines));
 		}
 
 		/// <inheritdoc/>
