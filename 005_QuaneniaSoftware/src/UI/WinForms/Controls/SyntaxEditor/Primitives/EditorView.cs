@@ -8,6 +8,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 	using System.Windows.Forms;
 	using QuaneniaSoftware.Internal;
 	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Analysis;
 	using QuaneniaSoftware.Text.Tagging;
 	using QuaneniaSoftware.Text.Tagging.Implementation;
 	using QuaneniaSoftware.Text.Utility;
@@ -521,7 +522,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				editor.Focus();
 			Activate();
 			editor.OnViewCanvasMouseEvent(CanvasControl, e, ViewMouseEventKind.Down);
-			if (!IsInTextArea(e.Location) || (e.Button != MouseButtons.Left))
+			if (!IsInTextArea(e.Location))
+				return;
+			if (e.Button == MouseButtons.Right) {
+				// A secondary press outside the selection moves the caret there first, where the editor allows it
+				TextPosition pressed = CanvasLocationToPosition(e.Location);
+				int pressedOffset = CurrentSnapshot.PositionToOffset(pressed);
+				if (editor.CanMoveCaretForSecondaryPointerButton && !selection.GetTextRanges().Any(range => range.Contains(pressedOffset)))
+					selection.SelectRange(pressed, pressed, SelectionModes.ContinuousStream);
+				return;
+			}
+			if (e.Button != MouseButtons.Left)
 				return;
 
 			TextPosition position = CanvasLocationToPosition(e.Location);
@@ -551,6 +562,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			isPointerSelecting = false;
 			CanvasControl.Capture = false;
 			SyntaxEditor.OnViewCanvasMouseEvent(CanvasControl, e, ViewMouseEventKind.Up);
+
+			// A secondary release opens the context menu at the pointer
+			if (e.Button == MouseButtons.Right) {
+				SyntaxEditor editor = SyntaxEditor;
+				Point location = editor.PointToClient(CanvasControl.PointToScreen(e.Location));
+				editor.OnContextMenuInternal(new SyntaxEditorMenuEventArgs(SyntaxEditorMenuKind.DefaultContextMenu, editor.HitTest(location)));
+			}
 		}
 
 		private void OnCanvasMouseLeave(object sender, EventArgs e) {
@@ -849,6 +867,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				change.PostSelectionPositionRanges = (selection.Mode == SelectionModes.Block)
 					? TextPositionRange.CreateCollection(selection.PositionRange, true)
 					: TextPositionRange.CreateCollection(selection.Ranges, selection.Ranges.PrimaryIndex);
+			}
+
+			// Typing a character that ends a word, or a line break, auto-corrects the text before it on its line, such as the case
+			// of the language's keywords
+			if (((type == TextChangeTypes.Typing) || (type == TextChangeTypes.Enter)) && SyntaxEditor.IsAutoCorrectEnabled && (text.Length > 0)
+				&& !char.IsLetterOrDigit(text[text.Length - 1]) && (text[text.Length - 1] != '_')) {
+				IAutoCorrector autoCorrector = SyntaxEditor.Document.Language?.GetAutoCorrector();
+				foreach (var range in (autoCorrector != null) ? resultRanges : new List<TextRange>()) {
+					var offset = Math.Max(0, range.EndOffset - text.Length);
+					var line = snapshot.Lines[snapshot.Lines.IndexOf(offset)];
+					autoCorrector.AutoCorrect(new TextSnapshotRange(snapshot, line.StartOffset, offset).TranslateTo(CurrentSnapshot, TextRangeTrackingModes.Default));
+				}
 			}
 			return true;
 		}
