@@ -1,15 +1,19 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Exporters;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
@@ -123,23 +127,27 @@ namespace QuaneniaSoftware.Example
 			new ToolWindow(this.dockManager, "output", "Output", null, outputPanel) { DockedSize = new Size(200, 120) }.DockTo(this.dockManager, DockOperationType.BottomOuter);
 
 			// A SyntaxEditor in the first document, as a host creates one, showing a document: the example text of the language
-			// that SimpleBasic.langdef (beside the program) defines, with line numbers. The editor checks the SyntaxEditor
+			// that SimpleBasic.langdef (beside the program) defines, with line numbers, and the outlining, squiggles, bookmarks
+			// and adornments that SimpleBasicFeatures adds (the Code menu). The editor checks the SyntaxEditor
 			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
 			Control codeContent;
+			SyntaxEditor codeEditor = null;
 			try
 			{
-				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true };
+				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true, IsIndicatorMarginVisible = true };
 				var document = new EditorDocument();
 				string languagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimpleBasic.langdef");
 				if (File.Exists(languagePath))
 				{
-					document.Language = new SyntaxLanguageDefinitionSerializer().LoadFromFile(languagePath);
+					ISyntaxLanguage language = new SyntaxLanguageDefinitionSerializer().LoadFromFile(languagePath);
+					SimpleBasicFeatures.Register(language);
+					document.Language = language;
 					document.SetText(document.Language.GetService<IExampleTextProvider>().ExampleText);
 				}
 				else
 					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
 				syntaxEditor.Document = document;
-				codeContent = syntaxEditor;
+				codeContent = codeEditor = syntaxEditor;
 			}
 			catch (LicenseException ex)
 			{
@@ -167,6 +175,8 @@ namespace QuaneniaSoftware.Example
 			menu.Items.Add(viewMenu);
 			menu.Items.Add(windowMenu);
 			menu.Items.Add(toolsMenu);
+			if (codeEditor != null)
+				menu.Items.Add(this.CreateCodeMenu(codeEditor));
 			this.MainMenuStrip = menu;
 			this.Controls.Add(menu);
 		}
@@ -183,6 +193,62 @@ namespace QuaneniaSoftware.Example
 
 		private DockManager dockManager;
 		private int documentCount;
+
+		/// <summary>
+		/// Creates the Code menu of the editor: outlining, bookmarks, macros, the dark palette, print preview and export.
+		/// </summary>
+		private ToolStripMenuItem CreateCodeMenu(SyntaxEditor editor)
+		{
+			var codeMenu = new ToolStripMenuItem("&Code") { Name = "codeMenu" };
+			void Add(string text, string name, Action action) => codeMenu.DropDownItems.Add(new ToolStripMenuItem(text, null, (sender, e) => action()) { Name = name });
+			Add("&Toggle Outlining Expansion", "toggleOutliningMenuItem", () => editor.ActiveView.ExecuteEditAction(new ToggleOutliningExpansionAction()));
+			Add("&Collapse to Definitions", "collapseToDefinitionsMenuItem", () => editor.ActiveView.ExecuteEditAction(new CollapseToDefinitionsAction()));
+			Add("&Expand All Outlining", "expandAllOutliningMenuItem", () => editor.ActiveView.ExecuteEditAction(new ExpandAllOutliningAction()));
+			Add("Toggle &Bookmark", "toggleBookmarkMenuItem", () => editor.Document.IndicatorManager.Bookmarks.Toggle(editor.ActiveView.CurrentSnapshot.Lines[editor.ActiveView.Selection.CaretPosition.Line]));
+			Add("&Record Macro", "recordMacroMenuItem", () => editor.ActiveView.ExecuteEditAction(new ToggleMacroRecordingAction()));
+			Add("Run &Macro", "runMacroMenuItem", () => editor.ActiveView.ExecuteEditAction(new RunMacroAction()));
+			Add("&Dark Colors", "darkColorsMenuItem", () =>
+			{
+				// The registry's palette colours the text; the editor's own colours its background and plain text
+				IHighlightingStyleRegistry registry = AmbientHighlightingStyleRegistry.Instance;
+				bool isDark = registry.CurrentColorPalette != registry.DarkColorPalette;
+				registry.CurrentColorPalette = isDark ? registry.DarkColorPalette : registry.LightColorPalette;
+				editor.BackColor = isDark ? Color.FromArgb(30, 30, 30) : SystemColors.Window;
+				editor.ForeColor = isDark ? Color.Gainsboro : SystemColors.WindowText;
+			});
+			Add("Print Pre&view...", "printPreviewMenuItem", () =>
+			{
+				editor.PrintSettings.DocumentTitle = "Program.bas";
+				try
+				{
+					editor.ShowPrintPreviewDialog();
+				}
+				catch (InvalidPrinterException ex)
+				{
+					MessageBox.Show(this, ex.Message, "Print Preview");
+				}
+			});
+			Add("Export to &HTML", "exportHtmlMenuItem", () =>
+			{
+				IHtmlTextExporter exporter = new TextExporterFactory(AmbientHighlightingStyleRegistry.Instance).CreateHtmlInline();
+				exporter.Title = "Program.bas";
+				this.Export(editor, "Program.html", exporter);
+			});
+			Add("Export to R&TF", "exportRtfMenuItem", () => this.Export(editor, "Program.rtf", new TextExporterFactory(AmbientHighlightingStyleRegistry.Instance).CreateRtf()));
+			return codeMenu;
+		}
+
+		/// <summary>
+		/// Exports the editor's text to a file in the layout folder, and names the file in the title.
+		/// </summary>
+		private void Export(SyntaxEditor editor, string fileName, ITextExporter exporter)
+		{
+			ITextSnapshot snapshot = editor.Document.CurrentSnapshot;
+			Directory.CreateDirectory(this.LayoutFolder);
+			string path = Path.Combine(this.LayoutFolder, fileName);
+			File.WriteAllText(path, exporter.Export(snapshot, new[] { snapshot.SnapshotRange.TextRange }));
+			this.Text = "Exported to " + path;
+		}
 
 		/// <summary>
 		/// Creates a document holding a text box, in the dock manager's document style.

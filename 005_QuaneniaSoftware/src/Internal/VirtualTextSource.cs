@@ -63,7 +63,8 @@ namespace QuaneniaSoftware.Internal
 					// A spacer anchored in hidden text, such as that of a collapsed region, shows at the next visible text
 					// but stands for its anchor.
 					spacerOffsets.Add(anchors[anchorIndex].Key);
-					builder.Append('_');
+					// The spacer's character takes the spacer's width and draws nothing
+					builder.Append('\u00A0');
 					anchorIndex++;
 				}
 				AddSegment(builder, start, end);

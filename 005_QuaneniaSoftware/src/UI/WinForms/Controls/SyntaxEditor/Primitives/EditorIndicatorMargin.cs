@@ -22,6 +22,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		/// </summary>
 		/// <param name="view">The <see cref="IEditorView"/> that owns the margin.</param>
 		public EditorIndicatorMargin(IEditorView view) : base(view, EditorViewMarginKeys.Indicator, EditorViewMarginPlacement.FixedLeft, null) {
+			// The indicators of another document are found anew
+			view.SyntaxEditor.DocumentChanged += (sender, e) => tagAggregator = null;
 		}
 
 		/// <summary>
@@ -43,7 +45,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			foreach (ITextViewLine viewLine in View.VisibleViewLines) {
 				if (viewLine.IsWrapped)
 					continue;
-				var bounds = new Rectangle(context.Bounds.X, context.Bounds.Y + viewLine.Bounds.Y, context.Bounds.Width, viewLine.Bounds.Height);
+				var bounds = new Rectangle(context.Bounds.X, context.Bounds.Y + viewLine.TextBounds.Y, context.Bounds.Width, viewLine.TextBounds.Height);
 				foreach (TagSnapshotRange<IIndicatorTag> tagRange in tagAggregator.GetTags(new[] { viewLine.SnapshotRange }))
 					tagRange.Tag.DrawGlyph(context, viewLine, tagRange, bounds);
 			}

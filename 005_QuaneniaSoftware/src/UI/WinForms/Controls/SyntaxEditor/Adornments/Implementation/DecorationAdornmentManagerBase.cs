@@ -21,10 +21,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		/// <param name="layerDefinition">The <see cref="AdornmentLayerDefinition"/> that defines the adornment layer managed by the manager.</param>
 		/// <param name="isForLanguage">Whether the manager is a service of the document's language.</param>
 		protected DecorationAdornmentManagerBase(TView view, AdornmentLayerDefinition layerDefinition, bool isForLanguage) : base(view, layerDefinition, isForLanguage) {
-			tagAggregator = view.CreateTagAggregator<TTag>();
+			this.CreateTagAggregator();
+			view.TextAreaLayout += this.OnTextAreaLayout;
+			view.SyntaxEditor.DocumentChanged += this.OnSyntaxEditorDocumentChanged;
+		}
+
+		/// <summary>
+		/// Makes the aggregator of the tags of the editor's document.
+		/// </summary>
+		private void CreateTagAggregator() {
+			if (tagAggregator != null) {
+				tagAggregator.TagsChanged -= this.OnTagsChanged;
+				tagAggregator.Dispose();
+			}
+			tagAggregator = this.View.CreateTagAggregator<TTag>();
 			if (tagAggregator != null)
 				tagAggregator.TagsChanged += this.OnTagsChanged;
-			view.TextAreaLayout += this.OnTextAreaLayout;
+		}
+
+		private void OnSyntaxEditorDocumentChanged(object sender, EditorDocumentChangedEventArgs e) {
+			this.CreateTagAggregator();
 		}
 
 		/// <summary>
@@ -82,6 +98,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		/// </summary>
 		protected override void OnClosed() {
 			this.View.TextAreaLayout -= this.OnTextAreaLayout;
+			this.View.SyntaxEditor.DocumentChanged -= this.OnSyntaxEditorDocumentChanged;
 			if (tagAggregator != null) {
 				tagAggregator.TagsChanged -= this.OnTagsChanged;
 				tagAggregator.Dispose();
