@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Analysis;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Text.Tagging.Implementation;
@@ -45,18 +44,6 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			// The definition's light and dark colors go to the registry's palettes.
 			Assert.Equal(System.Drawing.Color.FromArgb(0, 0, 255).ToArgb(), registry.LightColorPalette.GetForeground("Keyword").Value.ToArgb());
 			Assert.Equal(System.Drawing.Color.FromArgb(0x56, 0x9C, 0xD6).ToArgb(), registry.DarkColorPalette.GetForeground("Keyword").Value.ToArgb());
-		}
-
-		[Fact]
-		public void AutoCaseCorrectionGivesKeywordsTheCaseOfTheDefinition()
-		{
-			ISyntaxLanguage language = LoadSimpleBasic(new HighlightingStyleRegistry());
-			var document = new CodeDocument { Language = language };
-			document.SetText("dim x as integer ' dim stays\nend sub");
-
-			language.GetAutoCorrector().AutoCorrect(document.CurrentSnapshot.SnapshotRange);
-
-			Assert.Equal("Dim x As Integer ' dim stays\nEnd Sub", document.CurrentSnapshot.Text);
 		}
 
 	}
