@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -11,6 +12,7 @@ using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
+using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
@@ -128,13 +130,12 @@ namespace QuaneniaSoftware.Example
 
 			// A SyntaxEditor in the first document, as a host creates one, showing a document: the example text of the language
 			// that SimpleBasic.langdef (beside the program) defines, with line numbers, and the outlining, squiggles, bookmarks
-			// and adornments that SimpleBasicFeatures adds (the Code menu). The editor checks the SyntaxEditor
+			// and adornments that SimpleBasicFeatures adds. The editor checks the SyntaxEditor
 			// licence when it is created: without one the licence form shows, and the refusal stands in its place.
 			Control codeContent;
-			SyntaxEditor codeEditor = null;
 			try
 			{
-				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true, IsIndicatorMarginVisible = true };
+				var syntaxEditor = new SyntaxEditor { Name = "syntaxEditor", IsLineNumberMarginVisible = true, IsOutliningMarginVisible = true, IsIndicatorMarginVisible = true };
 				var document = new EditorDocument();
 				string languagePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SimpleBasic.langdef");
 				if (File.Exists(languagePath))
@@ -147,13 +148,16 @@ namespace QuaneniaSoftware.Example
 				else
 					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
 				syntaxEditor.Document = document;
-				codeContent = codeEditor = syntaxEditor;
+				this.codeDocuments["Program.bas"] = document;
+				this.syntaxEditor = syntaxEditor;
+				codeContent = syntaxEditor;
 			}
 			catch (LicenseException ex)
 			{
 				codeContent = new Label { Dock = DockStyle.Fill, Name = "syntaxEditorRefusal", Text = ex.Message };
 			}
-			new DocumentWindow(this.dockManager, "code", "Program.bas", null, codeContent).Activate();
+			this.codeWindow = new DocumentWindow(this.dockManager, "code", "Program.bas", null, codeContent);
+			this.codeWindow.Activate();
 			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
 			this.CreateDocument("notes", "Notes");
 
@@ -170,13 +174,24 @@ namespace QuaneniaSoftware.Example
 			windowMenu.DropDownItems.Add(new ToolStripMenuItem("&Cascade", null, (sender, e) => this.dockManager.CascadeDocuments()) { Name = "cascadeMenuItem" });
 			windowMenu.DropDownItems.Add(new ToolStripMenuItem("Tile &Horizontally", null, (sender, e) => this.dockManager.TileDocumentsHorizontally()) { Name = "tileHorizontallyMenuItem" });
 			windowMenu.DropDownItems.Add(new ToolStripMenuItem("Tile &Vertically", null, (sender, e) => this.dockManager.TileDocumentsVertically()) { Name = "tileVerticallyMenuItem" });
+			// The Code menu shows a JavaScript or a JSON document in the SyntaxEditor in place of the Simple Basic one, and
+			// formats the document or the selection as its language does. Each language checks the licence of the JavaScript
+			// add-on when it is created: without one the licence form shows, and the refusal is shown in a message.
+			var codeMenu = new ToolStripMenuItem("&Code") { Name = "codeMenu", Enabled = this.syntaxEditor != null };
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Program.&bas", null, (sender, e) => this.ShowCodeDocument("Program.bas", null, null)) { Name = "basicDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("&script.js", null, (sender, e) => this.ShowCodeDocument("script.js", () => new JavaScriptSyntaxLanguage(), JavaScriptText)) { Name = "javaScriptDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("&data.json", null, (sender, e) => this.ShowCodeDocument("data.json", () => new JsonSyntaxLanguage(), JsonText)) { Name = "jsonDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripSeparator());
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Format &Document", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new FormatDocumentAction())) { Name = "formatDocumentMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Format &Selection", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new FormatSelectionAction())) { Name = "formatSelectionMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripSeparator());
+			this.AddFeatureMenuItems(codeMenu);
 			var toolsMenu = new ToolStripMenuItem("&Tools");
 			toolsMenu.DropDownItems.Add(new ToolStripMenuItem("&Setup Wizard...", null, (sender, e) => this.ShowSetupWizard()) { Name = "setupWizardMenuItem" });
 			menu.Items.Add(viewMenu);
 			menu.Items.Add(windowMenu);
+			menu.Items.Add(codeMenu);
 			menu.Items.Add(toolsMenu);
-			if (codeEditor != null)
-				menu.Items.Add(this.CreateCodeMenu(codeEditor));
 			this.MainMenuStrip = menu;
 			this.Controls.Add(menu);
 		}
@@ -193,13 +208,50 @@ namespace QuaneniaSoftware.Example
 
 		private DockManager dockManager;
 		private int documentCount;
+		private SyntaxEditor syntaxEditor;
+		private DocumentWindow codeWindow;
+		private readonly Dictionary<string, IEditorDocument> codeDocuments = new Dictionary<string, IEditorDocument>();
+
+		private const string JavaScriptText = "// Greets the users of a page.\n" +
+			"class Greeter {\n\tconstructor(name) {\n\t\tthis.name = name;\n\t}\n\n\tgreet(users) {\n" +
+			"\t\treturn users.filter(user => /^[A-Z]/.test(user)).map(user => `Hello, ${user}, from ${this.name}!`);\n\t}\n}\n\n" +
+			"function main() {\n\tvar greeter = new Greeter(\"Quanenia\");\n\tvar options = { loud: true, times: [1, 2, 3] };\n" +
+			"\tif (options.loud)\n\t\tconsole.log(greeter.greet([\"Ada\", \"bob\"]).join(\"\\n\"));\n}\n";
+
+		private const string JsonText = "{\n\t\"name\": \"quanenia-example\",\n\t\"version\": \"1.0.0\",\n\t\"private\": true,\n" +
+			"\t\"keywords\": [\"editor\", \"docking\", \"bars\"],\n\t\"settings\": {\n\t\t\"tabSize\": 4,\n" +
+			"\t\t\"wordWrap\": false,\n\t\t\"ratio\": -1.5e3,\n\t\t\"theme\": null\n\t}\n}\n";
 
 		/// <summary>
-		/// Creates the Code menu of the editor: outlining, bookmarks, macros, the dark palette, print preview and export.
+		/// Shows a document in the SyntaxEditor, made in the language the first time with the text.
 		/// </summary>
-		private ToolStripMenuItem CreateCodeMenu(SyntaxEditor editor)
+		private void ShowCodeDocument(string title, Func<ISyntaxLanguage> createLanguage, string text)
 		{
-			var codeMenu = new ToolStripMenuItem("&Code") { Name = "codeMenu" };
+			try
+			{
+				if (!this.codeDocuments.TryGetValue(title, out IEditorDocument document))
+				{
+					document = new EditorDocument { Language = createLanguage() };
+					document.SetText(text);
+					this.codeDocuments[title] = document;
+				}
+				this.syntaxEditor.Document = document;
+				this.codeWindow.Text = title;
+				this.codeWindow.Activate();
+			}
+			catch (LicenseException ex)
+			{
+				MessageBox.Show(this, ex.Message, title);
+			}
+		}
+
+		/// <summary>
+		/// Adds the items of the editor's features to the Code menu: outlining, bookmarks, macros, the dark palette, print preview
+		/// and export.
+		/// </summary>
+		private void AddFeatureMenuItems(ToolStripMenuItem codeMenu)
+		{
+			SyntaxEditor editor = this.syntaxEditor;
 			void Add(string text, string name, Action action) => codeMenu.DropDownItems.Add(new ToolStripMenuItem(text, null, (sender, e) => action()) { Name = name });
 			Add("&Toggle Outlining Expansion", "toggleOutliningMenuItem", () => editor.ActiveView.ExecuteEditAction(new ToggleOutliningExpansionAction()));
 			Add("&Collapse to Definitions", "collapseToDefinitionsMenuItem", () => editor.ActiveView.ExecuteEditAction(new CollapseToDefinitionsAction()));
@@ -218,7 +270,7 @@ namespace QuaneniaSoftware.Example
 			});
 			Add("Print Pre&view...", "printPreviewMenuItem", () =>
 			{
-				editor.PrintSettings.DocumentTitle = "Program.bas";
+				editor.PrintSettings.DocumentTitle = this.codeWindow.Text;
 				try
 				{
 					editor.ShowPrintPreviewDialog();
@@ -231,11 +283,10 @@ namespace QuaneniaSoftware.Example
 			Add("Export to &HTML", "exportHtmlMenuItem", () =>
 			{
 				IHtmlTextExporter exporter = new TextExporterFactory(AmbientHighlightingStyleRegistry.Instance).CreateHtmlInline();
-				exporter.Title = "Program.bas";
-				this.Export(editor, "Program.html", exporter);
+				exporter.Title = this.codeWindow.Text;
+				this.Export(editor, this.codeWindow.Text + ".html", exporter);
 			});
-			Add("Export to R&TF", "exportRtfMenuItem", () => this.Export(editor, "Program.rtf", new TextExporterFactory(AmbientHighlightingStyleRegistry.Instance).CreateRtf()));
-			return codeMenu;
+			Add("Export to R&TF", "exportRtfMenuItem", () => this.Export(editor, this.codeWindow.Text + ".rtf", new TextExporterFactory(AmbientHighlightingStyleRegistry.Instance).CreateRtf()));
 		}
 
 		/// <summary>
