@@ -126,6 +126,11 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.Press(Keys.Control | Keys.V);
 				editor.Press(Keys.Control | Keys.V);
 				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
+
+				// An empty clipboard pastes nothing
+				Clipboard.Clear();
+				editor.Press(Keys.Control | Keys.V);
+				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
 			}
 		}
 
@@ -137,6 +142,12 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			using (Form form = Show(editor))
 			{
 				IEditorView view = editor.ActiveView;
+
+				// Find next with no find text opens the search pane instead; the text core refuses an empty pattern
+				editor.Press(Keys.F3);
+				Assert.NotNull(view.OverlayPanes[EditorOverlayPaneKeys.Search]);
+				Assert.Throws<System.ArgumentException>(() => view.Searcher.FindNext(new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions()));
+
 				editor.Press(Keys.Control | Keys.F);
 				var pane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as UI.WinForms.Controls.SyntaxEditor.Primitives.SearchOverlayPane;
 				Assert.NotNull(pane);
