@@ -91,6 +91,9 @@ namespace QuaneniaSoftware.Internal
 		public IAdornment[] FindAdornments(object tag) => adornments.Where(adornment => Equals(adornment.Tag, tag)).ToArray<IAdornment>();
 
 		/// <inheritdoc/>
+		public IAdornment[] FindAdornments(Func<IAdornment, bool> predicate) => adornments.Where(predicate).ToArray<IAdornment>();
+
+		/// <inheritdoc/>
 		public void RemoveAdornment(AdornmentChangeReason reason, IAdornment adornment)
 		{
 			var item = adornment as Adornment;

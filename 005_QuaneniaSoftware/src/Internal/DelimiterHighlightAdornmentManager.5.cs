@@ -10,6 +10,14 @@ namespace QuaneniaSoftware.Internal {
 	/// Represents an adornment manager that highlights delimiters.
 	/// </summary>
 	internal partial class DelimiterHighlightAdornmentManager : DecorationAdornmentManagerBase<IEditorView, QuaneniaSoftware.Text.Tagging.IDelimiterHighlightTag> {
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DelimiterHighlightAdornmentManager"/> class.
+		/// </summary>
+		/// <param name="view">The view whose matching delimiters are highlighted.</param>
+		public DelimiterHighlightAdornmentManager(IEditorView view) : base(view, AdornmentLayerDefinitions.Highlight, false) {
+			IsActive = true;
+		}
+
 
 		/// <summary>
 		/// Adds a new adornment.

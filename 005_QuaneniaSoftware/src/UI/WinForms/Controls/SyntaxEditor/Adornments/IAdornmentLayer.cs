@@ -95,6 +95,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments {
 		IAdornment[] FindAdornments(object tag);
 
 		/// <summary>
+		/// Returns the adornments that match a predicate.
+		/// </summary>
+		/// <param name="predicate">The predicate.</param>
+		/// <returns>The adornments.</returns>
+		IAdornment[] FindAdornments(System.Func<IAdornment, bool> predicate);
+
+		/// <summary>
 		/// Removes an adornment.
 		/// </summary>
 		/// <param name="reason">Why the adornment is removed.</param>

@@ -97,6 +97,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			CreateCollapsedRegionManager();
 			CollapsedMarkerIntraTextAdornmentManager.New(this);
 			SquiggleAdornmentManager.Create(this);
+			new DelimiterHighlightAdornmentManager(this);
 			caretAdornmentManager = CaretAdornmentManager.New(this);
 			CurrentLineHighlightManager.New(this);
 			new ColumnGuidesLayerAdornmentManager(this);
