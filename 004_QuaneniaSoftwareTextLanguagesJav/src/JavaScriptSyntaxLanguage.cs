@@ -43,6 +43,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 			RegisterService(new SquiggleTagQuickInfoProvider());
 			RegisterService<ICompletionProvider>(new JavaScriptCompletionProvider());
 			this.RegisterIndentProvider(new JavaScriptIndentProvider());
+			RegisterService<ILineCommenter>(new LineCommenter("//"));
 			this.RegisterTextFormatter(new JavaScriptTextFormatter());
 			this.RegisterCodeBlockFinder(new JavaScriptCodeBlockFinder());
 			this.RegisterStructureMatcher(new StructureMatcher() {

@@ -188,6 +188,8 @@ namespace QuaneniaSoftware.Example
 			codeMenu.DropDownItems.Add(new ToolStripSeparator());
 			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Format &Document", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new FormatDocumentAction())) { Name = "formatDocumentMenuItem" });
 			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Format &Selection", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new FormatSelectionAction())) { Name = "formatSelectionMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("Co&mment Lines", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new CommentLinesAction())) { Name = "commentLinesMenuItem" });
+			codeMenu.DropDownItems.Add(new ToolStripMenuItem("&Uncomment Lines", null, (sender, e) => this.syntaxEditor.ActiveView.ExecuteEditAction(new UncommentLinesAction())) { Name = "uncommentLinesMenuItem" });
 			codeMenu.DropDownItems.Add(new ToolStripSeparator());
 			this.AddFeatureMenuItems(codeMenu);
 			var toolsMenu = new ToolStripMenuItem("&Tools");

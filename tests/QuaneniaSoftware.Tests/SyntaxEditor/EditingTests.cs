@@ -247,6 +247,28 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void CommentsAndUncommentsTheLinesOfAJavaScriptDocument()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			var editor = new KeyedEditor();
+			editor.Document.Language = new QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptSyntaxLanguage();
+			editor.Document.SetText("a();\n\tb();\nc();");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+
+				// The selection ends at the start of the last line, which stays as it is
+				view.Selection.SelectRange(new TextPositionRange(0, 2, 2, 0));
+				view.ExecuteEditAction(new UI.WinForms.Controls.SyntaxEditor.EditActions.CommentLinesAction());
+				Assert.Equal("//a();\n//\tb();\nc();", editor.Document.CurrentSnapshot.Text);
+				editor.Document.SetText("\t// a();\nb();");
+				editor.Press(Keys.Control | Keys.A);
+				view.ExecuteEditAction(new UI.WinForms.Controls.SyntaxEditor.EditActions.UncommentLinesAction());
+				Assert.Equal("\t a();\nb();", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
 		public void OpensTheContextMenuAndRaisesTheEditorsEvents()
 		{
 			var editor = new KeyedEditor();
