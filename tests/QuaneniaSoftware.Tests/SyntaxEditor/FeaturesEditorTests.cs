@@ -212,33 +212,19 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			using (Form form = Show(editor))
 			{
 				PrintDocument document = editor.PrintSettings.CreatePrintDocument(editor);
-				// The print controller's calls, as a printer takes the pages (this machine has none)
-				MethodInfo beginPrint = typeof(PrintDocument).GetMethod("OnBeginPrint", BindingFlags.Instance | BindingFlags.NonPublic);
-				MethodInfo printPage = typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.Instance | BindingFlags.NonPublic);
-				beginPrint.Invoke(document, new object[] { new PrintEventArgs() });
-				var margins = new Rectangle(100, 100, 627, 969);
-				int pages = 0;
-				bool hasMorePages = true;
-				while (hasMorePages && (pages < 10))
-				{
-					using (var page = new Bitmap(827, 1169))
-					using (Graphics graphics = Graphics.FromImage(page))
-					{
-						graphics.Clear(Color.White);
-						var e = new PrintPageEventArgs(graphics, margins, new Rectangle(0, 0, 827, 1169), new PageSettings());
-						printPage.Invoke(document, new object[] { e });
-						hasMorePages = e.HasMorePages;
-						if (pages++ == 0)
-						{
-							// The title over the text, the line numbers beside it, the keywords in their colour, the page number below
-							Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Y, margins.Width, 20)), pixel => pixel.R < 128);
-							Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Y + 40, 20, 200)), pixel => pixel.R < 128);
-							Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Y + 40, margins.Width, 200)), pixel => pixel.ToArgb() == Color.FromArgb(0, 0, 255).ToArgb());
-							Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Bottom - 20, margins.Width, 20)), pixel => pixel.R < 128);
-						}
-					}
-				}
-				Assert.InRange(pages, 2, 9);
+				// The pages as the print preview takes them from the installed printer (.ci/run sets up a PDF printer)
+				var controller = new PreviewPrintController();
+				document.PrintController = controller;
+				document.Print();
+				PreviewPageInfo[] pages = controller.GetPreviewPageInfo();
+				var page = (Bitmap)pages[0].Image;
+				Rectangle margins = new Rectangle(100, 100, page.Width - 200, page.Height - 200);
+				// The title over the text, the line numbers beside it, the keywords in their colour, the page number below
+				Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Y, margins.Width, 20)), pixel => pixel.R < 128);
+				Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Y + 40, 20, 200)), pixel => pixel.R < 128);
+				Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Y + 40, margins.Width, 200)), pixel => pixel.ToArgb() == Color.FromArgb(0, 0, 255).ToArgb());
+				Assert.Contains(Pixels(page, new Rectangle(margins.X, margins.Bottom - 20, margins.Width, 20)), pixel => pixel.R < 128);
+				Assert.Equal(3, pages.Length);
 			}
 		}
 
