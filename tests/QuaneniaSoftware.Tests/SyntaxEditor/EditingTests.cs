@@ -172,6 +172,41 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void HighlightsTheResultsOfTheSearchPane()
+		{
+			var editor = new KeyedEditor { SearchOptions = new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions() };
+			editor.Document.SetText("red green red blue");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				var tags = view.CreateTagAggregator<QuaneniaSoftware.Text.Tagging.IClassificationTag>();
+				string[] Highlighted(int count)
+				{
+					// The tagger searches in the background and tags on the UI thread
+					for (int i = 0; i < 250; i++)
+					{
+						var found = tags.GetTags(new[] { editor.Document.CurrentSnapshot.SnapshotRange })
+							.Where(tag => tag.Tag.ClassificationType == DisplayItemClassificationTypes.FindMatchHighlight)
+							.Select(tag => tag.SnapshotRange.Text).ToArray();
+						if (found.Length == count)
+							return found;
+						Application.DoEvents();
+						System.Threading.Thread.Sleep(20);
+					}
+					return null;
+				}
+
+				view.Selection.SelectRange(0, 3, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.F);
+				Assert.Equal(new[] { "red", "red" }, Highlighted(2));
+				editor.SearchOptions.FindText = "green";
+				Assert.Equal(new[] { "green" }, Highlighted(1));
+				view.OverlayPanes[EditorOverlayPaneKeys.Search].Close();
+				Assert.Empty(Highlighted(0));
+			}
+		}
+
+		[Fact]
 		public void SearchesIncrementally()
 		{
 			var editor = new KeyedEditor { SearchOptions = new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions() };

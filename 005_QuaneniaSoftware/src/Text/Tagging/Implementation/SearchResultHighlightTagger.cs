@@ -8,6 +8,8 @@ using QuaneniaSoftware.Text.Utility;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -27,7 +29,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
     /// Results held back while a delayed apply is pending; null at every other time.
     /// </summary>
     private IEnumerable<ISearchResult>? previousSearchResults;
-    private AsyncDelayedInvoker? searchAsyncInvoker;
+    private EditorTimer? searchAsyncInvoker;
     /// <summary>
     /// Identifies the latest search. Background work and UI callbacks drop their results when it
     /// has changed since they started.
@@ -35,6 +37,23 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
     private int searchCounter;
     private IEditorView? view;
     private WeakEventListener<SearchResultHighlightTagger, PropertyChangedEventArgs>? weakViewHighlightedSearchOptionsPropertyChangedListener;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="SearchResultHighlightTagger"/> class.
+    /// </summary>
+    /// <param name="view">The <see cref="ITextView"/> whose highlighted search results are tagged.</param>
+    public SearchResultHighlightTagger(ITextView view) : base("SearchResultHighlight", null, view.SyntaxEditor.Document, false) {
+        this.view = view as IEditorView;
+        var editor = view.SyntaxEditor;
+        editor.DocumentChanged += new EventHandler<EditorDocumentChangedEventArgs>(this.OnDocumentChanged);
+        editor.DocumentTextChanged += new EventHandler<EditorSnapshotChangedEventArgs>(this.OnDocumentTextChanged);
+        editor.ViewIsIncrementalSearchActiveChanged += new EventHandler<TextViewEventArgs>(this.OnIsIncrementalSearchActiveChanged);
+        editor.ViewSearch += new EventHandler<EditorViewSearchEventArgs>(this.OnViewSearch);
+        if (this.view != null)
+            this.view.HighlightedResultSearchOptionsChanged += new EventHandler(this.OnViewHighlightedSearchOptionsChanged);
+        this.searchAsyncInvoker = editor.GetTimerFactory().CreateTimer("SearchResultHighlight", new Action(this.OnSearchAsyncInvokerElapsed));
+        this.RefreshResults();
+    }
 
     /// <summary>
     /// Resets the weak listener to monitor the current instance.
@@ -84,9 +103,9 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
     private void HighlightedSearchOptionsPropertyChangedHandler(object? source, PropertyChangedEventArgs eventArgs) {
         var propertyName = eventArgs.PropertyName;
 
-        // Changes to FindText or Settings, and an empty property name, are skipped. Any other name
-        // refreshes, including a null name.
-        if ((propertyName != SearchOptions.FindTextProperty.Name) && (propertyName != SearchOptions.SettingsProperty.Name) && (propertyName != string.Empty))
+        // Any change but an empty property name refreshes, a change of the find text too, so that the
+        // matches follow the text as it is typed.
+        if (propertyName != string.Empty)
             this.RefreshResults();
     }
 
@@ -142,7 +161,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
             if ((e.ResultSet is not null) && (e.ResultSet.OperationType == SearchOperationType.IncrementalForward)) {
                 if (this.view.SyntaxEditor.IsSearchResultHighlightingEnabled) {
                     // Get the search options
-                    var searchOptions = this.view.SyntaxEditor.TryGetEditor()!.SearchOptions;
+                    var searchOptions = this.view.SyntaxEditor.SearchOptions;
 
                     // Missing options or an inactive incremental search clears the highlighting
                     // instead.
@@ -240,7 +259,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
             catch (InvalidRegexPatternException) { }
 
             // Apply the results on the UI thread
-            InvokeHelper.BeginInvoke<object?>(currentView.SyntaxEditor, (state) => {
+            ControlHelper.BeginInvokeIfHandleCreated<object?>(currentView.SyntaxEditor, (state) => {
                 // Checked again on the UI thread because another refresh may have started during
                 // the search.
                 if (this.searchCounter != searchId)
@@ -344,7 +363,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
                     var scopeRange = this.view.Searcher.SelectionScopeSnapshotRange;
                     // A scope that covers the whole snapshot, 0 to Length, adds no tag.
                     if ((scopeRange.StartOffset > 0) || (scopeRange.EndOffset < this.view.CurrentSnapshot.Length))
-                        this.Add(scopeRange, new ClassificationTag(EditorClassificationTypes.FindScopeHighlight));
+                        this.Add(scopeRange, new ClassificationTag(DisplayItemClassificationTypes.FindScopeHighlight));
                 }
             }
 
@@ -356,7 +375,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
                         // Zero-length matches are dropped below, so empty matches never get a tag.
                         var resultRange = searchResult.FindSnapshotRange.TranslateTo(this.view.CurrentSnapshot, TextRangeTrackingModes.DeleteWhenZeroLength | TextRangeTrackingModes.ExpandBothEdges);
                         if (!resultRange.IsZeroLength)
-                            this.Add(resultRange, new ClassificationTag(EditorClassificationTypes.FindMatchHighlight));
+                            this.Add(resultRange, new ClassificationTag(DisplayItemClassificationTypes.FindMatchHighlight));
                     }
                 }
             }

@@ -1174,10 +1174,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		}
 
 		/// <summary>
-		/// Returns the taggers that the document's outlining manager and the language's view tagger providers make for the view.
+		/// Makes the search result highlight tagger of each view, whatever the document's language.
+		/// </summary>
+		private static readonly TextViewTaggerProvider<SearchResultHighlightTagger> searchResultHighlightTaggerProvider = new TextViewTaggerProvider<SearchResultHighlightTagger>(typeof(SearchResultHighlightTagger));
+
+		/// <summary>
+		/// Returns the taggers that the document's outlining manager, the search result highlight and the language's view
+		/// tagger providers make for the view.
 		/// </summary>
 		private IEnumerable<ITagger<T>> GetViewTaggers<T>(IEditorDocument editorDocument, ISyntaxLanguage language) where T : ITag {
-			var providers = new List<object> { editorDocument.OutliningManager };
+			var providers = new List<object> { editorDocument.OutliningManager, searchResultHighlightTaggerProvider };
 			if (language != null)
 				providers.AddRange(language.GetAllServiceTypes().Select(language.GetService));
 			return providers.OfType<ITextViewTaggerProvider>().Select(provider => provider.GetTagger<T>(this)).Where(tagger => tagger != null).ToList();
