@@ -127,6 +127,28 @@ namespace QuaneniaSoftware.Internal {
 			foreach (ViewLine line in lines) {
 				Rectangle textBounds = line.TextBounds;
 				context.DrawText(new Point(x + textBounds.X, y + textBounds.Y), line.GetLayoutLine());
+				DrawDecorations(context, x + textBounds.X, y + textBounds.Y, line);
+			}
+		}
+
+		// Draws the underlines and strikethroughs that the highlighting styles give the line's characters
+		private static void DrawDecorations(TextViewDrawContext context, int x, int y, ViewLine line) {
+			ITextLayoutLine layoutLine = line.GetLayoutLine();
+			VisibleTextFormatter formatter = line.GetLineGroup();
+			if ((layoutLine == null) || (formatter == null))
+				return;
+			int lineStart = layoutLine.StartCharacterIndex;
+			int lineEnd = lineStart + layoutLine.CharacterCount;
+			foreach (TextDecoration decoration in formatter.GetDecorations()) {
+				int start = Math.Max(decoration.CharacterIndex, lineStart);
+				int end = Math.Min(decoration.CharacterIndex + decoration.CharacterCount, lineEnd);
+				if ((end <= start) || (decoration.Kind == LineKind.None))
+					continue;
+				Color color = decoration.Color ?? line.View.DefaultForegroundColor;
+				// The underline sits below the baseline, the strikethrough through the middle of the lower-case letters
+				int lineY = y + (decoration.IsUnderline ? (int)Math.Round(layoutLine.Baseline) + 1 : (int)Math.Round(layoutLine.Baseline * 0.65f));
+				foreach (ITextBounds bounds in layoutLine.GetTextBounds(start, end - start, false))
+					context.DrawLine(new Point(x + bounds.X, lineY), new Point(x + bounds.X + bounds.Width - 1, lineY), color, decoration.Kind, 1f);
 			}
 		}
 
