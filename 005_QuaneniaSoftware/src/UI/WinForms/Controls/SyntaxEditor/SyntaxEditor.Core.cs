@@ -327,6 +327,21 @@ public partial class SyntaxEditor
 
 	#endregion
 
+	#region Painting
+
+	/// <summary>
+	/// Paints the editor's background, which shows between split views, in the control color of its renderer's scheme
+	/// (the editor's <see cref="BackColor"/> is the text's background).
+	/// </summary>
+	/// <param name="e">The paint data.</param>
+	protected override void OnPaintBackground(PaintEventArgs e)
+	{
+		using (var brush = new System.Drawing.SolidBrush(this.GetColorScheme().GetKnownColor(System.Drawing.KnownColor.Control)))
+			e.Graphics.FillRectangle(brush, this.ClientRectangle);
+	}
+
+	#endregion
+
 	#region Pointer
 
 	/// <summary>

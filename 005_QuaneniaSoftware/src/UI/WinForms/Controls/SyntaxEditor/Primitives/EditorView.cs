@@ -249,6 +249,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			LayoutMargins(canvasBounds.Size);
 		}
 
+		/// <summary>
+		/// Draws the view's border, in the editor's border color, or in the text's background where the editor has no border.
+		/// </summary>
+		/// <param name="e">The paint data.</param>
+		protected override void OnRender(PaintEventArgs e) {
+			SyntaxEditor editor = SyntaxEditor;
+			if ((editor == null) || isClosed)
+				return;
+			Rectangle bounds = Bounds;
+			if ((bounds.Width <= 0) || (bounds.Height <= 0))
+				return;
+			Color color = (editor.BorderStyle != BorderStyle.None) ? editor.BorderColor : DefaultBackgroundColor;
+			using (var pen = new Pen(color))
+				e.Graphics.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
+		}
+
 		private void EnsureChildControl(Control control) {
 			SyntaxEditor editor = SyntaxEditor;
 			if (control.Parent != editor)
