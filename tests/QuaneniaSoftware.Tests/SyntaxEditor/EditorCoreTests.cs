@@ -166,7 +166,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				{
 					Rectangle indicator = InEditor(editor, view, view.Margins[EditorViewMarginKeys.Indicator].VisualElement.Bounds);
 					Assert.True(Count(bitmap, indicator, color => Near(color, ColorTranslator.FromHtml("#F6F2F2"))) > indicator.Width * indicator.Height / 2);
-					Assert.True(Count(bitmap, InEditor(editor, view, ruler), IsDark) > 20);
+					Assert.True(Count(bitmap, InEditor(editor, view, ruler), IsInked) > 20);
 					Assert.True(Count(bitmap, InEditor(editor, view, view.Margins[EditorViewMarginKeys.WordWrapGlyph].VisualElement.Bounds), color => color.R < 250) > 0);
 				}
 
