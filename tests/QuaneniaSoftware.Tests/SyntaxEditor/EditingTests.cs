@@ -126,6 +126,11 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.Press(Keys.Control | Keys.V);
 				editor.Press(Keys.Control | Keys.V);
 				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
+
+				// An empty clipboard pastes nothing
+				Clipboard.Clear();
+				editor.Press(Keys.Control | Keys.V);
+				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
 			}
 		}
 
@@ -137,6 +142,12 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			using (Form form = Show(editor))
 			{
 				IEditorView view = editor.ActiveView;
+
+				// Find next with no find text opens the search pane instead; the text core refuses an empty pattern
+				editor.Press(Keys.F3);
+				Assert.NotNull(view.OverlayPanes[EditorOverlayPaneKeys.Search]);
+				Assert.Throws<System.ArgumentException>(() => view.Searcher.FindNext(new UI.WinForms.Controls.SyntaxEditor.Implementation.EditorSearchOptions()));
+
 				editor.Press(Keys.Control | Keys.F);
 				var pane = view.OverlayPanes[EditorOverlayPaneKeys.Search] as UI.WinForms.Controls.SyntaxEditor.Primitives.SearchOverlayPane;
 				Assert.NotNull(pane);
@@ -236,6 +247,28 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void CommentsAndUncommentsTheLinesOfAJavaScriptDocument()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			var editor = new KeyedEditor();
+			editor.Document.Language = new QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptSyntaxLanguage();
+			editor.Document.SetText("a();\n\tb();\nc();");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+
+				// The selection ends at the start of the last line, which stays as it is
+				view.Selection.SelectRange(new TextPositionRange(0, 2, 2, 0));
+				view.ExecuteEditAction(new UI.WinForms.Controls.SyntaxEditor.EditActions.CommentLinesAction());
+				Assert.Equal("//a();\n//\tb();\nc();", editor.Document.CurrentSnapshot.Text);
+				editor.Document.SetText("\t// a();\nb();");
+				editor.Press(Keys.Control | Keys.A);
+				view.ExecuteEditAction(new UI.WinForms.Controls.SyntaxEditor.EditActions.UncommentLinesAction());
+				Assert.Equal("\t a();\nb();", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
 		public void OpensTheContextMenuAndRaisesTheEditorsEvents()
 		{
 			var editor = new KeyedEditor();
@@ -297,6 +330,28 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Assert.Equal(SelectionModes.Block, view.Selection.Mode);
 				editor.Press(Keys.Delete);
 				Assert.Equal("lpha B\namma B\ndelta", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void DropsDraggedText()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("hello world");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				Control canvas = editor.Controls.Cast<Control>().First(control => control.Cursor == Cursors.IBeam);
+				TextBounds bounds = view.GetCharacterBounds(new TextPosition(0, 6));
+				Point screen = canvas.PointToScreen(view.TransformFromTextArea(new Point(bounds.Left + 1, bounds.Top + bounds.Height / 2)));
+				var data = new DataObject(DataFormats.UnicodeText, "big ");
+				foreach (string name in new[] { "OnDragEnter", "OnDragOver", "OnDragDrop" })
+				{
+					var e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy | DragDropEffects.Move, DragDropEffects.None);
+					typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(editor, new object[] { e });
+				}
+				Assert.Equal("hello big world", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("big ", view.SelectedText);
 			}
 		}
 
