@@ -304,6 +304,25 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void IndentsTheLineThatEnterBegins()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			var editor = new KeyedEditor();
+			editor.Document.Language = new QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptSyntaxLanguage();
+			using (Form form = Show(editor))
+			{
+				// Smart: a line after an open brace is indented once more, one after a statement as the statement
+				editor.Document.SetText("if (a) {\n}");
+				editor.ActiveView.Selection.SelectRange(8, 8, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Enter);
+				editor.Type("b;");
+				editor.Press(Keys.Enter);
+				Assert.Equal("if (a) {\n\tb;\n\t\n}", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal(new TextPosition(2, 1), editor.ActiveView.Selection.CaretPosition);
+			}
+		}
+
+		[Fact]
 		public void OpensTheContextMenuAndRaisesTheEditorsEvents()
 		{
 			var editor = new KeyedEditor();

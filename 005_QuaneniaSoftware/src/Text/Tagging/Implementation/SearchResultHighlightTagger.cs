@@ -49,6 +49,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
         editor.DocumentTextChanged += new EventHandler<EditorSnapshotChangedEventArgs>(this.OnDocumentTextChanged);
         editor.ViewIsIncrementalSearchActiveChanged += new EventHandler<TextViewEventArgs>(this.OnIsIncrementalSearchActiveChanged);
         editor.ViewSearch += new EventHandler<EditorViewSearchEventArgs>(this.OnViewSearch);
+        view.Closed += new EventHandler(this.OnViewClosed);
         if (this.view != null)
             this.view.HighlightedResultSearchOptionsChanged += new EventHandler(this.OnViewHighlightedSearchOptionsChanged);
         this.searchAsyncInvoker = editor.GetTimerFactory().CreateTimer("SearchResultHighlight", new Action(this.OnSearchAsyncInvokerElapsed));

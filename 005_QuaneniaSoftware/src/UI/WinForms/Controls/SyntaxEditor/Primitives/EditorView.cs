@@ -876,7 +876,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 						textRange = new TextRange(textRange.StartOffset, Math.Min(line.EndOffset, textRange.StartOffset + text.Length));
 					}
 					var fill = (options.VirtualCharacterFill && !string.IsNullOrEmpty(text)) ? GetVirtualCharacterFillString(range.FirstPosition, true) : string.Empty;
-					edits.Add(Tuple.Create(textRange, fill + text));
+					var indent = (type == TextChangeTypes.Enter) ? GetLineBreakIndentText(snapshot, textRange.StartOffset) : string.Empty;
+					edits.Add(Tuple.Create(textRange, fill + text + indent));
 				}
 			}
 
@@ -923,12 +924,31 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				&& !char.IsLetterOrDigit(text[text.Length - 1]) && (text[text.Length - 1] != '_')) {
 				IAutoCorrector autoCorrector = SyntaxEditor.Document.Language?.GetAutoCorrector();
 				foreach (var range in (autoCorrector != null) ? resultRanges : new List<TextRange>()) {
-					var offset = Math.Max(0, range.EndOffset - text.Length);
+					// After a line break the typed text ends where the new line's indent starts
+					var end = (type == TextChangeTypes.Enter) ? snapshot.Lines[snapshot.Lines.IndexOf(range.EndOffset)].StartOffset : range.EndOffset;
+					var offset = Math.Max(0, end - text.Length);
 					var line = snapshot.Lines[snapshot.Lines.IndexOf(offset)];
 					autoCorrector.AutoCorrect(new TextSnapshotRange(snapshot, line.StartOffset, offset).TranslateTo(CurrentSnapshot, TextRangeTrackingModes.Default));
 				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Returns the indent of the line that a line break at an offset begins, as the open-line actions indent theirs: none
+		/// where the language's indent provider indents nothing, else the indent before the offset on its line, or the amount
+		/// that a smart indent provider gives.
+		/// </summary>
+		private string GetLineBreakIndentText(ITextSnapshot snapshot, int offset) {
+			var document = SyntaxEditor.Document;
+			var indentProvider = document.Language?.GetIndentProvider();
+			if ((indentProvider != null) && (indentProvider.Mode == IndentMode.None))
+				return string.Empty;
+			var line = snapshot.Lines[snapshot.Lines.IndexOf(offset)];
+			var indentAmount = line.GetIndentAmountBefore(Math.Min(offset, line.FirstNonWhitespaceCharacterOffset));
+			if ((indentProvider != null) && (indentProvider.Mode == IndentMode.Smart))
+				indentAmount = Math.Max(0, indentProvider.GetIndentAmount(new TextSnapshotOffset(snapshot, offset), indentAmount));
+			return StringHelper.GetIndentText(document.AutoConvertTabsToSpaces, document.TabSize, indentAmount);
 		}
 
 		#endregion
