@@ -9,6 +9,7 @@ using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation;
@@ -195,6 +196,30 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			this.Press(Keys.Enter);
 			Assert.Equal("Sub Main()\n\tIf True Then\n\t\tFor n = 1 To 5\n\t\t\tPrint n\n\t\tNext\n\tEnd If", this.Text);
 			Assert.Equal("True", this.editor.ActiveView.SelectedText);
+		}
+
+		[Fact]
+		public void SnippetFieldsAreHighlightedWhileTheirSessionIsOpen()
+		{
+			this.SetText("Sub Main()\n\t");
+			this.Press(Keys.Control | Keys.K);
+			this.Type("L");
+			this.Press(Keys.Enter);
+			this.Press(Keys.Enter);
+			// The other place of the counter is outlined while the counter is the active field.
+			Assert.Equal(new[] { "i CodeSnippetField", "i CodeSnippetDependentField", "10 CodeSnippetField" }, this.GetSnippetFieldHighlights());
+			this.Press(Keys.Tab);
+			Assert.Equal(new[] { "i CodeSnippetField", "10 CodeSnippetField" }, this.GetSnippetFieldHighlights());
+			this.Press(Keys.Escape);
+			Assert.Empty(this.GetSnippetFieldHighlights());
+		}
+
+		private string[] GetSnippetFieldHighlights()
+		{
+			using (var aggregator = this.editor.ActiveView.CreateTagAggregator<IClassificationTag>())
+				return aggregator.GetTags(new[] { this.editor.ActiveView.CurrentSnapshot.SnapshotRange })
+					.Where(tagRange => tagRange.Tag?.ClassificationType?.Key.StartsWith("CodeSnippet") == true)
+					.Select(tagRange => tagRange.SnapshotRange.Text + " " + tagRange.Tag.ClassificationType.Key).ToArray();
 		}
 
 	}

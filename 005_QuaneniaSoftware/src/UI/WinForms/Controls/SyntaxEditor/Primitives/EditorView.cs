@@ -1195,11 +1195,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private static readonly TextViewTaggerProvider<SearchResultHighlightTagger> searchResultHighlightTaggerProvider = new TextViewTaggerProvider<SearchResultHighlightTagger>(typeof(SearchResultHighlightTagger));
 
 		/// <summary>
-		/// Returns the taggers that the document's outlining manager, the search result highlight and the language's view
-		/// tagger providers make for the view.
+		/// Returns the taggers that the document's outlining manager, the search result highlight, the code snippet fields and
+		/// the language's view tagger providers make for the view.
 		/// </summary>
 		private IEnumerable<ITagger<T>> GetViewTaggers<T>(IEditorDocument editorDocument, ISyntaxLanguage language) where T : ITag {
-			var providers = new List<object> { editorDocument.OutliningManager, searchResultHighlightTaggerProvider };
+			var providers = new List<object> { editorDocument.OutliningManager, searchResultHighlightTaggerProvider, IntelliPrompt.Implementation.CodeSnippetTemplateSession.FieldTaggerProvider };
 			if (language != null)
 				providers.AddRange(language.GetAllServiceTypes().Select(language.GetService));
 			return providers.OfType<ITextViewTaggerProvider>().Select(provider => provider.GetTagger<T>(this)).Where(tagger => tagger != null).ToList();

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using QuaneniaSoftware.Internal;
 using QuaneniaSoftware.Text;
+using QuaneniaSoftware.Text.Tagging;
+using QuaneniaSoftware.Text.Tagging.Implementation;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation {
 
@@ -11,18 +14,25 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 	/// Represents the session of an inserted code snippet whose fields are filled in: the snippet's code replaces the
 	/// selection (which a surround-with snippet keeps at its <c>$selected$</c> field), the first field is selected, and
 	/// Tab and Shift+Tab move between the fields. Editing a field repeats the text in the other places of the same field.
-	/// Enter moves the caret to the <c>$end$</c> field and ends the session, and Escape ends it where the caret is.
+	/// Enter moves the caret to the <c>$end$</c> field and ends the session, and Escape ends it where the caret is. While
+	/// the session is open, the view's field tagger highlights the fields, and the field quick info shows their tips.
 	/// </summary>
 	public class CodeSnippetTemplateSession : IntelliPromptSessionBase {
 
 		private const string EndFieldId = "end";
 		private const string SelectedFieldId = "selected";
 
+		/// <summary>
+		/// Makes the tagger of each view in which the fields of a snippet are highlighted.
+		/// </summary>
+		internal static readonly TextViewTaggerProvider<CodeSnippetFieldTagger> FieldTaggerProvider = new TextViewTaggerProvider<CodeSnippetFieldTagger>(typeof(CodeSnippetFieldTagger));
+
 		private readonly ICodeSnippet codeSnippet;
 		private readonly List<Field> fields = new List<Field>();
 		private TextSnapshotOffset? endOffset;
 		private int activeFieldIndex;
 		private bool isUpdatingDependentFields;
+		private CodeSnippetFieldTagger fieldTagger;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CodeSnippetTemplateSession"/> class.
@@ -30,6 +40,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 		/// <param name="codeSnippet">The code snippet to insert.</param>
 		public CodeSnippetTemplateSession(ICodeSnippet codeSnippet) {
 			this.codeSnippet = codeSnippet ?? throw new ArgumentNullException(nameof(codeSnippet));
+			this.RegisterService(new CodeSnippetFieldQuickInfoProvider());
 		}
 
 		/// <summary>
@@ -108,6 +119,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			if ((view != null) && (this.endOffset != null))
 				view.Selection.SelectRange(new TextRange(this.TranslateEndOffset(view.CurrentSnapshot)));
 			this.Close(false);
+		}
+
+		/// <inheritdoc/>
+		protected override void OnClosed(System.ComponentModel.CancelEventArgs e) {
+			this.fieldTagger?.Clear();
+			this.fieldTagger = null;
+			base.OnClosed(e);
 		}
 
 		/// <inheritdoc/>
@@ -206,6 +224,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			}
 
 			this.OpenCore(view, PlacementMode.Bottom, view.VisualElement, System.Drawing.Rectangle.Empty);
+
+			// The places of a field after its first are its dependents.
+			this.fieldTagger = FieldTaggerProvider.GetTagger<CodeSnippetFieldTag>(view) as CodeSnippetFieldTagger;
+			foreach (var field in this.fields) {
+				var declaration = this.codeSnippet.Declarations.First(item => item.Id == field.Id);
+				for (var index = 0; index < field.Ranges.Count; index++)
+					this.fieldTagger?.Add(new TagVersionRange<CodeSnippetFieldTag>(field.Ranges[index], new CodeSnippetFieldTag() { Declaration = declaration, IsDependent = index > 0 }));
+			}
 			this.SelectField(0);
 		}
 
@@ -225,6 +251,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				return;
 
 			this.activeFieldIndex = ((index % this.fields.Count) + this.fields.Count) % this.fields.Count;
+			if (this.fieldTagger != null) {
+				foreach (var tagRange in this.fieldTagger)
+					tagRange.Tag.IsActive = (tagRange.Tag.Declaration.Id == this.fields[this.activeFieldIndex].Id);
+				this.fieldTagger.RaisePublicTagsChanged(new TagsChangedEventArgs(view.CurrentSnapshot.SnapshotRange));
+			}
 			var range = this.fields[this.activeFieldIndex].Ranges[0].Translate(view.CurrentSnapshot);
 			view.Selection.SelectRange(range.TextRange);
 		}
