@@ -323,6 +323,50 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void AKeyThatABindingHandledTypesNothing()
+		{
+			// A real key press from the X server, through the message loop: Mono follows Ctrl+Shift+NumPad+ (expand the
+			// code block) with a key press of '+'
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			using (WindowManagerHelper.Start())
+			using (var form = new Form { ClientSize = new Size(500, 300) })
+			{
+				var editor = new UI.WinForms.Controls.SyntaxEditor.SyntaxEditor { Dock = DockStyle.Fill };
+				editor.Document.Language = new QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptSyntaxLanguage();
+				editor.Document.SetText("f(alpha);");
+				form.Controls.Add(editor);
+				var timer = new Timer { Interval = 100 };
+				int ticks = 0;
+				bool sent = false;
+				string text = null, selected = null;
+				timer.Tick += (sender, e) =>
+				{
+					if (!sent && (Form.ActiveForm == form))
+					{
+						editor.Focus();
+						editor.ActiveView.Selection.SelectRange(4, 4, SelectionModes.ContinuousStream);
+						System.Diagnostics.Process.Start("xdotool", "key ctrl+shift+KP_Add").WaitForExit();
+						sent = true;
+						ticks = 40;
+					}
+					else if (++ticks >= 50)
+					{
+						timer.Stop();
+						text = editor.Document.CurrentSnapshot.Text;
+						selected = editor.ActiveView.SelectedText;
+						form.Close();
+					}
+				};
+				form.Shown += (sender, e) => { form.Activate(); timer.Start(); };
+				Application.Run(form);
+				timer.Dispose();
+
+				Assert.Equal("f(alpha);", text);
+				Assert.Equal("alpha", selected);
+			}
+		}
+
+		[Fact]
 		public void OpensTheContextMenuAndRaisesTheEditorsEvents()
 		{
 			var editor = new KeyedEditor();

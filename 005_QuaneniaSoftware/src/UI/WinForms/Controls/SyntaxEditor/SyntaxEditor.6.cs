@@ -214,8 +214,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
       if (!e.Handled) {
         // Character keys are skipped here because OnKeyPress handles them; handling them in both
         // places would insert twice.
+        // A key that a key binding handled types nothing: its key press (such as the '+' of Ctrl+Shift+NumPad+, which
+        // Mono sends) is suppressed.
         if (!CU.IsTextInputKey(e))
-          e.Handled = this.ProcessKeyInput(this.ActiveView, e.KeyData, '\0');
+          e.SuppressKeyPress = this.ProcessKeyInput(this.ActiveView, e.KeyData, '\0');
       }
     }
 
