@@ -164,6 +164,8 @@ namespace QuaneniaSoftware.Example
 			this.codeWindow.Activate();
 			new DocumentWindow(this.dockManager, "start", "Start", null, startContent).Activate();
 			this.CreateDocument("notes", "Notes");
+			// The editor's document is the one in front at the start
+			this.codeWindow.Activate();
 
 			// The View menu saves the tool window and document layouts to files and loads them back; the Window menu
 			// arranges the documents. A menu command runs a wizard dialog; without a licence for the Wizard it is refused.

@@ -377,7 +377,7 @@ namespace QuaneniaSoftware.Tests.Docking
 			using (MainForm form = ShowMainForm())
 			{
 				DockManager dockManager = form.DockManager;
-				Assert.Equal("Notes", dockManager.SelectedDocument.Text);
+				Assert.Equal("Program.bas", dockManager.SelectedDocument.Text);
 				int activeChanges = 0;
 				dockManager.NextWindowNavigationActiveChanged += (sender, e) => activeChanges++;
 
@@ -391,7 +391,7 @@ namespace QuaneniaSoftware.Tests.Docking
 				Pump();
 
 				Assert.False(dockManager.NextWindowNavigationActive);
-				Assert.Equal("Start", dockManager.SelectedDocument.Text);
+				Assert.Equal("Notes", dockManager.SelectedDocument.Text);
 				Assert.Equal(2, activeChanges);
 				form.Close();
 			}

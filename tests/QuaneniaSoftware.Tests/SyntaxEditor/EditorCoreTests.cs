@@ -7,6 +7,7 @@ using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
 using QuaneniaSoftware.UI.WinForms.Drawing;
@@ -301,6 +302,40 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Assert.Equal("Function Sum(limit As Integer) As Integer", view.VisibleViewLines[1].Text);
 				Assert.True(view.VisibleViewLines.Count >= 8);
 				Assert.Equal("SimpleBasic", editor.Document.Language.Key);
+				Assert.Equal("Program.bas", form.DockManager.SelectedDocument.Text);
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void TheExampleEditorShowsTheAdornmentsOfTheLanguageOfTheDocumentItShows()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			using (var form = new QuaneniaSoftware.Example.MainForm())
+			{
+				form.Show();
+				var editor = (Editor)form.Controls.Find("syntaxEditor", true)[0];
+				ToolStripItemCollection items = ((ToolStripMenuItem)((MenuStrip)form.Controls.Find("menu", true)[0]).Items["codeMenu"]).DropDownItems;
+				IEditorView view = editor.ActiveView;
+				// The notes of SimpleBasicFeatures above the declarations and after the block ends, and the boxes around Sum
+				Func<AdornmentLayerDefinition, string[]> notes = layer =>
+				{
+					Application.DoEvents();
+					return view.GetAdornmentLayer(layer).Adornments.Select(adornment => adornment.Tag).OfType<string>().ToArray();
+				};
+				// An End with no block to end is squiggled
+				editor.Document.InsertText(QuaneniaSoftware.Text.TextChangeTypes.Typing, editor.Document.CurrentSnapshot.Length, "End Sub\n");
+				view.Selection.SelectRange(new QuaneniaSoftware.Text.TextPosition(1, 10), new QuaneniaSoftware.Text.TextPosition(1, 10), SelectionModes.ContinuousStream);
+				Assert.Equal(5, notes(AdornmentLayerDefinitions.Decorations).Length);
+				Assert.Equal(3, notes(AdornmentLayerDefinitions.Highlight).Length);
+
+				items["javaScriptDocumentMenuItem"].PerformClick();
+				Assert.Empty(notes(AdornmentLayerDefinitions.Decorations));
+				Assert.Empty(notes(AdornmentLayerDefinitions.Highlight));
+				items["basicDocumentMenuItem"].PerformClick();
+				Assert.Equal(5, notes(AdornmentLayerDefinitions.Decorations).Length);
 				form.Close();
 			}
 		}

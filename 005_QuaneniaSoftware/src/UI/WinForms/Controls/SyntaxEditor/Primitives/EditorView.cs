@@ -95,8 +95,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			CanvasControl.MouseLeave += OnCanvasMouseLeave;
 			CanvasControl.MouseDoubleClick += OnCanvasMouseDoubleClick;
 
-			AttachToDocument(syntaxEditor.Document);
-			syntaxEditor.DocumentChanged += OnSyntaxEditorDocumentChanged;
 			syntaxEditor.ViewSelectionChanged += OnSyntaxEditorViewSelectionChanged;
 
 			RecreateMargins();
@@ -104,6 +102,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			CollapsedMarkerIntraTextAdornmentManager.New(this);
 			SquiggleAdornmentManager.Create(this);
 			new DelimiterHighlightAdornmentManager(this);
+			// At a new document, the managers above follow it before the view, which lays it out, and the view's taggers after
+			syntaxEditor.DocumentChanged += OnSyntaxEditorDocumentChanged;
+			AttachToDocument(syntaxEditor.Document);
 			caretAdornmentManager = CaretAdornmentManager.New(this);
 			CurrentLineHighlightManager.New(this);
 			new ColumnGuidesLayerAdornmentManager(this);
@@ -422,10 +423,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		internal void Invalidate(EditorViewChangeKind changes) {
 			if (isClosed)
 				return;
-			if ((changes & (EditorViewChangeKind.RenderData | EditorViewChangeKind.WordWrap)) != 0) {
+			if ((changes & (EditorViewChangeKind.RenderData | EditorViewChangeKind.WordWrap)) != 0)
 				ResetDefaults();
+			if ((changes & (EditorViewChangeKind.RenderData | EditorViewChangeKind.WordWrap | EditorViewChangeKind.Layout)) != 0)
 				RenderManager.InvalidateMeasure();
-			}
 			if ((changes & (EditorViewChangeKind.Caret | EditorViewChangeKind.CaretBounds | EditorViewChangeKind.CaretVisibility)) != 0) {
 				if ((changes & EditorViewChangeKind.Caret) != 0)
 					SyntaxEditor.GetCaretController().Reset();
