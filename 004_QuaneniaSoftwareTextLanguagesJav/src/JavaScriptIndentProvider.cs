@@ -94,6 +94,9 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         reader.GoToPreviousToken();
         token = reader.Token;
       }
+      // At the snapshot end, where no token stands, the scan starts from the last token.
+      else if ((token == null) && reader.GoToPreviousToken())
+        token = reader.Token;
 
       int? returnOffset = null;
       bool isInLet = false;
@@ -169,13 +172,13 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
             if (startsWithOpenCurly)
               return reader.SnapshotLine.IndentAmount;
             else if (token.StartOffset < snapshotOffset.Offset)
-              return reader.SnapshotLine.IndentAmount + ((!isInCase || isInLet) ? document.TabSize : 0);
+              return reader.SnapshotLine.IndentAmount + (((!isInCase || isInLet) && !foundSemicolon) ? document.TabSize : 0);
             break;
           default:
             if (!isInLet) {
               if (isInCase)
                 break;
-              else if ((token.StartOffset < snapshotOffset.Offset) && JavaScriptTokenId.IsKeywordClassificationType(token.Id)) {
+              else if (!foundSemicolon && (token.StartOffset < snapshotOffset.Offset) && JavaScriptTokenId.IsKeywordClassificationType(token.Id)) {
                 isInLet = true;
                 returnOffset = reader.SnapshotLine.Index;
               }
