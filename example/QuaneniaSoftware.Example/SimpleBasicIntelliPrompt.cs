@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Example
 
 	/// <summary>
 	/// The IntelliPrompt that the example's editor gives its SimpleBasic language, the way a host program adds it: a
-	/// completion list of the keywords and the words of the document, quick info and parameter info for the functions and
+	/// completion list of the keywords and the words of the document (a filter lists the keywords only), quick info and parameter info for the functions and
 	/// subs the document declares, and the code snippets of the Snippets folder.
 	/// </summary>
 	public static class SimpleBasicIntelliPrompt
@@ -78,6 +78,9 @@ namespace QuaneniaSoftware.Example
 				session.Items.AddRange(Keywords.Select(keyword => new CompletionItem(keyword, new CommonImageSourceProvider(CommonImageKind.Keyword)))
 					.Concat(words.Select(word => new CompletionItem(word, new CommonImageSourceProvider(CommonImageKind.Auto)))));
 				session.SortItems();
+				// A toggle button in the list's filter bar, or Alt+K, lists the keywords only.
+				session.Filters.Add(new CompletionFilter("Keywords", (completionSession, item) => Keywords.Contains(item.Text) ? CompletionFilterResult.Included : CompletionFilterResult.Excluded)
+					{ Content = "Keywords", DisplayMode = CompletionFilterDisplayMode.ToggleButton, KeyGesture = new KeyGesture(Keys.K, ModifierKeys.Alt), ToolTip = "Keywords only" });
 				session.Open(view);
 				return true;
 			}

@@ -119,6 +119,28 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void AFilterKeyGestureTogglesTheFilterInTheOpenCompletionList()
+		{
+			this.SetText("Function Sum(limit As Integer) As Integer\nEnd Function\n\nS");
+			this.Press(Keys.Control | Keys.Space);
+			var session = Assert.IsType<CompletionSession>(this.Session);
+
+			// Alt+K, the gesture of the example's Keywords filter, comes to the editor as a command key.
+			Assert.True(this.ProcessCommandKey(Keys.Alt | Keys.K));
+			Assert.True(session.Filters["Keywords"].IsActive);
+			Assert.Contains(session.FilteredItems, item => item.Text == "Sub");
+			Assert.DoesNotContain(session.FilteredItems, item => item.Text == "Sum");
+			this.ProcessCommandKey(Keys.Alt | Keys.K);
+			Assert.Contains(session.FilteredItems, item => item.Text == "Sum");
+		}
+
+		private bool ProcessCommandKey(Keys keys)
+		{
+			var arguments = new object[] { Message.Create(this.editor.Handle, 0x104, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero), keys };
+			return (bool)typeof(Editor).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this.editor, arguments);
+		}
+
+		[Fact]
 		public void EnterWithNoItemSelectedClosesTheListAndGoesToTheEditor()
 		{
 			this.SetText("Dim Qx");

@@ -191,10 +191,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
               if (completionFilter?.KeyGesture?.Matches(keyData) == true) {
                 result = true;
                 var keyEventArgs = new KeyEventArgs(keyData);
-                // A matched gesture is replayed as both key down and key up so the view sees a
-                // complete keystroke, and only the first matching filter runs.
-                view.OnViewKeyDownInternal(keyEventArgs);
-                view.OnViewKeyUpInternal(keyEventArgs);
+                // A matched gesture is replayed as both key down and key up so the view and the
+                // sessions see a complete keystroke, and only the first matching filter runs.
+                this.OnKeyDown(keyEventArgs);
+                this.OnKeyUp(keyEventArgs);
                 break;
               }
             }

@@ -326,7 +326,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 					e.Handled = true;
 					break;
 				default:
-					base.OnViewKeyDown(e);
+					// A filter's key gesture toggles the filter in the list's filter bar.
+					var filter = this.filters.OfType<CompletionFilter>().FirstOrDefault(item => item.KeyGesture?.Matches(e.KeyData) == true);
+					if ((filter != null) && (this.completionList?.FooterControl?.ActivateFilter(filter) == true))
+						e.Handled = true;
+					else
+						base.OnViewKeyDown(e);
 					break;
 			}
 		}
