@@ -304,6 +304,69 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void IndentsTheLineThatEnterBegins()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			var editor = new KeyedEditor();
+			editor.Document.Language = new QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptSyntaxLanguage();
+			using (Form form = Show(editor))
+			{
+				// Smart: a line after an open brace is indented once more, one after a statement as the statement
+				editor.Document.SetText("if (a) {\n}");
+				editor.ActiveView.Selection.SelectRange(8, 8, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Enter);
+				editor.Type("b;");
+				editor.Press(Keys.Enter);
+				Assert.Equal("if (a) {\n\tb;\n\t\n}", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal(new TextPosition(2, 1), editor.ActiveView.Selection.CaretPosition);
+			}
+		}
+
+		[Fact]
+		public void AKeyThatABindingHandledTypesNothing()
+		{
+			// A real key press from the X server, through the message loop: Mono follows Ctrl+Shift+NumPad+ (expand the
+			// code block) with a key press of '+'
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			using (WindowManagerHelper.Start())
+			using (var form = new Form { ClientSize = new Size(500, 300) })
+			{
+				var editor = new UI.WinForms.Controls.SyntaxEditor.SyntaxEditor { Dock = DockStyle.Fill };
+				editor.Document.Language = new QuaneniaSoftware.Text.Languages.JavaScript.Implementation.JavaScriptSyntaxLanguage();
+				editor.Document.SetText("f(alpha);");
+				form.Controls.Add(editor);
+				var timer = new Timer { Interval = 100 };
+				int ticks = 0;
+				bool sent = false;
+				string text = null, selected = null;
+				timer.Tick += (sender, e) =>
+				{
+					if (!sent && (Form.ActiveForm == form))
+					{
+						editor.Focus();
+						editor.ActiveView.Selection.SelectRange(4, 4, SelectionModes.ContinuousStream);
+						System.Diagnostics.Process.Start("xdotool", "key ctrl+shift+KP_Add").WaitForExit();
+						sent = true;
+						ticks = 40;
+					}
+					else if (++ticks >= 50)
+					{
+						timer.Stop();
+						text = editor.Document.CurrentSnapshot.Text;
+						selected = editor.ActiveView.SelectedText;
+						form.Close();
+					}
+				};
+				form.Shown += (sender, e) => { form.Activate(); timer.Start(); };
+				Application.Run(form);
+				timer.Dispose();
+
+				Assert.Equal("f(alpha);", text);
+				Assert.Equal("alpha", selected);
+			}
+		}
+
+		[Fact]
 		public void OpensTheContextMenuAndRaisesTheEditorsEvents()
 		{
 			var editor = new KeyedEditor();
