@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Exporters;
 using QuaneniaSoftware.Text.Implementation;
+using QuaneniaSoftware.Text.Tagging.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Bars;
 using QuaneniaSoftware.UI.WinForms.Controls.Docking;
@@ -17,6 +18,7 @@ using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.Wizard;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using QuaneniaSoftware.UI.WinForms.Services;
@@ -264,7 +266,8 @@ namespace QuaneniaSoftware.Example
 			Add("&Toggle Outlining Expansion", "toggleOutliningMenuItem", () => editor.ActiveView.ExecuteEditAction(new ToggleOutliningExpansionAction()));
 			Add("&Collapse to Definitions", "collapseToDefinitionsMenuItem", () => editor.ActiveView.ExecuteEditAction(new CollapseToDefinitionsAction()));
 			Add("&Expand All Outlining", "expandAllOutliningMenuItem", () => editor.ActiveView.ExecuteEditAction(new ExpandAllOutliningAction()));
-			Add("Toggle &Bookmark", "toggleBookmarkMenuItem", () => editor.Document.IndicatorManager.Bookmarks.Toggle(editor.ActiveView.CurrentSnapshot.Lines[editor.ActiveView.Selection.CaretPosition.Line]));
+			Add("Toggle &Bookmark", "toggleBookmarkMenuItem", () => editor.Document.IndicatorManager.Bookmarks.Toggle(editor.ActiveView.CurrentSnapshot.Lines[editor.ActiveView.Selection.CaretPosition.Line],
+				new BookmarkIndicatorTag { ContentProvider = new PlainTextContentProvider("Bookmark") }));
 			Add("&Record Macro", "recordMacroMenuItem", () => editor.ActiveView.ExecuteEditAction(new ToggleMacroRecordingAction()));
 			Add("Run &Macro", "runMacroMenuItem", () => editor.ActiveView.ExecuteEditAction(new RunMacroAction()));
 			Add("&Dark Colors", "darkColorsMenuItem", () =>

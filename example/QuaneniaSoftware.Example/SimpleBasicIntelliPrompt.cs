@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Example
 	/// <summary>
 	/// The IntelliPrompt that the example's editor gives its SimpleBasic language, the way a host program adds it: a
 	/// completion list of the keywords and the words of the document (a filter lists the keywords only), quick info and parameter info for the functions and
-	/// subs the document declares, and the code snippets of the Snippets folder.
+	/// subs the document declares and for the glyphs of the indicator margin, and the code snippets of the Snippets folder.
 	/// </summary>
 	public static class SimpleBasicIntelliPrompt
 	{
@@ -44,6 +44,7 @@ namespace QuaneniaSoftware.Example
 			ISyntaxLanguage language = editor.Document.Language;
 			language.RegisterService<ICompletionProvider>(new CompletionProvider());
 			language.RegisterService<IQuickInfoProvider>(new QuickInfoProvider());
+			language.RegisterService(new IndicatorQuickInfoProvider());
 			language.RegisterService<IParameterInfoProvider>(new ParameterInfoProvider());
 			language.RegisterService<ICodeSnippetProvider>(new CodeSnippetProvider(CodeSnippetFolder.LoadFrom(snippetsPath, "SimpleBasic")));
 		}

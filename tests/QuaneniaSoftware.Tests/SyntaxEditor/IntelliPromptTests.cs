@@ -10,9 +10,11 @@ using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Implementation;
 using QuaneniaSoftware.Text.Tagging;
+using QuaneniaSoftware.Text.Tagging.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
 using Xunit;
 using Editor = QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.SyntaxEditor;
 
@@ -171,6 +173,22 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			// Where the mouse rests over no function, the tip closes.
 			this.MoveMouse(new Point(location.X + 400, location.Y));
 			Assert.False(session.IsOpen);
+		}
+
+		[Fact]
+		public void QuickInfoShowsTheContentOfTheIndicatorUnderTheMouse()
+		{
+			this.editor.IsIndicatorMarginVisible = true;
+			this.SetText("Dim total\nPrint total");
+			IEditorView view = this.editor.ActiveView;
+			this.editor.Document.IndicatorManager.Bookmarks.Toggle(view.CurrentSnapshot.Lines[1], new BookmarkIndicatorTag { ContentProvider = new PlainTextContentProvider("Bookmark") });
+			Application.DoEvents();
+			Rectangle line = view.TransformFromTextArea(view.GetCharacterBounds(view.CurrentSnapshot.OffsetToPosition(this.Text.IndexOf("Print"))).Rect);
+			Rectangle margin = view.Margins[EditorViewMarginKeys.Indicator].VisualElement.Bounds;
+
+			this.MoveMouse(new Point(view.VisualElement.Bounds.X + margin.X + margin.Width / 2, view.VisualElement.Bounds.Y + line.Y + line.Height / 2));
+			var session = Assert.IsType<QuickInfoSession>(this.Session);
+			Assert.Equal("Bookmark", ((Control)session.Content).Text);
 		}
 
 		[Fact]

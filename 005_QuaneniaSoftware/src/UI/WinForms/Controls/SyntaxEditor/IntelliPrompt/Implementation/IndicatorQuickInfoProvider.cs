@@ -86,7 +86,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			if (hitTestResult == null) throw new ArgumentNullException(nameof(hitTestResult));
 			// Only hits on the indicator margin that have both a view and a view line produce a
 			// context. Any other hit returns null.
-			if ((hitTestResult.Type == HitTestResultType.ViewMargin) && (hitTestResult.ViewMargin.Key == IndicatorViewMargin.DefaultKey) && (hitTestResult.View != null) && (hitTestResult.ViewLine != null)) {
+			if ((hitTestResult.Type == HitTestResultType.ViewMargin) && (hitTestResult.ViewMargin.Key == EditorViewMarginKeys.Indicator) && (hitTestResult.View != null) && (hitTestResult.ViewLine != null)) {
 				ITagAggregator<IIndicatorTag> tagger = ((ITextView)hitTestResult.View).CreateTagAggregator<IIndicatorTag>();
 				IEnumerable<TagSnapshotRange<IIndicatorTag>> tags = (tagger != null) ? tagger.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { hitTestResult.ViewLine.SnapshotRange }), null) : null;
 				if (tags != null) {
@@ -136,7 +136,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				// A provider that returns null content starts no session.
 				session.Content = indicatorContext.Tag.Tag.ContentProvider.GetContent();
 				if (session.Content != null) {
-					IEditorViewMargin margin = view.Margins[IndicatorViewMargin.DefaultKey];
+					IEditorViewMargin margin = view.Margins[EditorViewMarginKeys.Indicator];
 					// No popup opens unless the indicator margin exists and a view line is found
 					// for the tag's start offset.
 					ITextViewLine viewLine = margin != null ? ((ITextView)view).GetViewLine(indicatorContext.Tag.SnapshotRange.StartOffset) : null;
