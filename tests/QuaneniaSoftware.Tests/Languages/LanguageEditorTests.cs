@@ -8,6 +8,7 @@ using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.Text.Tagging.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt;
 using Xunit;
 
@@ -185,6 +186,16 @@ namespace QuaneniaSoftware.Tests.Languages
 				editor.Press(Keys.Right);
 				editor.Press(Keys.Right);
 				Assert.Empty(tagger.GetTags(ranges, null));
+
+				// The view's tagger follows its document: in the next document, whose first one's language is gone, it tags.
+				IEditorDocument first = editor.Document;
+				editor.Document = new EditorDocument { Language = first.Language };
+				editor.Document.SetText("[1] [2]");
+				first.Language = null;
+				tagger = provider.GetTagger<IDelimiterHighlightTag>(editor.ActiveView);
+				editor.ActiveView.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
+				ranges = new NormalizedTextSnapshotRangeCollection(editor.Document.CurrentSnapshot.SnapshotRange);
+				Assert.Equal(new[] { new TextRange(0, 1), new TextRange(2, 3) }, tagger.GetTags(ranges, null).Select(t => t.SnapshotRange.TextRange));
 			}
 		}
 

@@ -4,7 +4,7 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation {
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 
 	/// <summary>
-	/// Provides a language service that creates one tagger of a type per text view, kept in the view's properties.
+	/// Provides a language service that creates one tagger of a type per text view and the document it shows.
 	/// </summary>
 	/// <typeparam name="TTagger">The type of tagger.</typeparam>
 	public class TextViewTaggerProvider<TTagger> : TaggerProviderBase<TTagger>, ITextViewTaggerProvider
@@ -28,8 +28,18 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation {
 				throw new ArgumentNullException(nameof(view));
 			if (!typeof(ITagger<T>).IsAssignableFrom(this.taggerType))
 				return null;
-			// One tagger per view and tagger type; the tagger removes itself from the properties when closed.
-			return view.Properties.GetOrCreateSingleton<TTagger>(this.taggerType, () => (TTagger)Activator.CreateInstance(this.taggerType, view)) as ITagger<T>;
+			// One tagger per view and tagger type, kept as a document's are, in the properties of the view's document, which the
+			// tagger leaves when closed (a language's tagger closes with its language); it is closed when the view leaves the document.
+			return view.SyntaxEditor.Document.Properties.GetOrCreateSingleton<TTagger>(Tuple.Create(view, this.taggerType), () => {
+				TTagger tagger = (TTagger)Activator.CreateInstance(this.taggerType, view);
+				EventHandler<EditorDocumentChangedEventArgs> onDocumentChanged = null;
+				onDocumentChanged = (sender, e) => {
+					view.SyntaxEditor.DocumentChanged -= onDocumentChanged;
+					this.taggerType.GetMethod("Close", Type.EmptyTypes)?.Invoke(tagger, null);
+				};
+				view.SyntaxEditor.DocumentChanged += onDocumentChanged;
+				return tagger;
+			}) as ITagger<T>;
 		}
 
 	}
