@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Example
 	/// <summary>
 	/// The IntelliPrompt that the example's editor gives its SimpleBasic language, the way a host program adds it: a
 	/// completion list of the keywords and the words of the document (a filter lists the keywords only), quick info and parameter info for the functions and
-	/// subs the document declares and for the glyphs of the indicator margin, and the code snippets of the Snippets folder.
+	/// subs the document declares, for the glyphs of the indicator margin and for the squiggles, and the code snippets of the Snippets folder.
 	/// </summary>
 	public static class SimpleBasicIntelliPrompt
 	{
@@ -45,6 +45,7 @@ namespace QuaneniaSoftware.Example
 			language.RegisterService<ICompletionProvider>(new CompletionProvider());
 			language.RegisterService<IQuickInfoProvider>(new QuickInfoProvider());
 			language.RegisterService(new IndicatorQuickInfoProvider());
+			language.RegisterService(new SquiggleTagQuickInfoProvider());
 			language.RegisterService<IParameterInfoProvider>(new ParameterInfoProvider());
 			language.RegisterService<ICodeSnippetProvider>(new CodeSnippetProvider(CodeSnippetFolder.LoadFrom(snippetsPath, "SimpleBasic")));
 		}

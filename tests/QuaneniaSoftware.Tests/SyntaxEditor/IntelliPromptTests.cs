@@ -192,6 +192,21 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void QuickInfoShowsTheParseErrorOfTheSquiggleUnderTheMouse()
+		{
+			SimpleBasicFeatures.Register(this.editor.Document.Language);
+			this.SetText("Sub Main()\nEnd Sub\nEnd Sub");
+			Wait(500);
+			IEditorView view = this.editor.ActiveView;
+			Rectangle bounds = view.TransformFromTextArea(view.GetCharacterBounds(view.CurrentSnapshot.OffsetToPosition(this.Text.LastIndexOf("End") + 1)).Rect);
+			bounds.Offset(view.VisualElement.Bounds.Location);
+
+			this.MoveMouse(new Point(bounds.X + 2, bounds.Y + bounds.Height / 2));
+			var session = Assert.IsType<QuickInfoSession>(this.Session);
+			Assert.Equal("This End has no block to end.", ((Control)session.Content).Text);
+		}
+
+		[Fact]
 		public void ParameterInfoShowsTheSignatureWhileACallIsTyped()
 		{
 			this.SetText("Function Sum(limit As Integer) As Integer\nEnd Function\nPrint Sum");
