@@ -108,6 +108,10 @@ namespace QuaneniaSoftware.Internal
             
             // Prepare the adornment
             var bounds = textBounds.Rect;
+            // An error at the very end of the text has no character to underline: it gets a space's width (one past a line's
+            // end underlines the line break)
+            if (bounds.Width == 0)
+                bounds.Width = this.View.DefaultSpaceWidth;
             
             // Create a new adornment
             this.AdornmentLayer.AddAdornment(changeReason, new DrawAdornmentCallback(this.DrawAdornment), bounds, tagSnapshotRange.Tag, textViewLine, tagSnapshotRange.SnapshotRange, TextRangeTrackingModes.ExpandFirstEdge | TextRangeTrackingModes.ExpandLastEdge, (Action<IAdornment>)null);

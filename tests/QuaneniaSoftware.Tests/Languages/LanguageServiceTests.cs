@@ -91,6 +91,9 @@ namespace QuaneniaSoftware.Tests.Languages
 			var data = (IJavaScriptParseData)javaScript.ParseData;
 			Assert.Equal(new[] { "a:2" }, data.SymbolTable.Symbols.Select(s => s.Name + ":" + s.UsageCount));
 			Assert.Equal(new[] { "Expected a variable name.:=" }, Tags<ISquiggleTag>(javaScript, tag => ((UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation.PlainTextContentProvider)tag.ContentProvider).Text));
+			// An error at the very end of the text is squiggled there too.
+			javaScript = new CodeDocument("var x =") { Language = new JavaScriptSyntaxLanguage() };
+			Assert.Equal(new[] { "Expected a value.:" }, Tags<ISquiggleTag>(javaScript, tag => ((UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Implementation.PlainTextContentProvider)tag.ContentProvider).Text));
 
 			var json = new CodeDocument("{\"a\": }") { Language = new JsonSyntaxLanguage() };
 			Assert.IsAssignableFrom<IJsonParseData>(json.ParseData);

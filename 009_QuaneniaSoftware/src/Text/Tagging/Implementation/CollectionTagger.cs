@@ -146,7 +146,7 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 					if (snapshotRange.IsZeroLength)
 						isHit = range.Contains(snapshotRange.StartOffset) || (range.EndOffset == snapshotRange.StartOffset);
 					else if (range.IsZeroLength)
-						isHit = snapshotRange.Contains(range.StartOffset);
+						isHit = snapshotRange.Contains(range.StartOffset) || (snapshotRange.EndOffset == range.StartOffset);
 					else
 						isHit = snapshotRange.OverlapsWith(range);
 
