@@ -128,6 +128,12 @@ namespace QuaneniaSoftware.Tests.Languages
 				editor.Press(Keys.End);
 				editor.Type(" // (");
 				Assert.Equal("var a = f(\"x\"); // (|", Text(editor));
+
+				// A line break typed before the closer puts it on a line of its own, the line between indented.
+				editor.Press(Keys.Enter);
+				editor.Type("if (a) {");
+				editor.Press(Keys.Enter);
+				Assert.Equal("var a = f(\"x\"); // (\nif (a) {\n\t|\n}", Text(editor));
 			}
 		}
 

@@ -3,11 +3,13 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation {
 	using QuaneniaSoftware.Text;
 	using QuaneniaSoftware.Text.Implementation;
 	using QuaneniaSoftware.Text.Lexing;
+	using QuaneniaSoftware.Text.Utility;
 	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 
 	/// <summary>
 	/// Completes delimiters as they are typed: an open curly brace, parenthesis or square brace, or the quote that opens a
-	/// string, gets its closer after the caret, and typing that closer just before it steps over it.
+	/// string, gets its closer after the caret, typing that closer just before it steps over it, and a line break typed just
+	/// before it puts it on a line of its own.
 	/// </summary>
 	/// <remarks>The token identifiers tell a delimiter from the same character inside a comment or a string.</remarks>
 	public class DelimiterAutoCompleter : IEditorDocumentTextChangeEventSink {
@@ -71,7 +73,35 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation {
 			}
 		}
 
+		/// <summary>
+		/// Puts a closer that was inserted for a delimiter, when a line break is typed just before it, on a line of its own at
+		/// the indent of the opener's line, and indents the new line between them one level deeper.
+		/// </summary>
+		private void OnLineBreak(SyntaxEditor editor, EditorSnapshotChangedEventArgs e) {
+			ITextSnapshot snapshot = editor.Document.CurrentSnapshot;
+			int offset = new TextSnapshotOffset(e.NewSnapshot, e.TextChange.Operations[0].InsertionEndOffset).TranslateTo(snapshot, TextOffsetTrackingMode.Negative).Offset;
+			foreach (TextSnapshotOffset closerOffset in this.insertedCloserOffsets) {
+				if ((closerOffset.Snapshot.Document != snapshot.Document) || (closerOffset.TranslateTo(snapshot, TextOffsetTrackingMode.Positive).Offset != offset)
+					|| (offset >= snapshot.Length) || (snapshot[offset] == '"') || (snapshot[offset] == '\''))
+					continue;
+				ITextSnapshotLine line = snapshot.Lines[snapshot.Lines.IndexOf(offset)];
+				ITextSnapshotLine openerLine = snapshot.Lines[line.Index - 1];
+				string openerIndent = snapshot.GetSubstring(new TextRange(openerLine.StartOffset, openerLine.FirstNonWhitespaceCharacterOffset));
+				string indent = openerIndent + StringHelper.GetIndentText(editor.Document.AutoConvertTabsToSpaces, editor.Document.TabSize, editor.Document.TabSize);
+				// Each operation's offsets are in the text as the earlier ones left it. The caret stays before the text inserted at
+				// it, the closer's line, and follows the new line break and indent in place of those typed
+				ITextChange change = snapshot.CreateTextChange(TextChangeTypes.AutoIndent, new TextChangeOptions() { RetainSelection = true });
+				change.InsertText(offset, "\n" + openerIndent);
+				change.InsertText(openerLine.EndOffset, "\n" + indent);
+				change.DeleteText(new TextRange(openerLine.EndOffset + 1 + indent.Length, offset + 1 + indent.Length));
+				change.Apply();
+				return;
+			}
+		}
+
 		void IEditorDocumentTextChangeEventSink.NotifyDocumentTextChanged(SyntaxEditor editor, EditorSnapshotChangedEventArgs e) {
+			if ((editor != null) && !editor.Document.IsReadOnly && (e?.TextChange?.Type == TextChangeTypes.Enter) && (e.TextChange.Operations.Count == 1))
+				this.OnLineBreak(editor, e);
 			string typedText = e?.TypedText;
 			if ((editor == null) || editor.Document.IsReadOnly || (typedText?.Length != 1))
 				return;
