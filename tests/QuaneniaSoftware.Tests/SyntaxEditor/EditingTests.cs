@@ -398,7 +398,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			using (Form form = Show(editor))
 			{
 				IEditorView view = editor.ActiveView;
-				Control canvas = editor.Controls.Cast<Control>().First(control => control.Cursor == Cursors.IBeam);
+				Control canvas = editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().First();
 				Point At(int line, int character)
 				{
 					TextBounds bounds = view.GetCharacterBounds(new TextPosition(line, character));
@@ -439,7 +439,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			using (Form form = Show(editor))
 			{
 				IEditorView view = editor.ActiveView;
-				Control canvas = editor.Controls.Cast<Control>().First(control => control.Cursor == Cursors.IBeam);
+				Control canvas = editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().First();
 				TextBounds bounds = view.GetCharacterBounds(new TextPosition(0, 6));
 				Point screen = canvas.PointToScreen(view.TransformFromTextArea(new Point(bounds.Left + 1, bounds.Top + bounds.Height / 2)));
 				var data = new DataObject(DataFormats.UnicodeText, "big ");
