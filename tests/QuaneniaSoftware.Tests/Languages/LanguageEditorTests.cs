@@ -134,6 +134,10 @@ namespace QuaneniaSoftware.Tests.Languages
 				editor.Type("if (a) {");
 				editor.Press(Keys.Enter);
 				Assert.Equal("var a = f(\"x\"); // (\nif (a) {\n\t|\n}", Text(editor));
+				// Undone, the line break is no longer followed.
+				editor.Press(Keys.Control | Keys.Z);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("var a = f(\"x\"); // (\nif (a) {|}", Text(editor));
 			}
 		}
 

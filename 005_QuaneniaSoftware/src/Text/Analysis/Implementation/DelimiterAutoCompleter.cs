@@ -100,7 +100,7 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation {
 		}
 
 		void IEditorDocumentTextChangeEventSink.NotifyDocumentTextChanged(SyntaxEditor editor, EditorSnapshotChangedEventArgs e) {
-			if ((editor != null) && !editor.Document.IsReadOnly && (e?.TextChange?.Type == TextChangeTypes.Enter) && (e.TextChange.Operations.Count == 1))
+			if ((editor != null) && !editor.Document.IsReadOnly && (e?.TextChange?.Type == TextChangeTypes.Enter) && (e.TextChange.Operations.Count == 1) && !e.TextChange.IsUndo && !e.TextChange.IsRedo)
 				this.OnLineBreak(editor, e);
 			string typedText = e?.TypedText;
 			if ((editor == null) || editor.Document.IsReadOnly || (typedText?.Length != 1))

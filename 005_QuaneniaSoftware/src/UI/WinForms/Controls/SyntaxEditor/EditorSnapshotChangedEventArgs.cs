@@ -45,11 +45,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <summary>
 		/// Gets the text that was typed, when the change is typing at one place.
 		/// </summary>
-		/// <value>The typed text; or <c>null</c> if the change is no typing or was made at several places.</value>
+		/// <value>The typed text; or <c>null</c> if the change is no typing (an undo or redo of typing is none) or was made at several places.</value>
 		public string TypedText {
 			get {
 				ITextChange change = this.TextChange;
-				if ((change == null) || (change.Type != TextChangeTypes.Typing) || (change.Operations.Count != 1))
+				if ((change == null) || (change.Type != TextChangeTypes.Typing) || (change.Operations.Count != 1) || change.IsUndo || change.IsRedo)
 					return null;
 				return change.Operations[0].InsertedText;
 			}
