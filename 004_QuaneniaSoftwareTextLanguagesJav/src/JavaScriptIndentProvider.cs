@@ -159,11 +159,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
             }
             // Can shortcut return here, since we know we are in a function declaration
             reader.GoToPreviousTokenWithId(JavaScriptTokenId.KeywordFunction);
-            // Example with tab 4: function line at 4, no leading '{', and a semicolon seen gives 4
-            // + 4 + 4 = 12.
+            // Example with tab 4: function line at 4, no leading '{', and no semicolon seen (the
+            // arrow's body goes on) gives 4 + 4 + 4 = 12; a semicolon ended the statement.
             return reader.SnapshotLine.IndentAmount +
               (!startsWithOpenCurly ? document.TabSize : 0) +
-              (foundSemicolon ? document.TabSize : 0);
+              (!foundSemicolon ? document.TabSize : 0);
           case JavaScriptTokenId.KeywordNew:
           case JavaScriptTokenId.KeywordThrow:
           case JavaScriptTokenId.OperatorAssignment:

@@ -192,6 +192,12 @@ namespace QuaneniaSoftware.Tests.Languages
 				Assert.Equal(new[] { "[:Start", "]:End" }, tagger.GetTags(ranges, null).Select(t => snapshot.GetSubstring(t.SnapshotRange.TextRange) + ":" + t.Tag.MatchEdges));
 				Assert.Equal(new[] { new TextRange(6, 7), new TextRange(13, 14) }, tagger.GetTags(ranges, null).Select(t => t.SnapshotRange.TextRange));
 
+				// Ctrl+] goes to the match, and from there, before the '}', to its '{'.
+				editor.Press(Keys.Control | Keys.OemCloseBrackets);
+				Assert.Equal(14, editor.ActiveView.Selection.EndOffset);
+				editor.Press(Keys.Control | Keys.OemCloseBrackets);
+				Assert.Equal(0, editor.ActiveView.Selection.EndOffset);
+
 				// Away from a delimiter there is none.
 				editor.Press(Keys.Right);
 				editor.Press(Keys.Right);

@@ -142,10 +142,11 @@ namespace QuaneniaSoftware.Tests.Languages
 			Assert.Equal(4, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 26), 0));
 			Assert.Equal(2, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 37), 0));
 			Assert.Equal(0, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 39), 0));
-			// At the end of the text (where no token stands), after a statement that its ';' ended.
-			document = CreateDocument("function f() {\n  let x = 1;", false);
+			// At the end of the text (where no token stands) and before it, after statements that their ';' ended.
+			document = CreateDocument("function f() {\n  let x = 1;\n  const g = x => 2;", false);
 			document.TabSize = 2;
 			Assert.Equal(2, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, 27), 0));
+			Assert.Equal(2, provider.GetIndentAmount(new TextSnapshotOffset(document.CurrentSnapshot, document.CurrentSnapshot.Length), 0));
 
 			document = CreateDocument("{\n  \"a\": [\n    1\n  ]\n}", true);
 			document.TabSize = 2;
