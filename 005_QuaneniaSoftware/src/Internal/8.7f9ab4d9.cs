@@ -19,12 +19,12 @@ internal class ClipboardHtmlTextExporter : InlineCssHtmlFragmentTextExporter
     string meta = "<meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\">\r\n";
     string prefix = "<html>\r\n<head>" + meta + "</head>\r\n<body>\r\n";
     string suffix = "\r\n</body>\r\n</html>";
-    // Each placeholder is later replaced by a ten-digit offset into the finished string.
-    string header = "Version:0.9\r\nStartHTML:{0StartHTML}\r\nEndHTML:{1EndHTML}\r\n" + "StartFragment:{2StartFragment}\r\nEndFragment:{3EndFragment}\r\n";
+    // Each ten-zero placeholder is later replaced by a ten-digit offset into the finished string, so
+    // the header keeps its length.
+    string header = "Version:0.9\r\nStartHTML:0000000000\r\nEndHTML:0000000000\r\n" + "StartFragment:0000000000\r\nEndFragment:0000000000\r\n";
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
     stringBuilder.Append(header);
-    // The offsets are StringBuilder lengths taken at each boundary, before the placeholders are
-    // replaced.
+    // The offsets are StringBuilder lengths taken at each boundary.
     int startHtml = stringBuilder.Length;
     stringBuilder.Append(prefix);
     int startFragment = stringBuilder.Length;
@@ -35,10 +35,10 @@ internal class ClipboardHtmlTextExporter : InlineCssHtmlFragmentTextExporter
     stringBuilder.Append(suffix);
     int endHtml = stringBuilder.Length;
     // Offsets are zero-padded to ten digits, for example 105 becomes "0000000105".
-    stringBuilder.Replace("{0StartHTML}", string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) startHtml));
-    stringBuilder.Replace("{1EndHTML}", string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) endHtml));
-    stringBuilder.Replace("{2StartFragment}", string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) startFragment));
-    stringBuilder.Replace("{3EndFragment}", string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) endFragment));
+    stringBuilder.Replace("StartHTML:0000000000", "StartHTML:" + string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) startHtml), 0, header.Length);
+    stringBuilder.Replace("EndHTML:0000000000", "EndHTML:" + string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) endHtml), 0, header.Length);
+    stringBuilder.Replace("StartFragment:0000000000", "StartFragment:" + string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) startFragment), 0, header.Length);
+    stringBuilder.Replace("EndFragment:0000000000", "EndFragment:" + string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) endFragment), 0, header.Length);
     return stringBuilder.ToString();
   }
   

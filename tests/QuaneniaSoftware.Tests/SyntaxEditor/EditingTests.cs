@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -131,6 +132,24 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Clipboard.Clear();
 				editor.Press(Keys.Control | Keys.V);
 				Assert.Equal("alpha betabeta", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void CopiesTheSelectionAsAnHtmlFragment()
+		{
+			var editor = new KeyedEditor { CanCutCopyDragWithHtml = true };
+			editor.Document.SetText("alpha <beta>");
+			using (Form form = Show(editor))
+			{
+				editor.ActiveView.Selection.SelectRange(0, 12, SelectionModes.ContinuousStream);
+				editor.Press(Keys.Control | Keys.C);
+
+				// The header's offsets frame the fragment that the text's HTML export gives
+				string html = (string)Clipboard.GetDataObject().GetData(DataFormats.Html);
+				Func<string, int> offset = name => int.Parse(html.Split('\n').First(line => line.StartsWith(name + ":")).Substring(name.Length + 1));
+				Assert.Equal("<!--StartFragment-->alpha &lt;beta&gt;<!--EndFragment-->\r\n", html.Substring(offset("StartFragment"), offset("EndFragment") - offset("StartFragment")));
+				Assert.EndsWith("</html>", html.Substring(0, offset("EndHTML")));
 			}
 		}
 
