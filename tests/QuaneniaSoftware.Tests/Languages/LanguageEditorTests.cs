@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Tests.SyntaxEditor;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.Text.Tagging;
@@ -28,34 +29,13 @@ namespace QuaneniaSoftware.Tests.Languages
 		}
 
 		/// <summary>
-		/// An editor whose key input the tests send as the form would.
-		/// </summary>
-		private class KeyedEditor : UI.WinForms.Controls.SyntaxEditor.SyntaxEditor
-		{
-			public void Press(Keys keyData)
-			{
-				OnKeyDown(new KeyEventArgs(keyData));
-			}
-
-			public void Type(string text)
-			{
-				foreach (char ch in text)
-					OnKeyPress(new KeyPressEventArgs(ch));
-			}
-		}
-
-		/// <summary>
 		/// Shows an editor of a document in the language, with the caret at the first '|' of the text, which is taken out.
 		/// </summary>
 		private static Form Show(KeyedEditor editor, ISyntaxLanguage language, string text)
 		{
 			editor.Document.Language = language;
 			editor.Document.SetText(text.Replace("|", ""));
-			var form = new Form { ClientSize = new Size(500, 300) };
-			editor.Dock = DockStyle.Fill;
-			form.Controls.Add(editor);
-			form.Show();
-			Application.DoEvents();
+			Form form = editor.ShowInForm(new Size(500, 300));
 			editor.ActiveView.Selection.SelectRange(text.IndexOf('|'), text.IndexOf('|'), SelectionModes.ContinuousStream);
 			return form;
 		}

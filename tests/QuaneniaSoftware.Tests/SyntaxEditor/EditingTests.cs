@@ -18,32 +18,9 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
 		}
 
-		/// <summary>
-		/// An editor whose key input the tests send as the form would.
-		/// </summary>
-		private class KeyedEditor : UI.WinForms.Controls.SyntaxEditor.SyntaxEditor
+		private static Form Show(KeyedEditor editor)
 		{
-			public void Press(Keys keyData)
-			{
-				var e = new KeyEventArgs(keyData);
-				OnKeyDown(e);
-			}
-
-			public void Type(string text)
-			{
-				foreach (char ch in text)
-					OnKeyPress(new KeyPressEventArgs(ch));
-			}
-		}
-
-		private static Form Show(UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor)
-		{
-			var form = new Form { ClientSize = new Size(500, 300) };
-			editor.Dock = DockStyle.Fill;
-			form.Controls.Add(editor);
-			form.Show();
-			Application.DoEvents();
-			return form;
+			return editor.ShowInForm(new Size(500, 300));
 		}
 
 		[Fact]

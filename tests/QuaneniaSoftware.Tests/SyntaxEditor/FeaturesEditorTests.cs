@@ -31,18 +31,6 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
 		}
 
-		/// <summary>
-		/// An editor whose typed characters the tests send as the form would.
-		/// </summary>
-		private class KeyedEditor : UI.WinForms.Controls.SyntaxEditor.SyntaxEditor
-		{
-			public void Type(string text)
-			{
-				foreach (char ch in text)
-					OnKeyPress(new KeyPressEventArgs(ch));
-			}
-		}
-
 		private static KeyedEditor CreateEditor(IHighlightingStyleRegistry registry, string text = null)
 		{
 			ISyntaxLanguage language = FeaturesLanguageDefinitionTests.LoadSimpleBasic(registry);
@@ -52,14 +40,9 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			return new KeyedEditor { Document = document, HighlightingStyleRegistry = registry, IsIndicatorMarginVisible = true, IsLineNumberMarginVisible = true };
 		}
 
-		private static Form Show(UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor)
+		private static Form Show(KeyedEditor editor)
 		{
-			var form = new Form { ClientSize = new Size(600, 400), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
-			editor.Dock = DockStyle.Fill;
-			form.Controls.Add(editor);
-			form.Show();
-			Application.DoEvents();
-			return form;
+			return editor.ShowInForm(new Size(600, 400));
 		}
 
 		/// <summary>
