@@ -74,6 +74,27 @@ namespace QuaneniaSoftware.Tests.Bars
 		}
 
 		[Fact]
+		public void FloatingToolBarButtonClickRaisesCommandClick()
+		{
+			var command = new BarButtonCommand("Edit", "Paste", "Paste", -1);
+			using (var form = CreateHost(out var manager, out var toolBar, command))
+			{
+				BarCommand clicked = null;
+				manager.CommandClick += (sender, e) => clicked = e.Command;
+				toolBar.Position = DockableToolBarPosition.Floating;
+				Application.DoEvents();
+
+				// The floating container gives up the capture before it hands the release on to the pressed button.
+				var container = ((IBarControl)toolBar).Control;
+				Assert.IsNotType<BarDockArea>(container);
+				var link = toolBar.CommandLinks[0];
+				Click(container, new Point(link.Bounds.Left + link.Bounds.Width / 2, link.Bounds.Top + link.Bounds.Height / 2));
+
+				Assert.Same(command, clicked);
+			}
+		}
+
+		[Fact]
 		public void CheckGroupFollowsTheClickedButtonAndCommandUpdateRunsOnTheTimer()
 		{
 			var left = new BarButtonCommand("Align", "Left", "Left", -1) { Checkable = true, CheckGroupName = "Align", Checked = true };

@@ -189,9 +189,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
 		internal void OnMouseCaptureChanged()
 		{
-			// The window lost the capture, for example to another window, so the element loses it too.
+			// The window lost the capture, for example to another window, so the element loses it too, once the message
+			// is handled: a control that gives the capture up before it hands on a release lets the element take it.
 			if (!control.Capture && (captureElement != null))
-				MouseCaptureElement = null;
+				control.BeginInvoke((Action)(() => { if (!control.Capture) MouseCaptureElement = null; }));
 		}
 
 		internal void OnMouseDoubleClick(MouseEventArgs e) => GetTarget(e.Location)?.RaiseDoubleClick(e);
