@@ -321,15 +321,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			if (commandLink == null)
 				return;
 			PopupMenu menu = new PopupMenu(this, "CustomizeModifySelection");
-			AddMenuCommand(menu, Resources.RunTimeCustomizeMenu_Delete_Text, false, false, delegate {
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeCustomizeMenu_Delete_Text, false, false, delegate {
 				commandLink.BarControl?.CommandLinks.Remove(commandLink);
 				SetCustomizeSelectedCommandLink(null);
 			});
-			AddMenuCommand(menu, Resources.RunTimeCustomizeMenu_DisplayStyleDefault_Text, true, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.DefaultForCommand, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.DefaultForCommand; });
-			AddMenuCommand(menu, Resources.RunTimeCustomizeMenu_DisplayStyleTextOnlyAlways_Text, false, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.TextOnly, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.TextOnly; });
-			AddMenuCommand(menu, Resources.RunTimeCustomizeMenu_DisplayStyleTextOnlyInMenus_Text, false, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.TextOnlyInMenus, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.TextOnlyInMenus; });
-			AddMenuCommand(menu, Resources.RunTimeCustomizeMenu_DisplayStyleImageAndText_Text, false, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.ImageAndText, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.ImageAndText; });
-			AddMenuCommand(menu, Resources.RunTimeCustomizeMenu_BeginAGroup_Text, true, commandLink.BeginAGroup, delegate { commandLink.BeginAGroup = !commandLink.BeginAGroup; });
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeCustomizeMenu_DisplayStyleDefault_Text, true, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.DefaultForCommand, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.DefaultForCommand; });
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeCustomizeMenu_DisplayStyleTextOnlyAlways_Text, false, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.TextOnly, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.TextOnly; });
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeCustomizeMenu_DisplayStyleTextOnlyInMenus_Text, false, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.TextOnlyInMenus, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.TextOnlyInMenus; });
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeCustomizeMenu_DisplayStyleImageAndText_Text, false, commandLink.DisplayStyle == BarCommandLinkDisplayStyle.ImageAndText, delegate { commandLink.DisplayStyle = BarCommandLinkDisplayStyle.ImageAndText; });
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeCustomizeMenu_BeginAGroup_Text, true, commandLink.BeginAGroup, delegate { commandLink.BeginAGroup = !commandLink.BeginAGroup; });
 			menu.Show(ownerControl, screenBounds, Corner.BottomLeft, Orientation.Vertical, 0);
 		}
 
@@ -347,9 +347,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			foreach (DockableToolBar toolBar in dockableToolBars.ToArray())
 			{
 				DockableToolBar menuToolBar = toolBar;
-				AddMenuCommand(menu, toolBar.TitleBarText, false, toolBar.Active, delegate { menuToolBar.SetActive(!menuToolBar.Active); });
+				AddMenuCommand(menu.CommandLinks, toolBar.TitleBarText, false, toolBar.Active, delegate { menuToolBar.SetActive(!menuToolBar.Active); });
 			}
-			AddMenuCommand(menu, Resources.RunTimeContextMenu_Customize_Text, true, false, delegate { CustomizeMode = BarCustomizeMode.DialogCustomize; });
+			AddMenuCommand(menu.CommandLinks, Resources.RunTimeContextMenu_Customize_Text, true, false, delegate { CustomizeMode = BarCustomizeMode.DialogCustomize; });
 			menu.Show(screenLocation);
 		}
 
@@ -360,12 +360,40 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// <param name="element">The options button of the toolbar.</param>
 		internal void ShowToolBarQuickAddMenu(Control ownerControl, DockableToolBar.QuickAdd element)
 		{
-			DockableToolBar toolBar = element.ToolBar;
 			PopupMenu menu = new PopupMenu(this, "ToolBarOptions");
-			AddMenuCommand(menu, Resources.RunTimeToolBarOptionsMenu_ResetToolBar_Text, false, false, delegate { toolBar.Reset(); });
-			if (customizeEnabled)
-				AddMenuCommand(menu, Resources.RunTimeToolBarOptionsMenu_Customize_Text, false, false, delegate { CustomizeMode = BarCustomizeMode.DialogCustomize; });
+			AddToolBarOptionsMenuCommands(menu.CommandLinks, element.ToolBar);
 			menu.Show(ownerControl, element.ScreenBounds, Corner.BottomLeft, Orientation.Vertical, 0);
+		}
+
+		/// <summary>
+		/// Fills the popup of a docked toolbar's options button before it opens: the Add or Remove Buttons item, whose
+		/// popup lists the toolbar's buttons to show or hide, then the items of the toolbar's options menu.
+		/// </summary>
+		/// <param name="toolBar">The toolbar.</param>
+		/// <param name="optionsLink">The options button of the toolbar.</param>
+		internal void PopulateToolBarOptions(DockableToolBar toolBar, BarPopupButtonLink optionsLink)
+		{
+			BarAddRemoveButtonsPopupButtonLink addRemoveLink = new BarAddRemoveButtonsPopupButtonLink(SystemCategoryToolBarSystem, "AddOrRemoveButtons", Resources.RunTimeToolBarOptionsMenu_AddOrRemoveButtons_Text, -1, true, false);
+			foreach (BarCommandLink link in toolBar.CommandLinks)
+			{
+				BarCommandLink toolBarLink = link;
+				AddMenuCommand(addRemoveLink.CommandLinks, link.GetText(), false, link.Visible, delegate { toolBarLink.Visible = !toolBarLink.Visible; }).Tag = link;
+			}
+			optionsLink.CommandLinks.Clear();
+			optionsLink.CommandLinks.Add(addRemoveLink);
+			AddToolBarOptionsMenuCommands(optionsLink.CommandLinks, toolBar);
+		}
+
+		/// <summary>
+		/// Adds the items of a dockable toolbar's options menu: reset the toolbar, or open the Customize dialog.
+		/// </summary>
+		/// <param name="commandLinks">The command links of the menu.</param>
+		/// <param name="toolBar">The toolbar.</param>
+		private void AddToolBarOptionsMenuCommands(BarCommandLinkCollection commandLinks, DockableToolBar toolBar)
+		{
+			AddMenuCommand(commandLinks, Resources.RunTimeToolBarOptionsMenu_ResetToolBar_Text, false, false, delegate { toolBar.Reset(); });
+			if (customizeEnabled)
+				AddMenuCommand(commandLinks, Resources.RunTimeToolBarOptionsMenu_Customize_Text, false, false, delegate { CustomizeMode = BarCustomizeMode.DialogCustomize; });
 		}
 
 		/// <summary>
@@ -379,20 +407,22 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		}
 
 		/// <summary>
-		/// Adds a button that runs an action to a menu that the manager shows.
+		/// Adds a button that runs an action to the command links of a menu that the manager shows.
 		/// </summary>
-		/// <param name="menu">The menu.</param>
+		/// <param name="commandLinks">The command links of the menu.</param>
 		/// <param name="text">The text of the button.</param>
 		/// <param name="beginAGroup">Whether the button begins a group.</param>
 		/// <param name="isChecked">Whether the button is shown checked.</param>
 		/// <param name="action">The action the button runs.</param>
-		private void AddMenuCommand(PopupMenu menu, string text, bool beginAGroup, bool isChecked, Action action)
+		/// <returns>The link of the button.</returns>
+		private BarCommandLink AddMenuCommand(BarCommandLinkCollection commandLinks, string text, bool beginAGroup, bool isChecked, Action action)
 		{
 			BarButtonCommand command = new BarButtonCommand(SystemCategoryToolBarSystem, text, text, -1, true, isChecked, isChecked);
 			command.Click += delegate { action(); };
 			BarCommandLink link = command.CreateCommandLink();
 			link.BeginAGroup = beginAGroup;
-			menu.CommandLinks.Add(link);
+			commandLinks.Add(link);
+			return link;
 		}
 	}
 }

@@ -76,7 +76,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			quickAdd = new QuickAdd();
 			quickAdd.Visibility = Visibility.Collapsed;
 			this.Children.Add(quickAdd);
-			BarPopupButtonCommand optionsCommand = new BarPopupButtonCommand("System", "ToolBarOptions", null, -1);
+			BarPopupButtonCommand optionsCommand = new BarPopupButtonCommand("System", "cmdDockableToolBarOptions", null, -1);
 			optionsCommand.ToolTipEnabled = true;
 			optionsCommand.ToolTipText = QuaneniaSoftware.Products.Bars.SR.GetString("BarRestoreTooltip");
 			cloakLink = new BarSystemPopupButtonLink(optionsCommand);
@@ -298,6 +298,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					if (barManager != null) {
 						// Send to BarManager
 						if (e.Param1 is BarCommandLink commandLink) {
+							if (commandLink == cloakLink)
+								barManager.PopulateToolBarOptions(this, cloakLink);
 							barManager.RaiseCommandPopupEvent(new BarCommandLinkEventArgs(barManager, commandLink), false, false);
 						}
 						else if (e.Param1 is BarCommand command) {

@@ -46,6 +46,14 @@ namespace QuaneniaSoftware.Tests.Bars
 				typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 		}
 
+		/// <summary>Returns the bar control that is active on a popup, or <c>null</c>.</summary>
+		private static IBarControl ActivePopup()
+		{
+			var popupManager = typeof(BarManager).Assembly.GetType("QuaneniaSoftware.UI.WinForms.Controls.Bars.BarPopupManager");
+			var instance = popupManager.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
+			return (IBarControl)popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null);
+		}
+
 		private static Control TopDockArea(Form form)
 		{
 			foreach (Control control in form.Controls)
@@ -249,16 +257,39 @@ namespace QuaneniaSoftware.Tests.Bars
 				Application.DoEvents();
 
 				// The popup menu shows a link to the command of the menu item; a click on it runs the command.
-				var popupManager = typeof(BarManager).Assembly.GetType("QuaneniaSoftware.UI.WinForms.Controls.Bars.BarPopupManager");
-				var instance = popupManager.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
-				var menu = (IBarControl)popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null);
+				var menu = ActivePopup();
 				Assert.True(menu.IsOnPopup);
 				var exitLink = menu.CommandLinks[0];
 				Assert.Same(exitCommand, exitLink.CommandCore);
 				Click(menu.Control, new Point(exitLink.Bounds.Left + 20, exitLink.Bounds.Top + exitLink.Bounds.Height / 2));
 
 				Assert.Same(exitCommand, clicked);
-				Assert.Null(popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null));
+				Assert.Null(ActivePopup());
+			}
+		}
+
+		[Fact]
+		public void ToolBarOptionsButtonListsTheButtonsToShowOrHide()
+		{
+			var command = new BarButtonCommand("Edit", "Cut", "Cut", -1);
+			using (var form = CreateHost(out var manager, out var toolBar, command))
+			{
+				// The options button stands at the toolbar's end; its popup begins with Add or Remove Buttons.
+				Click(TopDockArea(form), new Point(toolBar.Bounds.Right - 4, toolBar.Bounds.Top + toolBar.Bounds.Height / 2));
+				var options = ActivePopup();
+				Assert.Equal(3, options.CommandLinks.Count);
+				var addRemove = options.CommandLinks[0];
+				Assert.Equal("&Add or Remove Buttons", addRemove.CommandCore.Text);
+
+				// Its popup holds the toolbar's button, ticked; unticking it hides the button.
+				Click(options.Control, new Point(addRemove.Bounds.Left + 20, addRemove.Bounds.Top + addRemove.Bounds.Height / 2));
+				var buttons = ActivePopup();
+				var item = buttons.CommandLinks[0];
+				Assert.Same(toolBar.CommandLinks[0], item.Tag);
+				Assert.True(((BarButtonCommand)item.CommandCore).Checked);
+				Click(buttons.Control, new Point(item.Bounds.Left + 40, item.Bounds.Top + item.Bounds.Height / 2));
+
+				Assert.False(toolBar.CommandLinks[0].Visible);
 			}
 		}
 
