@@ -107,8 +107,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if ((e.Button == MouseButtons.Left) || ((e.Button == MouseButtons.Right) && tabStrip.RightClickSelectsTab))
 			{
 				tabStrip.SetSelectedPage(this.tabStripPage, false, true);
-				if (tabStrip.AutoSetFocusOnClick && !tabStrip.ContainsFocus)
-					tabStrip.Focus();
+				if (tabStrip.AutoSetFocusOnClick && !this.tabStripPage.ContainsFocus)
+					this.tabStripPage.SelectNextControl(this.tabStripPage.ActiveControl, true, true, true, true);
 			}
 
 			// A drag starts only once the pressed mouse has moved past the system drag size.

@@ -279,6 +279,27 @@ namespace QuaneniaSoftware.Tests.Docking
 			}
 		}
 
+		[Fact]
+		public void AClickOnATabOfTheOtherTabGroupSelectsThatGroupAndItsDocument()
+		{
+			using (MainForm form = ShowMainForm())
+			{
+				DockManager dockManager = form.DockManager;
+				dockManager.ExecuteTabbedMdiWindowContextMenuItem(dockManager.DocumentWindows["start"], TabbedMdiWindowContextMenuItemType.NewHorizontalTabbedMdiContainer);
+				Pump();
+				Assert.Equal("Start", dockManager.SelectedDocument.Text);
+				var selected = new List<string>();
+				dockManager.SelectedDocumentChanged += (sender, e) => selected.Add(e.TabbedMdiWindow.Text);
+
+				// The tab takes the focus into its window, whose group becomes the selected one.
+				TabStrip upper = Find<TabStrip>(dockManager.TabbedMdiRootContainer.TabbedMdiContainers[0]).First();
+				Click(upper, Center(Elements(upper).OfType<TabStripTab>().Single(tab => tab.TabStripPage.Text == "Program.bas").Bounds));
+				Assert.Same(dockManager.TabbedMdiRootContainer.TabbedMdiContainers[0], dockManager.TabbedMdiRootContainer.SelectedTabbedMdiContainer);
+				Assert.Equal(new[] { "Program.bas" }, selected);
+				form.Close();
+			}
+		}
+
 		private static void ClickMenuItem(MainForm form, string name)
 		{
 			form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(menu => menu.DropDownItems.OfType<ToolStripMenuItem>()).Single(item => item.Name == name).PerformClick();
