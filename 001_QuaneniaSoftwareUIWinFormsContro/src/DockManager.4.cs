@@ -501,8 +501,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				DockContainer dockContainer = control as DockContainer;
 				if ((dockContainer != null) && (dockContainer.DockObjectType != DockObjectType.AutoHideContainer) && (!dockContainer.IsDisposed) && (dockContainer.Dock == DockStyle.Fill)) {
 					// If several containers are Fill, the last one found is the one remembered and
-					// hidden. Each drops back to its RealDockStyle.
+					// hidden. Each drops back to its RealDockStyle and takes back its docked size.
 					this.hiddenInnerFillContainer = dockContainer;
+					dockContainer.Size = this.GetDesiredSizeFromDragAction(dockContainer.DesiredContainerSize, dockContainer.RealDockStyle);
 					this.hiddenInnerFillContainer.Visible = false;
 					dockContainer.Dock = dockContainer.RealDockStyle;
 				}

@@ -339,6 +339,8 @@ namespace QuaneniaSoftware.Tests.Docking
 		{
 			using (MainForm form = ShowMainForm())
 			{
+				ToolWindow output = form.DockManager.ToolWindows["output"];
+				int outputHeight = output.ToolWindowContainer.Height;
 				ClickMenuItem(form, "ToolWindowInnerFillMenuItem");
 				Assert.Null(form.DockManager.TabbedMdiRootContainer);
 				Assert.Empty(form.DockManager.ActiveDocuments);
@@ -347,6 +349,8 @@ namespace QuaneniaSoftware.Tests.Docking
 				ClickMenuItem(form, "NoneMenuItem");
 				Assert.DoesNotContain(form.Controls.OfType<ToolWindowContainer>(), container => container.Dock == DockStyle.Fill);
 				Assert.Equal(new[] { DockStyle.Bottom, DockStyle.Left }, form.Controls.OfType<ToolWindowContainer>().Select(container => container.Dock).OrderBy(dock => dock).ToArray());
+				// The container that filled the middle takes back its docked height.
+				Assert.Equal(outputHeight, output.ToolWindowContainer.Height);
 				Assert.False(form.IsMdiContainer);
 				form.Close();
 			}
