@@ -213,6 +213,7 @@ namespace QuaneniaSoftware.Tests.Docking
 			{
 				DockManager dockManager = form.DockManager;
 				ToolWindow colors = dockManager.ToolWindows["colors"];
+				Rectangle colorsBounds = colors.ToolWindowContainer.Bounds;
 				ClickTitleBarButton(colors.ToolWindowContainer, DockManager.AutoHideCommand);
 				Assert.Equal(ToolWindowState.AutoHide, colors.State);
 				Assert.DoesNotContain(form.Controls.OfType<ToolWindowContainer>(), container => container.Dock == DockStyle.Left);
@@ -238,6 +239,8 @@ namespace QuaneniaSoftware.Tests.Docking
 				ClickTitleBarButton(container, DockManager.AutoHideCommand);
 				Assert.Equal(ToolWindowState.DockableInsideHost, colors.State);
 				Assert.Equal(DockStyle.Left, colors.ToolWindowContainer.Dock);
+				// Back where it was in the host's dock order: outside Output, at its full height.
+				Assert.Equal(colorsBounds, colors.ToolWindowContainer.Bounds);
 				form.Close();
 			}
 		}
