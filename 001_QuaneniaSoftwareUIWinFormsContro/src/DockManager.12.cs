@@ -597,7 +597,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 			else
-				throw new FileNotFoundException(SR.GetString(SRName.FileNotFoundFormat1), path);
+				throw new FileNotFoundException(string.Format(SR.GetString(SRName.FileNotFoundFormat1), path), path);
 		}
 
 		/// <summary>
@@ -620,7 +620,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 			}
 			else
-				throw new FileNotFoundException(SR.GetString(SRName.FileNotFoundFormat1), path);
+				throw new FileNotFoundException(string.Format(SR.GetString(SRName.FileNotFoundFormat1), path), path);
 		}
 
 		/// <summary>

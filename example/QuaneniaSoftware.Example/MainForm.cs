@@ -332,12 +332,20 @@ namespace QuaneniaSoftware.Example
 		}
 
 		/// <summary>
-		/// Loads the tool window and document layouts from the layout folder.
+		/// Loads the tool window and document layouts from the layout folder; where no layout was saved there, it tells the
+		/// user so and leaves the layout as it is.
 		/// </summary>
 		public void LoadLayout()
 		{
-			this.dockManager.LoadToolWindowLayoutFromFile(Path.Combine(this.LayoutFolder, "ToolWindowLayout.xml"));
-			this.dockManager.LoadDocumentLayoutFromFile(Path.Combine(this.LayoutFolder, "DocumentLayout.xml"));
+			try
+			{
+				this.dockManager.LoadToolWindowLayoutFromFile(Path.Combine(this.LayoutFolder, "ToolWindowLayout.xml"));
+				this.dockManager.LoadDocumentLayoutFromFile(Path.Combine(this.LayoutFolder, "DocumentLayout.xml"));
+			}
+			catch (FileNotFoundException ex)
+			{
+				MessageBox.Show(this, ex.Message, "Load Layout");
+			}
 		}
 
 		private void ShowSetupWizard()
