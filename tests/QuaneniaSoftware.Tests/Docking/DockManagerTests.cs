@@ -213,6 +213,7 @@ namespace QuaneniaSoftware.Tests.Docking
 			{
 				DockManager dockManager = form.DockManager;
 				ToolWindow colors = dockManager.ToolWindows["colors"];
+				Rectangle colorsBounds = colors.ToolWindowContainer.Bounds;
 				ClickTitleBarButton(colors.ToolWindowContainer, DockManager.AutoHideCommand);
 				Assert.Equal(ToolWindowState.AutoHide, colors.State);
 				Assert.DoesNotContain(form.Controls.OfType<ToolWindowContainer>(), container => container.Dock == DockStyle.Left);
@@ -238,6 +239,8 @@ namespace QuaneniaSoftware.Tests.Docking
 				ClickTitleBarButton(container, DockManager.AutoHideCommand);
 				Assert.Equal(ToolWindowState.DockableInsideHost, colors.State);
 				Assert.Equal(DockStyle.Left, colors.ToolWindowContainer.Dock);
+				// Back where it was in the host's dock order: outside Output, at its full height.
+				Assert.Equal(colorsBounds, colors.ToolWindowContainer.Bounds);
 				form.Close();
 			}
 		}
@@ -275,6 +278,27 @@ namespace QuaneniaSoftware.Tests.Docking
 				dockManager.ExecuteTabbedMdiWindowContextMenuItem(dockManager.DocumentWindows["start"], TabbedMdiWindowContextMenuItemType.MoveToPreviousTabbedMdiContainer);
 				Pump();
 				Assert.Single(dockManager.TabbedMdiRootContainer.TabbedMdiContainers);
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void AClickOnATabOfTheOtherTabGroupSelectsThatGroupAndItsDocument()
+		{
+			using (MainForm form = ShowMainForm())
+			{
+				DockManager dockManager = form.DockManager;
+				dockManager.ExecuteTabbedMdiWindowContextMenuItem(dockManager.DocumentWindows["start"], TabbedMdiWindowContextMenuItemType.NewHorizontalTabbedMdiContainer);
+				Pump();
+				Assert.Equal("Start", dockManager.SelectedDocument.Text);
+				var selected = new List<string>();
+				dockManager.SelectedDocumentChanged += (sender, e) => selected.Add(e.TabbedMdiWindow.Text);
+
+				// The tab takes the focus into its window, whose group becomes the selected one.
+				TabStrip upper = Find<TabStrip>(dockManager.TabbedMdiRootContainer.TabbedMdiContainers[0]).First();
+				Click(upper, Center(Elements(upper).OfType<TabStripTab>().Single(tab => tab.TabStripPage.Text == "Program.bas").Bounds));
+				Assert.Same(dockManager.TabbedMdiRootContainer.TabbedMdiContainers[0], dockManager.TabbedMdiRootContainer.SelectedTabbedMdiContainer);
+				Assert.Equal(new[] { "Program.bas" }, selected);
 				form.Close();
 			}
 		}
@@ -318,6 +342,8 @@ namespace QuaneniaSoftware.Tests.Docking
 		{
 			using (MainForm form = ShowMainForm())
 			{
+				ToolWindow output = form.DockManager.ToolWindows["output"];
+				int outputHeight = output.ToolWindowContainer.Height;
 				ClickMenuItem(form, "ToolWindowInnerFillMenuItem");
 				Assert.Null(form.DockManager.TabbedMdiRootContainer);
 				Assert.Empty(form.DockManager.ActiveDocuments);
@@ -326,6 +352,8 @@ namespace QuaneniaSoftware.Tests.Docking
 				ClickMenuItem(form, "NoneMenuItem");
 				Assert.DoesNotContain(form.Controls.OfType<ToolWindowContainer>(), container => container.Dock == DockStyle.Fill);
 				Assert.Equal(new[] { DockStyle.Bottom, DockStyle.Left }, form.Controls.OfType<ToolWindowContainer>().Select(container => container.Dock).OrderBy(dock => dock).ToArray());
+				// The container that filled the middle takes back its docked height.
+				Assert.Equal(outputHeight, output.ToolWindowContainer.Height);
 				Assert.False(form.IsMdiContainer);
 				form.Close();
 			}
