@@ -66,7 +66,9 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation {
 			this.tags = new TagSnapshotRange<IDelimiterHighlightTag>[0];
 
 			IStructureMatcher matcher = this.Document?.Language?.GetStructureMatcher();
-			if ((this.view != null) && (matcher != null) && this.view.SyntaxEditor.IsDelimiterHighlightingEnabled && this.view.Selection.IsZeroLength) {
+			// The caret is matched only in the snapshot of the tagger's document: a tagger made for the document that the
+			// view is about to show, while the view still shows the one it leaves, has no tags until the view shows it.
+			if ((this.view != null) && (matcher != null) && (this.view.CurrentSnapshot.Document == this.Document) && this.view.SyntaxEditor.IsDelimiterHighlightingEnabled && this.view.Selection.IsZeroLength) {
 				IList<IStructureMatchResult> results = matcher.Match(new TextSnapshotOffset(this.view.CurrentSnapshot, this.view.Selection.EndOffset), null).Results;
 				if (results.Count == 2) {
 					this.tags = new[] {

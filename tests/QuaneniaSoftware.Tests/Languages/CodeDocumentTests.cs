@@ -1,0 +1,63 @@
+using System.Windows.Forms;
+using QuaneniaSoftware.Example;
+using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using Xunit;
+
+namespace QuaneniaSoftware.Tests.Languages
+{
+
+	/// <summary>
+	/// The example's JavaScript and JSON documents, shown in turn in its editor through its Code menu.
+	/// </summary>
+	public class CodeDocumentTests
+	{
+		private UI.WinForms.Controls.SyntaxEditor.SyntaxEditor editor;
+		private ToolStripItemCollection items;
+
+		public CodeDocumentTests()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+		}
+
+		private MainForm ShowExample()
+		{
+			var form = new MainForm();
+			form.Show();
+			Application.DoEvents();
+			editor = (UI.WinForms.Controls.SyntaxEditor.SyntaxEditor)form.Controls.Find("syntaxEditor", true)[0];
+			items = ((ToolStripMenuItem)((MenuStrip)form.Controls.Find("menu", true)[0]).Items["codeMenu"]).DropDownItems;
+			return form;
+		}
+
+		/// <summary>
+		/// Clicks a Code menu item, with the caret at a position first when one is given.
+		/// </summary>
+		private void Click(string item, int? caretOffset = null)
+		{
+			if (caretOffset.HasValue)
+				editor.ActiveView.Selection.SelectRange(caretOffset.Value, caretOffset.Value, SelectionModes.ContinuousStream);
+			items[item].PerformClick();
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void DocumentsSwitchWithTheCaretNextToABracket()
+		{
+			using (ShowExample())
+			{
+				Click("javaScriptDocumentMenuItem");
+				// The caret right after the '}' that ends line 10
+				Click("jsonDocumentMenuItem", editor.Document.CurrentSnapshot.Lines[9].EndOffset);
+				Click("javaScriptDocumentMenuItem");
+				Assert.IsType<JavaScriptSyntaxLanguage>(editor.Document.Language);
+			}
+		}
+
+	}
+
+}
