@@ -69,6 +69,9 @@ namespace QuaneniaSoftware.Internal
 				}
 				AddSegment(builder, start, end);
 			}
+			// The text ends at the range's end, also where a collapsed region hides the last text of the range, so that the
+			// end of the text translates to the end of the range.
+			AddSegment(builder, snapshotRange.EndOffset, snapshotRange.EndOffset);
 			text = builder.ToString();
 		}
 

@@ -1,6 +1,8 @@
+using System.Linq;
 using System.Windows.Forms;
 using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using Xunit;
@@ -55,6 +57,27 @@ namespace QuaneniaSoftware.Tests.Languages
 				Click("jsonDocumentMenuItem", editor.Document.CurrentSnapshot.Lines[9].EndOffset);
 				Click("javaScriptDocumentMenuItem");
 				Assert.IsType<JavaScriptSyntaxLanguage>(editor.Document.Language);
+			}
+		}
+
+		[Fact]
+		public void TheLastBlockCollapsesWithTheCaretAtItsEnd()
+		{
+			using (ShowExample())
+			{
+				Click("javaScriptDocumentMenuItem");
+				IEditorDocument document = editor.Document;
+				document.InsertText(TextChangeTypes.Typing, document.CurrentSnapshot.Length, "function last(a) {\n\treturn a;\n}");
+				editor.ActiveView.Selection.SelectRange(document.CurrentSnapshot.Length, document.CurrentSnapshot.Length, SelectionModes.ContinuousStream);
+				items["toggleOutliningMenuItem"].PerformClick();
+				Assert.Equal(18, editor.ActiveView.VisibleViewLines.Count);
+				// Once drawn, the editor draws again without laying its lines out again
+				Control canvas = editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().First();
+				canvas.Refresh();
+				int layouts = 0;
+				editor.ActiveView.TextAreaLayout += (sender, e) => layouts++;
+				canvas.Refresh();
+				Assert.Equal(0, layouts);
 			}
 		}
 
