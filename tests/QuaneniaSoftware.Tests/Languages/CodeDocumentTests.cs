@@ -81,6 +81,20 @@ namespace QuaneniaSoftware.Tests.Languages
 			}
 		}
 
+		[Fact]
+		public void AJsonObjectCollapsesAfterTheJavaScriptDocumentWasTypedIn()
+		{
+			using (ShowExample())
+			{
+				Click("javaScriptDocumentMenuItem");
+				editor.Document.InsertText(TextChangeTypes.Typing, editor.Document.CurrentSnapshot.Length, "function f(a) {\n}\n");
+				Click("jsonDocumentMenuItem");
+				// The settings object, lines 6 to 11, folds into its first line
+				Click("toggleOutliningMenuItem", editor.Document.CurrentSnapshot.Lines[5].StartOffset);
+				Assert.Equal(8, editor.ActiveView.VisibleViewLines.Count);
+			}
+		}
+
 	}
 
 }

@@ -162,8 +162,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnSyntaxEditorDocumentChanged(object sender, EditorDocumentChangedEventArgs e) {
 			DetachFromDocument();
 			AttachToDocument(SyntaxEditor.Document);
-			CreateCollapsedRegionManager();
+			// The view shows the new document's snapshot before its collapsed-region manager reads its first ranges from it
 			RenderManager.UpdateTextSnapshot();
+			CreateCollapsedRegionManager();
 			RenderManager.InvalidateMeasure();
 			selection.SelectRange(TextPosition.Zero, TextPosition.Zero, SelectionModes.ContinuousStream);
 			SetScrollStateSilently(default(TextViewScrollState));
