@@ -4,7 +4,9 @@ using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
+using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Languages
@@ -92,6 +94,20 @@ namespace QuaneniaSoftware.Tests.Languages
 				// The settings object, lines 6 to 11, folds into its first line
 				Click("toggleOutliningMenuItem", editor.Document.CurrentSnapshot.Lines[5].StartOffset);
 				Assert.Equal(8, editor.ActiveView.VisibleViewLines.Count);
+			}
+		}
+
+		[Fact]
+		public void AParseErrorOnALineBreakIsSquiggled()
+		{
+			using (ShowExample())
+			{
+				Click("jsonDocumentMenuItem");
+				// The comma that ends line 2 deleted: a '}' is expected on the line break
+				editor.Document.DeleteText(TextChangeTypes.Typing, editor.Document.CurrentSnapshot.Text.IndexOf(','), 1);
+				Application.DoEvents();
+				IAdornment squiggle = editor.ActiveView.GetAdornmentLayer(AdornmentLayerDefinitions.Decorations).Adornments.Single(adornment => adornment.Tag is ISquiggleTag);
+				Assert.Equal(1, squiggle.ViewLine.StartPosition.Line);
 			}
 		}
 

@@ -56,7 +56,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 			if (!this.IsActive || (tagAggregator == null))
 				return;
 			TextSnapshotRange lineRange = viewLine.SnapshotRange;
-			foreach (TagSnapshotRange<TTag> tagRange in tagAggregator.GetTags(new NormalizedTextSnapshotRangeCollection(lineRange), this.View).ToList()) {
+			// The tags are asked for with the line's terminator, so that a tag on the line break, such as a parse error
+			// there, decorates the line's end.
+			foreach (TagSnapshotRange<TTag> tagRange in tagAggregator.GetTags(new NormalizedTextSnapshotRangeCollection(viewLine.SnapshotRangeIncludingLineTerminator), this.View).ToList()) {
 				TextRange range = tagRange.SnapshotRange.TranslateTo(lineRange.Snapshot, TextRangeTrackingModes.Default).TextRange;
 				var textRange = new TextRange(Math.Max(range.StartOffset, lineRange.StartOffset), Math.Min(range.EndOffset, lineRange.EndOffset));
 				if (textRange.StartOffset > textRange.EndOffset)
