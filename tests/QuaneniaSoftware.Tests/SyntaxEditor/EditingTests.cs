@@ -88,6 +88,25 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void TypingElsewhereIsAnUndoStepOfItsOwn()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("one\ntwo");
+			using (Form form = Show(editor))
+			{
+				editor.Press(Keys.Control | Keys.Home);
+				editor.Press(Keys.End);
+				editor.Type(" 1");
+				editor.Press(Keys.Control | Keys.End);
+				editor.Type("2");
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("one 1\ntwo", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("one\ntwo", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
 		public void CutsCopiesAndPastesThroughTheClipboard()
 		{
 			var editor = new KeyedEditor();

@@ -99,7 +99,7 @@ namespace QuaneniaSoftware.Text.Undo
 			redoStack.Clear(false);
 			TextChange newest = undoStack.PeekTextChange() as TextChange;
 			if (change.Options != null && change.Options.CanMergeIntoPreviousChange && newest != null && newest.Type == change.Type
-				&& newest.ResultVersion == change.Snapshot.Version && !undoStack.IsAtSavePoint)
+				&& newest.ResultVersion == change.Snapshot.Version && !undoStack.IsAtSavePoint && (change.Type != TextChangeTypes.Typing || GoesOnFrom(newest, change)))
 			{
 				// The newest change left the snapshot this change is based on, so its operations follow on directly.
 				foreach (ITextChangeOperation operation in change.Operations)
@@ -109,6 +109,24 @@ namespace QuaneniaSoftware.Text.Undo
 				return;
 			}
 			undoStack.PushTextChange(change);
+		}
+
+		/// <summary>
+		/// Returns whether each operation of a change starts where one of the last operations of the newest change ended its
+		/// insertion, as typing does that goes on at the carets where the newest typing ended.
+		/// </summary>
+		private static bool GoesOnFrom(TextChange newest, TextChange change)
+		{
+			int first = newest.Operations.Count - change.Operations.Count;
+			int delta = 0;
+			for (int index = 0; index < change.Operations.Count; index++)
+			{
+				// The change's offsets are in the text as its earlier operations left it
+				if (first < 0 || change.Operations[index].StartOffset - delta != newest.Operations[first + index].InsertionEndOffset)
+					return false;
+				delta += change.Operations[index].LengthDelta;
+			}
+			return true;
 		}
 
 		/// <inheritdoc/>
