@@ -149,6 +149,8 @@ namespace QuaneniaSoftware.Example
 				}
 				else
 					document.SetText("' The example's language definition, SimpleBasic.langdef, is not beside the program.");
+				// The text the document is loaded with is no undo step
+				document.UndoHistory.Clear();
 				syntaxEditor.Document = document;
 				// Completion, quick info, parameter info and code snippets (Snippets, beside the program) for the language,
 				// as a host adds them.
@@ -243,6 +245,7 @@ namespace QuaneniaSoftware.Example
 				{
 					document = new EditorDocument { Language = createLanguage() };
 					document.SetText(text);
+					document.UndoHistory.Clear();
 					this.codeDocuments[title] = document;
 				}
 				this.syntaxEditor.Document = document;

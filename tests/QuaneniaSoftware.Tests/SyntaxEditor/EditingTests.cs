@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
@@ -103,6 +104,21 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Assert.Equal("one 1\ntwo", editor.Document.CurrentSnapshot.Text);
 				editor.Press(Keys.Control | Keys.Z);
 				Assert.Equal("one\ntwo", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void TheExamplesDocumentsAreLoadedWithNoUndoStep()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			using (var form = new MainForm())
+			{
+				var editor = (UI.WinForms.Controls.SyntaxEditor.SyntaxEditor)form.Controls.Find("syntaxEditor", true)[0];
+				Assert.False(editor.Document.UndoHistory.CanUndo);
+				((ToolStripMenuItem)((MenuStrip)form.Controls.Find("menu", true)[0]).Items["codeMenu"]).DropDownItems["javaScriptDocumentMenuItem"].PerformClick();
+				Assert.False(editor.Document.UndoHistory.CanUndo);
 			}
 		}
 
