@@ -135,6 +135,34 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
+		/// <summary>Clicks a control at a point with a real mouse press from the X server, once the window manager has placed
+		/// the form, and lets the form handle it.</summary>
+		private static void Click(Control control, Point location)
+		{
+			for (int index = 0; index < 40; index++)
+			{
+				if (index == 20)
+					System.Diagnostics.Process.Start("xdotool", $"mousemove --window {control.Handle} {location.X} {location.Y} click 1").WaitForExit();
+				System.Threading.Thread.Sleep(20);
+				Application.DoEvents();
+			}
+		}
+
+		[Fact]
+		public void AClickOnTheScrollBarScrollsAndLeavesTheFocusInTheEditor()
+		{
+			var editor = new Editor();
+			using (WindowManagerHelper.Start())
+			using (Form form = Show(editor, Lines(100)))
+			{
+				ScrollBar vertical = editor.Controls.OfType<ScrollBar>().First(bar => bar.Visible && bar.Orientation == Orientation.Vertical);
+				editor.Focus();
+				Click(vertical, new Point(vertical.Width / 2, vertical.Height - 4));
+				Assert.Equal("Line number 2 of the document", editor.ActiveView.VisibleViewLines.First().Text);
+				Assert.True(editor.Focused);
+			}
+		}
+
 		[Fact]
 		public void MarginsStandBesideTheTextAndFollowTheirOptions()
 		{

@@ -56,6 +56,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls
 		public ScrollBar()
 		{
 			UIRendererManager.IncrementUsageCount(typeof(ScrollBar), new ScrollBarRendererFactory());
+			// Scrolling leaves the focus where it was
+			SetStyle(ControlStyles.Selectable, false);
 
 			decreaseButton = new ScrollBarButton(new CommandLink(decreaseSmallCommand));
 			increaseButton = new ScrollBarButton(new CommandLink(increaseSmallCommand));
