@@ -135,14 +135,14 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
-		/// <summary>Clicks a control at a point with a real mouse press from the X server, once the window manager has placed
-		/// the form, and lets the form handle it.</summary>
-		private static void Click(Control control, Point location)
+		/// <summary>Clicks a control at a point with a real mouse button (4 and 5 turn the wheel) from the X server, once the
+		/// window manager has placed the form, and lets the form handle it.</summary>
+		private static void Click(Control control, Point location, int button = 1)
 		{
 			for (int index = 0; index < 40; index++)
 			{
 				if (index == 20)
-					System.Diagnostics.Process.Start("xdotool", $"mousemove --window {control.Handle} {location.X} {location.Y} click 1").WaitForExit();
+					System.Diagnostics.Process.Start("xdotool", $"mousemove --window {control.Handle} {location.X} {location.Y} click {button}").WaitForExit();
 				System.Threading.Thread.Sleep(20);
 				Application.DoEvents();
 			}
@@ -232,6 +232,20 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.HasHorizontalSplit = false;
 				Application.DoEvents();
 				Assert.Null(editor.GetView(EditorViewPlacement.Upper));
+			}
+		}
+
+		[Fact]
+		public void TheWheelScrollsTheSplitViewUnderThePointer()
+		{
+			var editor = new Editor { HasHorizontalSplit = true };
+			using (WindowManagerHelper.Start())
+			using (Form form = Show(editor, Lines(100)))
+			{
+				editor.Focus();
+				Click(editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().OrderBy(canvas => canvas.Top).Last(), new Point(50, 20), 5);
+				Assert.Equal("Line number 1 of the document", editor.GetView(EditorViewPlacement.Upper).VisibleViewLines.First().Text);
+				Assert.NotEqual("Line number 1 of the document", editor.GetView(EditorViewPlacement.Lower).VisibleViewLines.First().Text);
 			}
 		}
 

@@ -393,7 +393,8 @@ public partial class SyntaxEditor
 		{
 			foreach (EditorViewPlacement placement in new[] { EditorViewPlacement.Upper, EditorViewPlacement.Lower })
 			{
-				if ((this.GetView(placement) is EditorView placed) && placed.CanvasControl.Bounds.Contains(e.Location))
+				// The pointer, in the editor's coordinates: the event's location is in those of the control under it
+				if ((this.GetView(placement) is EditorView placed) && placed.CanvasControl.Bounds.Contains(this.PointToClient(Control.MousePosition)))
 					view = placed;
 			}
 		}
