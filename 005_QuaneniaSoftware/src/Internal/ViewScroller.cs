@@ -459,7 +459,6 @@ namespace QuaneniaSoftware.Internal {
 
 			// Update the vertical scroll bar's max value
 			if (this.verticalScrollBar != null) {
-				int verticalScrollBarValue = this.verticalScrollBar.Value;
 				int offset;
 
 				// Update vertical values if word wrap is enable
@@ -486,11 +485,9 @@ namespace QuaneniaSoftware.Internal {
 
 				this.verticalScrollBar.Maximum = offset;
 				if (!this.ignoreScroll) {
-					// Re-applies the current state when the old value is now beyond the shrunk
-					// range, so view and bar stay aligned.
-					if (verticalScrollBarValue > offset) {
-						this.ScrollTo(this.view.ScrollState);
-					}
+					// Re-applies the current state, which the layout anchored where the pixels the view
+					// scrolled by took it, or where the shrunk range ends, so view and bar stay aligned.
+					this.ScrollTo(this.view.ScrollState);
 				}
         		
 				this.verticalScrollBar.Enabled = (this.verticalScrollBar.Maximum > 0);

@@ -137,12 +137,12 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 
 		/// <summary>Clicks a control at a point with a real mouse button (4 and 5 turn the wheel) from the X server, once the
 		/// window manager has placed the form, and lets the form handle it.</summary>
-		private static void Click(Control control, Point location, int button = 1)
+		private static void Click(Control control, Point location, int button = 1, int repeat = 1)
 		{
 			for (int index = 0; index < 40; index++)
 			{
 				if (index == 20)
-					System.Diagnostics.Process.Start("xdotool", $"mousemove --window {control.Handle} {location.X} {location.Y} click {button}").WaitForExit();
+					System.Diagnostics.Process.Start("xdotool", $"mousemove --window {control.Handle} {location.X} {location.Y} click --repeat {repeat} {button}").WaitForExit();
 				System.Threading.Thread.Sleep(20);
 				Application.DoEvents();
 			}
@@ -246,6 +246,31 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Click(editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().OrderBy(canvas => canvas.Top).Last(), new Point(50, 20), 5);
 				Assert.Equal("Line number 1 of the document", editor.GetView(EditorViewPlacement.Upper).VisibleViewLines.First().Text);
 				Assert.NotEqual("Line number 1 of the document", editor.GetView(EditorViewPlacement.Lower).VisibleViewLines.First().Text);
+			}
+		}
+
+		[Fact]
+		public void ADoubleClickOnTheSplitterButtonSplitsOnceAndEachArrowClickScrolls()
+		{
+			var editor = new Editor();
+			var raised = new System.Collections.Generic.List<string>();
+			editor.ViewOpened += (sender, e) => raised.Add("opened");
+			editor.ViewClosed += (sender, e) => raised.Add("closed");
+			editor.ViewSplitAdded += (sender, e) => raised.Add("added");
+			editor.ViewSplitRemoved += (sender, e) => raised.Add("removed");
+			using (WindowManagerHelper.Start())
+			using (Form form = Show(editor, Lines(100)))
+			{
+				// The splitter button stands above the vertical scroll bar
+				ScrollBar vertical = editor.Controls.OfType<ScrollBar>().Single(bar => bar.Visible && bar.Orientation == Orientation.Vertical);
+				Click(editor, new Point(vertical.Left + vertical.Width / 2, vertical.Top - 4), repeat: 2);
+				Assert.Equal(new[] { "opened", "added" }, raised);
+
+				ScrollBar lower = editor.Controls.OfType<ScrollBar>().Where(bar => bar.Visible && bar.Orientation == Orientation.Vertical).OrderBy(bar => bar.Top).Last();
+				Click(lower, new Point(lower.Width / 2, lower.Height - 4));
+				Assert.Equal("Line number 2 of the document", editor.GetView(EditorViewPlacement.Lower).VisibleViewLines.First().Text);
+				Click(lower, new Point(lower.Width / 2, 4));
+				Assert.Equal("Line number 1 of the document", editor.GetView(EditorViewPlacement.Lower).VisibleViewLines.First().Text);
 			}
 		}
 

@@ -139,9 +139,8 @@ public partial class EditorViewHost : UIElement {
 	/// <param name="e">The event data.</param>
 	internal void OnSplitterDragStarted(InputPointerButtonEventArgs e) {
 		if (this.splitter == null) return;
-		// The percentage is set from the press position before the drag starts, so the first
-		// arrange already reflects where the splitter was grabbed.
-		this.UpdateSplitterPercentage(e);
+		// The split opens where the drag first moves the splitter to: a press that only clicks, as the first of a
+		// double-click does, opens none (its release would close it again)
 		this.splitter.StartDrag(e);
 	}
 
