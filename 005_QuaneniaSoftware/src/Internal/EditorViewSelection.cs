@@ -106,9 +106,20 @@ namespace QuaneniaSoftware.Internal
 		/// <inheritdoc/>
 		public void AddRange(TextPositionRange positionRange)
 		{
+			AddRange(positionRange, false);
+		}
+
+		/// <summary>
+		/// Adds a range to the selection as its primary range, or with <paramref name="toggle"/> removes the range that it
+		/// matches, where the selection has more than one.
+		/// </summary>
+		/// <param name="positionRange">The range.</param>
+		/// <param name="toggle">Whether a range that matches is removed.</param>
+		internal void AddRange(TextPositionRange positionRange, bool toggle)
+		{
 			using (CreateBatch())
 			{
-				ranges.AddRange(ClampRange(positionRange, view.SyntaxEditor.IsVirtualSpaceAtLineEndEnabled), true, false);
+				ranges.AddRange(ClampRange(positionRange, view.SyntaxEditor.IsVirtualSpaceAtLineEndEnabled), true, toggle);
 				ranges.SetSelectionMode(SelectionModes.ContinuousStream);
 			}
 		}

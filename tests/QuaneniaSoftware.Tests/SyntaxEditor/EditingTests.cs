@@ -426,6 +426,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		{
 			var editor = new KeyedEditor();
 			editor.Document.SetText("alpha beta\ngamma beta\ndelta");
+			using (WindowManagerHelper.Start())
 			using (Form form = Show(editor))
 			{
 				IEditorView view = editor.ActiveView;
@@ -438,6 +439,21 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				void Mouse(string name, MouseButtons button, Point location, int clicks = 1) =>
 					typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 						.Invoke(canvas, new object[] { new MouseEventArgs(button, clicks, location.X, location.Y, 0) });
+				// The modifier keys are the keyboard's: a real key from the X server is held down while the mouse presses
+				void Holding(string key, Action press)
+				{
+					foreach (string action in new[] { "keydown", "keyup" })
+					{
+						System.Diagnostics.Process.Start("xdotool", action + " " + key).WaitForExit();
+						for (int index = 0; index < 10; index++)
+						{
+							System.Threading.Thread.Sleep(20);
+							Application.DoEvents();
+						}
+						if (action == "keydown")
+							press();
+					}
+				}
 
 				Mouse("OnMouseDown", MouseButtons.Left, At(0, 1));
 				Mouse("OnMouseMove", MouseButtons.Left, At(1, 3));
@@ -450,15 +466,29 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 
 				editor.Press(Keys.Control | Keys.D);
 				Assert.Equal(2, view.Selection.Ranges.Count);
+				// Ctrl+click removes the range it is in, and adds a caret elsewhere
+				Holding("ctrl", () => Mouse("OnMouseDown", MouseButtons.Left, At(0, 7)));
+				Holding("ctrl", () => Mouse("OnMouseDown", MouseButtons.Left, At(2, 2)));
 				editor.Type("B");
-				Assert.Equal("alpha B\ngamma B\ndelta", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("alpha beta\ngamma B\ndeBlta", editor.Document.CurrentSnapshot.Text);
+
+				// Alt+drag selects a block
+				Holding("alt", () =>
+				{
+					Mouse("OnMouseDown", MouseButtons.Left, At(0, 0));
+					Mouse("OnMouseMove", MouseButtons.Left, At(1, 1));
+					Mouse("OnMouseUp", MouseButtons.Left, At(1, 1));
+				});
+				Assert.Equal(SelectionModes.Block, view.Selection.Mode);
+				editor.Press(Keys.Delete);
+				Assert.Equal("lpha beta\namma B\ndeBlta", editor.Document.CurrentSnapshot.Text);
 
 				view.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
 				editor.Press(Keys.Shift | Keys.Alt | Keys.Down);
 				editor.Press(Keys.Shift | Keys.Alt | Keys.Right);
 				Assert.Equal(SelectionModes.Block, view.Selection.Mode);
 				editor.Press(Keys.Delete);
-				Assert.Equal("lpha B\namma B\ndelta", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("pha beta\nmma B\ndeBlta", editor.Document.CurrentSnapshot.Text);
 			}
 		}
 

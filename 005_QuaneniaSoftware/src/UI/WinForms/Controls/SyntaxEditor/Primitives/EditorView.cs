@@ -572,8 +572,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 				selection.SelectRange(selection.StartPosition, position, selection.Mode);
+			else if (((Control.ModifierKeys & Keys.Control) == Keys.Control) && editor.AreMultipleSelectionRangesEnabled) {
+				// Ctrl+click adds a caret there, or removes the range it is in
+				selection.AddRange(selection.Ranges.Where(range => range.Contains(position)).DefaultIfEmpty(new TextPositionRange(position, position)).First(), true);
+				return;
+			}
 			else
-				selection.SelectRange(position, position, SelectionModes.ContinuousStream);
+				selection.SelectRange(position, position, (((Control.ModifierKeys & Keys.Alt) == Keys.Alt) && editor.IsSelectionModeAllowed(SelectionModes.Block)) ? SelectionModes.Block : SelectionModes.ContinuousStream);
 			isPointerSelecting = true;
 			CanvasControl.Capture = true;
 		}
