@@ -417,7 +417,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Assert.Equal(9, editor.ActiveView.Selection.Length);
 				editor.Press(Keys.Right);
 				editor.Type("x");
-				Assert.Equal(new[] { "selection", "action MoveRightAction", "selection", "text", "selection" }, raised);
+				Assert.Equal(new[] { "selection", "action MoveRightAction", "selection", "action TypingAction", "text", "selection" }, raised);
 			}
 		}
 

@@ -179,11 +179,12 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				view.ExecuteEditAction(new ToggleMacroRecordingAction());
 				view.ExecuteEditAction(new DuplicateAction());
 				view.ExecuteEditAction(new MoveDownAction());
+				editor.Type("x");
 				view.ExecuteEditAction(new ToggleMacroRecordingAction());
 				Assert.Equal(MacroRecordingState.Stopped, editor.MacroRecording.State);
 
 				view.ExecuteEditAction(new RunMacroAction());
-				Assert.Equal("a\na\nb\nb\n", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("a\na\nxb\nxb\nx", editor.Document.CurrentSnapshot.Text);
 			}
 		}
 

@@ -747,8 +747,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				return;
 			}
 
-			e.Handled = ReplaceSelectedText(TextChangeTypes.Typing, e.Text,
-				new EditorViewTextChangeOptions(this) { CanApplyToMultipleSelections = true, CanMergeIntoPreviousChange = true, CheckReadOnly = true });
+			// Typing runs as an edit action, which the editor reports as it runs (a macro records it)
+			ExecuteEditAction(new EditActions.TypingAction(e.Text));
+			e.Handled = true;
 		}
 
 		/// <inheritdoc/>
