@@ -71,14 +71,34 @@ namespace QuaneniaSoftware.Example
 		}
 
 		/// <summary>
-		/// Folds each function and sub, from its Function or Sub keyword to its End.
+		/// Folds each function and sub, from the end of its Function or Sub line to its End, so that a collapsed block still
+		/// shows its declaration.
 		/// </summary>
 		public class OutliningSource : TokenOutliningSourceBase
 		{
 			private static readonly OutliningNodeDefinition Block = new OutliningNodeDefinition("Block") { IsImplementation = true };
 
+			private readonly ITextSnapshot snapshot;
+			private int blockStartOffset = -1;
+
 			public OutliningSource(ITextSnapshot snapshot) : base(snapshot)
 			{
+				this.snapshot = snapshot;
+			}
+
+			public override OutliningNodeAction GetNodeAction(ref int offset, out IOutliningNodeDefinition definition)
+			{
+				if (offset == blockStartOffset)
+				{
+					definition = Block;
+					return OutliningNodeAction.Start;
+				}
+				// A block's Function or Sub keyword starts it at the end of its line, where the source goes on
+				OutliningNodeAction action = base.GetNodeAction(ref offset, out definition);
+				if (action != OutliningNodeAction.Start)
+					return action;
+				offset = blockStartOffset = snapshot.Lines[snapshot.OffsetToPosition(offset).Line].EndOffset;
+				return OutliningNodeAction.None;
 			}
 
 			protected override OutliningNodeAction GetNodeActionForToken(IToken token, out IOutliningNodeDefinition definition)

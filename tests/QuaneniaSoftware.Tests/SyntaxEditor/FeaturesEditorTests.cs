@@ -77,9 +77,10 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				IEditorView view = editor.ActiveView;
 				view.ExecuteEditAction(new CollapseToDefinitionsAction());
 				Application.DoEvents();
-				// Each function and sub folds into its first line, which the collapsed marker follows
+				// Each function and sub folds into its first line, which the collapsed marker follows: the fold starts after the
+				// declaration, which stays in view
 				Assert.Equal(new[] { "' Adds the numbers up to a limit", "Function Sum(limit As Integer) As Integer", "", "Sub Main()", "" }, VisibleLineTexts(view));
-				Assert.Equal(2, view.CollapsedRegionManager.GetCollapsedRanges(view.CurrentSnapshot.SnapshotRange).Count);
+				Assert.Equal(new[] { "\n\tDim", "\n\tPrint" }, view.CollapsedRegionManager.GetCollapsedRanges(view.CurrentSnapshot.SnapshotRange).Select(range => range.Text.Split(' ')[0]));
 
 				view.Selection.SelectRange(new TextPosition(1, 0), new TextPosition(1, 0), SelectionModes.ContinuousStream);
 				view.ExecuteEditAction(new ToggleOutliningExpansionAction());
