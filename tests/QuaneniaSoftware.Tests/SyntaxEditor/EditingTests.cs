@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using QuaneniaSoftware.Example;
 using QuaneniaSoftware.Tests.Shared;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
@@ -84,6 +85,40 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				editor.Press(Keys.Control | Keys.Y);
 				Assert.Equal("abc", editor.Document.CurrentSnapshot.Text);
 				Assert.Equal(new TextPosition(0, 3), editor.ActiveView.Selection.CaretPosition);
+			}
+		}
+
+		[Fact]
+		public void TypingElsewhereIsAnUndoStepOfItsOwn()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("one\ntwo");
+			using (Form form = Show(editor))
+			{
+				editor.Press(Keys.Control | Keys.Home);
+				editor.Press(Keys.End);
+				editor.Type(" 1");
+				editor.Press(Keys.Control | Keys.End);
+				editor.Type("2");
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("one 1\ntwo", editor.Document.CurrentSnapshot.Text);
+				editor.Press(Keys.Control | Keys.Z);
+				Assert.Equal("one\ntwo", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void TheExamplesDocumentsAreLoadedWithNoUndoStep()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.SyntaxEditor.Addons.JavaScript.AssemblyInfo.Instance);
+			using (var form = new MainForm())
+			{
+				var editor = (UI.WinForms.Controls.SyntaxEditor.SyntaxEditor)form.Controls.Find("syntaxEditor", true)[0];
+				Assert.False(editor.Document.UndoHistory.CanUndo);
+				((ToolStripMenuItem)((MenuStrip)form.Controls.Find("menu", true)[0]).Items["codeMenu"]).DropDownItems["javaScriptDocumentMenuItem"].PerformClick();
+				Assert.False(editor.Document.UndoHistory.CanUndo);
 			}
 		}
 
@@ -382,7 +417,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				Assert.Equal(9, editor.ActiveView.Selection.Length);
 				editor.Press(Keys.Right);
 				editor.Type("x");
-				Assert.Equal(new[] { "selection", "action MoveRightAction", "selection", "text", "selection" }, raised);
+				Assert.Equal(new[] { "selection", "action MoveRightAction", "selection", "action TypingAction", "text", "selection" }, raised);
 			}
 		}
 
@@ -391,6 +426,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		{
 			var editor = new KeyedEditor();
 			editor.Document.SetText("alpha beta\ngamma beta\ndelta");
+			using (WindowManagerHelper.Start())
 			using (Form form = Show(editor))
 			{
 				IEditorView view = editor.ActiveView;
@@ -403,6 +439,21 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				void Mouse(string name, MouseButtons button, Point location, int clicks = 1) =>
 					typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 						.Invoke(canvas, new object[] { new MouseEventArgs(button, clicks, location.X, location.Y, 0) });
+				// The modifier keys are the keyboard's: a real key from the X server is held down while the mouse presses
+				void Holding(string key, Action press)
+				{
+					foreach (string action in new[] { "keydown", "keyup" })
+					{
+						System.Diagnostics.Process.Start("xdotool", action + " " + key).WaitForExit();
+						for (int index = 0; index < 10; index++)
+						{
+							System.Threading.Thread.Sleep(20);
+							Application.DoEvents();
+						}
+						if (action == "keydown")
+							press();
+					}
+				}
 
 				Mouse("OnMouseDown", MouseButtons.Left, At(0, 1));
 				Mouse("OnMouseMove", MouseButtons.Left, At(1, 3));
@@ -415,15 +466,29 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 
 				editor.Press(Keys.Control | Keys.D);
 				Assert.Equal(2, view.Selection.Ranges.Count);
+				// Ctrl+click removes the range it is in, and adds a caret elsewhere
+				Holding("ctrl", () => Mouse("OnMouseDown", MouseButtons.Left, At(0, 7)));
+				Holding("ctrl", () => Mouse("OnMouseDown", MouseButtons.Left, At(2, 2)));
 				editor.Type("B");
-				Assert.Equal("alpha B\ngamma B\ndelta", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("alpha beta\ngamma B\ndeBlta", editor.Document.CurrentSnapshot.Text);
+
+				// Alt+drag selects a block
+				Holding("alt", () =>
+				{
+					Mouse("OnMouseDown", MouseButtons.Left, At(0, 0));
+					Mouse("OnMouseMove", MouseButtons.Left, At(1, 1));
+					Mouse("OnMouseUp", MouseButtons.Left, At(1, 1));
+				});
+				Assert.Equal(SelectionModes.Block, view.Selection.Mode);
+				editor.Press(Keys.Delete);
+				Assert.Equal("lpha beta\namma B\ndeBlta", editor.Document.CurrentSnapshot.Text);
 
 				view.Selection.SelectRange(0, 0, SelectionModes.ContinuousStream);
 				editor.Press(Keys.Shift | Keys.Alt | Keys.Down);
 				editor.Press(Keys.Shift | Keys.Alt | Keys.Right);
 				Assert.Equal(SelectionModes.Block, view.Selection.Mode);
 				editor.Press(Keys.Delete);
-				Assert.Equal("lpha B\namma B\ndelta", editor.Document.CurrentSnapshot.Text);
+				Assert.Equal("pha beta\nmma B\ndeBlta", editor.Document.CurrentSnapshot.Text);
 			}
 		}
 
