@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace QuaneniaSoftware.Tests.Shared
 {
@@ -22,6 +23,22 @@ namespace QuaneniaSoftware.Tests.Shared
 			// The window manager takes the screen a moment after it starts.
 			Thread.Sleep(1000);
 			return new Running(process);
+		}
+
+		/// <summary>
+		/// Sends real input from the X server with xdotool (which <c>.ci/run</c> installs), and lets the application handle its
+		/// messages before and after it: the window manager places a new form first, and the input then reaches it.
+		/// </summary>
+		/// <param name="arguments">The xdotool command, such as <c>keydown ctrl</c>.</param>
+		public static void Send(string arguments)
+		{
+			for (int index = 0; index < 40; index++)
+			{
+				if (index == 20)
+					Process.Start("xdotool", arguments).WaitForExit();
+				Thread.Sleep(20);
+				Application.DoEvents();
+			}
 		}
 
 		private sealed class Running : IDisposable

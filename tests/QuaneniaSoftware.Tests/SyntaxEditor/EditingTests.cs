@@ -442,17 +442,9 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				// The modifier keys are the keyboard's: a real key from the X server is held down while the mouse presses
 				void Holding(string key, Action press)
 				{
-					foreach (string action in new[] { "keydown", "keyup" })
-					{
-						System.Diagnostics.Process.Start("xdotool", action + " " + key).WaitForExit();
-						for (int index = 0; index < 10; index++)
-						{
-							System.Threading.Thread.Sleep(20);
-							Application.DoEvents();
-						}
-						if (action == "keydown")
-							press();
-					}
+					WindowManagerHelper.Send("keydown " + key);
+					press();
+					WindowManagerHelper.Send("keyup " + key);
 				}
 
 				Mouse("OnMouseDown", MouseButtons.Left, At(0, 1));

@@ -137,16 +137,8 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 
 		/// <summary>Clicks a control at a point with a real mouse button (4 and 5 turn the wheel) from the X server, once the
 		/// window manager has placed the form, and lets the form handle it.</summary>
-		private static void Click(Control control, Point location, int button = 1, int repeat = 1)
-		{
-			for (int index = 0; index < 40; index++)
-			{
-				if (index == 20)
-					System.Diagnostics.Process.Start("xdotool", $"mousemove --window {control.Handle} {location.X} {location.Y} click --repeat {repeat} {button}").WaitForExit();
-				System.Threading.Thread.Sleep(20);
-				Application.DoEvents();
-			}
-		}
+		private static void Click(Control control, Point location, int button = 1, int repeat = 1) =>
+			WindowManagerHelper.Send($"mousemove --window {control.Handle} {location.X} {location.Y} click --repeat {repeat} {button}");
 
 		[Fact]
 		public void AClickOnTheScrollBarScrollsAndLeavesTheFocusInTheEditor()
