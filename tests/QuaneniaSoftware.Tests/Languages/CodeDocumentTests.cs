@@ -7,6 +7,7 @@ using QuaneniaSoftware.Text.Languages.JavaScript.Implementation;
 using QuaneniaSoftware.Text.Tagging;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
 using Xunit;
 
 namespace QuaneniaSoftware.Tests.Languages
@@ -49,6 +50,19 @@ namespace QuaneniaSoftware.Tests.Languages
 			Application.DoEvents();
 		}
 
+		/// <summary>
+		/// Checks that the editor, once drawn, draws again without laying its lines out again.
+		/// </summary>
+		private void AssertASecondPaintLaysNothingOut()
+		{
+			Control canvas = editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().First();
+			canvas.Refresh();
+			int layouts = 0;
+			editor.ActiveView.TextAreaLayout += (sender, e) => layouts++;
+			canvas.Refresh();
+			Assert.Equal(0, layouts);
+		}
+
 		[Fact]
 		public void DocumentsSwitchWithTheCaretNextToABracket()
 		{
@@ -73,13 +87,22 @@ namespace QuaneniaSoftware.Tests.Languages
 				editor.ActiveView.Selection.SelectRange(document.CurrentSnapshot.Length, document.CurrentSnapshot.Length, SelectionModes.ContinuousStream);
 				items["toggleOutliningMenuItem"].PerformClick();
 				Assert.Equal(18, editor.ActiveView.VisibleViewLines.Count);
-				// Once drawn, the editor draws again without laying its lines out again
-				Control canvas = editor.Controls.OfType<UI.WinForms.Controls.Rendering.CanvasControl>().First();
-				canvas.Refresh();
-				int layouts = 0;
-				editor.ActiveView.TextAreaLayout += (sender, e) => layouts++;
-				canvas.Refresh();
-				Assert.Equal(0, layouts);
+				AssertASecondPaintLaysNothingOut();
+			}
+		}
+
+		[Fact]
+		public void TwoBlocksCollapseWithTheCaretAtTheEndOfOne()
+		{
+			using (ShowExample())
+			{
+				// In Program.bas, the caret at the end of line 8 (End Function), then Function Sum and Sub Main folded
+				int caret = editor.Document.CurrentSnapshot.Lines[7].EndOffset;
+				editor.ActiveView.Selection.SelectRange(caret, caret, SelectionModes.ContinuousStream);
+				foreach (IOutliningNode node in editor.Document.OutliningManager.RootNode.ToList())
+					node.IsCollapsed = true;
+				Assert.Equal(5, editor.ActiveView.VisibleViewLines.Count);
+				AssertASecondPaintLaysNothingOut();
 			}
 		}
 

@@ -83,7 +83,8 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation
 						tokens.Add(token);
 				}
 
-				if (parsedEndOffset > snapshotRange.EndOffset)
+				// The lexer reads on to the end of the line that the range ends in, so only text past that line was lexed again
+				if (parsedEndOffset > snapshot.Lines[snapshot.Lines.IndexOf(Math.Max(snapshotRange.StartOffset, snapshotRange.EndOffset - 1))].EndOffsetIncludingLineTerminator)
 					this.OnTagsChanged(new TagsChangedEventArgs(new TextSnapshotRange(snapshot, snapshotRange.EndOffset, Math.Min(parsedEndOffset, snapshot.Length))));
 			}
 			return tokens;
