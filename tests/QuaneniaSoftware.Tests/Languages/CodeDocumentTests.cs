@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Tests.Languages
 {
 
 	/// <summary>
-	/// The example's JavaScript and JSON documents, shown in turn in its editor through its Code menu.
+	/// The example's code documents in its editor: Program.bas, and the JavaScript and JSON documents shown in turn through its Code menu.
 	/// </summary>
 	public class CodeDocumentTests
 	{
