@@ -164,6 +164,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                         var xamlImage = DrawingHelper.CreateXamlImage(xaml, xamlImageSize, DpiHelper.ScaleSize(xamlImageSize, dpiScaleFactor));
                         var glyphAndBorderSize = DpiHelper.ScaleInt32(4, dpiScaleFactor);
                         DrawingHelper.DrawImage(graphics, xamlImage, glyphAndBorderSize, glyphAndBorderSize, isOver ? 1F : 0.5F, RotateFlipType.RotateNoneFlipNone);
+                        xamlImage.Dispose();
                     }
                 }
                 return bitmap;
@@ -355,6 +356,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                     {
                         var imageRect = this.GetButtonControlRect(dockEffect);
                         if (!imageRect.IsEmpty) e.Graphics.DrawImageUnscaled(image, imageRect);
+                        image.Dispose();
                     }
                 }
 
@@ -366,6 +368,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                     {
                         var imageRect = this.GetButtonControlRect(DockStyle.Fill);
                         if (!imageRect.IsEmpty) e.Graphics.DrawImageUnscaled(image, imageRect);
+                        image.Dispose();
                     }
                 }
             }
