@@ -492,7 +492,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					}
 					var activeDocumentWindow = activeDragWindow as DocumentWindow;
 					var activeToolWindow = activeDragWindow as ToolWindow;
-					var activeCanFloat = (activeDocumentWindow?.CanCloseResolved == true) || (activeToolWindow?.CanFloatResolved == true);
+					var activeCanFloat = (activeDocumentWindow?.CanFloatResolved == true) || (activeToolWindow?.CanFloatResolved == true);
 					Size? undockSize = null;
 
 					// Reset the drop target
@@ -583,7 +583,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							// with a different DPI. For example, 400x300 at 96 DPI becomes 600x450
 							// at 144 DPI.
 							var undockLocationDpi = DpiHelper.GetScreenDeviceDpi(activeToolWindow.UndockedFloatingLocationResolved);
-							var mouseDeviceDpi = DpiHelper.GetScreenDeviceDpi(clientPoint);
+							var mouseDeviceDpi = DpiHelper.GetScreenDeviceDpi(Control.MousePosition);
 							undockSize = (undockLocationDpi == mouseDeviceDpi)
 								? (Size?)activeToolWindow.UndockedFloatingSizeResolved
 								: DpiHelper.RescaleSize(activeToolWindow.UndockedFloatingSizeResolved, undockLocationDpi, mouseDeviceDpi);

@@ -283,6 +283,32 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
+		public void ADocumentThatCannotFloatShowsNoFloatingOutlineWhenItsTabIsDraggedOutOfTheDocuments()
+		{
+			using (MainForm form = ShowMainForm())
+			{
+				DockManager dockManager = form.DockManager;
+				DocumentWindow notes = dockManager.DocumentWindows["notes"];
+				notes.CanFloat = DefaultableBoolean.False;
+				TabStrip tabStrip = Find<TabStrip>(dockManager.TabbedMdiRootContainer).First();
+				Point start = Center(Elements(tabStrip).OfType<TabStripTab>().Single(tab => tab.TabStripPage.Text == "Notes").Bounds);
+				Cursor.Position = tabStrip.PointToScreen(start);
+				Mouse(tabStrip, "OnMouseDown", MouseButtons.Left, start);
+				Mouse(tabStrip, "OnMouseMove", MouseButtons.Left, start + new Size(10, 10));
+
+				// Over the Colors tool window, outside the documents, the tab group follows the drag.
+				TabbedMdiContainer group = notes.TabbedMdiContainer;
+				ToolWindowContainer colors = dockManager.ToolWindows["colors"].ToolWindowContainer;
+				Cursor.Position = colors.PointToScreen(Center(colors.ClientRectangle));
+				Mouse(group, "OnMouseMove", MouseButtons.Left, group.PointToClient(Cursor.Position));
+				Pump();
+				Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), hint => (hint.GetType().Name == "DockDropTargetForm") && hint.Visible);
+				Mouse(group, "OnMouseUp", MouseButtons.Left, group.PointToClient(Cursor.Position));
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void AClickOnATabOfTheOtherTabGroupSelectsThatGroupAndItsDocument()
 		{
 			using (MainForm form = ShowMainForm())
