@@ -485,9 +485,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Resets the <see cref="TabStripTabHotBackgroundFill" /> property to its default value.</summary>
 		public virtual void ResetTabStripTabHotBackgroundFill()
 		{
-			// Goes through the property setter, so the event wiring and change notification also
-			// happen on reset.
-			this.TabStripTabHotBackgroundFill = this.CreateDefaultTabStripTabHotBackgroundFill();
+			// A non-null default goes through the property setter. A null default clears the fill
+			// here, with the same event wiring and change notification.
+			BackgroundFill fill = this.CreateDefaultTabStripTabHotBackgroundFill();
+			if (fill != null)
+			{
+				this.TabStripTabHotBackgroundFill = fill;
+				return;
+			}
+			if (this.m_tabStripTabHotBackgroundFill == null)
+				return;
+			this.m_tabStripTabHotBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
+			this.m_tabStripTabHotBackgroundFill = (BackgroundFill)null;
+			this.OnPropertyChanged(EventArgs.Empty);
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabHotBackgroundFill" /> property should be serialized by a designer.</summary>
@@ -527,7 +537,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Resets the <see cref="TabStripTabSelectedUnfocusedBackgroundFill" /> property to its default value.</summary>
 		public virtual void ResetTabStripTabSelectedUnfocusedBackgroundFill()
 		{
-			this.TabStripTabSelectedUnfocusedBackgroundFill = this.CreateDefaultTabStripTabSelectedUnfocusedBackgroundFill();
+			BackgroundFill fill = this.CreateDefaultTabStripTabSelectedUnfocusedBackgroundFill();
+			if (fill != null)
+			{
+				this.TabStripTabSelectedUnfocusedBackgroundFill = fill;
+				return;
+			}
+			if (this.m_tabStripTabSelectedUnfocusedBackgroundFill == null)
+				return;
+			this.m_tabStripTabSelectedUnfocusedBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
+			this.m_tabStripTabSelectedUnfocusedBackgroundFill = (BackgroundFill)null;
+			this.OnPropertyChanged(EventArgs.Empty);
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabSelectedUnfocusedBackgroundFill" /> property should be serialized by a designer.</summary>
