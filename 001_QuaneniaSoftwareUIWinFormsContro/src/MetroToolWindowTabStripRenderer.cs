@@ -265,9 +265,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Resets the <see cref="TabStripTabHotBackgroundFill" /> property to its default value.</summary>
 		public virtual void ResetTabStripTabHotBackgroundFill()
 		{
-			// Goes through the setter, so the event wiring and notification apply to the default
-			// fill too.
-			this.TabStripTabHotBackgroundFill = this.CreateDefaultTabStripTabHotBackgroundFill();
+			// A non-null default goes through the setter, so the event wiring and notification
+			// apply to the default fill too. An empty default clears the fill.
+			BackgroundFill defaultFill = this.CreateDefaultTabStripTabHotBackgroundFill();
+			if (defaultFill != null)
+			{
+				this.TabStripTabHotBackgroundFill = defaultFill;
+				return;
+			}
+			if (this.m_tabStripTabHotBackgroundFill == null)
+				return;
+			this.m_tabStripTabHotBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
+			this.m_tabStripTabHotBackgroundFill = (BackgroundFill)null;
+			this.OnPropertyChanged(EventArgs.Empty);
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabHotBackgroundFill" /> property should be serialized by a designer.</summary>
