@@ -93,7 +93,7 @@ namespace QuaneniaSoftware.Win32 {
         {
             public uint lbStyle;
             public uint lbColor;
-            public uint lbHatch;
+            public IntPtr lbHatch;
         }
 
         internal const uint BS_PATTERN = 3;
@@ -244,9 +244,8 @@ namespace QuaneniaSoftware.Win32 {
             // create a LOGBRUSH defining our pattern
             LOGBRUSH lb = new LOGBRUSH();
             lb.lbStyle = NativeMethods.BS_PATTERN;
-            // The handle goes through a 32-bit int because the lbHatch field is declared as uint
-            // here.
-            lb.lbHatch = (uint)(int)bmp; // contains bitmap handle
+            // The handle is stored whole because the lbHatch field is pointer-sized.
+            lb.lbHatch = bmp; // contains bitmap handle
             IntPtr hBrush = NativeMethods.CreateBrushIndirect(ref lb);
             // The brush keeps its own copy of the pattern, so the bitmap handle can be freed right
             // after the brush is created.
