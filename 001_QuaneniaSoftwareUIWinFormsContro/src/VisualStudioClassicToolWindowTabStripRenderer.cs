@@ -135,9 +135,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		/// <param name="tabStripTab">A <see cref="TabStripTab"/>.</param>
 		/// <returns>The <see cref="System.Drawing.Drawing2D.GraphicsPath"/> that was created.</returns>
 		internal GraphicsPath CreateRoundedTabPath(Rectangle bounds, int cornerRadius, TabStripTab tabStripTab) {
-			// The tab is anchored to the side opposite its alignment, so top-aligned tabs are
-			// anchored at the bottom and get their rounded corners drawn along the bottom edge.
-			var anchorSide = tabStripTab.TabStrip.ResolvedTabAlignment.ToSide().OppositeSide();
+			// The tab is anchored to its alignment side, so top-aligned tabs get their rounded
+			// corners drawn along the top edge and stay open where they join the page.
+			var anchorSide = tabStripTab.TabStrip.ResolvedTabAlignment.ToSide();
 			return CreateRoundedTabPath(bounds, cornerRadius, anchorSide);
 		}
 
@@ -164,7 +164,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 				// Anchored Left
 				case Sides.Left:
-					// The path stays open on the anchored side, so the border never draws a line
+					// The path stays open opposite the anchored side, so the border never draws a line
 					// where the tab joins the page. Every case leaves one side out in the same
 					// way.
 					path.AddLine(bounds.Right, bounds.Bottom, bounds.Left + cornerRadius, bounds.Bottom); // Line from bottom right > bottom left

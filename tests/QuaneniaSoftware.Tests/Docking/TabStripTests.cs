@@ -139,6 +139,21 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
+		public void AVisualStudioClassicToolWindowTabAtTheBottomIsClosedAlongItsBottomEdge()
+		{
+			var renderer = new VisualStudioClassicToolWindowTabStripRenderer();
+			var tabStrip = new TabStrip { Dock = DockStyle.Fill, Renderer = renderer, TabAlignment = TabStripTabAlignment.Bottom };
+			using (Form form = ShowTabStrip(tabStrip, 2))
+			using (var bitmap = new Bitmap(tabStrip.Width, tabStrip.Height))
+			{
+				// The selected tab joins the page above it and is outlined along its outer, bottom edge.
+				tabStrip.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+				Rectangle tab = TabBounds(tabStrip, 0);
+				Assert.Equal(renderer.TabStripTabSelectedBorderColor.ToArgb(), bitmap.GetPixel(tab.X + tab.Width / 2, tab.Bottom - 1).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void ShrinkToFitFitsTheTabsInTheStrip()
 		{
 			var tabStrip = new TabStrip { Dock = DockStyle.Fill, TabOverflowStyle = TabStripTabOverflowStyle.ShrinkToFit };
