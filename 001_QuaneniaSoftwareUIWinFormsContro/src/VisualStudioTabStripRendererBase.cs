@@ -279,7 +279,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <returns>The default <see cref="BackgroundFill"/>.</returns>
 		internal virtual BackgroundFill CreateDefaultTabStripTabSelectedBackgroundFill() {
 			// This can return null, but the TabStripTabSelectedBackgroundFill setter throws on
-			// null. A reset then throws an ArgumentNullException when the scheme's selected tab
+			// null. A reset then clears the field directly when the scheme's selected tab
 			// color is empty.
 			var color = (this.UseDocumentWindowColorSetColors ? 
 				base.ColorScheme.DocumentWindowTabStripTabSelectedBack :
@@ -1798,7 +1798,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// Resets the <see cref="TabStripTabSelectedBackgroundFill"/> property to its default value.
 		/// </summary>
 		public virtual void ResetTabStripTabSelectedBackgroundFill() {
-			this.TabStripTabSelectedBackgroundFill = this.CreateDefaultTabStripTabSelectedBackgroundFill();
+			var fill = this.CreateDefaultTabStripTabSelectedBackgroundFill();
+			if (fill != null) {
+				this.TabStripTabSelectedBackgroundFill = fill;
+			}
+			else if (_tabStripTabSelectedBackgroundFill != null) {
+				_tabStripTabSelectedBackgroundFill.PropertyChanged -= this.NotifyPropertyChanged;
+				_tabStripTabSelectedBackgroundFill = null;
+				this.OnPropertyChanged(EventArgs.Empty);
+			}
 		}
 
 		/// <summary>
