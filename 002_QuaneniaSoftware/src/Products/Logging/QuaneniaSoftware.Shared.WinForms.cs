@@ -151,7 +151,7 @@ namespace QuaneniaSoftware.Products.Logging
                 return listString;
 
             if (effectiveStyle == ValueListStyle.SingleLine)
-                return $@"{message} ({listString}";
+                return $@"{message} ({listString})";
             else
                 return $@"{message}{Environment.NewLine}{listString}";
         }
