@@ -1,5 +1,7 @@
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
@@ -67,6 +69,22 @@ namespace QuaneniaSoftware.Tests.Shared
 				var link = Word(label, "link").Bounds;
 				label.Click(new Point(link.Left + link.Width / 2, link.Top + link.Height / 2));
 				Assert.Equal("https://example.org/", clicked);
+			}
+		}
+
+		[Fact]
+		public void AFractionalFontSizeIsReadTheSameInACultureWithADecimalComma()
+		{
+			var culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				using (var label = new MarkupLabel { Text = "<span style='font-size: 9.5pt'>small</span>" })
+					Assert.Equal(9.5f, Word(label, "small").Element.GetFont().Size);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
 			}
 		}
 

@@ -2,6 +2,7 @@ using QuaneniaSoftware.UI.WinForms.Drawing;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
@@ -219,9 +220,9 @@ public class MarkupLabelCssData
 									// the unit: "12pt" and "12px" both give 12, "9.5em" gives 9.5,
 									// and "12" gives 12.
 									if ((value.Length > 2) && !char.IsNumber(value[value.Length - 2]))
-										cssData.FontSize = Convert.ToSingle(value.Substring(0, value.Length - 2));
+										cssData.FontSize = Convert.ToSingle(value.Substring(0, value.Length - 2), CultureInfo.InvariantCulture);
 									else
-										cssData.FontSize = Convert.ToSingle(value);
+										cssData.FontSize = Convert.ToSingle(value, CultureInfo.InvariantCulture);
 								}
 								catch
 								{
