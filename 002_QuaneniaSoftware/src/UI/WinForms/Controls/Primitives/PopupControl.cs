@@ -231,7 +231,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
             if (base.Handle == IntPtr.Zero)
                 return IntPtr.Zero;
 
-            // The cached shadow handle is kept until the window is recreated or disposed.
+            // The cached shadow handle is kept until the visibility changes or the handle is recreated.
             // Enumerating thread windows on every activation message would be costly.
             if (this.shadowHandle != IntPtr.Zero)
                 return this.shadowHandle;
@@ -818,6 +818,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
                 // isUpdating stays set during handle creation, so WM_NCACTIVATE and key handling
                 // triggered by creation do not close the popup.
                 this.isUpdating = true;
+                this.shadowHandle = IntPtr.Zero;
                 base.OnHandleCreated(e);
             }
             finally
@@ -864,6 +865,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
             // does not go through HidePopup.
             if (!base.Visible)
                 this.HideChildPopups();
+
+            this.shadowHandle = IntPtr.Zero;
 
             base.OnVisibleChanged(e);
         }
