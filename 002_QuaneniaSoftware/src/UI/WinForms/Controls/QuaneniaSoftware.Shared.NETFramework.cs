@@ -439,6 +439,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls
                     }
                 }
             }
+            labelFont.Dispose();
         }
 
         protected override void OnMeasureItem(MeasureItemEventArgs e)
