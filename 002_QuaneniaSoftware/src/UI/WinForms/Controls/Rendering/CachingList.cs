@@ -24,6 +24,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
 		public void Clear()
 		{
 			mySingleItem = default(T);
+			myHasSingleItem = false;
 			myDictionary = null;
 			myList = null;
 		}
@@ -35,11 +36,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
         /// </summary>
         public int GetIndex(T item)
         {
-            if (item.Equals(mySingleItem))
+            if (item.Equals(mySingleItem) && (myIsReferenceType || myHasSingleItem))
                 return 0;
 
-            // An empty single slot holds null for reference types and default(T) for value types.
-            // The first item is stored there as index 0.
+            // An empty single slot holds null for reference types; for value types a flag records
+            // whether it is filled. The first item is stored there as index 0.
             if (myIsReferenceType)
             {
                 if (mySingleItem == null)
@@ -50,9 +51,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
             }
             else
             {
-                if (default(T).Equals(mySingleItem))
+                if (!myHasSingleItem)
                 {
                     mySingleItem = item;
+                    myHasSingleItem = true;
                     return 0;
                 }
             }
@@ -103,6 +105,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
 		private T mySingleItem;
 		private Dictionary<T, int> myDictionary;
 		private List<T> myList;
+		private bool myHasSingleItem;
 		private static readonly bool myIsReferenceType;
 
 	}
