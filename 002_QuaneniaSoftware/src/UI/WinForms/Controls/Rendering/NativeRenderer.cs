@@ -765,7 +765,7 @@ internal class NativeRenderer : DisposableObject {
 			NativeMethods.SetBkMode(renderHdc, 1);
 
 			var renderDIB = NativeMethods.CreateDIBSection(this.hdc, ref bitmapInfo, 0, out _, IntPtr.Zero, 0);
-			NativeMethods.SelectObject(renderHdc, renderDIB);
+			var previousBitmap = NativeMethods.SelectObject(renderHdc, renderDIB);
 			try {
 				// The destination pixels are copied in first, so areas the text doesn't touch
 				// blend onto themselves and stay as they were. Only the glyph pixels change.
@@ -793,6 +793,7 @@ internal class NativeRenderer : DisposableObject {
 				return result;
 			}
 			finally {
+				NativeMethods.SelectObject(renderHdc, previousBitmap);
 				NativeMethods.DeleteObject(renderDIB);
 				NativeMethods.DeleteDC(renderHdc);
 			}
@@ -867,7 +868,7 @@ internal class NativeRenderer : DisposableObject {
 		do {
 			// On S_OK, the out value holds the number of glyphs actually produced, and the arrays
 			// are trimmed to it below.
-			var hr = NativeMethods.ScriptShapeOpenType(this.hdc, ref scriptCache, ref analysis, scriptTag, scriptTag, null, null, 0, runText, runTextLength, tempglyphCount, runLogicalClusters, runCharProps, runGlyphs, runGlyphProps, out tempglyphCount);
+			var hr = NativeMethods.ScriptShapeOpenType(this.hdc, ref scriptCache, ref analysis, scriptTag, scriptTag, null, null, 0, runText, runTextLength, tempglyphCount, runLogicalClusters, runCharProps, runGlyphs, runGlyphProps, out var glyphsProduced);
 			switch ((uint)hr) {
 				// The return codes are compared as unsigned values, so the HRESULT is cast to
 				// uint.
@@ -882,6 +883,7 @@ internal class NativeRenderer : DisposableObject {
 				case 2147746304: // MissingFont: 
 					return TextShapeResult.MissingFont;
 				case 0: // S_OK
+					tempglyphCount = glyphsProduced;
 					Array.Resize(ref runGlyphs, tempglyphCount);
 					Array.Resize(ref runGlyphProps, tempglyphCount);
 
