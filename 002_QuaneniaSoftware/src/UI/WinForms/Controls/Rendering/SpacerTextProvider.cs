@@ -116,7 +116,7 @@ internal class SpacerTextProvider : ITextProvider {
 			// Starts from Length so that text which is entirely whitespace, with no spacers,
 			// yields Length.
 			var result = Length;
-			Translate(_wrappedProvider.FirstNonWhitespaceCharacterIndex, TextProviderTranslateModes.ToSourceText);
+			result = Math.Min(result, Translate(_wrappedProvider.FirstNonWhitespaceCharacterIndex, TextProviderTranslateModes.ToSourceText));
 			if (_spacers != null)
 				result = Math.Min(result, _spacers[0].CharacterIndex);
 			return result;
@@ -216,7 +216,7 @@ internal class SpacerTextProvider : ITextProvider {
 					characterIndex++;
 				}
 
-				return characterIndex;
+				return inBounds ? characterIndex : ~characterIndex;
 		}
 	}
 
