@@ -99,15 +99,15 @@ public class StringTextProvider : ITextProvider {
 		switch (modes) {
 			case TextProviderTranslateModes.FromSourceText:
 			case TextProviderTranslateModes.PositiveTracking:
-				// Valid indexes are 0 to Length - 1; index Length throws here, so an end-of-text
-				// position is not accepted by this provider.
-				if (characterIndex >= 0 && characterIndex < Length)
+				// Valid indexes are 0 to Length; index Length is the end-of-text position and is
+				// accepted by this provider.
+				if (characterIndex >= 0 && characterIndex <= Length)
 					return characterIndex;
 				throw new ArgumentOutOfRangeException("ArgumentOutOfRange_IndexMustBeLessOrEqual");
 
 			case TextProviderTranslateModes.ToSourceText:
 			case TextProviderTranslateModes.ToSourceText | TextProviderTranslateModes.PositiveTracking:
-				if (characterIndex >= 0 && characterIndex < Length)
+				if (characterIndex >= 0 && characterIndex <= Length)
 					return characterIndex;
 				throw new ArgumentOutOfRangeException("ArgumentOutOfRange_IndexMustBeLessOrEqual");
 		}
