@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls {
     /// <see langword="true"/> if <paramref name="obj" /> is equal to this instance; otherwise, <see langword="false"/>.
     /// </returns>
     public override bool Equals(object? obj) {
-      return false;
+      return ReferenceEquals(this, obj);
     }
 
     /// <summary>
