@@ -28,6 +28,7 @@ namespace QuaneniaSoftware.Tests.Shared
 			Assert.Equal(new Padding(5), converter.ConvertFromString("5"));
 			Assert.Equal("0", converter.ConvertToString(Padding.Empty));
 			Assert.Equal("1, 2, 3, 4", converter.ConvertToString(new Padding(1, 2, 3, 4)));
+			Assert.Equal(new Padding(1, 2, 3, 4), converter.ConvertFromString("1, 2, 3, 4"));
 
 			Assert.Equal(new Padding(1, 2, 3, 4), RoundTripThroughInstanceDescriptor(new Padding(1, 2, 3, 4)));
 			Assert.Equal(new Padding(7), RoundTripThroughInstanceDescriptor(new Padding(7)));

@@ -40,14 +40,17 @@ internal class PaddingConverter : ExpandableNullableObjectConverter
 	/// <summary><inheritdoc /></summary>
 	public override object? ConvertFrom(ITypeDescriptorContext? context, CultureInfo? culture, object? value)
 	{
-		// Only a single integer is parsed here, giving a padding with equal sides: "5" becomes
-		// Padding(5). Any other text, such as a four-value list, makes int.Parse throw. The
+		// A single integer gives a padding with equal sides: "5" becomes Padding(5). A four-value
+		// list is read as Left, Top, Right, Bottom. Any other text makes int.Parse throw. The
 		// exception is discarded and the value goes to the base converter.
 		if (value is string)
 		{
 			string wholeString = value.ToString()!;
 			try
 			{
+				string[] parts = wholeString.Split(',');
+				if (parts.Length == 4)
+					return new Padding(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]), int.Parse(parts[3]));
 				return new Padding(int.Parse(wholeString));
 			}
 			catch { }
