@@ -44,6 +44,13 @@ namespace QuaneniaSoftware.Tests.Shared
 				Assert.Equal(new RectangleF(0.5f, 2.5f, 4, 4), path.GetBounds());
 				Assert.True(path.IsVisible(2.5f, 4.5f));
 			}
+
+			// A relative quarter arc from a fractional point ends its radius away on both axes.
+			using (var path = DrawingHelper.ParseXamlGeometry("M 1.1,1.1 a 1,1 0 0 1 1,1"))
+			{
+				Assert.Equal(2.1, path.GetLastPoint().X, 3);
+				Assert.Equal(2.1, path.GetLastPoint().Y, 3);
+			}
 		}
 
 		[Fact]

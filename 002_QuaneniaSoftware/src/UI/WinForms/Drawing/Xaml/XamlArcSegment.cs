@@ -69,8 +69,8 @@ internal class XamlArcSegment : XamlPathSegment
             }
             else
             {
-                var offsetX = endPoint.X - builder.CurrentPoint.X;
-                var offsetY = endPoint.Y - builder.CurrentPoint.Y;
+                var offsetX = this.IsRelative ? this.EndPoint.X : endPoint.X - builder.CurrentPoint.X;
+                var offsetY = this.IsRelative ? this.EndPoint.Y : endPoint.Y - builder.CurrentPoint.Y;
 
                 // The offset must equal the radius on both axes, exactly as floats, so rounding in
                 // the markup makes a valid quarter arc throw.
