@@ -94,10 +94,12 @@ public class XamlGlyphImageRepository : DisposableObject {
 	) {
 		XamlGlyph xamlGlyph = null;
 		// An empty size means the glyph's canvas size is used, which needs a glyph lookup before
-		// the cache key can be built. This lookup runs outside the lock.
+		// the cache key can be built. This lookup takes the lock on its own.
 		if (unscaledImageSize.IsEmpty) {
-			if (!this.glyphs.TryGetValue(glyphKey, out xamlGlyph))
-				throw new KeyNotFoundException();
+			lock (this.syncRoot) {
+				if (!this.glyphs.TryGetValue(glyphKey, out xamlGlyph))
+					throw new KeyNotFoundException();
+			}
 			unscaledImageSize = xamlGlyph.CanvasSize;
 		}
 		Size size = DpiHelper.ScaleSize(unscaledImageSize, scaleFactor);
