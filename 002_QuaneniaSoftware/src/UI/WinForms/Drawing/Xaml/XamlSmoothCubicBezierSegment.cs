@@ -26,16 +26,20 @@ internal class XamlSmoothCubicBezierSegment : XamlPathSegment
 
 	/// <summary>
 	/// Chooses the first control point of this smooth curve from the previous command's second
-	/// control point; after any other command, or none, the current point is used.
+	/// control point, made absolute; after any other command, or none, the current point is used.
 	/// </summary>
 	private PointF GetLastCommandControlPoint2(XamlGraphicsPathBuilder builder)
 	{
 		// Only cubic and smooth cubic predecessors contribute; lines and moves fall through to the
-		// current point.
+		// current point. A relative predecessor's point is an offset from its start, which lies its
+		// end point's offset before the current point.
+		PointF ToAbsolute(XamlPathSegment command, PointF controlPoint2, PointF endPoint) => command.IsRelative
+			? new PointF(builder.CurrentPoint.X - endPoint.X + controlPoint2.X, builder.CurrentPoint.Y - endPoint.Y + controlPoint2.Y)
+			: controlPoint2;
 		if (builder.LastCommand is XamlBezierSegment xamlBezierSegmentCommand)
-			return xamlBezierSegmentCommand.ControlPoint2;
+			return ToAbsolute(xamlBezierSegmentCommand, xamlBezierSegmentCommand.ControlPoint2, xamlBezierSegmentCommand.EndPoint);
 		if (builder.LastCommand is XamlSmoothCubicBezierSegment xamlSmoothCubicBezierSegmentCommand)
-			return xamlSmoothCubicBezierSegmentCommand.ControlPoint2;
+			return ToAbsolute(xamlSmoothCubicBezierSegmentCommand, xamlSmoothCubicBezierSegmentCommand.ControlPoint2, xamlSmoothCubicBezierSegmentCommand.EndPoint);
 		return builder.CurrentPoint;
 	}
 
@@ -45,9 +49,13 @@ internal class XamlSmoothCubicBezierSegment : XamlPathSegment
 	/// <param name="builder">The <see cref="XamlGraphicsPathBuilder"/> to use.</param>
 	public override void AddToPath(XamlGraphicsPathBuilder builder)
 	{
-		// The point is passed unchanged, not mirrored about the current point, and
-		// AddBezierSegment receives IsRelative along with it.
-		var controlPoint1 = this.GetLastCommandControlPoint2(builder);
+		// The point is mirrored about the current point, and AddBezierSegment receives
+		// IsRelative along with it, so a relative segment gets the offset from the current point.
+		var currentPoint = builder.CurrentPoint;
+		var previousControlPoint = this.GetLastCommandControlPoint2(builder);
+		var controlPoint1 = this.IsRelative
+			? new PointF(currentPoint.X - previousControlPoint.X, currentPoint.Y - previousControlPoint.Y)
+			: new PointF((2 * currentPoint.X) - previousControlPoint.X, (2 * currentPoint.Y) - previousControlPoint.Y);
 		XamlBezierSegment.AddBezierSegment(builder, controlPoint1, this.ControlPoint2, this.EndPoint, this.IsRelative);
 	}
 
