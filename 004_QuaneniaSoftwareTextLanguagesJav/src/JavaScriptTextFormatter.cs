@@ -229,10 +229,11 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
           GetIndentStack().Insert(0, entry);
         }
         if (GetReader() != null) {
-          // Only the document start counts as line start; any other start offset is treated as
-          // mid-line until a line terminator is read.
-          SetAtLineStart(GetReader().Offset == 0);
-          SetPendingIndent(GetReader().Offset == 0);
+          // The document start or an offset directly after a line break counts as line start; any
+          // other start offset is treated as mid-line until a line terminator is read.
+          bool startsLine = (GetReader().Offset == 0) || (GetReader().Snapshot[GetReader().Offset - 1] == '\n');
+          SetAtLineStart(startsLine);
+          SetPendingIndent(startsLine);
         }
       }
 

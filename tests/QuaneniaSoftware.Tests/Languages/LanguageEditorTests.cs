@@ -67,6 +67,13 @@ namespace QuaneniaSoftware.Tests.Languages
 				editor.Document.SetText("{\"a\":[1,2]}");
 				items["formatDocumentMenuItem"].PerformClick();
 				Assert.Equal("{\n\t\"a\": [\n\t\t1,\n\t\t2\n\t]\n}", editor.Document.CurrentSnapshot.Text);
+
+				// A selection from the start of an indented line formats that line from its start.
+				items["javaScriptDocumentMenuItem"].PerformClick();
+				editor.Document.SetText("if (a) {\n\tb();\n\t}\n");
+				editor.ActiveView.Selection.SelectRange(new TextRange(15, 18));
+				items["formatSelectionMenuItem"].PerformClick();
+				Assert.Equal("if (a) {\n\tb();\n}\n", editor.Document.CurrentSnapshot.Text);
 				form.Close();
 			}
 		}
