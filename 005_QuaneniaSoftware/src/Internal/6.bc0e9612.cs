@@ -158,8 +158,7 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     IHighlightingStyle highlightingStyle)
   {
     // Characters other than ASCII letters, digits and hyphen are replaced by an underscore-led
-    // code, giving a valid class name. Keys made only of allowed characters produce the same text
-    // in both forms.
+    // code, giving a valid class name.
     if (!string.IsNullOrEmpty(key))
     {
       System.Text.StringBuilder stringBuilder1 = new System.Text.StringBuilder();
@@ -174,8 +173,8 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
         }
         else
         {
-          stringBuilder1.Append("_" + ((int) c).ToString("00x", (IFormatProvider) CultureInfo.InvariantCulture));
-          stringBuilder2.Append("_" + ((int) c).ToString("0000x", (IFormatProvider) CultureInfo.InvariantCulture) + " ");
+          stringBuilder1.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
+          stringBuilder2.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
         }
       }
       // The first form becomes a style sheet selector and the second is written into span class
@@ -316,11 +315,11 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     switch (this.LineTerminator)
     {
       case LineTerminator.CarriageReturn:
-        return str.Replace("\n", "\r");
+        return str.Replace("\r\n", "\r");
       case LineTerminator.Newline:
-        return str;
+        return str.Replace("\r\n", "\n");
       default:
-        return str.Replace("\n", "\r\n");
+        return str;
     }
   }
 }

@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			string html = page.Export(document.CurrentSnapshot, ranges);
 			Assert.StartsWith("<!doctype html", html);
 			Assert.Contains("<title>Example</title>", html);
-			Assert.Contains("<span style=\"color:#0000ff;font-weight:bold;\">If</span> a &lt; <span style=\"color:#098658;\">1</span> <span style=\"color:#0000ff;font-weight:bold;\">Then</span>\r\n", html);
+			Assert.Contains("<span style=\"color:#0000ff;font-weight:bold;\">If</span> a &lt; <span style=\"color:#098658;\">1</span> <span style=\"color:#0000ff;font-weight:bold;\">Then</span>\n", html);
 			Assert.Contains("<span style=\"color:#a31515;\">&quot;x&quot;</span></pre>", html);
 
 			string classes = factory.CreateHtmlClassBased().Export(document.CurrentSnapshot, ranges);

@@ -23,8 +23,7 @@ namespace QuaneniaSoftware.Text.Exporters {
 		/// <summary>
 		/// Gets or sets the line terminator with which the text is written.
 		/// </summary>
-		/// <value>The <see cref="Text.LineTerminator"/>. The default is <see cref="LineTerminator.Newline"/>, with which the
-		/// exporters keep the line breaks they write.</value>
+		/// <value>The <see cref="Text.LineTerminator"/>. The default is <see cref="LineTerminator.Newline"/>.</value>
 		public LineTerminator LineTerminator { get; set; }
 
 	}
