@@ -364,14 +364,17 @@ namespace QuaneniaSoftware.Internal
         /// <param name="primaryIndex">The primary index or <see langword="null"/> to keep any previously assigned primary index.</param>
         public void SelectRanges(TextPositionRange[] ranges, int? primaryIndex = null)
         {
-            // When the count matches, the caller's array is sorted in place by start position. It
-            // is then copied over one slot at a time, with no merging.
+            // When the count matches, the caller's array is sorted in place by first position. It
+            // is then copied over one slot at a time, and adjacent or overlapping ranges are merged.
             if (ranges.Length == _ranges.Count)
             {
-                Array.Sort(ranges, delegate (TextPositionRange x, TextPositionRange y) { return x.StartPosition.CompareTo(y.StartPosition); });
+                Array.Sort(ranges, delegate (TextPositionRange x, TextPositionRange y) { return x.FirstPosition.CompareTo(y.FirstPosition); });
 
                 for (int index = ranges.Length - 1; index >= 0; index--)
                     _ranges[index] = ranges[index];
+
+                for (int index = 0; index < this._ranges.Count; index++)
+                    this.Merge(index);
 
                 _updateCachedValues();
             }
