@@ -28,8 +28,8 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Walks adjacent pairs once; after a merge the loop index still advances, so a range that
-		/// now also overlaps the one after it stays unmerged until the next pass.
+		/// Walks adjacent pairs; after a merge the same index is compared again, so a range that
+		/// now also overlaps the one after it is merged as well.
 		/// </summary>
 		private void MergeOverlappingRanges()
 		{
@@ -58,6 +58,8 @@ namespace QuaneniaSoftware.Internal
 					// was the absorbed range now points at the merged range.
 					if (this.primaryIndex > index)
 						this.primaryIndex--;
+
+					index--;
 				}
 			}
 		}
@@ -183,10 +185,12 @@ namespace QuaneniaSoftware.Internal
 			// Insert the new range
 			this.ranges.Insert(insertionIndex, range);
 
-			// Without makePrimaryRange the primary index is left unchanged, even if the insertion
-			// shifted which range it points at.
+			// Without makePrimaryRange the primary index shifts up when the insertion lands before
+			// or at it, so it keeps pointing at the same range.
 			if (makePrimaryRange)
 				this.primaryIndex = insertionIndex;
+			else if ((this.ranges.Count > 1) && (this.primaryIndex >= insertionIndex))
+				this.primaryIndex++;
 
 			// An inserted range whose end reaches the next range's start is combined with it.
 			this.MergeWithFollowingRanges(insertionIndex);
@@ -416,11 +420,11 @@ namespace QuaneniaSoftware.Internal
 		/// </exception>
 		public void pdl(TextPositionRange[] ranges, int? selectedRangeIndex = null)
 		{
-			// Equal counts reuse the existing list slots: sort by start, overwrite, then merge
+			// Equal counts reuse the existing list slots: sort by first position, overwrite, then merge
 			// overlaps, which can lower Count.
 			if (ranges.Length == this.ranges.Count)
 			{
-				Array.Sort(ranges, (x, y) => x.StartPosition.CompareTo(y.StartPosition));
+				Array.Sort(ranges, (x, y) => x.FirstPosition.CompareTo(y.FirstPosition));
 				for (int i = ranges.Length - 1; i >= 0; i--)
 					this.ranges[i] = ranges[i];
 
