@@ -59,10 +59,9 @@ namespace QuaneniaSoftware.Internal
         protected override void SetDataCore(string format, object data, bool autoConvert)
         {
             // A null value removes the format instead of storing it. A non-null value for a format
-            // already present makes Dictionary.Add throw ArgumentException rather than replace the
-            // entry.
+            // already present replaces the entry.
             if (data != null)
-                dataItems.Add(format, data);
+                dataItems[format] = data;
             else if (GetDataPresent(format))
                 dataItems.Remove(format);
         }
