@@ -142,6 +142,7 @@ namespace QuaneniaSoftware.Internal {
 		/// </summary>
 		private void UpdateCaretPositions(ITextPositionRangeCollection ranges, ITextViewLineCollection lines) {
 			int caretIndex = 0;
+			int primaryCaretIndex = -1;
 			if (lines.Count > 0) {
 				int rangeIndex = ranges.BinarySearch(lines[0].StartPosition);
 				// A negative result is the bitwise complement of the insertion point, which is the
@@ -162,6 +163,8 @@ namespace QuaneniaSoftware.Internal {
 								if (position.HasFarAffinity && position == maxPosition && !line.HasHardLineBreak && !line.IsLastLine)
 									break;
 								Rectangle bounds = editor.MXT(line, position);
+								if (rangeIndex == ranges.PrimaryIndex)
+									primaryCaretIndex = caretIndex;
 								IAdornment caret = this.GetCaret(editor, caretIndex++);
 								// The caret's Y offset is relative to the line, so the line's top
 								// is added to get a text-area location.
@@ -189,6 +192,7 @@ namespace QuaneniaSoftware.Internal {
 			// Carets beyond the number placed in this pass are stale, for instance after
 			// selections merge or scroll out of view.
 			this.RemoveCarets(caretIndex);
+			this.primaryIndex = primaryCaretIndex;
 			this.UpdateCaretOpacities(this.View.SyntaxEditor.x01());
 		}
 
