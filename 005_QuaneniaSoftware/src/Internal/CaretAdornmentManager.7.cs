@@ -199,6 +199,7 @@ namespace QuaneniaSoftware.Internal {
 			// Counts the carets placed in this pass; every adornment at or above this count is
 			// removed at the end.
 			int adornmentCount = 0;
+			int primaryAdornmentIndex = -1;
 
 			// Determine the first range that has an end greater than the start of the first visible view line
 			if (visibleViewLineCollection.Count > 0) {
@@ -229,6 +230,8 @@ namespace QuaneniaSoftware.Internal {
 									break;
 
 								Rectangle columnBounds = caretLayer.Np1(viewLine, normalizedRangePosition);
+								if (rangeIndex == this.lastPrimaryRangeIndex)
+									primaryAdornmentIndex = adornmentCount;
 								var adornment = this.GetAdornment(caretLayer, adornmentCount++);
 								// Np1 gives bounds relative to the view line, so the line's text Y
 								// offset is added to place the caret in text-area coordinates.
@@ -260,6 +263,7 @@ namespace QuaneniaSoftware.Internal {
 			// Cleanup runs before the opacity update so that only adornments still in use are
 			// refreshed, including the primary one at lastPrimaryRangeIndex.
 			this.InternalCleanAdornments(adornmentCount);
+			this.lastPrimaryRangeIndex = primaryAdornmentIndex;
 			this.InternalUpdateDisplay(this.View.SyntaxEditor.T89());
 		}
 		#endregion
