@@ -127,6 +127,10 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
 								break;
 							}
 							Rectangle bounds = editor.I9V(viewLine, position);
+							if (index == ranges.PrimaryIndex)
+							{
+								this.primaryIndex = count;
+							}
 							IAdornment adornment = this.GetAdornment(editor, count++);
 							adornment.Location = new Point(bounds.X, viewLine.TextBounds.Y + bounds.Y);
 							CaretElement element = adornment.VisualElement as CaretElement;
@@ -235,7 +239,7 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
 				{
 					new TextPositionRange(textPosition.Value)
 				}, 0)) : editorView.Selection.Ranges;
-				this.primaryIndex = ranges.PrimaryIndex;
+				this.primaryIndex = -1;
 				this.UpdateCaretAdornments(ranges, visibleViewLines);
 			}
 		}
