@@ -88,8 +88,8 @@ namespace QuaneniaSoftware.Internal {
 				range = range.TranslateTo(range.Snapshot.Document.CurrentSnapshot, TextRangeTrackingModes.Default);
 			}
 
-			// This records the range's own version, not the version it was moved to.
-			this.lastVersionNumber = versionNumber;
+			// This records the highest range version handled, so an older range never lowers it.
+			this.lastVersionNumber = Math.Max(this.lastVersionNumber, versionNumber);
 			return range;
 		}
 
