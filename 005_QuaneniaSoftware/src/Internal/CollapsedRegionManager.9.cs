@@ -91,8 +91,8 @@ namespace QuaneniaSoftware.Internal
                 range = range.TranslateTo(range.Snapshot.Document.CurrentSnapshot, TextRangeTrackingModes.Default);
             }
 
-            // lastVersionNumber records the version as passed in, before any translation.
-            lastVersionNumber = versionNumber;
+            // lastVersionNumber records the version after any translation.
+            lastVersionNumber = range.Snapshot?.Version.Number ?? 0;
 
             return range;
         }
