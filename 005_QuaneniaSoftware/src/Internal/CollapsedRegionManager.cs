@@ -103,7 +103,7 @@ namespace QuaneniaSoftware.Internal {
 
 			// Remembers the version just handled so the next call can tell whether its range comes
 			// from an older snapshot.
-			this.lastKnownVersionNumber = versionNumber;
+			this.lastKnownVersionNumber = Math.Max(this.lastKnownVersionNumber, versionNumber);
 			return range;
 		}
 
