@@ -138,10 +138,9 @@ namespace QuaneniaSoftware.Internal {
 			}
 			else
 			{
-				// A name without an assembly part never reaches Type.GetType and always yields
-				// null.
+				// A name without an assembly part is looked up with Type.GetType.
 				HT0();
-				return null;
+				return Type.GetType(typeName, false, true);
 			}
 			// Reached only when no loaded assembly matched the assembly part.
 			return Type.GetType(typeName, false, true);
