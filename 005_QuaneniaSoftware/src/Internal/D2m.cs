@@ -138,6 +138,7 @@ namespace QuaneniaSoftware.Internal
 		// Fields
 		private global::System.Windows.Forms.Timer timer;
 		private bool isInTick;
+		private bool isPollPending;
 		private object syncRoot;
 		private List<DispatcherTimer> timers;
 
@@ -184,17 +185,21 @@ namespace QuaneniaSoftware.Internal
 		}
 
 		/// <summary>
-		/// Runs on the UI thread from the timer tick and from Start and Stop; the flag drops nested
-		/// calls made by a callback that starts or stops a timer.
+		/// Runs on the UI thread from the timer tick and from Start and Stop; the flag turns nested
+		/// calls made by a callback that starts or stops a timer into another poll soon after.
 		/// </summary>
 		private void DoPoll()
 		{
 			if (isInTick)
+			{
+				isPollPending = true;
 				return;
+			}
 
 			try
 			{
 				isInTick = true;
+				isPollPending = false;
 				int delay = int.MaxValue;
 				
 				lock (syncRoot)
@@ -237,6 +242,10 @@ namespace QuaneniaSoftware.Internal
 						}
 					}
 				}
+				// A callback may have started a timer the loop already passed, so another
+				// poll comes soon to count it.
+				if (isPollPending)
+					delay = Math.Min(delay, 50);
 
 				// Delay stays int.MaxValue when no timer is enabled, which stops the shared timer
 				// instead of arming it.
@@ -257,8 +266,8 @@ namespace QuaneniaSoftware.Internal
 		{
 			Stop(item);
 			// The interval is capped at 32767 ms; a request of 60000 runs after about 33 seconds.
-			item.SetInterval(Math.Min(32767, interval));
-			item.SetStart(DateTime.Now);
+			item.SetInterval(Math.Max(1, Math.Min(32767, interval)));
+			item.SetStart(interval > 0 ? DateTime.Now : DateTime.Now.AddMilliseconds(-1));
 			// Polling right away lets a zero or already elapsed interval fire immediately and
 			// re-arms the shared timer for the new due time.
 			DoPoll();
