@@ -197,9 +197,8 @@ namespace QuaneniaSoftware.Internal {
 				return (null)!;
 			}
 
-			// The "position" prefix makes the first field non-numeric, so the four-field reader
-			// gets five fields and returns Empty for this text.
-			var result = $"position;{positionRange.StartPosition.Line};{positionRange.StartPosition.Character};{positionRange.EndPosition.Line};{positionRange.EndPosition.Character}";
+			// Four numeric fields, matching the layout the position range reader expects.
+			var result = $"{positionRange.StartPosition.Line};{positionRange.StartPosition.Character};{positionRange.EndPosition.Line};{positionRange.EndPosition.Character}";
 
 			if (textRanges == null || textRanges.Count == 0) {
 				return result;
@@ -215,9 +214,9 @@ namespace QuaneniaSoftware.Internal {
 			return builder.ToString();
 		}
         /// <summary>
-        /// The "text" prefix makes three fields, which the two-field reader rejects.
+        /// Two numeric fields, matching the layout the text range reader expects.
         /// </summary>
-        private static string? FormatData(TextRange textRange) => textRange.IsDeleted ? (null!) : $"text;{textRange.FirstOffset};{textRange.EndOffset}";
+        private static string? FormatData(TextRange textRange) => textRange.IsDeleted ? (null!) : $"{textRange.FirstOffset};{textRange.EndOffset}";
         #endregion
 
         #region AddTextFormat
