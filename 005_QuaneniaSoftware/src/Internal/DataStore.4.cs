@@ -181,10 +181,9 @@ namespace QuaneniaSoftware.Internal
         /// <returns>The ranges.</returns>
         internal Tuple<TextPositionRange, List<TextRange>>? GetRanges()
         {
-            // The range record shares the UnicodeText slot with plain text, so ordinary copied
-            // text read here usually fails to parse as four numbers and yields null rather than
-            // ranges.
-            ConvertStringToRanges(GetData(DataFormats.UnicodeText) as string, out TextPositionRange viewSelectionRange, out List<TextRange>? textRangeList);
+            // The range record is kept in its own format, apart from the plain text, so a missing
+            // or malformed record yields null rather than ranges.
+            ConvertStringToRanges(GetData("application/x-syntax-ranges-selection") as string, out TextPositionRange viewSelectionRange, out List<TextRange>? textRangeList);
 
             // An empty view selection means the data was missing or malformed, and any parsed text
             // ranges are ignored in that case.
@@ -253,7 +252,7 @@ namespace QuaneniaSoftware.Internal
         private static string? ConvertRangesToString(TextPositionRange viewSelectionRange, IList<TextRange>? textRanges)
         {
             // With no view selection nothing is written, and SetRanges then stores null under
-            // UnicodeText.
+            // the range record format.
             if (viewSelectionRange.IsEmpty)
             {
                 return null;
@@ -318,9 +317,9 @@ namespace QuaneniaSoftware.Internal
 
             string? value = ConvertRangesToString(editorView.Selection.PositionRange, editorView.Selection.GetTextRanges());
 
-            // This overwrites any plain text already stored under UnicodeText with the range
-            // record.
-            SetData(DataFormats.UnicodeText, value!, autoConvert: false);
+            // The range record is kept in its own format so plain text stored under UnicodeText
+            // stays intact.
+            SetData("application/x-syntax-ranges-selection", value!, autoConvert: false);
         }
 
         #region IDataStore Members
