@@ -177,6 +177,7 @@ namespace QuaneniaSoftware.Internal
 		private const int UIntervalFloor = 50;
 		private System.Windows.Forms.Timer thisFormsTimer;
 		private bool isTickHandlerExecuting;
+		private bool isRescanRequested;
 		private object thisLockObject;
 		private List<Debouncer.DebouncedAction> thisThrottleActions;
 
@@ -251,14 +252,19 @@ namespace QuaneniaSoftware.Internal
 		private void HandleFormsTimerTick()
 		{
 			// Reentrancy guard. ResetTimer and StopAction call this method, possibly from inside
-			// an invoked action, so a nested call returns immediately instead of rescanning.
-			if (isTickHandlerExecuting)
+			// an invoked action, so a nested call only requests a rescan, which runs after the current one.
+			if (isTickHandlerExecuting) {
+				isRescanRequested = true;
 				return;
+			}
 
 			try {
 				isTickHandlerExecuting = true;
 
-				int minMillisecondIdle = Int32.MaxValue;
+				int minMillisecondIdle;
+				do {
+				isRescanRequested = false;
+				minMillisecondIdle = Int32.MaxValue;
 				lock (thisLockObject) {
 					// The list is walked backwards with a bounds check, so actions removed during
 					// an invocation do not cause an out-of-range index.
@@ -287,6 +293,7 @@ namespace QuaneniaSoftware.Internal
 						index--;
 					}
 				}
+				} while (isRescanRequested);
 
 				// Int32.MaxValue means no action is still pending, so the timer is stopped.
 				if ((minMillisecondIdle > 0) && (minMillisecondIdle != Int32.MaxValue)) {
