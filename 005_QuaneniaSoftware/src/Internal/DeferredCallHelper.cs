@@ -13,6 +13,7 @@ internal class DeferredCallHelper
 
 	private System.Windows.Forms.Timer? _timer;
 	private bool _isInternalUpdate;
+	private bool _isUpdatePending;
 	/// <summary>
 	/// Guards the call list; the timer, the flag and each call's fields are not protected by it.
 	/// </summary>
@@ -54,9 +55,12 @@ internal class DeferredCallHelper
 	private void OnTimerTick()
 	{
 		// Re-entrancy guard: actions, Reset and Stop all come back here, and a nested pass is
-		// dropped while one is running.
+		// turned into a repeat of the running one.
 		if (_isInternalUpdate)
+		{
+			_isUpdatePending = true;
 			return;
+		}
 
 		try
 		{
@@ -66,6 +70,10 @@ internal class DeferredCallHelper
 			var minimumDelayMS = int.MaxValue;
 			lock (_syncRoot)
 			{
+				do
+				{
+				_isUpdatePending = false;
+				minimumDelayMS = int.MaxValue;
 				// Walks backwards and checks the count each time, since an invoked action may
 				// remove calls from the list.
 				for (var index = _deferredCalls.Count - 1; index >= 0; index--)
@@ -105,6 +113,7 @@ internal class DeferredCallHelper
 						}
 					}
 				}
+				} while (_isUpdatePending);
 			}
 
 			// With no enabled call left the value stays int.MaxValue and the timer stops.
