@@ -50,11 +50,11 @@ internal class DictionaryDataStore : G3D
 	/// <param name="data">The data to store. If null, the data stored in the specified format is removed.</param>
 	protected override void JFFZ(string format, object? data, bool convert)
 	{
-		// A non-null value uses Add, so setting a format that is already present throws rather
-		// than replacing it.
+		// A non-null value is stored with the indexer, so setting a format that is already present
+		// replaces it.
 		if (data != null)
 		{
-			this.data.Add(format, data);
+			this.data[format] = data;
 		}
 		else if (GetDataPresent(format))
 		{
