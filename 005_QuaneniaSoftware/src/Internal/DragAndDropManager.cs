@@ -394,6 +394,7 @@ namespace QuaneniaSoftware.Internal
 
 							// Output the drag effect that was used
 							SetEffect(e, effect);
+							return;
 						}
 					}
 				}
