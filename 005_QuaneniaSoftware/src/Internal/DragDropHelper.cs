@@ -582,6 +582,7 @@ namespace QuaneniaSoftware.Internal
 								editorView.Selection.StartOffset = caretPosition.Offset;
 								editorView.ReplaceSelectedText(TextChangeTypes.DragAndDrop, previewPositionData.Text, options);
 								setEditorDragDropEffect(e, dragDropEffects);
+								return;
 							}
 						}
 					}
