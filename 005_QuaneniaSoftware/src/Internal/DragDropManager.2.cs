@@ -333,6 +333,7 @@ namespace QuaneniaSoftware.Internal {
 
     private void DoDragDrop(EditorView editorView, DragEventArgs dragEventArgs) {
       try {
+        var resultEffect = DragDropEffects.None;
         if (this.isInternalDragActive && dragEventArgs.Data != null) {
           var dragDropEventArgs = this.GetAndRaiseDragDropInfo(editorView, PasteDragDropAction.DragDrop, dragEventArgs);
 
@@ -372,14 +373,15 @@ namespace QuaneniaSoftware.Internal {
               editorView.Selection.StartOffset = dropPosition.Offset;
               editorView.ReplaceSelectedText(TextChangeTypes.DragAndDrop, dragEventInfo.Text, options);
               SetEffect(dragEventArgs, dragDropEffects);
+              resultEffect = dragDropEffects;
             }
           }
         }
 
-        // This runs for every drop, so the drop target always reports None; any Copy set above is
-        // overwritten. Only a drag started by BeginDragDrop in this control sees a Move result in
-        // DoDragDone.
-        SetEffect(dragEventArgs, DragDropEffects.None);
+        // This runs for every drop, so the drop target reports None unless text was inserted above,
+        // in which case the effect chosen there is reported and a Move lets the source delete the
+        // text in DoDragDone.
+        SetEffect(dragEventArgs, resultEffect);
       } finally {
         // The finally block resets the drag state and restores the insert indicator even when the
         // text change throws.
