@@ -361,6 +361,7 @@ internal partial class Drs
                         view.Selection.StartOffset = dropOffset.Offset;
                         view.ReplaceSelectedText(QuaneniaSoftware.Text.TextChangeTypes.DragAndDrop, info.Text, options);
                         Drs.SetEffect(e, effect);
+                        return;
                     }
                 }
             }
