@@ -710,8 +710,13 @@ namespace QuaneniaSoftware.Internal
 						if (manager.ActiveMode != OutliningMode.Automatic)
 						{
 							result = Math.Max(result, Kun());
+							// SuD moves the node's children, which lie before the deletion, up into
+							// its place; the walk goes on after them.
+							int movedCount = currentNode.mHp() ? currentNode.dHB().Count : 0;
 							SuD(true);
+							childIndex += movedCount;
 							removed = true;
+							descend = true;
 						}
 						else
 						{
