@@ -32,7 +32,7 @@ namespace QuaneniaSoftware.Internal
             Add(default(TextPositionRange), false, false);
         }
         /// <summary>
-        /// Single forward pass that assumes the list is already sorted by start; each merge leaves
+        /// Single forward pass that assumes the list is already sorted by first position; each merge leaves
         /// i in place through RemoveAt, so a chain like [0,5],[3,8],[7,9] folds into [0,9].
         /// </summary>
         private void MergeOverlappingRanges()
@@ -59,6 +59,7 @@ namespace QuaneniaSoftware.Internal
                     {
                         primaryRangeIndex--;
                     }
+                    i--;
                 }
             }
         }
@@ -182,6 +183,10 @@ namespace QuaneniaSoftware.Internal
             {
                 primaryRangeIndex = i;
             }
+            else if (ranges.Count > 1 && i <= primaryRangeIndex)
+            {
+                primaryRangeIndex++;
+            }
             MergeFollowingRanges(i);
             return true;
         }
@@ -285,11 +290,11 @@ namespace QuaneniaSoftware.Internal
         }
         public void SetRanges(TextPositionRange[] orderedRanges, int? primaryIndex = null)
         {
-            // Same count means an in-place replacement: input is sorted by start, copied over and
+            // Same count means an in-place replacement: input is sorted by first position, copied over and
             // merged. The caller's array is sorted in place.
             if (orderedRanges.Length == ranges.Count)
             {
-                System.Array.Sort(orderedRanges, (TextPositionRange x, TextPositionRange y) => x.StartPosition.CompareTo(y.StartPosition));
+                System.Array.Sort(orderedRanges, (TextPositionRange x, TextPositionRange y) => x.FirstPosition.CompareTo(y.FirstPosition));
                 for (int num = orderedRanges.Length - 1; num >= 0; num--)
                 {
                     ranges[num] = orderedRanges[num];
