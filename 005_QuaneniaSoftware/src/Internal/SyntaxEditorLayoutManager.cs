@@ -371,9 +371,15 @@ internal class SyntaxEditorLayoutManager
             return;
         }
 
-        // A live editor that already has views is reduced to the default view alone.
+        // A live editor that already has views is reduced to the default view alone: resetting its
+        // split percentage closes the upper view, so the editor's split state follows.
         if (HasView(EditorViewPlacement.Upper))
-            CloseView(editor, EditorViewPlacement.Upper);
+        {
+            if (editor.IsDisposed)
+                CloseView(editor, EditorViewPlacement.Upper);
+            else
+                editor.HorizontalSplitPercentage = 0;
+        }
 
         // The default view is closed only once the editor is disposed, leaving no open views.
         if (editor.IsDisposed && HasView(EditorViewPlacement.Default))

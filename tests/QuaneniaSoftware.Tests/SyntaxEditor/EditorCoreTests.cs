@@ -267,6 +267,21 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void ResettingTheViewsRemovesTheSplitAndTheViewSplitsAgain()
+		{
+			var editor = new Editor { HasHorizontalSplit = true };
+			using (Form form = Show(editor, Lines(100)))
+			{
+				editor.ResetViews();
+				Application.DoEvents();
+				Assert.Null(editor.GetView(EditorViewPlacement.Upper));
+				editor.HasHorizontalSplit = true;
+				Application.DoEvents();
+				Assert.NotNull(editor.GetView(EditorViewPlacement.Upper));
+			}
+		}
+
+		[Fact]
 		public void VisualOptionsDrawTheCurrentLineGuidesWhitespaceWrapAndCaretKinds()
 		{
 			var editor = new Editor { AreIndentationGuidesVisible = true };
