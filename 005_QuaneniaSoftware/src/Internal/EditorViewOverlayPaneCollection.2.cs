@@ -147,7 +147,11 @@ namespace QuaneniaSoftware.Internal {
 						SyntaxEditor.CloseOverlayPanes(item.Key);
 						break;
 					case OverlayPaneInstanceKind.SinglePerView:
-						this.Remove(item.Key);
+						int existingIndex = this.IndexOf(item.Key);
+						if (existingIndex != -1) {
+							this.RemoveAt(existingIndex);
+							if (existingIndex < index) index--;
+						}
 						break;
 				}
 			}
