@@ -139,6 +139,10 @@ namespace QuaneniaSoftware.Internal
 					break;
 				}
 			}
+			if (this.closeRequestListener == null)
+			{
+				this.UpdateCloseRequestListener(true);
+			}
 			base.InsertItem(index, item);
 			QuaneniaSoftware.Internal.OverlayPaneAdornmentManager adornmentManager = this.view.GetAdornmentManagers().GetOrCreate(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.AdornmentLayerDefinitions.OverlayPanes.Key, new System.Lazy<QuaneniaSoftware.Internal.AdornmentManagerBase>(() => new QuaneniaSoftware.Internal.OverlayPaneAdornmentManager())) as QuaneniaSoftware.Internal.OverlayPaneAdornmentManager;
 			if (adornmentManager != null)
