@@ -99,10 +99,6 @@ namespace QuaneniaSoftware.Internal
 				throw new ArgumentNullException(EncodedStrings.Get(39254));
 			}
 			item.Closed += new EventHandler(OnOverlayPaneClosed);
-			// The first pane added attaches the close-request listener.
-			if (base.Count == 0) {
-				this.UpdateCloseRequestListener(true);
-			}
 			// A pane without a key is never limited to a single instance.
 			if (!string.IsNullOrEmpty(item.Key)) {
 				switch (item.InstanceKind) {
@@ -111,9 +107,17 @@ namespace QuaneniaSoftware.Internal
 						SyntaxEditor.CloseOverlayPanes(item.Key);
 						break;
 					case OverlayPaneInstanceKind.SinglePerView:
+						int existingIndex = this.IndexOf(item.Key);
+						if (existingIndex != -1 && existingIndex < index) {
+							index--;
+						}
 						this.Remove(item.Key);
 						break;
 				}
+			}
+			// The first pane added attaches the close-request listener.
+			if (base.Count == 0) {
+				this.UpdateCloseRequestListener(true);
 			}
 			base.InsertItem(index, item);
 			oDL overlayPanes = view.IOj().UOy(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<VDX>(() => new oDL())) as oDL;
