@@ -256,6 +256,10 @@ namespace QuaneniaSoftware.Internal
 								}
 								Rectangle r = snapshot.dXr(line, endPosition);
 								IAdornment adornment = GetOrCreateAdornment(snapshot, adornmentCount++);
+								if (rangeIndex == ranges.PrimaryIndex)
+								{
+									primaryIndex = adornmentCount - 1;
+								}
 								adornment.Location = new Point(r.X, line.TextBounds.Y + r.Y);
 								if (adornment.VisualElement is CaretElement caretElement)
 								{
@@ -346,7 +350,7 @@ namespace QuaneniaSoftware.Internal
 				{
 					new TextPositionRange(textPosition.Value)
 				}, 0));
-				primaryIndex = ranges.PrimaryIndex;
+				primaryIndex = -1;
 				UpdateAdornments(ranges, lines);
 			}
 		}
