@@ -305,12 +305,12 @@ namespace QuaneniaSoftware.Internal {
 			int viewLineCount = viewLines.Count;
 			if (viewLineCount > 0) {
 				// The anchor is the first line whose top is at or below 0. If every line starts
-				// above the area, the first line is used. Storing its negated Y as the offset lets
-				// ProcessScrollAnchor rebuild the same position.
+				// above the area, the first line is used. Storing its negated Y, shifted by the top
+				// padding, as the offset lets ProcessScrollAnchor rebuild the same position.
 				ITextViewLine anchorLine = viewLines.FirstOrDefault(vl => vl.Bounds.Y >= 0) ?? viewLines[0];
 				scrollState.VerticalAnchorTextPosition = anchorLine.StartPosition;
 				scrollState.VerticalAnchorPlacement = TextViewVerticalAnchorPlacement.Top;
-				scrollState.VerticalAmountOffset = -anchorLine.Bounds.Y;
+				scrollState.VerticalAmountOffset = stateVariables.TextAreaPadding.Top - anchorLine.Bounds.Y;
 			}
 
 			// Horizontal scrolling is reset when there are no lines or word wrap is on. The else
