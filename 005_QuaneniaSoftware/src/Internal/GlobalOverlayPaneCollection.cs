@@ -185,6 +185,10 @@ namespace QuaneniaSoftware.Internal
 				}
 			}
 
+			if (this.closeRequestListener == null) {
+				this.UpdateCloseRequestListener(true);
+			}
+
 			// Run after the item is added
 			var overlayPaneAdornmentLayer = this.view.GetAdornmentManager().GetLazyLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<AdornmentLayerBase>(() => new OverlayPaneAdornmentLayer())) as OverlayPaneAdornmentLayer;
 			// The lazy layer is created on first use. The null check covers a layer registered
