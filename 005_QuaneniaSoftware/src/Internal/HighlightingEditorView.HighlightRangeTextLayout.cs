@@ -84,7 +84,7 @@ namespace QuaneniaSoftware.Internal {
 		/// <returns>A caret display column offset.</returns>
 		public int GetOptimalWhitespaceEndOffset(Lazy<ITextBufferReader> textReader, ref ITextBufferReader bufferReader, int lineIndex) {
 			// The cache is sized from Lines.Count on the first call and stays at that size
-			// afterwards.
+			// until the text formatter runs again.
 			if (this.optimalWhitespaceEndOffsets == null) {
 				this.optimalWhitespaceEndOffsets = new int[this.Lines.Count];
 				for (var i = this.optimalWhitespaceEndOffsets.Length - 1; i >= 0; i--)
@@ -162,6 +162,7 @@ namespace QuaneniaSoftware.Internal {
 		/// <param name="textFormatterSnapshot">The text formatter snapshot.</param>
 		public void RunTextFormatter(IDisposable textFormatterSnapshot) {
 			this.textLayout.RunTextFormatter(textFormatterSnapshot);
+			this.optimalWhitespaceEndOffsets = null;
 		}
 
 		/// <summary>
