@@ -165,8 +165,7 @@ namespace QuaneniaSoftware.Internal
 			// and a new width of 200, the 120 entry is replaced.
 			int minIndent = Int32.MaxValue;
 			int minIndex = 0;
-			// The scan starts at index 1, so entry 0 is never chosen as the one to replace.
-			for (int index1 = 1; index1 < indentCount; index1++) {
+			for (int index1 = 0; index1 < indentCount; index1++) {
 				if (indents[index1].Indent < minIndent) {
 					minIndex = index1;
 					minIndent = indents[index1].Indent;
@@ -244,11 +243,12 @@ namespace QuaneniaSoftware.Internal
 				// text, so that entry is dropped.
 				TextSnapshotRange range = info.Line.SnapshotRange.TranslateTo(newSnapshot, TextRangeTrackingModes.DeleteWhenZeroLength);
 
-				// RemoveAt moves the last entry into this slot, and the loop then advances past
-				// it, so that moved entry is not translated in this pass.
-				if (range.IsDeleted)
+				// RemoveAt moves the last entry into this slot, so the index is stepped back to
+				// translate that moved entry in this pass.
+				if (range.IsDeleted) {
 					RemoveAt(index);
-				else
+					index--;
+				} else
 					info.Line = range.StartLine;
 			}
 		}
