@@ -16,6 +16,7 @@ internal partial class IntraLineTextViewManager : AdornmentManagerBase<IEditorVi
 	private List<IAdornment> adornments;
 	private bool hasFocus;
 	private int primarySelectionIndex;
+	private int primaryIndicatorIndex;
 	
 	/// <summary>
 	/// Creates or retrieves an existing adornment at the specified index.
@@ -92,7 +93,7 @@ internal partial class IntraLineTextViewManager : AdornmentManagerBase<IEditorVi
 				{
 					// The primary selection's caret gets full strength and the others 40%; in
 					// overwrite mode that is 0.3 and 0.12.
-					indicator.Opacity = ((i == this.primarySelectionIndex ? 1 : 0.4) * alpha);
+					indicator.Opacity = ((i == this.primaryIndicatorIndex ? 1 : 0.4) * alpha);
 				}
 			}
 		}
@@ -104,6 +105,7 @@ internal partial class IntraLineTextViewManager : AdornmentManagerBase<IEditorVi
 	private void UpdateViewportVisibleLines(ITextPositionRangeCollection textRanges, ITextViewLineCollection lines)
 	{
 		int index = 0;
+		this.primaryIndicatorIndex = -1;
 
 		if (lines.Count > 0)
 		{
@@ -136,6 +138,8 @@ internal partial class IntraLineTextViewManager : AdornmentManagerBase<IEditorVi
 							Rectangle bounds = caretSettings.GetCaretBounds(line, textPosition);
 							// Indicators are reused by index across updates, and those left over
 							// after the count are removed below.
+							if (rangeIndex == this.primarySelectionIndex)
+								this.primaryIndicatorIndex = index;
 							IAdornment indicator = this.BuildIndicator(caretSettings, index++);
 							indicator.Location = new Point(bounds.X, line.TextBounds.Y + bounds.Y);
 
