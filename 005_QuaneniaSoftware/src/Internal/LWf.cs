@@ -193,6 +193,7 @@ namespace QuaneniaSoftware.Internal {
 							view.Selection.StartOffset = snapshotOffset.Offset;
 							view.ReplaceSelectedText(TextChangeTypes.DragAndDrop, info.Text, options);
 							SetEffect(e, effect);
+							return;
 						}
 					}
 				}
