@@ -292,7 +292,7 @@ namespace QuaneniaSoftware.Internal {
 					horzScrollBar.SmallChange = Math.Max(1, characterWidth);
 					// A page leaves two characters of overlap and is at least 3 pixels.
 					horzScrollBar.LargeChange = Math.Max(3, textAreaSize.Width - 2 * characterWidth);
-					IsHorizontalScrollBarVisible = (EditorView.SyntaxEditor.HorizontalScrollBarVisibility != ScrollBarVisibility.Auto) || (maximum > 0);
+					IsHorizontalScrollBarVisible = (EditorView.SyntaxEditor.HorizontalScrollBarVisibility == ScrollBarVisibility.Visible) || ((EditorView.SyntaxEditor.HorizontalScrollBarVisibility == ScrollBarVisibility.Auto) && (maximum > 0));
 				}
 				((Forms.Control)horzScrollBar).Enabled = (horzScrollBar.Maximum > 0);
 			}
