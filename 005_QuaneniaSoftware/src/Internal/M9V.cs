@@ -47,8 +47,8 @@ namespace QuaneniaSoftware.Internal {
 		private void MergeOverlappingRanges() {
 			int index;
 			// Walks adjacent pairs only, so the ranges must already be sorted by first position.
-			// After a merge the same index is compared with the new next range, but the loop still
-			// increments, so a range that overlaps the merged one may be missed.
+			// After a merge the index steps back so that the loop compares the merged range with
+			// its new next range.
 			for (index = 0; index < ranges.Count - 1; index++) {
 				var current = ranges[index];
 				var next = ranges[index + 1];
@@ -67,6 +67,7 @@ namespace QuaneniaSoftware.Internal {
 					// the primary index must follow it.
 					if (primaryIndex > index)
 						primaryIndex--;
+					index--;
 				}
 			}
 		}
@@ -177,6 +178,8 @@ namespace QuaneniaSoftware.Internal {
 			ranges.Insert(index, newPositionRange);
 			if (makePrimaryInLayer)
 				primaryIndex = index;
+			else if ((ranges.Count > 1) && (index <= primaryIndex))
+				primaryIndex++;
 			MergeWithFollowingRanges(index);
 			return true;
 		}
@@ -330,7 +333,7 @@ namespace QuaneniaSoftware.Internal {
 			// Same count: slots are overwritten in sorted order and then merged, so the column
 			// list keeps its length until a merge removes an entry.
 			if (newPositionRanges.Length == this.ranges.Count) {
-				Array.Sort(newPositionRanges, (x, y) => x.StartPosition.CompareTo(y.StartPosition));
+				Array.Sort(newPositionRanges, (x, y) => x.FirstPosition.CompareTo(y.FirstPosition));
 				for (var index = newPositionRanges.Length - 1; index >= 0; index--)
 					this.ranges[index] = newPositionRanges[index];
 				this.MergeOverlappingRanges();
