@@ -568,6 +568,7 @@ namespace QuaneniaSoftware.Internal
 				else if (num <= virtualTextRange.StartOffset)
 				{
 					offset = 0;
+					flag2 = count > 0 && segments[0].IsText && num == segments[0].StartOffset && num < segments[0].EndOffset;
 				}
 				else
 				{
