@@ -433,10 +433,9 @@ namespace QuaneniaSoftware.Internal
 					spacerTags.Sort(
 						(x, y) =>
 						{
-							if (x.Tag.IsSpacerBefore)
-								return x.SnapshotRange.StartOffset.CompareTo(y.SnapshotRange.StartOffset);
-							else
-								return x.SnapshotRange.EndOffset.CompareTo(y.SnapshotRange.EndOffset);
+							var xOffset = (x.Tag.IsSpacerBefore ? x.SnapshotRange.StartOffset : x.SnapshotRange.EndOffset);
+							var yOffset = (y.Tag.IsSpacerBefore ? y.SnapshotRange.StartOffset : y.SnapshotRange.EndOffset);
+							return xOffset.CompareTo(yOffset);
 						});
 				}
 
@@ -693,7 +692,10 @@ namespace QuaneniaSoftware.Internal
 						}
 						else
 						if (inputCharacterIndex <= this.fullTextRange.StartOffset)
+						{
 							characterIndex = 0;
+							wasEndTranslated = (count > 0) && blocks[0].IsText && (inputCharacterIndex == blocks[0].StartOffset) && (inputCharacterIndex < blocks[0].EndOffset);
+						}
 						else
 						{
 							characterIndex = 0;
