@@ -64,6 +64,8 @@ namespace QuaneniaSoftware.Internal
                     // keeps pointing at the same merged range.
                     if (this.primaryIndex > i)
                         this.primaryIndex--;
+
+                    i--;
                 }
             }
         }
@@ -204,6 +206,8 @@ namespace QuaneniaSoftware.Internal
 
             if (setPrimaryIndex)
                 this.primaryIndex = index;
+            else if ((this.selectedRanges.Count > 1) && (index <= this.primaryIndex))
+                this.primaryIndex++;
 
             this.normalizeRangesAt(index);
             return true;
@@ -341,7 +345,7 @@ namespace QuaneniaSoftware.Internal
         {
             if (newRanges.Length == this.selectedRanges.Count)
             {
-                System.Array.Sort(newRanges, (x, y) => x.StartPosition.CompareTo(y.StartPosition));
+                System.Array.Sort(newRanges, (x, y) => x.FirstPosition.CompareTo(y.FirstPosition));
 
                 for (int i = newRanges.Length - 1; i >= 0; i--)
                     this.selectedRanges[i] = newRanges[i];
