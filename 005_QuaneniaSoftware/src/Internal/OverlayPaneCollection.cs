@@ -85,11 +85,6 @@ namespace QuaneniaSoftware.Internal {
 
 			item.Closed += new EventHandler(this.OverlayPane_Closed);
 
-			// Listens to the static editor event only while at least one pane is present; the last
-			// removal unhooks it.
-			if (this.Count == 0)
-				HookUpSyntaxEditorEvents(true);
-
 			// Handle keys
 			if (!String.IsNullOrEmpty(item.Key)) {
 				switch (item.InstanceKind) {
@@ -102,6 +97,14 @@ namespace QuaneniaSoftware.Internal {
 					break;
 				}
 			}
+
+			if (index > this.Count)
+				index = this.Count;
+
+			// Listens to the static editor event only while at least one pane is present; the last
+			// removal unhooks it.
+			if (this.Count == 0)
+				HookUpSyntaxEditorEvents(true);
 
 			base.InsertItem(index, item);
 
