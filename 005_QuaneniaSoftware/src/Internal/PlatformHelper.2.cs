@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.Internal
             string friendlyName = typeName.Substring(idx + 1).Trim();
             // A bare assembly name gets a suffix so that its text matches the start of an
             // assembly's FullName. A name that already has a comma is kept as given.
-            if (friendlyName.IndexOf(',') == -1) friendlyName += ", Version=0.0.0.0, Culture=neutral";
+            if (friendlyName.IndexOf(',') == -1) friendlyName += ",";
 
             //Find matching assembly
             Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
