@@ -145,10 +145,10 @@ namespace QuaneniaSoftware.Internal
 
 			string shortName = name.Substring(0, fullyQualifiedTypeNameEnd).Trim();
 			string assemblyName = name.Substring(fullyQualifiedTypeNameEnd + 1).Trim();
-			// An assembly part with no comma in it gets ", mscorlib" appended before the prefix
+			// An assembly part with no comma in it gets "," appended before the prefix
 			// match.
 			if (assemblyName.IndexOf(',') == -1)
-				assemblyName += ", mscorlib";
+				assemblyName += ",";
 
 			var assemblies = AppDomain.CurrentDomain.GetAssemblies();
 			for (var i = 0; i < assemblies.Length; i++)
@@ -319,7 +319,7 @@ namespace QuaneniaSoftware.Internal
 		public static GeneralTransform GetTransformToAncestor(IUIElement source, IUIElement ancestor)
 		{
 			if (source != null)
-				return source.TransformToDescendant(ancestor);
+				return source.TransformToAncestor(ancestor);
 			// With no source, an identity-like transform built from a zero point is returned.
 			return new GeneralTransform(new Point());
 		}
