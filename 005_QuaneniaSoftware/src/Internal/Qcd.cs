@@ -304,7 +304,7 @@ namespace QuaneniaSoftware.Internal
 				}
 				a = a.TranslateTo(a.Snapshot.Document.CurrentSnapshot, TextRangeTrackingModes.Default);
 			}
-			lastVersionNumber = num;
+			lastVersionNumber = Math.Max(lastVersionNumber, num);
 			return a;
 		}
 
