@@ -68,6 +68,7 @@ namespace QuaneniaSoftware.Internal
           // point must follow them.
           if (this.primaryIndex > index)
             --this.primaryIndex;
+          --index;
         }
       }
     }
@@ -192,6 +193,8 @@ namespace QuaneniaSoftware.Internal
       this.ranges.Insert(index, positionRange);
       if (makePrimary)
         this.primaryIndex = index;
+      else if (this.ranges.Count > 1 && this.primaryIndex >= index)
+        ++this.primaryIndex;
       this.MergeWithFollowingRanges(index);
       return true;
     }
@@ -309,10 +312,10 @@ namespace QuaneniaSoftware.Internal
     public void ReplaceAll(TextPositionRange[] newPositionRanges, int? newPrimaryIndex = null)
     {
       // When the count matches, the ranges are replaced in place to keep primaryIndex and any
-      // cached view order. The caller's array is sorted by start position as a side effect.
+      // cached view order. The caller's array is sorted by first position as a side effect.
       if (newPositionRanges.Length == this.ranges.Count)
       {
-        Array.Sort<TextPositionRange>(newPositionRanges, (Comparison<TextPositionRange>) ((x, y) => x.StartPosition.CompareTo(y.StartPosition)));
+        Array.Sort<TextPositionRange>(newPositionRanges, (Comparison<TextPositionRange>) ((x, y) => x.FirstPosition.CompareTo(y.FirstPosition)));
         for (int index = newPositionRanges.Length - 1; index >= 0; --index)
           this.ranges[index] = newPositionRanges[index];
         this.MergeOverlappingRanges();
