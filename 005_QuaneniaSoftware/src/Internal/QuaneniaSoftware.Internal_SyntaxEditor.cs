@@ -42,7 +42,7 @@ namespace QuaneniaSoftware.Internal
 		
 		/// <summary>
 		/// Folds each range into its predecessor when they touch or overlap; expects the list
-		/// already sorted by start.
+		/// already sorted by first position.
 		/// </summary>
 		private void MergeSortedRanges()
 		{
@@ -73,6 +73,8 @@ namespace QuaneniaSoftware.Internal
 				{
 					primaryIndex--;
 				}
+				// The widened range is checked again against its new successor.
+				index--;
 			}
 		}
 		
@@ -205,6 +207,10 @@ namespace QuaneniaSoftware.Internal
 			{
 				primaryIndex = index;
 			}
+			else if (ranges.Count > 1 && primaryIndex >= index)
+			{
+				primaryIndex++;
+			}
 			MergeFollowingRanges(index);
 			return true;
 		}
@@ -321,9 +327,9 @@ namespace QuaneniaSoftware.Internal
         {
             if (newPositionRanges.Length == ranges.Count)
             {
-                // Same count: sorts by start and overwrites in place, then merges, so per-range
-                // values survive unless ranges collapse together.
-                Array.Sort(newPositionRanges, (TextPositionRange x, TextPositionRange y) => x.StartPosition.CompareTo(y.StartPosition));
+                // Same count: sorts by first position and overwrites in place, then merges, so
+                // per-range values survive unless ranges collapse together.
+                Array.Sort(newPositionRanges, (TextPositionRange x, TextPositionRange y) => x.FirstPosition.CompareTo(y.FirstPosition));
                 for (int i = newPositionRanges.Length - 1; i >= 0; i--)
                 {
                     this.ranges[i] = newPositionRanges[i];

@@ -485,6 +485,29 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void MergesTheRangesOfASelectionThatMeet()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("one two\nthree four\nfive");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				// Three carets that Shift+End extends over one another become one range
+				editor.Press(Keys.Control | Keys.Home);
+				view.Selection.AddRange(new TextPositionRange(0, 2, 0, 2));
+				view.Selection.AddRange(new TextPositionRange(0, 5, 0, 5));
+				editor.Press(Keys.Shift | Keys.End);
+				editor.Type("X");
+				Assert.Equal("X\nthree four\nfive", editor.Document.CurrentSnapshot.Text);
+				// So do ranges of a selection of the same size where a backward one covers the others
+				view.Selection.SelectRanges(new[] { new TextPositionRange(1, 0, 1, 0), new TextPositionRange(1, 4, 1, 4), new TextPositionRange(1, 9, 1, 9) });
+				view.Selection.SelectRanges(new[] { new TextPositionRange(1, 2, 1, 3), new TextPositionRange(1, 4, 1, 5), new TextPositionRange(1, 8, 1, 1) });
+				editor.Type("Y");
+				Assert.Equal("X\ntYur\nfive", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
 		public void DropsDraggedText()
 		{
 			var editor = new KeyedEditor();
