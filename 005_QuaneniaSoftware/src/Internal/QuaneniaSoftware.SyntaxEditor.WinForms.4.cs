@@ -1037,7 +1037,7 @@ namespace QuaneniaSoftware.Internal
 				var firstLine = visibleViewLines.FirstOrDefault(vl => vl.Bounds.Y >= 0) ?? visibleViewLines[0];
 				scrollState.VerticalAnchorTextPosition = firstLine.StartPosition;
 				scrollState.VerticalAnchorPlacement = global::QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.TextViewVerticalAnchorPlacement.Top;
-				scrollState.VerticalAmountOffset = -firstLine.Bounds.Y;
+				scrollState.VerticalAmountOffset = layoutSettings.TextAreaPadding.Top - firstLine.Bounds.Y;
 			}
 
 			// Horizontal scroll is reset to zero when no lines are visible or when word wrap is
