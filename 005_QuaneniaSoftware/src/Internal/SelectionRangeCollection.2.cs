@@ -66,6 +66,7 @@ namespace QuaneniaSoftware.Internal
 					{
 						primaryIndex--;
 					}
+					index--;
 				}
 			}
 		}
@@ -192,6 +193,10 @@ namespace QuaneniaSoftware.Internal
             {
                 primaryIndex = index;
             }
+            else if (ranges.Count > 1 && primaryIndex >= index)
+            {
+                primaryIndex++;
+            }
             CoalesceFrom(index);
             return true;
         }
@@ -312,11 +317,11 @@ namespace QuaneniaSoftware.Internal
 
 		public void ReplaceAll(TextPositionRange[] newPositionRanges, int? newPrimaryIndex = null)
 		{
-            // With an equal count, slots are overwritten after sorting by start, so rangeValues is
+            // With an equal count, slots are overwritten after sorting by first position, so rangeValues is
             // kept and then trimmed by the merges.
             if (newPositionRanges.Length == ranges.Count)
             {
-                Array.Sort(newPositionRanges, (TextPositionRange x, TextPositionRange y) => x.StartPosition.CompareTo(y.StartPosition));
+                Array.Sort(newPositionRanges, (TextPositionRange x, TextPositionRange y) => x.FirstPosition.CompareTo(y.FirstPosition));
                 for (int index = newPositionRanges.Length - 1; index >= 0; index--)
                 {
                     ranges[index] = newPositionRanges[index];
