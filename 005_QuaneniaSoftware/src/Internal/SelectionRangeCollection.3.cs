@@ -76,9 +76,8 @@ internal class SelectionRangeCollection : ITextPositionRangeCollection
 				if ((this.primaryIndex == index + 1) && !range2.IsNormalized)
 					mergedRange = new TextPositionRange(mergedRange.EndPosition, mergedRange.StartPosition);
 
-				// The index is not advanced after a merge's RemoveAt being compensated only by the
-				// shared index++, so a third overlapping range at the new index + 1 is compared
-				// with the range after the merged one.
+				// The index is not advanced after a merge, so the merged range is compared again
+				// with its new neighbour at index + 1.
 				this.ranges[index] = mergedRange;
 				this.ranges.RemoveAt(index + 1);
 
@@ -90,8 +89,10 @@ internal class SelectionRangeCollection : ITextPositionRangeCollection
 				if (this.primaryIndex > index)
 					this.primaryIndex--;
 			}
-
-			index++;
+			else
+			{
+				index++;
+			}
 		}
 	}
 
@@ -225,6 +226,8 @@ internal class SelectionRangeCollection : ITextPositionRangeCollection
 
 		if (primary)
 			this.primaryIndex = index;
+		else if ((this.ranges.Count > 1) && (this.primaryIndex >= index))
+			this.primaryIndex++;
 
 		// The inserted range may still reach into later ranges; those are merged into it.
 		this.NormalizePostAdd(index);
@@ -433,9 +436,8 @@ internal class SelectionRangeCollection : ITextPositionRangeCollection
 		// rangeOrder untouched.
 		if (newPositionRanges.Length == this.ranges.Count)
 		{
-			// Sorted by StartPosition, not FirstPosition, so reversed ranges order by their
-			// anchor.
-			Array.Sort<TextPositionRange>(newPositionRanges, (x, y) => x.StartPosition.CompareTo(y.StartPosition));
+			// Sorted by FirstPosition, so the merge that follows sees every overlap.
+			Array.Sort<TextPositionRange>(newPositionRanges, (x, y) => x.FirstPosition.CompareTo(y.FirstPosition));
 			for (var index = newPositionRanges.Length - 1; index >= 0; index--)
 				this.ranges[index] = newPositionRanges[index];
 			this.NormalizeAfterReplace();
