@@ -99,7 +99,7 @@ namespace QuaneniaSoftware.Internal
         }
 
         /// <summary>
-        /// Expects ranges already sorted by start, and merges a pair when the first one's last
+        /// Expects ranges already sorted by first position, and merges a pair when the first one's last
         /// position reaches the next one's first.
         /// </summary>
         private void MergeOverlapping()
@@ -129,6 +129,7 @@ namespace QuaneniaSoftware.Internal
                     {
                         this.primaryIndex--;
                     }
+                    i--;
                 }
             }
         }
@@ -260,6 +261,10 @@ namespace QuaneniaSoftware.Internal
             {
                 this.primaryIndex = num;
             }
+            else if (this.ranges.Count > 1 && this.primaryIndex >= num)
+            {
+                this.primaryIndex++;
+            }
             this.MergeWithFollowing(num);
             return true;
         }
@@ -310,6 +315,7 @@ namespace QuaneniaSoftware.Internal
         {
             if (mode == SelectionModes.ContinuousStream)
             {
+                this.selectionMode = mode;
                 return;
             }
             int modeValue = (int)mode;
@@ -352,10 +358,10 @@ namespace QuaneniaSoftware.Internal
         {
             if (newPositionRanges.Length == this.ranges.Count)
             {
-                // When the count is unchanged, the caller's array is sorted in place by start,
+                // When the count is unchanged, the caller's array is sorted in place by first position,
                 // copied over and then merged. Order indices are kept, losing an entry for each
                 // merged range.
-                Array.Sort(newPositionRanges, (TextPositionRange x, TextPositionRange y) => x.StartPosition.CompareTo(y.StartPosition));
+                Array.Sort(newPositionRanges, (TextPositionRange x, TextPositionRange y) => x.FirstPosition.CompareTo(y.FirstPosition));
                 for (int num = newPositionRanges.Length - 1; num >= 0; num--)
                 {
                     this.ranges[num] = newPositionRanges[num];
