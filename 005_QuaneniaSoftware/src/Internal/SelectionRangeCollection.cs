@@ -51,9 +51,10 @@ namespace QuaneniaSoftware.Internal
                     {
                         this.primaryIndex--;
                     }
+                    continue;
                 }
-                // After a merge the index still advances, so a third range overlapping the merged
-                // one is only caught on a later pass.
+                // After a merge the index stays, so a third range overlapping the merged one is
+                // compared with it on the next iteration.
                 index++;
             }
         }
@@ -180,6 +181,10 @@ namespace QuaneniaSoftware.Internal
             if (bSetPrimaryIndex)
             {
                 this.primaryIndex = num;
+            }
+            else if (num <= this.primaryIndex && this.ranges.Count > 1)
+            {
+                this.primaryIndex++;
             }
             this.MergeWithFollowingRanges(num);
             return true;
@@ -315,14 +320,14 @@ namespace QuaneniaSoftware.Internal
         }
         public void SetRanges(TextPositionRange[] values, int? newPrimaryIndex = null)
         {
-            // Same count: values are sorted by start and copied in place, keeping RangeValues
+            // Same count: values are sorted by first position and copied in place, keeping RangeValues
             // unless a merge removes entries. Note the sort reorders the caller's array.
             if (values.Length == this.ranges.Count)
             {
                 Array.Sort<TextPositionRange>(values, delegate(TextPositionRange x, TextPositionRange y)
                 {
-                    TextPosition startPosition = x.StartPosition;
-                    return startPosition.CompareTo(y.StartPosition);
+                    TextPosition firstPosition = x.FirstPosition;
+                    return firstPosition.CompareTo(y.FirstPosition);
                 });
                 for (int i = values.Length - 1; i >= 0; i--)
                 {
