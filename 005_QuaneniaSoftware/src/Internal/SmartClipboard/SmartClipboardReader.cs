@@ -37,8 +37,8 @@ internal class SmartClipboardReader : SmartClipboardBase
             return;
         }
 
-        // Add throws if the format is already stored.
-        this.privateStorage.Add(format, data);
+        // The indexer replaces any value already stored for the format.
+        this.privateStorage[format] = data;
     }
 
     /// <inheritdoc/>
