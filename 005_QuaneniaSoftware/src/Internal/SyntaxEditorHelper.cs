@@ -69,6 +69,7 @@ namespace QuaneniaSoftware.Internal
 					// Maintain the primary selection range
 					if ( primaryIndex > joinIndex )
 						primaryIndex--;
+					joinIndex--;
 				}
 			}
 		}
@@ -230,6 +231,8 @@ namespace QuaneniaSoftware.Internal
 			// Set the primary index if necessary
 			if ( isPrimary )
 				primaryIndex											= index;
+			else if ( ( primaryIndex >= index ) && ( positionRanges.Count > 1 ) )
+				primaryIndex++;
 				
 			// Join any following position ranges that now overlap
 			JoinPixelStartPositionsForPositions( index );
@@ -385,12 +388,12 @@ namespace QuaneniaSoftware.Internal
 		/// <param name="newPrimaryIndex">The new primary range index; otherwise <c>null</c> to maintain the existing one.</param>
 		public void ReplaceAll( TextPositionRange[] newPositionRanges, int? newPrimaryIndex = null )
 		{
-			// Sorting by start position is needed because the copy below overwrites by index and
+			// Sorting by first position is needed because the copy below overwrites by index and
 			// expects sorted order before overlaps are merged.
 			if ( newPositionRanges.Length == positionRanges.Count )
 			{
 				// If the current position range count matches the new position range count, replace entire array contents
-				Array.Sort( newPositionRanges, ( x, y ) => x.StartPosition.CompareTo( y.StartPosition ) );
+				Array.Sort( newPositionRanges, ( x, y ) => x.FirstPosition.CompareTo( y.FirstPosition ) );
 
 				for ( int i = newPositionRanges.Length - 1; i >= 0; i-- )
 					positionRanges[ i ]										= newPositionRanges[ i ];
