@@ -190,6 +190,7 @@ namespace QuaneniaSoftware.Internal {
         }
         
         private void OnDragDrop(EditorView view, DragEventArgs drgevent) {
+            DragDropEffects resultEffect = DragDropEffects.None;
             try {
                 if (dragInside && drgevent.Data != null) {
                     PasteDragDropEventArgs e = RaisePasteDragDrop(view, PasteDragDropAction.DragDrop, drgevent);
@@ -235,13 +236,13 @@ namespace QuaneniaSoftware.Internal {
                             
                             // Insert the paste text with DragAndDrop text change type
                             view.ReplaceSelectedText(TextChangeTypes.DragAndDrop, pasteOrDropData.Text, changeOptions);
-                            SetEffect(drgevent, dragDropEffect);
+                            resultEffect = dragDropEffect;
                         }
                     }
                 }
-                // This always runs last and sets the effect to None, overwriting the effect set
-                // just above.
-                SetEffect(drgevent, DragDropEffects.None);
+                // This always runs last and sets the effect of the insert, or None when nothing
+                // was inserted.
+                SetEffect(drgevent, resultEffect);
             } finally {
                 // Cleared in finally so a failed drop still ends the drag state and hides the drop
                 // caret.
