@@ -143,6 +143,8 @@ namespace QuaneniaSoftware.Internal
 
 		private bool isUpdating;
 
+		private bool isUpdatePending;
+
 		private object syncRoot;
 
 		private List<SystemTimerParameters.Entry> entries;
@@ -187,11 +189,13 @@ namespace QuaneniaSoftware.Internal
 			// calls return at once, so the pass in progress is not re-entered.
 			if (this.isUpdating)
 			{
+				this.isUpdatePending = true;
 				return;
 			}
 			try
 			{
 				this.isUpdating = true;
+				this.isUpdatePending = false;
 				int interval = 2147483647;
 				lock (this.syncRoot)
 				{
@@ -229,6 +233,12 @@ namespace QuaneniaSoftware.Internal
 							}
 						}
 					}
+				}
+				// A nested call during the pass may have enabled an entry the loop already
+				// passed, so schedule another pass soon to count it.
+				if (this.isUpdatePending)
+				{
+					interval = Math.Min(interval, 50);
 				}
 				// int.MaxValue here means no entry is enabled, so the timer is stopped.
 				if (interval > 0 && interval != 2147483647)
