@@ -186,6 +186,10 @@ internal class TextPositionRangeCollection : ITextPositionRangeCollection
 		{
 			primaryIndex = index;
 		}
+		else if (ranges.Count > 1 && primaryIndex >= index)
+		{
+			primaryIndex++;
+		}
 		MergeOverlappingRanges(index);
 		return true;
 	}
@@ -316,6 +320,8 @@ internal class TextPositionRangeCollection : ITextPositionRangeCollection
 			{
 				primaryIndex--;
 			}
+			// The merged range may reach the new next range, so check index i again.
+			i--;
 		}
 	}
 
@@ -358,8 +364,8 @@ internal class TextPositionRangeCollection : ITextPositionRangeCollection
 		{
 			// With the same count, ranges are replaced in place and column offsets are kept. The
 			// primary index is kept unless one is given. The caller's array is sorted in place by
-			// start.
-			Array.Sort(newRanges, (TextPositionRange x, TextPositionRange y) => x.StartPosition.CompareTo(y.StartPosition));
+			// first position.
+			Array.Sort(newRanges, (TextPositionRange x, TextPositionRange y) => x.FirstPosition.CompareTo(y.FirstPosition));
 			for (int index = newRanges.Length - 1; index >= 0; index--)
 			{
 				ranges[index] = newRanges[index];
