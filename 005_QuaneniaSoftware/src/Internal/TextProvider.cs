@@ -529,7 +529,7 @@ namespace QuaneniaSoftware.Internal {
       if (spacers != null) {
         // Sort due to postions between marker direction changes
         if (spacers.Count > 1)
-          spacers.Sort((x, y) => x.Tag.IsSpacerBefore ? x.SnapshotRange.StartOffset.CompareTo(y.SnapshotRange.StartOffset) : x.SnapshotRange.EndOffset.CompareTo(y.SnapshotRange.EndOffset));
+          spacers.Sort((x, y) => (x.Tag.IsSpacerBefore ? x.SnapshotRange.StartOffset : x.SnapshotRange.EndOffset).CompareTo(y.Tag.IsSpacerBefore ? y.SnapshotRange.StartOffset : y.SnapshotRange.EndOffset));
 
         // Initialize arrays
         List<ITextSpacer> textSpacers = new List<ITextSpacer>();
@@ -740,8 +740,8 @@ namespace QuaneniaSoftware.Internal {
     }
 
     public int Translate(int sourceIndex, QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes translateMode) {
-      // ForwardBefore includes the Forward bits, so this flag is set only for ForwardBefore.
-      bool useBinaryOrBefore = ((translateMode & QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes.ForwardBefore) == QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes.ForwardBefore);
+      // This flag is set for ForwardBefore and for BackwardBefore.
+      bool useBinaryOrBefore = ((translateMode & QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes.ForwardBefore) == QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes.ForwardBefore) || (translateMode == QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes.BackwardBefore);
 
       switch (translateMode) {
         case QuaneniaSoftware.UI.WinForms.Controls.Rendering.TextProviderTranslateModes.Forward:
@@ -755,8 +755,10 @@ namespace QuaneniaSoftware.Internal {
               foundPart = true;
             }
 
-            else if (nextIndexBefore <= this.translationTextRange.StartOffset)
+            else if (nextIndexBefore <= this.translationTextRange.StartOffset) {
               sourceIndex = 0;
+              foundPart = (this.textParts.Count > 0) && !this.textParts[0].IsSpacer() && (nextIndexBefore == this.textParts[0].StartOffset) && (nextIndexBefore < this.textParts[0].EndOffset);
+            }
 
             else {
               sourceIndex = 0;
