@@ -301,7 +301,7 @@ namespace QuaneniaSoftware.Internal
                     int sourceOffset = span.StartOffset + (currentOffset - spanStartOffset);
                     // The read is clipped to the span's end, so text hidden between spans is never
                     // included.
-                    length = Math.Min(span.EndOffset, sourceOffset + characterCount) - sourceOffset;
+                    length = Math.Min(span.EndOffset, sourceOffset + (endOffset - currentOffset)) - sourceOffset;
                     substring = textSnapshot.GetSubstring(sourceOffset, length, LineTerminator.Newline);
                 }
 
@@ -376,8 +376,9 @@ namespace QuaneniaSoftware.Internal
                     else if (originalOffset <= textSnapshotRange.StartOffset)
                     {
                         // Offsets at or before the range start map to 0 and, in negative mode,
-                        // come back as ~0.
+                        // come back as ~0 unless the first span's text starts there.
                         offset = 0;
+                        isInsideOffsetRegion = (textProviderSpanCount > 0) && !textProviderSpans[0].IsTextSpacer && (originalOffset == textProviderSpans[0].StartOffset) && (originalOffset < textProviderSpans[0].EndOffset);
                     }
                     else
                     {
