@@ -252,10 +252,9 @@ namespace QuaneniaSoftware.Internal {
                     text = new string('.', count);
                 } else {
                     int offset = segment.StartOffset + (index - segmentIndex);
-                    // The count is clipped to the segment end. length is not reduced by characters
-                    // already taken, so later segments can add more than requested until endIndex
-                    // is passed.
-                    count = Math.Min(segment.EndOffset, offset + length) - offset;
+                    // The count is clipped to the segment end and to the characters still
+                    // requested before endIndex.
+                    count = Math.Min(segment.EndOffset, offset + (endIndex - index)) - offset;
                     text = this.snapshot.GetSubstring(offset, count, LineTerminator.Native);
                 }
 
@@ -325,6 +324,7 @@ namespace QuaneniaSoftware.Internal {
                         found = true;
                     } else if (snapshotOffset <= this.textRange.StartOffset) {
                         offset = 0;
+                        found = (this.segments.Count > 0) && !this.segments[0].IsSpacer() && (snapshotOffset == this.segments[0].StartOffset) && (snapshotOffset < this.segments[0].EndOffset);
                     } else {
                         offset = 0;
                         foreach (ISegment item in this.segments) {
