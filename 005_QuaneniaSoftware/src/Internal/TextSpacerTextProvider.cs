@@ -109,12 +109,7 @@ namespace QuaneniaSoftware.Internal {
 			if (spacerTagSnapshotRanges != null) {
 				// Sort the tags in the order they need to be processed
 				if (spacerTagSnapshotRanges.Count > 1)
-					spacerTagSnapshotRanges.Sort((x, y) => {
-						if (x.Tag.IsSpacerBefore)
-							return x.SnapshotRange.StartOffset.CompareTo(y.SnapshotRange.StartOffset);
-
-						return x.SnapshotRange.EndOffset.CompareTo(y.SnapshotRange.EndOffset);
-					});
+					spacerTagSnapshotRanges.Sort((x, y) => (x.Tag.IsSpacerBefore ? x.SnapshotRange.StartOffset : x.SnapshotRange.EndOffset).CompareTo(y.Tag.IsSpacerBefore ? y.SnapshotRange.StartOffset : y.SnapshotRange.EndOffset));
 
 				// Build a collection of text spacers for tags that are spacers
 				List<ITextSpacer> textSpacers = new List<ITextSpacer>();
@@ -268,7 +263,7 @@ namespace QuaneniaSoftware.Internal {
 				}
 				else {
 					int offset = textPart.StartOffset + (currentIndex - partStartIndex);
-					takeLength = Math.Min(textPart.EndOffset, offset + length) - offset;
+					takeLength = Math.Min(textPart.EndOffset, offset + (endIndex - currentIndex)) - offset;
 					subString = this.snapshot.GetSubstring(offset, takeLength, LineTerminator.None);
 				}
 
@@ -332,6 +327,7 @@ namespace QuaneniaSoftware.Internal {
 					else if (originalCharacterIndex <= this.sourceRange.StartOffset) {
 						// Go before the first part
 						characterIndex = 0;
+						found = (partCount > 0) && !this.textParts[0].IsSpacer && (originalCharacterIndex == this.textParts[0].StartOffset) && (originalCharacterIndex < this.textParts[0].EndOffset);
 					}
 					else {
 						characterIndex = 0;
