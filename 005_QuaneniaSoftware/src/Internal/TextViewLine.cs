@@ -572,9 +572,9 @@ internal class TextViewLine : ITextViewLine, ITextRangeProvider
 		}
 		foreach (TagSnapshotRange<IIntraLineSpacerTag> tagRange in intraLineSpacerTagRanges)
 		{
-			// The type must match exactly, so a tag of a derived type is not returned when its
-			// base type is asked for.
-			if (tagRange.Tag.GetType() == typeof(TTag))
+			// A tag is returned when it is of the asked type, a derived type or an implementing
+			// type.
+			if (tagRange.Tag is TTag)
 			{
 				yield return new TagSnapshotRange<TTag>(tagRange.SnapshotRange, (TTag)(object)tagRange.Tag);
 			}
@@ -668,7 +668,7 @@ internal class TextViewLine : ITextViewLine, ITextRangeProvider
 				continue;
 			}
 			IIntraTextSpacerTag tag = tagRange.Tag;
-			if (tag != null && tag.GetType() == typeof(TTag))
+			if (tag != null && tag is TTag)
 			{
 				yield return new TagSnapshotRange<TTag>(tagRange.SnapshotRange, (TTag)(object)tag);
 			}
