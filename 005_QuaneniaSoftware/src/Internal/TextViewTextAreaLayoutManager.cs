@@ -653,9 +653,9 @@ namespace QuaneniaSoftware.Internal
                 var firstLine = textLines.FirstOrDefault(p => p.Bounds.Y >= 0) ?? textLines[0];
                 scrollState.VerticalAnchorTextPosition = firstLine.StartPosition;
                 scrollState.VerticalAnchorPlacement = TextViewVerticalAnchorPlacement.Top;
-                // Y is negated because the anchor offset is subtracted when the next pass places
-                // its lines.
-                scrollState.VerticalAmountOffset = -firstLine.Bounds.Y;
+                // Y is measured from the top padding and negated because the anchor offset is
+                // subtracted when the next pass places its lines, after adding the top padding.
+                scrollState.VerticalAmountOffset = layoutParameters.TextAreaPadding.Top - firstLine.Bounds.Y;
             }
 
             // Adjust for large horizontal scroll state
