@@ -180,6 +180,7 @@ namespace QuaneniaSoftware.Internal
 
 		private System.Windows.Forms.Timer timer = null;
 		private bool isUpdating = false;
+		private bool isUpdateRequested = false;
 		private object syncRoot = null;
 		/// <summary>
 		/// Guarded by syncRoot in every method that reads or changes it.
@@ -256,11 +257,13 @@ namespace QuaneniaSoftware.Internal
 			// Prevent recursive calls since the callback function may also update the timers
 			if (isUpdating)
 			{
+				isUpdateRequested = true;
 				return;
 			}
 			try
 			{
 				isUpdating = true;
+				isUpdateRequested = false;
 				
 				// Determine the smallest number of milliseconds until a timer tick is executed
 				int smallestTimeInterval = int.MaxValue;
@@ -297,6 +300,18 @@ namespace QuaneniaSoftware.Internal
 								// or to a near-zero interval for timers that are overdue.
 								int remainingDuration = Math.Max(50, timer.GetInterval() - elapsedDuration);
 								smallestTimeInterval = Math.Min(smallestTimeInterval, remainingDuration);
+							}
+						}
+					}
+					// A callback may have armed a timer the loop already passed or just created.
+					if (isUpdateRequested)
+					{
+						foreach (TimerFactory.Timer pending in timers)
+						{
+							if (pending.IsEnabled)
+							{
+								int pendingElapsed = (int)((System.DateTime.Now).Subtract(pending.GetStartTime()).TotalMilliseconds);
+								smallestTimeInterval = Math.Min(smallestTimeInterval, Math.Max(50, pending.GetInterval() - pendingElapsed));
 							}
 						}
 					}
