@@ -204,6 +204,7 @@ namespace QuaneniaSoftware.Internal
 				{
 					this.isUpdating = true;
 					int interval = 0x7fffffff;
+					bool callbackRan = false;
 					lock (this.syncRoot)
 					{
 						// Walks backwards and rechecks the count because a callback may remove
@@ -228,6 +229,7 @@ namespace QuaneniaSoftware.Internal
 								// can restart the timer with a new delay.
 								managedTimer.SetTimeoutValue(0);
 								managedTimer.GetCallback()();
+								callbackRan = true;
 							}
 							if (managedTimer.IsEnabled)
 							{
@@ -238,6 +240,20 @@ namespace QuaneniaSoftware.Internal
 								// started 480 ms ago still waits 50 ms, not 20.
 								int remaining = Math.Max(50, managedTimer.GetTimeoutValue() - elapsed);
 								interval = Math.Min(interval, remaining);
+							}
+						}
+						// Callbacks may have started or stopped timers already visited, so the
+						// interval is taken again from every enabled timer.
+						if (callbackRan)
+						{
+							interval = 0x7fffffff;
+							foreach (TimerManager.ManagedTimer other in this.timers)
+							{
+								if (other.IsEnabled)
+								{
+									int elapsedOther = (int) DateTime.Now.Subtract(other.GetLastStartTime()).TotalMilliseconds;
+									interval = Math.Min(interval, Math.Max(50, other.GetTimeoutValue() - elapsedOther));
+								}
 							}
 						}
 					}
