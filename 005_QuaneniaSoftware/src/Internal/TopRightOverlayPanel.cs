@@ -33,9 +33,9 @@ namespace QuaneniaSoftware.Internal {
 			Rectangle bounds = new Rectangle(Point.Empty, finalSize);
 			foreach (IUIElement child in ((ILogicalTreeNode)this).Children) {
 				Size desiredSize = child.DesiredSize;
-				// Each child is right-aligned to the panel's bounds and placed one pixel above the
-				// top edge. Children are not stacked, so several children will overlap.
-				child.Arrange(new Rectangle(bounds.Right - desiredSize.Width, -1, desiredSize.Width, desiredSize.Height));
+				// Each child is right-aligned to the panel's bounds, moved by the horizontal offset, and placed
+				// one pixel above the top edge. Children are not stacked, so several children will overlap.
+				child.Arrange(new Rectangle(bounds.Right - desiredSize.Width + (int)horizontalOffset, -1, desiredSize.Width, desiredSize.Height));
 			}
 			return finalSize;
 		}
