@@ -300,6 +300,7 @@ namespace QuaneniaSoftware.Internal {
 
 							// Update the event args
 							SetEffect(e, dropEffect);
+							return;
 						}
 					}
 				}
