@@ -530,7 +530,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
             yield break;
 
         foreach (TagSnapshotRange<IIntraLineSpacerTag> spacerTag in intraLineSpacerTags)
-            if (spacerTag.Tag.GetType() == typeof(TTag))
+            if (spacerTag.Tag is TTag)
                 yield return new TagSnapshotRange<TTag>(spacerTag.SnapshotRange, (TTag)spacerTag.Tag);
     }
 
@@ -809,8 +809,7 @@ internal class ViewLine : ITextViewLine, ITextRangeProvider
         {
             // Misses return -1 unless the algorithm allows clamping. With clamping, a miss to the
             // right gives the end and a miss to the left gives the start.
-            if ((locationToPositionAlgorithm != LocationToPositionAlgorithm.BestFit) &&
-                (locationToPositionAlgorithm != LocationToPositionAlgorithm.Absolute))
+            if (locationToPositionAlgorithm != LocationToPositionAlgorithm.BestFit)
                 return -1;
 
             if (location >= 0)

@@ -414,6 +414,37 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
+		[Fact]
+		public void ALocationPastTheEndOfALineIsAPositionOnlyForTheBestFit()
+		{
+			var editor = new Editor();
+			using (Form form = Show(editor, Lines(3)))
+			{
+				IEditorView view = editor.ActiveView;
+				ITextViewLine line = view.VisibleViewLines[0];
+				var location = new Point(line.TextBounds.Right + 50, line.Bounds.Y + line.Bounds.Height / 2);
+				Assert.Equal(line.EndPosition, view.LocationToPosition(location, LocationToPositionAlgorithm.BestFit));
+				Assert.True(view.LocationToPosition(location, LocationToPositionAlgorithm.Absolute).IsEmpty);
+			}
+		}
+
+		[Fact]
+		public void TheExampleEditorsLinesGiveTheirNotesAsIntraLineSpacerTags()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Docking.AssemblyInfo.Instance);
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new QuaneniaSoftware.Example.MainForm())
+			{
+				form.Show();
+				Application.DoEvents();
+				IEditorView view = ((Editor)form.Controls.Find("syntaxEditor", true)[0]).ActiveView;
+				int notes = view.VisibleViewLines.Sum(line => line.GetIntraLineSpacerTags<QuaneniaSoftware.Example.SimpleBasicFeatures.NoteTag>().Count());
+				Assert.True(notes > 0);
+				Assert.Equal(notes, view.VisibleViewLines.Sum(line => line.GetIntraLineSpacerTags<QuaneniaSoftware.Text.Tagging.IIntraLineSpacerTag>().Count()));
+				form.Close();
+			}
+		}
+
 	}
 
 }
