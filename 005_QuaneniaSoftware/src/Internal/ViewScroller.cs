@@ -418,9 +418,8 @@ namespace QuaneniaSoftware.Internal {
 			if (this.view == null)
 				return;
 
-			// This flag is never cleared in this method. Once it is set, ScrollToCore stops
-			// calling UpdateScrollBars, so bar updates come only from the view's layout and
-			// update-request events.
+			// This flag is cleared at the end of this method. While it is set, ScrollToCore does
+			// not call UpdateScrollBars again from inside this update.
 			this.ignoreLayout = true;
 			bool isWordWrap = this.view.SyntaxEditor.IsWordWrapEnabled;
 			Size textAreaSize = this.view.TextAreaSize;
@@ -496,6 +495,7 @@ namespace QuaneniaSoftware.Internal {
 				// shown, leaving room for a horizontal bar that may still appear.
 				this.IsVerticalScrollBarVisible = ((this.view.SyntaxEditor.VerticalScrollBarVisibility != ScrollBarVisibility.Auto) || !(((visibleLines.Count > 0) && visibleLines[0].IsFirstLine && (visibleLines[0].Bounds.Y >= 0) && visibleLines[visibleLines.Count - 1].IsLastLine) && (visibleLines[visibleLines.Count - 1].Bounds.Bottom < (textAreaSize.Height - initialHeight))));
 			}
+			this.ignoreLayout = false;
 		}
 
 		/// <summary>
