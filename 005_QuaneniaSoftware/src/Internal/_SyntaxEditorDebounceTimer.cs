@@ -135,6 +135,10 @@ namespace QuaneniaSoftware.Internal
 		/// a tick action may start or stop handles itself.
 		/// </summary>
 		private bool isInCheckAndFireTimerTick;
+		/// <summary>
+		/// Set by a nested call so the outer pass checks all handles again.
+		/// </summary>
+		private bool isCheckAndFireTimerTickPending;
 		private object lockObject;
 		private System.Collections.Generic.List<_SyntaxEditorDebounceTimerHandle> timerHandles;
 
@@ -180,14 +184,20 @@ namespace QuaneniaSoftware.Internal
 		/// Checks each timer handle and fires it if the interval has elapsed.
 		/// </summary>
 		private void CheckAndFireTimerTick() {
-			// A nested call returns at once; the outer pass recomputes the timer interval once it
-			// finishes.
-			if (this.isInCheckAndFireTimerTick) return;
+			// A nested call returns at once; the outer pass runs again and recomputes the timer
+			// interval once it finishes.
+			if (this.isInCheckAndFireTimerTick) {
+				this.isCheckAndFireTimerTickPending = true;
+				return;
+			}
 			this.isInCheckAndFireTimerTick = true;
 			try {
 				int targetInterval = int.MaxValue;
 				
 				lock (lockObject) {
+					do {
+					this.isCheckAndFireTimerTickPending = false;
+					targetInterval = int.MaxValue;
 					// Loop through handles
 					for (int i = this.timerHandles.Count - 1; i >= 0; i--) {
 						if (i < this.timerHandles.Count) {
@@ -220,6 +230,7 @@ namespace QuaneniaSoftware.Internal
 							}
 						}
 					}
+					} while (this.isCheckAndFireTimerTickPending);
 				}
 				
 				// int.MaxValue means no handle is enabled, so the shared timer stops instead of
