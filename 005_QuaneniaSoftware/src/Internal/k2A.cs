@@ -136,8 +136,8 @@ namespace QuaneniaSoftware.Internal
 		private List<IAdornment> cachedIAdornments;
 		private bool isAdorning;
 		/// <summary>
-		/// Index of the primary selection range, used to give the primary caret full opacity and
-		/// its own colour.
+		/// Index among the cached carets of the primary selection range's caret (-1 when it is not
+		/// shown), used to give the primary caret full opacity and its own colour.
 		/// </summary>
 		private int offsetPrimaryIndex;
 
@@ -261,6 +261,8 @@ namespace QuaneniaSoftware.Internal
 									break;
 
 								Rectangle rectangle = editorSettings.qtK(viewLine, rangeStart);
+								if (rangeIndex == ranges.PrimaryIndex)
+									this.offsetPrimaryIndex = cachedIAdornmentsCount;
 								IAdornment adornment = this.CreateCachedAdorner(editorSettings, cachedIAdornmentsCount++);
 								// qtK returns a rectangle relative to the line's text, so only its
 								// Y is offset by the line's top.
@@ -340,7 +342,7 @@ namespace QuaneniaSoftware.Internal
 			// When ttO yields a position it replaces the selection with a single caret there, with
 			// index 0 as primary.
 			ITextPositionRangeCollection selectionRanges = (visibleIndentGuidesCaretPosition.HasValue ? TextPositionRange.CreateCollection(new TextPositionRange[] { new TextPositionRange(visibleIndentGuidesCaretPosition.Value) }, 0) : view.Selection.Ranges);
-			this.offsetPrimaryIndex = selectionRanges.PrimaryIndex;
+			this.offsetPrimaryIndex = -1;
 			this.UpdateAdorning(selectionRanges, viewLines);
 		}
 
