@@ -73,7 +73,7 @@ namespace QuaneniaSoftware.Internal {
 				// Replace the smallest
 				int minIndex = 0;
 				int minWidth = Int32.MaxValue;
-				for (int i = 1; i < bucketCount_; i++) {
+				for (int i = 0; i < bucketCount_; i++) {
 					if (buckets_[i].Width < minWidth) {
 						minIndex = i;
 						minWidth = buckets_[i].Width;
@@ -223,6 +223,7 @@ namespace QuaneniaSoftware.Internal {
 
 		private System.Windows.Forms.Timer timer_;
 		private bool updating_;
+		private bool updatePending_;
 		private object syncObject_ = new object();
 		private List<Timer> timers_ = new List<Timer>();
 
@@ -280,15 +281,18 @@ namespace QuaneniaSoftware.Internal {
 		/// </summary>
 		private void HandleTick() {
 			// Don't allow recursion
-			if (updating_)
+			if (updating_) {
+				updatePending_ = true;
 				return;
+			}
 			
 			// StopTimer and RestartTimer call HandleTick, and so can a callback run from the loop
 			// below. The updating_ flag makes those nested calls return at once, so the outer pass
-			// alone sets the interval.
+			// alone sets the interval, soon enough for a pass that counts what they started.
 			try {
 				// Flag that tick processing has begun
 				updating_ = true;
+				updatePending_ = false;
 
 				int nextMilliseconds = Int32.MaxValue;
 				Timer timerToReset;
@@ -326,6 +330,9 @@ namespace QuaneniaSoftware.Internal {
 						}
 					}
 				}
+				// A callback may have started a timer the loop already passed
+				if (updatePending_)
+					nextMilliseconds = Math.Min(nextMilliseconds, 50);
 
 				// Update the next timer interval
 				if ((nextMilliseconds > 0) && (nextMilliseconds != Int32.MaxValue)) {
