@@ -623,7 +623,11 @@ public class SyntaxLanguageDefinitionSerializer
 				return parsedStyle;
 		}
 
-		XElement highlightingStyleElement = GetExactlyElement(element, attributeName, "highlightingStyle", context.XmlNamespace);
+		// A direct "highlightingStyle" child belongs to the light style only; other styles are
+		// read from their property element alone.
+		XElement highlightingStyleElement = (attributeName == "highlightingStyle"
+			? GetExactlyElement(element, attributeName, "highlightingStyle", context.XmlNamespace)
+			: GetElement(element, attributeName, "highlightingStyle", context.XmlNamespace));
 		if (highlightingStyleElement == null)
 			return null;
 
