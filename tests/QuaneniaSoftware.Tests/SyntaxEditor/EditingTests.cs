@@ -508,6 +508,30 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void DrawsThePrimaryOfSeveralCaretsSolidWhenAnotherIsScrolledAway()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText(string.Join("\n", Enumerable.Repeat("line", 50)));
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				// Adding the primary caret on line 31 scrolls the caret of line 1 out of view
+				editor.Press(Keys.Control | Keys.Home);
+				view.Selection.AddRange(new TextPositionRange(30, 4, 30, 4));
+				editor.SuspendCaretBlinking(true);
+				Application.DoEvents();
+				Assert.NotEqual(0, view.VisibleViewLines[0].StartPosition.Line);
+				TextBounds bounds = view.GetCharacterBounds(new TextPosition(30, 4));
+				using (var bitmap = new Bitmap(1, 1))
+				{
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+						graphics.CopyFromScreen(editor.PointToScreen(view.TransformFromTextArea(new Point(bounds.Left, bounds.Top + bounds.Height / 2))), Point.Empty, bitmap.Size);
+					Assert.True(bitmap.GetPixel(0, 0).R < 100);
+				}
+			}
+		}
+
+		[Fact]
 		public void DropsDraggedText()
 		{
 			var editor = new KeyedEditor();

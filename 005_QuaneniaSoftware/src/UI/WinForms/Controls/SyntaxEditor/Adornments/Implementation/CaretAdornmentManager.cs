@@ -18,8 +18,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		private List<IAdornment> caretAdornments;
 		private bool isCaretVisible;
 		/// <summary>
-		/// Index into the current range collection of the primary range; it is compared with
-		/// adornment indexes to pick the full-strength caret.
+		/// Index into the current range collection of the primary range, then of its caret
+		/// adornment once carets are placed (-1 if not shown); it picks the full-strength caret.
 		/// </summary>
 		private int primaryIndex;
 
@@ -156,6 +156,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		private void UpdateCaretAdornments(ITextPositionRangeCollection ranges, ITextViewLineCollection viewLines)
 		{
 			int caretIndex = 0;
+			int primaryCaretIndex = -1;
 
 			if (viewLines.Count > 0)
 			{
@@ -188,6 +189,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 									break;
 
 								Rectangle caretBounds = caretInfo.GetCaretBounds(viewLine, position);
+								if (rangeIndex == primaryIndex)
+									primaryCaretIndex = caretIndex;
 								IAdornment adornment = GetCaretAdornment(caretInfo, caretIndex++);
 								// Caret bounds are relative to the line, so the line's top is
 								// added to place the caret in the text area.
@@ -219,6 +222,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 
 			// Adornments beyond the number of carets placed are dropped, so carets scrolled out of
 			// view disappear.
+			primaryIndex = primaryCaretIndex;
 			RemoveCaretAdornments(caretIndex);
 			UpdateCaretOpacities(View.SyntaxEditor.GetCaretController());
 		}
