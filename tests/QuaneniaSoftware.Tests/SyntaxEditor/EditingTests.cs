@@ -309,6 +309,12 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				view.Selection.SelectRange(0, 1, SelectionModes.ContinuousStream);
 				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.DuplicateAction());
 				Assert.Equal("xx\n        y", Text());
+
+				// Only the blank lines of each range go, not those between two ranges
+				editor.Document.SetText("a\n\nb\n\nc\n\nd");
+				view.Selection.SelectRanges(new[] { new TextPositionRange(0, 0, 1, 0), new TextPositionRange(4, 0, 5, 0) });
+				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.DeleteBlankLinesAction());
+				Assert.Equal("a\nb\n\nc\nd", Text());
 			}
 		}
 

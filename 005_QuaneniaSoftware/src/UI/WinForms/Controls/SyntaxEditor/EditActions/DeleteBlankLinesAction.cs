@@ -157,11 +157,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 					// SequentialOnly offsets suit deletions queued in ascending order against the
 					// original snapshot.
 					QuaneniaSoftware.Text.ITextChange textChange = currentSnapshot.CreateTextChange(QuaneniaSoftware.Text.TextChangeTypes.Delete, new EditorViewTextChangeOptions(view) { CheckReadOnly = true, OffsetDelta = QuaneniaSoftware.Text.TextChangeOffsetDelta.SequentialOnly, });
-					// One reader is shared across all ranges and never repositioned, so ranges
-					// must be in ascending order and not overlap.
+					// The ranges come in ascending order; the reader moves to each range start
+					// unless an overlapping earlier range already read past it.
 					QuaneniaSoftware.Text.ITextBufferReader bufferReader = currentSnapshot.GetReader(textRangeList[0].StartOffset).BufferReader;
 					foreach (QuaneniaSoftware.Text.TextRange textRange in textRangeList)
+					{
+						if (bufferReader.Offset < textRange.StartOffset)
+							bufferReader = currentSnapshot.GetReader(textRange.StartOffset).BufferReader;
 						DeleteBlankLines(bufferReader, textRange, textChange);
+					}
 					// Nothing blank was found, so no change is applied and the selection is left
 					// as is.
 					if (textChange.Operations.Count > 0)
