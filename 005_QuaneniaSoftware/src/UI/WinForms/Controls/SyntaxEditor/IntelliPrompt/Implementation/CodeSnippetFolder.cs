@@ -139,6 +139,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				catch (NotSupportedException) { } // The path is in an invalid string format
 				catch (SecurityException) { } // The caller does not have path discovery permission
 				catch (IOException) { } // Generic I/O error (for example, there's a network error)
+				catch (UnauthorizedAccessException) { } // The caller does not have the required permission
 			}
 
 			// Load folders
@@ -148,7 +149,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				// the ones already added and all loaded files.
 				foreach (string folderPath in Directory.EnumerateDirectories(path, "*", SearchOption.TopDirectoryOnly))
 				{
-					var childFolder = CodeSnippetFolder.LoadFrom(folderPath, language);
+					ICodeSnippetFolder childFolder = null;
+					try
+					{
+						childFolder = CodeSnippetFolder.LoadFrom(folderPath, language);
+					}
+					catch (UnauthorizedAccessException) { } // The caller cannot list the subfolder, which is skipped
 					// Branches with no matching snippets anywhere beneath them are left out of the
 					// tree.
 					if ((childFolder != null) && ((childFolder.Folders.Count + childFolder.Items.Count) > 0))
