@@ -261,6 +261,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining.Implement
 
 			// Set the new list
 			edgeInfoList = newEdgeInfoList;
+			this.textVersion = targetSnapshot.Version;
 			// The old cursor indexed the replaced list, so it is reset.
 			lastKnownSourceIndex = -1;
 		}
