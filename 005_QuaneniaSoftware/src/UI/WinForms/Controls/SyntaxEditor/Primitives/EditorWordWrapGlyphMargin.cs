@@ -148,7 +148,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
             else
             {
                 using (var path = DrawingHelper.ParseXamlGeometry("M 0.5,0.5 L 7.5,0.5 8.5,1.5 8.5,3.5 7.5,4.5 3.5,4.5"))
-                using (var icon = DrawingHelper.ParseXamlGeometry("M 0.5,2.5 L 0.5,6.5 4.5,6.5 4.5,2.5 Z"))
+                using (var icon = DrawingHelper.ParseXamlGeometry("M 2.5,4.5 L 4.5,2.5 4.5,6.5 Z"))
                 using (var img = new Bitmap(size.Width, size.Height))
                 using (var gImg = Graphics.FromImage(img))
                 {
