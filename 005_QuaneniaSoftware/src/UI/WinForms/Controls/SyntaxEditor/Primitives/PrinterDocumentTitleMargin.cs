@@ -119,11 +119,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			using (Font font = new Font(fontFamilyName, fontSize))
 				textHeight = font.Height / GraphicsHelper.GetFontDpiScalingFactor(g);
 
-			// The width returned is the available height, not the available width. The height is
+			// The width returned is the available width. The height is
 			// at least minimumHeight and is rounded up after summing the fractional text height,
 			// for example 2+1+13.4+1+1+2 = 20.4, which becomes 21.
 			return new Size(
-				availableSize.Height, 
+				availableSize.Width, 
 				(int)Math.Ceiling(Math.Max(minimumHeight, margin.Top + padding.Top + textHeight + padding.Bottom + separator.Bottom + margin.Bottom))
 			);
 		}
