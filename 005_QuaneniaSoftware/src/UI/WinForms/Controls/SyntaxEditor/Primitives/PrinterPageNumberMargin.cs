@@ -110,11 +110,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			using (Font font = new Font(fontFamilyName, fontSize))
 				textHeight = font.Height / GraphicsHelper.GetFontDpiScalingFactor(g);
 
-			// The width returned is the available height, not the available width. The height sums
+			// The width returned is the available width. The height sums
 			// the margin, separator, padding and text height, then takes at least minimumHeight
 			// and rounds up.
 			return new Size(
-				availableSize.Height, 
+				availableSize.Width, 
 				(int)Math.Ceiling(Math.Max(minimumHeight, margin.Top + separator.Top + padding.Top + textHeight + padding.Bottom + margin.Bottom))
 			);
 		}
