@@ -11,7 +11,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
     /// <summary>
     /// Represents an empty <see cref="TextBounds"/>.
     /// </summary>
-    private static TextBounds empty = new TextBounds(Rectangle.Empty, false);
+    private static TextBounds empty = new TextBounds(0, 0, -1, 0, false);
 
     /// <summary>
     /// A y of int.MaxValue marks the vertical position as unknown (see IsYValid), so Bottom and Top
