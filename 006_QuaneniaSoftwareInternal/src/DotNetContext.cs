@@ -172,7 +172,7 @@ namespace QuaneniaSoftware.Internal
 		/// <filterpriority>2</filterpriority>
 		public override int GetHashCode()
 		{
-			return this.SnapshotOffset.GetHashCode();
+			return this.InitializationSnapshotRange.GetHashCode();
 		}
 
 		#endregion
