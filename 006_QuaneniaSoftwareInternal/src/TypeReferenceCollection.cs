@@ -30,11 +30,11 @@ namespace QuaneniaSoftware.Internal
         private IDictionary<string, ITypeReference> GetNameMap(bool caseSensitive)
         {
             IDictionary<string, ITypeReference> dictionary = caseSensitive ? this.caseSensitiveNames : this.caseInsensitiveNames;
-            if (dictionary == null)
+            if (dictionary == null || !this.IsReadOnly)
             {
                 dictionary = new Dictionary<string, ITypeReference>();
-                // The map is cached and never rebuilt, so items added after the first lookup are
-                // not found by name.
+                // The map is reused only while the list is read-only; a writable list is mapped
+                // again on each lookup so added and removed items are reflected.
                 foreach (ITypeReference reference in this)
                 {
                     string name = QualifiedTypeReference.GetName(reference);
