@@ -175,7 +175,7 @@ namespace QuaneniaSoftware.Internal {
 					if (ebnfQuantifier.Minimum < 0)
 						throw new InvalidGrammarException(SR.GetString(SRName.ExEbnfQuantifierInvalidMinimum, this.CurrentKey));
 					else if (ebnfQuantifier.Maximum.HasValue)
-						if ((ebnfQuantifier.Maximum.Value < 1) && (ebnfQuantifier.Maximum.Value < ebnfQuantifier.Minimum))
+						if ((ebnfQuantifier.Maximum.Value < 1) || (ebnfQuantifier.Maximum.Value < ebnfQuantifier.Minimum))
 							throw new InvalidGrammarException(SR.GetString(SRName.ExEbnfQuantifierInvalidMaximum, this.CurrentKey));
 					break;
 

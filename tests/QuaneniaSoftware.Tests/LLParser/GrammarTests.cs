@@ -47,6 +47,11 @@ namespace QuaneniaSoftware.Tests.LLParser
 			Assert.Contains("'x'", Assert.Throws<InvalidGrammarException>(() => grammar.Compile()).Message);
 			Assert.False(grammar.IsCompiled);
 
+			// A quantifier whose maximum is below its minimum.
+			var range = new NonTerminal("G");
+			range.Production = x.Range(2, 1).ToProduction();
+			Assert.Throws<InvalidGrammarException>(() => new Grammar("Range") { Root = range }.Compile());
+
 			// A label used twice in one production; the same label in two rules is fine.
 			var twice = new NonTerminal("C");
 			twice.Production = x["name"] + y["name"] > Grammar.Ast("C", Grammar.AstFrom("name"));
