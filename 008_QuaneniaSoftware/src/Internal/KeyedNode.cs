@@ -32,8 +32,8 @@ namespace QuaneniaSoftware.Internal {
 
 			// Gets all child nodes
 			foreach (IAstNodeMatch match in label) {
-				// Every match is added in order, including any whose Node is null.
-				result.Children.Add(match.Node);
+				// Every match with a node is added in order.
+				if (match.Node != null) result.Children.Add(match.Node);
 			}
 			return result;
 		}
