@@ -410,17 +410,20 @@ internal class LLParserRunner
 				break;
 			case -93:
 			case -92:
+			{
+				bool isBreakForCanMatch = opCode == -93;
 				MoveNext(1);
 				// MoveNext runs first, so a resumed Run continues after the breakpoint opcode
 				// instead of stopping on it again. Returning false here means paused, not a failed
 				// parse.
-				if (debugger != null && debugContext != null && ShouldBreak(debugger, opCode == -93))
+				if (debugger != null && debugContext != null && ShouldBreak(debugger, isBreakForCanMatch))
 				{
 					// Execution state (pointer and stacks) is kept in fields, which is why Run can
 					// resume from this point.
 					return false;
 				}
 				break;
+			}
 			case -65:
 				if (!matchConditions[program[instructionPointer + 1]].MatchesParserState(state))
 				{
