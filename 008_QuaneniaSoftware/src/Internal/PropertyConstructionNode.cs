@@ -282,12 +282,12 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
     }
 
     /// <summary>
-    /// Takes the first name defined in the enum and stops; the cast to int assumes the enum's
-    /// values fit in an int.
+    /// Takes the first name defined in the enum and stops; the parsed value is kept as the enum
+    /// itself, whatever its underlying type.
     /// </summary>
     private void ConstructAsEnum(T targetAstNode, IAstNodeMatchCollection matches)
     {
-        int? propertyValue = null;
+        object? propertyValue = null;
         foreach (var child in this.Children!)
         {
             if (child != null)
@@ -320,14 +320,14 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                                 // passes.
                                 if (grandChild is not null && ((grandChild.Value is not null) && Enum.IsDefined(typeof(TPropertyType), grandChild.Value)))
                                 {
-                                    propertyValue = (int)Enum.Parse(typeof(TPropertyType), grandChild.Value, true);
+                                    propertyValue = Enum.Parse(typeof(TPropertyType), grandChild.Value, true);
                                     break;
                                 }
                             }
 
                             // A list child with no matching grandchild lets the loop try the next
                             // child; a match ends the whole search.
-                            if (!propertyValue.HasValue)
+                            if (propertyValue == null)
                                 continue;
 
                             break;
@@ -335,15 +335,15 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                     }
                     else if ((childNode.Value is not null) && Enum.IsDefined(typeof(TPropertyType), childNode.Value))
                     {
-                        propertyValue = (int)Enum.Parse(typeof(TPropertyType), childNode.Value, true);
+                        propertyValue = Enum.Parse(typeof(TPropertyType), childNode.Value, true);
                         break;
                     }
                 }
             }
         }
 
-        if (propertyValue.HasValue)
-            this.propertySetter!(targetAstNode, (TPropertyType)(object)propertyValue.Value);
+        if (propertyValue != null)
+            this.propertySetter!(targetAstNode, (TPropertyType)propertyValue);
     }
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
@@ -351,7 +351,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
     {
         // Unlike the plain enum case, every defined name from every child is ORed together, e.g.
         // values 1 and 4 give 5.
-        int? propertyValue = null;
+        long? propertyValue = null;
         foreach (var child in this.Children!)
         {
             if (child != null)
@@ -381,7 +381,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                             {
                                 if (grandChild is not null && ((grandChild.Value is not null) && Enum.IsDefined(typeof(TPropertyType), grandChild.Value)))
                                 {
-                                    int value = (int)Enum.Parse(typeof(TPropertyType), grandChild.Value, true);
+                                    long value = Convert.ToInt64(Enum.Parse(typeof(TPropertyType), grandChild.Value, true));
                                     if (propertyValue.HasValue)
                                         propertyValue = propertyValue.Value | value;
                                     else
@@ -392,7 +392,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                     }
                     else if ((childNode.Value is not null) && Enum.IsDefined(typeof(TPropertyType), childNode.Value))
                     {
-                        int value = (int)Enum.Parse(typeof(TPropertyType), childNode.Value, true);
+                        long value = Convert.ToInt64(Enum.Parse(typeof(TPropertyType), childNode.Value, true));
                         if (propertyValue.HasValue)
                             propertyValue = propertyValue.Value | value;
                         else
@@ -403,7 +403,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
         }
 
         if (propertyValue.HasValue)
-            this.propertySetter!(targetAstNode, (TPropertyType)(object)propertyValue.Value);
+            this.propertySetter!(targetAstNode, (TPropertyType)Enum.ToObject(typeof(TPropertyType), propertyValue.Value));
     }
 
     /// <summary>

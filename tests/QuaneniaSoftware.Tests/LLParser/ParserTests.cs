@@ -20,9 +20,16 @@ namespace QuaneniaSoftware.Tests.LLParser
 			public string Tag { get; set; }
 		}
 
+		public enum Letter : byte { w, x }
+
+		[System.Flags]
+		public enum Letters : long { w = 1, x = 2 }
+
 		public class AssignNode : DefaultAstNode
 		{
 			public string Name { get; set; }
+			public Letter Letter { get; set; }
+			public Letters Letters { get; set; }
 			public string Text { get; set; }
 			public ICollection<OperandNode> Operands { get; } = new List<OperandNode>();
 		}
@@ -68,6 +75,8 @@ namespace QuaneniaSoftware.Tests.LLParser
 				+ (new Terminal(CalcGrammar.Plus, "Plus") + operand).ZeroOrMore().SetLabel("more")
 				> Grammar.Ast<AssignNode>()
 					.SetProperty(a => a.Name, Grammar.AstFrom("name"))
+					.SetProperty(a => a.Letter, Grammar.AstFrom("name"))
+					.SetProperty(a => a.Letters, Grammar.AstFrom("name"))
 					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"))
 					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"))
 					.AddToCollectionProperty(a => a.Operands, Grammar.AstFrom("first"), Grammar.AstChildrenFrom("more"))
@@ -76,6 +85,8 @@ namespace QuaneniaSoftware.Tests.LLParser
 			var node = (AssignNode)Parse(new CalcParser(new Grammar("Typed") { Root = statement }), "x = 1 + 2 + 4").Ast;
 
 			Assert.Equal("x", node.Name);
+			Assert.Equal(Letter.x, node.Letter);
+			Assert.Equal(Letters.x, node.Letters);
 			Assert.Equal("xx", node.Text);
 			Assert.Equal(new[] { 1, 2, 4 }, node.Operands.Select(o => o.Number));
 			Assert.All(node.Operands, o => Assert.Equal("operand", o.Tag));
