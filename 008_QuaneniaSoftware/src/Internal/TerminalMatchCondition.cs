@@ -130,9 +130,9 @@ namespace QuaneniaSoftware.Internal {
 		/// Gets the hash code.
 		/// </summary>
 		public override int GetHashCode() {
-      // Uses the identity hash of the set rather than its contents, so two conditions that Equals
-      // reports as equal can hash differently.
-      return this.matchIdSet.GetHashCode();
+      // Combines the ids in an order-independent way, so conditions that Equals reports as equal
+      // hash the same.
+      return this.matchIdSet.Aggregate(0, (hash, id) => hash ^ id);
     }
 
 		/// <summary>
