@@ -25,6 +25,8 @@ namespace QuaneniaSoftware.Tests.LLParser
 			block = finder.FindContaining(block);
 			Assert.Equal(new TextRange(0, 17), block.TextRange);
 			Assert.True(finder.FindContaining(block).IsDeleted);
+			// From "b" on into the next line, the sum and the assignment end too early to contain it.
+			Assert.Equal(new TextRange(0, 17), finder.FindContaining(new TextSnapshotRange(document.CurrentSnapshot, 8, 12)).TextRange);
 		}
 
 	}

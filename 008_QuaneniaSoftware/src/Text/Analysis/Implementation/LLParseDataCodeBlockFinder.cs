@@ -92,12 +92,12 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation
 									int? astNodeEndOffset = astNode.EndOffset;
 									if (astNodeEndOffset != null)
 									{
-										// A node qualifies only if it strictly grows the
-										// selection: it starts earlier, or starts at the same
+										// A node qualifies only if it contains and strictly grows
+										// the selection: it starts earlier, or starts at the same
 										// place and ends later. For a selection of 10-20, a node
 										// spanning 10-20 is passed over, while 8-20 or 10-25 is
 										// taken.
-										if ((astNodeStartOffset.Value < snapshotRange.StartOffset) ||
+										if (((astNodeStartOffset.Value < snapshotRange.StartOffset) && (astNodeEndOffset.Value >= snapshotRange.EndOffset)) ||
 											((astNodeStartOffset.Value == snapshotRange.StartOffset) && (astNodeEndOffset.Value > snapshotRange.EndOffset)))
 										{
 											// Test the filter
