@@ -54,7 +54,7 @@ namespace QuaneniaSoftware.Internal
         throw new ArgumentNullException(nameof(array));
       DynamicLexicalState[] temp = new DynamicLexicalState[array.Length];
       base.CopyTo(temp, index);
-      Array.Copy(temp, array, array.Length);
+      Array.Copy(temp, index, array, index, this.Count);
     }
     /// <summary>
     /// Always false for this view, unlike the DynamicLexicalState view, which reports the base
