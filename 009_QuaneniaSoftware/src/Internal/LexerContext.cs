@@ -64,7 +64,8 @@ namespace QuaneniaSoftware.Internal
 				}
 				else if (node.ScopeState != null)
 					return false;
-				else if (this.GetCurrentToken() != null)
+
+				if (this.GetCurrentToken() != null)
 				{
 					// A token on one side and none on the other makes the contexts unequal. Two
 					// tokens match by the hash codes of their start and end positions, their Id
