@@ -482,12 +482,12 @@ namespace QuaneniaSoftware.Internal
             // The snapshot's version drives translation, which may also move this range forward as
             // a side effect.
             TextSnapshotRange textSnapshotRange = new TextSnapshotRange(snapshot, this.Translate(snapshot.Version));
-            // For line-based tracking, a range that is not deleted and does not already equal the
-            // range of its end line is replaced by that end line's range. The deleted check comes
-            // first so a removed range is never widened.
-            if (!textSnapshotRange.IsDeleted && (this.TrackingModes & TextRangeTrackingModes.LineBased) == TextRangeTrackingModes.LineBased && (TextRange) textSnapshotRange != textSnapshotRange.EndLine.TextRange)
+            // For line-based tracking, a range that is not deleted and does not already span whole
+            // lines is replaced by the range from the start of its start line to the end of its end
+            // line. The deleted check comes first so a removed range is never widened.
+            if (!textSnapshotRange.IsDeleted && (this.TrackingModes & TextRangeTrackingModes.LineBased) == TextRangeTrackingModes.LineBased && (TextRange) textSnapshotRange != new TextRange(textSnapshotRange.StartLine.TextRange.StartOffset, textSnapshotRange.EndLine.TextRange.EndOffset))
             {
-                textSnapshotRange = new TextSnapshotRange(snapshot, textSnapshotRange.EndLine.TextRange);
+                textSnapshotRange = new TextSnapshotRange(snapshot, new TextRange(textSnapshotRange.StartLine.TextRange.StartOffset, textSnapshotRange.EndLine.TextRange.EndOffset));
                 // The widened range is stored only when the snapshot is not older than the stored
                 // version. Otherwise a lookup into the past would overwrite newer tracking state.
                 if (snapshot.Version.Number >= this._version.Number)

@@ -39,7 +39,7 @@ namespace QuaneniaSoftware.Text
 		DeleteWhenSurrounded = 0x8,
 
 		/// <summary>
-		/// The range always covers the whole line holding its end.
+		/// The range always covers whole lines, from the start of the line holding its start to the end of the line holding its end.
 		/// </summary>
 		LineBased = 0x10,
 

@@ -119,11 +119,13 @@ namespace QuaneniaSoftware.Tests.Text
 			Assert.Equal(new TextRange(1, 3), new TextSnapshotRange(before, 1, 9).TranslateTo(after, TextRangeTrackingModes.DeleteWhenSurrounded).TextRange);
 			// Going back, the deleted text is put back between the edges.
 			Assert.Equal(new TextRange(1, 9), new TextSnapshotRange(after, 1, 3).TranslateTo(before, TextRangeTrackingModes.Default).TextRange);
-			// A line-based range covers the line that holds its end.
+			// A line-based range covers the lines from its start to its end.
 			var lines = new CodeDocument("ab\ncd\nef");
 			ITextVersionRange lineRange = lines.CurrentSnapshot.Version.CreateRange(new TextRange(4), TextRangeTrackingModes.LineBased);
+			ITextVersionRange linesRange = lines.CurrentSnapshot.Version.CreateRange(new TextRange(1, 4), TextRangeTrackingModes.LineBased);
 			lines.InsertText(TextChangeTypes.Custom, 0, "zz");
 			Assert.Equal("cd", lineRange.Translate(lines.CurrentSnapshot).Text);
+			Assert.Equal("zzab\ncd", linesRange.Translate(lines.CurrentSnapshot).Text);
 		}
 
 		[Fact]
