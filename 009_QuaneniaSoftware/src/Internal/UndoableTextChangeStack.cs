@@ -157,8 +157,6 @@ internal class UndoableTextChangeStack : IUndoableTextChangeStack, IEnumerable<I
 		// reached by undoing.
 		if (savePointIndex >= changes.Count)
 			savePointIndex = -1;
-		// Any trim clears the dirty flag, even when the save point itself survived.
-		IsDirty = false;
 		return true;
 	}
 
