@@ -148,6 +148,7 @@ namespace QuaneniaSoftware.Text.Searching.Implementation
 					sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  ({0}, {1}) {2}", result.ReplaceSnapshotRange.StartPosition.Line + 1, result.ReplaceSnapshotRange.StartPosition.Character + 1, result.ReplaceSnapshotRange.StartLine.Text);
 				else
 					sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "  ({0}, {1}) {2}", result.FindSnapshotRange.StartPosition.Line + 1, result.FindSnapshotRange.StartPosition.Character + 1, result.FindSnapshotRange.StartLine.Text);
+				sb.AppendLine();
 			}
 
             return sb.ToString();
