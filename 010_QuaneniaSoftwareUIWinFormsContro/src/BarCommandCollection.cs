@@ -240,7 +240,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 
 		public virtual bool IsReadOnly
 		{
-			get { return true; }
+			get { return false; }
 		}
 
 		public virtual bool IsSynchronized
