@@ -326,9 +326,9 @@ public class BarDockArea : UIControl, IWeakEventListener
             }
             return new Size(finalSize.Width, totalHeight);
         }
-        // The vertical total leaves out the row spacing, unlike the horizontal total above,
-        // although the rows are still spaced when arranged.
-        int totalWidth = 0;
+        // The vertical total adds the row spacing between rows, as the horizontal total above
+        // does.
+        int totalWidth = Math.Max(0, Rows.Count - 1) * rowSpacing;
         foreach (DockableToolBarRow row in Rows)
         {
             totalWidth += row.DesiredSize.Width;

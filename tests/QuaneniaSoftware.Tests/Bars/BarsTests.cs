@@ -162,6 +162,39 @@ namespace QuaneniaSoftware.Tests.Bars
 		}
 
 		[Fact]
+		public void ALeftDockAreaIsAsWideAsItsTwoToolBarRows()
+		{
+			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
+			using (var form = new Form { ClientSize = new Size(400, 300) })
+			{
+				var manager = new BarManager();
+				((System.ComponentModel.ISupportInitialize)manager).BeginInit();
+				manager.HostContainerControl = form;
+				var toolBars = new DockableToolBar[2];
+				for (int row = 0; row < 2; row++)
+				{
+					var command = new BarButtonCommand("Tools", "Tool" + row, "Tool" + row, -1);
+					manager.Commands.Add(command);
+					toolBars[row] = new DockableToolBar("Side" + row) { Active = true, Position = DockableToolBarPosition.Left, DockedRow = row };
+					toolBars[row].CommandLinks.Add(command.CreateCommandLink());
+					manager.DockableToolBars.Add(toolBars[row]);
+				}
+				((System.ComponentModel.ISupportInitialize)manager).EndInit();
+				form.Show();
+				Application.DoEvents();
+
+				// The second row stands beside the first, a row spacing away, and the dock area takes in both.
+				Control dockArea = null;
+				foreach (Control control in form.Controls)
+					if ((control is BarDockArea) && (control.Dock == DockStyle.Left))
+						dockArea = control;
+				Assert.Equal(1, toolBars[1].ActualDockedRow);
+				Assert.True(toolBars[1].Bounds.Left > toolBars[0].Bounds.Right);
+				Assert.True(dockArea.ClientSize.Width >= toolBars[1].Bounds.Right);
+			}
+		}
+
+		[Fact]
 		public void StandaloneToolBarRaisesCommandClick()
 		{
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
