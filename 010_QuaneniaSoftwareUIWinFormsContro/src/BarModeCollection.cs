@@ -224,9 +224,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		protected virtual void OnValidate(string value, int existingIndex) {
 			if (value == null)
 				throw new ArgumentNullException("value");
-			// Rejects any value already present, even when existingIndex says it is the item being
-			// replaced, so assigning a slot its own value throws here.
-			if (this.Contains(value))
+			// Rejects any value already present, unless it is the item at existingIndex that is
+			// being replaced.
+			int foundIndex = this.IndexOf(value);
+			if ((foundIndex != -1) && (foundIndex != existingIndex))
 				throw new ArgumentException("Item already exists in collection.  Duplicates are not allowed.");
 		}
 		
@@ -272,7 +273,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					throw new ArgumentOutOfRangeException("index");
 
 				// Validation runs first, so the equality check below is reached only for a value
-				// not yet in the list.
+				// not yet in the list or one already in this slot.
 				this.OnValidate(value, index);
 				string oldValue = this.InnerList[index] as string;
 				if (value == oldValue) return;
