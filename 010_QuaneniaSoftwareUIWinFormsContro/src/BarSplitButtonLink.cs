@@ -127,12 +127,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 								string action = serializer.Reader.GetAttribute("Action");
 								if (action == "Reset") {
 									// For a Reset entry, the position comes from the link's place
-									// in the command's defaults. Only when it is not found there
+									// in the current links. Only when it is not found there
 									// does the stored Index get used, shifted by the running
 									// offset. Each earlier removal moves later links left by one.
 									// Example: with stored indexes 2 and 5, after removing index 2
 									// the second removal targets 5 + (-1) = 4.
-									int index = Command.DefaultCommandLinks.IndexOf(commandName, linkKey, 0, false);
+									int index = CommandLinks.IndexOf(commandName, linkKey, 0, false);
 									if (index == -1) {
 										index = serializer.ReadIntegerAttribute("Link", "Index", 0);
 										if (index != -1) index += offset;
