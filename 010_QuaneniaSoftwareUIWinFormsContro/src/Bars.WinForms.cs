@@ -331,7 +331,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// A hash code for this instance, suitable for use in hashing algorithms and data structures like a hash table. 
 		/// </returns>
 		public override int GetHashCode() {
-			return base.GetHashCode();
+			return unchecked(((int)chordKey * 397) ^ (int)key ^ (mode != null ? mode.GetHashCode() : 0));
 		}
 		
 		/// <summary>
