@@ -1764,7 +1764,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 									string commandLinkText = serializer.ReadStringAttribute("Definition", "_cltext", null);
 									string operationType = serializer.Reader.GetAttribute("OperationType");
 									if (operationType == "Remove") {
-										int index = this.defaultCommandLinks.IndexOf(commandName, commandLinkText, 0, false);
+										int index = this.CommandLinks.IndexOf(commandName, commandLinkText, 0, false);
 										if (index == -1) {
 											index = serializer.ReadIntegerAttribute("Definition", "_cllayoutorder", 0);
 											if (index != -1)
