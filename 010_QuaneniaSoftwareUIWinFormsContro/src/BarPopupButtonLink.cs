@@ -163,9 +163,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
                                     if ((operation == "Remove")) {
                                         int index;
                                         // A removed link is located first by command name and key
-                                        // in the command's defaults. The stored index is only a
+                                        // in the current links. The stored index is only a
                                         // fallback when no match is found.
-                                        index = this.Command.DefaultCommandLinks.IndexOf(commandName, key, 0, false);
+                                        index = this.CommandLinks.IndexOf(commandName, key, 0, false);
                                         if ((index == -1)) {
                                             index = serializer.ReadIntegerAttribute("CommandLink", "Index", 0);
                                             if ((index != -1)) {
