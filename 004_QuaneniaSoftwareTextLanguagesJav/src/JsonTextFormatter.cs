@@ -69,6 +69,13 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation
 			{
 				// Initialize the worker
 				worker = new FormatContext(change, range);
+				// A range that starts a line takes the line break before it as pending whitespace,
+				// so its first token is indented as on a new line.
+				if ((range.StartOffset > 0) && (snapshot[range.StartOffset - 1] == '\n'))
+				{
+					worker.SetPendingOffset(range.StartOffset - 1);
+					worker.SetNeedsNewLine(true);
+				}
 
 				var token = worker.GetReader().Token;
 				while (token != null && worker.GetReader().Offset < range.EndOffset)

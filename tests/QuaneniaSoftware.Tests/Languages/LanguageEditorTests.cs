@@ -74,6 +74,11 @@ namespace QuaneniaSoftware.Tests.Languages
 				editor.ActiveView.Selection.SelectRange(new TextRange(15, 18));
 				items["formatSelectionMenuItem"].PerformClick();
 				Assert.Equal("if (a) {\n\tb();\n}\n", editor.Document.CurrentSnapshot.Text);
+				items["jsonDocumentMenuItem"].PerformClick();
+				editor.Document.SetText("{\n\t\"a\": [\n\t\t1\n\t]\n}");
+				editor.ActiveView.Selection.SelectRange(new TextRange(14, 17));
+				items["formatSelectionMenuItem"].PerformClick();
+				Assert.Equal("{\n\t\"a\": [\n\t\t1\n\t]\n}", editor.Document.CurrentSnapshot.Text);
 				form.Close();
 			}
 		}
