@@ -423,7 +423,9 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	/// </summary>
 	public void ResumeCaretBlinking()
 	{
-		this.caretController.RestartBlinking();
+		// A suspended caret does not count as blinking, so it is shown and its timer started again
+		if (this.ActiveView.HasFocus)
+			this.caretController.Show();
 	}
 
 	/// <summary>
