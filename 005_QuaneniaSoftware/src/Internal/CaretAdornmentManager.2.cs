@@ -131,6 +131,10 @@ namespace QuaneniaSoftware.Internal
 									break;
 								}
 								Rectangle rectangle = caretController.gBM(viewLine, position);
+								if (index == ranges.PrimaryIndex)
+								{
+									primaryIndex = caretCount;
+								}
 								IAdornment adornment = GetCaretAdornment(caretController, caretCount++);
 								adornment.Location = new Point(rectangle.X, viewLine.TextBounds.Y + rectangle.Y);
 								CaretElement caretElement = adornment.VisualElement as CaretElement;
@@ -231,7 +235,7 @@ namespace QuaneniaSoftware.Internal
 					{
 						new TextPositionRange(textPosition.Value)
 					}, 0));
-					primaryIndex = textRanges.PrimaryIndex;
+					primaryIndex = -1;
 					UpdateCaretAdornments(textRanges, visibleViewLines);
 				}
 			}
