@@ -107,6 +107,9 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
                                 break;
                             }
                             Rectangle bounds = settings.Bw0(viewLine, position);
+                            if (rangeIndex == ranges.PrimaryIndex) {
+                                primaryIndex = count;
+                            }
                             IAdornment adornment = GetOrCreateAdornment(settings, count++);
                             Rectangle textBounds = viewLine.TextBounds;
                             adornment.Location = new Point(bounds.X, textBounds.Y + bounds.Y);
@@ -198,7 +201,7 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
         } else {
             ranges = view.Selection.Ranges;
         }
-        primaryIndex = ranges.PrimaryIndex;
+        primaryIndex = -1;
         PositionAdornments(ranges, visibleViewLines);
     }
     public void UpdateVisibility() {
