@@ -127,6 +127,10 @@ namespace QuaneniaSoftware.Internal
 									break;
 								}
 								Rectangle caretBounds = editor.QjP(viewLine, caretPosition);
+								if (rangeIndex == ranges.PrimaryIndex)
+								{
+									this.primaryIndex = adornmentCount;
+								}
 								IAdornment adornment = this.GetAdornment(editor, adornmentCount++);
 								Rectangle lineBounds = viewLine.TextBounds;
 								adornment.Location = new Point(caretBounds.X, lineBounds.Y + caretBounds.Y);
@@ -229,7 +233,7 @@ namespace QuaneniaSoftware.Internal
 				{
 					new TextPositionRange(textPosition.Value)
 				}, 0) : view.Selection.Ranges;
-				this.primaryIndex = textPositionRangeCollection.PrimaryIndex;
+				this.primaryIndex = -1;
 				this.UpdateAdornments(textPositionRangeCollection, visibleViewLines);
 			}
 		}
