@@ -104,6 +104,8 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
               if (caretPosition.HasFarAffinity && caretPosition == lineMax && !viewLine.HasHardLineBreak && !viewLine.IsLastLine)
                 break;
               Rectangle caretBounds = caretRenderer.GetCaretBounds(viewLine, caretPosition);
+              if (rangeIndex == ranges.PrimaryIndex)
+                this._primaryIndex = adornmentIndex;
               IAdornment adornment = this.GetCaretAdornment(caretRenderer, adornmentIndex++);
               adornment.Location = new Point(caretBounds.X, viewLine.TextBounds.Y + caretBounds.Y);
               CaretAdornmentManager.CaretElement element = adornment.VisualElement as CaretAdornmentManager.CaretElement;
@@ -182,7 +184,7 @@ internal partial class CaretAdornmentManager : AdornmentManagerBase<IEditorView>
     ITextPositionRangeCollection ranges = positionOverride.HasValue
       ? TextPositionRange.CreateCollection((IEnumerable<TextPositionRange>) new TextPositionRange[] { new TextPositionRange(positionOverride.Value) }, 0)
       : view.Selection.Ranges;
-    this._primaryIndex = ranges.PrimaryIndex;
+    this._primaryIndex = -1;
     this.UpdateAdornments(ranges, viewLines);
   }
 
