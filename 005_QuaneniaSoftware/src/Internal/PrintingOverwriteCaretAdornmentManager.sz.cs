@@ -254,6 +254,10 @@ namespace QuaneniaSoftware.Internal
 									break;
 								}
 								Rectangle rectangle = rlk.egN(viewLine, textPosition);
+								if (i == ranges.PrimaryIndex)
+								{
+									primaryIndex = num;
+								}
 								IAdornment iAdornment = GetAdornment(rlk, num++);
 								iAdornment.Location = new Point(rectangle.X, viewLine.TextBounds.Y + rectangle.Y);
 								if (iAdornment.VisualElement is CaretElement caretElement)
@@ -348,7 +352,7 @@ namespace QuaneniaSoftware.Internal
 						new TextPositionRange(value.Value)
 					}, 0);
 				}
-				primaryIndex = iTextPositionRangeCollection.PrimaryIndex;
+				primaryIndex = -1;
 				UpdateAdornments(iTextPositionRangeCollection, View.VisibleViewLines);
 			}
 		}
