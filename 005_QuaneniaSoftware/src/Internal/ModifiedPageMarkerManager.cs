@@ -47,6 +47,10 @@ internal partial class ModifiedPageMarkerManager : AdornmentManagerBase<IEditorV
                                 break;
                             }
                             Rectangle bounds = caretSettings.sL8(textViewLine, endPosition);
+                            if (num2 == ranges.PrimaryIndex)
+                            {
+                                primaryIndex = num;
+                            }
                             IAdornment adornment = GetAdornment(caretSettings, num++);
                             adornment.Location = new Point(bounds.X, textViewLine.TextBounds.Y + bounds.Y);
                             if (adornment.VisualElement is ModifiedLineMarker modifiedLineMarker)
@@ -100,7 +104,7 @@ internal partial class ModifiedPageMarkerManager : AdornmentManagerBase<IEditorV
         {
                 new TextPositionRange(caretPosition.Value)
         }, 0) : view.Selection.Ranges;
-        primaryIndex = ranges.PrimaryIndex;
+        primaryIndex = -1;
         UpdateLocations(ranges, visibleViewLines);
     }
 
