@@ -89,8 +89,9 @@ namespace QuaneniaSoftware.Internal
 				value = value.TranslateTo(value.Snapshot.Document.CurrentSnapshot, TextRangeTrackingModes.Default);
 			}
 
-			// This records the version of the incoming range, not of the translated one.
-			this.lastSnapshotVersion = version;
+			// This records the version of the range after any translation, so an older range never
+			// lowers it.
+			this.lastSnapshotVersion = value.Snapshot.Version.Number;
 			return value;
 		}
 
