@@ -559,6 +559,31 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			}
 		}
 
+		private class GoToLinePane : UI.WinForms.Controls.SyntaxEditor.Implementation.OverlayPaneBase
+		{
+			public GoToLinePane(IEditorView view) : base("GoToLine", view) { }
+
+			public override OverlayPaneInstanceKind InstanceKind => OverlayPaneInstanceKind.SinglePerView;
+		}
+
+		[Fact]
+		public void AOnePerViewOverlayPaneReplacesTheOpenOneWithItsKey()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				view.OverlayPanes.Add(new GoToLinePane(view));
+				var pane = new GoToLinePane(view);
+				view.OverlayPanes.Add(pane);
+				Assert.Same(pane, view.OverlayPanes.Single());
+
+				// Closing the panes of its key closes the pane that took the place of the first
+				UI.WinForms.Controls.SyntaxEditor.SyntaxEditor.CloseOverlayPanes("GoToLine");
+				Assert.Empty(view.OverlayPanes);
+			}
+		}
+
 	}
 
 }

@@ -110,10 +110,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor
 
             pane.Closed += BindingOverlayPaneClosedHandler;
 
-            // Count is checked before the base insert, so this runs only for the first pane.
-            if (Count == 0)
-                AttachEventListenerIfNecessary(true);
-
             if (!string.IsNullOrEmpty(pane.Key))
             {
                 // SingleGlobal closes same-key panes in all editors; SinglePerView only replaces
@@ -128,7 +124,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor
                 }
             }
 
-            base.InsertItem(index, pane);
+            // Count is checked after the same-key pane is removed (removing the last pane detaches
+            // the listener) and before the base insert, so this runs whenever the collection is empty.
+            if (Count == 0)
+                AttachEventListenerIfNecessary(true);
+
+            // A removed same-key pane shortens the collection, so an index past its end goes to the end.
+            base.InsertItem(Math.Min(index, Count), pane);
 
             var layer = view.ExtensionHost.GetOrCreateLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<TextViewLayerBase>(() => new OverlayPaneLayer())) as OverlayPaneLayer;
             layer?.AddOverlayPane(pane);
