@@ -343,7 +343,7 @@ internal partial class TextAreaLayoutManager {
 			ITextViewLine anchorViewLine = viewLines.FirstOrDefault(viewLine => viewLine.Bounds.Y >= 0) ?? viewLines[0];
 			scrollState.VerticalAnchorTextPosition = anchorViewLine.StartPosition;
 			scrollState.VerticalAnchorPlacement = TextViewVerticalAnchorPlacement.Top;
-			scrollState.VerticalAmountOffset = -anchorViewLine.Bounds.Y;
+			scrollState.VerticalAmountOffset = layoutContext.TextAreaPadding.Top - anchorViewLine.Bounds.Y;
 		}
 
 		// The horizontal scroll resets when there are no lines or lines wrap; otherwise a pending
