@@ -83,8 +83,7 @@ namespace QuaneniaSoftware.Internal
 			// The table is full, so the narrowest entry is replaced when this line is wider.
 			int minWidth = int.MaxValue;
 			int minIndex = 0;
-			// Starting at 1 means entry 0 is never a candidate for replacement.
-			for (int i = 1; i < this.count; i++)
+			for (int i = 0; i < this.count; i++)
 			{
 				int entryWidth = this.entries[i].Width;
 				if (entryWidth < minWidth)
