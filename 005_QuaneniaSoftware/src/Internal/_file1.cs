@@ -66,10 +66,7 @@ internal class TextViewLineWidthCache
 		}
 		int smallestWidth = int.MaxValue;
 		int smallestIndex = 0;
-		// The scan starts at 1, so entry 0 is never chosen for replacement; with smallestWidth
-		// starting at int.MaxValue, entries 1..19 are compared. Example: widths 5 (index 0), 9, 7
-		// → index 2 with width 7 is replaced, never index 0.
-		for (int j = 1; j < count; j++)
+		for (int j = 0; j < count; j++)
 		{
 			TextViewLineWidthCache.LineWidthEntry entry = entries[j];
 			if (entry.Width < smallestWidth)
@@ -204,6 +201,8 @@ internal class DelayedActionScheduler
 
 	private bool isProcessing;
 
+	private bool isProcessPending;
+
 	private object syncRoot;
 
 	private List<DelayedActionScheduler.ScheduledAction> items;
@@ -252,14 +251,16 @@ internal class DelayedActionScheduler
 	private void Process()
 	{
 		// Start and Stop call Process, and callbacks may call them; this flag stops reentrant
-		// runs, leaving the outer run to recompute the interval.
+		// runs, which ask the outer run for another run soon.
 		if (isProcessing)
 		{
+			isProcessPending = true;
 			return;
 		}
 		try
 		{
 			isProcessing = true;
+			isProcessPending = false;
 			int nextInterval = int.MaxValue;
 			object obj = syncRoot;
 			bool lockTaken = false;
@@ -306,6 +307,11 @@ internal class DelayedActionScheduler
 				{
 					Monitor.Exit(obj);
 				}
+			}
+			// A callback may have started an item the loop already passed.
+			if (isProcessPending)
+			{
+				nextInterval = Math.Min(nextInterval, 50);
 			}
 			if (nextInterval > 0 && nextInterval != int.MaxValue)
 			{
