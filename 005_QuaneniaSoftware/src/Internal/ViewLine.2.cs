@@ -440,8 +440,7 @@ namespace QuaneniaSoftware.Internal {
             var intraLineSpacerRanges = this.includedIntraLineSpacerRanges;
             if (intraLineSpacerRanges != null) {
                 foreach (var spacerTagSnapshotRange in intraLineSpacerRanges) {
-                    // The exact type must match; tags of subclasses of TTag are not returned.
-                    if (spacerTagSnapshotRange.Tag.GetType() == typeof(TTag)) {
+                    if (spacerTagSnapshotRange.Tag is TTag) {
                         yield return new TagSnapshotRange<TTag>(spacerTagSnapshotRange.SnapshotRange, (TTag)spacerTagSnapshotRange.Tag);
                     }
                 }
@@ -529,7 +528,7 @@ namespace QuaneniaSoftware.Internal {
                         var spacerRange = spacer.Key as TagSnapshotRange<IIntraTextSpacerTag>;
                         if (spacerRange != null) {
                             var intraLineSpacerTag = spacerRange.Tag;
-                            if ((intraLineSpacerTag != null) && (intraLineSpacerTag.GetType() == typeof(TTag))) {
+                            if ((intraLineSpacerTag != null) && (intraLineSpacerTag is TTag)) {
                                 yield return new TagSnapshotRange<TTag>(spacerRange.SnapshotRange, (TTag)intraLineSpacerTag);
                             }
                         }
@@ -667,9 +666,9 @@ namespace QuaneniaSoftware.Internal {
 
             int characterIndex = this.TextLine.HitTest(new Point(point, (int)this.TextLine.Baseline));
             if (characterIndex == -1) {
-                // A miss returns -1 for algorithms with a numeric value above 1; the others clamp
-                // to the line start or end depending on the side of the click.
-                if ((uint)algorithm > 1) {
+                // A miss returns -1 except for BestFit and Block, which clamp to the line start or
+                // end depending on the side of the click.
+                if ((algorithm != LocationToPositionAlgorithm.BestFit) && (algorithm != LocationToPositionAlgorithm.Block)) {
                     return -1;
                 }
                 if (point < 0) {
