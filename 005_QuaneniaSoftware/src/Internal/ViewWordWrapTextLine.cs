@@ -755,8 +755,7 @@ internal class ViewWordWrapTextLine : ITextViewLine, ITextRangeProvider
 		{
 			foreach (TagSnapshotRange<IIntraLineSpacerTag> item in intraLineSpacerTagsRelativeToLine)
 			{
-				// Tags must match TTag exactly; subclasses of TTag are skipped.
-				if (item.Tag.GetType() == typeof(TTag))
+				if (item.Tag is TTag)
 				{
 					yield return new TagSnapshotRange<TTag>(item.SnapshotRange, (TTag)item.Tag);
 				}
@@ -855,7 +854,7 @@ internal class ViewWordWrapTextLine : ITextViewLine, ITextRangeProvider
 			if (tagSnapshotRange != null)
 			{
 				IIntraTextSpacerTag tag = tagSnapshotRange.Tag;
-				if (tag != null && tag.GetType() == typeof(TTag))
+				if (tag != null && tag is TTag)
 				{
 					yield return new TagSnapshotRange<TTag>(tagSnapshotRange.SnapshotRange, (TTag)tag);
 				}
