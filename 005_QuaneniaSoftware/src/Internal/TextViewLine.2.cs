@@ -461,8 +461,7 @@ namespace QuaneniaSoftware.Internal {
 		public IEnumerable<TagSnapshotRange<T>> GetIntraLineSpacerTags<T>() where T : IIntraLineSpacerTag {
 			if (intraLineSpacers != null) {
 				foreach (TagSnapshotRange<IIntraLineSpacerTag> tagSnapshotRange in intraLineSpacers) {
-					// The type must match exactly, so tags of a subclass of T are not returned.
-					if (tagSnapshotRange.Tag.GetType() == typeof(T)) {
+					if (tagSnapshotRange.Tag is T) {
 						yield return new TagSnapshotRange<T>(tagSnapshotRange.SnapshotRange, (T)tagSnapshotRange.Tag);
 					}
 				}
@@ -551,7 +550,7 @@ namespace QuaneniaSoftware.Internal {
 						var intraTextSpacerTag = spacer.Key as TagSnapshotRange<IIntraTextSpacerTag>;
 						if (intraTextSpacerTag != null) {
 							var tag = intraTextSpacerTag.Tag;
-							if ((tag != null) && (tag.GetType() == typeof(T)))
+							if ((tag != null) && (tag is T))
 								yield return new TagSnapshotRange<T>(intraTextSpacerTag.SnapshotRange, (T)tag);
 						}
 					}
@@ -743,7 +742,7 @@ namespace QuaneniaSoftware.Internal {
 			var characterIndex = layoutLine.HitTest(new Point(x, (int)layoutLine.Baseline));
 			if (characterIndex == -1) {
 				// Hit-testing failed, so use the nearest end of the line when the algorithm allows it
-				if ((algorithm != LocationToPositionAlgorithm.BestFit) && (algorithm != LocationToPositionAlgorithm.Absolute))
+				if ((algorithm != LocationToPositionAlgorithm.BestFit) && (algorithm != LocationToPositionAlgorithm.Block))
 					return -1;
 				return (x < 0) ? 0 : this.CharacterCount;
 			}
