@@ -457,8 +457,7 @@ namespace QuaneniaSoftware.Internal
 		public IEnumerable<TagSnapshotRange<TTag>> GetIntraLineSpacerTags<TTag>() where TTag : IIntraLineSpacerTag {
 			if (intraLineSpacerTags is not null) {
 				foreach (var tagRange in intraLineSpacerTags) {
-					// The type must match exactly, so tags of a subtype of TTag are not returned.
-					if (typeof(TTag) == tagRange!.Tag!.GetType())
+					if (tagRange!.Tag is TTag)
 						yield return new TagSnapshotRange<TTag>(tagRange.SnapshotRange, (TTag)tagRange.Tag);
 				}
 			}
@@ -546,7 +545,7 @@ namespace QuaneniaSoftware.Internal
 						// Check if a tag is found
 						if (spacer.Key is TagSnapshotRange<IIntraTextSpacerTag> tagRange) {
 							var tag = tagRange.Tag;
-							if ((tag is not null) && (typeof(TTag) == tag.GetType()))
+							if ((tag is not null) && (tag is TTag))
 								yield return new TagSnapshotRange<TTag>(tagRange.SnapshotRange, (TTag)tag);
 						}
 					}
