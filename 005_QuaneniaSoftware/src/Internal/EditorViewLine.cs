@@ -409,8 +409,7 @@ namespace QuaneniaSoftware.Internal
 					while (enumerator.MoveNext())
 					{
 						TagSnapshotRange<IIntraLineSpacerTag> item = enumerator.Current;
-						// Only tags of exactly TTag match; subclasses of TTag are skipped.
-						if (item.Tag.GetType() == typeof(TTag))
+						if (item.Tag is TTag)
 						{
 							yield return new TagSnapshotRange<TTag>(item.SnapshotRange, (TTag)item.Tag);
 						}
@@ -509,7 +508,7 @@ namespace QuaneniaSoftware.Internal
 							continue;
 						}
 						IIntraTextSpacerTag tag = tagSnapshotRange.Tag;
-						if (tag != null && tag.GetType().Equals(typeof(TTag)))
+						if (tag != null && tag is TTag)
 						{
 							yield return new TagSnapshotRange<TTag>(tagSnapshotRange.SnapshotRange, (TTag)tag);
 						}
