@@ -807,8 +807,7 @@ namespace QuaneniaSoftware.Internal {
 			public IEnumerable<TagSnapshotRange<TTag>> GetIntraLineSpacerTags<TTag>() where TTag: IIntraLineSpacerTag {
 				if (intraLineSpacerTags != null) {
 					foreach (TagSnapshotRange<IIntraLineSpacerTag> taggedRange in intraLineSpacerTags) {
-						// The tag type must match exactly, so subclasses of TTag are not returned.
-						if (taggedRange.Tag.GetType() == typeof(TTag))
+						if (taggedRange.Tag is TTag)
 							yield return new TagSnapshotRange<TTag>(taggedRange.SnapshotRange, (TTag)taggedRange.Tag);
 					}
 				}
@@ -829,7 +828,7 @@ namespace QuaneniaSoftware.Internal {
 					foreach (ITextSpacer textSpacer in textSpacers) {
 						if ((textSpacer.CharacterIndex >= start) && (textSpacer.CharacterIndex < end)) {
 							TagSnapshotRange<IIntraTextSpacerTag> spacerTag = textSpacer.Key as TagSnapshotRange<IIntraTextSpacerTag>;
-							if ((spacerTag != null) && (spacerTag.Tag != null) && (spacerTag.Tag.GetType() == typeof(TTag)))
+							if ((spacerTag != null) && (spacerTag.Tag != null) && (spacerTag.Tag is TTag))
 								yield return new TagSnapshotRange<TTag>(spacerTag.SnapshotRange, (TTag)spacerTag.Tag);
 						}
 					}
