@@ -424,7 +424,7 @@ namespace QuaneniaSoftware.Internal
         yield break;
       foreach (TagSnapshotRange<IIntraLineSpacerTag> snapshotRange in (IEnumerable<TagSnapshotRange<IIntraLineSpacerTag>>) this.m_intraLineSpacerTags)
       {
-        if (((object) snapshotRange.Tag).GetType() == typeof (TTag))
+        if (snapshotRange.Tag is TTag)
           yield return new TagSnapshotRange<TTag>(snapshotRange.SnapshotRange, (TTag) (object) snapshotRange.Tag);
       }
     }
@@ -495,7 +495,7 @@ namespace QuaneniaSoftware.Internal
       int endIndex = startIndex + this.CharacterCount;
       foreach (ITextSpacer textSpacer in (IEnumerable<ITextSpacer>) spacers)
       {
-        if (textSpacer.CharacterIndex >= startIndex && textSpacer.CharacterIndex < endIndex && textSpacer.Key is TagSnapshotRange<IIntraTextSpacerTag> snapshotRange && snapshotRange.Tag != null && ((object) snapshotRange.Tag).GetType() == typeof (TTag))
+        if (textSpacer.CharacterIndex >= startIndex && textSpacer.CharacterIndex < endIndex && textSpacer.Key is TagSnapshotRange<IIntraTextSpacerTag> snapshotRange && snapshotRange.Tag != null && snapshotRange.Tag is TTag)
           yield return new TagSnapshotRange<TTag>(snapshotRange.SnapshotRange, (TTag) (object) snapshotRange.Tag);
       }
     }
@@ -666,7 +666,7 @@ namespace QuaneniaSoftware.Internal
       int num = this.m_virtualTextLayoutLine.HitTest(new Point(x, (int) this.m_virtualTextLayoutLine.Baseline));
       if (num == -1)
       {
-        if (locationToPositionAlgorithm != LocationToPositionAlgorithm.BestFit && locationToPositionAlgorithm != LocationToPositionAlgorithm.Absolute)
+        if (locationToPositionAlgorithm != LocationToPositionAlgorithm.BestFit && locationToPositionAlgorithm != LocationToPositionAlgorithm.Block)
           return -1;
         return x < 0 ? 0 : this.CharacterCount;
       }
