@@ -21,6 +21,8 @@ namespace QuaneniaSoftware.Internal
     		timer;
     	private bool
     		inTimerTicking;
+    	private bool
+    		isTimerTickingPending;
     	private object
     		lockArray;
     	private List<TimerInvocation>
@@ -254,14 +256,18 @@ namespace QuaneniaSoftware.Internal
 		private void TimerTickHandling()
 		{
 			// An action may call Start or Stop and so re-enter this method. The flag turns those
-			// nested calls into no-ops, and the outer pass picks up their changes. It is reset in
-			// the finally block even if an action throws.
+			// nested calls into a request for another pass soon, which picks up their changes. It
+			// is reset in the finally block even if an action throws.
 			if (this.inTimerTicking) 
+			{
+			    this.isTimerTickingPending = true;
 			    return;
+			}
 
             try
             {
                 this.inTimerTicking = true;
+                this.isTimerTickingPending = false;
     			int maxDelay = int.MaxValue;
                 lock (this.lockArray)
                 {
@@ -296,6 +302,9 @@ namespace QuaneniaSoftware.Internal
                         }
                     }
                 }
+                // An action may have started an invocation the loop already passed.
+                if (this.isTimerTickingPending)
+                    maxDelay = Math.Min(maxDelay, 50);
 
                 // int.MaxValue means no invocation is still enabled, so the shared timer is
                 // stopped.
