@@ -64,15 +64,16 @@ namespace QuaneniaSoftware.Internal
         private void UpdateTimers()
         {
             // Reentrancy guard: a callback that starts or stops timers calls back into this
-            // method; the outer pass already recomputes the shared interval, so the nested call
-            // returns at once.
+            // method; the nested call returns at once and asks the outer pass for another pass soon.
             if (this.isUpdating)
             {
+                this.isUpdatePending = true;
                 return;
             }
             try
             {
                 this.isUpdating = true;
+                this.isUpdatePending = false;
                 // Starts at int.MaxValue so the smallest remaining wait of any enabled entry wins.
                 int interval = 0x7fffffff;
                 lock (this.syncLock)
@@ -112,6 +113,11 @@ namespace QuaneniaSoftware.Internal
                         int remaining = Math.Max(50, entry.Interval - elapsed);
                         interval = Math.Min(interval, remaining);
                     }
+                }
+                // A callback may have started an entry the loop already passed.
+                if (this.isUpdatePending)
+                {
+                    interval = Math.Min(interval, 50);
                 }
                 // The sentinel 0x7fffffff means no entry is enabled, so the shared timer is
                 // stopped instead of being given that wait.
@@ -283,6 +289,7 @@ namespace QuaneniaSoftware.Internal
         // Fields
         private Timer timer;
         private bool isUpdating;
+        private bool isUpdatePending;
         private object syncLock;
         private List<TimerEntry> timers;
     }
