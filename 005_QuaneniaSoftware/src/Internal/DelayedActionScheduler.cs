@@ -9,6 +9,7 @@ namespace QuaneniaSoftware.Internal
   {
     private System.Windows.Forms.Timer timer;
     private bool isProcessing;
+    private bool isProcessingPending;
     private object syncRoot = new object();
     private List<DelayedActionScheduler.ScheduledAction> actions = new List<DelayedActionScheduler.ScheduledAction>();
 
@@ -27,12 +28,16 @@ namespace QuaneniaSoftware.Internal
     private void ProcessActions()
     {
       // Callbacks and Start/Stop calls can re-enter here; the flag makes nested calls return at
-      // once.
+      // once and ask for another pass soon.
       if (this.isProcessing)
+      {
+        this.isProcessingPending = true;
         return;
+      }
       try
       {
         this.isProcessing = true;
+        this.isProcessingPending = false;
         int interval = int.MaxValue;
         lock (this.syncRoot)
         {
@@ -61,6 +66,9 @@ namespace QuaneniaSoftware.Internal
             interval = Math.Min(interval, Math.Max(50, action.Delay - elapsed));
           }
         }
+        // A callback may have started an action the loop already passed.
+        if (this.isProcessingPending)
+          interval = Math.Min(interval, 50);
         // int.MaxValue here means no enabled action remains, so the timer is stopped.
         if (interval > 0 && interval != int.MaxValue)
         {
