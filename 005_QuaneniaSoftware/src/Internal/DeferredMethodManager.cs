@@ -12,6 +12,7 @@ namespace QuaneniaSoftware.Internal
     private object fThreadLock = new object();
     private System.Windows.Forms.Timer? fWindowsFormsTimer;
     private bool fDoingMethodCalls;
+    private bool fMethodCallsPending;
 
     public DeferredMethodManager()
     {
@@ -43,15 +44,19 @@ namespace QuaneniaSoftware.Internal
     /// <summary>
     /// Runs every due callback, then sets the shared WinForms timer to the soonest remaining
     /// deadline. The fDoingMethodCalls flag stops re-entry when a callback starts or stops a timer,
-    /// since those calls land back here.
+    /// since those calls land back here; such a call asks for another pass soon.
     /// </summary>
     private void OnTimerTick()
     {
       if (this.fDoingMethodCalls)
+      {
+        this.fMethodCallsPending = true;
         return;
+      }
       try
       {
         this.fDoingMethodCalls = true;
+        this.fMethodCallsPending = false;
         int nextInterval = int.MaxValue;
         lock (this.fThreadLock)
         {
@@ -81,6 +86,9 @@ namespace QuaneniaSoftware.Internal
             }
           }
         }
+        // A callback may have started a timer the loop already passed.
+        if (this.fMethodCallsPending)
+          nextInterval = Math.Min(nextInterval, 50);
         // int.MaxValue means no timer is still enabled, so the WinForms timer is stopped.
         if (nextInterval > 0 && nextInterval != int.MaxValue)
         {
