@@ -15,6 +15,7 @@ namespace QuaneniaSoftware.Internal
 		
 		private Timer timer;
 		private bool isTestingActions;
+		private bool isTestPending;
 		private object lock_;
 		private List<DebouncedAction> pendingDebouncedActions;
 		#endregion
@@ -68,12 +69,16 @@ namespace QuaneniaSoftware.Internal
 		private void TestActions()
 		{
 			// Guards against re-entry, because StartAction and StopAction call TestActions and an
-			// invoked callback may call them. A nested call returns at once, and the outer pass
-			// then recomputes the timer.
-			if (isTestingActions) return;
+			// invoked callback may call them. A nested call returns at once and asks the outer pass
+			// for another pass soon.
+			if (isTestingActions) {
+				isTestPending = true;
+				return;
+			}
 			
 			try {
 				isTestingActions = true;
+				isTestPending = false;
 				
 				int smallestIntervalMS = int.MaxValue;
 				
@@ -112,6 +117,8 @@ namespace QuaneniaSoftware.Internal
 						}
 					}
 				}
+				// A callback may have started an action the loop already passed.
+				if (isTestPending) smallestIntervalMS = Math.Min(smallestIntervalMS, 50);
 				
 				// When int.MaxValue is left over, no enabled action remains, so the timer stops
 				// until a later Start.
