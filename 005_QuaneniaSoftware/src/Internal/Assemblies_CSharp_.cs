@@ -238,10 +238,14 @@ namespace QuaneniaSoftware.Internal {
 		}
 
 		private void OnTimerTick() {
-			// No reentrancy is allowed
-			if (inProcess) return;
+			// No reentrancy is allowed; a nested call asks for another run soon
+			if (inProcess) {
+				inProcessPending = true;
+				return;
+			}
 			try {
 				inProcess = true;
+				inProcessPending = false;
 
 				// Start with the largest value as the minimum interval to use for the timer tick
 				//   (we'll arrive at a resulting interval after we run every task and see what time the next task should be run)
@@ -285,6 +289,8 @@ namespace QuaneniaSoftware.Internal {
 						minInterval = Math.Min(minInterval, nextMilliseconds);
 					}
 				}
+				// A callback may have started a task the loop already passed
+				if (inProcessPending) minInterval = Math.Min(minInterval, 50);
 
 				// Int32.MaxValue here means no enabled task set an interval, so the timer is
 				// stopped.
@@ -328,6 +334,7 @@ namespace QuaneniaSoftware.Internal {
 
 		private Timer timer;
 		private Boolean inProcess;
+		private Boolean inProcessPending;
 		private Object timerTasksLock = new Object();
 		private List<RepetitiveBackgroundTask> timerTasks = new List<RepetitiveBackgroundTask>();
 
