@@ -334,8 +334,8 @@ namespace QuaneniaSoftware.Internal {
 
 			// Initialize array
 			if (this.visibleColumnCounts == null) {
-				// The cache is sized from the line count at the time of the first call. It is
-				// never resized later.
+				// The cache is sized from the line count at the time of the first call, until the
+				// text formatter runs again.
 				this.visibleColumnCounts = new int[this.Lines.Count];
 				for (int index = this.visibleColumnCounts.Length - 1; index >= 0; index--) {
 					this.visibleColumnCounts[index] = -1;
@@ -431,6 +431,7 @@ namespace QuaneniaSoftware.Internal {
 		public void RunTextFormatter(IDisposable textFormatter) {
 
 			this.textLayout.RunTextFormatter(textFormatter);
+			this.visibleColumnCounts = null;
 		}
 
 		/// <summary>
