@@ -57,7 +57,7 @@ namespace QuaneniaSoftware.Internal {
       int lineIndex)
     {
       // The cache is sized from the line count on first call and filled with -1, meaning not yet
-      // computed; it is never resized afterwards.
+      // computed; it is dropped when the text formatter runs again.
       if (this.firstNonWhitespaceIndexes == null)
       {
         this.firstNonWhitespaceIndexes = new int[this.Lines.Count];
@@ -107,7 +107,11 @@ namespace QuaneniaSoftware.Internal {
 
     public IList<ITextLayoutLine> Lines => this.innerLayout.Lines;
 
-    public void RunTextFormatter(IDisposable a) => this.innerLayout.RunTextFormatter(a);
+    public void RunTextFormatter(IDisposable a)
+    {
+      this.innerLayout.RunTextFormatter(a);
+      this.firstNonWhitespaceIndexes = null;
+    }
 
     /// <summary>
     /// A new snapshot goes to the range tracker only; highlights and the line cache are not
