@@ -110,6 +110,7 @@ namespace QuaneniaSoftware.Internal {
 
 		public void RunTextFormatter(IDisposable textFormatterLock) {
 			_textLayout.RunTextFormatter(textFormatterLock);
+			_firstNonWhitespaceCharacterIndexOffsets = null;
 		}
 
 		public void SelectSnapshot(ITextSnapshot snapshot) {
