@@ -511,7 +511,7 @@ namespace QuaneniaSoftware.Internal
     public int GetFirstNonWhitespaceCharacterIndex(System.Lazy<QuaneniaSoftware.Text.ITextBufferReader> lazyReader, ref QuaneniaSoftware.Text.ITextBufferReader reader, int lineIndex)
     {
       // The cache is sized from the current line count on first use and filled with -1 to mean
-      // "not computed yet". It is not rebuilt if the line count changes later.
+      // "not computed yet". It is rebuilt after the text formatter runs again.
       if (this.firstNonWhitespaceIndexes == null)
       {
         this.firstNonWhitespaceIndexes = new int[this.Lines.Count];
@@ -603,6 +603,7 @@ namespace QuaneniaSoftware.Internal
     public void RunTextFormatter(System.IDisposable formatter)
     {
       this.textLayout.RunTextFormatter(formatter);
+      this.firstNonWhitespaceIndexes = null;
     }
 
     /// <summary>
