@@ -277,7 +277,8 @@ namespace QuaneniaSoftware.Internal
 		{
 			if ((indentEndIndexes == null))
 			{
-				// The cache is sized from the line count when first used and never resized.
+				// The cache is sized from the line count when first used, until the text formatter
+				// runs again.
 				indentEndIndexes = new int[Lines.Count];
 				for (int index = (indentEndIndexes.Length - 1); index >= 0; index--)
 				{
@@ -346,6 +347,7 @@ namespace QuaneniaSoftware.Internal
 		public void RunTextFormatter(IDisposable a)
 		{
 			textLayout.RunTextFormatter(a);
+			indentEndIndexes = null;
 		}
 
 		public void UpdateSnapshot(ITextSnapshot snapshot)
