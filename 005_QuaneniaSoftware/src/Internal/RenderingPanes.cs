@@ -644,6 +644,7 @@ namespace QuaneniaSoftware.Internal {
 		public void RunTextFormatter(IDisposable interopObject) {
 			if (this.baseTextLayout != null)
 				this.baseTextLayout.RunTextFormatter(interopObject);
+			this.firstNonWhitespaceIndexes = null;
 		}
 
 		/// <summary>
