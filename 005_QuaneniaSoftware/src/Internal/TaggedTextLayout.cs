@@ -123,6 +123,7 @@ namespace QuaneniaSoftware.Internal
         public void RunTextFormatter(global::System.IDisposable formatter)
         {
             innerLayout.RunTextFormatter(formatter);
+            indentEndIndexes = null;
         }
         public void UpdateSnapshot(global::QuaneniaSoftware.Text.ITextSnapshot snapshot)
         {
