@@ -563,6 +563,7 @@ internal class SpacedTextProvider : ITextProvider
                     else if (documentOffset <= lineRange.StartOffset)
                     {
                         offset = 0;
+                        found = (count > 0) && !segments[0].IsVirtual() && (documentOffset == segments[0].StartOffset) && (documentOffset < segments[0].EndOffset);
                     }
                     else
                     {
