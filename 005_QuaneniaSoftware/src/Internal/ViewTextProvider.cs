@@ -237,6 +237,7 @@ namespace QuaneniaSoftware.Internal
 					else if (sourceOffset <= this.totalRange.StartOffset)
 					{
 						location = 0;
+						visibleTranslation = (viewLength > 0) && !this.viewRanges[0].IsVirtual() && (sourceOffset == this.viewRanges[0].StartOffset) && (sourceOffset < this.viewRanges[0].EndOffset);
 					}
 					else
 					{
