@@ -309,6 +309,12 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				view.Selection.SelectRange(0, 1, SelectionModes.ContinuousStream);
 				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.DuplicateAction());
 				Assert.Equal("xx\n        y", Text());
+
+				// Only the blank lines of each range go, not those between two ranges
+				editor.Document.SetText("a\n\nb\n\nc\n\nd");
+				view.Selection.SelectRanges(new[] { new TextPositionRange(0, 0, 1, 0), new TextPositionRange(4, 0, 5, 0) });
+				Run(new UI.WinForms.Controls.SyntaxEditor.EditActions.DeleteBlankLinesAction());
+				Assert.Equal("a\nb\n\nc\nd", Text());
 			}
 		}
 
@@ -485,6 +491,53 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 		}
 
 		[Fact]
+		public void MergesTheRangesOfASelectionThatMeet()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText("one two\nthree four\nfive");
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				// Three carets that Shift+End extends over one another become one range
+				editor.Press(Keys.Control | Keys.Home);
+				view.Selection.AddRange(new TextPositionRange(0, 2, 0, 2));
+				view.Selection.AddRange(new TextPositionRange(0, 5, 0, 5));
+				editor.Press(Keys.Shift | Keys.End);
+				editor.Type("X");
+				Assert.Equal("X\nthree four\nfive", editor.Document.CurrentSnapshot.Text);
+				// So do ranges of a selection of the same size where a backward one covers the others
+				view.Selection.SelectRanges(new[] { new TextPositionRange(1, 0, 1, 0), new TextPositionRange(1, 4, 1, 4), new TextPositionRange(1, 9, 1, 9) });
+				view.Selection.SelectRanges(new[] { new TextPositionRange(1, 2, 1, 3), new TextPositionRange(1, 4, 1, 5), new TextPositionRange(1, 8, 1, 1) });
+				editor.Type("Y");
+				Assert.Equal("X\ntYur\nfive", editor.Document.CurrentSnapshot.Text);
+			}
+		}
+
+		[Fact]
+		public void DrawsThePrimaryOfSeveralCaretsSolidWhenAnotherIsScrolledAway()
+		{
+			var editor = new KeyedEditor();
+			editor.Document.SetText(string.Join("\n", Enumerable.Repeat("line", 50)));
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				// Adding the primary caret on line 31 scrolls the caret of line 1 out of view
+				editor.Press(Keys.Control | Keys.Home);
+				view.Selection.AddRange(new TextPositionRange(30, 4, 30, 4));
+				editor.SuspendCaretBlinking(true);
+				Application.DoEvents();
+				Assert.NotEqual(0, view.VisibleViewLines[0].StartPosition.Line);
+				TextBounds bounds = view.GetCharacterBounds(new TextPosition(30, 4));
+				using (var bitmap = new Bitmap(1, 1))
+				{
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+						graphics.CopyFromScreen(editor.PointToScreen(view.TransformFromTextArea(new Point(bounds.Left, bounds.Top + bounds.Height / 2))), Point.Empty, bitmap.Size);
+					Assert.True(bitmap.GetPixel(0, 0).R < 100);
+				}
+			}
+		}
+
+		[Fact]
 		public void DropsDraggedText()
 		{
 			var editor = new KeyedEditor();
@@ -503,6 +556,31 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 				}
 				Assert.Equal("hello big world", editor.Document.CurrentSnapshot.Text);
 				Assert.Equal("big ", view.SelectedText);
+			}
+		}
+
+		private class GoToLinePane : UI.WinForms.Controls.SyntaxEditor.Implementation.OverlayPaneBase
+		{
+			public GoToLinePane(IEditorView view) : base("GoToLine", view) { }
+
+			public override OverlayPaneInstanceKind InstanceKind => OverlayPaneInstanceKind.SinglePerView;
+		}
+
+		[Fact]
+		public void AOnePerViewOverlayPaneReplacesTheOpenOneWithItsKey()
+		{
+			var editor = new KeyedEditor();
+			using (Form form = Show(editor))
+			{
+				IEditorView view = editor.ActiveView;
+				view.OverlayPanes.Add(new GoToLinePane(view));
+				var pane = new GoToLinePane(view);
+				view.OverlayPanes.Add(pane);
+				Assert.Same(pane, view.OverlayPanes.Single());
+
+				// Closing the panes of its key closes the pane that took the place of the first
+				UI.WinForms.Controls.SyntaxEditor.SyntaxEditor.CloseOverlayPanes("GoToLine");
+				Assert.Empty(view.OverlayPanes);
 			}
 		}
 
