@@ -29,8 +29,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		
 		/// <summary>
 		/// Gathers links whose VisibleResolved is true, keeping only those whose VisibleCore equals
-		/// the flag. Visible links come back lowest score first, so the least used is hidden first;
-		/// hidden links come back highest score first, so the most used is restored first.
+		/// the flag. The score is the seconds since a link last ran, so visible links come back
+		/// highest score first and the least recently used is hidden first; hidden links come back
+		/// lowest score first, so the most recently used is restored first.
 		/// </summary>
 		internal BarCommandLinkCollection GetAllCommandLinksByFrequencyScore(bool visible) {
 			var result = new BarCommandLinkCollection(null, false);
@@ -434,7 +435,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 								internalRowHeightList.Add(baseEdgeSize);
 
 								rowIndex += 2;
-								thisRowIndex = 0;
+								thisRowIndex = 1;
 								curColumnPos = toolBarExtentMargin;
 								rowHeight = 0;
 							}
@@ -532,7 +533,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 								internalRowHeightList.Add(baseEdgeSize);
 
 								rowIndex += 2;
-								thisRowIndex = 0;
+								thisRowIndex = 1;
 								curRowPos = toolBarExtentMargin;
 								rowWidth = 0;
 							}
