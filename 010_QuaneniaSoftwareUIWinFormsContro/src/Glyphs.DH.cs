@@ -36,7 +36,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
                             case ArrowDirection.Up:
                                 graphics.DrawLine(pen, X, Y + 2, X + 4, Y + 2);
                                 graphics.DrawLine(pen, X + 1, Y + 1, X + 3, Y + 1);
-                                graphics.DrawLine(pen, X, Y, X, Y + 1);
+                                graphics.DrawLine(pen, X + 2, Y, X + 2, Y + 1);
                                 // For Up the bar goes under the triangle, at 3 plus the extra
                                 // spacing. Example: with an extra of 2 it lands on row 5, which is
                                 // the last row of the 6-pixel box.
@@ -78,8 +78,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
                 }
 
                 // The scaled triangles are 2.5 units deep. The bar is placed at 3 plus the extra
-                // spacing, or the triangle is placed at that offset, depending on which part leads
-                // for that direction.
+                // spacing when the triangle leads, or the triangle at 1 plus the extra spacing when
+                // the bar leads for that direction.
                 int left = 0;
                 int top = 0;
                 PointF[] polygon;
@@ -98,7 +98,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
                         return;
 
                     case ArrowDirection.Right:
-                        left = 3 + additionalSpaceBetweenPoints;
+                        left = 1 + additionalSpaceBetweenPoints;
                         polygon = new PointF[] {
                             new PointF(left, top),
                             new PointF(left, top + 5),
