@@ -507,8 +507,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							this.statusBarProgressBarPanelDefaultFilledBackgroundFill.Draw(e.Graphics, contentBounds);
 					}
 
-					// Re-set the clip and draw the border
+					// Re-set the clip and draw the text and border
 					e.Graphics.SetClip(oldClip);
+					if (scaledFont != null)
+						DrawingHelper.DrawString(e.Graphics, panel.Text, scaledFont, this.StatusBarPanelDefaultForeColor, contentBounds, stringFormat);
 					if (panel.Border != null)
 						panel.Border.Draw(e.Graphics, bounds);
 				}

@@ -332,7 +332,7 @@ namespace QuaneniaSoftware.Tests.Bars
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new Form { ClientSize = new Size(400, 100) })
 			{
-				var statusBar = new StatusBar { Dock = DockStyle.Bottom };
+				var statusBar = new StatusBar { Dock = DockStyle.Bottom, Height = 22 };
 				var label = new StatusBarLabelPanel("Status", 100, "Ready", StatusBarPanelAutoSize.Spring);
 				var progress = new StatusBarProgressBarPanel { Key = "Progress", Width = 120, Value = 40 };
 				statusBar.Panels.Add(label);
@@ -345,6 +345,27 @@ namespace QuaneniaSoftware.Tests.Bars
 				Assert.Equal(120, progress.Bounds.Width);
 				Assert.True(label.Bounds.Width > 200);
 				Assert.True(label.Bounds.Right <= progress.Bounds.Left);
+
+				// A Metro progress panel draws its text over the fills.
+				statusBar.Renderer = new MetroStatusBarRenderer(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.MetroLight));
+				Func<Bitmap> draw = () =>
+				{
+					var bitmap = new Bitmap(statusBar.Width, statusBar.Height);
+					statusBar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					return bitmap;
+				};
+				using (var empty = draw())
+				{
+					progress.Text = "40%";
+					using (var withText = draw())
+					{
+						int changed = 0;
+						for (int x = progress.Bounds.Left; x < progress.Bounds.Right; x++)
+							for (int y = progress.Bounds.Top; y < progress.Bounds.Bottom; y++)
+								changed += (empty.GetPixel(x, y) != withText.GetPixel(x, y)) ? 1 : 0;
+						Assert.True(changed > 10);
+					}
+				}
 			}
 		}
 
