@@ -310,7 +310,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <returns><see langword="true"/> if the <see cref="T:System.Collections.IList"/> is read-only; otherwise, <see langword="false"/>.</returns>
 		public virtual bool IsReadOnly {
 			get {
-				return true;
+				return false;
 			}
 		}
 

@@ -176,8 +176,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// <b>true</b> if the collection is read-only; otherwise, <b>false</b>.
 		/// </value>
 		public virtual bool IsReadOnly {
-			// Reports true even though Add, Insert, Remove and the setter all change the list.
-			get { return true; }
+			// Reports false because Add, Insert, Remove and the setter all change the list.
+			get { return false; }
 		}
 
 		/// <summary>Gets a value indicating whether access to the collection is synchronized (thread-safe).</summary>

@@ -602,9 +602,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			/// <summary>
 			/// Gets a value indicating whether the <see cref="BarKeyboardShortcutCollection"/> is read-only.
 			/// </summary>
-			/// <value><c>true</c> always.</value>
+			/// <value><c>false</c> always.</value>
 			public virtual bool IsReadOnly {
-				get { return true; }
+				get { return false; }
 			}
 		
 			/// <summary>

@@ -194,9 +194,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		/// Returns whether the collection is read-only.
 		/// </summary>
 		public virtual bool IsReadOnly {
-			// Reports true even though all mutating members work; callers that honor this flag
-			// will treat the collection as unchangeable.
-			get {return true;}
+			// Reports false because all mutating members work.
+			get {return false;}
 		}
 		
 		/// <summary>
