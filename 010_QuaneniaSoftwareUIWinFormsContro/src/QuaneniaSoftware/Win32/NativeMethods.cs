@@ -210,10 +210,10 @@ namespace QuaneniaSoftware.Win32 {
 			IntPtr pixptr;
 			UInt32 num;
 
-			// The pixel loop below copies 4 bytes per pixel, so this copy assumes a 32-bit pixel
-			// format; the clipboard header declares 32 bits per pixel with an alpha mask whatever
-			// format the bitmap has.
-			System.Drawing.Imaging.BitmapData bmdata = bm.LockBits(new Rectangle(0, 0, bm.Width, bm.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, bm.PixelFormat);
+			// The pixel loop below copies 4 bytes per pixel, so the bits are locked as 32-bit ARGB
+			// whatever format the bitmap has, matching the clipboard header, which declares 32 bits
+			// per pixel with an alpha mask.
+			System.Drawing.Imaging.BitmapData bmdata = bm.LockBits(new Rectangle(0, 0, bm.Width, bm.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
 			// Calculates the size of the header + size of the pixel data
 			num = (UInt32)(Marshal.SizeOf(typeof(NativeMethods.BITMAPV5HEADER)) + (bmdata.Height * bmdata.Stride));
@@ -346,6 +346,10 @@ namespace QuaneniaSoftware.Win32 {
 				if (ptr != IntPtr.Zero) {
 					IntPtr pixptr = NativeMethods.GlobalLock(ptr);
 					NativeMethods.BITMAPV5HEADER bi = (NativeMethods.BITMAPV5HEADER)Marshal.PtrToStructure(pixptr, typeof(NativeMethods.BITMAPV5HEADER));
+					if (bi.bV5BitCount != 32 || bi.bV5Width <= 0 || bi.bV5Height <= 0 || (UInt64)(bi.bV5SizeImage / (UInt32)bi.bV5Height) < (UInt64)bi.bV5Width * 4) {
+						NativeMethods.GlobalUnlock(ptr);
+						return null;
+					}
 					Int64 size = bi.bV5Size;
 					// The stride is recovered as bV5SizeImage / bV5Height. Example: 160 / 4 = 40.
 					// The pointer starts at the last stored row so that a negative stride walks
