@@ -224,10 +224,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			BarControlDisplayStyle displayStyle = barControl != null ? barControl.DisplayStyle : link.BarControlDisplayStyleResolved;
 			bool isMenuBar = barControl is MenuBar;
 			bool isOverMouse = ((barControl != null) && (barControl.ScreenBounds.Contains(Control.MousePosition)));
-			// This reads barControl directly, while the lines above guard it against null. The
+			// Like the lines above, this guards barControl against null. The
 			// flag decides whether the check column is drawn as a discrete glyph and whether the
 			// content bounds are shifted by one column width.
-			bool drawCheckOrMark = (barControl.DisplayStyle.IsPopupMenu() && this.DoesBarControlRenderDiscreteMenuCheckIcons(barControl));
+			bool drawCheckOrMark = ((barControl != null) && barControl.DisplayStyle.IsPopupMenu() && this.DoesBarControlRenderDiscreteMenuCheckIcons(barControl));
 
 			//
 			// Draw image-related values (for menus)
