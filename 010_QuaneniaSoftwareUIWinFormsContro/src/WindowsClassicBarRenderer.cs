@@ -639,7 +639,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 						this.ToolBarDefaultCommandLinkSelectedBackgroundFill.Draw(e.Graphics, elementBounds, (displayOrientation == Orientation.Horizontal) ? Sides.Left : Sides.Bottom);
 					}
 					else if (isRight && 
-						((isLeftButtonDown && isRightButtonDown) || (isLeftButtonDown && isContextMenuActive) || (isRightButtonDown && isContextMenuActive)))
+						((isMouseOver && isLeftButtonDown) || (isLeftButtonDown && isContextMenuActive) || (isRightButtonDown && isContextMenuActive)))
 					{
 						this.ToolBarDefaultCommandLinkHotPressedBackgroundFill.Draw(e.Graphics, elementBounds, (displayOrientation == Orientation.Horizontal) ? Sides.Left : Sides.Bottom);
 					}

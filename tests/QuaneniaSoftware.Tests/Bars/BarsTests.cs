@@ -38,11 +38,11 @@ namespace QuaneniaSoftware.Tests.Bars
 			return form;
 		}
 
-		/// <summary>Clicks a control at a client location through its mouse handlers.</summary>
-		private static void Click(Control control, Point location)
+		/// <summary>Clicks a control at a client location through its mouse handlers, or calls only the handlers named.</summary>
+		private static void Click(Control control, Point location, params string[] handlers)
 		{
 			var e = new MouseEventArgs(MouseButtons.Left, 1, location.X, location.Y, 0);
-			foreach (var name in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+			foreach (var name in (handlers.Length > 0) ? handlers : new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
 				typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 		}
 
@@ -74,7 +74,17 @@ namespace QuaneniaSoftware.Tests.Bars
 				// The top dock area grows to the docked toolbar, which holds the button.
 				var dockArea = TopDockArea(form);
 				Assert.True(dockArea.Height >= toolBar.Bounds.Height);
-				Click(dockArea, new Point(toolBar.Bounds.Left + 16, toolBar.Bounds.Top + 8));
+				var link = toolBar.CommandLinks[0];
+				var point = new Point(link.Bounds.Left + 4, link.Bounds.Top + 3);
+				// While it is pressed under the pointer, the button is drawn with the renderer's pressed fill.
+				Click(dockArea, point, "OnMouseMove", "OnMouseDown");
+				using (var bitmap = new Bitmap(dockArea.Width, dockArea.Height))
+				{
+					dockArea.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					var pressed = (SolidColorBackgroundFill)((WindowsClassicBarRenderer)manager.RendererResolved).ToolBarDefaultCommandLinkHotPressedBackgroundFill;
+					Assert.Equal(pressed.Color.ToArgb(), bitmap.GetPixel(point.X, point.Y).ToArgb());
+				}
+				Click(dockArea, point, "OnMouseUp");
 
 				Assert.NotNull(clicked);
 				Assert.Same(command, clicked.Command);

@@ -71,8 +71,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls
 		/// <summary>The element has captured the mouse.</summary>
 		MouseCaptured = 0x200,
 
-		/// <summary>The left mouse button is down on the element.</summary>
-		LeftButtonDown = 0x400,
+		/// <summary>The left mouse button is down on the element, the same as <see cref="Pressed"/>, which a link sets while it holds the capture.</summary>
+		LeftButtonDown = Pressed,
 
 		/// <summary>The right mouse button is down on the element.</summary>
 		RightButtonDown = 0x800,
