@@ -116,8 +116,12 @@ namespace QuaneniaSoftware.Tests.Wizard
 				wizard.SelectedIndex = 0;
 				wizard.SelectedIndex = 2;
 				Assert.True(wizard.BackButtonEnabled);
+				// The Back event carries the page that Back goes to, the one below the current page in the history
+				WizardPage backTo = null;
+				wizard.BackButtonClick += (s, e) => backTo = e.Page;
 				wizard.PerformBackButtonClick();
 				Assert.Same(host.Welcome, wizard.SelectedPage);
+				Assert.Same(host.Welcome, backTo);
 				wizard.PerformBackButtonClick();
 				Assert.Same(host.Options, wizard.SelectedPage);
 				Assert.False(wizard.BackButtonEnabled);

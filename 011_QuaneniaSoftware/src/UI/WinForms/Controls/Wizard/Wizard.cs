@@ -499,7 +499,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 				// or when BackStack history has fewer than two entries, they carry null, and
 				// DoBackButtonClick still runs.
 				if ((_pageSequenceType == WizardPageSequenceType.BackStack) && (_pageStack.Count > 1))
-					this.DoBackButtonClick(new WizardPageCancelEventArgs((WizardPage)_pageStack.Peek(), WizardPageEventReason.BackButtonClick));
+					this.DoBackButtonClick(new WizardPageCancelEventArgs((WizardPage)_pageStack.ToArray()[1], WizardPageEventReason.BackButtonClick));
 				else if ((_pageSequenceType == WizardPageSequenceType.Normal) && (this.SelectedIndex > 0))
 					this.DoBackButtonClick(new WizardPageCancelEventArgs(this.Pages[this.SelectedIndex - 1], WizardPageEventReason.BackButtonClick));
 				else this.DoBackButtonClick(new WizardPageCancelEventArgs(null, WizardPageEventReason.BackButtonClick));
