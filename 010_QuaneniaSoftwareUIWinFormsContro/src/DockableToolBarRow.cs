@@ -368,6 +368,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to false
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxWidth = this.GetTotalToolBarSize().Width;
 						}
 					}
@@ -392,6 +393,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to true
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxWidth = this.GetTotalToolBarSize().Width;
 						}
 					}
@@ -471,6 +473,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to false
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxHeight = this.GetTotalToolBarSize().Height;
 						}
 					}
@@ -491,6 +494,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to true
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxHeight = this.GetTotalToolBarSize().Height;
 						}
 					}

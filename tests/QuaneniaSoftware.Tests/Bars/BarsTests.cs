@@ -337,6 +337,34 @@ namespace QuaneniaSoftware.Tests.Bars
 		}
 
 		[Fact]
+		public void ANarrowedToolBarHidesTheButtonsRunLeastRecentlyAndShowsThemAgainWhenWidened()
+		{
+			var commands = new BarCommand[4];
+			for (int i = 0; i < commands.Length; i++)
+				commands[i] = new BarButtonCommand("Edit", "Command" + i, "Command" + i, -1);
+			using (var form = CreateHost(out var manager, out var toolBar, commands))
+			{
+				foreach (BarCommandLink link in toolBar.CommandLinks)
+					link.DisplayStyle = BarCommandLinkDisplayStyle.TextOnly;
+				Application.DoEvents();
+				Func<int, bool> shown = index => ((IUIElement)toolBar.CommandLinks[index]).Visibility == Visibility.Visible;
+				var ran = toolBar.CommandLinks[1];
+				Click(TopDockArea(form), new Point(ran.Bounds.Left + 10, ran.Bounds.Top + ran.Bounds.Height / 2));
+
+				// The button just run stays; those never run go from the end until the toolbar fits.
+				form.ClientSize = new Size(130, 200);
+				Application.DoEvents();
+				Assert.True(shown(1));
+				Assert.False(shown(3));
+				Assert.True(toolBar.Bounds.Right <= form.ClientSize.Width);
+
+				form.ClientSize = new Size(400, 200);
+				Application.DoEvents();
+				Assert.True(shown(0) && shown(2) && shown(3));
+			}
+		}
+
+		[Fact]
 		public void StatusBarLaysItsPanelsOutFromLeftToRight()
 		{
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
