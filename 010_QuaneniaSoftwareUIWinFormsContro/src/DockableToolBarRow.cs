@@ -29,8 +29,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		
 		/// <summary>
 		/// Gathers links whose VisibleResolved is true, keeping only those whose VisibleCore equals
-		/// the flag. Visible links come back lowest score first, so the least used is hidden first;
-		/// hidden links come back highest score first, so the most used is restored first.
+		/// the flag. The score is the seconds since a link last ran, so visible links come back
+		/// highest score first and the least recently used is hidden first; hidden links come back
+		/// lowest score first, so the most recently used is restored first.
 		/// </summary>
 		internal BarCommandLinkCollection GetAllCommandLinksByFrequencyScore(bool visible) {
 			var result = new BarCommandLinkCollection(null, false);
@@ -367,6 +368,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to false
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxWidth = this.GetTotalToolBarSize().Width;
 						}
 					}
@@ -391,6 +393,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to true
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxWidth = this.GetTotalToolBarSize().Width;
 						}
 					}
@@ -434,7 +437,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 								internalRowHeightList.Add(baseEdgeSize);
 
 								rowIndex += 2;
-								thisRowIndex = 0;
+								thisRowIndex = 1;
 								curColumnPos = toolBarExtentMargin;
 								rowHeight = 0;
 							}
@@ -470,6 +473,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to false
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxHeight = this.GetTotalToolBarSize().Height;
 						}
 					}
@@ -490,6 +494,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 							// Need to invalidate the bar control since it already measured before we set this command's visible state to true
 							commandLinks[0].BarControl.Invalidate(InvalidationLevels.Measure | InvalidationLevels.Arrange | InvalidationLevels.RenderAndPerformOpenAnimation, InvalidationTypes.LayoutAffected);
 
+							base.MeasureOverride(g, availableSize);
 							maxHeight = this.GetTotalToolBarSize().Height;
 						}
 					}
@@ -532,7 +537,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 								internalRowHeightList.Add(baseEdgeSize);
 
 								rowIndex += 2;
-								thisRowIndex = 0;
+								thisRowIndex = 1;
 								curRowPos = toolBarExtentMargin;
 								rowWidth = 0;
 							}

@@ -38,11 +38,11 @@ namespace QuaneniaSoftware.Tests.Bars
 			return form;
 		}
 
-		/// <summary>Clicks a control at a client location through its mouse handlers.</summary>
-		private static void Click(Control control, Point location)
+		/// <summary>Clicks a control at a client location through its mouse handlers, or calls only the handlers named.</summary>
+		private static void Click(Control control, Point location, params string[] handlers)
 		{
 			var e = new MouseEventArgs(MouseButtons.Left, 1, location.X, location.Y, 0);
-			foreach (var name in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+			foreach (var name in (handlers.Length > 0) ? handlers : new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
 				typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 		}
 
@@ -74,7 +74,17 @@ namespace QuaneniaSoftware.Tests.Bars
 				// The top dock area grows to the docked toolbar, which holds the button.
 				var dockArea = TopDockArea(form);
 				Assert.True(dockArea.Height >= toolBar.Bounds.Height);
-				Click(dockArea, new Point(toolBar.Bounds.Left + 16, toolBar.Bounds.Top + 8));
+				var link = toolBar.CommandLinks[0];
+				var point = new Point(link.Bounds.Left + 4, link.Bounds.Top + 3);
+				// While it is pressed under the pointer, the button is drawn with the renderer's pressed fill.
+				Click(dockArea, point, "OnMouseMove", "OnMouseDown");
+				using (var bitmap = new Bitmap(dockArea.Width, dockArea.Height))
+				{
+					dockArea.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					var pressed = (SolidColorBackgroundFill)((WindowsClassicBarRenderer)manager.RendererResolved).ToolBarDefaultCommandLinkHotPressedBackgroundFill;
+					Assert.Equal(pressed.Color.ToArgb(), bitmap.GetPixel(point.X, point.Y).ToArgb());
+				}
+				Click(dockArea, point, "OnMouseUp");
 
 				Assert.NotNull(clicked);
 				Assert.Same(command, clicked.Command);
@@ -327,12 +337,40 @@ namespace QuaneniaSoftware.Tests.Bars
 		}
 
 		[Fact]
+		public void ANarrowedToolBarHidesTheButtonsRunLeastRecentlyAndShowsThemAgainWhenWidened()
+		{
+			var commands = new BarCommand[4];
+			for (int i = 0; i < commands.Length; i++)
+				commands[i] = new BarButtonCommand("Edit", "Command" + i, "Command" + i, -1);
+			using (var form = CreateHost(out var manager, out var toolBar, commands))
+			{
+				foreach (BarCommandLink link in toolBar.CommandLinks)
+					link.DisplayStyle = BarCommandLinkDisplayStyle.TextOnly;
+				Application.DoEvents();
+				Func<int, bool> shown = index => ((IUIElement)toolBar.CommandLinks[index]).Visibility == Visibility.Visible;
+				var ran = toolBar.CommandLinks[1];
+				Click(TopDockArea(form), new Point(ran.Bounds.Left + 10, ran.Bounds.Top + ran.Bounds.Height / 2));
+
+				// The button just run stays; those never run go from the end until the toolbar fits.
+				form.ClientSize = new Size(130, 200);
+				Application.DoEvents();
+				Assert.True(shown(1));
+				Assert.False(shown(3));
+				Assert.True(toolBar.Bounds.Right <= form.ClientSize.Width);
+
+				form.ClientSize = new Size(400, 200);
+				Application.DoEvents();
+				Assert.True(shown(0) && shown(2) && shown(3));
+			}
+		}
+
+		[Fact]
 		public void StatusBarLaysItsPanelsOutFromLeftToRight()
 		{
 			LicenseTestHelper.AddValidLicense(QuaneniaSoftware.Products.Bars.AssemblyInfo.Instance);
 			using (var form = new Form { ClientSize = new Size(400, 100) })
 			{
-				var statusBar = new StatusBar { Dock = DockStyle.Bottom };
+				var statusBar = new StatusBar { Dock = DockStyle.Bottom, Height = 22 };
 				var label = new StatusBarLabelPanel("Status", 100, "Ready", StatusBarPanelAutoSize.Spring);
 				var progress = new StatusBarProgressBarPanel { Key = "Progress", Width = 120, Value = 40 };
 				statusBar.Panels.Add(label);
@@ -345,6 +383,27 @@ namespace QuaneniaSoftware.Tests.Bars
 				Assert.Equal(120, progress.Bounds.Width);
 				Assert.True(label.Bounds.Width > 200);
 				Assert.True(label.Bounds.Right <= progress.Bounds.Left);
+
+				// A Metro progress panel draws its text over the fills.
+				statusBar.Renderer = new MetroStatusBarRenderer(WindowsColorScheme.GetColorScheme(WindowsColorSchemeType.MetroLight));
+				Func<Bitmap> draw = () =>
+				{
+					var bitmap = new Bitmap(statusBar.Width, statusBar.Height);
+					statusBar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+					return bitmap;
+				};
+				using (var empty = draw())
+				{
+					progress.Text = "40%";
+					using (var withText = draw())
+					{
+						int changed = 0;
+						for (int x = progress.Bounds.Left; x < progress.Bounds.Right; x++)
+							for (int y = progress.Bounds.Top; y < progress.Bounds.Bottom; y++)
+								changed += (empty.GetPixel(x, y) != withText.GetPixel(x, y)) ? 1 : 0;
+						Assert.True(changed > 10);
+					}
+				}
 			}
 		}
 
