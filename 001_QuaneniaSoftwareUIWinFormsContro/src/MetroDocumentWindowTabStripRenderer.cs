@@ -489,15 +489,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// here, with the same event wiring and change notification.
 			BackgroundFill fill = this.CreateDefaultTabStripTabHotBackgroundFill();
 			if (fill != null)
-			{
 				this.TabStripTabHotBackgroundFill = fill;
-				return;
-			}
-			if (this.m_tabStripTabHotBackgroundFill == null)
-				return;
-			this.m_tabStripTabHotBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			this.m_tabStripTabHotBackgroundFill = (BackgroundFill)null;
-			this.OnPropertyChanged(EventArgs.Empty);
+			else
+				this.ClearFill(ref this.m_tabStripTabHotBackgroundFill);
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabHotBackgroundFill" /> property should be serialized by a designer.</summary>
@@ -539,15 +533,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			BackgroundFill fill = this.CreateDefaultTabStripTabSelectedUnfocusedBackgroundFill();
 			if (fill != null)
-			{
 				this.TabStripTabSelectedUnfocusedBackgroundFill = fill;
-				return;
-			}
-			if (this.m_tabStripTabSelectedUnfocusedBackgroundFill == null)
-				return;
-			this.m_tabStripTabSelectedUnfocusedBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			this.m_tabStripTabSelectedUnfocusedBackgroundFill = (BackgroundFill)null;
-			this.OnPropertyChanged(EventArgs.Empty);
+			else
+				this.ClearFill(ref this.m_tabStripTabSelectedUnfocusedBackgroundFill);
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabSelectedUnfocusedBackgroundFill" /> property should be serialized by a designer.</summary>

@@ -269,15 +269,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// apply to the default fill too. An empty default clears the fill.
 			BackgroundFill defaultFill = this.CreateDefaultTabStripTabHotBackgroundFill();
 			if (defaultFill != null)
-			{
 				this.TabStripTabHotBackgroundFill = defaultFill;
-				return;
-			}
-			if (this.m_tabStripTabHotBackgroundFill == null)
-				return;
-			this.m_tabStripTabHotBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			this.m_tabStripTabHotBackgroundFill = (BackgroundFill)null;
-			this.OnPropertyChanged(EventArgs.Empty);
+			else
+				this.ClearFill(ref this.m_tabStripTabHotBackgroundFill);
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabHotBackgroundFill" /> property should be serialized by a designer.</summary>

@@ -898,6 +898,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		}
 
 		/// <summary>
+		/// Unhooks and clears a fill whose default is <see langword="null"/>, which its property setter refuses, and
+		/// notifies the change. A fill that is already <see langword="null"/> is left as it is.
+		/// </summary>
+		/// <param name="fill">The field that holds the fill.</param>
+		internal void ClearFill(ref BackgroundFill fill) {
+			if (fill == null)
+				return;
+			fill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
+			fill = null;
+			this.OnPropertyChanged(EventArgs.Empty);
+		}
+
+		/// <summary>
 		/// Resolves the inner border <see cref="Color"/> for a given <see cref="TabStripTab"/> and <see cref="TabStripTabAlignment"/>.
 		/// </summary>
 		/// <param name="tabStripTab">The affected <see cref="TabStripTab"/>.</param>
@@ -1799,14 +1812,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// </summary>
 		public virtual void ResetTabStripTabSelectedBackgroundFill() {
 			var fill = this.CreateDefaultTabStripTabSelectedBackgroundFill();
-			if (fill != null) {
+			if (fill != null)
 				this.TabStripTabSelectedBackgroundFill = fill;
-			}
-			else if (_tabStripTabSelectedBackgroundFill != null) {
-				_tabStripTabSelectedBackgroundFill.PropertyChanged -= this.NotifyPropertyChanged;
-				_tabStripTabSelectedBackgroundFill = null;
-				this.OnPropertyChanged(EventArgs.Empty);
-			}
+			else
+				this.ClearFill(ref _tabStripTabSelectedBackgroundFill);
 		}
 
 		/// <summary>
