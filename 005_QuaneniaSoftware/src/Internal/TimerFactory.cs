@@ -303,18 +303,10 @@ namespace QuaneniaSoftware.Internal
 							}
 						}
 					}
-					// A callback may have armed a timer the loop already passed or just created.
+					// A callback may have armed a timer the loop already passed or just created, so
+					// another pass runs after the 50 ms floor and picks it up.
 					if (isUpdateRequested)
-					{
-						foreach (TimerFactory.Timer pending in timers)
-						{
-							if (pending.IsEnabled)
-							{
-								int pendingElapsed = (int)((System.DateTime.Now).Subtract(pending.GetStartTime()).TotalMilliseconds);
-								smallestTimeInterval = Math.Min(smallestTimeInterval, Math.Max(50, pending.GetInterval() - pendingElapsed));
-							}
-						}
-					}
+						smallestTimeInterval = Math.Min(smallestTimeInterval, 50);
 				}
 				
 				// int.MaxValue means no timer is still armed, so the shared timer is stopped
