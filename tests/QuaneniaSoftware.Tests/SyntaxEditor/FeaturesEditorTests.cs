@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 {
 
 	/// <summary>
-	/// The features of issue 13 in an editor set up as the example's is: the SimpleBasic language of its definition file, with
+	/// The language features a host adds, in an editor set up as the example's is: the SimpleBasic language of its definition file, with
 	/// the outlining, parser, taggers and adornment managers that the example registers on it.
 	/// </summary>
 	public class FeaturesEditorTests
