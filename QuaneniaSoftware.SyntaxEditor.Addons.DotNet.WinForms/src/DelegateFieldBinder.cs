@@ -17,13 +17,13 @@ namespace QuaneniaSoftware.Internal {
 			System.Type t = manifestModule.ResolveType(33554432 + typemdt);
 			FieldInfo[] fields = t.GetFields();
 			for (int i = 0; i < fields.Length; i++) {
-				FieldInfo infoFA = fields[i];
+				FieldInfo field = fields[i];
 				// Each field token has 100663296 (0x06000000) added to it, and the sum is resolved
 				// as a method; the cast throws if the result is not a MethodInfo.
-				MethodInfo m = (MethodInfo)manifestModule.ResolveMethod(infoFA.MetadataToken + 100663296);
+				MethodInfo m = (MethodInfo)manifestModule.ResolveMethod(field.MetadataToken + 100663296);
 				// A null target binds static methods only, and each field must be a static field
 				// whose type is the resolved delegate type t.
-				infoFA.SetValue(null, Delegate.CreateDelegate(t, m));
+				field.SetValue(null, Delegate.CreateDelegate(t, m));
 			}
 		}
 	}

@@ -12,14 +12,14 @@ namespace QuaneniaSoftware.Internal
 		/// ToLower call.
 		/// </summary>
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase")]
-		internal static string NormalizeTypeName(string a) => a switch
+		internal static string NormalizeTypeName(string typeName) => typeName switch
 		{
 			"bool" => "bool",
 			"byte" => "byte",
 			"char" => "char",
 			"enum" => "enum",
 			"int" => "int",
-			_ => a.ToLower(System.Globalization.CultureInfo.InvariantCulture),
+			_ => typeName.ToLower(System.Globalization.CultureInfo.InvariantCulture),
 		};
 
 		/// <summary>
@@ -27,67 +27,67 @@ namespace QuaneniaSoftware.Internal
 		/// "dynamic" maps to "object".
 		/// </summary>
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-		public static string GetTypeKeyword(string a) => (a == null || a.Length == 0) ? null : a[0] switch
+		public static string GetTypeKeyword(string typeName) => (typeName == null || typeName.Length == 0) ? null : typeName[0] switch
 		{
-			'b' => a switch
+			'b' => typeName switch
 			{
 				"bool" => "bool",
 				"byte" => "byte",
 				_ => null,
 			},// switch
-			'c' => a switch
+			'c' => typeName switch
 			{
 				"char" => "char",
 				_ => null,
 			},// switch
-			'd' => a switch
+			'd' => typeName switch
 			{
 				"decimal" => "decimal",
 				"double" => "double",
 				"dynamic" => "object",
 				_ => null,
 			},// switch
-			'f' => a switch
+			'f' => typeName switch
 			{
 				"float" => "float",
 				_ => null,
 			},// switch
-			'i' => a switch
+			'i' => typeName switch
 			{
 				"int" => "int",
 				_ => null,
 			},// switch
-			'l' => a switch
+			'l' => typeName switch
 			{
 				"long" => "long",
 				_ => null,
 			},// switch
-			'n' => a switch
+			'n' => typeName switch
 			{
 				"nint" => "nint",
 				"nuint" => "nuint",
 				_ => null,
 			},// switch
-			'o' => a switch
+			'o' => typeName switch
 			{
 				"object" => "object",
 				_ => null,
 			},// switch
-			's' => a switch
+			's' => typeName switch
 			{
 				"sbyte" => "sbyte",
 				"short" => "short",
 				"string" => "string",
 				_ => null,
 			},// switch
-			'u' => a switch
+			'u' => typeName switch
 			{
 				"uint" => "uint",
 				"ulong" => "ulong",
 				"ushort" => "ushort",
 				_ => null,
 			},// switch
-			'v' => a switch
+			'v' => typeName switch
 			{
 				"void" => "void",
 				_ => null,
