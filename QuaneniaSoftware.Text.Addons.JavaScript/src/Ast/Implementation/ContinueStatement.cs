@@ -28,7 +28,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the node Id.
 		/// </summary>
 		public override int Id {
-			get { return (int)JavaScriptAstNodeId.ContinueStatement; }
+			get { return JavaScriptAstNodeId.ContinueStatement; }
 		}
 
 		#endregion

@@ -27,7 +27,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the node Id.
 		/// </summary>
 		public override int Id {
-			get { return (int)JavaScriptAstNodeId.DebuggerStatement; }
+			get { return JavaScriptAstNodeId.DebuggerStatement; }
 		}
 
 		#endregion

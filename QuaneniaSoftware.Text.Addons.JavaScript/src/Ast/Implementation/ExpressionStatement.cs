@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IExpression fExpression;
 		
 		/// <inheritdoc/>
-		public override int Id { get => (int)JavaScriptAstNodeId.ExpressionStatement; }
+		public override int Id { get => JavaScriptAstNodeId.ExpressionStatement; }
 		
 		/// <summary>
 		/// Gets or sets the IExpression.

@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IExpression fEnumerableExpression;
 		
 		/// <inheritdoc/>
-		public override int Id { get => (int)JavaScriptAstNodeId.ForInStatement; }
+		public override int Id { get => JavaScriptAstNodeId.ForInStatement; }
 		
 		/// <summary>
 		/// Gets or sets the IStatement.

@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private bool fIsAwait;
 		
 		/// <inheritdoc/>
-		public override int Id { get => (int)JavaScriptAstNodeId.ForOfStatement; }
+		public override int Id { get => JavaScriptAstNodeId.ForOfStatement; }
 		
 		/// <summary>
 		/// Gets or sets the Boolean.

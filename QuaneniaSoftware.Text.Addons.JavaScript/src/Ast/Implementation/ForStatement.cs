@@ -21,7 +21,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IExpression fIteratorExpression;
 		
 		/// <inheritdoc/>
-		public override int Id { get => (int)JavaScriptAstNodeId.ForStatement; }
+		public override int Id { get => JavaScriptAstNodeId.ForStatement; }
 		
 		/// <summary>
 		/// Gets or sets the IStatement.

@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IList<IStatement> fStatements;
 		
 		/// <inheritdoc/>
-		public override int Id { get => (int)JavaScriptAstNodeId.FunctionBody; }
+		public override int Id { get => JavaScriptAstNodeId.FunctionBody; }
 		
 		/// <summary>
 		/// Gets the IStatement node collection.

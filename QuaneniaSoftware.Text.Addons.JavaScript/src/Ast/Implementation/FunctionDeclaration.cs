@@ -23,7 +23,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IList<IPattern> fParameters;
 		
 		/// <inheritdoc/>
-		public override int Id { get => (int)JavaScriptAstNodeId.FunctionDeclaration; }
+		public override int Id { get => JavaScriptAstNodeId.FunctionDeclaration; }
 		
 		/// <summary>
 		/// Gets or sets the FunctionBody.
