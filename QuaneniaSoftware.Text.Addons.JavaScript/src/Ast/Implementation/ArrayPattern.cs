@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </summary>
 		/// <value>A node type ID.</value>
 		public override int Id {
-			get { return 13002; }
+			get { return JavaScriptAstNodeId.ArrayPattern; }
 		}
 
 		/// <summary>

@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </summary>
 		/// <value>A node type ID.</value>
 		public override int Id {
-			get { return 13003; }
+			get { return JavaScriptAstNodeId.ArrowFunctionExpression; }
 		}
 	}
 }

@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </summary>
 		/// <value>A node type ID.</value>
 		public override int Id {
-			get { return 13004; }
+			get { return JavaScriptAstNodeId.AssignmentExpression; }
 		}
 		
 		/// <summary>

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </summary>
 		/// <value>A node type ID.</value>
 		public override int Id {
-			get { return 13006; }
+			get { return JavaScriptAstNodeId.AssignmentProperty; }
 		}
 
 		/// <summary>

@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		/// Gets the node unique Id.
 		/// </summary>
 		public override int Id {
-			get { return 13008; }
+			get { return JavaScriptAstNodeId.BinaryOperatorExpression; }
 		}
 		#region Properties
 		

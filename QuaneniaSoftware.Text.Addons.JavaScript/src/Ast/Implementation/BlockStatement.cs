@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		/// Gets the node unique Id.
 		/// </summary>
 		public override int Id {
-			get { return 13009; }
+			get { return JavaScriptAstNodeId.BlockStatement; }
 		}
 		#region Properties
 		

@@ -27,7 +27,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		/// Gets the node unique Id.
 		/// </summary>
 		public override int Id {
-			get { return 13011; }
+			get { return JavaScriptAstNodeId.CallExpression; }
 		}
 		#region Properties
 		

@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		/// Gets the node unique Id.
 		/// </summary>
 		public override int Id {
-			get { return 13012; }
+			get { return JavaScriptAstNodeId.CatchClause; }
 		}
 		#region Properties
 		

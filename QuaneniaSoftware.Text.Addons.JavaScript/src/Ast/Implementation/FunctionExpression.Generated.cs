@@ -19,7 +19,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </value>
 		public override int Id {
 			get {
-				return 13030;
+				return JavaScriptAstNodeId.FunctionExpression;
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </value>
 		public override int Id {
 			get {
-				return 13034;
+				return JavaScriptAstNodeId.IfStatement;
 			}
 		}
 

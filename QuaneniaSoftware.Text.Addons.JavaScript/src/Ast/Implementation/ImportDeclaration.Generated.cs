@@ -16,7 +16,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </value>
 		public override int Id {
 			get {
-				return 13037;
+				return JavaScriptAstNodeId.ImportDeclaration;
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </value>
 		public override int Id {
 			get {
-				return 13040;
+				return JavaScriptAstNodeId.ImportSpecifier;
 			}
 		}
 

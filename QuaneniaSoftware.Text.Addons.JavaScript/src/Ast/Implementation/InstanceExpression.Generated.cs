@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// </value>
 		public override int Id {
 			get {
-				return 13042;
+				return JavaScriptAstNodeId.InstanceExpression;
 			}
 		}
 	}

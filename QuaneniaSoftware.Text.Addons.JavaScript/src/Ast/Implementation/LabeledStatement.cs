@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the AST node's unique ID.
 		/// </summary>
 		public override int Id {
-			get { return 13045; }
+			get { return JavaScriptAstNodeId.LabeledStatement; }
 		}
 	
 		/// <summary>

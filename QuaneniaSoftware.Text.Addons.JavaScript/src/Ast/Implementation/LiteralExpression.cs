@@ -21,7 +21,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the AST node's unique ID.
 		/// </summary>
 		public override int Id {
-			get { return 13046; }
+			get { return JavaScriptAstNodeId.LiteralExpression; }
 		}
 	
 		/// <summary>

@@ -23,7 +23,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the AST node's unique ID.
 		/// </summary>
 		public override int Id {
-			get { return 13047; }
+			get { return JavaScriptAstNodeId.MemberAccess; }
 		}
 	
 		/// <summary>

@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the AST node's unique ID.
 		/// </summary>
 		public override int Id {
-			get { return 13048; }
+			get { return JavaScriptAstNodeId.MethodDefinition; }
 		}
 	
 		/// <summary>

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
 		/// Gets the AST node's unique ID.
 		/// </summary>
 		public override int Id {
-			get { return 13049; }
+			get { return JavaScriptAstNodeId.ModuleDeclaration; }
 		}
 	}
 }

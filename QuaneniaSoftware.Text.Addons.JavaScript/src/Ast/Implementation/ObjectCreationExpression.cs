@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IList<IExpression> arguments;
 		private IExpression type;
 		
-		public override Int32 Id { get { return 13051; } }
+		public override Int32 Id { get { return JavaScriptAstNodeId.ObjectCreationExpression; } }
 		public IList<IExpression> Arguments
 		{
 			get

@@ -11,7 +11,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 	{
 		private IList<Property> properties;
 		
-		public override Int32 Id { get { return 13052; } }
+		public override Int32 Id { get { return JavaScriptAstNodeId.ObjectInitializerExpression; } }
 		public IList<Property> Properties
 		{
 			get

@@ -11,7 +11,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 	{
 		private IList<AssignmentProperty> properties;
 		
-		public override Int32 Id { get { return 13053; } }
+		public override Int32 Id { get { return JavaScriptAstNodeId.ObjectPattern; } }
 		public IList<AssignmentProperty> Properties
 		{
 			get

@@ -11,7 +11,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 	{
 		private IExpression childExpression;
 		
-		public override Int32 Id { get { return 13054; } }
+		public override Int32 Id { get { return JavaScriptAstNodeId.ParenthesizedExpression; } }
 		public IExpression ChildExpression
 		{
 			get

@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation
 		private IExpression name;
 		private IExpression value;
 		
-		public override Int32 Id { get { return 13055; } }
+		public override Int32 Id { get { return JavaScriptAstNodeId.Property; } }
 		public PropertyKind Kind
 		{
 			get

@@ -27,7 +27,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         /// </summary>
         public override int Id {
             get {
-                return 13057;
+                return JavaScriptAstNodeId.ReturnStatement;
             }
         }
         

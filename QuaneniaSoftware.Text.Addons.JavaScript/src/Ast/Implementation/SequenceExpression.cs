@@ -26,7 +26,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         /// </summary>
         public override int Id {
             get {
-                return 13058;
+                return JavaScriptAstNodeId.SequenceExpression;
             }
         }
         

@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         /// </summary>
         public override int Id {
             get {
-                return 13059;
+                return JavaScriptAstNodeId.SuperExpression;
             }
         }
     }

@@ -29,7 +29,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         /// </summary>
         public override int Id {
             get {
-                return 13061;
+                return JavaScriptAstNodeId.SwitchStatement;
             }
         }
         

@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
             get{
                 // Each node type in these files returns its own fixed id, from 13062 to 13066, so
                 // a changed value must stay distinct from the others.
-                return 13062;
+                return JavaScriptAstNodeId.TaggedTemplateExpression;
             }
         }
             

@@ -17,7 +17,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         public override int Id {
             get{
                 // This fixed id must stay distinct from the other node ids.
-                return 13063;
+                return JavaScriptAstNodeId.ThrowStatement;
             }
         }
             

@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         ///</summary>
         public override int Id {
             get{
-                return 13064;
+                return JavaScriptAstNodeId.TryStatement;
             }
         }
             

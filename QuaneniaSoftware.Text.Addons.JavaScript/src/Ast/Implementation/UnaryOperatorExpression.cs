@@ -21,7 +21,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         public override int Id {
             get{
                 // This fixed id must stay distinct from the other node ids.
-                return 13065;
+                return JavaScriptAstNodeId.UnaryOperatorExpression;
             }
         }
             

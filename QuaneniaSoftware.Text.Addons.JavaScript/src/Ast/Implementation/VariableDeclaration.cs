@@ -20,7 +20,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Ast.Implementation {
         ///</summary>
         public override int Id {
             get{
-                return 13066;
+                return JavaScriptAstNodeId.VariableDeclaration;
             }
         }
             
