@@ -446,7 +446,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         IToken nextToken = PeekNextToken(ctx.GetReader());
         // Trailing whitespace is kept when the next token is an opening brace, because the brace
         // handler replaces that range itself.
-        if ((nextToken != null) && (nextToken.Id == 13003))
+        if ((nextToken != null) && (nextToken.Id == JavaScriptTokenId.OpenCurlyBrace))
           removeTrailingWhitespace = false;
       }
 
@@ -467,20 +467,20 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     /// </summary>
     private void ProcessToken(FormatState ctx, IToken token) {
       switch (token.Id) {
-        case 13000:
+        case JavaScriptTokenId.Whitespace:
           ProcessWhitespace(ctx, token);
           break;
-        case 13001:
+        case JavaScriptTokenId.LineTerminator:
           ProcessLineTerminator(ctx, token);
           break;
-        case 13003:
+        case JavaScriptTokenId.OpenCurlyBrace:
           ProcessOpenBrace(ctx, token);
           break;
-        case 13004:
+        case JavaScriptTokenId.CloseCurlyBrace:
           ProcessCloseBrace(ctx, token);
           break;
-        case 13018:
-        case 13019:
+        case JavaScriptTokenId.CommentSingleLine:
+        case JavaScriptTokenId.CommentMultiLine:
           ProcessComment(ctx, token);
           break;
         default:
@@ -600,7 +600,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 
       // Code that follows an opening or closing brace on the same line is moved onto a new line,
       // and its indentation is then set by the line-start branch below.
-      if (ctx.GetLastBlockTokenId() == 13003) {
+      if (ctx.GetLastBlockTokenId() == JavaScriptTokenId.OpenCurlyBrace) {
         if (ctx.GetChangeStartOffset() != null)
           ctx.GetChange().ReplaceText(new TextRange(ctx.GetChangeStartOffset().Value, token.StartOffset), "\n");
         else

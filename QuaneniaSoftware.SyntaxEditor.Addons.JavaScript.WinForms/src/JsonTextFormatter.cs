@@ -15,14 +15,14 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation
 	public class JsonTextFormatter : ITextFormatter
 	{
 
-		private const int WhitespaceTokenId = 13000;
-		private const int LineTerminatorTokenId = 13001;
-		private const int OpenCurlyBraceTokenId = 13003;
-		private const int CloseCurlyBraceTokenId = 13004;
-		private const int OpenSquareBraceTokenId = 13005;
-		private const int CloseSquareBraceTokenId = 13006;
-		private const int CommaTokenId = 13012;
-		private const int ColonTokenId = 13013;
+		private const int WhitespaceTokenId = JavaScriptTokenId.Whitespace;
+		private const int LineTerminatorTokenId = JavaScriptTokenId.LineTerminator;
+		private const int OpenCurlyBraceTokenId = JavaScriptTokenId.OpenCurlyBrace;
+		private const int CloseCurlyBraceTokenId = JavaScriptTokenId.CloseCurlyBrace;
+		private const int OpenSquareBraceTokenId = JavaScriptTokenId.OpenSquareBrace;
+		private const int CloseSquareBraceTokenId = JavaScriptTokenId.CloseSquareBrace;
+		private const int CommaTokenId = JavaScriptTokenId.Comma;
+		private const int ColonTokenId = JavaScriptTokenId.Colon;
 
 		private bool _isOpeningBraceOnNewLine;
 
