@@ -47,10 +47,9 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 			RegisterService<IExampleTextProvider>(new JsonExampleTextProvider());
 
 			// Register the parse technologies
-			var grammar = new JsonGrammar();
 			// The parser produces the parse data that the error tagger and the outliner both read,
 			// so these three work together.
-			this.RegisterParser(new JsonParser(grammar));
+			this.RegisterParser(new JsonParser(new JsonGrammar()));
 			RegisterService(new CodeDocumentTaggerProvider<ParseErrorTagger>(typeof(ParseErrorTagger)));
 
 			this.RegisterOutliner(new JsonOutliner());
