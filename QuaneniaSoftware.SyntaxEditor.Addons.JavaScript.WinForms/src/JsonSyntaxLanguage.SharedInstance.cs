@@ -18,7 +18,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation
 		/// </summary>
 		public JsonSyntaxLanguage() : this(false)
 		{
-            QuaneniaSoftware.Internal.GR.moCGBz();
+            QuaneniaSoftware.Internal.RuntimeInitializer.Initialize();
         }
 #endif
 
