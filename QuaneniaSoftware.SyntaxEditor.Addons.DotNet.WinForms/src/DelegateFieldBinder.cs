@@ -1,57 +1,30 @@
-#pragma warning disable 1591
+using System;
+using System.Reflection;
 
-namespace QuaneniaSoftware.Internal
-{
-	
-	internal class DelegateFieldBinder
-	{
-		
-		internal static global::System.Reflection.Module ManifestModule;
-		
-		private static DelegateFieldBinder instance;
-		
-		// Methods
-		internal static void BindDelegateFields(int typeToken)
-		{
-			// typeToken is a row number; adding 0x2000000 turns it into a type-definition token in
-			// this module.
-			global::System.Type type = ManifestModule.ResolveType(0x2000000 + typeToken);
-			global::System.Reflection.MethodInfo method;
-			foreach (global::System.Reflection.FieldInfo field in type.GetFields())
-			{
-				// Each field's own metadata token plus 0x6000000 is resolved as a method token, so
-				// the field and its method must sit in matching rows.
-				method = (global::System.Reflection.MethodInfo)ManifestModule.ResolveMethod(field.MetadataToken + 0x6000000);
-				// SetValue(null) needs static fields, and CreateDelegate throws unless type is a
-				// delegate whose signature the method matches.
-				field.SetValue(null, global::System.Delegate.CreateDelegate(type, method));
+namespace QuaneniaSoftware.Internal {
+
+	internal class DelegateFieldBinder {
+		internal delegate void ObjectHandler(object o);
+		internal static Module manifestModule;
+
+		static DelegateFieldBinder() {
+			manifestModule = typeof(DelegateFieldBinder).Assembly.ManifestModule;
+		}
+
+		internal static void BindFields(int typemdt) {
+			// 33554432 is 0x02000000, the TypeDef table prefix of an ECMA-335 metadata token, so
+			// typemdt is a row number in that table.
+			System.Type t = manifestModule.ResolveType(33554432 + typemdt);
+			FieldInfo[] fields = t.GetFields();
+			for (int i = 0; i < fields.Length; i++) {
+				FieldInfo field = fields[i];
+				// Each field token has 100663296 (0x06000000) added to it, and the sum is resolved
+				// as a method; the cast throws if the result is not a MethodInfo.
+				MethodInfo m = (MethodInfo)manifestModule.ResolveMethod(field.MetadataToken + 100663296);
+				// A null target binds static methods only, and each field must be a static field
+				// whose type is the resolved delegate type t.
+				field.SetValue(null, Delegate.CreateDelegate(t, m));
 			}
 		}
-		
-		public DelegateFieldBinder()
-		{
-			qx7.TqRugz();
-		}
-		
-		static DelegateFieldBinder()
-		{
-			qx7.TqRugz();
-			ManifestModule = typeof(DelegateFieldBinder).Assembly.ManifestModule;
-		}
-		
-		internal static bool IsInstanceMissing()
-		{
-			return (instance == null);
-		}
-		
-		internal static DelegateFieldBinder GetInstance()
-		{
-			return instance;
-		}
-		
-		// Nested Types
-		internal delegate void ObjectCallback(object o);
 	}
 }
-
-#pragma warning restore 1591
