@@ -312,8 +312,8 @@ namespace QuaneniaSoftware.UI.WinForms.Input {
         bool CanExecute(object parameter);
         void Execute(object parameter);
     }
-    // Rival copy of ICommand<T>: Input/CommandTypes.cs holds the same interface and is the one built
-    // (DECISIONS.md section 2), so this copy stays out of the build.
+    // Rival copy of ICommand<T>: Input/CommandTypes.cs holds the same interface and is the one built;
+    // two types of one name cannot both compile, so this copy stays out of the build.
 #if SHARED_RIVAL_COPIES
     /// <summary>
     /// The typed overloads sit beside the object overloads inherited from ICommand, so an
@@ -326,7 +326,7 @@ namespace QuaneniaSoftware.UI.WinForms.Input {
     }
 #endif
     // Rival copy of InputAdapterEventKinds: Input/InputAdapter.cs holds the fuller enum (with Any) and is the one
-    // built (DECISIONS.md section 2), so this copy stays out of the build.
+    // built; two types of one name cannot both compile, so this copy stays out of the build.
 #if SHARED_RIVAL_COPIES
     [System.Flags]
     public enum InputAdapterEventKinds {
