@@ -157,7 +157,7 @@ public class MarkupLabel : UIControl
   {
     IEnumerator enumerator;
     element.CachedSize = Size.Empty;
-    ILogicalTreeNode node = (ILogicalTreeNode)element;
+    ILogicalTreeNode node = element;
     if (node.Children != null)
     {
       enumerator = node.Children.GetEnumerator();

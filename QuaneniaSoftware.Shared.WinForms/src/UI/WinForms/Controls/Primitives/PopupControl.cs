@@ -238,7 +238,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Primitives
 
             // EnumThreadWindows stops as soon as FindShadowWindow returns false. If no match is
             // found, shadowHandle stays zero and the call returns zero.
-            NativeMethods.EnumThreadWindows((uint)NativeMethods.GetCurrentThreadId(), new NativeMethods.EnumThreadDelegate(this.FindShadowWindow), IntPtr.Zero);
+            NativeMethods.EnumThreadWindows(NativeMethods.GetCurrentThreadId(), new NativeMethods.EnumThreadDelegate(this.FindShadowWindow), IntPtr.Zero);
             return this.shadowHandle;
         }
 

@@ -869,9 +869,9 @@ internal class NativeRenderer : DisposableObject {
 			// On S_OK, the out value holds the number of glyphs actually produced, and the arrays
 			// are trimmed to it below.
 			var hr = NativeMethods.ScriptShapeOpenType(this.hdc, ref scriptCache, ref analysis, scriptTag, scriptTag, null, null, 0, runText, runTextLength, tempglyphCount, runLogicalClusters, runCharProps, runGlyphs, runGlyphProps, out var glyphsProduced);
-			switch ((uint)hr) {
-				// The return codes are compared as unsigned values, so the HRESULT is cast to
-				// uint.
+			switch (hr) {
+				// The return codes are compared as unsigned values, as the function returns the
+				// HRESULT as a uint.
 				case 2147942414: // E_OUTOFMEMORY:
 								 // Out of buffer space. Simply increment the buffer size.
 					tempglyphCount *= 2;

@@ -143,7 +143,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 				wizard.Invalidate(InvalidationLevels.VisualStyle, InvalidationTypes.All);
 				if (this.Visible && (wizard.SelectedPage == this))
 				{
-					Control wizardHeader = (wizard.SynchronizablePanel as Control);
+					Control wizardHeader = wizard.SynchronizablePanel;
 					if (wizardHeader != null)
 						wizardHeader.PerformLayout();
 				}
