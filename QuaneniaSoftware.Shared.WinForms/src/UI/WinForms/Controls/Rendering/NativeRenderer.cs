@@ -690,13 +690,13 @@ internal class NativeRenderer : DisposableObject {
 			retval = NativeMethods.ScriptItemizeOpenType(text, cInChars, kMaxRunCount - 1, ref scriptControl, ref scriptState, itemArray, scriptTagArray, out var cItems);
 
 			switch (retval) {
-				case 0: // S_OK
+				case NativeMethods.S_OK:
 					// Resize the items and tags arrays to reflect the actual number of items
 					// returned in the results of ScriptItemizeOpenType
 					Array.Resize(ref itemArray, cItems + 1);
 					Array.Resize(ref scriptTagArray, cItems);
 					return true;
-				case 2147942414: // E_OUTOFMEMORY
+				case NativeMethods.E_OUTOFMEMORY:
 					// Output buffers are too small - increase each by factor of 2 and redo
 					kMaxRunCount *= 2;
 					break;
@@ -762,7 +762,7 @@ internal class NativeRenderer : DisposableObject {
 
 			var renderHdc = NativeMethods.CreateCompatibleDC(this.hdc);
 
-			NativeMethods.SetBkMode(renderHdc, 1);
+			NativeMethods.SetBkMode(renderHdc, NativeMethods.TRANSPARENT);
 
 			var renderDIB = NativeMethods.CreateDIBSection(this.hdc, ref bitmapInfo, 0, out _, IntPtr.Zero, 0);
 			var previousBitmap = NativeMethods.SelectObject(renderHdc, renderDIB);
@@ -872,17 +872,17 @@ internal class NativeRenderer : DisposableObject {
 			switch (hr) {
 				// The return codes are compared as unsigned values, as the function returns the
 				// HRESULT as a uint.
-				case 2147942414: // E_OUTOFMEMORY:
+				case NativeMethods.E_OUTOFMEMORY:
 								 // Out of buffer space. Simply increment the buffer size.
 					tempglyphCount *= 2;
 					Array.Resize(ref runGlyphs, tempglyphCount);
 					Array.Resize(ref runGlyphProps, tempglyphCount);
 					break;
-				case 2147483658: // E_FAIL
+				case NativeMethods.E_PENDING:
 					return TextShapeResult.Fail;
-				case 2147746304: // MissingFont: 
+				case NativeMethods.USP_E_SCRIPT_NOT_IN_FONT:
 					return TextShapeResult.MissingFont;
-				case 0: // S_OK
+				case NativeMethods.S_OK:
 					tempglyphCount = glyphsProduced;
 					Array.Resize(ref runGlyphs, tempglyphCount);
 					Array.Resize(ref runGlyphProps, tempglyphCount);

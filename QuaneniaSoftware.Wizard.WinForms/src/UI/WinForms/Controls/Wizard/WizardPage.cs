@@ -937,7 +937,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard
 			// When this message arrives and no child is active yet, the first tab-stop child is
 			// selected before base handling. Focus then lands on a real input rather than on the
 			// page container.
-			if ((m.Msg == 0x07) && (this.ActiveControl == null))
+			if ((m.Msg == (int)WindowsMessageType.WM_SETFOCUS) && (this.ActiveControl == null))
 				this.SelectNextControl(null, true, true, true, false);
 
 			base.WndProc(ref m);
