@@ -52,7 +52,7 @@ namespace QuaneniaSoftware.Products.Logging
                 int totalLength = 0;
                 // Automatic style buffers the pairs so the source is enumerated only once, both
                 // for measuring and for formatting. Keys are stored already converted to strings.
-                List<KeyValuePair<object, object>> data2 = new List<KeyValuePair<object, object>>();
+                List<KeyValuePair<object, object>> bufferedData = new List<KeyValuePair<object, object>>();
                 foreach (KeyValuePair<TKey, TValue> keyValuePair in keyValuePairs)
                 {
                     string key = CoerceAsString(keyValuePair.Key);
@@ -61,14 +61,14 @@ namespace QuaneniaSoftware.Products.Logging
                     // whose keys and values total 101 characters give MultiLine. A single pair
                     // always stays SingleLine, however long it is.
                     totalLength += (key?.Length ?? 0) + (value?.Length ?? 0);
-                    data2.Add(new KeyValuePair<object, object>(key, keyValuePair.Value));
+                    bufferedData.Add(new KeyValuePair<object, object>(key, keyValuePair.Value));
                 }
 
-                if ((data2.Count > 1) && (totalLength > 100))
+                if ((bufferedData.Count > 1) && (totalLength > 100))
                     effectiveStyle = ValueListStyle.MultiLine;
                 else
                     effectiveStyle = ValueListStyle.SingleLine;
-                data = data2;
+                data = bufferedData;
             }
             else
             {

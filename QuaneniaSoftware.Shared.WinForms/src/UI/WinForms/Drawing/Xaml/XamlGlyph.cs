@@ -42,18 +42,18 @@ public class XamlGlyph : Glyph {
 			);
 		// The bitmap is sized in device pixels, while the canvas check above works in unscaled
 		// units.
-		Size size1 = DpiHelper.ScaleSize(unscaledImageSize, scaleFactor);
-		Bitmap bitmap = new Bitmap(size1.Width, size1.Height);
+		Size scaledImageSize = DpiHelper.ScaleSize(unscaledImageSize, scaleFactor);
+		Bitmap bitmap = new Bitmap(scaledImageSize.Width, scaledImageSize.Height);
 		using (Graphics graphics = Graphics.FromImage(bitmap)) {
 			// Centres the canvas in the image, with the offset scaled and rounded to a whole
 			// pixel. Example: a 16-wide image, 9-wide canvas and 1.5 scale give (16 - 9) / 2 =
 			// 3.5, then 5.25, which rounds to 5.
-			float num1 = (float)Math.Round(DpiHelper.ScaleSingle((unscaledImageSize.Width - this.CanvasSize.Width) / 2f, scaleFactor), 0, MidpointRounding.AwayFromZero);
-			float num2 = (float)Math.Round(DpiHelper.ScaleSingle((unscaledImageSize.Height - this.CanvasSize.Height) / 2f, scaleFactor), 0, MidpointRounding.AwayFromZero);
+			float offsetX = (float)Math.Round(DpiHelper.ScaleSingle((unscaledImageSize.Width - this.CanvasSize.Width) / 2f, scaleFactor), 0, MidpointRounding.AwayFromZero);
+			float offsetY = (float)Math.Round(DpiHelper.ScaleSingle((unscaledImageSize.Height - this.CanvasSize.Height) / 2f, scaleFactor), 0, MidpointRounding.AwayFromZero);
 			// The offsets are never negative because of the size check, so a zero offset on both
 			// axes needs no transform.
-			if (num1 > 0f || num2 > 0f)
-				graphics.TranslateTransform(num1, num2);
+			if (offsetX > 0f || offsetY > 0f)
+				graphics.TranslateTransform(offsetX, offsetY);
 			// The centring offset is already applied to the transform, so the glyph draws at the
 			// origin.
 			this.DrawCore(graphics, Point.Empty, foreground, background, scaleFactor);

@@ -256,14 +256,14 @@ public class WizardDialogForm : DpiAwareForm
                     }
                     // A null page caption counts as empty, so the title is then just the base
                     // text.
-                    string text2 = ((Wizard.SelectedIndex != -1) ? ((Wizard.SelectedPage.PageCaption != null) ? Wizard.SelectedPage.PageCaption : string.Empty) : string.Empty);
+                    string pageCaption = ((Wizard.SelectedIndex != -1) ? ((Wizard.SelectedPage.PageCaption != null) ? Wizard.SelectedPage.PageCaption : string.Empty) : string.Empty);
                     // The separator goes in only when both parts are non-empty, so an empty base
                     // or page text never leaves a dangling separator.
-                    if (e.TitleBarText.Length > 0 && text2.Length > 0)
+                    if (e.TitleBarText.Length > 0 && pageCaption.Length > 0)
                     {
                         e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
-                    e.TitleBarText += text2;
+                    e.TitleBarText += pageCaption;
                     break;
                 }
             case WizardDialogTitleStyle.PageDescription:
@@ -286,24 +286,24 @@ public class WizardDialogForm : DpiAwareForm
                     {
                         break;
                     }
-                    string text3 = ((Wizard.SelectedIndex != -1) ? ((Wizard.SelectedPage.PageTitleBarText != null) ? Wizard.SelectedPage.PageTitleBarText : string.Empty) : string.Empty);
-                    if (e.TitleBarText.Length > 0 && text3.Length > 0)
+                    string pageTitleBarText = ((Wizard.SelectedIndex != -1) ? ((Wizard.SelectedPage.PageTitleBarText != null) ? Wizard.SelectedPage.PageTitleBarText : string.Empty) : string.Empty);
+                    if (e.TitleBarText.Length > 0 && pageTitleBarText.Length > 0)
                     {
                         e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
-                    e.TitleBarText += text3;
+                    e.TitleBarText += pageTitleBarText;
                     break;
                 }
             case WizardDialogTitleStyle.Step:
                 {
                     // The step is 1-based; the third of five pages gives 3 and 5. Unlike the other
                     // styles, this one runs even with no selection, which shows step 0.
-                    string text4 = QuaneniaSoftware.Internal.ResourceStrings.GetString(1480) + (Wizard.SelectedIndex + 1) + QuaneniaSoftware.Internal.ResourceStrings.GetString(1494) + Wizard.Pages.Count;
-                    if (e.TitleBarText.Length > 0 && text4.Length > 0)
+                    string stepText = QuaneniaSoftware.Internal.ResourceStrings.GetString(1480) + (Wizard.SelectedIndex + 1) + QuaneniaSoftware.Internal.ResourceStrings.GetString(1494) + Wizard.Pages.Count;
+                    if (e.TitleBarText.Length > 0 && stepText.Length > 0)
                     {
                         e.TitleBarText += QuaneniaSoftware.Internal.ResourceStrings.GetString(1470);
                     }
-                    e.TitleBarText += text4;
+                    e.TitleBarText += stepText;
                     break;
                 }
         }
