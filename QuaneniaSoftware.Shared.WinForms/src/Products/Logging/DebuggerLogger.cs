@@ -98,8 +98,7 @@ namespace QuaneniaSoftware.Products.Logging
 			// Four spaces per level, e.g. level 2 gives 8 spaces. The indent goes after the tags,
 			// so time, level and sender stay in fixed columns.
 			var indent = new string(' ', 4 * DebuggerIndentScope.IndentLevel);
-			var newText = $"{DateTime.Now.ToLongTimeString()} [{GetLogLevelDisplayText(logLevel)}] [{sender}] {indent}{text}";
-			text = newText;
+			text = $"{DateTime.Now.ToLongTimeString()} [{GetLogLevelDisplayText(logLevel)}] [{sender}] {indent}{text}";
 			if (exception != null)
 				text = text + Environment.NewLine + Environment.NewLine + exception.ToString();
 			Debug.WriteLine(text);
