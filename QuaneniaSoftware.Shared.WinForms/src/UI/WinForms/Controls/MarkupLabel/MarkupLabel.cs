@@ -34,7 +34,7 @@ public class MarkupLabel : UIControl
   private bool layoutRequired;
   private Color linkColor;
   private int maxWidth;
-  private readonly MarkupLabelLayoutEngine me;
+  private readonly MarkupLabelLayoutEngine layoutEngine;
   private MarkupLabelElement rootElement;
   private StringFormat stringFormat;
   private MarkupLabelDownloadImageEventHandler downloadImageEventHandler;
@@ -120,7 +120,7 @@ public class MarkupLabel : UIControl
     activeLinkColor = Color.Empty;
     fontCache = new HybridDictionary();
     lastSize = Size.Empty;
-    me = new MarkupLabelLayoutEngine();
+    layoutEngine = new MarkupLabelLayoutEngine();
     linkColor = Color.Empty;
     // Starts true so the first arrange always runs the layout engine.
     layoutRequired = true;
@@ -427,7 +427,7 @@ public class MarkupLabel : UIControl
     // previous placement.
     if (layoutRequired)
     {
-      me.PerformLayout(base.ClientRectangle, ((ILogicalTreeNode)this).Children);
+      layoutEngine.PerformLayout(base.ClientRectangle, ((ILogicalTreeNode)this).Children);
       layoutRequired = false;
     }
     return finalSize;
@@ -538,7 +538,7 @@ public class MarkupLabel : UIControl
   {
     // Measures against MaxWidth with unlimited height, so text wraps at MaxWidth and the height
     // grows to fit.
-    return me.GetPreferredSize(new Rectangle(0, 0, maxWidth, int.MaxValue), ((ILogicalTreeNode)this).Children);
+    return layoutEngine.GetPreferredSize(new Rectangle(0, 0, maxWidth, int.MaxValue), ((ILogicalTreeNode)this).Children);
   }
 
   /// <summary>
@@ -649,9 +649,9 @@ public class MarkupLabel : UIControl
   {
     base.DpiScaleChanged(scaleFactor);
     // Cached sizes are cleared only on a real change of scale, which avoids a needless relayout.
-    if (me.DpiScaleFactor != scaleFactor)
+    if (layoutEngine.DpiScaleFactor != scaleFactor)
     {
-      me.DpiScaleFactor = scaleFactor;
+      layoutEngine.DpiScaleFactor = scaleFactor;
       InvalidateTree();
       layoutRequired = true;
     }

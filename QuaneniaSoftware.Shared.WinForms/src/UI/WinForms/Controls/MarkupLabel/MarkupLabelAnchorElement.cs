@@ -8,7 +8,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.MarkupLabel;
 public class MarkupLabelAnchorElement : MarkupLabelElement
 {
   // Fields
-  private string h_ref;
+  private string href;
 
   // Methods
 
@@ -56,7 +56,7 @@ public class MarkupLabelAnchorElement : MarkupLabelElement
   /// <value>The link's HREF attribute value.</value>
   public string HRef
   {
-    get => h_ref;
-    set => h_ref = value;
+    get => href;
+    set => href = value;
   }
 }
