@@ -520,7 +520,7 @@ public abstract class DpiHelper
 		// 96 is used.
 		systemGraphics ??= Graphics.FromHwnd(IntPtr.Zero);
 		var graphics = systemGraphics;
-		return (int)(graphics?.DpiX ?? 96f);
+		return (int)(graphics?.DpiX ?? DefaultDeviceDpi);
 	}
 
 	/// <summary>Returns the system DPI scale factor.</summary>
