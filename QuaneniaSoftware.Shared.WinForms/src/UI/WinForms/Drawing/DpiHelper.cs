@@ -519,8 +519,7 @@ public abstract class DpiHelper
 		// the life of the process. Its DpiX reports the system DPI. If no Graphics is available,
 		// 96 is used.
 		systemGraphics ??= Graphics.FromHwnd(IntPtr.Zero);
-		var graphics = systemGraphics;
-		return (int)(graphics?.DpiX ?? DefaultDeviceDpi);
+		return (int)(systemGraphics?.DpiX ?? DefaultDeviceDpi);
 	}
 
 	/// <summary>Returns the system DPI scale factor.</summary>
