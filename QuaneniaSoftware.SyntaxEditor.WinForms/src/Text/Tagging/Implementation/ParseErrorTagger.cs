@@ -74,7 +74,7 @@ namespace QuaneniaSoftware.Text.Tagging.Implementation {
 						if (parseErrorProvider.Errors != null) {
 							// Uses the document's current snapshot when the provider does not
 							// report the snapshot it parsed.
-							ITextSnapshot snapshot = parseErrorProvider.Snapshot ?? ((ITextDocument)this.Document).CurrentSnapshot;
+							ITextSnapshot snapshot = parseErrorProvider.Snapshot ?? this.Document.CurrentSnapshot;
 							int documentLineCount = snapshot.Lines.Count;
 							TextPosition position;
 							int errorDebugCount = 0;

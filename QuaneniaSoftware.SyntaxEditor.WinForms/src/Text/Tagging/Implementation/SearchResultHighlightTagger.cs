@@ -239,7 +239,7 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
 
         // The clone gives the worker a stable copy, and the result cap set below never touches the
         // view's own options.
-        var clonedSearchOptions = ((ICloneable)searchOptions).Clone() as ISearchOptions;
+        var clonedSearchOptions = searchOptions.Clone() as ISearchOptions;
 
         // Search in the background
         Task.Factory.StartNew(() => {

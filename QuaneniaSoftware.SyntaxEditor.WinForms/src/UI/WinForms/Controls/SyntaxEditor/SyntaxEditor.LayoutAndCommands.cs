@@ -401,7 +401,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			base.Dispose(disposing);
 			if (disposing) {
 				if (this.renderer != null) {
-					((IUIRenderer)this.RendererResolved).PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
+					this.RendererResolved.PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
 					this.renderer = null;
 				}
 				HookRenderer(false);
@@ -568,7 +568,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			foreach (object control in this.Controls) {
 				ScrollBar scrollBar = control as ScrollBar;
 				if (scrollBar != null)
-					scrollBar.Renderer = (IScrollBarRenderer)renderer;
+					scrollBar.Renderer = renderer;
 			}
 		}
 

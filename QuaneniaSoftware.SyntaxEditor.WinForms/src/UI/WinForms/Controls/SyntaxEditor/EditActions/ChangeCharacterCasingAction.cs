@@ -143,7 +143,7 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
         {
             throw new ArgumentNullException(EncodedStrings.Get(534));
         }
-        return !((ITextDocument)view.SyntaxEditor.Document).IsReadOnly;
+        return !view.SyntaxEditor.Document.IsReadOnly;
     }
 
     /// <summary>

@@ -18,9 +18,9 @@ public class CommentLinesAction : EditActionBase
             throw new ArgumentNullException(EncodedStrings.Get(534));
         }
         IEditorDocument editorDocument = view.SyntaxEditor.Document;
-        if (editorDocument != null && ((ITextDocument)editorDocument).IsReadOnly == false && ((ICodeDocument)editorDocument).Language != null)
+        if (editorDocument != null && editorDocument.IsReadOnly == false && editorDocument.Language != null)
         {
-            return ((ICodeDocument)editorDocument).Language.GetLineCommenter() != null;
+            return editorDocument.Language.GetLineCommenter() != null;
         }
         return false;
     }
@@ -34,11 +34,11 @@ public class CommentLinesAction : EditActionBase
         IEditorDocument document = view.SyntaxEditor.Document;
         // Execute repeats these checks because it can be called without going through CanExecute
         // first.
-        if (document == null || ((ICodeDocument)document).Language == null)
+        if (document == null || document.Language == null)
         {
             return;
         }
-        ILineCommenter lineCommenter = ((ICodeDocument)document).Language.GetLineCommenter();
+        ILineCommenter lineCommenter = document.Language.GetLineCommenter();
         if (lineCommenter != null)
         {
             // Every selection range is passed to the commenter, with read-only checking turned on.

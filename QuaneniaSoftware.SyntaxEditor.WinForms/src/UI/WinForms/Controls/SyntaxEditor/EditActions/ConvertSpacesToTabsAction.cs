@@ -111,7 +111,7 @@ public class ConvertSpacesToTabsAction : EditActionBase
         {
             throw new ArgumentNullException(EncodedStrings.Get(534));
         }
-        return !((ITextDocument)view.SyntaxEditor.Document).IsReadOnly;
+        return !view.SyntaxEditor.Document.IsReadOnly;
     }
 
     /// <summary>
@@ -135,7 +135,7 @@ public class ConvertSpacesToTabsAction : EditActionBase
                 ITextChange textChange = CreateConvertTextChange(view.CurrentSnapshot, new TextRange[1] { ((ITextRangeProvider)line).TextRange }, new EditorViewTextChangeOptions(view)
                 {
                     CheckReadOnly = true
-                }, ((ITextDocument)view.SyntaxEditor.Document).TabSize, ignoreDoubleSpaces: false);
+                }, view.SyntaxEditor.Document.TabSize, ignoreDoubleSpaces: false);
                 textChange.Apply(new TextRange[1] { new TextRange(view.Selection.EndOffset) }, view.Selection.Ranges.PrimaryIndex, TextRangeTrackingModes.Default);
             }
         }
@@ -145,7 +145,7 @@ public class ConvertSpacesToTabsAction : EditActionBase
             ITextChange textChange2 = CreateConvertTextChange(view.CurrentSnapshot, textRanges, new EditorViewTextChangeOptions(view)
             {
                 CheckReadOnly = true
-            }, ((ITextDocument)view.SyntaxEditor.Document).TabSize, ignoreDoubleSpaces: false);
+            }, view.SyntaxEditor.Document.TabSize, ignoreDoubleSpaces: false);
             if (view.Selection.Ranges.Count < 1)
             {
                 textChange2.PostSelectionPositionRanges = TextPositionRange.CreateCollection(view.Selection.PositionRange, view.Selection.Mode == SelectionModes.Block);

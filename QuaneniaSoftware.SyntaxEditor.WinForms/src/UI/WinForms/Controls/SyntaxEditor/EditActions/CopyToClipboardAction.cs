@@ -92,7 +92,7 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 				// A cut still removes the blank line and its terminator, but the clipboard is left
 				// unchanged.
 				if (cut)
-					((ITextDocument)view.SyntaxEditor.Document).DeleteText(TextChangeTypes.Cut, cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator - cutStartLine.StartOffset, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
+					view.SyntaxEditor.Document.DeleteText(TextChangeTypes.Cut, cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator - cutStartLine.StartOffset, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
 				return;
 				}
 			
@@ -153,7 +153,7 @@ internal static void DoCopy(IEditorView view, bool append, bool cut, bool fullLi
 				// We need to delete the text *after* the dataStoreSerializerRegistry.AddDataStoreToClipboardOrDragData operation
 				// to allow other editors to obtain the proper selection information.
 				if (cutStartLine.StartOffset < cutEndLine.EndOffsetIncludingLineTerminator)
-					((ITextDocument)view.SyntaxEditor.Document).DeleteText(TextChangeTypes.Cut, cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator - cutStartLine.StartOffset, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
+					view.SyntaxEditor.Document.DeleteText(TextChangeTypes.Cut, cutStartLine.StartOffset, cutEndLine.EndOffsetIncludingLineTerminator - cutStartLine.StartOffset, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
 				}
 			else
 				view.DeleteSelectedText(TextChangeTypes.Cut, new EditorViewTextChangeOptions(view) { CanApplyToMultipleSelections = true, CheckReadOnly = true, VirtualCharacterFill = false });

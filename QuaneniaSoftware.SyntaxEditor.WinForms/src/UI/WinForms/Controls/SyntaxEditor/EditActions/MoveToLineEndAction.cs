@@ -20,7 +20,7 @@ public class MoveToLineEndAction : EditActionBase
 		{
 			// Uses the view line, so with wrapping the caret goes to the end of the visual line,
 			// not the document line.
-			var viewLine = ((ITextView)view).GetViewLine(ranges[i].EndPosition);
+			var viewLine = view.GetViewLine(ranges[i].EndPosition);
 			// A virtual line has no text, so its start is its only position.
 			if (viewLine.IsVirtualLine)
 				ranges[i] = new TextPositionRange(viewLine.StartPosition);

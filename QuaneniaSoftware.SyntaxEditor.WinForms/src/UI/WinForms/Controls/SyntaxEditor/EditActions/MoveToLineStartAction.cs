@@ -19,7 +19,7 @@ public class MoveToLineStartAction : EditActionBase
 		for (var i = ranges.Length - 1; i >= 0; i--)
 		{
 			var range = ranges[i];
-			var viewLine = ((ITextView)view).GetViewLine(range.EndPosition);
+			var viewLine = view.GetViewLine(range.EndPosition);
 
 			// Position of the first non-whitespace character, the first stop of the toggle.
 			var offsetPosition = viewLine.CharacterIndexToPosition(viewLine.FirstNonWhitespaceCharacterIndex);

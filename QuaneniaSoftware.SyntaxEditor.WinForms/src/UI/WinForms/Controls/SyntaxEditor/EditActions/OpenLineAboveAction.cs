@@ -56,7 +56,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 				// insertion point, found by comparing only with the previously added position.
 				for (System.Int32 index = selectedRanges.Length - 1; index >= 0; index--) {
 					// Get the position for the start of the view line
-					QuaneniaSoftware.Text.TextPosition selectedStartPosition = ((ITextView)view).GetViewLine(selectedRanges[index].FirstPosition).StartPosition;
+					QuaneniaSoftware.Text.TextPosition selectedStartPosition = view.GetViewLine(selectedRanges[index].FirstPosition).StartPosition;
 					if (selectedStartPosition != lastInsertStartPosition) {
 						lastInsertStartPosition = selectedStartPosition;
 						insertStartPositions.Add(selectedStartPosition);

@@ -54,7 +54,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions {
 				QuaneniaSoftware.Text.TextPosition lastInsertEndPosition = QuaneniaSoftware.Text.TextPosition.Empty;
 				for (System.Int32 index = selectedRanges.Length - 1; index >= 0; index--) {
 					// Get the position for the end of the view line
-					QuaneniaSoftware.Text.TextPosition selectedEndPosition = ((ITextView)view).GetViewLine(selectedRanges[index].LastPosition).EndPosition;
+					QuaneniaSoftware.Text.TextPosition selectedEndPosition = view.GetViewLine(selectedRanges[index].LastPosition).EndPosition;
 					if (selectedEndPosition != lastInsertEndPosition) {
 						lastInsertEndPosition = selectedEndPosition;
 						insertStartPositions.Add(selectedEndPosition);

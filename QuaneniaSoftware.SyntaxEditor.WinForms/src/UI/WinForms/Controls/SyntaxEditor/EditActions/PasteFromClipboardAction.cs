@@ -46,7 +46,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 				// A whole line that was copied without a selection goes in above the caret's line, and the caret keeps its place
 				// in the text
 				ITextSnapshotLine line = view.CurrentSnapshot.Lines[view.Selection.CaretPosition.Line];
-				((ITextDocument)view.SyntaxEditor.Document).InsertText(TextChangeTypes.Paste, line.StartOffset, text, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
+				view.SyntaxEditor.Document.InsertText(TextChangeTypes.Paste, line.StartOffset, text, new EditorViewTextChangeOptions(view) { CheckReadOnly = true });
 				return;
 			}
 

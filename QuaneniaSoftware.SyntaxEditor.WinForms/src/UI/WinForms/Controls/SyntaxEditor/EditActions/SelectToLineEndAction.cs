@@ -31,7 +31,7 @@ public class SelectToLineEndAction : EditActionBase {
 			TextPositionRange range = ranges[i];
 			// Lines are taken from the view, so a wrapped line ends at its visual end, not the
 			// document line end.
-			ITextViewLine viewLine = ((ITextView)view).GetViewLine(range.EndPosition);
+			ITextViewLine viewLine = view.GetViewLine(range.EndPosition);
 			// A virtual line has no text to reach, so the end goes to its start position.
 			if (viewLine.IsVirtualLine)
 				ranges[i] = new TextPositionRange(

@@ -30,7 +30,7 @@ public class SelectToLineStartAction : EditActionBase {
 		TextPositionRange[] ranges = view.Selection.Ranges.ToArray();
 		for (int i = ranges.Length - 1; i >= 0; i--) {
 			TextPositionRange range = ranges[i];
-			ITextViewLine viewLine = ((ITextView)view).GetViewLine(range.EndPosition);
+			ITextViewLine viewLine = view.GetViewLine(range.EndPosition);
 			// The first non-whitespace position is computed before branching because it is both
 			// the comparison target and the usual destination.
 			TextPosition firstNonWhitespacePosition = viewLine.CharacterIndexToPosition(viewLine.FirstNonWhitespaceCharacterIndex);

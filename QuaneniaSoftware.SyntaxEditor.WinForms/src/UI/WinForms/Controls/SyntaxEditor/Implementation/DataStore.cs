@@ -385,7 +385,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation {
 			// the text whenever this format is present.
 			this.SetDataInner(DataFormats.StringFormat, editorView.UniqueId.ToString(), false);
 			// Records the unique id of the document the data came from.
-			this.SetDataInner("SyntaxEditorSource", ((IParseTarget)editorView.SyntaxEditor.Document).UniqueId.ToString(), false);
+			this.SetDataInner("SyntaxEditorSource", editorView.SyntaxEditor.Document.UniqueId.ToString(), false);
 			// When the selection's position range is empty, the converter returns null and null is
 			// what gets stored.
 			this.SetDataInner("QuaneniaSoftware.SyntaxEditorCopy", ConvertTextRangesToString(editorView.Selection.PositionRange, editorView.Selection.GetTextRanges()), false);

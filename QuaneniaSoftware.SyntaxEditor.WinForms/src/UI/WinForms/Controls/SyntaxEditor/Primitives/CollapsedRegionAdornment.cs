@@ -244,7 +244,7 @@ public class CollapsedRegionAdornment : UIElement
 
 	protected override void OnRender(PaintEventArgs e)
 	{
-		Rectangle bounds = ((UIElement)this).Bounds;
+		Rectangle bounds = this.Bounds;
 		// Bounds of 2 pixels or less are skipped, since the rounded border uses 2-pixel corners
 		// and would have no room.
 		if (bounds.Width <= 2 || bounds.Height <= 2)
@@ -268,7 +268,7 @@ public class CollapsedRegionAdornment : UIElement
 			FontFamily fontFamily = new FontFamily(FontFamilyName);
 			try
 			{
-				float size = DpiHelper.AutoScaleFontSize(FontSize, ((UIElement)this).DpiScaleFactor);
+				float size = DpiHelper.AutoScaleFontSize(FontSize, this.DpiScaleFactor);
 				using Font font = new Font(fontFamily, size, FontStyle.Regular);
 				using StringFormat format = DrawingHelper.GetStringFormat(StringAlignment.Center, StringAlignment.Near, StringTrimming.None, false, false);
 				// Bounds is a local copy, so the offset moves only the text. The border above was

@@ -292,7 +292,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 			{
 				// The 6-unit logical thickness is scaled to the current DPI, so at 150% it becomes
 				// about 9 pixels.
-				return this.ScaleLogicalValue((int)6);
+				return this.ScaleLogicalValue(6);
 			}
 		}
 

@@ -96,7 +96,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 		this.PerformLayout();
 
 		// Update size
-		((IIntelliPromptSession)this.Session).Reposition();
+		this.Session.Reposition();
 	}
 
 	/// <summary>Gets the preferred size of the control given a proposed size.</summary>
@@ -125,7 +125,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 			using Font font = DpiHelper.AutoScaleFont(SystemInformation.MenuFont, this.DpiScaleFactor);
 			using Font boldFont = new(font, FontStyle.Bold);
 			using StringFormat sf = DrawingHelper.GetStringFormat(StringAlignment.Near, StringAlignment.Center, StringTrimming.None, false, false);
-			labelWidth = (int)DrawingHelper.MeasureString(g, this.Session.Label, boldFont, sf).Width + this.LogicalDirectoryMembershipSeparatorPadding;
+			labelWidth = DrawingHelper.MeasureString(g, this.Session.Label, boldFont, sf).Width + this.LogicalDirectoryMembershipSeparatorPadding;
 		}
 		int inset = 1 + this.LogicalBorderThickness;
 		this.currentInputRectangle = new Rectangle(inset + labelWidth, this.LogicalBorderThickness, Math.Max(0, availableSize.Width - 2 * inset - labelWidth), Math.Max(0, availableSize.Height - 2 * this.LogicalBorderThickness));
@@ -142,7 +142,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 		// Focus is handed straight back to the editor view so keystrokes keep going to the editor,
 		// which feeds this control.
 		base.OnGotFocus(e);
-		((IIntelliPromptSession)this.Session).View.Focus(FocusState.Programmatic);
+		this.Session.View.Focus(FocusState.Programmatic);
 	}
 
 	/// <summary>Raises the <see cref="Control.MouseDown"/> event.</summary>
@@ -316,7 +316,7 @@ public class IntelliPromptCodeSnippetSelector : UIControl {
 				// block disposes it.
 				if (font == null)
 					font = DpiHelper.AutoScaleFont(SystemInformation.MenuFont, this.DpiScaleFactor);
-				historyEntry.TextWidth = (int)DrawingHelper.MeasureString(g, historyEntry.Text, font, sf).Width;
+				historyEntry.TextWidth = DrawingHelper.MeasureString(g, historyEntry.Text, font, sf).Width;
 			}
 		}
 		finally {

@@ -529,8 +529,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 		private void OnListBoxSelectedIndexChanged(object sender, EventArgs e) {
 			// Focus returns to the editor view so typing continues there while the list changes
 			// selection.
-			if (listBox.ContainsFocus && ((IIntelliPromptSession)Session).View != null)
-				((IIntelliPromptSession)Session).View.Focus(FocusState.Programmatic);
+			if (listBox.ContainsFocus && Session.View != null)
+				Session.View.Focus(FocusState.Programmatic);
 
 			// Selection changes made while refilling items are not reported as user changes.
 			if (isUpdatingItems)
@@ -670,7 +670,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 			itemWidthCache?.Clear();
 
-			((IIntelliPromptSession)this.Session).Reposition();
+			this.Session.Reposition();
 		}
 
 		/// <summary>

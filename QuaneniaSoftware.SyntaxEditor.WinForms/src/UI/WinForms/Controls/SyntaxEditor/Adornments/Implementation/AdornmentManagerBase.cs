@@ -76,7 +76,7 @@ public abstract class AdornmentManagerBase<TView> : IAdornmentManager
 	{
 		get
 		{
-			return (ITextView)this.View;
+			return this.View;
 		}
 	}
 

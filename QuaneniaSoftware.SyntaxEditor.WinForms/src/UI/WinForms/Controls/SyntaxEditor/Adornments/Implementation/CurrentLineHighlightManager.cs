@@ -82,7 +82,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 			if (this.IsActive)
 			{
 				// The highlight follows the selection end, which is where the caret sits.
-				ITextViewLine viewLine = ((ITextView)view).GetViewLine(view.Selection.EndPosition);
+				ITextViewLine viewLine = view.GetViewLine(view.Selection.EndPosition);
 				if (viewLine.Visibility != TextViewLineVisibility.Hidden)
 				{
 					Rectangle textAreaBounds = context.TextAreaBounds;

@@ -6,7 +6,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting.Implem
 		}
 
 		private static System.Xml.XmlReader CreateReader(string xml) {
-			return System.Xml.XmlReader.Create((System.IO.TextReader)new System.IO.StringReader(xml), CreateReaderSettings());
+			return System.Xml.XmlReader.Create(new System.IO.StringReader(xml), CreateReaderSettings());
 		}
 
 		private static System.Xml.XmlReaderSettings CreateReaderSettings() {

@@ -87,7 +87,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			// Only hits on the indicator margin that have both a view and a view line produce a
 			// context. Any other hit returns null.
 			if ((hitTestResult.Type == HitTestResultType.ViewMargin) && (hitTestResult.ViewMargin.Key == EditorViewMarginKeys.Indicator) && (hitTestResult.View != null) && (hitTestResult.ViewLine != null)) {
-				ITagAggregator<IIndicatorTag> tagger = ((ITextView)hitTestResult.View).CreateTagAggregator<IIndicatorTag>();
+				ITagAggregator<IIndicatorTag> tagger = hitTestResult.View.CreateTagAggregator<IIndicatorTag>();
 				IEnumerable<TagSnapshotRange<IIndicatorTag>> tags = (tagger != null) ? tagger.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { hitTestResult.ViewLine.SnapshotRange }), null) : null;
 				if (tags != null) {
 					foreach (TagSnapshotRange<IIndicatorTag> tagSnapshotRange in tags) {
@@ -139,16 +139,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 					IEditorViewMargin margin = view.Margins[EditorViewMarginKeys.Indicator];
 					// No popup opens unless the indicator margin exists and a view line is found
 					// for the tag's start offset.
-					ITextViewLine viewLine = margin != null ? ((ITextView)view).GetViewLine(indicatorContext.Tag.SnapshotRange.StartOffset) : null;
+					ITextViewLine viewLine = margin != null ? view.GetViewLine(indicatorContext.Tag.SnapshotRange.StartOffset) : null;
 					if (viewLine != null) {
 						// Use line area for popup
-						var bounds = ((ITextView)view).TransformFromTextArea(viewLine.Bounds);
+						var bounds = view.TransformFromTextArea(viewLine.Bounds);
 						// The popup area spans the margin from x = 0 and grows by 2 above and 2
 						// below the line. For example, a line at y = 40 with height 16 becomes y =
 						// 38 with height 20.
 						bounds.X = 0;
 						bounds.Y -= 2;
-						bounds.Width = ((ITextViewMargin)margin).VisualElement.ActualWidth;
+						bounds.Width = margin.VisualElement.ActualWidth;
 						bounds.Height += 4;
 
 						// The popup is placed below that area, relative to the view's visual

@@ -59,7 +59,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining.Implement
 			while (iLow <= iHigh) {
 				// Written as low + half the span rather than (low + high) / 2, so large indexes
 				// cannot overflow.
-				int iMiddle = iLow + (int)((iHigh - iLow) / 2);
+				int iMiddle = iLow + (iHigh - iLow) / 2;
 				EdgeInfo testEdgeInfo = edgeInfoList[iMiddle];
 				// After duplicate removal, offsets are unique, so at most one index can match.
 				int result = testEdgeInfo.Offset.CompareTo(offset);
