@@ -385,8 +385,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// A light border is used on dark schemes and a dark border on light ones, so the
 				// border stays visible.
-				bool value = QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.GetColorScheme().Intent);
-				if (!value) {
+				if (!QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.GetColorScheme().Intent)) {
 					return this.GetColorScheme().GetKnownColor(KnownColor.ControlDark);
 				}
 				return this.GetColorScheme().GetKnownColor(KnownColor.ControlLight);

@@ -762,9 +762,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 				BorderStyle = BorderStyle.None;
 				Dock = DockStyle.Fill;
 				DrawMode = DrawMode.OwnerDrawFixed;
-				var num = base.FontHeight + this.ScaleLogicalValue(4);
 				// Rows are the font height plus 4, but never less than 18 scaled pixels.
-				ItemHeight = Math.Max(this.ScaleLogicalValue(18), num);
+				ItemHeight = Math.Max(this.ScaleLogicalValue(18), base.FontHeight + this.ScaleLogicalValue(4));
 				this.SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
 			}
 
@@ -779,8 +778,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 					// height below is always recomputed.
 					Font = this.AutoScaleFont(SystemFonts.MenuFont);
 				}
-				var num = base.FontHeight + this.ScaleLogicalValue(4);
-				ItemHeight = Math.Max(this.ScaleLogicalValue(18), num);
+				ItemHeight = Math.Max(this.ScaleLogicalValue(18), base.FontHeight + this.ScaleLogicalValue(4));
 				base.Invalidate();
 			}
 

@@ -60,8 +60,7 @@ public abstract class AdornmentManagerBase<TView> : IAdornmentManager
 		// The layer is resolved once here, and every adornment this manager adds or removes later
 		// goes through it.
 		this.adornmentLayer = view.GetAdornmentLayer(layerDefinition);
-		EventHandler eventHandler = new EventHandler(this.OnViewClosed);
-		view.Closed += eventHandler;
+		view.Closed += new EventHandler(this.OnViewClosed);
 		// Only a manager made for a language listens for document or language changes, because
 		// either change ends its use; a manager made for the view alone lives until the view
 		// closes.
@@ -149,22 +148,18 @@ public abstract class AdornmentManagerBase<TView> : IAdornmentManager
 			// The flag is cleared before any handler is removed, so a close that starts again from
 			// inside the code below does nothing.
 			this.states.Set(AdornmentManagerBase<TView>.ManagerStates.IsOpen, false);
-			TView tView = this.View;
-			tView.Closed -= new EventHandler(this.OnViewClosed);
+			this.View.Closed -= new EventHandler(this.OnViewClosed);
 			// These handlers are removed under the same condition that added them in the
 			// constructor.
 			if (this.states.IsSet(AdornmentManagerBase<TView>.ManagerStates.IsForLanguage))
 			{
-				TView tView2 = this.View;
-				tView2.SyntaxEditor.DocumentChanged -= new EventHandler<EditorDocumentChangedEventArgs>(this.OnSyntaxEditorDocumentChanged);
-				TView tView3 = this.View;
-				tView3.SyntaxEditor.DocumentLanguageChanged -= new EventHandler<EditorDocumentLanguageChangedEventArgs>(this.OnSyntaxEditorDocumentLanguageChanged);
+				this.View.SyntaxEditor.DocumentChanged -= new EventHandler<EditorDocumentChangedEventArgs>(this.OnSyntaxEditorDocumentChanged);
+				this.View.SyntaxEditor.DocumentLanguageChanged -= new EventHandler<EditorDocumentLanguageChangedEventArgs>(this.OnSyntaxEditorDocumentLanguageChanged);
 			}
 			// Deactivating during close raises the active change callback before the closed
 			// callback, but only if the manager was active.
 			this.IsActive = false;
-			TView tView4 = this.View;
-			this.RemoveFromProperties(tView4.Properties);
+			this.RemoveFromProperties(this.View.Properties);
 			this.OnClosed();
 		}
 	}
