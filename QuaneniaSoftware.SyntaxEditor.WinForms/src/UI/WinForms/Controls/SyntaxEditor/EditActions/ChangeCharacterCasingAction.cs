@@ -42,20 +42,20 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
     /// upper-cases the first letter of each letter run, and any other value, null included, swaps
     /// the case of every letter.
     /// </summary>
-    private static string ChangeCasing(TextSnapshotRange rsnapshotRange, CharacterCasing? casing)
+    private static string ChangeCasing(TextSnapshotRange snapshotRange, CharacterCasing? casing)
     {
-        bool flag = false;
+        bool isChanged = false;
         StringBuilder stringBuilder = new StringBuilder();
-        ITextSnapshotReader reader = rsnapshotRange.Snapshot.GetReader(rsnapshotRange.StartOffset);
-        bool flag2 = true;
+        ITextSnapshotReader reader = snapshotRange.Snapshot.GetReader(snapshotRange.StartOffset);
+        bool isWordStart = true;
         // A range that starts inside a word must not capitalize its first letter. Selecting "llo"
         // in "hello" and capitalizing leaves it unchanged.
-        if (rsnapshotRange.StartOffset > 0)
+        if (snapshotRange.StartOffset > 0)
         {
-            flag2 = !char.IsLetter(reader.PeekCharacterReverse());
+            isWordStart = !char.IsLetter(reader.PeekCharacterReverse());
         }
 
-        while (reader.Offset < rsnapshotRange.EndOffset)
+        while (reader.Offset < snapshotRange.EndOffset)
         {
             char c = reader.ReadCharacter();
             if (char.IsLetter(c))
@@ -69,18 +69,18 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
                                 // Case conversion follows the current culture, so results can
                                 // differ between cultures.
                                 c = char.ToLower(c, CultureInfo.CurrentCulture);
-                                flag = true;
+                                isChanged = true;
                             }
 
                             break;
                         }
                     case CharacterCasing.Capitalize:
                         {
-                            if (flag2)
+                            if (isWordStart)
                             {
-                                flag2 = false;
+                                isWordStart = false;
                                 c = char.ToUpper(c, CultureInfo.CurrentCulture);
-                                flag = true;
+                                isChanged = true;
                             }
 
                             break;
@@ -90,7 +90,7 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
                             if (char.IsLower(c))
                             {
                                 c = char.ToUpper(c, CultureInfo.CurrentCulture);
-                                flag = true;
+                                isChanged = true;
                             }
 
                             break;
@@ -100,12 +100,12 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
                             if (char.IsUpper(c))
                             {
                                 c = char.ToLower(c, CultureInfo.CurrentCulture);
-                                flag = true;
+                                isChanged = true;
                             }
                             else if (char.IsLower(c))
                             {
                                 c = char.ToUpper(c, CultureInfo.CurrentCulture);
-                                flag = true;
+                                isChanged = true;
                             }
 
                             break;
@@ -116,13 +116,13 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
             {
                 // Any non-letter, such as a space, digit or punctuation mark, starts a new word
                 // for Capitalize.
-                flag2 = true;
+                isWordStart = true;
             }
 
             stringBuilder.Append(c);
         }
 
-        if (!flag)
+        if (!isChanged)
         {
             return null;
         }
@@ -168,16 +168,16 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
             };
             // All replacements go into one change so they are applied together.
             ITextChange textChange = textSnapshot.CreateTextChange(TextChangeTypes.TrimTrailingWhitespace, options);
-            bool flag = false;
+            bool isCaretMoved = false;
             // The ranges are copied before any change is applied, so the positions restored below
             // are the ones from before the edit.
-            TextPositionRange[] array = view.Selection.Ranges.ToArray();
+            TextPositionRange[] originalRanges = view.Selection.Ranges.ToArray();
             if (mode == SelectionModes.Block)
             {
                 IList<TextRange> textRanges = view.Selection.GetTextRanges();
-                for (int num2 = textRanges.Count - 1; num2 >= 0; num2--)
+                for (int index = textRanges.Count - 1; index >= 0; index--)
                 {
-                    TextRange textRange = textRanges[num2];
+                    TextRange textRange = textRanges[index];
                     if (!textRange.IsZeroLength)
                     {
                         TextSnapshotRange textSnapshotRange = new TextSnapshotRange(textSnapshot, textRange);
@@ -192,50 +192,50 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
                 if (textChange.Operations.Count > 0)
                 {
                     textChange.Apply();
-                    view.Selection.SelectRange(array[0], SelectionModes.Block);
+                    view.Selection.SelectRange(originalRanges[0], SelectionModes.Block);
                 }
 
                 return;
             }
 
-            TextPositionRange[] newRanges = new TextPositionRange[array.Length];
-            for (int num = array.Length - 1; num >= 0; num--)
+            TextPositionRange[] newRanges = new TextPositionRange[originalRanges.Length];
+            for (int index = originalRanges.Length - 1; index >= 0; index--)
             {
-                TextPositionRange textPositionRange = array[num];
+                TextPositionRange textPositionRange = originalRanges[index];
                 TextRange textRange2 = textSnapshot.PositionRangeToTextRange(textPositionRange);
                 // A non-empty range is recased in place and keeps its selection.
                 if (!textPositionRange.IsZeroLength)
                 {
                     TextSnapshotRange textSnapshotRange2 = new TextSnapshotRange(textSnapshot, textRange2);
-                    string text3 = ChangeCasing(textSnapshotRange2, Casing);
-                    if (text3 != null)
+                    string text = ChangeCasing(textSnapshotRange2, Casing);
+                    if (text != null)
                     {
-                        textChange.ReplaceText(textSnapshotRange2, text3);
+                        textChange.ReplaceText(textSnapshotRange2, text);
                     }
 
-                    newRanges[num] = textPositionRange;
+                    newRanges[index] = textPositionRange;
                 }
                 else if (!view.IsVirtualCharacter(textPositionRange.FirstPosition, true))
                 {
-                    TextSnapshotRange textSnapshot3 = new TextSnapshotRange(textSnapshot, textRange2.EndOffset, textRange2.EndOffset + 1);
-                    string text4 = ChangeCasing(textSnapshot3, Casing);
-                    if (text4 != null)
+                    TextSnapshotRange nextCharacterRange = new TextSnapshotRange(textSnapshot, textRange2.EndOffset, textRange2.EndOffset + 1);
+                    string text = ChangeCasing(nextCharacterRange, Casing);
+                    if (text != null)
                     {
-                        textChange.ReplaceText(textSnapshot3, text4);
+                        textChange.ReplaceText(nextCharacterRange, text);
                     }
 
                     TextPosition endPosition = textPositionRange.EndPosition;
-                    newRanges[num] = new TextPositionRange(endPosition.Line, endPosition.Character + 1, endPosition.Line, endPosition.Character + 1);
+                    newRanges[index] = new TextPositionRange(endPosition.Line, endPosition.Character + 1, endPosition.Line, endPosition.Character + 1);
                     // Set even when the character needed no change, so the caret still advances.
-                    flag = true;
+                    isCaretMoved = true;
                 }
                 else
                 {
                     // A caret on a virtual character changes no text. It moves to the start of the
                     // next line, or stays where it is once it is at or past the document end.
-                    bool flag3 = textRange2.EndOffset >= textSnapshot.Length;
-                    newRanges[num] = (flag3 ? textPositionRange : new TextPositionRange(new TextPosition(textPositionRange.EndPosition.Line + 1, 0, false)));
-                    flag |= !flag3;
+                    bool isAtDocumentEnd = textRange2.EndOffset >= textSnapshot.Length;
+                    newRanges[index] = (isAtDocumentEnd ? textPositionRange : new TextPositionRange(new TextPosition(textPositionRange.EndPosition.Line + 1, 0, false)));
+                    isCaretMoved |= !isAtDocumentEnd;
                 }
             }
 
@@ -247,7 +247,7 @@ public abstract class ChangeCharacterCasingAction : EditActionBase
                 textChange.PostSelectionPositionRanges = TextPositionRange.CreateCollection(newRanges, view.Selection.Ranges.PrimaryIndex);
                 textChange.Apply();
             }
-            else if (flag)
+            else if (isCaretMoved)
             {
                 view.Selection.SelectRanges(newRanges);
             }

@@ -27,8 +27,8 @@ public class AddNextOccurrenceToSelectionAction : EditActionBase {
 				var snapshot = view.CurrentSnapshot;
 				
 				// Get the selected text
-				var prteTextRange = selection.TextRange;
-				var text = snapshot.GetSubstring(prteTextRange.NormalizedTextRange, LineTerminator.None);
+				var selectedTextRange = selection.TextRange;
+				var text = snapshot.GetSubstring(selectedTextRange.NormalizedTextRange, LineTerminator.None);
 				
 				// Determine the search bounds, and quit if any range has different text
 				var rangesStart = selection.FirstOffset;

@@ -31,13 +31,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 				}
 				else
 				{
-					var offset1 = view.PositionToOffset(position1);
-					var offset2 = wordBreakFinder.FindNextWordStart(new TextSnapshotOffset(view.CurrentSnapshot, offset1));
+					var caretOffset = view.PositionToOffset(position1);
+					var wordStartOffset = wordBreakFinder.FindNextWordStart(new TextSnapshotOffset(view.CurrentSnapshot, caretOffset));
 					// When the finder returns the same offset, that flag is passed to the
 					// collapsed region manager. This lets it skip past a collapsed region instead
 					// of leaving the caret stuck.
-					offset2 = view.CollapsedRegionManager.GetVisibleOffset(new TextSnapshotOffset(view.CurrentSnapshot, offset2), offset1 == offset2);
-					ranges[index] = new TextPositionRange(view.OffsetToPosition(offset2));
+					wordStartOffset = view.CollapsedRegionManager.GetVisibleOffset(new TextSnapshotOffset(view.CurrentSnapshot, wordStartOffset), caretOffset == wordStartOffset);
+					ranges[index] = new TextPositionRange(view.OffsetToPosition(wordStartOffset));
 				}
 			}
 			view.Selection.SelectRanges(ranges);

@@ -25,12 +25,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 				// stop at column 0.
 				if (!view.IsVirtualLine(position.Line))
 				{
-					var offset1 = view.PositionToOffset(position);
-					var offset2 = wordBreakFinder.FindPreviousWordStart(new TextSnapshotOffset(view.CurrentSnapshot, offset1));
+					var caretOffset = view.PositionToOffset(position);
+					var wordStartOffset = wordBreakFinder.FindPreviousWordStart(new TextSnapshotOffset(view.CurrentSnapshot, caretOffset));
 					// Offsets that fall inside collapsed text are moved to a visible offset, so
 					// the caret never lands in hidden text.
-					offset2 = view.CollapsedRegionManager.GetVisibleOffset(new TextSnapshotOffset(view.CurrentSnapshot, offset2), false);
-					ranges[index] = new TextPositionRange(view.OffsetToPosition(offset2));
+					wordStartOffset = view.CollapsedRegionManager.GetVisibleOffset(new TextSnapshotOffset(view.CurrentSnapshot, wordStartOffset), false);
+					ranges[index] = new TextPositionRange(view.OffsetToPosition(wordStartOffset));
 				}
 				else if (position.Character > 0)
 					ranges[index] = new TextPositionRange(new TextPosition(position.Line, position.Character - 1));

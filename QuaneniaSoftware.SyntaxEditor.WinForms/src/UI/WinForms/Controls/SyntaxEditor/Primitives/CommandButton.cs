@@ -74,10 +74,10 @@ public class CommandButton : UIControl
 
 	private void UpdateEnabled()
 	{
-		bool flag = m_Command?.CanExecute(null) ?? true;
-		if (base.Enabled != flag)
+		bool canExecute = m_Command?.CanExecute(null) ?? true;
+		if (base.Enabled != canExecute)
 		{
-			base.Enabled = flag;
+			base.Enabled = canExecute;
 			((Control)this).Invalidate();
 		}
 	}
@@ -299,37 +299,37 @@ public class CommandButton : UIControl
 	{
 		Rectangle clientRectangle = ((Control)this).ClientRectangle;
 		bool enabled = base.Enabled;
-		Color color;
-		Color color2;
+		Color backColor;
+		Color borderColor;
 		// Precedence is pressed, then checked, then hover, then plain. CanDrawStates turns off the
 		// pressed and checked looks, but not the hover look.
 		if (m_CanDrawStates && m_IsPressed)
 		{
-			color = ColorScheme.BarButtonPressedBack;
-			color2 = ColorScheme.BarButtonPressedBorder;
+			backColor = ColorScheme.BarButtonPressedBack;
+			borderColor = ColorScheme.BarButtonPressedBorder;
 		}
 		else if (m_CanDrawStates && m_IsCheckable && m_IsChecked)
 		{
 			// A checked button uses the hot background while hovered or focused, but keeps the
 			// checked border.
-			color = (m_IsHovering || this.Focused) ? ColorScheme.BarButtonHotBack : ColorScheme.BarButtonCheckedBack;
-			color2 = ColorScheme.BarButtonCheckedBorder;
+			backColor = (m_IsHovering || this.Focused) ? ColorScheme.BarButtonHotBack : ColorScheme.BarButtonCheckedBack;
+			borderColor = ColorScheme.BarButtonCheckedBorder;
 		}
 		else if (m_IsHovering)
 		{
-			color = ColorScheme.BarButtonHotBack;
-			color2 = ColorScheme.BarButtonHotBorder;
+			backColor = ColorScheme.BarButtonHotBack;
+			borderColor = ColorScheme.BarButtonHotBorder;
 		}
 		else
 		{
-			color = ((Control)this).BackColor;
-			color2 = Color.Transparent;
+			backColor = ((Control)this).BackColor;
+			borderColor = Color.Transparent;
 		}
-		SolidColorBackgroundFill.Draw(e.Graphics, clientRectangle, color);
+		SolidColorBackgroundFill.Draw(e.Graphics, clientRectangle, backColor);
 		// Transparent marks the plain state, which draws no state border.
-		if (color2 != Color.Transparent)
+		if (borderColor != Color.Transparent)
 		{
-			SimpleBorder.Draw(e.Graphics, clientRectangle, StateBorderStyle, color2);
+			SimpleBorder.Draw(e.Graphics, clientRectangle, StateBorderStyle, borderColor);
 		}
 		if (m_Image != null)
 		{

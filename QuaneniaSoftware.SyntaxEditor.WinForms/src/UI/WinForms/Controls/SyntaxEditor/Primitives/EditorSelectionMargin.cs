@@ -82,9 +82,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 			}
 			// Each mark color is resolved at most once per draw, on the first line that needs it,
 			// then reused for later lines.
-			Color? color = null;
-			Color? color2 = null;
-			Color? color3 = null;
+			Color? revertedColor = null;
+			Color? savedColor = null;
+			Color? unsavedColor = null;
 			IHighlightingStyleRegistry highlightingStyleRegistry = base.View.HighlightingStyleRegistry;
 			using (IEnumerator<ITextViewLine> enumerator = base.View.VisibleViewLines.GetEnumerator())
 			{
@@ -97,31 +97,31 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
 						return;
 					}
 					ITextViewLine current = enumerator.Current;
-					Color? color4 = null;
+					Color? markColor = null;
 					switch (current.SavePointChangeType)
 					{
 					case SavePointChangeType.RevertedChanges:
 						// A style registered for the scope overrides the built-in default color.
-						color = color ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.RevertedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.RevertedChangesMark, null));
-						color4 = color;
+						revertedColor = revertedColor ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.RevertedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.RevertedChangesMark, null));
+						markColor = revertedColor;
 						break;
 					case SavePointChangeType.SavedChanges:
-						color2 = color2 ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.SavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.SavedChangesMark, null));
-						color4 = color2;
+						savedColor = savedColor ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.SavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.SavedChangesMark, null));
+						markColor = savedColor;
 						break;
 					case SavePointChangeType.UnsavedChanges:
-						color3 = color3 ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.UnsavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.UnsavedChangesMark, null));
-						color4 = color3;
+						unsavedColor = unsavedColor ?? (highlightingStyleRegistry?[DisplayItemClassificationTypes.UnsavedChangesMark]?.Background ?? DisplayItemClassificationTypeProvider.GetBackColor(DisplayItemClassificationTypeKeys.UnsavedChangesMark, null));
+						markColor = unsavedColor;
 						break;
 					}
 					// Lines with any other change type get no mark.
-					if (color4.HasValue)
+					if (markColor.HasValue)
 					{
-						Rectangle bounds2 = current.Bounds;
+						Rectangle lineBounds = current.Bounds;
 						// The mark is inset 2 pixels on each side but kept at least 1 pixel wide,
 						// e.g. a 10-pixel margin gives a 6-pixel bar; its vertical position
 						// follows the line's bounds.
-						context.FillRectangle(new Rectangle(bounds.X + 2, bounds.Y + bounds2.Y, Math.Max(1, bounds.Width - 4), bounds2.Height), color4.Value);
+						context.FillRectangle(new Rectangle(bounds.X + 2, bounds.Y + lineBounds.Y, Math.Max(1, bounds.Width - 4), lineBounds.Height), markColor.Value);
 					}
 				}
 			}

@@ -41,26 +41,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			// Delegates are immutable, so this retries the combine until no other thread has
 			// swapped the handler between the read and the compare-exchange.
 			add {
-				EventHandler eventHandler = selectedItemChangedHandler;
-				EventHandler eventHandler2;
+				EventHandler current = selectedItemChangedHandler;
+				EventHandler previous;
 				do {
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref selectedItemChangedHandler, value2, eventHandler2);
+					previous = current;
+					EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref selectedItemChangedHandler, combined, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 			// This uses the same compare-exchange retry as add, so a concurrent add or remove is
 			// never lost.
 			remove {
-				EventHandler eventHandler = selectedItemChangedHandler;
-				EventHandler eventHandler2;
+				EventHandler current = selectedItemChangedHandler;
+				EventHandler previous;
 				do {
-					eventHandler2 = eventHandler;
-					EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref selectedItemChangedHandler, value2, eventHandler2);
+					previous = current;
+					EventHandler removed = (EventHandler)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref selectedItemChangedHandler, removed, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 		}
 		
@@ -245,21 +245,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 					if (render) {
 						// Try to draw composite text
 						var completionSession = Session as CompletionSession;
-						var array = completionSession != null ? completionSession.GetHighlightedTextRanges(item).ToArray() : null;
+						var highlightedRanges = completionSession != null ? completionSession.GetHighlightedTextRanges(item).ToArray() : null;
 						List<string> list = null;
-						if (array != null) {
-							int tmp = 0;
+						if (highlightedRanges != null) {
+							int pieceStart = 0;
 							list = new List<string>();
-							foreach (var drawDescription in array)
-								if (drawDescription.StartOffset >= tmp && drawDescription.StartOffset + drawDescription.Length <= text.Length) {
-									list.Add(text.Substring(tmp, drawDescription.StartOffset - tmp));
+							foreach (var drawDescription in highlightedRanges)
+								if (drawDescription.StartOffset >= pieceStart && drawDescription.StartOffset + drawDescription.Length <= text.Length) {
+									list.Add(text.Substring(pieceStart, drawDescription.StartOffset - pieceStart));
 									list.Add(text.Substring(drawDescription.StartOffset, drawDescription.Length));
-									tmp = drawDescription.StartOffset + drawDescription.Length;
+									pieceStart = drawDescription.StartOffset + drawDescription.Length;
 								}
 							// The trailing plain piece is always added, even when it is empty, so
 							// the alternation stays paired.
-							if (tmp <= text.Length) {
-								list.Add(text.Substring(tmp));
+							if (pieceStart <= text.Length) {
+								list.Add(text.Substring(pieceStart));
 							}
 						}
 
@@ -593,14 +593,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			if (topIndex < 0 || topIndex >= listBox.Items.Count)
 				return;
 
-			var num = listBox.Height / listBox.ItemHeight;
+			var visibleItemCount = listBox.Height / listBox.ItemHeight;
 			// With one or no visible rows there is nothing to center.
-			if (num <= 1)
+			if (visibleItemCount <= 1)
 				return;
 
 			// Centers the item. With 9 visible rows and index 20, the top becomes 16. Near the
 			// start it is clamped to 0.
-			listBox.TopIndex = System.Math.Max(0, index - System.Math.Max(0, (num - 1) / 2));
+			listBox.TopIndex = System.Math.Max(0, index - System.Math.Max(0, (visibleItemCount - 1) / 2));
 		}
 
 		internal void ScrollToSelectedItem(bool center) {
@@ -733,24 +733,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 
 			internal event EventHandler UserScroll {
 				add {
-					EventHandler eventHandler = userScrollHandler;
-					EventHandler eventHandler2;
+					EventHandler current = userScrollHandler;
+					EventHandler previous;
 					do {
-						eventHandler2 = eventHandler;
-						EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-						eventHandler = Interlocked.CompareExchange(ref userScrollHandler, value2, eventHandler2);
+						previous = current;
+						EventHandler combined = (EventHandler)Delegate.Combine(previous, value);
+						current = Interlocked.CompareExchange(ref userScrollHandler, combined, previous);
 					}
-					while (eventHandler != eventHandler2);
+					while (current != previous);
 				}
 				remove {
-					EventHandler eventHandler = userScrollHandler;
-					EventHandler eventHandler2;
+					EventHandler current = userScrollHandler;
+					EventHandler previous;
 					do {
-						eventHandler2 = eventHandler;
-						EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-						eventHandler = Interlocked.CompareExchange(ref userScrollHandler, value2, eventHandler2);
+						previous = current;
+						EventHandler removed = (EventHandler)Delegate.Remove(previous, value);
+						current = Interlocked.CompareExchange(ref userScrollHandler, removed, previous);
 					}
-					while (eventHandler != eventHandler2);
+					while (current != previous);
 				}
 			}
 

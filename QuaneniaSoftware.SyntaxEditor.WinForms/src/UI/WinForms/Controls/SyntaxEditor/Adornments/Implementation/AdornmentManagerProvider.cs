@@ -37,7 +37,7 @@ public class AdornmentManagerProvider<TManager> : IAdornmentManagerProvider
 		// The constructor counts public constructors that take exactly one parameter of a view
 		// type, and it fails at once if there are none, so a bad manager type is caught when the
 		// provider is built instead of at first use.
-		int num = 0;
+		int viewConstructorCount = 0;
 		try
 		{
 			ConstructorInfo[] constructors = typeof(TManager).GetConstructors(BindingFlags.Instance | BindingFlags.Public);
@@ -55,7 +55,7 @@ public class AdornmentManagerProvider<TManager> : IAdornmentManagerProvider
 						}
 						if (typeof(ITextView).IsAssignableFrom(parameters[0].ParameterType))
 						{
-							num++;
+							viewConstructorCount++;
 						}
 						break;
 					}
@@ -66,7 +66,7 @@ public class AdornmentManagerProvider<TManager> : IAdornmentManagerProvider
 		{
 			throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, SR.GetString(SRName.ExAdornmentManagerConstructorUnableToLoad), typeof(TManager).FullName), ex);
 		}
-		while (num == 0)
+		while (viewConstructorCount == 0)
 		{
 			throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, SR.GetString(SRName.ExAdornmentManagerConstructorNotFound), typeof(TManager).FullName));
 		}

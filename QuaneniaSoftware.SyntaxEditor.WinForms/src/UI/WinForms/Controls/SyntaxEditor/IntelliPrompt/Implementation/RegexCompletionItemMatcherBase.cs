@@ -108,13 +108,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
             bool matchesRequireExact = (session.MatchOptions & CompletionMatchOptions.RequiresExact) == CompletionMatchOptions.RequiresExact;
             ICompletionItem item = null;
             bool oldUniqueFullMatchOnly = false;
-            foreach (ICompletionItem item2 in items)
+            foreach (ICompletionItem candidate in items)
             {
                 string itemText;
                 if (!useDisplayText)
-                    itemText = item2.AutoCompletePreText ?? item2.Text;
+                    itemText = candidate.AutoCompletePreText ?? candidate.Text;
                 else
-                    itemText = item2.Text;
+                    itemText = candidate.Text;
 
                 if (itemText is null)
                     itemText = string.Empty;
@@ -127,7 +127,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
                         return new CompletionSelection(item, CompletionSelectionState.Partial);
                     else if (item is null)
                     {
-                        item = item2;
+                        item = candidate;
                         // When uniqueness is not required the first match wins and the scan stops;
                         // otherwise scanning continues to look for a second match.
                         oldUniqueFullMatchOnly = uniqueFullMatchOnly;

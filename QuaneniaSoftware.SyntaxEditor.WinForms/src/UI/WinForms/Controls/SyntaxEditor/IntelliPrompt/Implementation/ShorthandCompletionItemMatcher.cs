@@ -93,11 +93,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			bool oldUniqueFullMatchOnly = false;
 			string[] strs = text.Select(ch => ch.ToString()).ToArray();
 
-			foreach (ICompletionItem item2 in items)
+			foreach (ICompletionItem candidate in items)
 			{
 				// Same text choice as the highlighting path, except display text ignores the
 				// pre-text; null falls back to empty.
-				string itemText = (useDisplayText ? null : item2.AutoCompletePreText) ?? item2.Text ?? string.Empty;
+				string itemText = (useDisplayText ? null : candidate.AutoCompletePreText) ?? candidate.Text ?? string.Empty;
 				int lastIndex = -1;
 				bool allFound = true;
 
@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 						return new CompletionSelection(item, CompletionSelectionState.Partial);
 					else if (item == null)
 					{
-						item = item2;
+						item = candidate;
 						oldUniqueFullMatchOnly = uniqueFullMatchOnly;
 						if (!oldUniqueFullMatchOnly)
 							break;
