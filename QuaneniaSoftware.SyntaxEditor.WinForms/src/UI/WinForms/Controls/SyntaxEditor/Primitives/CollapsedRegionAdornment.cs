@@ -16,11 +16,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 [ToolboxItem(false)]
 public class CollapsedRegionAdornment : UIElement
 {
-	private const TextRangeTrackingModes TrackingModes = (TextRangeTrackingModes)12;
+	private const TextRangeTrackingModes TrackingModes = TextRangeTrackingModes.DeleteWhenZeroLength | TextRangeTrackingModes.DeleteWhenSurrounded;
 
-	private const InputAdapterEventKinds PointerPressedEventKinds = (InputAdapterEventKinds)16;
+	private const InputAdapterEventKinds PointerPressedEventKinds = InputAdapterEventKinds.PointerPressed;
 
-	private const InputDeviceKind TouchDeviceKind = (InputDeviceKind)2;
+	private const InputDeviceKind TouchDeviceKind = InputDeviceKind.Touch;
 
 	private InputAdapter m_InputAdapter;
 

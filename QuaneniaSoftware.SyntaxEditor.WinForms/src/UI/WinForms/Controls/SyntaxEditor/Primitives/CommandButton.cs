@@ -12,9 +12,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 [ToolboxItem(false)]
 public class CommandButton : UIControl
 {
-	private const SimpleBorderStyle StateBorderStyle = (SimpleBorderStyle)1;
+	private const SimpleBorderStyle StateBorderStyle = SimpleBorderStyle.Solid;
 
-	private const SimpleBorderStyle FocusBorderStyle = (SimpleBorderStyle)7;
+	private const SimpleBorderStyle FocusBorderStyle = SimpleBorderStyle.Dotted;
 
 	private bool m_CanDrawStates;
 

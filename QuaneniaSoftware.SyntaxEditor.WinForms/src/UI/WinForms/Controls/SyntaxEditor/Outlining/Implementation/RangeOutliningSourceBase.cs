@@ -252,7 +252,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining.Implement
 				// Each edge is tracked as a zero-length range at its offset. InitialOffset is
 				// copied unchanged, so tie ordering still follows the node's original start. Edges
 				// may land on the same offset, which the next lookup de-duplicates.
-				TextSnapshotRange range = this.textVersion.CreateRange(edgeInfoList[i].Offset, 0, (TextRangeTrackingModes)12).Translate(targetSnapshot);
+				TextSnapshotRange range = this.textVersion.CreateRange(edgeInfoList[i].Offset, 0, TextRangeTrackingModes.DeleteWhenZeroLength | TextRangeTrackingModes.DeleteWhenSurrounded).Translate(targetSnapshot);
 				newEdgeInfoList.Add(new EdgeInfo(range.StartOffset, edgeInfoList[i].InitialOffset, edgeInfoList[i].Action, edgeInfoList[i].Definition));
 			}
 
