@@ -316,7 +316,7 @@ public partial class SyntaxEditor
 		if ((keys != Keys.None) && (view.Searcher is EditorViewSearcher searcher) && searcher.IsIncrementalSearchActive)
 		{
 			Keys keyCode = keys & Keys.KeyCode;
-			Commands.Command command = this.PerformCommand(keys);
+			Commands.Command command = this.GetBoundCommand(keys);
 			if ((keyCode != Keys.ShiftKey) && (keyCode != Keys.ControlKey) && (keyCode != Keys.Menu)
 				&& !(command is EditActions.IncrementalSearchAction) && !(command is EditActions.ReverseIncrementalSearchAction)
 				&& searcher.ProcessIncrementalSearchKey(keys))

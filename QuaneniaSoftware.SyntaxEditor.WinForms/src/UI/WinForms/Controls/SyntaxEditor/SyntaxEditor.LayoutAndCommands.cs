@@ -443,7 +443,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <returns>
 		/// The bound command, or <c>null</c> if there is none.
 		/// </returns>
-		internal Command PerformCommand(InputModifierKeys modifierKeys, Keys keys) {
+		internal Command GetBoundCommand(InputModifierKeys modifierKeys, Keys keys) {
 			// Input modifier flags are folded into the Keys value so that lookup uses a single
 			// combined key, for example Control plus S becomes Keys.Control | Keys.S.
 			if ((modifierKeys & InputModifierKeys.Control) == InputModifierKeys.Control) {
@@ -455,7 +455,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			if ((modifierKeys & InputModifierKeys.Shift) == InputModifierKeys.Shift) {
 				keys |= Keys.Shift;
 			}
-			return PerformCommand(keys);
+			return GetBoundCommand(keys);
 		}
 
 		/// <summary>
@@ -467,7 +467,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <returns>
 		/// The bound command, or <c>null</c> if there is none.
 		/// </returns>
-		internal Command PerformCommand(Keys keys) {
+		internal Command GetBoundCommand(Keys keys) {
 			Command result = null;
 			// Keys.None never maps to a command; when several links apply, the first one wins.
 			if (keys != Keys.None) {

@@ -32,7 +32,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	private CaretController caretController;
 	private DragDropManager dragDropManager;
 	private ElementTransparencyManager elementTransparencyDataManager;
-	private SyntaxEditorElementContainerMonitor iSyntaxEditorElementContainerMonitor;
+	private SyntaxEditorElementContainerMonitor syntaxEditorElementContainerMonitor;
 	private ElementAbstracter elementAbstracter;
 	private EditorIntelliPromptManager intelliPromptManager;
 	private IMacroRecording macroRecording;
@@ -217,7 +217,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		this.timerFactory = new TimerFactory();
 		this.caretController = new CaretController(this);
 		this.elementTransparencyDataManager = new ElementTransparencyManager(this);
-		this.iSyntaxEditorElementContainerMonitor = new SyntaxEditorElementContainerMonitor(this);
+		this.syntaxEditorElementContainerMonitor = new SyntaxEditorElementContainerMonitor(this);
 		this.elementAbstracter = new ElementAbstracter(this);
 		this.intelliPromptManager = new EditorIntelliPromptManager(this);
 		this.dragDropManager = new DragDropManager(this);
@@ -261,9 +261,9 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	}
 
 	[SpecialName]
-	internal SyntaxEditorElementContainerMonitor GetSyntaxEditorElementLayoutManager()
+	internal SyntaxEditorElementContainerMonitor GetSyntaxEditorElementContainerMonitor()
 	{
-		return this.iSyntaxEditorElementContainerMonitor;
+		return this.syntaxEditorElementContainerMonitor;
 	}
 
 	internal ElementTransparencyManager ElementTransparencyManager
