@@ -570,12 +570,12 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		// The item is peeked and stays queued while it is processed, so the queue is never empty
 		// during a nested call. It is dequeued only after its handlers finish. Dequeuing first
 		// would let a nested change start a second drain loop.
-		while (textSnapshotChangedQueue.TryPeek(out var curE))
+		while (textSnapshotChangedQueue.TryPeek(out var queuedChange))
 		{
-			this.SyncNewSnapshotToEditorDocument(curE);
+			this.SyncNewSnapshotToEditorDocument(queuedChange);
 
 			// If another consumer has already emptied the queue, there is nothing left to process.
-			if (!textSnapshotChangedQueue.TryDequeue(out curE))
+			if (!textSnapshotChangedQueue.TryDequeue(out queuedChange))
 				return;
 		}
 	}

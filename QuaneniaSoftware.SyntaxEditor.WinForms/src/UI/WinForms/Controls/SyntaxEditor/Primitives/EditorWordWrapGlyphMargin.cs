@@ -70,8 +70,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
                         // Line bounds are relative to the view, so the margin's Y is added to
                         // them. The glyph spans the full margin width and that one line's height.
                         var y = bounds.Y + viewLineBounds.Y;
-                        var rtn = new Rectangle(bounds.X, y, bounds.Width, viewLineBounds.Height);
-                        DrawWordWarpSymbol(context, rtn, glyphColor);
+                        var glyphBounds = new Rectangle(bounds.X, y, bounds.Width, viewLineBounds.Height);
+                        DrawWordWrapSymbol(context, glyphBounds, glyphColor);
                     }
                 }
             }
@@ -93,7 +93,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives
         /// <param name="bounds">The bounds of the line for which to draw.</param>
         /// <param name="color">The color for the symbol.</param>
         /// <param name="isErrorSymbol">An optional value indicating if the symbol is an error symbol.</param>
-        internal static void DrawWordWarpSymbol(TextViewDrawContext context, Rectangle bounds, Color color, bool isErrorSymbol = false)
+        internal static void DrawWordWrapSymbol(TextViewDrawContext context, Rectangle bounds, Color color, bool isErrorSymbol = false)
         {
             var scale = context.DpiScale;
             var scaleSize = new SizeF(scale, scale);

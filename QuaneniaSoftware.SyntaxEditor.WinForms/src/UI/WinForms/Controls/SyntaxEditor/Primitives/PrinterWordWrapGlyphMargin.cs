@@ -55,7 +55,7 @@ public class PrinterWordWrapGlyphMargin : PrinterViewMarginBase {
 					// Draw the glyph
 					int glyphTop = marginBounds.Y + textBounds.Y;
 					Rectangle glyphBounds = new Rectangle(marginBounds.X, glyphTop, marginBounds.Width, textBounds.Height);
-					EditorWordWrapGlyphMargin.DrawWordWarpSymbol(context, glyphBounds, foreColor, true);
+					EditorWordWrapGlyphMargin.DrawWordWrapSymbol(context, glyphBounds, foreColor, true);
 				}
 			}
 		}

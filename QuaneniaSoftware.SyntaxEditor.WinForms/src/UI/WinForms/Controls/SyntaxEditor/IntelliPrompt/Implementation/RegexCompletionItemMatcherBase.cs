@@ -62,11 +62,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
             // pattern without groups yields null even when it matches.
             if (match.Groups.Count > 1)
             {
-                var lst = new List<TextRange>();
+                var groupRanges = new List<TextRange>();
                 for (int index = 1; index < match.Groups.Count; index++)
-                    lst.Add(TextRange.FromSpan(match.Groups[index].Index, match.Groups[index].Length));
+                    groupRanges.Add(TextRange.FromSpan(match.Groups[index].Index, match.Groups[index].Length));
 
-                return lst;
+                return groupRanges;
             }
 
             return null;

@@ -22,7 +22,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 
 			// Each filter character becomes a one-character string so IndexOf can use a
 			// culture-aware, case-insensitive comparison.
-			string[] strs = text.Select(ch => ch.ToString()).ToArray();
+			string[] filterCharacters = text.Select(ch => ch.ToString()).ToArray();
 
 			// Starts at -1 so the first search begins at offset 0; each later character must
 			// appear strictly after the previous hit.
@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 			string itemText = item.Text ?? string.Empty;
 			List<TextRange> result = null;
 
-			foreach (string ch in strs)
+			foreach (string ch in filterCharacters)
 			{
 				// For example filter "gc" on "GetCount" hits 0 then 3, giving ranges (0,1) and
 				// (3,1).
@@ -91,7 +91,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 
 			ICompletionItem item = null;
 			bool oldUniqueFullMatchOnly = false;
-			string[] strs = text.Select(ch => ch.ToString()).ToArray();
+			string[] filterCharacters = text.Select(ch => ch.ToString()).ToArray();
 
 			foreach (ICompletionItem candidate in items)
 			{
@@ -101,7 +101,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.IntelliPrompt.Imple
 				int lastIndex = -1;
 				bool allFound = true;
 
-				foreach (string ch in strs)
+				foreach (string ch in filterCharacters)
 				{
 					lastIndex = itemText.IndexOf(ch, lastIndex + 1, StringComparison.InvariantCultureIgnoreCase);
 					if (lastIndex == -1)
