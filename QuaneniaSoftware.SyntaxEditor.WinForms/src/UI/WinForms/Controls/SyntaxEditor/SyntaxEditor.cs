@@ -32,7 +32,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	private CaretController caretController;
 	private DragDropManager dragDropManager;
 	private ElementTransparencyManager elementTransparencyDataManager;
-	private SyntaxEditorElementContainerMonitor iSyntaxEditorElementContainerMonitor;
+	private SyntaxEditorElementContainerMonitor syntaxEditorElementContainerMonitor;
 	private ElementAbstracter elementAbstracter;
 	private EditorIntelliPromptManager intelliPromptManager;
 	private IMacroRecording macroRecording;
@@ -217,7 +217,7 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		this.timerFactory = new TimerFactory();
 		this.caretController = new CaretController(this);
 		this.elementTransparencyDataManager = new ElementTransparencyManager(this);
-		this.iSyntaxEditorElementContainerMonitor = new SyntaxEditorElementContainerMonitor(this);
+		this.syntaxEditorElementContainerMonitor = new SyntaxEditorElementContainerMonitor(this);
 		this.elementAbstracter = new ElementAbstracter(this);
 		this.intelliPromptManager = new EditorIntelliPromptManager(this);
 		this.dragDropManager = new DragDropManager(this);
@@ -261,9 +261,9 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 	}
 
 	[SpecialName]
-	internal SyntaxEditorElementContainerMonitor GetSyntaxEditorElementLayoutManager()
+	internal SyntaxEditorElementContainerMonitor GetSyntaxEditorElementContainerMonitor()
 	{
-		return this.iSyntaxEditorElementContainerMonitor;
+		return this.syntaxEditorElementContainerMonitor;
 	}
 
 	internal ElementTransparencyManager ElementTransparencyManager
@@ -570,12 +570,12 @@ public partial class SyntaxEditor : QuaneniaSoftware.UI.WinForms.Controls.Primit
 		// The item is peeked and stays queued while it is processed, so the queue is never empty
 		// during a nested call. It is dequeued only after its handlers finish. Dequeuing first
 		// would let a nested change start a second drain loop.
-		while (textSnapshotChangedQueue.TryPeek(out var curE))
+		while (textSnapshotChangedQueue.TryPeek(out var queuedChange))
 		{
-			this.SyncNewSnapshotToEditorDocument(curE);
+			this.SyncNewSnapshotToEditorDocument(queuedChange);
 
 			// If another consumer has already emptied the queue, there is nothing left to process.
-			if (!textSnapshotChangedQueue.TryDequeue(out curE))
+			if (!textSnapshotChangedQueue.TryDequeue(out queuedChange))
 				return;
 		}
 	}

@@ -16,11 +16,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 [ToolboxItem(false)]
 public class CollapsedRegionAdornment : UIElement
 {
-	private const TextRangeTrackingModes TrackingModes = (TextRangeTrackingModes)12;
+	private const TextRangeTrackingModes TrackingModes = TextRangeTrackingModes.DeleteWhenZeroLength | TextRangeTrackingModes.DeleteWhenSurrounded;
 
-	private const InputAdapterEventKinds PointerPressedEventKinds = (InputAdapterEventKinds)16;
+	private const InputAdapterEventKinds PointerPressedEventKinds = InputAdapterEventKinds.PointerPressed;
 
-	private const InputDeviceKind TouchDeviceKind = (InputDeviceKind)2;
+	private const InputDeviceKind TouchDeviceKind = InputDeviceKind.Touch;
 
 	private InputAdapter m_InputAdapter;
 
@@ -244,7 +244,7 @@ public class CollapsedRegionAdornment : UIElement
 
 	protected override void OnRender(PaintEventArgs e)
 	{
-		Rectangle bounds = ((UIElement)this).Bounds;
+		Rectangle bounds = this.Bounds;
 		// Bounds of 2 pixels or less are skipped, since the rounded border uses 2-pixel corners
 		// and would have no room.
 		if (bounds.Width <= 2 || bounds.Height <= 2)
@@ -268,7 +268,7 @@ public class CollapsedRegionAdornment : UIElement
 			FontFamily fontFamily = new FontFamily(FontFamilyName);
 			try
 			{
-				float size = DpiHelper.AutoScaleFontSize(FontSize, ((UIElement)this).DpiScaleFactor);
+				float size = DpiHelper.AutoScaleFontSize(FontSize, this.DpiScaleFactor);
 				using Font font = new Font(fontFamily, size, FontStyle.Regular);
 				using StringFormat format = DrawingHelper.GetStringFormat(StringAlignment.Center, StringAlignment.Near, StringTrimming.None, false, false);
 				// Bounds is a local copy, so the offset moves only the text. The border above was

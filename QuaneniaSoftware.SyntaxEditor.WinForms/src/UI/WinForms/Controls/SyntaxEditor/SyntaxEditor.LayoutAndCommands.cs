@@ -385,8 +385,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			get {
 				// A light border is used on dark schemes and a dark border on light ones, so the
 				// border stays visible.
-				bool value = QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.GetColorScheme().Intent);
-				if (!value) {
+				if (!QuaneniaSoftware.UI.WinForms.Controls.Extensions.DrawingExtensions.IsDarkColorScheme(this.GetColorScheme().Intent)) {
 					return this.GetColorScheme().GetKnownColor(KnownColor.ControlDark);
 				}
 				return this.GetColorScheme().GetKnownColor(KnownColor.ControlLight);
@@ -401,7 +400,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			base.Dispose(disposing);
 			if (disposing) {
 				if (this.renderer != null) {
-					((IUIRenderer)this.RendererResolved).PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
+					this.RendererResolved.PropertyChanged -= new EventHandler(OnRendererPropertyChanged);
 					this.renderer = null;
 				}
 				HookRenderer(false);
@@ -444,7 +443,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <returns>
 		/// The bound command, or <c>null</c> if there is none.
 		/// </returns>
-		internal Command PerformCommand(InputModifierKeys modifierKeys, Keys keys) {
+		internal Command GetBoundCommand(InputModifierKeys modifierKeys, Keys keys) {
 			// Input modifier flags are folded into the Keys value so that lookup uses a single
 			// combined key, for example Control plus S becomes Keys.Control | Keys.S.
 			if ((modifierKeys & InputModifierKeys.Control) == InputModifierKeys.Control) {
@@ -456,7 +455,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			if ((modifierKeys & InputModifierKeys.Shift) == InputModifierKeys.Shift) {
 				keys |= Keys.Shift;
 			}
-			return PerformCommand(keys);
+			return GetBoundCommand(keys);
 		}
 
 		/// <summary>
@@ -468,7 +467,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 		/// <returns>
 		/// The bound command, or <c>null</c> if there is none.
 		/// </returns>
-		internal Command PerformCommand(Keys keys) {
+		internal Command GetBoundCommand(Keys keys) {
 			Command result = null;
 			// Keys.None never maps to a command; when several links apply, the first one wins.
 			if (keys != Keys.None) {
@@ -568,7 +567,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
 			foreach (object control in this.Controls) {
 				ScrollBar scrollBar = control as ScrollBar;
 				if (scrollBar != null)
-					scrollBar.Renderer = (IScrollBarRenderer)renderer;
+					scrollBar.Renderer = renderer;
 			}
 		}
 
