@@ -1,13 +1,23 @@
-namespace QuaneniaSoftware.Internal;
-
-/// <summary>
-/// Initialize has an empty body, so calling it has no effect.
-/// </summary>
-internal class AssemblyInitializer
+namespace QuaneniaSoftware.Internal
 {
-	private static bool initialized;
-
-	internal static void Initialize()
+	internal class AssemblyInitializer
 	{
+		private static bool initialized;
+
+		// Methods
+		internal static void Initialize()
+		{
+		}
+
+		public AssemblyInitializer()
+		{
+		}
+
+		/// <summary>
+		/// Explicit static constructor runs once, before this type is first used.
+		/// </summary>
+		static AssemblyInitializer()
+		{
+		}
 	}
 }

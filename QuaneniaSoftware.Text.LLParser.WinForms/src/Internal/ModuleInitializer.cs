@@ -1,17 +1,16 @@
-namespace QuaneniaSoftware.Internal {
-	internal class ModuleInitializer {
-		/// <summary>
-		/// Never read or set in the code shown here.
-		/// </summary>
+using System.ComponentModel;
+
+namespace QuaneniaSoftware.Internal
+{
+	/// <summary>
+	/// Hidden from the property grid and IntelliSense; calling Initialize has no effect.
+	/// </summary>
+	[BrowsableAttribute(false), EditorBrowsableAttribute(EditorBrowsableState.Never)]
+	internal class ModuleInitializer
+	{
 		private static bool isInitialized;
-
-		static ModuleInitializer() {
-		}
-
-		/// <summary>
-		/// Empty, so calling it has no effect.
-		/// </summary>
-		internal static void Initialize() {
+		internal static void Initialize()
+		{
 		}
 	}
 }
