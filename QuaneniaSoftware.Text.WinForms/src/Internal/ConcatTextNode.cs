@@ -17,9 +17,9 @@ namespace QuaneniaSoftware.Internal
 			this.rightChild = right;
 			this.length = left.Length + right.Length;
 			this.subtreeLineCount = left.LineCount() + right.LineCount();
-			// The node's StartOffset() returns this depth, so it is one more than the deeper
-			// child's. For example, children at 3 and 1 give 4.
-			this.depth = Math.Max(left.StartOffset(), right.StartOffset()) + 1;
+			// The node's depth is one more than the deeper child's.
+			// For example, children at 3 and 1 give 4.
+			this.depth = Math.Max(left.Depth(), right.Depth()) + 1;
 		}
 		#region Join
 		private static TextSegment Join(TextSegment left, TextSegment right, bool isPartialRebalance)
@@ -31,10 +31,10 @@ namespace QuaneniaSoftware.Internal
 			else
 			{
 				// Only a side more than one level deeper than the other is restructured. For
-				// example, 4 against 2 goes to JoinT, while 3 against 2 just builds a node.
-				if (left.StartOffset() > right.StartOffset() + 1)
-					return JoinT(left, right);
-				else if (right.StartOffset() > left.StartOffset() + 1)
+				// example, 4 against 2 goes to JoinDeeperLeft, while 3 against 2 just builds a node.
+				if (left.Depth() > right.Depth() + 1)
+					return JoinDeeperLeft(left, right);
+				else if (right.Depth() > left.Depth() + 1)
 					return JoinDeeperChildren(right, left);
 				else
 					return new ConcatTextNode(left, right);
@@ -57,14 +57,14 @@ namespace QuaneniaSoftware.Internal
 				return Join(left, right, false);
 		}
 		
-		private static TextSegment JoinT(TextSegment left, TextSegment right)
+		private static TextSegment JoinDeeperLeft(TextSegment left, TextSegment right)
 		{
 			TextSegment leftLeftChild = left.LeftChild();
 			TextSegment leftRightChild = left.RightChild();
 			// When the inner right grandchild is at least as deep, it is split across both halves;
 			// otherwise a single rotation is enough. Child order is kept, so the text is
 			// unchanged.
-			if (leftLeftChild.StartOffset() <= leftRightChild.StartOffset())
+			if (leftLeftChild.Depth() <= leftRightChild.Depth())
 			{
 				return Join(Join(leftLeftChild, leftRightChild.LeftChild(), true), Join(leftRightChild.RightChild(), right, true), true);
 			}
@@ -75,9 +75,9 @@ namespace QuaneniaSoftware.Internal
 		{
 			TextSegment highLeftChild = high.LeftChild();
 			TextSegment highRightChild = high.RightChild();
-			if (highLeftChild.StartOffset() > highRightChild.StartOffset())
+			if (highLeftChild.Depth() > highRightChild.Depth())
 			{
-				// This mirrors JoinT for a deeper right side. low always comes first so it stays
+				// This mirrors JoinDeeperLeft for a deeper right side. low always comes first so it stays
 				// the leading text.
 				return Join(Join(low, highLeftChild.LeftChild(), true), Join(highLeftChild.RightChild(), highRightChild, true), true);
 			}
@@ -106,7 +106,7 @@ namespace QuaneniaSoftware.Internal
 			}
 		}
 
-		public sealed override int StartOffset()
+		public sealed override int Depth()
 		{
 			return this.depth;
 		}

@@ -69,9 +69,9 @@ internal class SnapshotLineCollection : ITextSnapshotLineCollection, ICollection
 
 	public int Count => buffer.Rope.LineCount() + 1;
 
-	internal SnapshotLineCollection(TextBuffer tsb)
+	internal SnapshotLineCollection(TextBuffer textBuffer)
 	{
-		buffer = tsb;
+		buffer = textBuffer;
 	}
 
 	public TextRange GetLineTextRange(int lineIndex)

@@ -58,7 +58,7 @@ internal sealed class TextLeaf : TextSegment
         text.CopyTo(sourceIndex, destination, destinationIndex, count);
     }
 
-    public sealed override int StartOffset()
+    public sealed override int Depth()
     {
         return 0;
     }
@@ -72,25 +72,25 @@ internal sealed class TextLeaf : TextSegment
         // An offset that falls on a break returns that break's index, so the break character
         // counts as part of the line it ends. With breaks at [3,7], offset 3 gives 0, offset 5
         // gives 1, and offset 8 gives 2.
-        int num = Array.BinarySearch(lineBreakOffsets, offset);
-        if (num < 0)
+        int index = Array.BinarySearch(lineBreakOffsets, offset);
+        if (index < 0)
         {
-            return ~num;
+            return ~index;
         }
-        return num;
+        return index;
     }
 
     public sealed override TextRange GetLineTextRange(int lineIndex)
     {
-        int[] pT = lineBreakOffsets;
-        int num = pT.Length;
+        int[] breakOffsets = lineBreakOffsets;
+        int breakCount = breakOffsets.Length;
         // There is one more line than there are breaks, so lineIndex may equal the number of
         // breaks. Each line after the first starts one past the previous break.
-        int num2 = ((lineIndex < 0 || lineIndex > num) ? throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5976)) : ((lineIndex != 0) ? (pT[lineIndex - 1] + 1) : 0));
+        int startOffset = ((lineIndex < 0 || lineIndex > breakCount) ? throw new ArgumentOutOfRangeException(ResourceStrings.GetString(5976)) : ((lineIndex != 0) ? (breakOffsets[lineIndex - 1] + 1) : 0));
         // The range stops at the break character and leaves it out. The last line runs to the end
         // of the leaf.
-        int endOffset = ((lineIndex < num) ? pT[lineIndex] : length);
-        return new TextRange(num2, endOffset);
+        int endOffset = ((lineIndex < breakCount) ? breakOffsets[lineIndex] : length);
+        return new TextRange(startOffset, endOffset);
     }
 
     public sealed override bool IsLeaf()

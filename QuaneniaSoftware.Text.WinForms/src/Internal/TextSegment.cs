@@ -7,7 +7,7 @@ internal abstract class TextSegment
 {
     public abstract void CopyTo(int sourceIndex, char[] destination, int destinationIndex, int count);
 
-    public abstract int StartOffset();
+    public abstract int Depth();
 
     public abstract int GetLineIndex(int offset);
 
@@ -50,42 +50,41 @@ internal abstract class TextSegment
 
     private TextSegment ReplaceCore(int currentStartOffset, int currentEndOffset, TextSegment newText, int newStartOffset, int newEndOffset)
     {
-        // num is the length of the kept prefix and num2 the length of the kept suffix.
-        int num = currentEndOffset - currentStartOffset;
-        int num2 = newEndOffset - newStartOffset;
+        int prefixLength = currentEndOffset - currentStartOffset;
+        int suffixLength = newEndOffset - newStartOffset;
         if (newText == null || newText.Length == 0)
         {
-            if (num == 0)
+            if (prefixLength == 0)
             {
                 return Substring(newStartOffset, newEndOffset);
             }
-            if (num2 == 0)
+            if (suffixLength == 0)
             {
                 return Substring(currentStartOffset, currentEndOffset);
             }
             // When the two kept parts cover the whole segment, nothing was removed, so the segment
             // is returned unchanged.
-            if (num + num2 == Length)
+            if (prefixLength + suffixLength == Length)
             {
                 return this;
             }
             return ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), Substring(newStartOffset, newEndOffset));
         }
-        if (num == 0)
+        if (prefixLength == 0)
         {
-            if (num2 > 0)
+            if (suffixLength > 0)
             {
                 return ConcatTextNode.Concatenate(newText, Substring(newStartOffset, newEndOffset));
             }
             return newText;
         }
-        if (num2 == 0)
+        if (suffixLength == 0)
         {
             return ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), newText);
         }
         // The new text is grouped first with the shorter kept side. For example, a 10-character
         // prefix and a 5000-character suffix give (prefix, new) before the suffix.
-        if (num < num2)
+        if (prefixLength < suffixLength)
         {
             return ConcatTextNode.Concatenate(ConcatTextNode.Concatenate(Substring(currentStartOffset, currentEndOffset), newText), Substring(newStartOffset, newEndOffset));
         }

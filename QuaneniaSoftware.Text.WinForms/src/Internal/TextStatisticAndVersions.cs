@@ -173,14 +173,14 @@ namespace QuaneniaSoftware.Internal
             // throw, so a version is never derived from a change with no operations.
             if (textChange.Operations == null || textChange.Operations.Count == 0)
                 throw new ArgumentException(SR.GetString(SRName.ExTextChangeRequiresOneOperation), nameof(textChange));
-            int num = 0;
+            int lengthDelta = 0;
             IList<ITextChangeOperation> operations = textChange.Operations;
             List<ITextChangeRangedOperation> list = new List<ITextChangeRangedOperation>();
             for (int index = 0; index < operations.Count; ++index)
             {
                 // Each operation's length delta is summed while the operations are wrapped, in
                 // their original order, as ranged operations.
-                num += operations[index].LengthDelta;
+                lengthDelta += operations[index].LengthDelta;
                 list.Add((ITextChangeRangedOperation) new TextChangeRangedOperation(operations[index]));
             }
             // The operations are stored on this version, not on the new one. They describe the
@@ -192,7 +192,7 @@ namespace QuaneniaSoftware.Internal
             int number = this.Number >= int.MaxValue - 1 ? int.MinValue : this.Number + 1;
             // The new length is this length plus the summed deltas. For example, a length of 100
             // with operation deltas of +5 and -3 gives 102.
-            this._next = new TextVersion(this.Document, number, this.Length + num);
+            this._next = new TextVersion(this.Document, number, this.Length + lengthDelta);
             return this._next;
         }
 
