@@ -235,11 +235,11 @@ namespace QuaneniaSoftware.Internal {
 		}
 
 		public override string ToEbnfString() {
-			StringBuilder StringBuilder = new StringBuilder();
-			StringBuilder.Append("#convert(");
-			StringBuilder.Append(childNode.ToEbnfString());
-			StringBuilder.Append(")");
-			return StringBuilder.ToString();
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append("#convert(");
+			stringBuilder.Append(childNode.ToEbnfString());
+			stringBuilder.Append(")");
+			return stringBuilder.ToString();
 		}
 	}
 }

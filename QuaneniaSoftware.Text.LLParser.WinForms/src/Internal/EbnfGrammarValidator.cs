@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Internal {
 		/// Stack of the nonterminals being visited, pushed on entering a Var node and popped on
 		/// leaving it, so the top names the rule that error messages report.
 		/// </summary>
-		private Stack<NonTerminal> nt;
+		private Stack<NonTerminal> nonTerminalStack;
 		/// <summary>
 		/// One label set per enclosing term that allows an empty match; labels are checked only
 		/// against the innermost set, and outside any such term they are neither recorded nor
@@ -43,8 +43,8 @@ namespace QuaneniaSoftware.Internal {
 		/// <summary>Gets the current grammar node key.</summary>
 		private string CurrentKey {
 			get {
-				if (this.nt.Count > 0)
-					return this.nt.Peek().Key;
+				if (this.nonTerminalStack.Count > 0)
+					return this.nonTerminalStack.Peek().Key;
 				// Null when no nonterminal is being visited, so messages built at top level carry
 				// a null key.
 				return null;
@@ -119,7 +119,7 @@ namespace QuaneniaSoftware.Internal {
 				case EbnfTermKind.TNonTerminal:
 					// Balances the push made when the Var node was visited; skipping it would
 					// leave CurrentKey naming a finished rule.
-					this.nt.Pop();
+					this.nonTerminalStack.Pop();
 					break;
 
 			}
@@ -200,7 +200,7 @@ namespace QuaneniaSoftware.Internal {
 						throw new InvalidGrammarException(SR.GetString(SRName.ExKeyedGrammarNodeNoPropertyValue, nonTerminal.GetType().Name, nonTerminal.Key, "Production"));
 					// Pushed only after both checks pass, so a throw leaves the stack unchanged
 					// for this node.
-					this.nt.Push(nonTerminal);
+					this.nonTerminalStack.Push(nonTerminal);
 					break;
 
 			}
@@ -219,7 +219,7 @@ namespace QuaneniaSoftware.Internal {
 
 		/// <summary>Initializes a new instance of the EbnfGrammarValidator class.</summary>
 		public EbnfGrammarValidator(): base() {
-			this.nt = new Stack<NonTerminal>();
+			this.nonTerminalStack = new Stack<NonTerminal>();
 			this.ebnfLabelStack = new Stack<TermLabelSet>();
 		}
 

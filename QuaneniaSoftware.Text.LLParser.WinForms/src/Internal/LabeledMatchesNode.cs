@@ -49,17 +49,17 @@ namespace QuaneniaSoftware.Internal {
 		/// The text is the label followed directly by each action's own text, in collection order.
 		/// </summary>
 		public override string ToEbnfString() {
-			StringBuilder StringBuilder = new StringBuilder();
-			StringBuilder.Append(label);
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append(label);
 			IEnumerable<ConstructionAction<T>> actions = GetCollectionItems();
 			if (actions != null) {
 				foreach (ConstructionAction<T> action in actions) {
 					if (action != null) {
-						StringBuilder.Append(action.ToEbnfString());
+						stringBuilder.Append(action.ToEbnfString());
 					}
 				}
 			}
-			return StringBuilder.ToString();
+			return stringBuilder.ToString();
 		}
 	}
 }

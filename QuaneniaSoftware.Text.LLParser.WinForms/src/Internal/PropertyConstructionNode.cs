@@ -22,10 +22,10 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
     private delegate void ValueApplier(T targetAstNode, IAstNodeMatchCollection matches);
 
     /// <summary>
-    /// Despite its name this flag is what GetPropagateOffsets and SetPropagateOffsets read and
-    /// write; when true, the target range grows to cover every child node created.
+    /// Read and written by GetPropagateOffsets and SetPropagateOffsets; when true, the target
+    /// range grows to cover every child node created.
     /// </summary>
-    private bool                                formatValue      = true;
+    private bool                                propagateOffsets = true;
     private IEnumerable<ITreeConstructionNode>? children;
     private ValueApplier?                       constructHandler = null;
     private string                              propertyName     = "";
@@ -98,14 +98,14 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
     /// </summary>
     /// <returns><c>true</c> if the offsets are propagated; otherwise, <c>false</c>.</returns>
     public bool GetPropagateOffsets()
-        => this.formatValue;
+        => this.propagateOffsets;
 
     /// <summary>
     /// Sets whether the offsets of the constructed child nodes are propagated to the target node.
     /// </summary>
     /// <param name="value">Whether the offsets are propagated.</param>
     public void SetPropagateOffsets(bool value)
-        => this.formatValue = value;
+        => this.propagateOffsets = value;
 
     /// <summary>
     /// Gets the child nodes.
@@ -174,7 +174,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                 {
                     // Offsets only widen: StartOffset moves to the smallest and EndOffset to the
                     // largest seen, e.g. children 5..9 and 2..7 give 2..9.
-                    if (this.formatValue)
+                    if (this.propagateOffsets)
                     {
                         if (childNode.StartOffset.HasValue)
                         {
@@ -232,7 +232,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                 var childNode = child.CreateNode(matches);
                 if (childNode != null)
                 {
-                    if (this.formatValue)
+                    if (this.propagateOffsets)
                     {
                         if (childNode.StartOffset.HasValue && (!targetAstNode.StartOffset.HasValue || (childNode.StartOffset.Value < targetAstNode.StartOffset.Value)))
                             targetAstNode.StartOffset = childNode.StartOffset;
@@ -295,7 +295,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                 var childNode = child.CreateNode(matches);
                 if (childNode != null)
                 {
-                    if (this.formatValue)
+                    if (this.propagateOffsets)
                     {
                         if (childNode.StartOffset.HasValue)
                         {
@@ -359,7 +359,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                 var childNode = child.CreateNode(matches);
                 if (childNode != null)
                 {
-                    if (this.formatValue)
+                    if (this.propagateOffsets)
                     {
                         if (childNode.StartOffset.HasValue)
                         {
@@ -420,7 +420,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                 var childNode = child.CreateNode(matches);
                 if (childNode != null)
                 {
-                    if (this.formatValue)
+                    if (this.propagateOffsets)
                     {
                         if (childNode.StartOffset.HasValue)
                         {
@@ -482,7 +482,7 @@ internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNode
                 var childNode = child.CreateNode(matches);
                 if (childNode != null)
                 {
-                    if (this.formatValue)
+                    if (this.propagateOffsets)
                     {
                         if (childNode.StartOffset.HasValue)
                         {

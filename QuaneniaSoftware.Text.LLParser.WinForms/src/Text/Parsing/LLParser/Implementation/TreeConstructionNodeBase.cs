@@ -97,24 +97,24 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 		/// gets its separator but adds no text, and no children gives "()".
 		/// </summary>
 		public virtual string ToEbnfString() {
-			StringBuilder StringBuilder = new StringBuilder();
-			StringBuilder.Append("(");
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.Append("(");
 			if (Children != null) {
-				bool flag = true;
+				bool isFirst = true;
 				foreach (ITreeConstructionNode current in Children) {
-					if (!flag) {
-						StringBuilder.Append("|");
+					if (!isFirst) {
+						stringBuilder.Append("|");
 					}
 					else {
-						flag = false;
+						isFirst = false;
 					}
 					if (current != null) {
-						StringBuilder.Append(current.ToEbnfString());
+						stringBuilder.Append(current.ToEbnfString());
 					}
 				}
 			}
-			StringBuilder.Append(")");
-			return StringBuilder.ToString();
+			stringBuilder.Append(")");
+			return stringBuilder.ToString();
 		}
 
 		protected TreeConstructionNodeBase() : base() {
