@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.Tests.Text
 			// Wildcard character sets, negated with '!'.
 			Assert.Equal(new[] { "19:axb" }, FindAll(Text, "a[!.]b", SearchPatternProviders.Wildcard));
 			Assert.Equal(new[] { "0:Cat", "4:cat" }, FindAll(Text, "[c]at", SearchPatternProviders.Wildcard, matchWholeWord: true));
-			// The wildcard, acronym and shorthand fragments are hidden strings, empty here (DECISIONS.md section 5), so only
+			// The wildcard, acronym and shorthand fragments are hidden strings that this source does not hold, so they are empty and only
 			// the escaped letters the acronym and shorthand providers add remain: "ab" becomes "aABB" (case-sensitive) and "abb".
 			Assert.Equal(new[] { "2:aABB" }, FindAll("xyaABBaabb", "ab", SearchPatternProviders.Acronym));
 			Assert.Equal(new[] { "3:ABB", "6:abb" }, FindAll("xyaABBabbx", "ab", SearchPatternProviders.Shorthand));
