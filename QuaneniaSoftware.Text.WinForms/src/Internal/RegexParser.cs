@@ -53,7 +53,7 @@ namespace QuaneniaSoftware.Internal
     private static byte ParseHexDigit(char ch)
     {
       if (char.IsNumber(ch))
-        return byte.Parse(ch.ToString(), (IFormatProvider) CultureInfo.InvariantCulture);
+        return byte.Parse(ch.ToString(), CultureInfo.InvariantCulture);
       if (ResourceStrings.GetString(7636).IndexOf(ch.ToString(), StringComparison.OrdinalIgnoreCase) != -1)
         return (byte) (10 + (ch.ToString().ToUpperInvariant()[0] - 65));
       throw new InvalidRegexPatternException(SR.GetString(SRName.ExInvalidEncodedCharacter));
@@ -581,10 +581,10 @@ namespace QuaneniaSoftware.Internal
       if (minimum.Length == 0)
         throw new InvalidRegexPatternException(SR.GetString(SRName.ExRegexParserNoRangeMinimum));
       if (maximum.Length != 0)
-        return node.Repeat(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.Parse(maximum, (IFormatProvider) CultureInfo.InvariantCulture));
+        return node.Repeat(int.Parse(minimum, CultureInfo.InvariantCulture), int.Parse(maximum, CultureInfo.InvariantCulture));
       if (hasComma)
-        return node.Repeat(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.MaxValue);
-      return node.Repeat(int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture), int.Parse(minimum, (IFormatProvider) CultureInfo.InvariantCulture));
+        return node.Repeat(int.Parse(minimum, CultureInfo.InvariantCulture), int.MaxValue);
+      return node.Repeat(int.Parse(minimum, CultureInfo.InvariantCulture), int.Parse(minimum, CultureInfo.InvariantCulture));
     }
 
     /// <summary>

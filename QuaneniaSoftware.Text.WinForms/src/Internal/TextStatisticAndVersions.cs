@@ -138,8 +138,8 @@ namespace QuaneniaSoftware.Internal
             // This drops both the link and the operations together, so this version becomes the
             // end of the chain again. Operations is then null rather than empty, unlike after
             // CreateNextVersion.
-            this._next = (TextVersion) null;
-            this._operations = (IList<ITextChangeRangedOperation>) null;
+            this._next = null;
+            this._operations = null;
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace QuaneniaSoftware.Internal
         {
             // An empty, non-null operation list marks a version step with no text change. The new
             // version therefore keeps this version's length unchanged.
-            this._operations = (IList<ITextChangeRangedOperation>) new ITextChangeRangedOperation[0];
+            this._operations = new ITextChangeRangedOperation[0];
             // Same wrap rule as ApplyChange. A current number of int.MaxValue - 1 or higher yields
             // int.MinValue.
             int number = this.Number >= int.MaxValue - 1 ? int.MinValue : this.Number + 1;
@@ -181,12 +181,12 @@ namespace QuaneniaSoftware.Internal
                 // Each operation's length delta is summed while the operations are wrapped, in
                 // their original order, as ranged operations.
                 lengthDelta += operations[index].LengthDelta;
-                list.Add((ITextChangeRangedOperation) new TextChangeRangedOperation(operations[index]));
+                list.Add(new TextChangeRangedOperation(operations[index]));
             }
             // The operations are stored on this version, not on the new one. They describe the
             // step from this version to Next, and the read-only wrapper keeps callers from
             // changing that history.
-            this._operations = (IList<ITextChangeRangedOperation>) new System.Collections.ObjectModel.ReadOnlyCollection<ITextChangeRangedOperation>((IList<ITextChangeRangedOperation>) list);
+            this._operations = new System.Collections.ObjectModel.ReadOnlyCollection<ITextChangeRangedOperation>(list);
             // The number wraps before overflow. For example, 2147483645 becomes 2147483646, and
             // 2147483646 becomes int.MinValue, so int.MaxValue itself is never used as a number.
             int number = this.Number >= int.MaxValue - 1 ? int.MinValue : this.Number + 1;
@@ -254,7 +254,7 @@ namespace QuaneniaSoftware.Internal
         {
             // The tracking modes come from the function at each translation rather than being
             // fixed when the range is created.
-            return (ITextVersionRange) new DelegatedVersionRange((ITextVersion) this, textRange, trackingModesFunc);
+            return new DelegatedVersionRange(this, textRange, trackingModesFunc);
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace QuaneniaSoftware.Internal
         {
             get
             {
-                return (ITextVersion) this._next;
+                return this._next;
             }
         }
 
