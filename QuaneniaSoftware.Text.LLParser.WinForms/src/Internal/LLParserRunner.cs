@@ -115,7 +115,7 @@ internal class LLParserRunner
 		// The operand is read from the current instruction, so this must run before MoveNext. A
 		// non-terminal operand pops the extra entry PushDebugTerm added, keeping both stacks
 		// paired.
-		if ((object)terms[program[instructionPointer + 1]] is QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfNonTerminal)
+		if (terms[program[instructionPointer + 1]] is QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfNonTerminal)
 		{
 			debugContext.NonTerminalStack.Pop();
 		}
@@ -123,12 +123,12 @@ internal class LLParserRunner
 
 	private void PushDebugTerm()
 	{
-		QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfTerm ebnfTerm = (QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfTerm)(object)terms[program[instructionPointer + 1]];
-		debugContext.TermStack.Push((QuaneniaSoftware.Text.Parsing.LLParser.Debugging.IDebuggableEbnfTerm)(object)new DebuggableEbnfTerm(ebnfTerm));
+		QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfTerm ebnfTerm = (QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfTerm)terms[program[instructionPointer + 1]];
+		debugContext.TermStack.Push(new DebuggableEbnfTerm(ebnfTerm));
 		QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfNonTerminal ebnfNonTerminal = ebnfTerm as QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfNonTerminal;
 		if (ebnfNonTerminal != null)
 		{
-			debugContext.NonTerminalStack.Push((QuaneniaSoftware.Text.Parsing.LLParser.Debugging.IDebuggableNonTerminal)(object)new DebuggableNonTerminal(ebnfNonTerminal.NonTerminal));
+			debugContext.NonTerminalStack.Push(new DebuggableNonTerminal(ebnfNonTerminal.NonTerminal));
 		}
 	}
 
@@ -631,7 +631,7 @@ internal class LLParserRunner
 			// resetting, so a paused debug session continues.
 			if (debugContext != null)
 			{
-				Execute(debugContext.ParserState, (AstNodeBuilder)(object)debugContext.ParserState.AstNodeBuilder, debugger);
+				Execute(debugContext.ParserState, (AstNodeBuilder)debugContext.ParserState.AstNodeBuilder, debugger);
 			}
 		}
 	}
@@ -661,7 +661,7 @@ internal class LLParserRunner
 			// Parse resets before execution so that a session left paused does not leak in, and
 			// resets after so that no state outlives the call.
 			Reset();
-			bool result = Execute(state, builder, (QuaneniaSoftware.Text.Parsing.LLParser.Debugging.IDebugger)null);
+			bool result = Execute(state, builder, null);
 			Reset();
 			return result;
 		}
