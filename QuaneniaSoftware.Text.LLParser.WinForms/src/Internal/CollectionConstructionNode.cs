@@ -11,7 +11,7 @@ using QuaneniaSoftware.Text.Parsing.LLParser;
 /// Fills every existing item of a collection property on the target node by setting one property of
 /// each item to a fixed value; it adds or removes no items.
 /// </summary>
-internal class CollectionConstructionNode<T, TCollectionPropertyItem, TChildItem> : TreeConstructionNodeBase2<T> where T : IAstNode where TCollectionPropertyItem : IAstNode, new()
+internal class CollectionConstructionNode<T, TCollectionPropertyItem, TChildItem> : ConstructionActionBase<T> where T : IAstNode where TCollectionPropertyItem : IAstNode, new()
 {
     private string                                                 memberExpressionMemberName = "";
     private Func<T, ICollection<TCollectionPropertyItem>>          collectionPropertyGetter;

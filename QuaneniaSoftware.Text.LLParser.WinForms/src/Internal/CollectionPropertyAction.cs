@@ -13,7 +13,7 @@ using QuaneniaSoftware.Text.Parsing.LLParser;
 /// </summary>
 /// <typeparam name="T">The type of <see cref="IAstNode"/> to construct.</typeparam>
 /// <typeparam name="TItem">The type of the collection items.</typeparam>
-internal class CollectionPropertyAction<T, TItem> : TreeConstructionNodeBase2<T> where T : IAstNode
+internal class CollectionPropertyAction<T, TItem> : ConstructionActionBase<T> where T : IAstNode
 {
     private IEnumerable<ITreeConstructionNode>? children;
     private Func<T, ICollection<TItem>>         collectionPropertyGetter;

@@ -2,7 +2,7 @@ namespace QuaneniaSoftware.Internal
 {
 	using System;
 	using GRAMMAR = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Grammar;
-	using GRAMMAR_NODE = QuaneniaSoftware.Internal.EbnfTerm2;
+	using GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
 	using NONTERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.NonTerminal;
 	using TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Terminal;
 

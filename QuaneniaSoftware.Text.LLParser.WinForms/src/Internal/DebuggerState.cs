@@ -34,7 +34,7 @@ namespace QuaneniaSoftware.Internal
 			this.SetEbnfRepresentation(new EbnfRepresentation(grammar));
 			// Copies each term's position in the EBNF text onto the term so it can be located in
 			// the Ebnf string.
-			foreach (EbnfTerm2 term in this.GetEbnfRepresentation().Keys)
+			foreach (IGrammarNode term in this.GetEbnfRepresentation().Keys)
 			{
 				term.EbnfPositionRange = this.GetEbnfRepresentation()[term];
 			}

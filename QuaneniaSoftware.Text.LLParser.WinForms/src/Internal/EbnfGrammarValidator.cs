@@ -67,7 +67,7 @@ namespace QuaneniaSoftware.Internal {
 		}
 
 		/// <inheritdoc/>
-		protected override void OnNodeLeft(EbnfTerm2 node) {
+		protected override void OnNodeLeft(IGrammarNode node) {
 			// Remove the label stack level for terms that allow empty matches
 			EbnfTerm ebnfTerm = node as EbnfTerm;
 			// Must mirror the push in OnNodeVisited exactly, using the same AllowsEmptyMatch test,
@@ -127,7 +127,7 @@ namespace QuaneniaSoftware.Internal {
 
 		/// <inheritdoc/>
 		[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-		protected override void OnNodeVisited(EbnfTerm2 node) {
+		protected override void OnNodeVisited(IGrammarNode node) {
 			// Validate the node
 			switch (node.Type) {
 				case EbnfTermKind.Alternation:

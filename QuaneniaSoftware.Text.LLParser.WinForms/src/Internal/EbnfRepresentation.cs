@@ -8,7 +8,7 @@ using System.Text;
 namespace QuaneniaSoftware.Internal
 {
     [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Ebnf")]
-    internal class EbnfRepresentation : Dictionary<EbnfTerm2, QuaneniaSoftware.Text.TextPositionRange>
+    internal class EbnfRepresentation : Dictionary<IGrammarNode, QuaneniaSoftware.Text.TextPositionRange>
     {
         private int _column;
         private StringBuilder _ebnf;
@@ -241,7 +241,7 @@ namespace QuaneniaSoftware.Internal
                 this.Append(ebnfTerminal.Label + ": ");
             this.Append(text);
         }
-        private void RenderTerm(int depth, EbnfTerm2 term)
+        private void RenderTerm(int depth, IGrammarNode term)
         {
             this.RenderTerm(depth, term, true);
         }
@@ -249,7 +249,7 @@ namespace QuaneniaSoftware.Internal
         /// isInternal tells a sequence or alternation whether it is nested and must be enclosed in
         /// brackets or parentheses.
         /// </summary>
-        private void RenderTerm(int depth, EbnfTerm2 term, bool isInternal)
+        private void RenderTerm(int depth, IGrammarNode term, bool isInternal)
         {
             if (term == null) throw new ArgumentNullException("term");
 

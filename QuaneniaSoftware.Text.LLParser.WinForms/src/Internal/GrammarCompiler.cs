@@ -29,8 +29,8 @@ namespace QuaneniaSoftware.Internal
         /// Maps each registered grammar node to its position in nodes and, for non-terminals, the
         /// address of its compiled production; the node index is what instruction operands carry.
         /// </summary>
-        private Dictionary<EbnfTerm2, NodeInfo> nodeInfos = new Dictionary<EbnfTerm2, NodeInfo>();
-        private List<EbnfTerm2> nodes = new List<EbnfTerm2>();
+        private Dictionary<IGrammarNode, NodeInfo> nodeInfos = new Dictionary<IGrammarNode, NodeInfo>();
+        private List<IGrammarNode> nodes = new List<IGrammarNode>();
         private ParserStateBase state;
         /// <summary>
         /// Reverse lookup for strings so that each distinct label or key is stored once and shares
@@ -62,12 +62,12 @@ namespace QuaneniaSoftware.Internal
         /// appears twice keeps the later index in nodeInfos while both copies stay in nodes.
         /// Address -1 marks a node whose production has not been emitted yet.
         /// </summary>
-        private void  RegisterNodes(IEnumerable<EbnfTerm2> grammarNodes)
+        private void  RegisterNodes(IEnumerable<IGrammarNode> grammarNodes)
         {
-            foreach(EbnfTerm2 node in grammarNodes)
+            foreach(IGrammarNode node in grammarNodes)
             {
-                Dictionary<EbnfTerm2, NodeInfo> infos = this.nodeInfos;
-                EbnfTerm2 key = node;
+                Dictionary<IGrammarNode, NodeInfo> infos = this.nodeInfos;
+                IGrammarNode key = node;
                 NodeInfo info = new NodeInfo();
                 info.SetIndex(this.nodes.Count);
                 info.SetAddress(-1);
@@ -452,7 +452,7 @@ namespace QuaneniaSoftware.Internal
             }
         }
 
-        public LLParserRunner Compile(ParserStateBase parserState, IEnumerable<EbnfTerm2> grammarNodes, EbnfNonTerminal root)
+        public LLParserRunner Compile(ParserStateBase parserState, IEnumerable<IGrammarNode> grammarNodes, EbnfNonTerminal root)
         {
             if(parserState == null)
             {
@@ -488,7 +488,7 @@ namespace QuaneniaSoftware.Internal
             // This table is parallel to nodes: entry i is node i's match condition, or null when
             // the node is not an EbnfTerm, so runtime lookups by node index stay aligned.
             List<TerminalMatchCondition> conditions = new List<TerminalMatchCondition>();
-            foreach(EbnfTerm2 node in this.nodes)
+            foreach(IGrammarNode node in this.nodes)
             {
                 EbnfTerm term = node as EbnfTerm;
                 if(term != null)

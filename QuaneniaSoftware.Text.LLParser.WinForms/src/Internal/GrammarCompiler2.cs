@@ -7,7 +7,7 @@ namespace QuaneniaSoftware.Internal
 	using System.Linq;
 	using System.Text;
 	using QuaneniaSoftware.Text.Parsing.LLParser;
-	using COMPILER_GRAMMAR_NODE = QuaneniaSoftware.Internal.EbnfTerm2;
+	using COMPILER_GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
 	using EBNF_ALTERNATION = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfAlternation;
 	using EBNF_CONCATENATION = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfConcatenation;
 	using EBNF_NON_TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfNonTerminal;

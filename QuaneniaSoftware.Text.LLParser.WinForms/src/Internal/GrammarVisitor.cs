@@ -3,7 +3,7 @@ namespace QuaneniaSoftware.Internal
 	using System;
 	using System.Collections.Generic;
 	using System.Text;
-	using GRAMMAR_NODE = QuaneniaSoftware.Internal.EbnfTerm2;
+	using GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
 	using SR = QuaneniaSoftware.Products.Text.LLParser.SR;
 	using SRName = QuaneniaSoftware.Products.Text.LLParser.SRName;
     using QuaneniaSoftware.Text.Parsing.LLParser;

@@ -28,7 +28,7 @@ internal class LLParserRunner
 
 	private QuaneniaSoftware.Text.Parsing.LLParser.ParserCallback[] callbacks;
 
-	private EbnfTerm2[] terms;
+	private IGrammarNode[] terms;
 
 	private int[] valueStack;
 
@@ -46,7 +46,7 @@ internal class LLParserRunner
 
 	private bool breakRequested;
 
-	public LLParserRunner(int[] program, string[] strings, EbnfTerm2[] terms, TerminalMatchCondition[] matchConditions, QuaneniaSoftware.Text.Parsing.LLParser.ParserCallback[] callbacks, QuaneniaSoftware.Text.Parsing.LLParser.ParserErrorCallback[] errorCallbacks)
+	public LLParserRunner(int[] program, string[] strings, IGrammarNode[] terms, TerminalMatchCondition[] matchConditions, QuaneniaSoftware.Text.Parsing.LLParser.ParserCallback[] callbacks, QuaneniaSoftware.Text.Parsing.LLParser.ParserErrorCallback[] errorCallbacks)
 	{
 		syncRoot = new object();
 		this.errorCallbacks = errorCallbacks;

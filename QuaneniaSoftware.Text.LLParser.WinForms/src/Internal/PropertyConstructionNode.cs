@@ -13,7 +13,7 @@ using QuaneniaSoftware.Text.Parsing.LLParser;
 /// Represents a node that constructs the tree using one or more property expressions.
 /// </summary>
 /// <typeparam name="T">The type of <see cref="IAstNode"/> to construct.</typeparam>
-internal class PropertyConstructionNode<T, TPropertyType> : TreeConstructionNodeBase2<T> where T : IAstNode
+internal class PropertyConstructionNode<T, TPropertyType> : ConstructionActionBase<T> where T : IAstNode
 {
     /// <summary>
     /// One applier is chosen in the constructor from the property type, so matching never

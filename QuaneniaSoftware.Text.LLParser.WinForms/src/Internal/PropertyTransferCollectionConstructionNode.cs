@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Internal {
 	/// <typeparam name="TAstNode">The type of AST node.</typeparam>
 	/// <typeparam name="TSourceItem">The type of item being sourced.</typeparam>
 	/// <typeparam name="TTargetItem">The type of item being gathered and added to the target collection.</typeparam>
-	internal class PropertyTransferCollectionConstructionNode<TAstNode, TSourceItem, TTargetItem> : TreeConstructionNodeBase2<TAstNode> where TAstNode : IAstNode where TSourceItem : IAstNode, new() {
+	internal class PropertyTransferCollectionConstructionNode<TAstNode, TSourceItem, TTargetItem> : ConstructionActionBase<TAstNode> where TAstNode : IAstNode where TSourceItem : IAstNode, new() {
 
 		private string propertyName;
 		private Func<TAstNode, ICollection<TSourceItem>> targetCollectionCallBack;

@@ -14,7 +14,7 @@ namespace QuaneniaSoftware.Internal {
 	/// </summary>
 	/// <typeparam name="TAstNode">The type of AST node.</typeparam>
 	/// <typeparam name="TProperty">The type of property being bound to.</typeparam>
-	internal class PropertyTransferConstructionNode<TAstNode, TProperty> : TreeConstructionNodeBase2<TAstNode> where TAstNode : IAstNode {
+	internal class PropertyTransferConstructionNode<TAstNode, TProperty> : ConstructionActionBase<TAstNode> where TAstNode : IAstNode {
 
 		private IEnumerable<ITreeConstructionNode> children;
 		private string propertyName;

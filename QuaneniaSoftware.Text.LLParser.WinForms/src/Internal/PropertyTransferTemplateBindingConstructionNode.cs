@@ -13,7 +13,7 @@ namespace QuaneniaSoftware.Internal {
 	/// <typeparam name="TAstNode">The type of AST node.</typeparam>
 	/// <typeparam name="TTargetItem">The type of item being sourced.</typeparam>
 	/// <typeparam name="TValue">The type of value to bind to.</typeparam>
-	internal class PropertyTransferTemplateBindingConstructionNode<TAstNode, TTargetItem, TValue> : TreeConstructionNodeBase2<TAstNode> where TAstNode : IAstNode where TTargetItem : IAstNode, new() {
+	internal class PropertyTransferTemplateBindingConstructionNode<TAstNode, TTargetItem, TValue> : ConstructionActionBase<TAstNode> where TAstNode : IAstNode where TTargetItem : IAstNode, new() {
 
 		private string propertyName;
 		private Func<TAstNode, ICollection<TTargetItem>> targetCollectionCallBack;

@@ -13,7 +13,7 @@ using QuaneniaSoftware.Text.Parsing.LLParser;
 /// Represents a node that constructs the tree using the specified explicit value property.
 /// </summary>
 /// <typeparam name="T">The type of <see cref="IAstNode"/> to construct.</typeparam>
-internal class PropertyValueNode<T, TPropertyType> : TreeConstructionNodeBase2<T> where T : IAstNode
+internal class PropertyValueNode<T, TPropertyType> : ConstructionActionBase<T> where T : IAstNode
 {
     /// <summary>
     /// The property name is used only for grammar text and error messages.

@@ -11,7 +11,7 @@ namespace QuaneniaSoftware.Internal
     /// Represents a node used to construct an AST.
     /// </summary>
     /// <typeparam name="T">The type of AST node this tree construction node class produces an instance of.</typeparam>
-    internal abstract class TypedConstructionNodeBase<T> : TreeConstructionNodeBase, EbnfTerm2, ITypedTreeConstructionNode<T>
+    internal abstract class TypedConstructionNodeBase<T> : TreeConstructionNodeBase, IGrammarNode, ITypedTreeConstructionNode<T>
         where T : class, IAstNode
     {
         /// <summary>
@@ -20,13 +20,13 @@ namespace QuaneniaSoftware.Internal
         /// </summary>
         private List<ConstructionAction<T>> basicAssignmentsProviders;
 
-        #region EbnfTerm2 Interface Implementation
+        #region IGrammarNode Interface Implementation
 
         /// <summary>
         /// Yields the structural children first, then any registered actions that are also EBNF
         /// terms, so grammar walkers see both in that order.
         /// </summary>
-        IEnumerable<EbnfTerm2> EbnfTerm2.Children
+        IEnumerable<IGrammarNode> IGrammarNode.Children
         {
             get
             {
@@ -34,13 +34,13 @@ namespace QuaneniaSoftware.Internal
                 // terms unless a subclass overrides Children.
                 if (this.Children != null)
                     foreach (ITreeConstructionNode node in this.Children)
-                        if (node is EbnfTerm2)
-                            yield return (EbnfTerm2)node;
+                        if (node is IGrammarNode)
+                            yield return (IGrammarNode)node;
 
                 if (this.basicAssignmentsProviders != null)
                     foreach (var node in this.basicAssignmentsProviders)
-                        if (node is EbnfTerm2)
-                            yield return (EbnfTerm2)node;
+                        if (node is IGrammarNode)
+                            yield return (IGrammarNode)node;
             }
         }
         #endregion

@@ -108,12 +108,12 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
 		/// <summary>
 		/// Gets the children of this instance.
 		/// </summary>
-		internal override IEnumerable<EbnfTerm2> Children
+		internal override IEnumerable<IGrammarNode> Children
 		{
 			get {
 				if (this.patternExpression != null)
 					yield return this.patternExpression;
-				EbnfTerm2 treeConstructorTerm = this.treeConstructor as EbnfTerm2;
+				IGrammarNode treeConstructorTerm = this.treeConstructor as IGrammarNode;
 				if (treeConstructorTerm != null)
 					yield return treeConstructorTerm;
 			}

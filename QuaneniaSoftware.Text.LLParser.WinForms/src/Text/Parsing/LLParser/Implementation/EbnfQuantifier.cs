@@ -41,7 +41,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
 		/// <summary>
 		/// Gets the children of this instance.
 		/// </summary>
-		internal override IEnumerable<EbnfTerm2> Children
+		internal override IEnumerable<IGrammarNode> Children
 		{
 			get { if (this.child != null) { yield return this.child; } }
 		}

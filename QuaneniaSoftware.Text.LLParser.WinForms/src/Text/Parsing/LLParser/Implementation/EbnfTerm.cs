@@ -10,7 +10,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
     /// Represents a term in an Grammar.
     /// </summary>
     [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Ebnf")]
-    public abstract class EbnfTerm: EbnfTerm2
+    public abstract class EbnfTerm: IGrammarNode
     {
         /// <summary>
         /// Null until set. Term setters only check that a grammar is assigned, so this label can
@@ -30,33 +30,33 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
         private TextPositionRange positionRange;
 
         /// <summary>
-        /// Children and Type are exposed again below through the EbnfTerm2 interface, so visitors
-        /// that only know EbnfTerm2 can walk the tree.
+        /// Children and Type are exposed again below through the IGrammarNode interface, so visitors
+        /// that only know IGrammarNode can walk the tree.
         /// </summary>
-        internal abstract IEnumerable<EbnfTerm2> Children { get; }
+        internal abstract IEnumerable<IGrammarNode> Children { get; }
 
         internal abstract EbnfTermKind Type { get; }
 
-        IEnumerable<EbnfTerm2> EbnfTerm2.Children => this.Children;
+        IEnumerable<IGrammarNode> IGrammarNode.Children => this.Children;
 
-        TextPositionRange EbnfTerm2.EbnfPositionRange
+        TextPositionRange IGrammarNode.EbnfPositionRange
         {
             get { return this.GetPositionRange(); }
             set { this.SetPositionRange(value); }
         }
 
-        Grammar EbnfTerm2.Grammar
+        Grammar IGrammarNode.Grammar
         {
             get { return this.GetGrammar(); }
             set { this.SetGrammar(value); }
         }
 
         /// <summary>
-        /// Terms built on this class always report false to EbnfTerm2 callers.
+        /// Terms built on this class always report false to IGrammarNode callers.
         /// </summary>
-        bool EbnfTerm2.IsReusable => false;
+        bool IGrammarNode.IsReusable => false;
 
-        EbnfTermKind EbnfTerm2.Type => this.Type;
+        EbnfTermKind IGrammarNode.Type => this.Type;
 
         [System.Runtime.CompilerServices.SpecialName]
         internal virtual bool IsTerminal()

@@ -37,7 +37,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation
         /// <summary>
         /// Gets the children of this instance.
         /// </summary>
-        internal override IEnumerable<EbnfTerm2> Children {
+        internal override IEnumerable<IGrammarNode> Children {
             // The sequence is empty when no terminal is set. It never yields null.
             get { if (((this.terminal)) != null) { yield return this.terminal; } }
         }

@@ -24,7 +24,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 				throw new ArgumentNullException("key");
 		}
 
-		internal override IEnumerable<EbnfTerm2> Children {
+		internal override IEnumerable<IGrammarNode> Children {
 			get {
 				// With no production, the symbol has no children.
 				if (this.production != null)

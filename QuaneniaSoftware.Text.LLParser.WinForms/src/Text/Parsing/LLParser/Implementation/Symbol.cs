@@ -12,7 +12,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
 /// <summary>
 /// Represents a base class for non-terminal and terminal symbols.
 /// </summary>
-public abstract class Symbol : EbnfTerm2, IKeyedObject
+public abstract class Symbol : IGrammarNode, IKeyedObject
 {
     private ParserCanMatchCallback? canMatchCallback;
     private string? errorAlias;
@@ -31,12 +31,12 @@ public abstract class Symbol : EbnfTerm2, IKeyedObject
     }
 
     /// <summary>
-    /// Gets the child <see cref="EbnfTerm2"/> objects within this node.
+    /// Gets the child <see cref="IGrammarNode"/> objects within this node.
     /// </summary>
     /// <value>
     /// An <see cref="IEnumerable{T}"/> of child grammar nodes.
     /// </value>
-    IEnumerable<EbnfTerm2> EbnfTerm2.Children { get => this.Children; }
+    IEnumerable<IGrammarNode> IGrammarNode.Children { get => this.Children; }
 
     /// <summary>
     /// Gets or sets the <see cref="TextPositionRange"/> of the EBNF associated with this grammar node.
@@ -44,7 +44,7 @@ public abstract class Symbol : EbnfTerm2, IKeyedObject
     /// <value>
     /// A <see cref="TextPositionRange"/> of the EBNF associated with this grammar node.
     /// </value>
-    TextPositionRange EbnfTerm2.EbnfPositionRange { get => this.GetEbnfPositionRange(); set => this.SetEbnfPositionRange(value); }
+    TextPositionRange IGrammarNode.EbnfPositionRange { get => this.GetEbnfPositionRange(); set => this.SetEbnfPositionRange(value); }
 
     /// <summary>
     /// Gets or sets the <see cref="Grammar"/> that owns this node.
@@ -52,7 +52,7 @@ public abstract class Symbol : EbnfTerm2, IKeyedObject
     /// <value>
     /// A <see cref="Grammar"/> that owns this node.
     /// </value>
-    Grammar? EbnfTerm2.Grammar { get => this.GetGrammar(); set => this.SetGrammar(value); }
+    Grammar? IGrammarNode.Grammar { get => this.GetGrammar(); set => this.SetGrammar(value); }
 
     /// <summary>
     /// Gets a value indicating whether the grammar node can be reused.
@@ -60,7 +60,7 @@ public abstract class Symbol : EbnfTerm2, IKeyedObject
     /// <value>
     /// <see langword="true"/> if the grammar node can be reused; otherwise, <see langword="false"/>.
     /// </value>
-    bool EbnfTerm2.IsReusable { get => true; }
+    bool IGrammarNode.IsReusable { get => true; }
 
     /// <summary>
     /// Gets the kind of grammar node.
@@ -68,7 +68,7 @@ public abstract class Symbol : EbnfTerm2, IKeyedObject
     /// <value>
     /// An <see cref="EbnfTermKind"/> indicating the kind of grammar node.
     /// </value>
-    EbnfTermKind EbnfTerm2.Type { get => this.Type; }
+    EbnfTermKind IGrammarNode.Type { get => this.Type; }
 
     /// <summary>
     /// Gets the kind of grammar node.
@@ -81,7 +81,7 @@ public abstract class Symbol : EbnfTerm2, IKeyedObject
     /// <summary>
     /// A symbol has no child terms by default. Subclasses override this to expose theirs.
     /// </summary>
-    internal virtual IEnumerable<EbnfTerm2> Children
+    internal virtual IEnumerable<IGrammarNode> Children
     {
         get { yield break; }
     }

@@ -11,25 +11,25 @@ using System.Text;
 
 namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 	/// <summary>
-	/// Base for all tree-construction terms. The explicit EbnfTerm2 members expose grammar data
+	/// Base for all tree-construction terms. The explicit IGrammarNode members expose grammar data
 	/// without adding to the public surface.
 	/// </summary>
-	public abstract class TreeConstructionNodeBase : EbnfTerm2, ITreeConstructionNode {
+	public abstract class TreeConstructionNodeBase : IGrammarNode, ITreeConstructionNode {
 		private TextPositionRange ebnfPositionRange;
 		private Grammar grammar;
 
 		public abstract IAstNode CreateNode(IAstNodeMatchCollection matches);
 
 		/// <summary>
-		/// Only children that are also EbnfTerm2 are yielded; other children and a null collection
+		/// Only children that are also IGrammarNode are yielded; other children and a null collection
 		/// are skipped.
 		/// </summary>
-		IEnumerable<EbnfTerm2> EbnfTerm2.Children {
+		IEnumerable<IGrammarNode> IGrammarNode.Children {
 			get
 			{
 				if (Children != null) {
 					foreach (ITreeConstructionNode child in Children) {
-						EbnfTerm2 term = child as EbnfTerm2;
+						IGrammarNode term = child as IGrammarNode;
 						if (term != null) {
 							yield return term;
 						}
@@ -38,7 +38,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 			}
 		}
 
-		TextPositionRange EbnfTerm2.EbnfPositionRange {
+		TextPositionRange IGrammarNode.EbnfPositionRange {
 			get {
 				return ebnfPositionRange;
 			}
@@ -47,7 +47,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 			}
 		}
 
-		Grammar EbnfTerm2.Grammar {
+		Grammar IGrammarNode.Grammar {
 			get {
 				return grammar;
 			}
@@ -59,13 +59,13 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 		/// <summary>
 		/// Always false, so a tree-construction term is never marked reusable.
 		/// </summary>
-		bool EbnfTerm2.IsReusable {
+		bool IGrammarNode.IsReusable {
 			get {
 				return false;
 			}
 		}
 
-		EbnfTermKind EbnfTerm2.Type {
+		EbnfTermKind IGrammarNode.Type {
 			get {
 				return EbnfTermKind.TreeConstruction;
 			}
@@ -78,7 +78,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Implementation {
 		}
 
 		/// <summary>
-		/// A node counts as compiled once a grammar has been assigned through EbnfTerm2.Grammar.
+		/// A node counts as compiled once a grammar has been assigned through IGrammarNode.Grammar.
 		/// </summary>
 		public bool IsCompiled {
 			get {

@@ -8,12 +8,12 @@ namespace QuaneniaSoftware.Internal
 	/// Represents a node of a grammar as the grammar visitors and the compiler see it: a term, a symbol
 	/// or a tree construction node.
 	/// </summary>
-	internal interface EbnfTerm2
+	internal interface IGrammarNode
 	{
 		/// <summary>
 		/// Gets the child nodes.
 		/// </summary>
-		IEnumerable<EbnfTerm2> Children { get; }
+		IEnumerable<IGrammarNode> Children { get; }
 
 		/// <summary>
 		/// Gets or sets the range of the node within the EBNF text of its grammar.

@@ -11,7 +11,7 @@ using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
 /// Provides the base class for a node that constructs the tree.
 /// </summary>
 /// <typeparam name="T">The type of <see cref="IAstNode"/> to construct.</typeparam>
-internal abstract class TreeConstructionNodeBase2<T> : EbnfTerm2, ConstructionAction<T> where T : IAstNode
+internal abstract class ConstructionActionBase<T> : IGrammarNode, ConstructionAction<T> where T : IAstNode
 {
     private TextPositionRange ebnfPositionRange;
     private Grammar?          grammar;
@@ -24,7 +24,7 @@ internal abstract class TreeConstructionNodeBase2<T> : EbnfTerm2, ConstructionAc
     /// Only children that are also grammar terms are exposed, so others are skipped when the
     /// grammar is walked.
     /// </summary>
-    IEnumerable<EbnfTerm2> EbnfTerm2.Children
+    IEnumerable<IGrammarNode> IGrammarNode.Children
     {
         get
         {
@@ -32,20 +32,20 @@ internal abstract class TreeConstructionNodeBase2<T> : EbnfTerm2, ConstructionAc
             {
                 foreach (var child in this.Children)
                 {
-                    if (child is EbnfTerm2 term)
+                    if (child is IGrammarNode term)
                         yield return term;
                 }
             }
         }
     }
 
-    TextPositionRange EbnfTerm2.EbnfPositionRange
+    TextPositionRange IGrammarNode.EbnfPositionRange
     {
         get => this.ebnfPositionRange;
         set => this.ebnfPositionRange = value;
     }
 
-    Grammar EbnfTerm2.Grammar
+    Grammar IGrammarNode.Grammar
     {
         // Reading this before a grammar is assigned returns null despite the non-null type;
         // IsCompiled tells whether it is set.
@@ -57,10 +57,10 @@ internal abstract class TreeConstructionNodeBase2<T> : EbnfTerm2, ConstructionAc
     /// Each instance is bound to one target property and position, so it is never shared between
     /// grammar locations.
     /// </summary>
-    bool EbnfTerm2.IsReusable
+    bool IGrammarNode.IsReusable
         => false;
 
-    EbnfTermKind EbnfTerm2.Type
+    EbnfTermKind IGrammarNode.Type
         => EbnfTermKind.TreeConstruction;
 
     /// <summary>
