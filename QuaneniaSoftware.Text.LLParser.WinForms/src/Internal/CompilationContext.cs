@@ -2,10 +2,7 @@ namespace QuaneniaSoftware.Internal
 {
 	using System;
 	using System.Collections.Generic;
-	using GRAMMAR = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Grammar;
-	using GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
-	using NONTERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.NonTerminal;
-	using TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Terminal;
+	using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
 
 	/// <summary>
 	/// Represents compiler and runtime information for a grammar.
@@ -15,32 +12,32 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Every visited node in visit order; it is cleared after compilation.
 		/// </summary>
-		private List<GRAMMAR_NODE> grammarNodes;
+		private List<IGrammarNode> grammarNodes;
 		/// <summary>
 		/// Built lazily on first request from the list; later additions to the list are not
 		/// reflected.
 		/// </summary>
-		private Dictionary<String, NONTERMINAL> nonTerminalsByKey;
-		private List<NONTERMINAL> nonTerminals;
-		private Dictionary<String, TERMINAL> terminalsByKey;
-		private List<TERMINAL> terminals;
+		private Dictionary<String, NonTerminal> nonTerminalsByKey;
+		private List<NonTerminal> nonTerminals;
+		private Dictionary<String, Terminal> terminalsByKey;
+		private List<Terminal> terminals;
 
 		private LLParserRunner result;
-		private GRAMMAR grammar;
+		private Grammar grammar;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CompilationContext"/> class.
 		/// </summary>
 		/// <param name="grammar">The grammar.</param>
 		/// <exception cref="System.ArgumentNullException"><paramref name="grammar"/> is a null reference (<b>Nothing</b> in Visual Basic).</exception>
-		public CompilationContext(GRAMMAR grammar)
+		public CompilationContext(Grammar grammar)
 		{
 			if (grammar == null)
 				throw new System.ArgumentNullException("grammar");
 			
-			grammarNodes = new List<GRAMMAR_NODE>();
-			nonTerminals = new List<NONTERMINAL>();
-			terminals = new List<TERMINAL>();
+			grammarNodes = new List<IGrammarNode>();
+			nonTerminals = new List<NonTerminal>();
+			terminals = new List<Terminal>();
 
 			this.SetGrammar(grammar);
 		}
@@ -48,7 +45,7 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets the list of nodes in the knowledge base.
 		/// </summary>
-		internal IList<GRAMMAR_NODE> GetNodes()
+		internal IList<IGrammarNode> GetNodes()
 		{
 			return this.grammarNodes;
 		}
@@ -73,12 +70,12 @@ namespace QuaneniaSoftware.Internal
 		/// Gets the grammar related to the compiler information.
 		/// </summary>
 		/// <returns>The grammar.</returns>
-		public GRAMMAR GetGrammar()
+		public Grammar GetGrammar()
 		{
 			return this.grammar;
 		}
 
-		private void SetGrammar(GRAMMAR value)
+		private void SetGrammar(Grammar value)
 		{
 			this.grammar = value;
 		}
@@ -86,13 +83,13 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets a lookup table of <see cref="QuaneniaSoftware.Text.Parsing.LLParser.Implementation.NonTerminal"/> items in the knowledge base, indexed by key.
 		/// </summary>
-		public IDictionary<String, NONTERMINAL> GetNonTerminalsByKey()
+		public IDictionary<String, NonTerminal> GetNonTerminalsByKey()
 		{
 			// Null items and empty keys are skipped. With duplicate keys, the last one wins.
 			if (nonTerminalsByKey == null)
 			{
-				this.nonTerminalsByKey = new Dictionary<String, NONTERMINAL>();
-				foreach (NONTERMINAL nonTerminal in this.nonTerminals)
+				this.nonTerminalsByKey = new Dictionary<String, NonTerminal>();
+				foreach (NonTerminal nonTerminal in this.nonTerminals)
 				{
 					if ((nonTerminal != null) && (!String.IsNullOrEmpty(nonTerminal.Key)))
 						this.nonTerminalsByKey[nonTerminal.Key] = nonTerminal;
@@ -105,7 +102,7 @@ namespace QuaneniaSoftware.Internal
 		/// Gets the collection of <see cref="QuaneniaSoftware.Text.Parsing.LLParser.Implementation.NonTerminal"/> items in the knowledge base.
 		/// </summary>
 		/// <returns>The non terminals.</returns>
-		public List<NONTERMINAL> GetNonTerminals()
+		public List<NonTerminal> GetNonTerminals()
 		{
 			return this.nonTerminals;
 		}
@@ -113,14 +110,14 @@ namespace QuaneniaSoftware.Internal
 		/// <summary>
 		/// Gets a lookup table of <see cref="QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Terminal"/> items in the knowledge base, indexed by key.
 		/// </summary>
-		public IDictionary<String, TERMINAL> GetTerminalsByKey()
+		public IDictionary<String, Terminal> GetTerminalsByKey()
 		{
 			// Same lazy rules as the non-terminal lookup: built once, skipping null or empty keys,
 			// with the last duplicate winning.
 			if (terminalsByKey == null)
 			{
-				this.terminalsByKey = new Dictionary<String, TERMINAL>();
-				foreach (TERMINAL terminal in this.terminals)
+				this.terminalsByKey = new Dictionary<String, Terminal>();
+				foreach (Terminal terminal in this.terminals)
 				{
 					if ((terminal != null) && (!String.IsNullOrEmpty(terminal.Key)))
 						this.terminalsByKey[terminal.Key] = terminal;
@@ -133,7 +130,7 @@ namespace QuaneniaSoftware.Internal
 		/// Gets the collection of <see cref="QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Terminal"/> items in the knowledge base.
 		/// </summary>
 		/// <returns>The terminals.</returns>
-		public List<TERMINAL> GetTerminals()
+		public List<Terminal> GetTerminals()
 		{
 			return this.terminals;
 		}

@@ -1,10 +1,7 @@
 namespace QuaneniaSoftware.Internal
 {
 	using System;
-	using GRAMMAR = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Grammar;
-	using GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
-	using NONTERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.NonTerminal;
-	using TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Terminal;
+	using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
 
 	/// <summary>
 	/// Implements an object that builds a compiler knowledge base.
@@ -18,7 +15,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		/// <param name="grammar">The grammar.</param>
 		/// <exception cref="System.ArgumentNullException"><paramref name="grammar"/> is a null reference (<b>Nothing</b> in Visual Basic).</exception>
-		public ContextBuilder(GRAMMAR grammar)
+		public ContextBuilder(Grammar grammar)
 		{
 			if (grammar == null)
 				throw new ArgumentNullException("grammar");
@@ -38,20 +35,20 @@ namespace QuaneniaSoftware.Internal
 		/// Adds the item to the compiler information's knowledge node.
 		/// </summary>
 		/// <param name="node">The node.</param>
-		protected override void OnNodeVisited(GRAMMAR_NODE node)
+		protected override void OnNodeVisited(IGrammarNode node)
 		{
 			// Each node is recorded once, since the visitor calls this only on first visit; a
 			// non-terminal is never also added as a terminal.
 			this.context.GetNodes().Add(node);
 
-			NONTERMINAL nonTerminal = node as NONTERMINAL;
+			NonTerminal nonTerminal = node as NonTerminal;
 			if (nonTerminal != null)
 			{
 				this.context.GetNonTerminals().Add(nonTerminal);
 				return;
 			}
 
-			TERMINAL terminal = node as TERMINAL;
+			Terminal terminal = node as Terminal;
 			if (terminal != null)
 				this.context.GetTerminals().Add(terminal);
 		}

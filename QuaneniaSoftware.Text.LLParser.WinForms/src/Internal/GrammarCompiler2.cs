@@ -7,23 +7,10 @@ namespace QuaneniaSoftware.Internal
 	using System.Linq;
 	using System.Text;
 	using QuaneniaSoftware.Text.Parsing.LLParser;
-	using COMPILER_GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
-	using EBNF_ALTERNATION = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfAlternation;
-	using EBNF_CONCATENATION = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfConcatenation;
-	using EBNF_NON_TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfNonTerminal;
-	using EBNF_PRODUCTION = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfProduction;
-	using EBNF_QUANTIFIER = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfQuantifier;
-	using EBNF_TERM = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfTerm;
-	using EBNF_TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.EbnfTerminal;
-	using EXCEPTION = System.Exception;
-	using GRAMMAR = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Grammar;
-	using NON_TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.NonTerminal;
+	using QuaneniaSoftware.Resources.Text.LLParser.Implementation;
+	using QuaneniaSoftware.Text.Parsing.LLParser.Implementation;
 	using SR = QuaneniaSoftware.Products.Text.LLParser.SR;
 	using SRName = QuaneniaSoftware.Products.Text.LLParser.SRName;
-	using SYMBOL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Symbol;
-	using SYMBOL_STRINGS = QuaneniaSoftware.Resources.Text.LLParser.Implementation.Strings;
-	using TERMINAL = QuaneniaSoftware.Text.Parsing.LLParser.Implementation.Terminal;
-	using TYPE = QuaneniaSoftware.Internal.EbnfTermKind;
 	
 	/// <summary>
 	/// Prepares a grammar for the LL parser compiler: computes the set of terminals that can start
@@ -39,16 +26,16 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		private static void ResetMatchConditions(CompilationContext compilerInfo)
 		{
-			foreach (COMPILER_GRAMMAR_NODE grammarNode in compilerInfo.GetNodes())
+			foreach (IGrammarNode grammarNode in compilerInfo.GetNodes())
 			{
-				TYPE type = grammarNode.Type;
-				if (type == TYPE.TTerminal || type == TYPE.TNonTerminal)
+				EbnfTermKind type = grammarNode.Type;
+				if (type == EbnfTermKind.TTerminal || type == EbnfTermKind.TNonTerminal)
 				{
-					((SYMBOL)grammarNode).SetMatcher(null);
+					((Symbol)grammarNode).SetMatcher(null);
 				}
-				else if (type == TYPE.Terminal || type == TYPE.NonTerminal || type == TYPE.Concatenation || type == TYPE.Alternation || type == TYPE.Quantifier || type == TYPE.Production)
+				else if (type == EbnfTermKind.Terminal || type == EbnfTermKind.NonTerminal || type == EbnfTermKind.Concatenation || type == EbnfTermKind.Alternation || type == EbnfTermKind.Quantifier || type == EbnfTermKind.Production)
 				{
-					((EBNF_TERM)grammarNode).SetMatchCondition(null);
+					((EbnfTerm)grammarNode).SetMatchCondition(null);
 				}
 			}
 		}
@@ -61,20 +48,20 @@ namespace QuaneniaSoftware.Internal
 		private static void ComputeMatchConditions(CompilationContext compilerInfo)
 		{
 			// Traverse and identify non-terminals that may be empty
-			foreach (NON_TERMINAL nonTerminal in compilerInfo.GetNonTerminals())
+			foreach (NonTerminal nonTerminal in compilerInfo.GetNonTerminals())
 			{
 				// A fresh empty stack per rule, so each rule starts its own left-recursion chain
 				// and pushes itself when first evaluated.
-				Stack<NON_TERMINAL> ruleChainStack = new Stack<NON_TERMINAL>();
+				Stack<NonTerminal> ruleChainStack = new Stack<NonTerminal>();
 				ComputeMatchCondition(compilerInfo, ruleChainStack, nonTerminal, false);
 			}
 
 			// Precompile using all
-			foreach (NON_TERMINAL nonTerminal in compilerInfo.GetNonTerminals())
+			foreach (NonTerminal nonTerminal in compilerInfo.GetNonTerminals())
 			{
 				// The rule is already on the stack because its pattern is evaluated directly, so a
 				// path that leads back to it is reported as left recursion.
-				Stack<NON_TERMINAL> ruleChainStack = new Stack<NON_TERMINAL>(new NON_TERMINAL[] { nonTerminal });
+				Stack<NonTerminal> ruleChainStack = new Stack<NonTerminal>(new NonTerminal[] { nonTerminal });
 				ComputeMatchCondition(compilerInfo, ruleChainStack, nonTerminal.Production.PatternExpression, true);
 			}
 		}
@@ -85,23 +72,23 @@ namespace QuaneniaSoftware.Internal
 		/// references keep their first cached value.
 		/// </summary>
 		[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
-		private static TerminalMatchCondition ComputeMatchCondition(CompilationContext compilerInfo, Stack<NON_TERMINAL> ruleChainStack, COMPILER_GRAMMAR_NODE node, Boolean isPrecompile)
+		private static TerminalMatchCondition ComputeMatchCondition(CompilationContext compilerInfo, Stack<NonTerminal> ruleChainStack, IGrammarNode node, Boolean isPrecompile)
 		{
 			switch (node.Type)
 			{
-				case TYPE.Alternation:
-					EBNF_ALTERNATION alternation = (EBNF_ALTERNATION)node;
+				case EbnfTermKind.Alternation:
+					EbnfAlternation alternation = (EbnfAlternation)node;
 
 					// This can be called multiple times so we must cache the result
 					if ((alternation.GetMatchCondition() == null) || (isPrecompile))
 					{
 						// Initially set to none since we may call this recursively below
-						alternation.SetMatchCondition(new TerminalMatchCondition(Array.Empty<TERMINAL>()));
+						alternation.SetMatchCondition(new TerminalMatchCondition(Array.Empty<Terminal>()));
 
 						// Evaluate data node for each alternate
 						if (alternation.Productions != null)
 						{
-							foreach (EBNF_PRODUCTION alternate in alternation.Productions)
+							foreach (EbnfProduction alternate in alternation.Productions)
 							{
 								// Evaluate
 								TerminalMatchCondition terminalSet = ComputeMatchCondition(compilerInfo, ruleChainStack, alternate, isPrecompile);
@@ -114,15 +101,15 @@ namespace QuaneniaSoftware.Internal
 								if (duplicateTerminalId.HasValue)
 								{
 									// Overlap terminal is found!  Determine the non-terminal that caused the problem.
-									NON_TERMINAL currentNonTerminal = ruleChainStack.Peek();
+									NonTerminal currentNonTerminal = ruleChainStack.Peek();
 									// A duplicate id with no matching terminal is still reported,
 									// using the Unknown text followed by the id.
-									TERMINAL duplicateTerminal = compilerInfo.GetTerminals()
+									Terminal duplicateTerminal = compilerInfo.GetTerminals()
 										.Where(t => (t.Id == duplicateTerminalId.Value))
 										.FirstOrDefault();
 									String problemTerminalDescription;
 									if (duplicateTerminal != null) problemTerminalDescription = duplicateTerminal.Key;
-									else problemTerminalDescription = SYMBOL_STRINGS.Unknown + duplicateTerminalId.Value;
+									else problemTerminalDescription = Strings.Unknown + duplicateTerminalId.Value;
 
 									throw new InvalidGrammarException(
 										SR.GetString(SRName.ExGrammarNonTerminalMultipleChoices, currentNonTerminal.Key, problemTerminalDescription, alternate.ToEbnfString()));
@@ -135,14 +122,14 @@ namespace QuaneniaSoftware.Internal
 
 					return alternation.GetMatchCondition();
 
-				case TYPE.Concatenation:
-					EBNF_CONCATENATION concatenation = (EBNF_CONCATENATION)node;
+				case EbnfTermKind.Concatenation:
+					EbnfConcatenation concatenation = (EbnfConcatenation)node;
 
 					// This can be called multiple times so we must cache the result
 					if ((concatenation.GetMatchCondition() == null) || (isPrecompile))
 					{
 						// Initially set to none since we may call this recursively below
-						concatenation.SetMatchCondition(new TerminalMatchCondition(Array.Empty<TERMINAL>()));
+						concatenation.SetMatchCondition(new TerminalMatchCondition(Array.Empty<Terminal>()));
 
 						// Evaluate data node of each atom in concatenation
 						if (concatenation.Terms != null)
@@ -151,7 +138,7 @@ namespace QuaneniaSoftware.Internal
 							// nothing. For x* y, the set is first(x) plus first(y); for x y, it is
 							// first(x) only.
 							Boolean isFirstTerm = true;
-							foreach (EBNF_TERM term in concatenation.Terms)
+							foreach (EbnfTerm term in concatenation.Terms)
 							{
 								TerminalMatchCondition termTerminalSet = ComputeMatchCondition(compilerInfo, ruleChainStack, term, isPrecompile);
 								if (isFirstTerm)
@@ -159,7 +146,7 @@ namespace QuaneniaSoftware.Internal
 									concatenation.GetMatchCondition().Union(termTerminalSet);
 
 									// Only the first term qualifies for this
-									EBNF_QUANTIFIER quantifier = term as EBNF_QUANTIFIER;
+									EbnfQuantifier quantifier = term as EbnfQuantifier;
 									// Only a quantifier with a minimum of zero can be skipped, so
 									// any other term ends the start set here.
 									if ((quantifier == null) || (quantifier.Minimum > 0))
@@ -176,8 +163,8 @@ namespace QuaneniaSoftware.Internal
 
 					return concatenation.GetMatchCondition();
 
-				case TYPE.NonTerminal:
-					EBNF_NON_TERMINAL ebnfNonTerminal = (EBNF_NON_TERMINAL)node;
+				case EbnfTermKind.NonTerminal:
+					EbnfNonTerminal ebnfNonTerminal = (EbnfNonTerminal)node;
 
 					// This can be called multiple times so we must cache the result
 					if (ebnfNonTerminal.GetMatchCondition() == null)
@@ -189,8 +176,8 @@ namespace QuaneniaSoftware.Internal
 
 					return ebnfNonTerminal.GetMatchCondition();
 
-				case TYPE.Production:
-					EBNF_PRODUCTION production = (EBNF_PRODUCTION)node;
+				case EbnfTermKind.Production:
+					EbnfProduction production = (EbnfProduction)node;
 
 					// This can be called multiple times so we must cache the result
 					if ((production.GetMatchCondition() == null) || (isPrecompile))
@@ -200,8 +187,8 @@ namespace QuaneniaSoftware.Internal
 
 					return production.GetMatchCondition();
 
-				case TYPE.Quantifier:
-					EBNF_QUANTIFIER quantifier2 = (EBNF_QUANTIFIER)node;
+				case EbnfTermKind.Quantifier:
+					EbnfQuantifier quantifier2 = (EbnfQuantifier)node;
 
 					// This can be called multiple times so we must cache the result
 					if ((quantifier2.GetMatchCondition() == null) || (isPrecompile))
@@ -211,8 +198,8 @@ namespace QuaneniaSoftware.Internal
 
 					return quantifier2.GetMatchCondition();
 
-				case TYPE.Terminal:
-					EBNF_TERMINAL ebnfTerminal = (EBNF_TERMINAL)node;
+				case EbnfTermKind.Terminal:
+					EbnfTerminal ebnfTerminal = (EbnfTerminal)node;
 
 					// This can be called multiple times so we must cache the result
 					if (ebnfTerminal.GetMatchCondition() == null)
@@ -222,8 +209,8 @@ namespace QuaneniaSoftware.Internal
 
 					return ebnfTerminal.GetMatchCondition();
 
-				case TYPE.TNonTerminal:
-					NON_TERMINAL nonTerminal = (NON_TERMINAL)node;
+				case EbnfTermKind.TNonTerminal:
+					NonTerminal nonTerminal = (NonTerminal)node;
 
 					// If null, evaluate
 					if (nonTerminal.GetMatcher() == null)
@@ -234,11 +221,11 @@ namespace QuaneniaSoftware.Internal
 							// The message lists the chain from the outermost rule inward, then the
 							// repeated rule. For example, A then B then A.
 							StringBuilder stackBuilder = new StringBuilder();
-							NON_TERMINAL[] stackItems = ruleChainStack.ToArray();
+							NonTerminal[] stackItems = ruleChainStack.ToArray();
 							Array.Reverse(stackItems);
 
 							// Recursion stack
-							foreach (NON_TERMINAL ruleStackItem in stackItems)
+							foreach (NonTerminal ruleStackItem in stackItems)
 							{
 								stackBuilder.AppendFormat(CultureInfo.InvariantCulture, @"{0}	{1}", Environment.NewLine, ruleStackItem.Key);
 							}
@@ -254,7 +241,7 @@ namespace QuaneniaSoftware.Internal
 						// walked and starts from an empty set plus that callback.
 						if (nonTerminal.CanMatchCallback != null)
 						{
-							nonTerminal.SetMatcher(new TerminalMatchCondition(Array.Empty<TERMINAL>()));
+							nonTerminal.SetMatcher(new TerminalMatchCondition(Array.Empty<Terminal>()));
 							nonTerminal.GetMatcher().AddCallback(nonTerminal.CanMatchCallback);
 						}
 						else
@@ -269,21 +256,21 @@ namespace QuaneniaSoftware.Internal
 
 					return nonTerminal.GetMatcher();
 
-				case TYPE.TTerminal:
-					TERMINAL terminal = (TERMINAL)node;
+				case EbnfTermKind.TTerminal:
+					Terminal terminal = (Terminal)node;
 
 					// If null, evaluate
 					if (terminal.GetMatcher() == null)
 					{
 						if (terminal.CanMatchCallback != null)
 						{
-							terminal.SetMatcher(new TerminalMatchCondition(Array.Empty<TERMINAL>()));
+							terminal.SetMatcher(new TerminalMatchCondition(Array.Empty<Terminal>()));
 							terminal.GetMatcher().AddCallback(terminal.CanMatchCallback);
 						}
 						else
 						{
 							// A plain terminal can start only with itself.
-							terminal.SetMatcher(new TerminalMatchCondition(new TERMINAL[] { terminal }));
+							terminal.SetMatcher(new TerminalMatchCondition(new Terminal[] { terminal }));
 						}
 					}
 
@@ -296,7 +283,7 @@ namespace QuaneniaSoftware.Internal
 
 		private static void AssignGrammar(CompilationContext compilerInfo)
 		{
-			foreach (COMPILER_GRAMMAR_NODE grammarNode in compilerInfo.GetNodes())
+			foreach (IGrammarNode grammarNode in compilerInfo.GetNodes())
 			{
 				// Null nodes are skipped here and in the already-compiled check.
 				if (grammarNode != null)
@@ -306,7 +293,7 @@ namespace QuaneniaSoftware.Internal
 
 		private static void EnsureNotCompiled(CompilationContext compilerInfo)
 		{
-			foreach (COMPILER_GRAMMAR_NODE grammarNode in compilerInfo.GetNodes())
+			foreach (IGrammarNode grammarNode in compilerInfo.GetNodes())
 			{
 				if (grammarNode != null)
 				{
@@ -321,7 +308,7 @@ namespace QuaneniaSoftware.Internal
 		/// start-set analysis before compiling. When the analysis fails, cached sets are reset
 		/// before the exception is rethrown.
 		/// </summary>
-		public static CompilationContext BuildContext(GRAMMAR grammar)
+		public static CompilationContext BuildContext(Grammar grammar)
 		{
 			if (grammar == null)
 				throw new ArgumentNullException("grammar");
@@ -375,7 +362,7 @@ namespace QuaneniaSoftware.Internal
 		/// Lenient preparation: no validation, no null check, no already-compiled check and no
 		/// start-set analysis; the grammar goes straight to the compiler.
 		/// </summary>
-		public static CompilationContext BuildLenientContext(GRAMMAR grammar)
+		public static CompilationContext BuildLenientContext(Grammar grammar)
 		{
 			// Create compiler knowledge
 			CompilationContext compilerInfo = grammar.BuildUncompiled();

@@ -3,7 +3,6 @@ namespace QuaneniaSoftware.Internal
 	using System;
 	using System.Collections.Generic;
 	using System.Text;
-	using GRAMMAR_NODE = QuaneniaSoftware.Internal.IGrammarNode;
 	using SR = QuaneniaSoftware.Products.Text.LLParser.SR;
 	using SRName = QuaneniaSoftware.Products.Text.LLParser.SRName;
     using QuaneniaSoftware.Text.Parsing.LLParser;
@@ -18,7 +17,7 @@ namespace QuaneniaSoftware.Internal
         /// </summary>
         /// <param name="visitedObjects">The objects that have already been visited.</param>
         /// <param name="node">The node to visit.</param>
-        private void VisitNode(Dictionary<GRAMMAR_NODE, GRAMMAR_NODE> visitedObjects, GRAMMAR_NODE node)
+        private void VisitNode(Dictionary<IGrammarNode, IGrammarNode> visitedObjects, IGrammarNode node)
         {
             // Null roots are ignored, so visiting nothing yields an empty context.
             if (node == null)
@@ -44,7 +43,7 @@ namespace QuaneniaSoftware.Internal
                 OnNodeVisited(node);
 
                 // Visit each child
-                foreach (GRAMMAR_NODE child in node.Children)
+                foreach (IGrammarNode child in node.Children)
                 {
                     // Null children are skipped rather than visited.
                     if (child != null)
@@ -61,7 +60,7 @@ namespace QuaneniaSoftware.Internal
         /// Occurs after all of a node's children have been visited.
         /// </summary>
         /// <param name="node">The grammar node being visited.</param>
-        protected virtual void OnNodeLeft(GRAMMAR_NODE node)
+        protected virtual void OnNodeLeft(IGrammarNode node)
         {
         }
 
@@ -69,7 +68,7 @@ namespace QuaneniaSoftware.Internal
         /// Occurs when a node is visited, before any of its children are visited.
         /// </summary>
         /// <param name="node">The grammar node being visited.</param>
-        protected virtual void OnNodeVisited(GRAMMAR_NODE node)
+        protected virtual void OnNodeVisited(IGrammarNode node)
         {
         }
 
@@ -77,11 +76,11 @@ namespace QuaneniaSoftware.Internal
         /// Visits each node beginning at the specified node.
         /// </summary>
         /// <param name="rootNode">The root node.</param>
-        public void Visit(GRAMMAR_NODE rootNode)
+        public void Visit(IGrammarNode rootNode)
         {
             // Initialize the node list.  This will ensure only unique nodes are visited even if
             // the node data structure is a cyclic graph rather than a tree.
-            VisitNode(new Dictionary<GRAMMAR_NODE, GRAMMAR_NODE>(), rootNode);
+            VisitNode(new Dictionary<IGrammarNode, IGrammarNode>(), rootNode);
         }
     }
 }
