@@ -241,7 +241,7 @@ namespace QuaneniaSoftware.Internal
         {
             // The tracking modes are fixed at creation. A line-based range may still change its
             // stored range and version when translated to a snapshot.
-            return (ITextVersionRange) new TrackedVersionRange(this, textRange, trackingModes);
+            return new TrackedVersionRange(this, textRange, trackingModes);
         }
 
         /// <summary>
