@@ -143,8 +143,8 @@ namespace QuaneniaSoftware.Internal
 			// The right child has no line breaks, so the line runs to the end of this node.
 			if (lineIndex >= this.subtreeLineCount)
 				return new QuaneniaSoftware.Text.TextRange(startOffset, this.length);
-			QuaneniaSoftware.Text.TextRange textRange2 = this.rightChild.GetLineTextRange(0);
-			return new QuaneniaSoftware.Text.TextRange(startOffset, this.leftChild.Length + textRange2.EndOffset);
+			QuaneniaSoftware.Text.TextRange rightFirstLineRange = this.rightChild.GetLineTextRange(0);
+			return new QuaneniaSoftware.Text.TextRange(startOffset, this.leftChild.Length + rightFirstLineRange.EndOffset);
 		}
 
 		public sealed override bool IsLeaf()

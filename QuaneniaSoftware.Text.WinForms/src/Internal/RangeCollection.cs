@@ -4,9 +4,9 @@ namespace QuaneniaSoftware.Internal
 {
 	internal class RangeCollection : QuaneniaSoftware.Text.ITextPositionRangeCollection
 	{
-		public RangeCollection(QuaneniaSoftware.Text.TextPositionRange e)
+		public RangeCollection(QuaneniaSoftware.Text.TextPositionRange positionRange)
 		{
-			range = e;
+			range = positionRange;
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
@@ -18,19 +18,19 @@ namespace QuaneniaSoftware.Internal
 		/// Negative results are complements of an insertion index: -1 is ~0 (before the range), -2
 		/// is ~1 (after it).
 		/// </summary>
-		public int BinarySearch(QuaneniaSoftware.Text.TextPosition e)
+		public int BinarySearch(QuaneniaSoftware.Text.TextPosition position)
 		{
-			if (e < range.FirstPosition)
+			if (position < range.FirstPosition)
 			{
 				return -1;
 			}
-			if (e == range.FirstPosition)
+			if (position == range.FirstPosition)
 			{
 				return 0;
 			}
 			// The end is exclusive, so a position equal to LastPosition falls after the range and
 			// yields -2.
-			if (e < range.LastPosition)
+			if (position < range.LastPosition)
 			{
 				return 0;
 			}
