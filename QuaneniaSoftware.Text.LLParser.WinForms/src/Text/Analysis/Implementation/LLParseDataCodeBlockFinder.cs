@@ -21,23 +21,23 @@ namespace QuaneniaSoftware.Text.Analysis.Implementation
 		/// Returns the deepest node at the offset, falls back to the root when none is found, and
 		/// returns null only when there is no parse data or no AST.
 		/// </summary>
-		private IAstNode GetAstNode(ILLParseData e, TextSnapshotOffset t)
+		private IAstNode GetAstNode(ILLParseData parseData, TextSnapshotOffset offset)
 		{
-			if (e != null)
+			if (parseData != null)
 			{
-				if (e.Ast != null)
+				if (parseData.Ast != null)
 				{
 					// The offset is moved into the parse data's snapshot first, because the AST
 					// offsets refer to that snapshot, not the caller's.
-					TextSnapshotOffset snapshotOffset = TranslateToParseDataSnapshot(e, t);
-					IAstNode result1 = e.Ast.FindDescendantNode((int)snapshotOffset);
-					if (result1 != null)
+					TextSnapshotOffset snapshotOffset = TranslateToParseDataSnapshot(parseData, offset);
+					IAstNode node = parseData.Ast.FindDescendantNode((int)snapshotOffset);
+					if (node != null)
 					{
-						return result1;
+						return node;
 					}
 					else
 					{
-						return e.Ast;
+						return parseData.Ast;
 					}
 				}
 			}
