@@ -78,8 +78,7 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Debugging.Implementation
 			this.state.GetSession().Run(this);
 			if (this.state.ParserState != null)
 			{
-				ITokenReader tokenReader2 = this.state.ParserState.TokenReader;
-				bool isAtEnd = tokenReader2.IsAtEnd;
+				bool isAtEnd = this.state.ParserState.TokenReader.IsAtEnd;
 			}
 		}
 
