@@ -218,7 +218,7 @@ internal class AstNodeBuilder : IAstNodeBuilder
 		AstNodeMatchList astNodeMatches = currentMatches;
 		currentMatches = matchLists[--stackIndex];
 		astNodeMatches.EndOffset = offset;
-		// The node is built by eO(), but IsList is still read from TreeConstructor below.
+		// The node is built by AutoCreateStandardTreeConstructor(), but IsList is still read from TreeConstructor below.
 		IAstNode astNode = production.AutoCreateStandardTreeConstructor().CreateNode(astNodeMatches);
 		if (astNode == null)
 		{

@@ -143,7 +143,7 @@ namespace QuaneniaSoftware.Internal
             if (ebnfProduction.PatternExpression != null)
             {
                 bool hasPhrase = this.HasPhrase(ebnfProduction.PatternExpression);
-                // A bare symbol, or a production whose rh() is true, is written without its own
+                // A bare symbol, or a production whose HasDefaultTreeConstructor() is true, is written without its own
                 // parentheses.
                 bool isBracing = !ebnfProduction.HasDefaultTreeConstructor() && (!(ebnfProduction.PatternExpression is EbnfSymbol));
                 string treeConstructorText = ebnfProduction.TreeConstructor == null ? "<unknown>" : ebnfProduction.TreeConstructor.ToEbnfString() ?? string.Empty;

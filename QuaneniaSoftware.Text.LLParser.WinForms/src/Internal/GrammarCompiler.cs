@@ -343,7 +343,7 @@ namespace QuaneniaSoftware.Internal
                     productionContext.termContext = context;
                     productionContext.production = (EbnfProduction)productionContext.termContext.term;
                     // A production gets tree-building wrapping only when a stage is active and
-                    // ns() returns false. When it is wrapped, -75 opens it and the -40 block
+                    // HasNoTreeConstructor() returns false. When it is wrapped, -75 opens it and the -40 block
                     // chooses between building the node and the -45/-76 end marker.
                     if((this.state.Stage == ParseStage.None) || (productionContext.production.HasNoTreeConstructor()))
                     {
