@@ -51,12 +51,12 @@ namespace QuaneniaSoftware
 							// the set at once and gives an empty class.
 							while (i < wildcardPattern.Length)
 							{
-								char c2 = wildcardPattern[i];
-								if (c2 == ']')
+								char setCharacter = wildcardPattern[i];
+								if (setCharacter == ']')
 								{
 									break;
 								}
-								charClass.Add(c2);
+								charClass.Add(setCharacter);
 								i++;
 							}
 							if (isNegated)
