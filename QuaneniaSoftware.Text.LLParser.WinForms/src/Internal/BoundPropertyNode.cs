@@ -94,28 +94,28 @@ namespace QuaneniaSoftware.Internal {
 				if (!string.IsNullOrEmpty(memberExpression.Member.Name)) {
 					this.subTreePropertyName = memberExpression.Member.Name;
 				}
-				PropertyInfo propertyInfo2 = memberExpression.Member as PropertyInfo;
-				if (propertyInfo2 != null) {
-					MethodInfo getMethod2 = propertyInfo2.GetGetMethod();
-					if (getMethod2 != null) {
-						this.subTreePropertyGetter = (Func<T, U>)Delegate.CreateDelegate(typeof(Func<T, U>), getMethod2);
+				PropertyInfo subTreePropertyInfo = memberExpression.Member as PropertyInfo;
+				if (subTreePropertyInfo != null) {
+					MethodInfo subTreeGetMethod = subTreePropertyInfo.GetGetMethod();
+					if (subTreeGetMethod != null) {
+						this.subTreePropertyGetter = (Func<T, U>)Delegate.CreateDelegate(typeof(Func<T, U>), subTreeGetMethod);
 					} else {
 						throw new ArgumentException(SR.GetString(SRName.ExPropertyConstructionNodeNoPublicPropertyGetter, new object[]
 						{
 							typeof(T).Name,
-							propertyInfo2.Name
+							subTreePropertyInfo.Name
 						}), "subTreePropertyExpression");
 					}
-					MethodInfo setMethod2 = propertyInfo2.GetSetMethod();
-					if (setMethod2 != null) {
-						this.subTreePropertySetter = (Action<T, U>)Delegate.CreateDelegate(typeof(Action<T, U>), setMethod2);
+					MethodInfo subTreeSetMethod = subTreePropertyInfo.GetSetMethod();
+					if (subTreeSetMethod != null) {
+						this.subTreePropertySetter = (Action<T, U>)Delegate.CreateDelegate(typeof(Action<T, U>), subTreeSetMethod);
 						// Returning here is the only way the constructor completes.
 						return;
 					}
 					throw new ArgumentException(SR.GetString(SRName.ExPropertyConstructionNodeNoPublicPropertySetter, new object[]
 					{
 						typeof(T).Name,
-						propertyInfo2.Name
+						subTreePropertyInfo.Name
 					}), "subTreePropertyExpression");
 				} else {
 					throw new ArgumentException(SR.GetString(SRName.ExPropertyConstructionNodeNotProperty, new object[]
@@ -137,13 +137,13 @@ namespace QuaneniaSoftware.Internal {
 		/// accepted. Null means nothing is converted.
 		/// </summary>
 		private BoundPropertyNode<U, T>.NodePair CreatePair(IAstNode node) {
-			T t = node as T;
-			if (t != null) {
-				T t2 = this.subTreePropertyGetter(t) as T;
-				if (t2 != null && (this.subConvertedNodeTestPredicate == null || this.subConvertedNodeTestPredicate(t, t2))) {
+			T sourceNode = node as T;
+			if (sourceNode != null) {
+				T targetNode = this.subTreePropertyGetter(sourceNode) as T;
+				if (targetNode != null && (this.subConvertedNodeTestPredicate == null || this.subConvertedNodeTestPredicate(sourceNode, targetNode))) {
 					NodePair pair = new NodePair();
-					pair.SourceNode = t;
-					pair.TargetNode = t2;
+					pair.SourceNode = sourceNode;
+					pair.TargetNode = targetNode;
 					return pair;
 				}
 			}

@@ -64,8 +64,8 @@ namespace QuaneniaSoftware.Internal {
 					defaultAstNode.StartOffset = current.Node.StartOffset;
 					defaultAstNode.EndOffset = current.Node.EndOffset;
 					defaultAstNode.Value = current.Node.Value;
-					foreach (IAstNode current2 in current.Node.Children) {
-						this.CollectNodes(defaultAstNode, 0, current2);
+					foreach (IAstNode child in current.Node.Children) {
+						this.CollectNodes(defaultAstNode, 0, child);
 					}
 					return defaultAstNode;
 				}
