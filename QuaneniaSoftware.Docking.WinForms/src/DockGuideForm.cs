@@ -11,7 +11,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
     internal class DockGuideForm : NoActivateForm
     {
         // Placeholder markup: the guide glyphs are not in this source. The pieces join with the colours into a drawing
-        // that loads and draws nothing, so a guide button shows its background and border only (DECISIONS.md section 5).
+        // that loads and draws nothing, so a guide button shows its background and border only.
         private const string GuideXamlStart = "<DrawingGroup ButtonBack=\"";
         private const string GuideXamlButtonBorder = "\" ButtonBorder=\"";
         private const string GuideXamlGlyphBack = "\" GlyphBack=\"";
