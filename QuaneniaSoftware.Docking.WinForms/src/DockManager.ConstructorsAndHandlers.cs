@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using QuaneniaSoftware.Products.Docking;
 using QuaneniaSoftware.UI.WinForms.Controls.Commands;
+using QuaneniaSoftware.Win32;
 
 namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 {
@@ -148,8 +149,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// swallowed.
 			switch (m.Msg)
 			{
-				case 0x0100: // WM_KEYDOWN
-				case 0x0104: // WM_SYSKEYDOWN
+				case NativeMethods.WM_KEYDOWN:
+				case NativeMethods.WM_SYSKEYDOWN:
 					if (this.initialBlipKeys != Keys.None)
 					{
 						// The low 16 bits of WParam hold the virtual key code, so the cast yields
@@ -209,8 +210,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						return true;
 					}
 					break;
-				case 0x0101: // WM_KEYUP
-				case 0x0105: // WM_SYSKEYUP
+				case NativeMethods.WM_KEYUP:
+				case NativeMethods.WM_SYSKEYUP:
 					if (this.initialBlipKeys != Keys.None)
 					{
 						// The form only closes once every one of the initial modifier keys has
@@ -220,7 +221,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						return true;
 					}
 					break;
-				case 0x0200: // WM_MOUSEMOVE
+				case NativeMethods.WM_MOUSEMOVE:
 					if (this.hoverTimer != null)
 					{
 						var bounds = Rectangle.Empty;
@@ -256,9 +257,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 						}
 					}
 					break;
-				case 0x0201: // WM_LBUTTONDOWN
-				case 0x0204: // WM_RBUTTONDOWN
-				case 0x0207: // WM_MBUTTONDOWN
+				case NativeMethods.WM_LBUTTONDOWN:
+				case NativeMethods.WM_RBUTTONDOWN:
+				case NativeMethods.WM_MBUTTONDOWN:
 					if (this.initialBlipKeys != Keys.None)
 					{
 						// If the mouse was clicked outside the nav form, close it...
