@@ -570,7 +570,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 
 		/// <summary>Undocks this container.</summary>
 		public override void Undock() {
-			this.DockManager.UndockTo(this.ToolWindows.OfType<ToolWindow>().ToArray(), Rectangle.Empty, true, this.SelectedToolWindow as ToolWindow, false);
+			this.DockManager.UndockTo(this.ToolWindows.OfType<ToolWindow>().ToArray(), Rectangle.Empty, true, this.SelectedToolWindow, false);
 		}
 
 		/// <summary>Updates the title bar.</summary>

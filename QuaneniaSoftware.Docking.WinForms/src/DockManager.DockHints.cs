@@ -182,7 +182,7 @@ public partial class DockManager : Component, IDockObject, System.Windows.Forms.
 
 		// Tab strip bounds are client coordinates and are converted to screen coordinates before
 		// use.
-		var bounds = ((Control)tabbedMdiContainer).RectangleToScreen(tabbedMdiContainer.TabStripBounds(false));
+		var bounds = tabbedMdiContainer.RectangleToScreen(tabbedMdiContainer.TabStripBounds(false));
 		DockStyle dockStyle;
 		if (orientation.HasValue) {
 			dockStyle = DockStyle.None;

@@ -211,7 +211,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									// container.
 									if (targetDockObject.DockObjectType == DockObjectType.AutoHideContainer || (targetDockObject.DockObjectType == DockObjectType.ToolWindow && ((ToolWindow)targetDockObject).State == ToolWindowState.AutoHide)) {
 										AutoHideTabStripPanel autoHideTabStripPanel;
-										AutoHideTabGroup autoHideTabGroup = (AutoHideTabGroup)null;
+										AutoHideTabGroup autoHideTabGroup = null;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
 											autoHideTabStripPanel = ((ToolWindow)targetDockObject).AutoHideContainer.AutoHideTabStripPanel;
 											autoHideTabGroup = autoHideTabStripPanel.FindTabForToolWindow((ToolWindow)targetDockObject).AutoHideTabGroup;
@@ -369,7 +369,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									int index;
 									if (targetDockObject.DockObjectType == DockObjectType.AutoHideContainer || (targetDockObject.DockObjectType == DockObjectType.ToolWindow && ((ToolWindow)targetDockObject).State == ToolWindowState.AutoHide)) {
 										AutoHideTabStripPanel autoHideTabStripPanel;
-										AutoHideTabGroup autoHideTabGroup = (AutoHideTabGroup)null;
+										AutoHideTabGroup autoHideTabGroup = null;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
 											autoHideTabStripPanel = ((ToolWindow)targetDockObject).AutoHideContainer.AutoHideTabStripPanel;
 											autoHideTabGroup = autoHideTabStripPanel.FindTabForToolWindow((ToolWindow)targetDockObject).AutoHideTabGroup;

@@ -144,7 +144,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                     // The neighbour must be active, auto-hidden, and on the same root edge as the
                     // saved state. Otherwise, attaching would move this window to a different side
                     // of the host.
-                    if ((adjoiningToolWindow != null) && (adjoiningToolWindow.Active) && (adjoiningToolWindow.State == ToolWindowState.AutoHide) && (((Control)adjoiningToolWindow.AutoHideContainer.AutoHideTabStripPanel).Dock == stateInfo.RootDock)) {
+                    if ((adjoiningToolWindow != null) && (adjoiningToolWindow.Active) && (adjoiningToolWindow.State == ToolWindowState.AutoHide) && (adjoiningToolWindow.AutoHideContainer.AutoHideTabStripPanel.Dock == stateInfo.RootDock)) {
                         // Attach puts the window after the neighbour, because the neighbour was
                         // recorded as coming before it.
                         toolWindow.DockTo(adjoiningToolWindow, DockOperationType.Attach);
@@ -155,7 +155,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 // Try docking to an AttachedToBefore tool window
                 for (Int32 toolWindowIndex = 0; toolWindowIndex < stateInfo.AttachedToBefore.Count; toolWindowIndex++) {
                     adjoiningToolWindow = this.ToolWindows.GetToolWindowFromGuid(stateInfo.AttachedToBefore[toolWindowIndex]);
-                    if ((adjoiningToolWindow != null) && (adjoiningToolWindow.Active) && (adjoiningToolWindow.State == ToolWindowState.AutoHide) && (((Control)adjoiningToolWindow.AutoHideContainer.AutoHideTabStripPanel).Dock == stateInfo.RootDock)) {
+                    if ((adjoiningToolWindow != null) && (adjoiningToolWindow.Active) && (adjoiningToolWindow.State == ToolWindowState.AutoHide) && (adjoiningToolWindow.AutoHideContainer.AutoHideTabStripPanel.Dock == stateInfo.RootDock)) {
                         toolWindow.DockTo(adjoiningToolWindow, DockOperationType.AttachBefore);
                         return;
                     }

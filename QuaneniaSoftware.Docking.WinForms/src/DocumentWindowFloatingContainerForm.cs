@@ -109,7 +109,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// TitleBarText is preferred. The control's own Text is the fallback when it is null.
 			this.Text = this.DocumentWindow?.TitleBarText ?? ((Control)this.DocumentWindow)?.Text;
-			Icon icon = (Icon)null;
+			Icon icon = null;
 			if (this.DocumentWindow != null)
 			{
 				Image image = this.DocumentWindow.GetImage();
@@ -128,7 +128,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				if (flag && image != null)
 					image.Dispose();
 			}
-			((Form)this).Icon = icon;
+			this.Icon = icon;
 		}
 
 		public override void DpiScaleChanged(SizeF scaleFactor)
@@ -178,8 +178,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		protected override void OnControlRemoved(ControlEventArgs e)
 		{
 			base.OnControlRemoved(e);
-			this.Text = (string)null;
-			((Form)this).Icon = (Icon)null;
+			this.Text = null;
+			this.Icon = null;
 		}
 
 		protected override void OnDeactivate(EventArgs e)

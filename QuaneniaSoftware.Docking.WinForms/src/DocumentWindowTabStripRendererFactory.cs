@@ -13,18 +13,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			switch (UIRendererManager.ColorScheme.ColorSchemeType)
 			{
 				case WindowsColorSchemeType.WindowsClassic:
-					return (IUIRenderer)new WindowsClassicDocumentWindowTabStripRenderer();
+					return new WindowsClassicDocumentWindowTabStripRenderer();
 				case WindowsColorSchemeType.VisualStudioClassic:
-					return (IUIRenderer)new VisualStudioClassicDocumentWindowTabStripRenderer();
+					return new VisualStudioClassicDocumentWindowTabStripRenderer();
 				case WindowsColorSchemeType.VisualStudio:
-					return (IUIRenderer)new VisualStudioDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
+					return new VisualStudioDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
 				// Metro and MetroDark share one renderer. It takes the scheme to get its colours.
 				case WindowsColorSchemeType.Metro:
 				case WindowsColorSchemeType.MetroDark:
-					return (IUIRenderer)new MetroDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
+					return new MetroDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
 				// Any other scheme type falls back to the Office classic renderer.
 				default:
-					return (IUIRenderer)new OfficeClassicDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
+					return new OfficeClassicDocumentWindowTabStripRenderer(UIRendererManager.ColorScheme);
 			}
 		}
 	}

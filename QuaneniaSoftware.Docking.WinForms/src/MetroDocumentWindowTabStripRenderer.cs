@@ -44,10 +44,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// reference and leave the subscription attached.
 			if (this.m_tabStripTabHotBackgroundFill != null)
 				this.m_tabStripTabHotBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			this.m_tabStripTabHotBackgroundFill = (BackgroundFill)null;
+			this.m_tabStripTabHotBackgroundFill = null;
 			if (this.m_tabStripTabSelectedUnfocusedBackgroundFill != null)
 				this.m_tabStripTabSelectedUnfocusedBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			this.m_tabStripTabSelectedUnfocusedBackgroundFill = (BackgroundFill)null;
+			this.m_tabStripTabSelectedUnfocusedBackgroundFill = null;
 		}
 
 		/// <summary>Gets the thickness of an accent border.</summary>
@@ -126,7 +126,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			Color color = DrawingHelper.ResolveFirstNonEmptyColor(this.ColorScheme.DocumentWindowTabStripTabHotBack, this.ColorScheme.DocumentWindowTabStripTabBack);
 			if (!color.IsEmpty)
 				return (BackgroundFill)new SolidColorBackgroundFill(color);
-			return (BackgroundFill)null;
+			return null;
 		}
 
 		/// <summary>Creates the default <see cref="TabStripTabSelectedUnfocusedBackgroundFill" /> value to use when reset.</summary>
@@ -138,7 +138,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			Color color = DrawingHelper.ResolveFirstNonEmptyColor(this.ColorScheme.DocumentWindowTabStripTabSelectedUnfocusedBack, this.ColorScheme.DocumentWindowTabStripTabSelectedBack);
 			if (!color.IsEmpty)
 				return (BackgroundFill)new SolidColorBackgroundFill(color);
-			return (BackgroundFill)null;
+			return null;
 		}
 
 		/// <summary>Creates the default <see cref="TabStripTabUnselectedBackgroundFill" /> value to use when reset.</summary>
@@ -150,7 +150,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			Color documentWindowTabStripTabBack = this.ColorScheme.DocumentWindowTabStripTabBack;
 			if (!documentWindowTabStripTabBack.IsEmpty)
 				return (BackgroundFill)new SolidColorBackgroundFill(documentWindowTabStripTabBack);
-			return (BackgroundFill)null;
+			return null;
 		}
 
 		/// <summary>Gets the default margin surrounding a <see cref="TabStripPage" />.</summary>

@@ -35,7 +35,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (!disposing || this.m_tabStripTabHotBackgroundFill == null)
 				return;
 			this.m_tabStripTabHotBackgroundFill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			this.m_tabStripTabHotBackgroundFill = (BackgroundFill)null;
+			this.m_tabStripTabHotBackgroundFill = null;
 		}
 
 		/// <summary>Gets a value indicating whether the separators of an unselected <see cref="TabStripTab" />s should be visible.</summary>
@@ -65,7 +65,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			Color toolWindowTabStripTabHotBack = this.ColorScheme.ToolWindowTabStripTabHotBack;
 			if (!toolWindowTabStripTabHotBack.IsEmpty)
 				return (BackgroundFill)new SolidColorBackgroundFill(toolWindowTabStripTabHotBack);
-			return (BackgroundFill)null;
+			return null;
 		}
 
 		/// <summary>Gets the default value for the <see cref="TabStrip.AreImagesVisible" /> property.</summary>
@@ -227,7 +227,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		protected override BackgroundFill ResolveBackgroundFill(TabStripTab tabStripTab)
 		{
 			bool hasFlag = tabStripTab.GetDrawState().HasFlag((Enum)UIElementDrawState.Hot);
-			BackgroundFill backgroundFill = (BackgroundFill)null;
+			BackgroundFill backgroundFill = null;
 			// The hot fill applies only to hovered, unselected tabs and never in high contrast
 			// mode. Every other case falls through to the base resolution.
 			if (hasFlag && !tabStripTab.TabStripPage.IsSelected && !TabStripRenderer.IsHighContrast)

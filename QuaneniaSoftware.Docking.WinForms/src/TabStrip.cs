@@ -293,7 +293,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// Nothing is scrolled while the owning form is minimized, or while the tab container
 			// has no width or height, because tab bounds are not usable then.
-			Form val = ((Control)page).FindForm();
+			Form val = page.FindForm();
 			if (val == null || val.WindowState != FormWindowState.Minimized)
 			{
 				if (tabContainer.Bounds.Width == 0 || tabContainer.Bounds.Height == 0)
@@ -1285,9 +1285,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (pages.Count > 0 && tabContainer.Bounds.Contains(point))
 			{
 				PointHitTestResult pointHitTestResult = ((IUIElement)tabContainer).HitTest(new PointHitTestParameters(point));
-				if (((HitTestResult)pointHitTestResult).Element != null && ((HitTestResult)pointHitTestResult).Element is TabStripTab)
+				if (pointHitTestResult.Element != null && pointHitTestResult.Element is TabStripTab)
 				{
-					return ((TabStripTab)((HitTestResult)pointHitTestResult).Element).TabStripPage;
+					return ((TabStripTab)pointHitTestResult.Element).TabStripPage;
 				}
 			}
 			return null;

@@ -101,7 +101,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				// A null TitleBarText falls back to the control's Text; an empty string is used as
 				// it is.
 				if (text == null)
-					text = ((System.Windows.Forms.Control)this.TabbedMdiWindow).Text;
+					text = this.TabbedMdiWindow.Text;
 			}
 
 			// Set the text

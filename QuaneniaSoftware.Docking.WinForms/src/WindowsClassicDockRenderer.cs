@@ -1985,7 +1985,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
             Size size = this.DockContainerTitleBarButtonSize;
             var dpiScale = dockContainer.DpiScaleFactor;
 
-            int titleBarButtonHeight = DpiHelper.ScaleInt32((int)size.Height, dpiScale);
+            int titleBarButtonHeight = DpiHelper.ScaleInt32(size.Height, dpiScale);
             int titleBarTextPadding = DpiHelper.ScaleInt32(this.DockContainerTitleBarTextPadding, dpiScale);
 
             int outerMargin = DpiHelper.ScaleInt32(this.DockContainerTitleBarOuterMargin, dpiScale);
