@@ -3,6 +3,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 	using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
 	using System.Windows.Forms;
 	using QuaneniaSoftware.UI.WinForms;
+	using QuaneniaSoftware.Win32;
 
 	/// <summary>
 	/// Represents a form with navigation controls that enable selecting between two or more <see cref="ToolWindow"/> instances.
@@ -79,7 +80,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				CreateParams createParams = base.CreateParams;
 				// WS_EX_NOACTIVATE keeps focus in the window the user is cycling from while the
 				// popup is shown, so key handling stays with the owner.
-				createParams.ExStyle |= 0x08000000; // WS_EX_NOACTIVATE
+				createParams.ExStyle |= NativeMethods.WS_EX_NOACTIVATE;
 				// CS_DROPSHADOW is only added on XP or later; the drop shadow class style is not
 				// available on earlier releases.
 				if (EnvironmentHelper.IsWindowsMinimumRelease(WindowsRelease.WindowsXPOrHigher))

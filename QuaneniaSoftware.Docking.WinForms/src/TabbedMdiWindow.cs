@@ -10,6 +10,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
     using QuaneniaSoftware.UI.WinForms.Drawing;
     using QuaneniaSoftware.UI.WinForms.Controls.Primitives;
     using QuaneniaSoftware.Products.Docking;
+    using QuaneniaSoftware.Win32;
 
     /// <summary>
     /// Represents a tabbed document window.
@@ -971,7 +972,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
             // starting from the current active control and wrapping around, before the base
             // handling runs. Nested controls are included and only tab stops count. Without this
             // step the container itself would keep focus instead of one of its children.
-            if (m.Msg == 7)
+            if (m.Msg == NativeMethods.WM_SETFOCUS)
             {
                 // Forward focus to next child control via tab order instead
                 base.SelectNextControl(base.ActiveControl, true, true, true, false);
