@@ -171,14 +171,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			((ILogicalTreeNode)this).Children.Add(buttonContainer);
 			// Links are added for all four commands up front, so buttons created later by the
 			// visibility and overflow properties can find their link by command.
-			CommandLink item = new CommandLink(closeCommand);
-			commandLinks.Add(item);
-			CommandLink item2 = new CommandLink(optionsCommand);
-			commandLinks.Add(item2);
-			CommandLink item3 = new CommandLink(scrollBackwardCommand);
-			commandLinks.Add(item3);
-			CommandLink item4 = new CommandLink(scrollForwardCommand);
-			commandLinks.Add(item4);
+			CommandLink closeCommandLink = new CommandLink(closeCommand);
+			commandLinks.Add(closeCommandLink);
+			CommandLink optionsCommandLink = new CommandLink(optionsCommand);
+			commandLinks.Add(optionsCommandLink);
+			CommandLink scrollBackwardCommandLink = new CommandLink(scrollBackwardCommand);
+			commandLinks.Add(scrollBackwardCommandLink);
+			CommandLink scrollForwardCommandLink = new CommandLink(scrollForwardCommand);
+			commandLinks.Add(scrollForwardCommandLink);
 			// The page collection wraps the control collection, so adding a page also adds it as a
 			// child control.
 			pages = new TabStripPageCollection(base.Controls);
@@ -293,8 +293,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// Nothing is scrolled while the owning form is minimized, or while the tab container
 			// has no width or height, because tab bounds are not usable then.
-			Form val = page.FindForm();
-			if (val == null || val.WindowState != FormWindowState.Minimized)
+			Form form = page.FindForm();
+			if (form == null || form.WindowState != FormWindowState.Minimized)
 			{
 				if (tabContainer.Bounds.Width == 0 || tabContainer.Bounds.Height == 0)
 				{
@@ -307,7 +307,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				{
 					// The tab is kept at least this many logical pixels (15 at 100% scaling) away
 					// from each end of the tab container, so a neighbour tab stays partly visible.
-					int num = ((IDpiAwareElement)this).ScaleLogicalValue(15);
+					int edgeMargin = ((IDpiAwareElement)this).ScaleLogicalValue(15);
 					if (Orientation == Orientation.Horizontal)
 					{
 						if (RightToLeft == RightToLeft.Yes)
@@ -315,20 +315,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							// A tab too wide to fit with both margins is centred instead. For
 							// example, with a container 200 wide and a tab 180 wide, it is placed
 							// 10 pixels in from the edge.
-							if (page.Tab.Bounds.Width + 2 * num > tabContainer.Bounds.Width)
+							if (page.Tab.Bounds.Width + 2 * edgeMargin > tabContainer.Bounds.Width)
 							{
 								// In right-to-left layout, tabs run from the right edge, so the
 								// offset is adjusted in the opposite direction from left-to-right.
-								int num2 = tabContainer.Bounds.Right - (tabContainer.Bounds.Width - page.Tab.Bounds.Width) / 2;
-								tabContainer.Offset -= num2 - page.Tab.Bounds.Right;
+								int centeredRight = tabContainer.Bounds.Right - (tabContainer.Bounds.Width - page.Tab.Bounds.Width) / 2;
+								tabContainer.Offset -= centeredRight - page.Tab.Bounds.Right;
 							}
-							else if (page.Tab.Bounds.Right > tabContainer.Bounds.Right - num)
+							else if (page.Tab.Bounds.Right > tabContainer.Bounds.Right - edgeMargin)
 							{
-								tabContainer.Offset -= tabContainer.Bounds.Right - num - page.Tab.Bounds.Right;
+								tabContainer.Offset -= tabContainer.Bounds.Right - edgeMargin - page.Tab.Bounds.Right;
 							}
-							else if (page.Tab.Bounds.Left < tabContainer.Bounds.Left + num)
+							else if (page.Tab.Bounds.Left < tabContainer.Bounds.Left + edgeMargin)
 							{
-								tabContainer.Offset -= tabContainer.Bounds.Left + num - page.Tab.Bounds.Left;
+								tabContainer.Offset -= tabContainer.Bounds.Left + edgeMargin - page.Tab.Bounds.Left;
 							}
 							else if (pages.Count > 0)
 							{
@@ -336,65 +336,65 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								// both ends of the row. If both gaps are on the side opposite the
 								// alignment setting, the row is shifted back by the smaller gap to
 								// remove empty space without pushing the other end out of view.
-								int num3 = pages[pages.Count - 1].Tab.Bounds.Left - tabContainer.Bounds.Left;
-								int num4 = pages[0].Tab.Bounds.Right - tabContainer.Bounds.Right;
+								int lastTabGap = pages[pages.Count - 1].Tab.Bounds.Left - tabContainer.Bounds.Left;
+								int firstTabGap = pages[0].Tab.Bounds.Right - tabContainer.Bounds.Right;
 								// Near alignment closes positive gaps; far alignment closes
 								// negative gaps. Mixed signs mean the row overflows at one end
 								// only, so it is left as is.
-								if ((!tabsAlignNear && num3 < 0 && num4 < 0) || (tabsAlignNear && num3 > 0 && num4 > 0))
+								if ((!tabsAlignNear && lastTabGap < 0 && firstTabGap < 0) || (tabsAlignNear && lastTabGap > 0 && firstTabGap > 0))
 								{
-									tabContainer.Offset -= Math.Min(num3, num4);
+									tabContainer.Offset -= Math.Min(lastTabGap, firstTabGap);
 								}
 							}
 						}
-						else if (page.Tab.Bounds.Width + 2 * num > tabContainer.Bounds.Width)
+						else if (page.Tab.Bounds.Width + 2 * edgeMargin > tabContainer.Bounds.Width)
 						{
-							int num5 = tabContainer.Bounds.Left + (tabContainer.Bounds.Width - page.Tab.Bounds.Width) / 2;
-							tabContainer.Offset += num5 - page.Tab.Bounds.Left;
+							int centeredLeft = tabContainer.Bounds.Left + (tabContainer.Bounds.Width - page.Tab.Bounds.Width) / 2;
+							tabContainer.Offset += centeredLeft - page.Tab.Bounds.Left;
 						}
-						else if (page.Tab.Bounds.Left < tabContainer.Bounds.Left + num)
+						else if (page.Tab.Bounds.Left < tabContainer.Bounds.Left + edgeMargin)
 						{
-							tabContainer.Offset += tabContainer.Bounds.Left + num - page.Tab.Bounds.Left;
+							tabContainer.Offset += tabContainer.Bounds.Left + edgeMargin - page.Tab.Bounds.Left;
 						}
-						else if (page.Tab.Bounds.Right > tabContainer.Bounds.Right - num)
+						else if (page.Tab.Bounds.Right > tabContainer.Bounds.Right - edgeMargin)
 						{
-							tabContainer.Offset += tabContainer.Bounds.Right - num - page.Tab.Bounds.Right;
+							tabContainer.Offset += tabContainer.Bounds.Right - edgeMargin - page.Tab.Bounds.Right;
 						}
 						else if (pages.Count > 0)
 						{
 							// For left-to-right horizontal tabs, a positive value means empty
 							// space after the last tab, and the first tab scrolled past the left
 							// edge.
-							int num6 = tabContainer.Bounds.Right - pages[pages.Count - 1].Tab.Bounds.Right;
-							int num7 = tabContainer.Bounds.Left - pages[0].Tab.Bounds.Left;
-							if ((!tabsAlignNear && num6 < 0 && num7 < 0) || (tabsAlignNear && num6 > 0 && num7 > 0))
+							int lastTabGap = tabContainer.Bounds.Right - pages[pages.Count - 1].Tab.Bounds.Right;
+							int firstTabGap = tabContainer.Bounds.Left - pages[0].Tab.Bounds.Left;
+							if ((!tabsAlignNear && lastTabGap < 0 && firstTabGap < 0) || (tabsAlignNear && lastTabGap > 0 && firstTabGap > 0))
 							{
-								tabContainer.Offset += Math.Min(num6, num7);
+								tabContainer.Offset += Math.Min(lastTabGap, firstTabGap);
 							}
 						}
 					}
-					else if (page.Tab.Bounds.Height + 2 * num > tabContainer.Bounds.Height)
+					else if (page.Tab.Bounds.Height + 2 * edgeMargin > tabContainer.Bounds.Height)
 					{
-						int num8 = tabContainer.Bounds.Top + (tabContainer.Bounds.Height - page.Tab.Bounds.Height) / 2;
-						tabContainer.Offset += num8 - page.Tab.Bounds.Top;
+						int centeredTop = tabContainer.Bounds.Top + (tabContainer.Bounds.Height - page.Tab.Bounds.Height) / 2;
+						tabContainer.Offset += centeredTop - page.Tab.Bounds.Top;
 					}
-					else if (page.Tab.Bounds.Top < tabContainer.Bounds.Top + num)
+					else if (page.Tab.Bounds.Top < tabContainer.Bounds.Top + edgeMargin)
 					{
-						tabContainer.Offset += tabContainer.Bounds.Top + num - page.Tab.Bounds.Top;
+						tabContainer.Offset += tabContainer.Bounds.Top + edgeMargin - page.Tab.Bounds.Top;
 					}
-					else if (page.Tab.Bounds.Bottom > tabContainer.Bounds.Bottom - num)
+					else if (page.Tab.Bounds.Bottom > tabContainer.Bounds.Bottom - edgeMargin)
 					{
-						tabContainer.Offset += tabContainer.Bounds.Bottom - num - page.Tab.Bounds.Bottom;
+						tabContainer.Offset += tabContainer.Bounds.Bottom - edgeMargin - page.Tab.Bounds.Bottom;
 					}
 					else if (pages.Count > 0)
 					{
 						// Vertical tabs use the same end-gap rule on the Y axis, and right-to-left
 						// mirroring does not apply to them.
-						int num9 = tabContainer.Bounds.Bottom - pages[pages.Count - 1].Tab.Bounds.Bottom;
-						int num10 = tabContainer.Bounds.Top - pages[0].Tab.Bounds.Top;
-						if ((!tabsAlignNear && num9 < 0 && num10 < 0) || (tabsAlignNear && num9 > 0 && num10 > 0))
+						int lastTabGap = tabContainer.Bounds.Bottom - pages[pages.Count - 1].Tab.Bounds.Bottom;
+						int firstTabGap = tabContainer.Bounds.Top - pages[0].Tab.Bounds.Top;
+						if ((!tabsAlignNear && lastTabGap < 0 && firstTabGap < 0) || (tabsAlignNear && lastTabGap > 0 && firstTabGap > 0))
 						{
-							tabContainer.Offset += Math.Min(num9, num10);
+							tabContainer.Offset += Math.Min(lastTabGap, firstTabGap);
 						}
 					}
 				}
@@ -451,15 +451,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <returns>A <see cref="T:QuaneniaSoftware.UI.WinForms.Controls.Docking.TabStripPage" />, or <c>null</c> if none was found.</returns>
 		internal TabStripPage FindPreviousActivePage(int startIndex)
 		{
-			int num = startIndex;
+			int i = startIndex;
 			// startIndex must be below Count, because it is used to index pages directly.
-			while (num >= 0)
+			while (i >= 0)
 			{
-				if (pages[num].Active)
+				if (pages[i].Active)
 				{
-					return pages[num];
+					return pages[i];
 				}
-				num--;
+				i--;
 			}
 			return null;
 		}
@@ -475,14 +475,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// matches; a null page or control returns null.
 			if (page != null)
 			{
-				Control val = control;
-				while (val != null)
+				Control ancestor = control;
+				while (ancestor != null)
 				{
-					if (val == page)
+					if (ancestor == page)
 					{
 						return new WeakReference(control);
 					}
-					val = val.Parent;
+					ancestor = ancestor.Parent;
 				}
 			}
 			return null;
@@ -555,15 +555,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// The dragged tab is always the selected page's tab, so its current slot in the tab
 			// container is compared with the page index under the pointer; when both match,
 			// nothing moves and false is returned.
-			int num = ((ILogicalTreeNode)tabContainer).Children.IndexOf(selectedPage.Tab);
-			int num2 = pages.IndexOf(tabStripTab.TabStripPage);
-			if (num == num2)
+			int tabIndex = ((ILogicalTreeNode)tabContainer).Children.IndexOf(selectedPage.Tab);
+			int targetIndex = pages.IndexOf(tabStripTab.TabStripPage);
+			if (tabIndex == targetIndex)
 			{
 				return false;
 			}
 			// The tab is reordered inside the tab container only; the page collection is synced
 			// later by InternalDragTerminate.
-			MovePageTab(selectedPage, num2);
+			MovePageTab(selectedPage, targetIndex);
 			if (autoInternalDragDrop)
 			{
 				// Capture is taken again after the reorder so mouse moves and the final mouse-up
@@ -587,11 +587,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// During a drag only the tab container's order changes, and the page collection keeps
 			// its old order, so the page index is the original slot and the tab index is the slot
 			// it was dragged to.
-			int num = pages.IndexOf(selectedPage);
-			int num2 = ((ILogicalTreeNode)tabContainer).Children.IndexOf(selectedPage.Tab);
+			int pageIndex = pages.IndexOf(selectedPage);
+			int tabIndex = ((ILogicalTreeNode)tabContainer).Children.IndexOf(selectedPage.Tab);
 			// If the tab ends where it started, neither order needs changing, and the moved event
 			// is not raised.
-			if (num == num2)
+			if (pageIndex == tabIndex)
 			{
 				return;
 			}
@@ -599,13 +599,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				// On cancel the page is moved back to its original index, so the tab order is
 				// rebuilt to match the unchanged page order.
-				pages.MoveTo(selectedPage, num);
+				pages.MoveTo(selectedPage, pageIndex);
 			}
 			else
 			{
 				// On commit the page collection takes the tab's new slot, which brings both orders
 				// back into step before the moved event is raised.
-				pages.MoveTo(selectedPage, num2);
+				pages.MoveTo(selectedPage, tabIndex);
 			}
 			base.Invalidate(FullInvalidationLevels, AllInvalidationTypes);
 			OnTabStripPageTabMoved(new TabStripPageEventArgs(selectedPage));
@@ -823,12 +823,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				}
 			}
 			TabStripPage previousPage = selectedPage;
-			bool flag = false;
+			bool previousPageContainedFocus = false;
 			if (previousPage != null)
 			{
 				// Focus and the active control are saved before the switch, so focus can move to
 				// the new page and the old page can later restore its last active control.
-				flag = ((Control)previousPage).ContainsFocus;
+				previousPageContainedFocus = ((Control)previousPage).ContainsFocus;
 				// Only a weak reference to the active control is kept, and only when that control
 				// is inside the page, so a closed control is not held alive.
 				previousPage.LastActiveControl = GetDescendantControlWeakReference(previousPage, ((ContainerControl)previousPage).ActiveControl);
@@ -870,7 +870,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				EnsureTabVisible(selectedPage, false);
 				// Focus moves into the new page only if the old page held it, so switching pages
 				// with the mouse does not take focus from elsewhere.
-				if (flag)
+				if (previousPageContainedFocus)
 				{
 					((Control)selectedPage).SelectNextControl(((ContainerControl)selectedPage).ActiveControl, true, true, true, true);
 				}
@@ -922,17 +922,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				enable = false;
 			}
-			int num = commandLinks.IndexOf(scrollBackwardCommand);
-			if (num != -1)
+			int commandLinkIndex = commandLinks.IndexOf(scrollBackwardCommand);
+			if (commandLinkIndex != -1)
 			{
 				// Each scroll button is enabled only when the tabs overflow and the offset can
 				// still move in its direction.
-				commandLinks[num].Enabled = enable && tabContainer.Offset < tabContainer.MaxOffset;
+				commandLinks[commandLinkIndex].Enabled = enable && tabContainer.Offset < tabContainer.MaxOffset;
 			}
-			num = commandLinks.IndexOf(scrollForwardCommand);
-			if (num != -1)
+			commandLinkIndex = commandLinks.IndexOf(scrollForwardCommand);
+			if (commandLinkIndex != -1)
 			{
-				commandLinks[num].Enabled = enable && tabContainer.Offset > tabContainer.MinOffset;
+				commandLinks[commandLinkIndex].Enabled = enable && tabContainer.Offset > tabContainer.MinOffset;
 			}
 			buttonContainer.Invalidate();
 		}
@@ -941,16 +941,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// A change in arranged size is recorded here because only a resize should scroll the
 			// selected tab back into view further down.
-			bool flag = lastArrangeSize != finalSize;
-			if (flag)
+			bool sizeChanged = lastArrangeSize != finalSize;
+			if (sizeChanged)
 			{
 				lastArrangeSize = finalSize;
 			}
 			pageBounds = new Rectangle(default(Point), finalSize);
 			TabStripTabAlignment resolvedTabAlignment = ResolvedTabAlignment;
 			SizeF dpiScaleFactor = base.DpiScaleFactor;
-			int num = DpiHelper.ScaleInt32(RendererResolved.TabStripTabOuterMargin, dpiScaleFactor);
-			int num2 = DpiHelper.ScaleInt32(RendererResolved.TabStripTabInnerMargin, dpiScaleFactor);
+			int tabOuterMargin = DpiHelper.ScaleInt32(RendererResolved.TabStripTabOuterMargin, dpiScaleFactor);
+			int tabInnerMargin = DpiHelper.ScaleInt32(RendererResolved.TabStripTabInnerMargin, dpiScaleFactor);
 			// The tab row is hidden only when there is at most one page and SingleTabVisible is
 			// false. With zero pages the tab row is still shown, but the button row is collapsed.
 			if (pages.Count > 1 || singleTabVisible)
@@ -962,36 +962,36 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				case TabStripTabAlignment.Left:
 					// Left and right tab rows are shortened by the button row height, with a floor
 					// of 0, and the button row is centred across the tab row width at the bottom.
-					tabContainer.Arrange(new Rectangle(pageBounds.Left + num, pageBounds.Top, tabContainer.DesiredSize.Width, Math.Max(0, pageBounds.Height - buttonContainer.DesiredSize.Height)));
+					tabContainer.Arrange(new Rectangle(pageBounds.Left + tabOuterMargin, pageBounds.Top, tabContainer.DesiredSize.Width, Math.Max(0, pageBounds.Height - buttonContainer.DesiredSize.Height)));
 					buttonContainer.Arrange(new Rectangle(tabContainer.Bounds.Left + (tabContainer.ActualWidth - buttonContainer.DesiredSize.Width) / 2, pageBounds.Bottom - buttonContainer.DesiredSize.Height, buttonContainer.DesiredSize.Width, buttonContainer.DesiredSize.Height));
 					// The page area starts after the outer margin, the tab row and the inner
 					// margin. For example, with margins 2 and 3 and a tab row 30 wide, the page
 					// area moves 35 pixels right and narrows by 35.
-					pageBounds.X += num + tabContainer.DesiredSize.Width + num2;
-					pageBounds.Width -= num + tabContainer.DesiredSize.Width + num2;
+					pageBounds.X += tabOuterMargin + tabContainer.DesiredSize.Width + tabInnerMargin;
+					pageBounds.Width -= tabOuterMargin + tabContainer.DesiredSize.Width + tabInnerMargin;
 					break;
 				case TabStripTabAlignment.Right:
-					tabContainer.Arrange(new Rectangle(pageBounds.Right - tabContainer.DesiredSize.Width - num, pageBounds.Top, tabContainer.DesiredSize.Width, Math.Max(0, pageBounds.Height - buttonContainer.DesiredSize.Height)));
+					tabContainer.Arrange(new Rectangle(pageBounds.Right - tabContainer.DesiredSize.Width - tabOuterMargin, pageBounds.Top, tabContainer.DesiredSize.Width, Math.Max(0, pageBounds.Height - buttonContainer.DesiredSize.Height)));
 					buttonContainer.Arrange(new Rectangle(tabContainer.Bounds.Right - (tabContainer.ActualWidth - buttonContainer.DesiredSize.Width) / 2 - buttonContainer.DesiredSize.Width, pageBounds.Bottom - buttonContainer.DesiredSize.Height, buttonContainer.DesiredSize.Width, buttonContainer.DesiredSize.Height));
 					// For right-aligned tabs only the width shrinks, because the page area keeps
 					// its left edge.
-					pageBounds.Width -= num + tabContainer.DesiredSize.Width + num2;
+					pageBounds.Width -= tabOuterMargin + tabContainer.DesiredSize.Width + tabInnerMargin;
 					break;
 				// Default covers Top and any other value. Horizontal tab rows give up the button
 				// row's width to the buttons at the right end, and the buttons are centred
 				// vertically on the tab row.
 				default:
-					tabContainer.Arrange(new Rectangle(pageBounds.Left, pageBounds.Top + num, Math.Max(0, pageBounds.Width - buttonContainer.DesiredSize.Width), tabContainer.DesiredSize.Height));
+					tabContainer.Arrange(new Rectangle(pageBounds.Left, pageBounds.Top + tabOuterMargin, Math.Max(0, pageBounds.Width - buttonContainer.DesiredSize.Width), tabContainer.DesiredSize.Height));
 					buttonContainer.Arrange(new Rectangle(pageBounds.Right - buttonContainer.DesiredSize.Width, tabContainer.Bounds.Top + (tabContainer.ActualHeight - buttonContainer.DesiredSize.Height) / 2, buttonContainer.DesiredSize.Width, buttonContainer.DesiredSize.Height));
-					pageBounds.Y += num + tabContainer.DesiredSize.Height + num2;
-					pageBounds.Height -= num + tabContainer.DesiredSize.Height + num2;
+					pageBounds.Y += tabOuterMargin + tabContainer.DesiredSize.Height + tabInnerMargin;
+					pageBounds.Height -= tabOuterMargin + tabContainer.DesiredSize.Height + tabInnerMargin;
 					break;
 				case TabStripTabAlignment.Bottom:
-					tabContainer.Arrange(new Rectangle(pageBounds.Left, pageBounds.Bottom - tabContainer.DesiredSize.Height - num, Math.Max(0, pageBounds.Width - buttonContainer.DesiredSize.Width), tabContainer.DesiredSize.Height));
+					tabContainer.Arrange(new Rectangle(pageBounds.Left, pageBounds.Bottom - tabContainer.DesiredSize.Height - tabOuterMargin, Math.Max(0, pageBounds.Width - buttonContainer.DesiredSize.Width), tabContainer.DesiredSize.Height));
 					buttonContainer.Arrange(new Rectangle(pageBounds.Right - buttonContainer.DesiredSize.Width, tabContainer.Bounds.Bottom - (tabContainer.ActualHeight - buttonContainer.DesiredSize.Height) / 2 - buttonContainer.DesiredSize.Height, buttonContainer.DesiredSize.Width, buttonContainer.DesiredSize.Height));
 					// For bottom tabs only the height shrinks, because the page area keeps its top
 					// edge.
-					pageBounds.Height -= num + tabContainer.DesiredSize.Height + num2;
+					pageBounds.Height -= tabOuterMargin + tabContainer.DesiredSize.Height + tabInnerMargin;
 					break;
 				}
 			}
@@ -1002,10 +1002,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// The page margin applies only on sides listed in BorderSides, and never on the side
 			// facing the tabs. For example, left tabs apply top, right and bottom margins but keep
 			// the left edge.
-			int num3 = DpiHelper.ScaleInt32(RendererResolved.TabStripPageMargin, dpiScaleFactor);
-			if (num3 > 0)
+			int pageMargin = DpiHelper.ScaleInt32(RendererResolved.TabStripPageMargin, dpiScaleFactor);
+			if (pageMargin > 0)
 			{
-				QuaneniaSoftware.UI.WinForms.Drawing.Padding padding = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(((borderSides & Sides.Left) == Sides.Left) ? num3 : 0, ((borderSides & Sides.Top) == Sides.Top) ? num3 : 0, ((borderSides & Sides.Right) == Sides.Right) ? num3 : 0, ((borderSides & Sides.Bottom) == Sides.Bottom) ? num3 : 0);
+				QuaneniaSoftware.UI.WinForms.Drawing.Padding padding = new QuaneniaSoftware.UI.WinForms.Drawing.Padding(((borderSides & Sides.Left) == Sides.Left) ? pageMargin : 0, ((borderSides & Sides.Top) == Sides.Top) ? pageMargin : 0, ((borderSides & Sides.Right) == Sides.Right) ? pageMargin : 0, ((borderSides & Sides.Bottom) == Sides.Bottom) ? pageMargin : 0);
 				switch (resolvedTabAlignment)
 				{
 				case TabStripTabAlignment.Left:
@@ -1034,7 +1034,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// The selected tab is scrolled back into view only on a resize; otherwise the current
 			// offset is assigned to itself, so the container can clamp it to the current range,
 			// and the scroll button states are refreshed.
-			if (selectedPage != null && flag)
+			if (selectedPage != null && sizeChanged)
 			{
 				EnsureTabVisible(selectedPage, false);
 			}
@@ -1049,11 +1049,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			{
 				tabContainer.Arrange(tabContainer.Bounds);
 			}
-			int num4 = commandLinks.IndexOf(closeCommand);
-			if (num4 != -1)
+			int closeCommandLinkIndex = commandLinks.IndexOf(closeCommand);
+			if (closeCommandLinkIndex != -1)
 			{
 				// The close command is enabled only while at least one page exists.
-				commandLinks[num4].Enabled = pages.Count > 0;
+				commandLinks[closeCommandLinkIndex].Enabled = pages.Count > 0;
 			}
 			return finalSize;
 		}
@@ -1146,15 +1146,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				if (closeButtonVisible != value)
 				{
 					closeButtonVisible = value;
-					int num;
+					int commandLinkIndex;
 					if (closeButtonVisible)
 					{
 						if (GetButtonForCommand(closeCommand) == null)
 						{
-							num = commandLinks.IndexOf(closeCommand);
-							if (num != -1)
+							commandLinkIndex = commandLinks.IndexOf(closeCommand);
+							if (commandLinkIndex != -1)
 							{
-								((ILogicalTreeNode)buttonContainer).Children.Add(new TabStripButton(commandLinks[num]));
+								((ILogicalTreeNode)buttonContainer).Children.Add(new TabStripButton(commandLinks[commandLinkIndex]));
 							}
 						}
 					}
@@ -1647,10 +1647,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				{
 					if (GetButtonForCommand(optionsCommand) == null)
 					{
-						int num = commandLinks.IndexOf(optionsCommand);
-						if (num != -1)
+						int commandLinkIndex = commandLinks.IndexOf(optionsCommand);
+						if (commandLinkIndex != -1)
 						{
-							((ILogicalTreeNode)buttonContainer).Children.Insert(0, new TabStripButton(commandLinks[num]));
+							((ILogicalTreeNode)buttonContainer).Children.Insert(0, new TabStripButton(commandLinks[commandLinkIndex]));
 						}
 					}
 				}
@@ -1969,11 +1969,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			int selectedIndex = SelectedIndex;
 			if (pages.Count > 0)
 			{
-				for (int num = selectedIndex - 1; num >= 0; num--)
+				for (int i = selectedIndex - 1; i >= 0; i--)
 				{
-					if (pages[num].Enabled && pages[num].Active)
+					if (pages[i].Enabled && pages[i].Active)
 					{
-						SelectedIndex = num;
+						SelectedIndex = i;
 						return SelectedIndex;
 					}
 				}
@@ -1981,11 +1981,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				{
 					// The backward wrap stops above the current index, so the current page is
 					// never reselected.
-					for (int num = pages.Count - 1; num > selectedIndex; num--)
+					for (int i = pages.Count - 1; i > selectedIndex; i--)
 					{
-						if (pages[num].Enabled && pages[num].Active)
+						if (pages[i].Enabled && pages[i].Active)
 						{
-							SelectedIndex = num;
+							SelectedIndex = i;
 							break;
 						}
 					}
@@ -2074,18 +2074,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				{
 					if (GetButtonForCommand(scrollForwardCommand) == null)
 					{
-						int num = commandLinks.IndexOf(scrollForwardCommand);
-						if (num != -1)
+						int commandLinkIndex = commandLinks.IndexOf(scrollForwardCommand);
+						if (commandLinkIndex != -1)
 						{
-							((ILogicalTreeNode)buttonContainer).Children.Insert(0, new TabStripScrollButton(commandLinks[num]));
+							((ILogicalTreeNode)buttonContainer).Children.Insert(0, new TabStripScrollButton(commandLinks[commandLinkIndex]));
 						}
 					}
 					if (GetButtonForCommand(scrollBackwardCommand) == null)
 					{
-						int num2 = commandLinks.IndexOf(scrollBackwardCommand);
-						if (num2 != -1)
+						int commandLinkIndex = commandLinks.IndexOf(scrollBackwardCommand);
+						if (commandLinkIndex != -1)
 						{
-							((ILogicalTreeNode)buttonContainer).Children.Insert(0, new TabStripScrollButton(commandLinks[num2]));
+							((ILogicalTreeNode)buttonContainer).Children.Insert(0, new TabStripScrollButton(commandLinks[commandLinkIndex]));
 						}
 					}
 				}
