@@ -119,8 +119,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			System.Drawing.Size desiredSize = default(System.Drawing.Size);
 			// With no tool window, dock manager or renderer, the overlap is 0 and the tabs simply
 			// add up.
-			int? num = this.autoHideTabGroup?.DockManager?.DockRendererResolved?.AutoHideTabOverlap;
-			int scaledOverlap = this.ScaleLogicalValue(num.GetValueOrDefault());
+			int? overlap = this.autoHideTabGroup?.DockManager?.DockRendererResolved?.AutoHideTabOverlap;
+			int scaledOverlap = this.ScaleLogicalValue(overlap.GetValueOrDefault());
 			if (this.AutoHideTabStripPanel.Orientation == System.Windows.Forms.Orientation.Horizontal) {
 				foreach (IUIElement childElement in this.Tabs) {
 					if (childElement.Visibility != Visibility.Collapsed) {
@@ -228,8 +228,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		}
 
 		private int GetScaledGroupOverlap() {
-			int? num = this.dockManager?.DockRendererResolved?.AutoHideTabStripPanelMargin;
-			return this.ScaleLogicalValue(num.GetValueOrDefault());
+			int? margin = this.dockManager?.DockRendererResolved?.AutoHideTabStripPanelMargin;
+			return this.ScaleLogicalValue(margin.GetValueOrDefault());
 		}
 
 		/// <summary>

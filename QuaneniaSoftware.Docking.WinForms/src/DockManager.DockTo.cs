@@ -226,9 +226,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										// AttachBefore inserts at 2 and Attach at 3.
 										index = autoHideContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num : (num + 1);
+											int targetIndex = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
 										foreach (ToolWindow toolWindow2 in toolWindows) {
@@ -244,9 +244,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										ToolWindowContainer toolWindowContainer = (targetDockObject.DockObjectType == DockObjectType.ToolWindow) ? ((ToolWindow)targetDockObject).ToolWindowContainer : ((ToolWindowContainer)targetDockObject);
 										index = toolWindowContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num2 = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num2 != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num2 : (num2 + 1);
+											int targetIndex = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
 										foreach (ToolWindow toolWindow3 in toolWindows)
@@ -380,9 +380,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										AutoHideContainer autoHideContainer = this.GetAutoHideContainerForDockStyle(autoHideTabStripPanel.Dock);
 										index = autoHideContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num : (num + 1);
+											int targetIndex = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
 										foreach (ToolWindow toolWindow2 in toolWindows) {
@@ -396,9 +396,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										
 										index = toolWindowContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num2 = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num2 != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num2 : (num2 + 1);
+											int targetIndex = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
 										foreach (ToolWindow toolWindow3 in toWindows)

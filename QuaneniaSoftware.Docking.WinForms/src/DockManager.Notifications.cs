@@ -152,10 +152,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 					#region << Clone the TabbedMdiContainer >>
 					// << Clone the TabbedMdiContainer >>
-					TabbedMdiContainer tabbedMdiContainer1 = new TabbedMdiContainer(this);
+					TabbedMdiContainer newTabbedMdiContainer = new TabbedMdiContainer(this);
 
 					// Add a new container
-					this.tabbedMdiRootContainer.AddTabbedMdiContainer(index + 1, tabbedMdiContainer1);
+					this.tabbedMdiRootContainer.AddTabbedMdiContainer(index + 1, newTabbedMdiContainer);
 
 					Size size = tabbedMdiContainer.Size;
 					// Each half gets (extent - splitter) / 2, and the new container takes the
@@ -165,7 +165,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					size.Width = (size.Width - this.DockRendererResolved.SplitterExtent) / 2;
 					size.Height = (size.Height - this.DockRendererResolved.SplitterExtent) / 2;
 
-					Size size1 = new System.Drawing.Size(
+					Size newContainerSize = new System.Drawing.Size(
 						tabbedMdiContainer.Width - this.DockRendererResolved.SplitterExtent - size.Width,
 						tabbedMdiContainer.Height - this.DockRendererResolved.SplitterExtent -
 							size.Height);
@@ -178,10 +178,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					this.RemoveTabbedMdiWindows(new TabbedMdiWindow[] { tabbedMdiWindow }, false);
 
 					// Set new size
-					tabbedMdiContainer1.Size = size1;
+					newTabbedMdiContainer.Size = newContainerSize;
 
 					// Add window again
-					tabbedMdiContainer1.AddTabbedMdiWindow(tabbedMdiWindow, this.tabbedMdiWindowsInsertAtEnd);
+					newTabbedMdiContainer.AddTabbedMdiWindow(tabbedMdiWindow, this.tabbedMdiWindowsInsertAtEnd);
 					#endregion
 
 					// Resume layout

@@ -64,10 +64,10 @@
 					// system DPI, the form is first shown at 0,0 and only moved and sized after
 					// Show, so the requested bounds are applied once the form is on the target
 					// screen.
-					bool flag = DpiHelper.GetScreenDeviceDpi(bounds.Location) != DpiHelper.GetSystemDeviceDpi();
+					bool screenDpiDiffers = DpiHelper.GetScreenDeviceDpi(bounds.Location) != DpiHelper.GetSystemDeviceDpi();
 					floatingForm.SuspendLayout();
 					try {
-						if ( flag ) {
+						if ( screenDpiDiffers ) {
 							floatingForm.Location = new Point(0, 0);
 						}
 						else if ( boundsAreClientAreaOnly ) {
@@ -86,7 +86,7 @@
 						floatingForm.ResumeLayout();
 					}
 					floatingForm.Show();
-					if ( flag ) {
+					if ( screenDpiDiffers ) {
 						floatingForm.SuspendLayout();
 						try {
 							if ( boundsAreClientAreaOnly ) {

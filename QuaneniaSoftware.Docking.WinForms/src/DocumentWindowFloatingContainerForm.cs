@@ -113,19 +113,19 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			if (this.DocumentWindow != null)
 			{
 				Image image = this.DocumentWindow.GetImage();
-				bool flag = false;
+				bool imageIsScaledCopy = false;
 				// At 100% scale the document's own image is used. A scaled copy is made only
 				// otherwise, and only that copy is disposed afterwards, never the document's
 				// image.
 				if (image != null && this.DpiScaleFactor != DrawingHelper.UnscaledFactor)
 				{
 					image = QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.GetScaledImage(image, this.DpiScaleFactor);
-					flag = true;
+					imageIsScaledCopy = true;
 				}
 				// Only bitmaps can become an icon. Other image types leave the form with no icon.
 				if (image is Bitmap bitmap)
 					icon = Icon.FromHandle(bitmap.GetHicon());
-				if (flag && image != null)
+				if (imageIsScaledCopy && image != null)
 					image.Dispose();
 			}
 			this.Icon = icon;

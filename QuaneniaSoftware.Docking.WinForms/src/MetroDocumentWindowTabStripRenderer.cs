@@ -301,23 +301,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			// the accent thickness, as the scaled accent side.
 			int lp = 1;
 			// Worked number: 2 × 1 = 2, then passed through the strip's ScaleLogicalValue.
-			int num1 = tabStrip.ScaleLogicalValue(this.AccentBorderThickness * lp);
+			int accentBorderThickness = tabStrip.ScaleLogicalValue(this.AccentBorderThickness * lp);
 			// All four sides start at 1. Only the side facing the tabs is then replaced with the
 			// accent value, e.g. for Top: Top = scaled 2, Left/Right/Bottom = 1.
 			Padding padding = new Padding(lp);
 			switch (tabAlignment)
 			{
 				case TabStripTabAlignment.Top:
-					padding.Top = num1;
+					padding.Top = accentBorderThickness;
 					break;
 				case TabStripTabAlignment.Right:
-					padding.Right = num1;
+					padding.Right = accentBorderThickness;
 					break;
 				case TabStripTabAlignment.Bottom:
-					padding.Bottom = num1;
+					padding.Bottom = accentBorderThickness;
 					break;
 				case TabStripTabAlignment.Left:
-					padding.Left = num1;
+					padding.Left = accentBorderThickness;
 					break;
 				default:
 					// Only the four edge alignments are valid. Any other value throws.
@@ -334,23 +334,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			int lp = 1;
 			// Same accent math as the content border, scaled through the tab rather than the
 			// strip.
-			int num = tabStripTab.ScaleLogicalValue(this.AccentBorderThickness * lp);
+			int accentBorderThickness = tabStripTab.ScaleLogicalValue(this.AccentBorderThickness * lp);
 			Padding padding = new Padding(lp);
 			// The accent lands on the tab edge opposite its alignment, which is the edge touching
 			// the content. Top tabs get it on Bottom, Left tabs on Right.
 			switch (tabAlignment)
 			{
 				case TabStripTabAlignment.Top:
-					padding.Bottom = num;
+					padding.Bottom = accentBorderThickness;
 					break;
 				case TabStripTabAlignment.Right:
-					padding.Left = num;
+					padding.Left = accentBorderThickness;
 					break;
 				case TabStripTabAlignment.Bottom:
-					padding.Top = num;
+					padding.Top = accentBorderThickness;
 					break;
 				case TabStripTabAlignment.Left:
-					padding.Right = num;
+					padding.Right = accentBorderThickness;
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("tabAlignment");
