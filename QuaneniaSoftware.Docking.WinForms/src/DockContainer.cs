@@ -98,7 +98,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			get { return this.desiredContainerSize; }
 			set {
 				// Adjust minimum sizes
-				int min = this.ScaleLogicalValue(35);
+				int min = this.ScaleLogicalValue(DockManager.DefaultDockContainerExtremeMinimumExtent);
 				// Both dimensions are clamped to 35 logical units scaled for the display, so a
 				// negative delta or an empty client area never yields a zero or negative size; for
 				// example a width of 10 at 100% scaling becomes 35.
