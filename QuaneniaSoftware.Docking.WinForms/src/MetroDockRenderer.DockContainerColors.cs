@@ -12,7 +12,6 @@ partial class MetroDockRenderer {
 	/// <summary>Returns the border color used by the <see cref="DockContainer"/> and <see cref="AutoHideTabStripPanel"/> given an <see cref="IWindowsColorScheme"/>.</summary>
 	internal static Color CalculatedDockContainerBorderColor(IWindowsColorScheme colorScheme) {
 		// The result is a blend of ControlDark and Window, using a weight of 0.35.
-		var	color = UIColor.FromMix(colorScheme.GetKnownColor(KnownColor.ControlDark), colorScheme.GetKnownColor(KnownColor.Window), 0.35f);
-		return color.ToColor();
+		return UIColor.FromMix(colorScheme.GetKnownColor(KnownColor.ControlDark), colorScheme.GetKnownColor(KnownColor.Window), 0.35f).ToColor();
 	}
 }
