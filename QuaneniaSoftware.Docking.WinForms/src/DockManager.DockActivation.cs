@@ -19,16 +19,16 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>
 		/// Moves the specified control into the dock area specified.
 		/// </summary>
-		/// <param name="d">The dock container to dock.</param>
-		/// <param name="e">The target dock object.</param>
+		/// <param name="dockContainer">The dock container to dock.</param>
+		/// <param name="targetDockObject">The target dock object.</param>
 		/// <param name="dockType">The dock type.</param>
 		/// <param name="availableSourceWindowBounds">The available bounds of the source window.</param>
 		/// <param name="desiredDockClientDimension">The desired client dimension of the docked container.</param>
 		/// <param name="autoHiding">Indicates if the controls will be auto-hiding, in which case spacial adjustments are made at the end of the animation.</param>
 		/// <param name="attachedToolWindowNames">An array of <see cref="ToolWindow"/> names to re-attach to when dock to the control.</param>
-		private void ActivateDockControl(DockContainer d, IDockObject e, DockOperationType dockType, Size availableSourceWindowBounds, int desiredDockClientDimension, bool autoHiding, string[] attachedToolWindowNames)
+		private void ActivateDockControl(DockContainer dockContainer, IDockObject targetDockObject, DockOperationType dockType, Size availableSourceWindowBounds, int desiredDockClientDimension, bool autoHiding, string[] attachedToolWindowNames)
 		{
-			switch (e.DockObjectType)
+			switch (targetDockObject.DockObjectType)
 			{
 				// Add control to DockManager
 				case DockObjectType.Manager:
@@ -38,36 +38,36 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 
 					// The container stays hidden while its dock, size and child index are set, so
 					// intermediate layouts are not shown.
-					d.Visible = false;
-					d.SetDock(ResolveDockStyleFromDockOperationType(dockType));
+					dockContainer.Visible = false;
+					dockContainer.SetDock(ResolveDockStyleFromDockOperationType(dockType));
 
-					d.DesiredContainerSize = GetDesiredBoundsFromDragAction(
+					dockContainer.DesiredContainerSize = GetDesiredBoundsFromDragAction(
 						availableSourceWindowBounds,
 						desiredDockClientDimension,
-						d.Dock,
+						dockContainer.Dock,
 						IsValidInnerDockOperationType(dockType),
 						autoHiding
 					).Size;
 
 					// The desired size is in container terms and is transformed for the dock style
 					// before being applied as the actual size.
-					d.Size = GetDesiredSizeFromDragAction(d.DesiredContainerSize, d.Dock);
+					dockContainer.Size = GetDesiredSizeFromDragAction(dockContainer.DesiredContainerSize, dockContainer.Dock);
 
-					this.HostContainerControl.Controls.Add(d);
+					this.HostContainerControl.Controls.Add(dockContainer);
 					// Outer docks take the lowest index of the dock range and inner docks the
 					// highest. This decides which side of the existing docked controls the
 					// container sits on.
 					this.HostContainerControl.Controls.SetChildIndex(
-						d, 
+						dockContainer, 
 						IsValidOuterDockOperationType(dockType) ? 
 							hostControlDockControlIndexRange.Min : 
 							hostControlDockControlIndexRange.Max
 					);
-					d.Visible = true;
+					dockContainer.Visible = true;
 
 					// Setup the standard MDI document style to fill all but the tool window docked with IsFilled = true
 					if (this.documentMdiStyle == DocumentMdiStyle.ToolWindowInnerFill)
-						DockInnerFill(GetDockOperationTypeFromDockStyle(GetOppositeDockStyle(ResolveDockStyleFromDockOperationType(dockType)), true), d, false);
+						DockInnerFill(GetDockOperationTypeFromDockStyle(GetOppositeDockStyle(ResolveDockStyleFromDockOperationType(dockType)), true), dockContainer, false);
 					break;
 
 				// Add control to a tool window or dock container
@@ -76,10 +76,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// A tool window target is replaced by its container, since docking always
 					// happens beside or inside a container.
 					DockContainer existingContainer;
-					if (e.DockObjectType == DockObjectType.ToolWindow)
-						existingContainer = ((ToolWindow)e).ToolWindowContainer;
+					if (targetDockObject.DockObjectType == DockObjectType.ToolWindow)
+						existingContainer = ((ToolWindow)targetDockObject).ToolWindowContainer;
 					else
-						existingContainer = (DockContainer)e;
+						existingContainer = (DockContainer)targetDockObject;
 					
 					// Exists within a DockContainerContainer
 					if (existingContainer.Parent is DockContainerContainer)
@@ -113,8 +113,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								autoHiding
 							).Size;
 
-							d.DesiredContainerSize = newDimensions;
-							d.Size = newDimensions;
+							dockContainer.DesiredContainerSize = newDimensions;
+							dockContainer.Size = newDimensions;
 							
 							// Create list of existing docked inside host tool windows that may need to be resized themselves
 							DockContainerCollection relatedExistingContainers = new DockContainerCollection();
@@ -214,7 +214,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							// Right and bottom targets have already bumped the index by one, so
 							// the new container goes after the target. Left and top targets go
 							// before it.
-							existingContainerContainer.AddDockContainer(existingContainerIndex, d);
+							existingContainerContainer.AddDockContainer(existingContainerIndex, dockContainer);
 							existingContainerContainer.ResumeAllLayout();
 						}
 						else
@@ -252,8 +252,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								autoHiding
 							).Size;
 
-							d.DesiredContainerSize = newDimensions;
-							d.Size = newDimensions;
+							dockContainer.DesiredContainerSize = newDimensions;
+							dockContainer.Size = newDimensions;
 							
 							// The target shrinks by the new container's size plus one splitter
 							// inside the wrapper.
@@ -269,9 +269,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								(dockType == DockOperationType.LeftOuter) ||
 								(dockType == DockOperationType.TopOuter)
 							)
-								newDockContainerContainer.AddDockContainer(0, d);
+								newDockContainerContainer.AddDockContainer(0, dockContainer);
 							else
-								newDockContainerContainer.AddDockContainer(1, d);
+								newDockContainerContainer.AddDockContainer(1, dockContainer);
 
 							existingContainerContainer.ResumeAllLayout();
 						}
@@ -360,10 +360,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									// Fix up new container size
 									Size newDockSize = new Size(newDimensions.Width, existingContainer.Height);
 									
-									d.DesiredContainerSize = newDockSize;
-									newDockSize = GetDesiredSizeFromDragAction(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType));
+									dockContainer.DesiredContainerSize = newDockSize;
+									newDockSize = GetDesiredSizeFromDragAction(dockContainer.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType));
 
-									d.Size = newDockSize;
+									dockContainer.Size = newDockSize;
 									
 									// Correct the existing container size
 									if (existingContainer != this.hiddenInnerFillContainer)
@@ -384,10 +384,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 									// Fix up new container size
 									Size newDockSize2 = new Size(existingContainer.Width, newDimensions.Height);
 									
-									d.DesiredContainerSize = newDockSize2;
-									newDockSize2 = GetDesiredSizeFromDragAction(d.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType)); 
+									dockContainer.DesiredContainerSize = newDockSize2;
+									newDockSize2 = GetDesiredSizeFromDragAction(dockContainer.DesiredContainerSize, ResolveDockStyleFromDockOperationType(dockType)); 
 									
-									d.Size = newDockSize2;
+									dockContainer.Size = newDockSize2;
 									
 									// Correct the existing container size
 									if (existingContainer != this.hiddenInnerFillContainer)
@@ -406,11 +406,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							}
 
 							// Set actual dock style for docked control
-							d.SetDock(existingContainer.Dock);
+							dockContainer.SetDock(existingContainer.Dock);
 
 							// Insert the dock container into the host control
-							parent.Controls.Add(d);
-							parent.Controls.SetChildIndex(d, existingContainerIndex);
+							parent.Controls.Add(dockContainer);
+							parent.Controls.SetChildIndex(dockContainer, existingContainerIndex);
 
 							parent.ResumeLayout();
 						}
@@ -440,7 +440,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 							parent.Controls.SetChildIndex(newDockContainerContainer, controlIndex);
 
 							// Update the dimensions of the new container
-							d.SetDock(DockStyle.None);
+							dockContainer.SetDock(DockStyle.None);
 							
 							// Only the axis along the wrapper's orientation comes from the new
 							// bounds. The other axis keeps the old dimension.
@@ -448,7 +448,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								new Size(newDimensions.Width, oldDockDimensions.Height) :
 								new Size(oldDockDimensions.Width, newDimensions.Height);
 
-							d.DesiredContainerSize = newSize;
+							dockContainer.DesiredContainerSize = newSize;
 							
 							if (newDockContainerContainer.Orientation == Orientation.Horizontal)
 								existingContainer.AdjustDesiredContainerSize(-(newSize.Width + this.DockRendererResolved.SplitterExtent), 0);
@@ -462,9 +462,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 								(dockType == DockOperationType.LeftOuter) ||
 								(dockType == DockOperationType.TopOuter)
 							)
-								newDockContainerContainer.AddDockContainer(0, d);
+								newDockContainerContainer.AddDockContainer(0, dockContainer);
 							else
-								newDockContainerContainer.AddDockContainer(1, d);
+								newDockContainerContainer.AddDockContainer(1, dockContainer);
 
 							parent.ResumeLayout();
 							newDockContainerContainer.ResumeAllLayout();
@@ -476,13 +476,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 
 			// Resize all tool windows at the top-level
-			this.UpdateAllToolWindowDesiredSizes((d.FindForm() as ToolWindowFloatingContainerForm), false);
+			this.UpdateAllToolWindowDesiredSizes((dockContainer.FindForm() as ToolWindowFloatingContainerForm), false);
 			
 			// Update states
-			if (IsInsideDockContainerForm(d))
-				d.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
+			if (IsInsideDockContainerForm(dockContainer))
+				dockContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
 			else
-				d.UpdateToolWindowStates(ToolWindowState.DockableInsideHost);
+				dockContainer.UpdateToolWindowStates(ToolWindowState.DockableInsideHost);
 
 			// Update all states
 			this.UpdateAllToolWindowDockStateInfo();
