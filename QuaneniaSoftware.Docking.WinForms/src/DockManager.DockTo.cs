@@ -200,8 +200,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						this.RemoveInnerFill();
 						
 						try {
-							TabbedMdiWindow[] toolWindows2 = toolWindows;
-							this.RemoveTabbedMdiWindows(toolWindows2, false);
+							this.RemoveTabbedMdiWindows(toolWindows, false);
 							if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore) {
 								desiredDockObjectType = targetDockObject.DockObjectType;
 								if (desiredDockObjectType == DockObjectType.ToolWindowContainer || desiredDockObjectType == DockObjectType.ToolWindow || desiredDockObjectType == DockObjectType.AutoHideContainer) {
@@ -263,8 +262,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								}
 							}
 							else {
-								DockContainer toolWindowContainer2 = this.CreateToolWindowContainer(toolWindows);
-								this.DockTo(toolWindowContainer2, targetDockObject, dockOperationType, desiredSize, desiredSizeDpi, isProgrammatic, dockedByGuids);
+								this.DockTo(this.CreateToolWindowContainer(toolWindows), targetDockObject, dockOperationType, desiredSize, desiredSizeDpi, isProgrammatic, dockedByGuids);
 							}
 						}
 						finally {
@@ -362,8 +360,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									// container tree before being moved into the target.
 									ToolWindow[] toolWindows = (ToolWindow[])toWindows.ToArray(typeof(ToolWindow));
 									
-									TabbedMdiWindow[] toolWindows2 = toolWindows;
-									this.RemoveTabbedMdiWindows(toolWindows2, false);
+									this.RemoveTabbedMdiWindows(toolWindows, false);
 									
 									// Convert the collected tool windows into auto-hide tool windows or to a tool window container
 									int index;
