@@ -230,12 +230,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow2 in toolWindows) {
+										foreach (ToolWindow toolWindow in toolWindows) {
 											// The group returned by each add is passed to the next
 											// add, so every window lands in the same tab group.
 											// The index is not advanced here, unlike in the
 											// docked-container branch.
-											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow2, autoHideTabGroup);
+											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow, autoHideTabGroup);
 										}
 										autoHideContainer.UpdateToolWindowStates(ToolWindowState.AutoHide);
 									}
@@ -248,8 +248,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow3 in toolWindows)
-											toolWindowContainer.AddToolWindow(index++, toolWindow3);
+										foreach (ToolWindow toolWindow in toolWindows)
+											toolWindowContainer.AddToolWindow(index++, toolWindow);
 										
 										// The container's windows take the outside-host or
 										// inside-host docked state, depending on whether this
@@ -272,10 +272,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							this.parentContainer.ResumeLayout();
 						}
 						
-						foreach (ToolWindow toolWindow4 in toolWindows) {
-							if (! toolWindow4.Active) {
-								toolWindow4.SetActive(true);
-								this.RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow4));
+						foreach (ToolWindow toolWindow in toolWindows) {
+							if (! toolWindow.Active) {
+								toolWindow.SetActive(true);
+								this.RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow));
 							}
 						}
 						
@@ -382,8 +382,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow2 in toolWindows) {
-											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow2, autoHideTabGroup);
+										foreach (ToolWindow toolWindow in toolWindows) {
+											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow, autoHideTabGroup);
 										}
 										autoHideContainer.UpdateToolWindowStates(ToolWindowState.AutoHide);
 										this.UpdateAllToolWindowDockStateInfo();
@@ -398,8 +398,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow3 in toWindows)
-											toolWindowContainer.AddToolWindow(index++, toolWindow3);
+										foreach (ToolWindow toolWindow in toWindows)
+											toolWindowContainer.AddToolWindow(index++, toolWindow);
 										
 										if (this.IsInsideDockContainerForm(toolWindowContainer))
 											toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);

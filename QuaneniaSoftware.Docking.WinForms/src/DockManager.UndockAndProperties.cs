@@ -120,10 +120,10 @@
 						toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
 						UpdateAllToolWindowDockStateInfo();
 					}
-					foreach (ToolWindow toolWindow2 in toolWindows) {
-						if ( !toolWindow2.Active ) {
-							toolWindow2.SetActive(true);
-							RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow2));
+					foreach (ToolWindow toolWindow in toolWindows) {
+						if ( !toolWindow.Active ) {
+							toolWindow.SetActive(true);
+							RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow));
 						}
 					}
 					toolWindowToActivate?.Activate();
