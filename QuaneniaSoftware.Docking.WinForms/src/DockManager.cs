@@ -311,7 +311,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				TabbedMdiWindowContextMenuEventHandler comparand;
 				// This is a lock-free retry loop. Each pass builds a new delegate from the latest
 				// snapshot and tries to publish it atomically. Delegates are immutable, so
-				// building value2 never disturbs the list that readers or raisers may be invoking
+				// building newHandler never disturbs the list that readers or raisers may be invoking
 				// at the same time.
 				do
 				{
@@ -321,15 +321,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// result is comparand unchanged, so the exchange succeeds and nothing is
 					// added. Subscribing the same handler twice adds it twice, and it will then
 					// run twice per raise.
-					TabbedMdiWindowContextMenuEventHandler value2 = (TabbedMdiWindowContextMenuEventHandler)Delegate.Combine(comparand, value);
-					// CompareExchange stores value2 only if the field still holds comparand, and
+					TabbedMdiWindowContextMenuEventHandler newHandler = (TabbedMdiWindowContextMenuEventHandler)Delegate.Combine(comparand, value);
+					// CompareExchange stores newHandler only if the field still holds comparand, and
 					// it always returns what the field held just before the call. If another
 					// thread changed the handler list after the snapshot, the return value differs
 					// from comparand. Nothing is written in that case, and the loop retries
 					// against the newer list. Without this loop, two concurrent subscribers could
 					// each combine against the same old list, and one subscription would be
 					// silently lost.
-					activeFilesContextMenu = Interlocked.CompareExchange<TabbedMdiWindowContextMenuEventHandler>(ref this.activeFilesContextMenu, value2, comparand);
+					activeFilesContextMenu = Interlocked.CompareExchange<TabbedMdiWindowContextMenuEventHandler>(ref this.activeFilesContextMenu, newHandler, comparand);
 				}
 				while ((object)activeFilesContextMenu != (object)comparand);
 			}
@@ -347,11 +347,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					// not present, or is null, the list comes back unchanged and the exchange is a
 					// no-op. Removing the only handler yields null, which leaves the event with no
 					// subscribers.
-					TabbedMdiWindowContextMenuEventHandler value2 = (TabbedMdiWindowContextMenuEventHandler)Delegate.Remove(comparand, value);
+					TabbedMdiWindowContextMenuEventHandler newHandler = (TabbedMdiWindowContextMenuEventHandler)Delegate.Remove(comparand, value);
 					// Removal uses the same retry rule as the add accessor. A concurrent add that
 					// happens during removal is kept, because the removal is recomputed against
 					// the list that includes it.
-					activeFilesContextMenu = Interlocked.CompareExchange<TabbedMdiWindowContextMenuEventHandler>(ref this.activeFilesContextMenu, value2, comparand);
+					activeFilesContextMenu = Interlocked.CompareExchange<TabbedMdiWindowContextMenuEventHandler>(ref this.activeFilesContextMenu, newHandler, comparand);
 				}
 				while ((object)activeFilesContextMenu != (object)comparand);
 			}
@@ -372,11 +372,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = autoHideToolWindowDisplaying;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
 					// The publish step succeeds only if no other thread replaced the handler list
 					// since it was read. Otherwise the loop retries with the list that was
 					// returned.
-					autoHideToolWindowDisplaying = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowDisplaying, value2, comparand);
+					autoHideToolWindowDisplaying = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowDisplaying, newHandler, comparand);
 				}
 				while ((object)autoHideToolWindowDisplaying != (object)comparand);
 			}
@@ -389,8 +389,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					comparand = autoHideToolWindowDisplaying;
 					// Only the last matching subscription is removed. Removing a handler that was
 					// never added leaves the list unchanged.
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
-					autoHideToolWindowDisplaying = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowDisplaying, value2, comparand);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
+					autoHideToolWindowDisplaying = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowDisplaying, newHandler, comparand);
 				}
 				while ((object)autoHideToolWindowDisplaying != (object)comparand);
 			}
@@ -408,10 +408,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = autoHideToolWindowHiding;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
 					// This is the atomic publish for AutoHideToolWindowHiding. A lost race sends
 					// the loop back for another pass instead of overwriting a concurrent change.
-					autoHideToolWindowHiding = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowHiding, value2, comparand);
+					autoHideToolWindowHiding = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowHiding, newHandler, comparand);
 				}
 				while ((object)autoHideToolWindowHiding != (object)comparand);
 			}
@@ -422,8 +422,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = autoHideToolWindowHiding;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
-					autoHideToolWindowHiding = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowHiding, value2, comparand);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
+					autoHideToolWindowHiding = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.autoHideToolWindowHiding, newHandler, comparand);
 				}
 				while ((object)autoHideToolWindowHiding != (object)comparand);
 			}
@@ -441,10 +441,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = loadCustomToolWindowLayoutData;
-					DockLoadCustomToolWindowLayoutDataEventHandler value2 = (DockLoadCustomToolWindowLayoutDataEventHandler)Delegate.Combine(comparand, value);
+					DockLoadCustomToolWindowLayoutDataEventHandler newHandler = (DockLoadCustomToolWindowLayoutDataEventHandler)Delegate.Combine(comparand, value);
 					// This retry loop guards against losing a subscription when two threads add
 					// handlers to LoadCustomToolWindowLayoutData at the same time.
-					loadCustomToolWindowLayoutData = Interlocked.CompareExchange<DockLoadCustomToolWindowLayoutDataEventHandler>(ref this.loadCustomToolWindowLayoutData, value2, comparand);
+					loadCustomToolWindowLayoutData = Interlocked.CompareExchange<DockLoadCustomToolWindowLayoutDataEventHandler>(ref this.loadCustomToolWindowLayoutData, newHandler, comparand);
 				}
 				while ((object)loadCustomToolWindowLayoutData != (object)comparand);
 			}
@@ -455,10 +455,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = loadCustomToolWindowLayoutData;
-					DockLoadCustomToolWindowLayoutDataEventHandler value2 = (DockLoadCustomToolWindowLayoutDataEventHandler)Delegate.Remove(comparand, value);
+					DockLoadCustomToolWindowLayoutDataEventHandler newHandler = (DockLoadCustomToolWindowLayoutDataEventHandler)Delegate.Remove(comparand, value);
 					// Removal recomputes against the latest list on every pass, so a handler added
 					// concurrently is never dropped by mistake.
-					loadCustomToolWindowLayoutData = Interlocked.CompareExchange<DockLoadCustomToolWindowLayoutDataEventHandler>(ref this.loadCustomToolWindowLayoutData, value2, comparand);
+					loadCustomToolWindowLayoutData = Interlocked.CompareExchange<DockLoadCustomToolWindowLayoutDataEventHandler>(ref this.loadCustomToolWindowLayoutData, newHandler, comparand);
 				}
 				while ((object)loadCustomToolWindowLayoutData != (object)comparand);
 			}
@@ -476,10 +476,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = nextWindowNavigationActiveChanged;
-					EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+					EventHandler newHandler = (EventHandler)Delegate.Combine(comparand, value);
 					// Combining onto a null list simply yields the new handler. The first
 					// subscriber needs no special case.
-					nextWindowNavigationActiveChanged = Interlocked.CompareExchange<EventHandler>(ref this.nextWindowNavigationActiveChanged, value2, comparand);
+					nextWindowNavigationActiveChanged = Interlocked.CompareExchange<EventHandler>(ref this.nextWindowNavigationActiveChanged, newHandler, comparand);
 				}
 				while ((object)nextWindowNavigationActiveChanged != (object)comparand);
 			}
@@ -490,8 +490,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = nextWindowNavigationActiveChanged;
-					EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
-					nextWindowNavigationActiveChanged = Interlocked.CompareExchange<EventHandler>(ref this.nextWindowNavigationActiveChanged, value2, comparand);
+					EventHandler newHandler = (EventHandler)Delegate.Remove(comparand, value);
+					nextWindowNavigationActiveChanged = Interlocked.CompareExchange<EventHandler>(ref this.nextWindowNavigationActiveChanged, newHandler, comparand);
 				}
 				while ((object)nextWindowNavigationActiveChanged != (object)comparand);
 			}
@@ -509,10 +509,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = nextWindowNavigationSelectionChanged;
-					NextWindowNavigationEventHandler value2 = (NextWindowNavigationEventHandler)Delegate.Combine(comparand, value);
+					NextWindowNavigationEventHandler newHandler = (NextWindowNavigationEventHandler)Delegate.Combine(comparand, value);
 					// The reference comparison in the loop condition detects any concurrent
 					// replacement of the NextWindowNavigationSelectionChanged list.
-					nextWindowNavigationSelectionChanged = Interlocked.CompareExchange<NextWindowNavigationEventHandler>(ref this.nextWindowNavigationSelectionChanged, value2, comparand);
+					nextWindowNavigationSelectionChanged = Interlocked.CompareExchange<NextWindowNavigationEventHandler>(ref this.nextWindowNavigationSelectionChanged, newHandler, comparand);
 				}
 				while ((object)nextWindowNavigationSelectionChanged != (object)comparand);
 			}
@@ -523,8 +523,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = nextWindowNavigationSelectionChanged;
-					NextWindowNavigationEventHandler value2 = (NextWindowNavigationEventHandler)Delegate.Remove(comparand, value);
-					nextWindowNavigationSelectionChanged = Interlocked.CompareExchange<NextWindowNavigationEventHandler>(ref this.nextWindowNavigationSelectionChanged, value2, comparand);
+					NextWindowNavigationEventHandler newHandler = (NextWindowNavigationEventHandler)Delegate.Remove(comparand, value);
+					nextWindowNavigationSelectionChanged = Interlocked.CompareExchange<NextWindowNavigationEventHandler>(ref this.nextWindowNavigationSelectionChanged, newHandler, comparand);
 				}
 				while ((object)nextWindowNavigationSelectionChanged != (object)comparand);
 			}
@@ -542,10 +542,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = saveCustomToolWindowLayoutData;
-					DockSaveCustomToolWindowLayoutDataEventHandler value2 = (DockSaveCustomToolWindowLayoutDataEventHandler)Delegate.Combine(comparand, value);
+					DockSaveCustomToolWindowLayoutDataEventHandler newHandler = (DockSaveCustomToolWindowLayoutDataEventHandler)Delegate.Combine(comparand, value);
 					// This publishes the new handler list for SaveCustomToolWindowLayoutData only
 					// when the field is still unchanged since it was read.
-					saveCustomToolWindowLayoutData = Interlocked.CompareExchange<DockSaveCustomToolWindowLayoutDataEventHandler>(ref this.saveCustomToolWindowLayoutData, value2, comparand);
+					saveCustomToolWindowLayoutData = Interlocked.CompareExchange<DockSaveCustomToolWindowLayoutDataEventHandler>(ref this.saveCustomToolWindowLayoutData, newHandler, comparand);
 				}
 				while ((object)saveCustomToolWindowLayoutData != (object)comparand);
 			}
@@ -556,9 +556,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = saveCustomToolWindowLayoutData;
-					DockSaveCustomToolWindowLayoutDataEventHandler value2 = (DockSaveCustomToolWindowLayoutDataEventHandler)Delegate.Remove(comparand, value);
+					DockSaveCustomToolWindowLayoutDataEventHandler newHandler = (DockSaveCustomToolWindowLayoutDataEventHandler)Delegate.Remove(comparand, value);
 					// When the last handler is removed, the field becomes null.
-					saveCustomToolWindowLayoutData = Interlocked.CompareExchange<DockSaveCustomToolWindowLayoutDataEventHandler>(ref this.saveCustomToolWindowLayoutData, value2, comparand);
+					saveCustomToolWindowLayoutData = Interlocked.CompareExchange<DockSaveCustomToolWindowLayoutDataEventHandler>(ref this.saveCustomToolWindowLayoutData, newHandler, comparand);
 				}
 				while ((object)saveCustomToolWindowLayoutData != (object)comparand);
 			}
@@ -576,10 +576,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = selectedDocumentChanged;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
 					// The same lock-free add applies to SelectedDocumentChanged. A handler
 					// attached twice is invoked twice.
-					selectedDocumentChanged = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.selectedDocumentChanged, value2, comparand);
+					selectedDocumentChanged = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.selectedDocumentChanged, newHandler, comparand);
 				}
 				while ((object)selectedDocumentChanged != (object)comparand);
 			}
@@ -590,8 +590,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = selectedDocumentChanged;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
-					selectedDocumentChanged = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.selectedDocumentChanged, value2, comparand);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
+					selectedDocumentChanged = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.selectedDocumentChanged, newHandler, comparand);
 				}
 				while ((object)selectedDocumentChanged != (object)comparand);
 			}
@@ -609,10 +609,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = selectedTabbedMdiContainerChanged;
-					EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+					EventHandler newHandler = (EventHandler)Delegate.Combine(comparand, value);
 					// The publish for SelectedTabbedMdiContainerChanged retries until no other
 					// thread has interfered.
-					selectedTabbedMdiContainerChanged = Interlocked.CompareExchange<EventHandler>(ref this.selectedTabbedMdiContainerChanged, value2, comparand);
+					selectedTabbedMdiContainerChanged = Interlocked.CompareExchange<EventHandler>(ref this.selectedTabbedMdiContainerChanged, newHandler, comparand);
 				}
 				while ((object)selectedTabbedMdiContainerChanged != (object)comparand);
 			}
@@ -623,8 +623,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = selectedTabbedMdiContainerChanged;
-					EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
-					selectedTabbedMdiContainerChanged = Interlocked.CompareExchange<EventHandler>(ref this.selectedTabbedMdiContainerChanged, value2, comparand);
+					EventHandler newHandler = (EventHandler)Delegate.Remove(comparand, value);
+					selectedTabbedMdiContainerChanged = Interlocked.CompareExchange<EventHandler>(ref this.selectedTabbedMdiContainerChanged, newHandler, comparand);
 				}
 				while ((object)selectedTabbedMdiContainerChanged != (object)comparand);
 			}
@@ -642,9 +642,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowDragged;
-					EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+					EventHandler newHandler = (EventHandler)Delegate.Combine(comparand, value);
 					// This is the atomic add for ToolWindowDragged.
-					toolWindowDragged = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowDragged, value2, comparand);
+					toolWindowDragged = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowDragged, newHandler, comparand);
 				}
 				while ((object)toolWindowDragged != (object)comparand);
 			}
@@ -655,8 +655,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowDragged;
-					EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
-					toolWindowDragged = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowDragged, value2, comparand);
+					EventHandler newHandler = (EventHandler)Delegate.Remove(comparand, value);
+					toolWindowDragged = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowDragged, newHandler, comparand);
 				}
 				while ((object)toolWindowDragged != (object)comparand);
 			}
@@ -674,11 +674,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowDragging;
-					CancelEventHandler value2 = (CancelEventHandler)Delegate.Combine(comparand, value);
+					CancelEventHandler newHandler = (CancelEventHandler)Delegate.Combine(comparand, value);
 					// All ToolWindowDragging subscribers share one CancelEventArgs when invoked
 					// through the combined delegate. A later handler can therefore see or override
 					// Cancel as set by an earlier one.
-					toolWindowDragging = Interlocked.CompareExchange<CancelEventHandler>(ref this.toolWindowDragging, value2, comparand);
+					toolWindowDragging = Interlocked.CompareExchange<CancelEventHandler>(ref this.toolWindowDragging, newHandler, comparand);
 				}
 				while ((object)toolWindowDragging != (object)comparand);
 			}
@@ -689,10 +689,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowDragging;
-					CancelEventHandler value2 = (CancelEventHandler)Delegate.Remove(comparand, value);
+					CancelEventHandler newHandler = (CancelEventHandler)Delegate.Remove(comparand, value);
 					// Removing a ToolWindowDragging handler takes away its ability to cancel drags
 					// that start after the removal has been published.
-					toolWindowDragging = Interlocked.CompareExchange<CancelEventHandler>(ref this.toolWindowDragging, value2, comparand);
+					toolWindowDragging = Interlocked.CompareExchange<CancelEventHandler>(ref this.toolWindowDragging, newHandler, comparand);
 				}
 				while ((object)toolWindowDragging != (object)comparand);
 			}
@@ -710,10 +710,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowLayoutLoaded;
-					EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+					EventHandler newHandler = (EventHandler)Delegate.Combine(comparand, value);
 					// This is the atomic add for ToolWindowLayoutLoaded, and it follows the same
 					// retry rule as the other events.
-					toolWindowLayoutLoaded = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoaded, value2, comparand);
+					toolWindowLayoutLoaded = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoaded, newHandler, comparand);
 				}
 				while ((object)toolWindowLayoutLoaded != (object)comparand);
 			}
@@ -724,8 +724,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowLayoutLoaded;
-					EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
-					toolWindowLayoutLoaded = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoaded, value2, comparand);
+					EventHandler newHandler = (EventHandler)Delegate.Remove(comparand, value);
+					toolWindowLayoutLoaded = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoaded, newHandler, comparand);
 				}
 				while ((object)toolWindowLayoutLoaded != (object)comparand);
 			}
@@ -743,9 +743,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowLayoutLoading;
-					EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+					EventHandler newHandler = (EventHandler)Delegate.Combine(comparand, value);
 					// This is the atomic add for ToolWindowLayoutLoading.
-					toolWindowLayoutLoading = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoading, value2, comparand);
+					toolWindowLayoutLoading = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoading, newHandler, comparand);
 				}
 				while ((object)toolWindowLayoutLoading != (object)comparand);
 			}
@@ -756,8 +756,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = toolWindowLayoutLoading;
-					EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
-					toolWindowLayoutLoading = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoading, value2, comparand);
+					EventHandler newHandler = (EventHandler)Delegate.Remove(comparand, value);
+					toolWindowLayoutLoading = Interlocked.CompareExchange<EventHandler>(ref this.toolWindowLayoutLoading, newHandler, comparand);
 				}
 				while ((object)toolWindowLayoutLoading != (object)comparand);
 			}
@@ -775,10 +775,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = windowActivated;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
 					// This is the atomic add for WindowActivated. It retries if another thread
 					// changed the list in between.
-					windowActivated = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivated, value2, comparand);
+					windowActivated = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivated, newHandler, comparand);
 				}
 				while ((object)windowActivated != (object)comparand);
 			}
@@ -789,8 +789,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = windowActivated;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
-					windowActivated = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivated, value2, comparand);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
+					windowActivated = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivated, newHandler, comparand);
 				}
 				while ((object)windowActivated != (object)comparand);
 			}
@@ -808,9 +808,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = windowActivating;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Combine(comparand, value);
 					// This is the atomic add for WindowActivating.
-					windowActivating = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivating, value2, comparand);
+					windowActivating = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivating, newHandler, comparand);
 				}
 				while ((object)windowActivating != (object)comparand);
 			}
@@ -821,9 +821,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 				do
 				{
 					comparand = windowActivating;
-					TabbedMdiWindowEventHandler value2 = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
+					TabbedMdiWindowEventHandler newHandler = (TabbedMdiWindowEventHandler)Delegate.Remove(comparand, value);
 					// Removal for WindowActivating is a no-op when the handler is absent.
-					windowActivating = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivating, value2, comparand);
+					windowActivating = Interlocked.CompareExchange<TabbedMdiWindowEventHandler>(ref this.windowActivating, newHandler, comparand);
 				}
 				while ((object)windowActivating != (object)comparand);
 			}
