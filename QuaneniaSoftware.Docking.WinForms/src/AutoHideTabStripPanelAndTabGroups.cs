@@ -227,7 +227,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 			return null;
 		}
 
-		private int GetScaledGroupOverlap() {
+		private int GetScaledPanelMargin() {
 			int? margin = this.dockManager?.DockRendererResolved?.AutoHideTabStripPanelMargin;
 			return this.ScaleLogicalValue(margin.GetValueOrDefault());
 		}
@@ -306,7 +306,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				}
 				// The extra strip margin is added here and taken back out of the DisplayRectangle
 				// on the content side.
-				height += this.GetScaledGroupOverlap();
+				height += this.GetScaledPanelMargin();
 				return new System.Drawing.Size(finalSize.Width, height);
 			} else {
 				int top = autoHideTabIndent;
@@ -324,7 +324,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						top += childElement.DesiredSize.Height + autoHideTabGroupMargin;
 					}
 				}
-				width += this.GetScaledGroupOverlap();
+				width += this.GetScaledPanelMargin();
 				return new System.Drawing.Size(width, finalSize.Height);
 			}
 		}
@@ -336,31 +336,31 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 		public override Rectangle DisplayRectangle {
 			get {
 				System.Drawing.Rectangle clientRectangle = base.ClientRectangle;
-				int overlap = this.GetScaledGroupOverlap();
+				int margin = this.GetScaledPanelMargin();
 				// The margin is cut from the side facing the content: the bottom of a top strip,
 				// the top of a bottom strip, and so on. Sizes are clamped at 0.
-				if (overlap > 0) {
+				if (margin > 0) {
 					switch (this.Dock) {
 						case System.Windows.Forms.DockStyle.Top :
 						{
-							clientRectangle.Height = System.Math.Max(0, clientRectangle.Height - overlap);
+							clientRectangle.Height = System.Math.Max(0, clientRectangle.Height - margin);
 							break;
 						}
 						case System.Windows.Forms.DockStyle.Bottom :
 						{
-							clientRectangle.Y += overlap;
-							clientRectangle.Height = System.Math.Max(0, clientRectangle.Height - overlap);
+							clientRectangle.Y += margin;
+							clientRectangle.Height = System.Math.Max(0, clientRectangle.Height - margin);
 							break;
 						}
 						case System.Windows.Forms.DockStyle.Left :
 						{
-							clientRectangle.Width = System.Math.Max(0, clientRectangle.Width - overlap);
+							clientRectangle.Width = System.Math.Max(0, clientRectangle.Width - margin);
 							break;
 						}
 						case System.Windows.Forms.DockStyle.Right :
 						{
-							clientRectangle.X += overlap;
-							clientRectangle.Width = System.Math.Max(0, clientRectangle.Width - overlap);
+							clientRectangle.X += margin;
+							clientRectangle.Width = System.Math.Max(0, clientRectangle.Width - margin);
 							break;
 						}
 					}
@@ -431,7 +431,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						desiredSize.Height = System.Math.Max(desiredSize.Height, tabGroup.DesiredSize.Height);
 					}
 				}
-				desiredSize.Height += this.GetScaledGroupOverlap();
+				desiredSize.Height += this.GetScaledPanelMargin();
 			} else {
 				// This matches ArrangeOverride, which pushes vertical groups down below the top
 				// strip.
@@ -445,7 +445,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						desiredSize.Height += tabGroup.DesiredSize.Height;
 					}
 				}
-				desiredSize.Width += this.GetScaledGroupOverlap();
+				desiredSize.Width += this.GetScaledPanelMargin();
 			}
 			return desiredSize;
 		}
