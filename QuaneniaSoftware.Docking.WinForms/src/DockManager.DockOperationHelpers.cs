@@ -459,7 +459,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// Only the 25-pixel band around the edge picks a side; the center, or bounds no
 				// more than 50 pixels wide or high, give None. For 100x100 bounds the center is
 				// the 50x50 square starting at (25,25).
-				centerRectangle.Inflate(-25, -25);
+				centerRectangle.Inflate(-DefaultDockContainerDockTolerance, -DefaultDockContainerDockTolerance);
 				if (centerRectangle.Width > 0) {
 					if (centerRectangle.Height > 0) {
 						if (!centerRectangle.Contains(point)) {
