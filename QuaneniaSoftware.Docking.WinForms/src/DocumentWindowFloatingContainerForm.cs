@@ -109,26 +109,26 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		{
 			// TitleBarText is preferred. The control's own Text is the fallback when it is null.
 			this.Text = this.DocumentWindow?.TitleBarText ?? ((Control)this.DocumentWindow)?.Text;
-			Icon icon = (Icon)null;
+			Icon icon = null;
 			if (this.DocumentWindow != null)
 			{
 				Image image = this.DocumentWindow.GetImage();
-				bool flag = false;
+				bool imageIsScaledCopy = false;
 				// At 100% scale the document's own image is used. A scaled copy is made only
 				// otherwise, and only that copy is disposed afterwards, never the document's
 				// image.
 				if (image != null && this.DpiScaleFactor != DrawingHelper.UnscaledFactor)
 				{
 					image = QuaneniaSoftware.UI.WinForms.Drawing.DpiHelper.GetScaledImage(image, this.DpiScaleFactor);
-					flag = true;
+					imageIsScaledCopy = true;
 				}
 				// Only bitmaps can become an icon. Other image types leave the form with no icon.
 				if (image is Bitmap bitmap)
 					icon = Icon.FromHandle(bitmap.GetHicon());
-				if (flag && image != null)
+				if (imageIsScaledCopy && image != null)
 					image.Dispose();
 			}
-			((Form)this).Icon = icon;
+			this.Icon = icon;
 		}
 
 		public override void DpiScaleChanged(SizeF scaleFactor)
@@ -178,8 +178,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		protected override void OnControlRemoved(ControlEventArgs e)
 		{
 			base.OnControlRemoved(e);
-			this.Text = (string)null;
-			((Form)this).Icon = (Icon)null;
+			this.Text = null;
+			this.Icon = null;
 		}
 
 		protected override void OnDeactivate(EventArgs e)

@@ -200,8 +200,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 						this.RemoveInnerFill();
 						
 						try {
-							TabbedMdiWindow[] toolWindows2 = toolWindows;
-							this.RemoveTabbedMdiWindows(toolWindows2, false);
+							this.RemoveTabbedMdiWindows(toolWindows, false);
 							if (dockOperationType == DockOperationType.Attach || dockOperationType == DockOperationType.AttachBefore) {
 								desiredDockObjectType = targetDockObject.DockObjectType;
 								if (desiredDockObjectType == DockObjectType.ToolWindowContainer || desiredDockObjectType == DockObjectType.ToolWindow || desiredDockObjectType == DockObjectType.AutoHideContainer) {
@@ -211,7 +210,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									// container.
 									if (targetDockObject.DockObjectType == DockObjectType.AutoHideContainer || (targetDockObject.DockObjectType == DockObjectType.ToolWindow && ((ToolWindow)targetDockObject).State == ToolWindowState.AutoHide)) {
 										AutoHideTabStripPanel autoHideTabStripPanel;
-										AutoHideTabGroup autoHideTabGroup = (AutoHideTabGroup)null;
+										AutoHideTabGroup autoHideTabGroup = null;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
 											autoHideTabStripPanel = ((ToolWindow)targetDockObject).AutoHideContainer.AutoHideTabStripPanel;
 											autoHideTabGroup = autoHideTabStripPanel.FindTabForToolWindow((ToolWindow)targetDockObject).AutoHideTabGroup;
@@ -226,17 +225,17 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										// AttachBefore inserts at 2 and Attach at 3.
 										index = autoHideContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num : (num + 1);
+											int targetIndex = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow2 in toolWindows) {
+										foreach (ToolWindow toolWindow in toolWindows) {
 											// The group returned by each add is passed to the next
 											// add, so every window lands in the same tab group.
 											// The index is not advanced here, unlike in the
 											// docked-container branch.
-											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow2, autoHideTabGroup);
+											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow, autoHideTabGroup);
 										}
 										autoHideContainer.UpdateToolWindowStates(ToolWindowState.AutoHide);
 									}
@@ -244,13 +243,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										ToolWindowContainer toolWindowContainer = (targetDockObject.DockObjectType == DockObjectType.ToolWindow) ? ((ToolWindow)targetDockObject).ToolWindowContainer : ((ToolWindowContainer)targetDockObject);
 										index = toolWindowContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num2 = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num2 != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num2 : (num2 + 1);
+											int targetIndex = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow3 in toolWindows)
-											toolWindowContainer.AddToolWindow(index++, toolWindow3);
+										foreach (ToolWindow toolWindow in toolWindows)
+											toolWindowContainer.AddToolWindow(index++, toolWindow);
 										
 										// The container's windows take the outside-host or
 										// inside-host docked state, depending on whether this
@@ -263,8 +262,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 								}
 							}
 							else {
-								DockContainer toolWindowContainer2 = this.CreateToolWindowContainer(toolWindows);
-								this.DockTo(toolWindowContainer2, targetDockObject, dockOperationType, desiredSize, desiredSizeDpi, isProgrammatic, dockedByGuids);
+								this.DockTo(this.CreateToolWindowContainer(toolWindows), targetDockObject, dockOperationType, desiredSize, desiredSizeDpi, isProgrammatic, dockedByGuids);
 							}
 						}
 						finally {
@@ -274,10 +272,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 							this.parentContainer.ResumeLayout();
 						}
 						
-						foreach (ToolWindow toolWindow4 in toolWindows) {
-							if (! toolWindow4.Active) {
-								toolWindow4.SetActive(true);
-								this.RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow4));
+						foreach (ToolWindow toolWindow in toolWindows) {
+							if (! toolWindow.Active) {
+								toolWindow.SetActive(true);
+								this.RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow));
 							}
 						}
 						
@@ -362,14 +360,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 									// container tree before being moved into the target.
 									ToolWindow[] toolWindows = (ToolWindow[])toWindows.ToArray(typeof(ToolWindow));
 									
-									TabbedMdiWindow[] toolWindows2 = toolWindows;
-									this.RemoveTabbedMdiWindows(toolWindows2, false);
+									this.RemoveTabbedMdiWindows(toolWindows, false);
 									
 									// Convert the collected tool windows into auto-hide tool windows or to a tool window container
 									int index;
 									if (targetDockObject.DockObjectType == DockObjectType.AutoHideContainer || (targetDockObject.DockObjectType == DockObjectType.ToolWindow && ((ToolWindow)targetDockObject).State == ToolWindowState.AutoHide)) {
 										AutoHideTabStripPanel autoHideTabStripPanel;
-										AutoHideTabGroup autoHideTabGroup = (AutoHideTabGroup)null;
+										AutoHideTabGroup autoHideTabGroup = null;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
 											autoHideTabStripPanel = ((ToolWindow)targetDockObject).AutoHideContainer.AutoHideTabStripPanel;
 											autoHideTabGroup = autoHideTabStripPanel.FindTabForToolWindow((ToolWindow)targetDockObject).AutoHideTabGroup;
@@ -380,13 +377,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										AutoHideContainer autoHideContainer = this.GetAutoHideContainerForDockStyle(autoHideTabStripPanel.Dock);
 										index = autoHideContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num : (num + 1);
+											int targetIndex = autoHideContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow2 in toolWindows) {
-											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow2, autoHideTabGroup);
+										foreach (ToolWindow toolWindow in toolWindows) {
+											autoHideTabGroup = autoHideContainer.AddToolWindow(index, toolWindow, autoHideTabGroup);
 										}
 										autoHideContainer.UpdateToolWindowStates(ToolWindowState.AutoHide);
 										this.UpdateAllToolWindowDockStateInfo();
@@ -396,13 +393,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 										
 										index = toolWindowContainer.ToolWindows.Count;
 										if (targetDockObject.DockObjectType == DockObjectType.ToolWindow) {
-											int num2 = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
-											if (num2 != -1)
-												index = (dockOperationType == DockOperationType.AttachBefore) ? num2 : (num2 + 1);
+											int targetIndex = toolWindowContainer.ToolWindows.IndexOf((ToolWindow)targetDockObject);
+											if (targetIndex != -1)
+												index = (dockOperationType == DockOperationType.AttachBefore) ? targetIndex : (targetIndex + 1);
 										}
 										
-										foreach (ToolWindow toolWindow3 in toWindows)
-											toolWindowContainer.AddToolWindow(index++, toolWindow3);
+										foreach (ToolWindow toolWindow in toWindows)
+											toolWindowContainer.AddToolWindow(index++, toolWindow);
 										
 										if (this.IsInsideDockContainerForm(toolWindowContainer))
 											toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);

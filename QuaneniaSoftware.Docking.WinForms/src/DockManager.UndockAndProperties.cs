@@ -64,10 +64,10 @@
 					// system DPI, the form is first shown at 0,0 and only moved and sized after
 					// Show, so the requested bounds are applied once the form is on the target
 					// screen.
-					bool flag = DpiHelper.GetScreenDeviceDpi(bounds.Location) != DpiHelper.GetSystemDeviceDpi();
+					bool screenDpiDiffers = DpiHelper.GetScreenDeviceDpi(bounds.Location) != DpiHelper.GetSystemDeviceDpi();
 					floatingForm.SuspendLayout();
 					try {
-						if ( flag ) {
+						if ( screenDpiDiffers ) {
 							floatingForm.Location = new Point(0, 0);
 						}
 						else if ( boundsAreClientAreaOnly ) {
@@ -86,7 +86,7 @@
 						floatingForm.ResumeLayout();
 					}
 					floatingForm.Show();
-					if ( flag ) {
+					if ( screenDpiDiffers ) {
 						floatingForm.SuspendLayout();
 						try {
 							if ( boundsAreClientAreaOnly ) {
@@ -120,10 +120,10 @@
 						toolWindowContainer.UpdateToolWindowStates(ToolWindowState.DockableOutsideHost);
 						UpdateAllToolWindowDockStateInfo();
 					}
-					foreach (ToolWindow toolWindow2 in toolWindows) {
-						if ( !toolWindow2.Active ) {
-							toolWindow2.SetActive(true);
-							RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow2));
+					foreach (ToolWindow toolWindow in toolWindows) {
+						if ( !toolWindow.Active ) {
+							toolWindow.SetActive(true);
+							RaiseWindowActivatedEvent(new TabbedMdiWindowEventArgs(toolWindow));
 						}
 					}
 					toolWindowToActivate?.Activate();
