@@ -82,7 +82,7 @@ internal class CustomComboBox : ComboBox {
 		// The native theme needs a window handle, so before one exists this does nothing and
 		// OnHandleCreated applies it later.
 		if (IsHandleCreated)
-			CU.ApplyTheme(this, ColorScheme.Intent.IsDarkColorScheme(), true);
+			NativeMethods.ApplyTheme(this, ColorScheme.Intent.IsDarkColorScheme(), true);
 	}
 
 	/// <summary>

@@ -1054,7 +1054,7 @@ internal class ViewportController : IEditorViewScroller
 	/// </summary>
 	/// <param name="mousePoint">The current mouse location.</param>
 	/// <param name="mouseState">The current mouse state.</param>
-	public void PanByMouse(WinFormsPoint mousePoint, CU.R8Q mouseState)
+	public void PanByMouse(WinFormsPoint mousePoint, NativeMethods.R8Q mouseState)
 	{
 		if (mouseState.YAR())
 			this.mousePoint = mousePoint;

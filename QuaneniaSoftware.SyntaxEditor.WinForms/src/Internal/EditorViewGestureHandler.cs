@@ -25,7 +25,7 @@ namespace QuaneniaSoftware.Internal
 		/// </summary>
 		/// <param name="location">The point, in the editor's client coordinates.</param>
 		/// <param name="gestureInfo">The gesture.</param>
-		public void ProcessGesture(Point location, CU.GestureInfo gestureInfo)
+		public void ProcessGesture(Point location, NativeMethods.GestureInfo gestureInfo)
 		{
 			if (gestureInfo.IsPan && !gestureInfo.IsBegin)
 				view.Scroller.ScrollByPixels(lastLocation.X - location.X, lastLocation.Y - location.Y);

@@ -216,7 +216,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
         // places would insert twice.
         // A key that a key binding handled types nothing: its key press (such as the '+' of Ctrl+Shift+NumPad+, which
         // Mono sends) is suppressed.
-        if (!CU.IsTextInputKey(e))
+        if (!NativeMethods.IsTextInputKey(e))
           e.SuppressKeyPress = this.ProcessKeyInput(this.ActiveView, e.KeyData, '\0');
       }
     }
@@ -378,7 +378,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
         if (msg == 0x011A/*WM_GESTURENOTIFY*/) {
           // Returning 1 is only set when gesture configuration succeeds; otherwise the
           // notification goes to the base handler for default processing.
-          if (CU.EnableAllGestures(m.HWnd)) {
+          if (NativeMethods.EnableAllGestures(m.HWnd)) {
             m.Result = new IntPtr(1);
             return;
           }
@@ -397,7 +397,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
           imeView.GetImeHandler().UpdateCompositionWindow();
       }
       else if (msg == 0x0119/*WM_GESTURE*/ && this.LayoutManager != null) {
-        if (CU.TryGetGestureInfo(m.LParam, out var gestureInfo)) {
+        if (NativeMethods.TryGetGestureInfo(m.LParam, out var gestureInfo)) {
           EditorView gestureView = null;
           var location = this.PointToClient(new Point(gestureInfo.X, gestureInfo.Y));
           // The target view is chosen once, at the gesture's begin message, and remembered, so
@@ -422,7 +422,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor {
             m.Result = IntPtr.Zero;
             // The gesture info handle is closed only when a view consumed the message; unconsumed
             // gestures keep the handle for the base handler.
-            CU.CloseGestureInfoHandle(m.LParam);
+            NativeMethods.CloseGestureInfoHandle(m.LParam);
             // Clearing the remembered view at the end message keeps a finished gesture from
             // routing into the next one.
             if (gestureInfo.IsEnd)

@@ -798,7 +798,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives {
 			protected override void OnHandleCreated(EventArgs e) {
 				base.OnHandleCreated(e);
 				if (isDarkColorScheme)
-					QuaneniaSoftware.Internal.CU.ApplyTheme(this, true, true);
+					QuaneniaSoftware.Internal.NativeMethods.ApplyTheme(this, true, true);
 			}
 
 			protected override void OnPaint(PaintEventArgs e) {

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace QuaneniaSoftware.Internal
 {
-	internal partial class CU
+	internal partial class NativeMethods
 	{
 		// Methods
 		[DllImport("User32.dll", EntryPoint = "CloseGestureInfoHandle", CharSet = CharSet.Auto)]
