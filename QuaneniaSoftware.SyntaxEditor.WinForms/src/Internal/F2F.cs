@@ -34,12 +34,12 @@ internal class F2F
 		acceleration = 1;
 	}
 
-	public int QNR()
+	public int GetAcceleration()
 	{
 		return acceleration;
 	}
 
-	public bool jN2(Orientation scrollOrientation, ScrollEventType type)
+	public bool Update(Orientation scrollOrientation, ScrollEventType type)
 	{
 		DateTime now = DateTime.Now;
 		if (orientation != scrollOrientation)

@@ -52,10 +52,10 @@ namespace QuaneniaSoftware.Internal
         /// Moves both ends by the same amount, so length is kept; for example, 10 to 15 shifted by
         /// 3 becomes 13 to 18, and a negative amount moves it back.
         /// </summary>
-        public void YVy(int index)
+        public void Shift(int delta)
         {
             TextRange textRange = TextRange;
-            TextRange = new TextRange(textRange.StartOffset + index, textRange.EndOffset + index);
+            TextRange = new TextRange(textRange.StartOffset + delta, textRange.EndOffset + delta);
         }
 
         #endregion
