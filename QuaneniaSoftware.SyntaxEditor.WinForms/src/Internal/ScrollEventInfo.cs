@@ -3,13 +3,13 @@ using System.Windows.Forms;
 
 namespace QuaneniaSoftware.Internal
 {
-	internal class Ggp
+	internal class ScrollEventInfo
 	{
 		/// <summary>
 		/// The speed cap is clamped to 1..10 and the increment interval to 250..10000 ms, so a time
 		/// argument of 100 becomes 250. Speed starts at 1.
 		/// </summary>
-		public Ggp(Orientation orientation, ScrollEventType value, int minIncrementalScrollSpeedCap, int maxIncrementalScrollSpeedCap)
+		public ScrollEventInfo(Orientation orientation, ScrollEventType value, int minIncrementalScrollSpeedCap, int maxIncrementalScrollSpeedCap)
 		{
 			this._scrollEventType = new ScrollEventType?(value);
 			this._scrollSpeedStep = Math.Max(1, Math.Min(10, maxIncrementalScrollSpeedCap));
@@ -68,7 +68,7 @@ namespace QuaneniaSoftware.Internal
 			return scrollEventInfo == null;
 		}
 
-		internal static Ggp GetScrollEventInfo()
+		internal static ScrollEventInfo GetScrollEventInfo()
 		{
 			return scrollEventInfo;
 		}
@@ -87,6 +87,6 @@ namespace QuaneniaSoftware.Internal
 
 		private Orientation _orientation;
 
-		private static Ggp scrollEventInfo;
+		private static ScrollEventInfo scrollEventInfo;
 	}
 }
