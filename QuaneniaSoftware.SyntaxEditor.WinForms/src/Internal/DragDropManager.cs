@@ -283,7 +283,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				// Move is offered only when the selection can be edited. A read-only selection can
 				// only be copied out.
-				DragDropEffects allowedDragDropEffects = (DragDropEffects)(DragDropEffects.Copy | (view.Selection.IsReadOnly ? DragDropEffects.None : DragDropEffects.Move));
+				DragDropEffects allowedDragDropEffects = DragDropEffects.Copy | (view.Selection.IsReadOnly ? DragDropEffects.None : DragDropEffects.Move);
 				dragDropEffect = view.SyntaxEditor.DoDragDrop(dataStore.ToDataObject(), allowedDragDropEffects);
 			}
 			catch (System.Security.SecurityException)

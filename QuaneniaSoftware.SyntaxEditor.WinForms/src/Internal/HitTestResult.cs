@@ -309,7 +309,7 @@ namespace QuaneniaSoftware.Internal {
               break;
             default:
               // Other control characters besides newline, tab and null are written as is.
-              character = ((char)reader.Character).ToString();
+              character = reader.Character.ToString();
               break;
           }
 

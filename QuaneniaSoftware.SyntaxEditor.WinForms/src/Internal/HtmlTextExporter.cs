@@ -114,7 +114,7 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     IClassificationType classificationType = classificationTag?.ClassificationType;
     // An absent tag or classification type gives a null style. This is how callers close an open
     // span before unstyled text.
-    IHighlightingStyle highlightingStyle = classificationType != null ? highlightingStyleRegistry.GetStyle((IClassificationTag) classificationTag, classificationType) : (IHighlightingStyle) null;
+    IHighlightingStyle highlightingStyle = classificationType != null ? highlightingStyleRegistry.GetStyle(classificationTag, classificationType) : (IHighlightingStyle) null;
     // Spans are only opened and closed when the style changes, so adjacent tokens with the same
     // style share one span.
     if (activeHighlightingStyle != highlightingStyle)
@@ -208,7 +208,7 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     IHighlightingStyleRegistry styleRegistry = this.HighlightingStyleRegistry ?? (IHighlightingStyleRegistry) AmbientHighlightingStyleRegistry.Instance;
     System.Text.StringBuilder builder = new System.Text.StringBuilder();
     ICodeDocument document = snapshot.Document as ICodeDocument;
-    ITagger<ITokenTag> tagger1 = (ITagger<ITokenTag>) null;
+    ITagger<ITokenTag> tagger1 = null;
     // The token tagger comes from the document properties. It only drives colouring if it also
     // yields classification tags; otherwise each range is exported as plain escaped text.
     if (document != null)
@@ -219,7 +219,7 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     // default formatting, so no wrapper span or "span" rule is emitted for it.
     IHighlightingStyle overrideStyle = styleRegistry[DisplayItemClassificationTypes.PlainText];
     if (overrideStyle != null && overrideStyle.HasDefaultFormatting)
-      overrideStyle = (IHighlightingStyle) null;
+      overrideStyle = null;
     // In inline mode the base style wraps the whole output in one span. In class mode it becomes a
     // "span" rule in the style sheet instead.
     if (!this.UseCssClasses && overrideStyle != null)
@@ -235,13 +235,13 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
       // Multiple ranges are joined with a line break and no other separator.
       if (num1++ > 0)
         HtmlTextExporter.AddText(builder, "\r\n");
-      IEnumerable<TagSnapshotRange<IClassificationTag>> tagSnapshotRanges = (IEnumerable<TagSnapshotRange<IClassificationTag>>) null;
+      IEnumerable<TagSnapshotRange<IClassificationTag>> tagSnapshotRanges = null;
       if (tagger2 != null)
         tagSnapshotRanges = tagger2.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { new TextSnapshotRange(snapshot, range2) }), (object) null);
       if (tagSnapshotRanges != null)
       {
         int startOffset = range2.StartOffset;
-        IHighlightingStyle activeHighlightingStyle = (IHighlightingStyle) null;
+        IHighlightingStyle activeHighlightingStyle = null;
         foreach (TagSnapshotRange<IClassificationTag> tagSnapshotRange in tagSnapshotRanges)
         {
           TextSnapshotRange snapshotRange = tagSnapshotRange.SnapshotRange;

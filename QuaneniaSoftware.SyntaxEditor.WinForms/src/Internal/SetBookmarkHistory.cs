@@ -52,7 +52,7 @@ namespace QuaneniaSoftware.Internal
         {
             if (this.undoStack == null)
                 return;
-            this.undoStack = (Stack<TextSnapshotRange>) null;
+            this.undoStack = null;
         }
 
         public TextSnapshotRange UndoLast() => PopUndoState();
