@@ -74,11 +74,9 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
         builder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "color:#{0:x2}{1:x2}{2:x2};", (object) color1.R, (object) color1.G, (object) color1.B);
     }
     // A null Bold or Italic counts as not set, so it writes nothing.
-    bool? nullable1 = highlightingStyle.Bold;
-    if (nullable1.GetValueOrDefault())
+    if (highlightingStyle.Bold.GetValueOrDefault())
       builder.Append("font-weight:bold;");
-    bool? nullable2 = highlightingStyle.Italic;
-    if (nullable2.GetValueOrDefault())
+    if (highlightingStyle.Italic.GetValueOrDefault())
       builder.Append("font-style:italic;");
     // Only one text-decoration is written, and underline wins. A style with both underline and
     // strikethrough exports as underline only.

@@ -340,8 +340,7 @@ namespace QuaneniaSoftware.Internal
             {
                 this.ClearRangeValues();
                 this.ranges.Clear();
-                var newPositionRangesArray = newPositionRanges;
-                foreach (var newPositionRange in newPositionRangesArray)
+                foreach (var newPositionRange in newPositionRanges)
                 {
                     // Without an explicit primary, each added range becomes primary in turn,
                     // leaving the last one added as primary.

@@ -40,8 +40,7 @@ namespace QuaneniaSoftware.Internal
 				return false;
 			}
 			ScrollEventType? scrollEventType = this._scrollEventType;
-			ScrollEventType value2 = value;
-			if (!(scrollEventType.GetValueOrDefault() == value2 & scrollEventType != null))
+			if (!(scrollEventType.GetValueOrDefault() == value & scrollEventType != null))
 			{
 				return false;
 			}

@@ -506,8 +506,7 @@ namespace QuaneniaSoftware.Internal {
 		private TextPosition ConvertVerticalScrollBarValueToTextPosition(int amount) {
 			if (this.view != null) {
 				if (this.view.SyntaxEditor.IsWordWrapEnabled) {
-					int documentOffset = amount;
-					ITextViewLine viewLine = this.view.GetViewLine(documentOffset);
+					ITextViewLine viewLine = this.view.GetViewLine(amount);
 					// Returns the start of the wrapped view line that holds the offset, or the
 					// document start if no view line exists there.
 					return (viewLine != null) ? viewLine.StartPosition : TextPosition.Zero;
