@@ -20,9 +20,9 @@ namespace QuaneniaSoftware.Internal
 		private static bool IsFadeModifierPressed()
 		{
 			ModifierKeys modifierKeys = PlatformHelper.CurrentModifierKeys;
-			// True only when the bit-1 modifier is held without the bit-4 one.
-			bool flag = ((int)modifierKeys & 1) == 1;
-			bool flag2 = ((int)modifierKeys & 4) == 4;
+			// True only when Control is held without Alt.
+			bool flag = (modifierKeys & ModifierKeys.Control) == ModifierKeys.Control;
+			bool flag2 = (modifierKeys & ModifierKeys.Alt) == ModifierKeys.Alt;
 			return flag && !flag2;
 		}
 

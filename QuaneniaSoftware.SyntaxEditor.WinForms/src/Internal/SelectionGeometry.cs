@@ -159,7 +159,7 @@ namespace QuaneniaSoftware.Internal {
                 return null;
             }
             // Starts at int.MaxValue so the first intersecting line sets the top.
-            int top = 0x7fffffff;
+            int top = int.MaxValue;
             int bottom = 0;
             foreach (ITextViewLine line in list) {
                 if (line.TextRange.IntersectsWith(range)) {
