@@ -135,15 +135,15 @@ namespace QuaneniaSoftware.Internal
         public static Type ResolveType(string typeName)
         {
             // First, check for loaded assembly
-            int num = typeName.IndexOf(',');
+            int commaIndex = typeName.IndexOf(',');
             // The text after the first comma is taken as the assembly name; a null typeName throws
             // here.
-            if (num != -1)
+            if (commaIndex != -1)
             {
                 // Any generic or nested syntax before the first comma is kept as part of the type
                 // name.
-                string typePart = typeName.Substring(0, num).Trim();
-                string assemblyPart = typeName.Substring(num + 1).Trim();
+                string typePart = typeName.Substring(0, commaIndex).Trim();
+                string assemblyPart = typeName.Substring(commaIndex + 1).Trim();
                 // A bare assembly name gains ", " so "Asm" matches "Asm, Version=..." but not
                 // "AsmExtra, ...".
                 if (assemblyPart.IndexOf(',') == -1)

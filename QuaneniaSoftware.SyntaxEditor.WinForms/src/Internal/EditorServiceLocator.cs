@@ -74,10 +74,10 @@ internal class EditorServiceLocator
 		{
 			// The direct lookup goes first so the service registered under TService leads the
 			// list; the loop below skips that type and avoids duplicates.
-			TService val = language.GetService<TService>();
-			if (val != null)
+			TService service = language.GetService<TService>();
+			if (service != null)
 			{
-				services.Add(val);
+				services.Add(service);
 			}
 			// The service type set is enumerated under the language's sync root so it cannot
 			// change during the loop.
@@ -87,10 +87,10 @@ internal class EditorServiceLocator
 				{
 					if ((allServiceType as Type) != typeof(TService))
 					{
-						val = language.GetService(allServiceType) as TService;
-						if (val != null && !services.Contains(val))
+						service = language.GetService(allServiceType) as TService;
+						if (service != null && !services.Contains(service))
 						{
-							services.Add(val);
+							services.Add(service);
 						}
 					}
 				}
@@ -108,10 +108,10 @@ internal class EditorServiceLocator
 	{
 		// The editor itself is the first service, so with no sorting it comes before session, view
 		// and language services.
-		TService val = syntaxEditor as TService;
-		if (val != null)
+		TService service = syntaxEditor as TService;
+		if (service != null)
 		{
-			services.Add(val);
+			services.Add(service);
 		}
 		IIntelliPromptManager intelliPrompt = syntaxEditor.IntelliPrompt;
 		if (intelliPrompt != null)
@@ -121,28 +121,28 @@ internal class EditorServiceLocator
 			{
 				// Sessions are walked from last to first, so the most recently added open session
 				// contributes first.
-				for (int num = ((ICollection<IIntelliPromptSession>)sessions).Count - 1; num >= 0; num--)
+				for (int index = ((ICollection<IIntelliPromptSession>)sessions).Count - 1; index >= 0; index--)
 				{
-					IIntelliPromptSession val2 = ((IList<IIntelliPromptSession>)sessions)[num];
-					if (val2 == null || !val2.IsOpen)
+					IIntelliPromptSession session = ((IList<IIntelliPromptSession>)sessions)[index];
+					if (session == null || !session.IsOpen)
 					{
 						continue;
 					}
-					val = val2.GetService<TService>();
-					if (val != null)
+					service = session.GetService<TService>();
+					if (service != null)
 					{
-						services.Add(val);
+						services.Add(service);
 					}
-					lock (val2.SyncRoot)
+					lock (session.SyncRoot)
 					{
-						foreach (object allServiceType in val2.GetAllServiceTypes())
+						foreach (object allServiceType in session.GetAllServiceTypes())
 						{
 							if ((allServiceType as Type) != typeof(TService))
 							{
-								val = val2.GetService(allServiceType) as TService;
-								if (val != null && !services.Contains(val))
+								service = session.GetService(allServiceType) as TService;
+								if (service != null && !services.Contains(service))
 								{
-									services.Add(val);
+									services.Add(service);
 								}
 							}
 						}
@@ -154,10 +154,10 @@ internal class EditorServiceLocator
 		IEditorDocument document = syntaxEditor.Document;
 		if (document != null)
 		{
-			val = document.OutliningManager as TService;
-			if (val != null)
+			service = document.OutliningManager as TService;
+			if (service != null)
 			{
-				services.Add(val);
+				services.Add(service);
 			}
 		}
 	}
@@ -172,10 +172,10 @@ internal class EditorServiceLocator
 	{
 		if (view != null)
 		{
-			TService val = view as TService;
-			if (val != null)
+			TService service = view as TService;
+			if (service != null)
 			{
-				services.Add(val);
+				services.Add(service);
 			}
 		}
 	}
@@ -353,19 +353,19 @@ internal class EditorServiceLocator
 		}
 		// The language is passed explicitly rather than read from the document, so the lookup can
 		// use a language that is not yet current.
-		IEnumerable<IAdornmentManagerProvider> enumerable = LocateServices<IAdornmentManagerProvider>(useCache: true, null, language);
-		IEnumerable<ITextViewLifecycleEventSink> enumerable2 = LocateServices<ITextViewLifecycleEventSink>(useCache: true, null, language);
-		foreach (EditorView item in document.EditorViews)
+		IEnumerable<IAdornmentManagerProvider> adornmentManagerProviders = LocateServices<IAdornmentManagerProvider>(useCache: true, null, language);
+		IEnumerable<ITextViewLifecycleEventSink> lifecycleEventSinks = LocateServices<ITextViewLifecycleEventSink>(useCache: true, null, language);
+		foreach (EditorView editorView in document.EditorViews)
 		{
-			foreach (IAdornmentManagerProvider item2 in enumerable)
+			foreach (IAdornmentManagerProvider provider in adornmentManagerProviders)
 			{
 				// The return value is ignored; the call is made so each view has an adornment
 				// manager.
-				item2.GetAdornmentManager(item);
+				provider.GetAdornmentManager(editorView);
 			}
-			foreach (ITextViewLifecycleEventSink item3 in enumerable2)
+			foreach (ITextViewLifecycleEventSink sink in lifecycleEventSinks)
 			{
-				item3.NotifyViewAttached(item);
+				sink.NotifyViewAttached(editorView);
 			}
 		}
 	}
@@ -382,12 +382,12 @@ internal class EditorServiceLocator
 			return;
 		}
 		// Uses the language that is going away, so its sinks hear about each view being detached.
-		IEnumerable<ITextViewLifecycleEventSink> enumerable = LocateServices<ITextViewLifecycleEventSink>(useCache: true, null, language);
-		foreach (EditorView item in document.EditorViews)
+		IEnumerable<ITextViewLifecycleEventSink> lifecycleEventSinks = LocateServices<ITextViewLifecycleEventSink>(useCache: true, null, language);
+		foreach (EditorView editorView in document.EditorViews)
 		{
-			foreach (ITextViewLifecycleEventSink item2 in enumerable)
+			foreach (ITextViewLifecycleEventSink sink in lifecycleEventSinks)
 			{
-				item2.NotifyViewDetached(item);
+				sink.NotifyViewDetached(editorView);
 			}
 		}
 	}
@@ -402,13 +402,13 @@ internal class EditorServiceLocator
 		{
 			return;
 		}
-		foreach (IAdornmentManagerProvider item in GetServices<IAdornmentManagerProvider>(useCache: true))
+		foreach (IAdornmentManagerProvider provider in GetServices<IAdornmentManagerProvider>(useCache: true))
 		{
-			item.GetAdornmentManager(view);
+			provider.GetAdornmentManager(view);
 		}
-		foreach (ITextViewLifecycleEventSink item2 in GetServices<ITextViewLifecycleEventSink>(useCache: true))
+		foreach (ITextViewLifecycleEventSink sink in GetServices<ITextViewLifecycleEventSink>(useCache: true))
 		{
-			item2.NotifyViewAttached(view);
+			sink.NotifyViewAttached(view);
 		}
 	}
 
@@ -450,17 +450,17 @@ internal class EditorServiceLocator
 			IIntelliPromptSessionCollection sessions = intelliPrompt.Sessions;
 			if (sessions != null && ((ICollection<IIntelliPromptSession>)sessions).Count > 0)
 			{
-				IIntelliPromptSession val = left as IIntelliPromptSession;
-				IIntelliPromptSession val2 = right as IIntelliPromptSession;
-				if (val != null && val2 != null)
+				IIntelliPromptSession leftSession = left as IIntelliPromptSession;
+				IIntelliPromptSession rightSession = right as IIntelliPromptSession;
+				if (leftSession != null && rightSession != null)
 				{
-					int num = ((IList<IIntelliPromptSession>)sessions).IndexOf(val);
-					int num2 = ((IList<IIntelliPromptSession>)sessions).IndexOf(val2);
-					if (num != -1 && num2 != -1)
+					int leftIndex = ((IList<IIntelliPromptSession>)sessions).IndexOf(leftSession);
+					int rightIndex = ((IList<IIntelliPromptSession>)sessions).IndexOf(rightSession);
+					if (leftIndex != -1 && rightIndex != -1)
 					{
 						// Arguments are swapped, so a session at a higher index sorts first; for
 						// example indexes 0 and 2 give 2 first.
-						return num2.CompareTo(num);
+						return rightIndex.CompareTo(leftIndex);
 					}
 				}
 			}

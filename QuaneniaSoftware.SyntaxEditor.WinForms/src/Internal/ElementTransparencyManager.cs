@@ -21,9 +21,9 @@ namespace QuaneniaSoftware.Internal
 		{
 			ModifierKeys modifierKeys = PlatformHelper.CurrentModifierKeys;
 			// True only when Control is held without Alt.
-			bool flag = (modifierKeys & ModifierKeys.Control) == ModifierKeys.Control;
-			bool flag2 = (modifierKeys & ModifierKeys.Alt) == ModifierKeys.Alt;
-			return flag && !flag2;
+			bool isControlPressed = (modifierKeys & ModifierKeys.Control) == ModifierKeys.Control;
+			bool isAltPressed = (modifierKeys & ModifierKeys.Alt) == ModifierKeys.Alt;
+			return isControlPressed && !isAltPressed;
 		}
 
 		/// <summary>
@@ -202,10 +202,10 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (control != null)
 			{
-				int num = this.IndexOf(control);
-				if (num != -1)
+				int index = this.IndexOf(control);
+				if (index != -1)
 				{
-					this.entries.RemoveAt(num);
+					this.entries.RemoveAt(index);
 				}
 			}
 		}

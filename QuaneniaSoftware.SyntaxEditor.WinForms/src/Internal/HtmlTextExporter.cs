@@ -69,9 +69,9 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     Color? foreground = highlightingStyle.Foreground;
     if (foreground.HasValue)
     {
-      Color color1 = foreground.Value;
-      if (color1.A > (byte) 0)
-        builder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "color:#{0:x2}{1:x2}{2:x2};", (object) color1.R, (object) color1.G, (object) color1.B);
+      Color foregroundColor = foreground.Value;
+      if (foregroundColor.A > (byte) 0)
+        builder.AppendFormat((IFormatProvider) CultureInfo.InvariantCulture, "color:#{0:x2}{1:x2}{2:x2};", (object) foregroundColor.R, (object) foregroundColor.G, (object) foregroundColor.B);
     }
     // A null Bold or Italic counts as not set, so it writes nothing.
     if (highlightingStyle.Bold.GetValueOrDefault())
@@ -206,12 +206,12 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     IHighlightingStyleRegistry styleRegistry = this.HighlightingStyleRegistry ?? (IHighlightingStyleRegistry) AmbientHighlightingStyleRegistry.Instance;
     System.Text.StringBuilder builder = new System.Text.StringBuilder();
     ICodeDocument document = snapshot.Document as ICodeDocument;
-    ITagger<ITokenTag> tagger1 = null;
+    ITagger<ITokenTag> tokenTagger = null;
     // The token tagger comes from the document properties. It only drives colouring if it also
     // yields classification tags; otherwise each range is exported as plain escaped text.
     if (document != null)
-      document.Properties.TryGetValue<ITagger<ITokenTag>>((object) typeof (ITagger<ITokenTag>), out tagger1);
-    ITagger<IClassificationTag> tagger2 = tagger1 as ITagger<IClassificationTag>;
+      document.Properties.TryGetValue<ITagger<ITokenTag>>((object) typeof (ITagger<ITokenTag>), out tokenTagger);
+    ITagger<IClassificationTag> classificationTagger = tokenTagger as ITagger<IClassificationTag>;
     Dictionary<IHighlightingStyle, string[]> cssClasses = this.UseCssClasses ? new Dictionary<IHighlightingStyle, string[]>() : (Dictionary<IHighlightingStyle, string[]>) null;
     // The plain-text style becomes the base formatting for all output. It is dropped when it has
     // default formatting, so no wrapper span or "span" rule is emitted for it.
@@ -226,25 +226,25 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
       HtmlTextExporter.AddInlineCssFormatting(builder, overrideStyle);
       builder.Append("\">");
     }
-    int num1 = 0;
-    foreach (TextRange range1 in ranges)
+    int rangeIndex = 0;
+    foreach (TextRange range in ranges)
     {
-      TextRange range2 = range1.NormalizedTextRange;
+      TextRange normalizedRange = range.NormalizedTextRange;
       // Multiple ranges are joined with a line break and no other separator.
-      if (num1++ > 0)
+      if (rangeIndex++ > 0)
         HtmlTextExporter.AddText(builder, "\r\n");
       IEnumerable<TagSnapshotRange<IClassificationTag>> tagSnapshotRanges = null;
-      if (tagger2 != null)
-        tagSnapshotRanges = tagger2.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { new TextSnapshotRange(snapshot, range2) }), (object) null);
+      if (classificationTagger != null)
+        tagSnapshotRanges = classificationTagger.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { new TextSnapshotRange(snapshot, normalizedRange) }), (object) null);
       if (tagSnapshotRanges != null)
       {
-        int startOffset = range2.StartOffset;
+        int startOffset = normalizedRange.StartOffset;
         IHighlightingStyle activeHighlightingStyle = null;
         foreach (TagSnapshotRange<IClassificationTag> tagSnapshotRange in tagSnapshotRanges)
         {
           TextSnapshotRange snapshotRange = tagSnapshotRange.SnapshotRange;
           // Tags that do not overlap the current range are ignored.
-          if (snapshotRange.EndOffset > range2.StartOffset && snapshotRange.StartOffset < range2.EndOffset)
+          if (snapshotRange.EndOffset > normalizedRange.StartOffset && snapshotRange.StartOffset < normalizedRange.EndOffset)
           {
             // Text before this tag has no classification. The open span is closed first so the gap
             // is written unstyled.
@@ -257,18 +257,18 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
             activeHighlightingStyle = HtmlTextExporter.GetHighlightingStyle(builder, styleRegistry, activeHighlightingStyle, tagSnapshotRange.Tag, cssClasses);
             // Tag text is clipped to the range end. Setting startOffset to the tag end may push it
             // past the range, and the check after the loop then writes nothing more.
-            HtmlTextExporter.AddText(builder, snapshot.GetSubstring(new TextRange(startOffset, Math.Min(snapshotRange.EndOffset, range2.EndOffset)), LineTerminator.CarriageReturnNewline));
+            HtmlTextExporter.AddText(builder, snapshot.GetSubstring(new TextRange(startOffset, Math.Min(snapshotRange.EndOffset, normalizedRange.EndOffset)), LineTerminator.CarriageReturnNewline));
             startOffset = snapshotRange.EndOffset;
           }
         }
         // Any span left open is closed before the next range, so spans never cross range
         // boundaries or the outer wrapper.
         activeHighlightingStyle = HtmlTextExporter.GetHighlightingStyle(builder, styleRegistry, activeHighlightingStyle, (IClassificationTag) null, cssClasses);
-        if (startOffset < range2.LastOffset)
-          HtmlTextExporter.AddText(builder, snapshot.GetSubstring(new TextRange(startOffset, range2.LastOffset), LineTerminator.CarriageReturnNewline));
+        if (startOffset < normalizedRange.LastOffset)
+          HtmlTextExporter.AddText(builder, snapshot.GetSubstring(new TextRange(startOffset, normalizedRange.LastOffset), LineTerminator.CarriageReturnNewline));
       }
       else
-        HtmlTextExporter.AddText(builder, snapshot.GetSubstring(range2, LineTerminator.CarriageReturnNewline));
+        HtmlTextExporter.AddText(builder, snapshot.GetSubstring(normalizedRange, LineTerminator.CarriageReturnNewline));
     }
     if (!this.UseCssClasses && overrideStyle != null)
       builder.Append("</span>");

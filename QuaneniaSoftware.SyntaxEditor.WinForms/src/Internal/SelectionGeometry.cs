@@ -92,9 +92,9 @@ namespace QuaneniaSoftware.Internal {
             if (visibleViewLines.Count == 0) {
                 return null;
             }
-            ITextViewLine line2 = visibleViewLines[0];
+            ITextViewLine firstLine = visibleViewLines[0];
             ITextViewLine line = visibleViewLines[visibleViewLines.Count - 1];
-            if (foPositionRange.EndPosition < line2.StartPosition) {
+            if (foPositionRange.EndPosition < firstLine.StartPosition) {
                 return null;
             }
             if (foPositionRange.StartPosition > line.MaxPosition) {
@@ -181,12 +181,12 @@ namespace QuaneniaSoftware.Internal {
         public static Range GetHorizontalRange(IEditorView foView, TextPositionRange foRange) {
             Range range;
             ITextViewLine viewLine = foView.GetViewLine(foRange.StartPosition);
-            ITextViewLine line2 = foRange.IsZeroLength ? viewLine : foView.GetViewLine(foRange.EndPosition);
+            ITextViewLine endViewLine = foRange.IsZeroLength ? viewLine : foView.GetViewLine(foRange.EndPosition);
             TextBounds characterBounds = viewLine.GetCharacterBounds(foRange.StartPosition);
-            TextBounds bounds2 = foRange.IsZeroLength ? characterBounds : line2.GetCharacterBounds(foRange.EndPosition);
+            TextBounds endCharacterBounds = foRange.IsZeroLength ? characterBounds : endViewLine.GetCharacterBounds(foRange.EndPosition);
             // For right-to-left characters the leading edge is the right side; Normalize then
             // orders the two edges.
-            range = new Range((int)Math.Round(characterBounds.IsLeftToRight ? ((double)characterBounds.Left) : ((double)characterBounds.Right), MidpointRounding.AwayFromZero), (int)Math.Round(bounds2.IsLeftToRight ? ((double)bounds2.Left) : ((double)bounds2.Right), MidpointRounding.AwayFromZero));
+            range = new Range((int)Math.Round(characterBounds.IsLeftToRight ? ((double)characterBounds.Left) : ((double)characterBounds.Right), MidpointRounding.AwayFromZero), (int)Math.Round(endCharacterBounds.IsLeftToRight ? ((double)endCharacterBounds.Left) : ((double)endCharacterBounds.Right), MidpointRounding.AwayFromZero));
             range.Normalize();
             return range;
         }
