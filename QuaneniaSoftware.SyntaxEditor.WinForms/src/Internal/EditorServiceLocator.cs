@@ -275,8 +275,8 @@ internal class EditorServiceLocator
 			return (right is IIntelliPromptSession) ? 1 : 0;
 		};
 		// Second comparison, used to order sessions among themselves; see CompareSessions.
-		Comparison<TService> comparison2 = CompareSessions;
-		return new List<TService>(OrderableHelper.Sort<TService>(services, comparison, comparison2));
+		Comparison<TService> sessionComparison = CompareSessions;
+		return new List<TService>(OrderableHelper.Sort<TService>(services, comparison, sessionComparison));
 	}
 
 	/// <summary>

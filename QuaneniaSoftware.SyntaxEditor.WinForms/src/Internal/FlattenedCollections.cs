@@ -72,19 +72,19 @@ internal class CompletionItemCollectionView : ICompletionItemCollectionView, Sys
 		// Otherwise the loop retries with the newer value.
 		add {
 			System.Collections.Specialized.NotifyCollectionChangedEventHandler? current = this.collectionChangedHandler;
-			System.Collections.Specialized.NotifyCollectionChangedEventHandler? value2;
+			System.Collections.Specialized.NotifyCollectionChangedEventHandler? previous;
 			do {
-				value2 = current;
-				current = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedHandler, (System.Collections.Specialized.NotifyCollectionChangedEventHandler)System.Delegate.Combine(value2, value), value2);
-			} while (current != value2);
+				previous = current;
+				current = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedHandler, (System.Collections.Specialized.NotifyCollectionChangedEventHandler)System.Delegate.Combine(previous, value), previous);
+			} while (current != previous);
 		}
 		remove {
 			System.Collections.Specialized.NotifyCollectionChangedEventHandler? current = this.collectionChangedHandler;
-			System.Collections.Specialized.NotifyCollectionChangedEventHandler? value2;
+			System.Collections.Specialized.NotifyCollectionChangedEventHandler? previous;
 			do {
-				value2 = current;
-				current = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedHandler, (System.Collections.Specialized.NotifyCollectionChangedEventHandler?)System.Delegate.Remove(value2, value), value2);
-			} while (current != value2);
+				previous = current;
+				current = System.Threading.Interlocked.CompareExchange(ref this.collectionChangedHandler, (System.Collections.Specialized.NotifyCollectionChangedEventHandler?)System.Delegate.Remove(previous, value), previous);
+			} while (current != previous);
 		}
 	}
 

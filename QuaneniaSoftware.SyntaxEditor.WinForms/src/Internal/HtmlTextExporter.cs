@@ -159,30 +159,30 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     // code, giving a valid class name.
     if (!string.IsNullOrEmpty(key))
     {
-      System.Text.StringBuilder stringBuilder1 = new System.Text.StringBuilder();
-      System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder();
+      System.Text.StringBuilder selectorBuilder = new System.Text.StringBuilder();
+      System.Text.StringBuilder classNameBuilder = new System.Text.StringBuilder();
       for (int index = 0; index < key.Length; ++index)
       {
         char c = key[index];
         if (c >= 'A' && c <= 'Z' || c >= 'a' && c <= 'z' || c >= '0' && c <= '9' || c == '-')
         {
-          stringBuilder1.Append(c);
-          stringBuilder2.Append(c);
+          selectorBuilder.Append(c);
+          classNameBuilder.Append(c);
         }
         else
         {
-          stringBuilder1.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
-          stringBuilder2.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
+          selectorBuilder.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
+          classNameBuilder.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
         }
       }
       // The first form becomes a style sheet selector and the second is written into span class
       // attributes. The entry is keyed by style, so a later key with the same style overwrites it.
       cssClasses[highlightingStyle] = new string[2]
       {
-        stringBuilder1.ToString(),
-        stringBuilder2.ToString()
+        selectorBuilder.ToString(),
+        classNameBuilder.ToString()
       };
-      return stringBuilder2.ToString();
+      return classNameBuilder.ToString();
     }
     return (string) null;
   }

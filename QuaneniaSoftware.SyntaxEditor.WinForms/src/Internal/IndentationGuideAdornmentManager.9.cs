@@ -86,14 +86,14 @@ namespace QuaneniaSoftware.Internal
 					for (var i = index - 1; i >= 0; i--)
 					{
 						cachedViewLine = viewLines[i];
-						int indentationAmount2;
-						if ((cachedViewLine != null) && this.cachedIndentationAmounts.TryGetValue(cachedViewLine, out indentationAmount2))
+						int cachedIndentationAmount;
+						if ((cachedViewLine != null) && this.cachedIndentationAmounts.TryGetValue(cachedViewLine, out cachedIndentationAmount))
 						{
-							if (indentationAmount2 < 0)
-								indentationAmount2 = ~indentationAmount2;
+							if (cachedIndentationAmount < 0)
+								cachedIndentationAmount = ~cachedIndentationAmount;
 
 							isIndentationAmountFound = true;
-							indentationAmount = Math.Max(indentationAmount, indentationAmount2);
+							indentationAmount = Math.Max(indentationAmount, cachedIndentationAmount);
 							break;
 						}
 					}
