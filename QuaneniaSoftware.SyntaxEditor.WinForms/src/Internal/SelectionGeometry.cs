@@ -32,7 +32,7 @@ namespace QuaneniaSoftware.Internal {
         /// added wherever it horizontally overlaps a rectangle from the previous line whose bottom
         /// touches its top, so stacked ranges stay visually joined.
         /// </summary>
-        private void AddRectangle(Rectangle foRect) {
+        private void AddRectangle(Rectangle rect) {
             if (this.allowBlankLine) {
                 int inset;
                 Rectangle rectangle;
@@ -40,33 +40,33 @@ namespace QuaneniaSoftware.Internal {
                 // line; earlier lines are never bridged.
                 for (int i = this.previousLineStartIndex; i < this.currentLineStartIndex; i++) {
                     Rectangle item = this.rectangles[i];
-                    if ((item.Bottom == foRect.Y) && (item.X < foRect.Right) && (item.Right > foRect.X)) {
-                        int left = Math.Max(foRect.X, item.X);
+                    if ((item.Bottom == rect.Y) && (item.X < rect.Right) && (item.Right > rect.X)) {
+                        int left = Math.Max(rect.X, item.X);
                         // Overlap width: previous 10..50 and new 30..80 give left 30, width 20.
-                        int width = Math.Max(0, Math.Min(foRect.Right, item.Right) - left);
-                        this.rectangles.Add(new Rectangle(left, foRect.Y, width, 1));
+                        int width = Math.Max(0, Math.Min(rect.Right, item.Right) - left);
+                        this.rectangles.Add(new Rectangle(left, rect.Y, width, 1));
                     }
                 }
                 inset = this.allowBlankLine ? 1 : 0;
                 // Height is clamped at zero so a rectangle under one pixel tall does not become
                 // negative after the inset.
-                rectangle = new Rectangle(foRect.X, foRect.Y + inset, foRect.Width, Math.Max(0, foRect.Height - inset));
+                rectangle = new Rectangle(rect.X, rect.Y + inset, rect.Width, Math.Max(0, rect.Height - inset));
                 this.rectangles.Add(new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height));
             }
             else {
-                this.rectangles.Add(foRect);
+                this.rectangles.Add(rect);
             }
         }
 
-        public void Fill(TextViewDrawContext foDrawContext, int foX, int foY, Brush foBrush) {
-            if (foDrawContext == null) {
+        public void Fill(TextViewDrawContext context, int x, int y, Brush fillBrush) {
+            if (context == null) {
                 throw new ArgumentNullException("context");
             }
-            if (foBrush == null) {
+            if (fillBrush == null) {
                 throw new ArgumentNullException("fillBrush");
             }
             foreach (Rectangle rectangle in this.rectangles) {
-                foDrawContext.FillRectangle(new Rectangle(foX + rectangle.X, foY + rectangle.Y, rectangle.Width, rectangle.Height), foBrush);
+                context.FillRectangle(new Rectangle(x + rectangle.X, y + rectangle.Y, rectangle.Width, rectangle.Height), fillBrush);
             }
         }
 
@@ -83,36 +83,36 @@ namespace QuaneniaSoftware.Internal {
         /// Returns null when the range is empty, there are no visible lines, or the range lies
         /// wholly above or below them.
         /// </summary>
-        public static SelectionGeometry Create(IEditorView foView, TextPositionRange foPositionRange, bool fbIsBlockMode, bool fbAllowBlankLine) {
-            if (foPositionRange.IsZeroLength) {
+        public static SelectionGeometry Create(IEditorView view, TextPositionRange positionRange, bool isBlockMode, bool allowBlankLine) {
+            if (positionRange.IsZeroLength) {
                 return null;
             }
-            foPositionRange.Normalize();
-            ITextViewLineCollection visibleViewLines = foView.VisibleViewLines;
+            positionRange.Normalize();
+            ITextViewLineCollection visibleViewLines = view.VisibleViewLines;
             if (visibleViewLines.Count == 0) {
                 return null;
             }
             ITextViewLine firstLine = visibleViewLines[0];
             ITextViewLine line = visibleViewLines[visibleViewLines.Count - 1];
-            if (foPositionRange.EndPosition < firstLine.StartPosition) {
+            if (positionRange.EndPosition < firstLine.StartPosition) {
                 return null;
             }
-            if (foPositionRange.StartPosition > line.MaxPosition) {
+            if (positionRange.StartPosition > line.MaxPosition) {
                 return null;
             }
             // In block mode every line is cut at the same horizontal pixel span, taken from the
             // start and end characters.
-            Range blockRange = fbIsBlockMode ? GetHorizontalRange(foView, foPositionRange) : default(Range);
-            SelectionGeometry geometry = new SelectionGeometry(fbAllowBlankLine);
+            Range blockRange = isBlockMode ? GetHorizontalRange(view, positionRange) : default(Range);
+            SelectionGeometry geometry = new SelectionGeometry(allowBlankLine);
             foreach (ITextViewLine current in visibleViewLines) {
-                if (foPositionRange.EndPosition < current.StartPosition) {
+                if (positionRange.EndPosition < current.StartPosition) {
                     break;
                 }
-                if (foPositionRange.StartPosition >= current.MaxPosition) {
+                if (positionRange.StartPosition >= current.MaxPosition) {
                     continue;
                 }
                 TextPositionRange range;
-                if (fbIsBlockMode) {
+                if (isBlockMode) {
                     range = new TextPositionRange(current.LocationToPosition(blockRange.Min, LocationToPositionAlgorithm.BestFit, true), current.LocationToPosition(blockRange.Max, LocationToPositionAlgorithm.BestFit, true));
                 }
                 else {
@@ -121,13 +121,13 @@ namespace QuaneniaSoftware.Internal {
                     // When the range ends on this line and the line ends in a hard break or is the
                     // last line, the span stops at the range end rather than running into the
                     // terminator.
-                    if ((current.HasHardLineBreak || current.IsLastLine) && (foPositionRange.EndPosition.Line == p.Line)) {
-                        min = foPositionRange.EndPosition;
+                    if ((current.HasHardLineBreak || current.IsLastLine) && (positionRange.EndPosition.Line == p.Line)) {
+                        min = positionRange.EndPosition;
                     }
                     else {
-                        min = TextPosition.Last(foPositionRange.StartPosition, p);
+                        min = TextPosition.Last(positionRange.StartPosition, p);
                     }
-                    range = new TextPositionRange(TextPosition.Last(current.StartPosition, foPositionRange.StartPosition), TextPosition.First(min, foPositionRange.EndPosition));
+                    range = new TextPositionRange(TextPosition.Last(current.StartPosition, positionRange.StartPosition), TextPosition.First(min, positionRange.EndPosition));
                 }
                 foreach (TextBounds bounds in current.GetTextBounds(range)) {
                     Rectangle rect = bounds.Rect;
@@ -145,16 +145,16 @@ namespace QuaneniaSoftware.Internal {
         /// Gives a full-width band from the top of the first visible line touching the range to the
         /// bottom of the last; null when empty or nothing visible intersects.
         /// </summary>
-        public static Nullable<Rectangle> GetTextRangeBounds(IEditorView foView, ITextRangeProvider foProvider) {
+        public static Nullable<Rectangle> GetTextRangeBounds(IEditorView view, ITextRangeProvider provider) {
             Nullable<Rectangle> nullable;
-            if (foProvider == null) {
+            if (provider == null) {
                 throw new ArgumentNullException("provider");
             }
-            TextRange range = foProvider.TextRange.NormalizedTextRange;
+            TextRange range = provider.TextRange.NormalizedTextRange;
             if (range.IsZeroLength) {
                 return null;
             }
-            List<ITextViewLine> list = new List<ITextViewLine>(foView.VisibleViewLines);
+            List<ITextViewLine> list = new List<ITextViewLine>(view.VisibleViewLines);
             if ((list == null) || (list.Count == 0)) {
                 return null;
             }
@@ -178,12 +178,12 @@ namespace QuaneniaSoftware.Internal {
             return nullable;
         }
 
-        public static Range GetHorizontalRange(IEditorView foView, TextPositionRange foRange) {
+        public static Range GetHorizontalRange(IEditorView view, TextPositionRange positionRange) {
             Range range;
-            ITextViewLine viewLine = foView.GetViewLine(foRange.StartPosition);
-            ITextViewLine endViewLine = foRange.IsZeroLength ? viewLine : foView.GetViewLine(foRange.EndPosition);
-            TextBounds characterBounds = viewLine.GetCharacterBounds(foRange.StartPosition);
-            TextBounds endCharacterBounds = foRange.IsZeroLength ? characterBounds : endViewLine.GetCharacterBounds(foRange.EndPosition);
+            ITextViewLine viewLine = view.GetViewLine(positionRange.StartPosition);
+            ITextViewLine endViewLine = positionRange.IsZeroLength ? viewLine : view.GetViewLine(positionRange.EndPosition);
+            TextBounds characterBounds = viewLine.GetCharacterBounds(positionRange.StartPosition);
+            TextBounds endCharacterBounds = positionRange.IsZeroLength ? characterBounds : endViewLine.GetCharacterBounds(positionRange.EndPosition);
             // For right-to-left characters the leading edge is the right side; Normalize then
             // orders the two edges.
             range = new Range((int)Math.Round(characterBounds.IsLeftToRight ? ((double)characterBounds.Left) : ((double)characterBounds.Right), MidpointRounding.AwayFromZero), (int)Math.Round(endCharacterBounds.IsLeftToRight ? ((double)endCharacterBounds.Left) : ((double)endCharacterBounds.Right), MidpointRounding.AwayFromZero));
