@@ -9,11 +9,11 @@ namespace QuaneniaSoftware.Internal
 		/// The speed cap is clamped to 1..10 and the increment interval to 250..10000 ms, so a time
 		/// argument of 100 becomes 250. Speed starts at 1.
 		/// </summary>
-		public ScrollEventInfo(Orientation orientation, ScrollEventType value, int minIncrementalScrollSpeedCap, int maxIncrementalScrollSpeedCap)
+		public ScrollEventInfo(Orientation orientation, ScrollEventType value, int incrementalScrollCapIncrementTime, int maxScrollSpeed)
 		{
 			this._scrollEventType = new ScrollEventType?(value);
-			this._scrollSpeedStep = Math.Max(1, Math.Min(10, maxIncrementalScrollSpeedCap));
-			this._incrementalScrollCapIncrementTime = Math.Max(250, Math.Min(10000, minIncrementalScrollSpeedCap));
+			this._maxScrollSpeed = Math.Max(1, Math.Min(10, maxScrollSpeed));
+			this._incrementalScrollCapIncrementTime = Math.Max(250, Math.Min(10000, incrementalScrollCapIncrementTime));
 			this._scrollSpeed = 1;
 			DateTime now = DateTime.Now;
 			this._chainedScrollEventStartTime = now;
@@ -57,7 +57,7 @@ namespace QuaneniaSoftware.Internal
 			if (timeSpan.TotalMilliseconds > (double)this._incrementalScrollCapIncrementTime)
 			{
 				this._chainedScrollEventStartTime = now;
-				this._scrollSpeed = Math.Min(this._scrollSpeedStep, this._scrollSpeed + 1);
+				this._scrollSpeed = Math.Min(this._maxScrollSpeed, this._scrollSpeed + 1);
 			}
 			return true;
 		}
@@ -76,7 +76,7 @@ namespace QuaneniaSoftware.Internal
 
 		private int _scrollSpeed;
 
-		private int _scrollSpeedStep;
+		private int _maxScrollSpeed;
 
 		private DateTime _chainedScrollEventTime;
 
