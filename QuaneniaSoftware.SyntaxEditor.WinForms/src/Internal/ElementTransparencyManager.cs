@@ -20,10 +20,10 @@ namespace QuaneniaSoftware.Internal
 		private static bool IsFadeModifierPressed()
 		{
 			ModifierKeys modifierKeys = PlatformHelper.CurrentModifierKeys;
-			// True only when the bit-1 modifier is held without the bit-4 one.
-			bool flag = ((int)modifierKeys & 1) == 1;
-			bool flag2 = ((int)modifierKeys & 4) == 4;
-			return flag && !flag2;
+			// True only when Control is held without Alt.
+			bool isControlPressed = (modifierKeys & ModifierKeys.Control) == ModifierKeys.Control;
+			bool isAltPressed = (modifierKeys & ModifierKeys.Alt) == ModifierKeys.Alt;
+			return isControlPressed && !isAltPressed;
 		}
 
 		/// <summary>
@@ -202,10 +202,10 @@ namespace QuaneniaSoftware.Internal
 		{
 			if (control != null)
 			{
-				int num = this.IndexOf(control);
-				if (num != -1)
+				int index = this.IndexOf(control);
+				if (index != -1)
 				{
-					this.entries.RemoveAt(num);
+					this.entries.RemoveAt(index);
 				}
 			}
 		}
