@@ -432,9 +432,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		// Methods (24) 
 
 		internal void Sort() {
-			// Afterwards the list is in Ni order: null mode first, then by mode, chord and key.
+			// Afterwards the list is in BarKeyboardShortcutComparer order: null mode first, then by mode, chord and key.
 			// Any index a caller held before sorting may now point at a different shortcut.
-			this.InnerList.Sort(new Ni());
+			this.InnerList.Sort(new BarKeyboardShortcutComparer());
 		}
 
 		// Interface Function Implementations (8)
@@ -789,7 +789,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		
 		#endregion
 
-		private class Ni : IComparer {
+		private class BarKeyboardShortcutComparer : IComparer {
 			// Methods (1) 
 
 			public int Compare(object x, object y) {

@@ -40,7 +40,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		private int layoutRowIndex;
 		private Point mousePosition;
 		private readonly BarModeCollection modes = new BarModeCollection();
-		private readonly BarSystemPopupButtonLink cloakLink;
+		private readonly BarSystemPopupButtonLink optionsButtonLink;
 		private Orientation orientation;
 		private DockableToolBarPosition position;
 		private readonly QuickAdd quickAdd;
@@ -79,8 +79,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			BarPopupButtonCommand optionsCommand = new BarPopupButtonCommand("System", "cmdDockableToolBarOptions", null, -1);
 			optionsCommand.ToolTipEnabled = true;
 			optionsCommand.ToolTipText = QuaneniaSoftware.Products.Bars.SR.GetString("BarRestoreTooltip");
-			cloakLink = new BarSystemPopupButtonLink(optionsCommand);
-			this.Children.Add(cloakLink);
+			optionsButtonLink = new BarSystemPopupButtonLink(optionsCommand);
+			this.Children.Add(optionsButtonLink);
 			defaultCommandLinks = new BarCommandLinkCollection(null, false);
 			this.ResetActive();
 			this.ResetCanClose();
@@ -298,8 +298,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					if (barManager != null) {
 						// Send to BarManager
 						if (e.Param1 is BarCommandLink commandLink) {
-							if (commandLink == cloakLink)
-								barManager.PopulateToolBarOptions(this, cloakLink);
+							if (commandLink == optionsButtonLink)
+								barManager.PopulateToolBarOptions(this, optionsButtonLink);
 							barManager.RaiseCommandPopupEvent(new BarCommandLinkEventArgs(barManager, commandLink), false, false);
 						}
 						else if (e.Param1 is BarCommand command) {
@@ -384,8 +384,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		
 			// Check the options button
 			if (this.HasOptionsButtonResolved) {
-				if (cloakLink.VisibleCore) {
-					((IBarControl)this).SelectedCommandLink = cloakLink;
+				if (optionsButtonLink.VisibleCore) {
+					((IBarControl)this).SelectedCommandLink = optionsButtonLink;
 					return selectedCommandLink;
 				}
 				else if ((this.FloatingContainerForm != null) && (this.FloatingContainerForm.OptionsButtonLink.VisibleCore)) {
@@ -421,8 +421,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 		
 			// Check the options button
 			if (this.HasOptionsButtonResolved) {
-				if (cloakLink.VisibleCore) {
-					((IBarControl)this).SelectedCommandLink = cloakLink;
+				if (optionsButtonLink.VisibleCore) {
+					((IBarControl)this).SelectedCommandLink = optionsButtonLink;
 					return selectedCommandLink;
 				}
 				else if ((this.FloatingContainerForm != null) && (this.FloatingContainerForm.OptionsButtonLink.VisibleCore)) {
@@ -839,7 +839,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			int borderSize = (renderer is OfficeClassicBarRenderer) ? 0 : 1.ScaleInt32(dpiScale);
 
 			gripper.Visibility = (this.position != DockableToolBarPosition.Floating) && this.HasGripperResolved ? Visibility.Visible : Visibility.Collapsed;
-			cloakLink.Visibility = (this.position != DockableToolBarPosition.Floating) && this.HasOptionsButtonResolved ? Visibility.Visible : Visibility.Collapsed;
+			optionsButtonLink.Visibility = (this.position != DockableToolBarPosition.Floating) && this.HasOptionsButtonResolved ? Visibility.Visible : Visibility.Collapsed;
 
 			var margin = this.position == DockableToolBarPosition.Floating ? renderer.DockableToolBarFloatingPadding.ScalePadding(dpiScale) : renderer.DockableToolBarDockedPadding.ScalePadding(dpiScale);
 			if (this.Orientation == Orientation.Horizontal) {
@@ -876,10 +876,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				}
 
 				// Render cloak button
-				if (cloakLink.Visibility == Visibility.Visible) {
+				if (optionsButtonLink.Visibility == Visibility.Visible) {
 					int overflowX = (isRightToLeft ? 0 : (finalSize.Width - optionsButtonSize));
 					var rect = new Rectangle((overflowX - borderSize), borderSize, optionsButtonSize, finalSize.Height - (2 * borderSize));
-					this.cloakLink.Arrange(rect);
+					this.optionsButtonLink.Arrange(rect);
 				}
 
 			}
@@ -904,9 +904,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				}
 
 				// Render cloak button
-				if (cloakLink.Visibility == Visibility.Visible) {
+				if (optionsButtonLink.Visibility == Visibility.Visible) {
 					var rect = new Rectangle(borderSize, (finalSize.Height - optionsButtonSize - borderSize), finalSize.Width - (2 * borderSize), optionsButtonSize);
-					this.cloakLink.Arrange(rect);
+					this.optionsButtonLink.Arrange(rect);
 				}
 			}
 			return finalSize;
@@ -1346,7 +1346,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				optionsButtonAvailableSize = new Size(optionsButtonSize, availableSize.Height);
 			else
 				optionsButtonAvailableSize = new Size(availableSize.Width, optionsButtonSize);
-			cloakLink.Measure(g, optionsButtonAvailableSize);
+			optionsButtonLink.Measure(g, optionsButtonAvailableSize);
 
 			innerWidth += gripperWidth + margin.Horizontal + optionsButtonWidth;
 			innerHeight += margin.Vertical;

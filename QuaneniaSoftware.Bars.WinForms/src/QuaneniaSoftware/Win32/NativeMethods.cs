@@ -499,7 +499,7 @@ namespace QuaneniaSoftware.Win32 {
 			/// Takes 36 bytes, offsets 60 to 95: three colour entries of three 4-byte values each.
 			/// </summary>
 			[FieldOffset(60)]
-			public BK bV5Endpoints;
+			public CIEXYZTRIPLE bV5Endpoints;
 			[FieldOffset(96)]
 			public UInt32 bV5GammaRed;
 			[FieldOffset(100)]
@@ -516,11 +516,11 @@ namespace QuaneniaSoftware.Win32 {
 			public UInt32 bV5Reserved;
 		}
 
-		/// <include file='doc\NativeMethods.uex' path='docs/doc[@for="NativeMethods.BK"]/*' />
-		private struct BK {
-			public Cm ciexyzRed;
-			public Cm ciexyzGreen;
-			public Cm ciexyzBlue;
+		/// <include file='doc\NativeMethods.uex' path='docs/doc[@for="NativeMethods.CIEXYZTRIPLE"]/*' />
+		private struct CIEXYZTRIPLE {
+			public CIEXYZ ciexyzRed;
+			public CIEXYZ ciexyzGreen;
+			public CIEXYZ ciexyzBlue;
 		}
 
 		/// <include file='doc\NativeMethods.uex' path='docs/doc[@for="NativeMethods.COMBOBOXINFO"]/*' />
@@ -583,8 +583,8 @@ namespace QuaneniaSoftware.Win32 {
 			}
 		}
 
-		/// <include file='doc\NativeMethods.uex' path='docs/doc[@for="NativeMethods.Cm"]/*' />
-		private struct Cm {
+		/// <include file='doc\NativeMethods.uex' path='docs/doc[@for="NativeMethods.CIEXYZ"]/*' />
+		private struct CIEXYZ {
 			public UInt32 ciexyzX;
 			public UInt32 ciexyzY;
 			public UInt32 ciexyzZ;
