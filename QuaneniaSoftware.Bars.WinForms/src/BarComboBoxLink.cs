@@ -1091,11 +1091,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				switch (msg.Msg)
 				{
 					// This message is answered with 0 and not passed to the base list box.
-					case 0x2E2:
+					case QuaneniaSoftware.Win32.NativeMethods.WM_DPICHANGED_BEFOREPARENT:
 						msg.Result = new IntPtr(0);
 						return;
 					// This message is answered with 1 and the list is then repainted.
-					case 0x317:
+					case QuaneniaSoftware.Win32.NativeMethods.WM_PRINT:
 						msg.Result = new IntPtr(1);
 						break;
 					default:

@@ -73,7 +73,7 @@ internal class BarCustomControlLinkTextBox : TextBox, IBarCustomControlControl
 		{
 			// A hit-test result of -1 is HTTRANSPARENT, so in customize mode mouse input passes to
 			// the window below and the bar can drag the link.
-			case 132: // WM_NCHITTEST
+			case Win32.NativeMethods.WM_NCHITTEST:
 				// Let the mouse pass through while in customize mode
 				if (this.commandLink?.BarControl?.InCustomizeMode ?? false)
 				{
@@ -84,7 +84,7 @@ internal class BarCustomControlLinkTextBox : TextBox, IBarCustomControlControl
 				break;
 			// The first click into an unfocused box selects all text instead of placing the caret;
 			// later clicks behave normally.
-			case 513: // WM_LBUTTONDOWN
+			case Win32.NativeMethods.WM_LBUTTONDOWN:
 				if (!this.Focused) 
 				{
 					this.SelectAll();

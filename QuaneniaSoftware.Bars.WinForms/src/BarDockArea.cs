@@ -606,16 +606,16 @@ public class BarDockArea : UIControl, IWeakEventListener
         int msg = m.Msg;
         // When the active form is owned by this control's form, this message is answered here with
         // a result of 3 and never reaches the base handler; otherwise normal processing continues.
-        if (msg == 33)
+        if (msg == Win32.NativeMethods.WM_MOUSEACTIVATE)
         {
             if (Form.ActiveForm != null && Form.ActiveForm.Owner == FindForm())
             {
-                m.Result = new IntPtr(3);
+                m.Result = new IntPtr(Win32.NativeMethods.MA_NOACTIVATE);
                 return;
             }
             base.WndProc(ref m);
         }
-        else if (msg == 512 && MouseDownCommandLink_ != null)
+        else if (msg == Win32.NativeMethods.WM_MOUSEMOVE && MouseDownCommandLink_ != null)
         {
             // If the dragged link has an open popup, it is closed once the pointer leaves the
             // link's screen bounds shrunk by 2 pixels on each side. For example, a 40x20 link at

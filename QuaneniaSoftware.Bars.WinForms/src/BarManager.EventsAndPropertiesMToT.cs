@@ -359,7 +359,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
             {
                 switch (m.Msg)
                 {
-                    case 0x0401:
+                    case Win32.NativeMethods.WM_ProcessPossibleKeyDownShortcut:
                         // The key code and the current modifier keys are OR'd together, so this
                         // matches only when F10 is pressed with no modifier held; Shift+F10 or
                         // Ctrl+F10 fall through to the shortcut check below. A result of 1 tells

@@ -44,20 +44,14 @@ internal class ClipboardNotification : NativeWindow, IDisposable
 	{
 		switch (m.Msg)
 		{
-			case 0x0001:
-				// WM_CREATE
-
+			case NativeMethods.WM_CREATE:
 				// Set the notification viewer
 				this._nextClipboardViewer = NativeMethods.SetClipboardViewer(this.Handle);
 				break;
-			case 0x0002:
-				// WM_DESTROY
-
+			case NativeMethods.WM_DESTROY:
 				NativeMethods.ChangeClipboardChain(this.Handle, this._nextClipboardViewer);
 				break;
-			case 0x0308:
-				// WM_DRAWCLIPBOARD
-
+			case NativeMethods.WM_DRAWCLIPBOARD:
 				// Fire event
 				if (this.ClipboardChanged != null)
 					this.ClipboardChanged(this, EventArgs.Empty);
@@ -67,9 +61,7 @@ internal class ClipboardNotification : NativeWindow, IDisposable
 				// The message is forwarded so that viewers after this one in the chain are also
 				// notified.
 				break;
-			case 0x030D:
-				// WM_CHANGECBCHAIN
-
+			case NativeMethods.WM_CHANGECBCHAIN:
 				if (m.WParam == this._nextClipboardViewer)
 					this._nextClipboardViewer = m.LParam;
 				else if (this._nextClipboardViewer != IntPtr.Zero)

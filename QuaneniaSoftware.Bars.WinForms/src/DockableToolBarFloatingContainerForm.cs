@@ -224,7 +224,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					if ((m.WParam != IntPtr.Zero) && (Owner != null)) {
 						var ownerHandle = new HandleRef(null, Owner.Handle);
 						NativeMethods.SendMessage(ownerHandle, NativeMethods.WM_NCACTIVATE, new IntPtr(1), NativeMethods.InvalidIntPtr);
-						NativeMethods.RedrawWindow(ownerHandle, null, NativeMethods.NullHandleRef, 0x401 /* RDW_INVALIDATE | RDW_FRAME */);
+						NativeMethods.RedrawWindow(ownerHandle, null, NativeMethods.NullHandleRef, NativeMethods.RDW_INVALIDATE | NativeMethods.RDW_FRAME);
 						// Forcing an active non-client state here keeps this window's own frame
 						// drawn as active, whatever state the system passed in.
 						m.WParam = (IntPtr)1;
@@ -537,7 +537,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 				// While a link is being dragged, moves are handled here and the base handler is
 				// skipped. The link's popup closes once the cursor leaves its bounds shrunk by 2
 				// pixels.
-				if (m.Msg == 512 /* WM_MOUSEMOVE */) {
+				if (m.Msg == NativeMethods.WM_MOUSEMOVE) {
 					if (commandLinkFocus != null) {
 						if (commandLinkFocus.HasActivePopup) {
 							var barCommandLinkScreenBounds = commandLinkFocus.ScreenBounds;

@@ -74,7 +74,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		protected override void WndProc(ref Message m)
 		{
 			// All other messages go to the base procedure unchanged.
-			if (m.Msg == 0x230)
+			if (m.Msg == Win32.NativeMethods.WM_MDISETMENU)
 			{
 				// Ignore the MDI set menu message
 				return;

@@ -1263,8 +1263,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 					// skipped. The owned form then keeps activation while the click still reaches
 					// the toolbar.
 					if ((Form.ActiveForm != null) && (Form.ActiveForm.Owner == this.FindForm())) {
-						// MA_NOACTIVATE
-						m.Result = new IntPtr(3);
+						m.Result = new IntPtr(Win32.NativeMethods.MA_NOACTIVATE);
 					} else {
 						base.WndProc(ref m);
 					}
