@@ -175,7 +175,7 @@ public class BarButtonCommand : BarCommand, IBarCheckableCommand
 	/// </summary>
 	public virtual void ResetCheckGroupName()
 	{
-		this.CheckGroupName = (string)null;
+		this.CheckGroupName = null;
 	}
 
 	/// <summary>
@@ -184,7 +184,7 @@ public class BarButtonCommand : BarCommand, IBarCheckableCommand
 	public virtual bool ShouldSerializeCheckGroupName()
 	{
 		// An empty string is persisted because it differs from null. Only null is skipped.
-		return this.CheckGroupName != (string)null;
+		return this.CheckGroupName != null;
 	}
 
 	/// <summary>

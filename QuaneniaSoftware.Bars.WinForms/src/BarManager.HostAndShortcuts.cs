@@ -100,7 +100,7 @@ public partial class BarManager {
             if (!string.IsNullOrEmpty(controlValue) && tag.CommandCore.Text != controlValue)
               tag.Text = controlValue;
             else
-              tag.Text = (string) null;
+              tag.Text = null;
           }
           break;
         }
@@ -125,7 +125,7 @@ public partial class BarManager {
           return mdiClient;
       }
     }
-    return (MdiClient) null;
+    return null;
   }
 
   /// <summary>Reflows the bars on the form to account for possible client area changes.</summary>
@@ -143,7 +143,7 @@ public partial class BarManager {
     // would stay registered to a form no longer hosting this manager.
     if (mdiClientForm != null)
     {
-      SetMdiClient((MdiClient) null);
+      SetMdiClient(null);
       BarPopupManager.Instance.RegisterBarManagerHostForm(this, (Form) null);
       mdiClientForm.ControlAdded -= OnMdiClientControlControlAdded;
       mdiClientForm.ControlRemoved -= OnFormControlRemoved;
@@ -375,7 +375,7 @@ public partial class BarManager {
     string key = shortcut.Mode == null ? "" : shortcut.Mode;
     Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[key];
     if (hashtable1 == null)
-      return (BarCommand) null;
+      return null;
     Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
     return hashtable2 == null ? (BarCommand) null : (BarCommand) hashtable2[shortcut.Key];
   }
@@ -659,7 +659,7 @@ public partial class BarManager {
                 arrayList.Remove(barManager.MenuBar);
                 arrayList.Insert(0, barManager.MenuBar);
               }
-              BarCommandLink barCommandLink1 = (BarCommandLink) null;
+              BarCommandLink barCommandLink1 = null;
               BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, false);
               foreach (DockableToolBar dockableToolBar2 in arrayList)
               {
@@ -678,7 +678,7 @@ public partial class BarManager {
               }
               if (barCommandLinkCollection.Count > 0)
               {
-                activeBarControl.SelectedCommandLink = (BarCommandLink) null;
+                activeBarControl.SelectedCommandLink = null;
                 // Pressing a mnemonic again moves to the next match after the current one,
                 // wrapping to the first. With three matches and the last selected, index 2 plus
                 // one reaches the count and wraps back to 0.

@@ -19,10 +19,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
 			// Other state on the renderer is not included in this descriptor.
 			if (destType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && value is Office2003BarRenderer) {
 				ConstructorInfo constructorInfo = value.GetType().GetConstructor(new Type[] { typeof(QuaneniaSoftware.UI.WinForms.Drawing.WindowsColorSchemeType) });
-				Office2003BarRenderer temp1 = ((Office2003BarRenderer)(value));
 				// The false argument marks the description as incomplete, so the serializer also
 				// writes the remaining properties.
-				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(constructorInfo, new object[] { temp1.BaseColorSchemeType }, false);
+				return new System.ComponentModel.Design.Serialization.InstanceDescriptor(constructorInfo, new object[] { ((Office2003BarRenderer)value).BaseColorSchemeType }, false);
 			}
 
 			return base.ConvertTo(context, culture, value, destType);
