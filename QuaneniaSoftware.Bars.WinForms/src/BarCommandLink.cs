@@ -180,8 +180,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			{
 				return false;
 			}
-			int num = barControl.CommandLinks.IndexOf(this);
-			if (num == -1)
+			int index = barControl.CommandLinks.IndexOf(this);
+			if (index == -1)
 			{
 				return false;
 			}
@@ -195,13 +195,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// the next one BeginAGroup.
 			if (adjustBeginAGroup && BeginAGroup)
 			{
-				int num2 = barControl.CommandLinks.FindNextVisibleCommandLink(num);
-				if (num2 != -1)
+				int nextVisibleIndex = barControl.CommandLinks.FindNextVisibleCommandLink(index);
+				if (nextVisibleIndex != -1)
 				{
-					barControl.CommandLinks[num2].BeginAGroup = true;
+					barControl.CommandLinks[nextVisibleIndex].BeginAGroup = true;
 				}
 			}
-			barControl.CommandLinks.RemoveAt(num);
+			barControl.CommandLinks.RemoveAt(index);
 			barControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
 			if (barCommandLink != null)
 			{
@@ -316,23 +316,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			IBarControl barControl = BarControl;
 			if (barControl != null)
 			{
-				int num = barControl.CommandLinks.IndexOf(this);
+				int index = barControl.CommandLinks.IndexOf(this);
 				// The last link cannot move down; a link that is not found gives -1 and fails the
 				// test.
-				if (0 <= num && num < barControl.CommandLinks.Count - 1)
+				if (0 <= index && index < barControl.CommandLinks.Count - 1)
 				{
 					IBarPopupCommandLink obj;
 					BarCommandLink item;
 					ProcessOwnerCommandLink(barControl, out obj, out item);
-					barControl.CommandLinks.RemoveAt(num);
-					barControl.CommandLinks.Insert(num + 1, this);
+					barControl.CommandLinks.RemoveAt(index);
+					barControl.CommandLinks.Insert(index + 1, this);
 					barControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
-					// The peer is moved only while index num + 1 exists in the owner popup too, so
+					// The peer is moved only while index + 1 exists in the owner popup too, so
 					// the mirror never inserts past its end.
-					if (item != null && num < obj.CommandLinks.Count - 1)
+					if (item != null && index < obj.CommandLinks.Count - 1)
 					{
-						obj.CommandLinks.RemoveAt(num);
-						obj.CommandLinks.Insert(num + 1, item);
+						obj.CommandLinks.RemoveAt(index);
+						obj.CommandLinks.Insert(index + 1, item);
 					}
 					return true;
 				}
@@ -345,21 +345,21 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			IBarControl barControl = BarControl;
 			if (barControl != null)
 			{
-				int num = barControl.CommandLinks.IndexOf(this);
+				int index = barControl.CommandLinks.IndexOf(this);
 				// The first link cannot move up; the test also rules out -1 for a link that is not
 				// found.
-				if (0 < num && num < barControl.CommandLinks.Count)
+				if (0 < index && index < barControl.CommandLinks.Count)
 				{
 					IBarPopupCommandLink barPopupCommandLink = null;
 					BarCommandLink item = null;
 					ProcessOwnerCommandLink(barControl, out barPopupCommandLink, out item);
-					barControl.CommandLinks.RemoveAt(num);
-					barControl.CommandLinks.Insert(num - 1, this);
+					barControl.CommandLinks.RemoveAt(index);
+					barControl.CommandLinks.Insert(index - 1, this);
 					barControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
-					if (item != null && num < barPopupCommandLink.CommandLinks.Count)
+					if (item != null && index < barPopupCommandLink.CommandLinks.Count)
 					{
-						barPopupCommandLink.CommandLinks.RemoveAt(num);
-						barPopupCommandLink.CommandLinks.Insert(num - 1, item);
+						barPopupCommandLink.CommandLinks.RemoveAt(index);
+						barPopupCommandLink.CommandLinks.Insert(index - 1, item);
 					}
 					return true;
 				}
@@ -404,10 +404,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			parentPopup = ((barControl != null ? barControl.OwnerCommandLink : null) as IBarPopupCommandLink);
 			if (parentPopup != null)
 			{
-				int num = barControl.CommandLinks.IndexOf(this);
-				if (0 <= num && num < parentPopup.CommandLinks.Count && parentPopup.CommandLinks[num].CommandCore.FullName == CommandCore.FullName)
+				int index = barControl.CommandLinks.IndexOf(this);
+				if (0 <= index && index < parentPopup.CommandLinks.Count && parentPopup.CommandLinks[index].CommandCore.FullName == CommandCore.FullName)
 				{
-					peerCommandLink = parentPopup.CommandLinks[num];
+					peerCommandLink = parentPopup.CommandLinks[index];
 					return true;
 				}
 			}

@@ -131,10 +131,10 @@ public class BarLayoutXmlSerializer
         if (attribute.IndexOf(',') == -1)
         {
             string fullName = GetType().Assembly.FullName;
-            int num4 = fullName.IndexOf(',');
-            if (num4 > 0)
+            int commaIndex = fullName.IndexOf(',');
+            if (commaIndex > 0)
             {
-                fullName = fullName.Substring(0, num4);
+                fullName = fullName.Substring(0, commaIndex);
             }
             attribute = ResourceStrings.GetString(5646) + attribute + ResourceStrings.GetString(5734) + fullName;
         }
@@ -515,9 +515,9 @@ public class BarLayoutXmlSerializer
         // The loop runs backwards because custom toolbars are removed from the collection during
         // the loop. Every active toolbar is hidden first, so only toolbars in the file end up
         // shown again.
-        for (int num = barManager.DockableToolBars.Count - 1; num >= 0; num--)
+        for (int index = barManager.DockableToolBars.Count - 1; index >= 0; index--)
         {
-            DockableToolBar dockableToolBar = barManager.DockableToolBars[num];
+            DockableToolBar dockableToolBar = barManager.DockableToolBars[index];
             if (dockableToolBar.Active)
             {
                 barManager.ToolBarHide(dockableToolBar, true, false);
@@ -648,10 +648,10 @@ public class BarLayoutXmlSerializer
     private void SerializeCommand(BarCommand command, bool isDifferential)
     {
         string fullName = command.GetType().Assembly.FullName;
-        int num = fullName.IndexOf(',');
-        if (num > 0)
+        int commaIndex = fullName.IndexOf(',');
+        if (commaIndex > 0)
         {
-            fullName = fullName.Substring(0, num);
+            fullName = fullName.Substring(0, commaIndex);
         }
         string text = command.GetType().FullName + ResourceStrings.GetString(5734) + fullName;
         if (command.GetType().Assembly == Assembly.GetExecutingAssembly())
@@ -791,15 +791,15 @@ public class BarLayoutXmlSerializer
         // Removed links are written from last to first, each with its index in the default list.
         // Changed and added links follow in current order, each with its current index. Added
         // links carry no default to compare against.
-        for (int num3 = ((QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)(object)removedCommandLinks).Count - 1; num3 >= 0; num3--)
+        for (int index = ((QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)(object)removedCommandLinks).Count - 1; index >= 0; index--)
         {
-            BarCommandLink barCommandLink = removedCommandLinks[num3];
+            BarCommandLink barCommandLink = removedCommandLinks[index];
             SerializeCommandLink(barCommandLink, null, isDefault: true, defaultCommandLinks.IndexOf((IUIElement)barCommandLink));
         }
-        for (int num3 = 0; num3 < ((QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)(object)changedCommandLinks).Count; num3++)
+        for (int index = 0; index < ((QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)(object)changedCommandLinks).Count; index++)
         {
-            BarCommandLink commandLink = changedCommandLinks[num3];
-            SerializeCommandLink(commandLink, ((int)changedDefaultIndices[num3] != -1) ? defaultCommandLinks[(int)changedDefaultIndices[num3]] : null, isDefault: false, (int)changedIndices[num3]);
+            BarCommandLink commandLink = changedCommandLinks[index];
+            SerializeCommandLink(commandLink, ((int)changedDefaultIndices[index] != -1) ? defaultCommandLinks[(int)changedDefaultIndices[index]] : null, isDefault: false, (int)changedIndices[index]);
         }
         writer.WriteEndElement();
     }

@@ -202,7 +202,7 @@ public partial class BarManager {
       // that is not one of the four dock areas. Higher child indexes are docked first in WinForms,
       // so this finds where the dock areas must sit to claim the outer edges.
       int startIndex = hostContainerControl.Controls.Count - 1;
-      int num = 0;
+      int takenSlots = 0;
       for (int index = startIndex; index >= 0; --index)
       {
         Control control = hostContainerControl.Controls[index];
@@ -211,12 +211,12 @@ public partial class BarManager {
         if ((!(control is BarDockArea) || control != leftBarDockArea && control != topBarDockArea && control != rightBarDockArea && control != bottomBarDockArea) &&
             (!(control is MdiClient) || hostContainerControl.Controls.Count <= 1))
         {
-          // An ActiveX host is moved to the very end so it docks before the bars. num records that
+          // An ActiveX host is moved to the very end so it docks before the bars. takenSlots records that
           // one slot is taken, and the four dock areas shift down by one.
           if (control.GetType().Name.StartsWith("AxHost"))
           {
             hostContainerControl.Controls.SetChildIndex(control, startIndex);
-            ++num;
+            ++takenSlots;
             break;
           }
           if (control.Dock != DockStyle.None)
@@ -226,10 +226,10 @@ public partial class BarManager {
       // The order here decides which edges win. Top and bottom take the full width, and left and
       // right fill the height between them. With five children and no ActiveX host, top goes to
       // index 4, bottom to 3, left to 2 and right to 1.
-      hostContainerControl.Controls.SetChildIndex(topBarDockArea, startIndex - num);
-      hostContainerControl.Controls.SetChildIndex(bottomBarDockArea, startIndex - num - 1);
-      hostContainerControl.Controls.SetChildIndex(leftBarDockArea, startIndex - num - 2);
-      hostContainerControl.Controls.SetChildIndex(rightBarDockArea, startIndex - num - 3);
+      hostContainerControl.Controls.SetChildIndex(topBarDockArea, startIndex - takenSlots);
+      hostContainerControl.Controls.SetChildIndex(bottomBarDockArea, startIndex - takenSlots - 1);
+      hostContainerControl.Controls.SetChildIndex(leftBarDockArea, startIndex - takenSlots - 2);
+      hostContainerControl.Controls.SetChildIndex(rightBarDockArea, startIndex - takenSlots - 3);
     }
     else if (calledByUser)
       RemoveDockAreas();
@@ -282,15 +282,15 @@ public partial class BarManager {
     mdiClientNativeWindow.MdiClient.ControlAdded += OnMdiClientControlAdded;
     // Children that existed before this client was assigned are hooked here. ControlAdded only
     // covers children added from now on.
-    IEnumerator enumerator1 = mdiClientNativeWindow.MdiClient.Controls.GetEnumerator();
+    IEnumerator childEnumerator = mdiClientNativeWindow.MdiClient.Controls.GetEnumerator();
     try
     {
-      while (enumerator1.MoveNext())
-        ((Control) enumerator1.Current).Resize += OnMdiChildResize;
+      while (childEnumerator.MoveNext())
+        ((Control) childEnumerator.Current).Resize += OnMdiChildResize;
     }
     finally
     {
-      if (enumerator1 is IDisposable disposable)
+      if (childEnumerator is IDisposable disposable)
         disposable.Dispose();
     }
     mdiClientNativeWindow.MdiClient.ControlRemoved += OnMdiClientControlRemoved;
@@ -309,21 +309,21 @@ public partial class BarManager {
     // under the empty string so it can be a hashtable key. A shortcut without a chord sits under
     // Keys.None.
     string lowerInvariant = shortcut.Mode == null ? "" : shortcut.Mode;
-    Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[lowerInvariant];
-    if (hashtable1 == null)
+    Hashtable chordKeyMap = (Hashtable) keyboardShortcutMap[lowerInvariant];
+    if (chordKeyMap == null)
     {
-      hashtable1 = new Hashtable();
-      keyboardShortcutMap[lowerInvariant] = hashtable1;
+      chordKeyMap = new Hashtable();
+      keyboardShortcutMap[lowerInvariant] = chordKeyMap;
     }
-    Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
-    if (hashtable2 == null)
+    Hashtable keyMap = (Hashtable) chordKeyMap[shortcut.ChordKey];
+    if (keyMap == null)
     {
-      hashtable2 = new Hashtable();
-      hashtable1[shortcut.ChordKey] = hashtable2;
+      keyMap = new Hashtable();
+      chordKeyMap[shortcut.ChordKey] = keyMap;
     }
     // A later shortcut with the same mode, chord and key replaces the earlier command. The last
     // one assigned wins.
-    hashtable2[shortcut.Key] = command;
+    keyMap[shortcut.Key] = command;
   }
 
   /// <summary>
@@ -334,31 +334,31 @@ public partial class BarManager {
     // A full rebuild discards every mapping first, so commands that were removed leave no stale
     // entries.
     keyboardShortcutMap.Clear();
-    IEnumerator enumerator1 = commands.GetEnumerator();
+    IEnumerator commandEnumerator = commands.GetEnumerator();
     try
     {
-      while (enumerator1.MoveNext())
+      while (commandEnumerator.MoveNext())
       {
-        BarCommand current1 = (BarCommand) enumerator1.Current;
-        IEnumerator enumerator2 = current1.KeyboardShortcuts.GetEnumerator();
+        BarCommand command = (BarCommand) commandEnumerator.Current;
+        IEnumerator shortcutEnumerator = command.KeyboardShortcuts.GetEnumerator();
         try
         {
-          while (enumerator2.MoveNext())
+          while (shortcutEnumerator.MoveNext())
           {
-            BarKeyboardShortcut current2 = (BarKeyboardShortcut) enumerator2.Current;
-            BuildShortcut(current2, current1);
+            BarKeyboardShortcut shortcut = (BarKeyboardShortcut) shortcutEnumerator.Current;
+            BuildShortcut(shortcut, command);
           }
         }
         finally
         {
-          if (enumerator2 is IDisposable disposable)
+          if (shortcutEnumerator is IDisposable disposable)
             disposable.Dispose();
         }
       }
     }
     finally
     {
-      if (enumerator1 is IDisposable disposable)
+      if (commandEnumerator is IDisposable disposable)
         disposable.Dispose();
     }
   }
@@ -373,11 +373,11 @@ public partial class BarManager {
   internal BarCommand? GetCommandForShortcut(BarKeyboardShortcut shortcut)
   {
     string key = shortcut.Mode == null ? "" : shortcut.Mode;
-    Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[key];
-    if (hashtable1 == null)
+    Hashtable chordKeyMap = (Hashtable) keyboardShortcutMap[key];
+    if (chordKeyMap == null)
       return null;
-    Hashtable hashtable2 = (Hashtable) hashtable1[shortcut.ChordKey];
-    return hashtable2 == null ? (BarCommand) null : (BarCommand) hashtable2[shortcut.Key];
+    Hashtable keyMap = (Hashtable) chordKeyMap[shortcut.ChordKey];
+    return keyMap == null ? (BarCommand) null : (BarCommand) keyMap[shortcut.Key];
   }
 
   /// <summary>Gets whether the F10 key toggles menu focus.</summary>
@@ -409,18 +409,18 @@ public partial class BarManager {
     if (isLoading)
       return;
     string key = shortcut.Mode == null ? "" : shortcut.Mode;
-    Hashtable hashtable1 = (Hashtable) keyboardShortcutMap[key];
+    Hashtable chordKeyMap = (Hashtable) keyboardShortcutMap[key];
     // Removing a shortcut that was never mapped does nothing.
-    if (hashtable1 == null || !(hashtable1[shortcut.ChordKey] is Hashtable hashtable2))
+    if (chordKeyMap == null || !(chordKeyMap[shortcut.ChordKey] is Hashtable keyMap))
       return;
     if (shortcut.Mode == null && shortcut.ChordKey == Keys.None && shortcut.Key == Keys.F10)
       isKeyF10TogglesMenuFocus = true;
-    hashtable2.Remove(shortcut.Key);
+    keyMap.Remove(shortcut.Key);
     // Empty inner tables are pruned bottom-up, so a missing mode or chord entry always means
     // nothing is mapped under it.
-    if (hashtable2.Count == 0)
-      hashtable1.Remove(shortcut.ChordKey);
-    if (hashtable1.Count != 0)
+    if (keyMap.Count == 0)
+      chordKeyMap.Remove(shortcut.ChordKey);
+    if (chordKeyMap.Count != 0)
       return;
     keyboardShortcutMap.Remove(key);
   }
@@ -647,9 +647,9 @@ public partial class BarManager {
             // Mapping type 2 converts the virtual key to its character, which is upper-cased to
             // match the stored mnemonic.
             char upper = char.ToUpper((char) NativeMethods.MapVirtualKey((uint) keyCode, 2U));
-            if (activeBarControl is DockableToolBar dockableToolBar1)
+            if (activeBarControl is DockableToolBar activeToolBar)
             {
-              BarManager barManager = dockableToolBar1.BarManager;
+              BarManager barManager = activeToolBar.BarManager;
               ArrayList arrayList = new ArrayList();
               arrayList.AddRange(barManager.DockableToolBars.ToArray());
               // The menu bar is checked first, so its mnemonics take priority over those on other
@@ -659,19 +659,19 @@ public partial class BarManager {
                 arrayList.Remove(barManager.MenuBar);
                 arrayList.Insert(0, barManager.MenuBar);
               }
-              BarCommandLink barCommandLink1 = null;
+              BarCommandLink selectedMatch = null;
               BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, false);
-              foreach (DockableToolBar dockableToolBar2 in arrayList)
+              foreach (DockableToolBar toolBar in arrayList)
               {
-                if (dockableToolBar2.Active)
+                if (toolBar.Active)
                 {
-                  foreach (BarCommandLink commandLink in (IEnumerable) dockableToolBar2.CommandLinks)
+                  foreach (BarCommandLink commandLink in (IEnumerable) toolBar.CommandLinks)
                   {
                     if (commandLink.Mnemonic == upper && commandLink.VisibleCore && commandLink.ShouldDisplayText())
                     {
                       barCommandLinkCollection.Add(commandLink);
-                      if (dockableToolBar2 == activeBarControl && activeBarControl.SelectedCommandLink == commandLink)
-                        barCommandLink1 = commandLink;
+                      if (toolBar == activeBarControl && activeBarControl.SelectedCommandLink == commandLink)
+                        selectedMatch = commandLink;
                     }
                   }
                 }
@@ -682,27 +682,27 @@ public partial class BarManager {
                 // Pressing a mnemonic again moves to the next match after the current one,
                 // wrapping to the first. With three matches and the last selected, index 2 plus
                 // one reaches the count and wraps back to 0.
-                int index = barCommandLink1 != null ? barCommandLinkCollection.IndexOf(barCommandLink1) : -1;
+                int index = selectedMatch != null ? barCommandLinkCollection.IndexOf(selectedMatch) : -1;
                 if (index + 1 >= ((LogicalTreeNodeCollection) barCommandLinkCollection).Count)
                   index = -1;
                 IBarControl barControl = barCommandLinkCollection[index + 1].BarControl;
                 BarPopupManager.Instance.SetActiveBarControl((Control) null, barControl);
                 barControl.SelectedCommandLink = barCommandLinkCollection[index + 1];
-                if (barCommandLinkCollection[index + 1] is IBarPopupCommandLink commandLink1)
-                  commandLink1.ShowPopup();
+                if (barCommandLinkCollection[index + 1] is IBarPopupCommandLink popupCommandLink)
+                  popupCommandLink.ShowPopup();
               }
             }
             else if (activeBarControl.CommandLinks != null)
             {
-              int num = 0;
+              int matchCount = 0;
               foreach (BarCommandLink commandLink in (IEnumerable) activeBarControl.CommandLinks)
               {
                 if (commandLink.VisibleCore && commandLink.Mnemonic != '\0' && commandLink.Mnemonic == upper)
-                  ++num;
+                  ++matchCount;
               }
               // A single match runs at once. Several matches only move the selection, starting
               // after the current item and wrapping around.
-              if (num == 1)
+              if (matchCount == 1)
               {
                 foreach (BarCommandLink commandLink in (IEnumerable) activeBarControl.CommandLinks)
                 {
@@ -713,30 +713,30 @@ public partial class BarManager {
                   }
                 }
               }
-              else if (num > 1)
+              else if (matchCount > 1)
               {
                 int index = -1;
                 if (activeBarControl.SelectedCommandLink != null)
                   index = activeBarControl.CommandLinks.IndexOf(activeBarControl.SelectedCommandLink);
-                bool flag = false;
-                for (int index1 = index + 1; index1 < ((LogicalTreeNodeCollection) activeBarControl.CommandLinks).Count; ++index1)
+                bool found = false;
+                for (int nextIndex = index + 1; nextIndex < ((LogicalTreeNodeCollection) activeBarControl.CommandLinks).Count; ++nextIndex)
                 {
-                  if (activeBarControl.CommandLinks[index1].Mnemonic == upper)
+                  if (activeBarControl.CommandLinks[nextIndex].Mnemonic == upper)
                   {
-                    activeBarControl.SelectedCommandLink = activeBarControl.CommandLinks[index1];
-                    flag = true;
+                    activeBarControl.SelectedCommandLink = activeBarControl.CommandLinks[nextIndex];
+                    found = true;
                     break;
                   }
                 }
-                if (!flag)
+                if (!found)
                 {
                   // The wrap-around search stops before the current item. If the selected item is
                   // the only other match, the selection stays where it is.
-                  for (int index2 = 0; index2 < index; ++index2)
+                  for (int wrappedIndex = 0; wrappedIndex < index; ++wrappedIndex)
                   {
-                    if (activeBarControl.CommandLinks[index2].Mnemonic == upper)
+                    if (activeBarControl.CommandLinks[wrappedIndex].Mnemonic == upper)
                     {
-                      activeBarControl.SelectedCommandLink = activeBarControl.CommandLinks[index2];
+                      activeBarControl.SelectedCommandLink = activeBarControl.CommandLinks[wrappedIndex];
                       break;
                     }
                   }

@@ -41,17 +41,17 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					{
 						continue;
 					}
-					int num = 0;
-					while (num < dockableToolBar.CommandLinks.Count)
+					int linkIndex = 0;
+					while (linkIndex < dockableToolBar.CommandLinks.Count)
 					{
-						BarCommandLink barCommandLink = dockableToolBar.CommandLinks[num];
+						BarCommandLink barCommandLink = dockableToolBar.CommandLinks[linkIndex];
 						// Only links that are visible and show their text can match, because a
 						// mnemonic is reached through its displayed underlined letter.
 						if (barCommandLink.Mnemonic == c && barCommandLink.VisibleCore && barCommandLink.ShouldDisplayText())
 						{
 							barCommandLinkCollection.Add(barCommandLink);
 						}
-						num++;
+						linkIndex++;
 					}
 				}
 				// Exactly one match runs that link at once. Several matches only select the first
@@ -94,8 +94,8 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			// it.
 			if (selectedMode != null)
 			{
-				Hashtable hashtable = (Hashtable)keyboardShortcutMap[selectedMode];
-				if (hashtable != null && hashtable[key] != null)
+				Hashtable selectedModeMap = (Hashtable)keyboardShortcutMap[selectedMode];
+				if (selectedModeMap != null && selectedModeMap[key] != null)
 				{
 					BarKeyTypedEventArgs e = new BarKeyTypedEventArgs(key, Keys.None, null);
 					OnKeyTyped(e);
@@ -109,8 +109,8 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					return false;
 				}
 			}
-			Hashtable hashtable2 = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
-			if (hashtable2 != null && hashtable2[key] != null)
+			Hashtable defaultScopeMap = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
+			if (defaultScopeMap != null && defaultScopeMap[key] != null)
 			{
 				BarKeyTypedEventArgs e2 = new BarKeyTypedEventArgs(key, Keys.None, null);
 				OnKeyTyped(e2);
@@ -126,35 +126,35 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		// scopes runs the selectedMode command.
 		if (selectedMode != null)
 		{
-			Hashtable hashtable3 = (Hashtable)keyboardShortcutMap[selectedMode];
-			if (hashtable3 != null)
+			Hashtable selectedModeMap = (Hashtable)keyboardShortcutMap[selectedMode];
+			if (selectedModeMap != null)
 			{
 				// The inner table is keyed by lastKeyDown, which is None for a single-key shortcut. The
 				// same lookup therefore serves both plain shortcuts and the second key of a chord.
-				Hashtable hashtable4 = (Hashtable)hashtable3[lastKeyDown];
-				if (hashtable4 != null)
+				Hashtable keyMap = (Hashtable)selectedModeMap[lastKeyDown];
+				if (keyMap != null)
 				{
-					BarCommand barCommand = (BarCommand)hashtable4[key];
+					BarCommand barCommand = (BarCommand)keyMap[key];
 					if (barCommand != null)
 					{
-						bool flag = false;
+						bool isShortcutEnabled = false;
 						// The shortcut is rebuilt from the scope and both keys so its Enabled flag
 						// can be found in the command's own list. If it is not in the list, the
 						// flag stays false and the command is not run.
 						BarKeyboardShortcut barKeyboardShortcut = new BarKeyboardShortcut(selectedMode, (int)lastKeyDown, (int)key, false);
 						if (barCommand.KeyboardShortcuts != null)
 						{
-							int num2 = barCommand.KeyboardShortcuts.IndexOf(barKeyboardShortcut);
-							if (num2 != -1)
+							int shortcutIndex = barCommand.KeyboardShortcuts.IndexOf(barKeyboardShortcut);
+							if (shortcutIndex != -1)
 							{
-								flag = barCommand.KeyboardShortcuts[num2].Enabled;
+								isShortcutEnabled = barCommand.KeyboardShortcuts[shortcutIndex].Enabled;
 							}
 						}
 						// The command update is raised before the check on Enabled, so handlers
 						// can refresh the command's state for this key press.
 						RaiseCommandUpdateEvent(new BarCommandLinkEventArgs(this, barCommand));
 						BarKeyTypedEventArgs barKeyTypedEventArgs = new BarKeyTypedEventArgs(lastKeyDown, key, barCommand);
-						barKeyTypedEventArgs.Cancel = !barCommand.Enabled || !flag;
+						barKeyTypedEventArgs.Cancel = !barCommand.Enabled || !isShortcutEnabled;
 						OnKeyTyped(barKeyTypedEventArgs);
 						// The chord is cleared before the return, whether or not the command runs,
 						// so a cancelled chord never carries over to the next key.
@@ -164,7 +164,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 							// When cancelled, the key still counts as handled if the shortcut
 							// itself is enabled. For example, a disabled command with an enabled
 							// shortcut swallows the key without running.
-							return flag;
+							return isShortcutEnabled;
 						}
 						BaseRaiseCommand(barCommand, true);
 						return true;
@@ -172,35 +172,35 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				}
 			}
 		}
-		Hashtable hashtable5 = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
-		if (hashtable5 != null)
+		Hashtable defaultMap = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
+		if (defaultMap != null)
 		{
-			Hashtable hashtable6 = (Hashtable)hashtable5[lastKeyDown];
-			if (hashtable6 != null)
+			Hashtable defaultKeyMap = (Hashtable)defaultMap[lastKeyDown];
+			if (defaultKeyMap != null)
 			{
-				BarCommand barCommand2 = (BarCommand)hashtable6[key];
-				if (barCommand2 != null)
+				BarCommand barCommand = (BarCommand)defaultKeyMap[key];
+				if (barCommand != null)
 				{
-					bool flag2 = false;
-					BarKeyboardShortcut barKeyboardShortcut2 = new BarKeyboardShortcut((string)null, (int)lastKeyDown, (int)key, false);
-					if (barCommand2.KeyboardShortcuts != null)
+					bool isShortcutEnabled = false;
+					BarKeyboardShortcut barKeyboardShortcut = new BarKeyboardShortcut((string)null, (int)lastKeyDown, (int)key, false);
+					if (barCommand.KeyboardShortcuts != null)
 					{
-						int num3 = barCommand2.KeyboardShortcuts.IndexOf(barKeyboardShortcut2);
-						if (num3 != -1)
+						int shortcutIndex = barCommand.KeyboardShortcuts.IndexOf(barKeyboardShortcut);
+						if (shortcutIndex != -1)
 						{
-							flag2 = barCommand2.KeyboardShortcuts[num3].Enabled;
+							isShortcutEnabled = barCommand.KeyboardShortcuts[shortcutIndex].Enabled;
 						}
 					}
-					RaiseCommandUpdateEvent(new BarCommandLinkEventArgs(this, barCommand2));
-					BarKeyTypedEventArgs barKeyTypedEventArgs2 = new BarKeyTypedEventArgs(lastKeyDown, key, barCommand2);
-					barKeyTypedEventArgs2.Cancel = !barCommand2.Enabled || !flag2;
-					OnKeyTyped(barKeyTypedEventArgs2);
+					RaiseCommandUpdateEvent(new BarCommandLinkEventArgs(this, barCommand));
+					BarKeyTypedEventArgs barKeyTypedEventArgs = new BarKeyTypedEventArgs(lastKeyDown, key, barCommand);
+					barKeyTypedEventArgs.Cancel = !barCommand.Enabled || !isShortcutEnabled;
+					OnKeyTyped(barKeyTypedEventArgs);
 					lastKeyDown = Keys.None;
-					if (barKeyTypedEventArgs2.Cancel)
+					if (barKeyTypedEventArgs.Cancel)
 					{
-						return flag2;
+						return isShortcutEnabled;
 					}
-					BaseRaiseCommand(barCommand2, true);
+					BaseRaiseCommand(barCommand, true);
 					return true;
 				}
 			}
@@ -245,50 +245,50 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		BarCommandLinkCollection barCommandLinkCollection = new BarCommandLinkCollection(null, false);
 		// Target links marked Remove are hidden before the source links are processed. Hidden
 		// links stay in the list so that a revert can restore them.
-		for (int num = targetCommandLinks.Count - 1; num >= 0; num--)
+		for (int index = targetCommandLinks.Count - 1; index >= 0; index--)
 		{
-			if (targetCommandLinks[num].MergeAction == BarMergeAction.Remove)
+			if (targetCommandLinks[index].MergeAction == BarMergeAction.Remove)
 			{
-				targetCommandLinks[num].MergeGuid = mergeGuid;
-				targetCommandLinks[num].MergeVisible = false;
+				targetCommandLinks[index].MergeGuid = mergeGuid;
+				targetCommandLinks[index].MergeVisible = false;
 			}
 		}
 		foreach (BarCommandLink sourceCommandLink in sourceCommandLinks)
 		{
-			int num2 = -1;
+			int matchIndex = -1;
 			for (int i = 0; i < targetCommandLinks.Count; i++)
 			{
 				// Links that an earlier merge already modified are skipped. This stops a second
 				// merge from matching a clone or a hidden link.
 				if (targetCommandLinks[i].MergeKeyResolved == sourceCommandLink.MergeKeyResolved && !targetCommandLinks[i].IsMergeModified)
 				{
-					num2 = i;
+					matchIndex = i;
 					break;
 				}
 			}
-			bool flag = false;
+			bool addsCommandLink = false;
 			switch (sourceCommandLink.MergeAction)
 			{
 			case BarMergeAction.Append:
 			case BarMergeAction.Insert:
 			case BarMergeAction.InsertAfter:
-				flag = true;
+				addsCommandLink = true;
 				switch (sourceCommandLink.MergeAction)
 				{
 				case BarMergeAction.Append:
 					// Append always finds a place, even when no key matches. Insert uses the
 					// matched index, and InsertAfter uses the next index, capped at Count.
-					num2 = targetCommandLinks.Count;
+					matchIndex = targetCommandLinks.Count;
 					break;
 				case BarMergeAction.InsertAfter:
-					if (num2 != -1)
+					if (matchIndex != -1)
 					{
-						// The cap keeps num2 + 1 within the list when the match is the last link.
-						num2 = Math.Min(num2 + 1, targetCommandLinks.Count);
+						// The cap keeps matchIndex + 1 within the list when the match is the last link.
+						matchIndex = Math.Min(matchIndex + 1, targetCommandLinks.Count);
 					}
 					break;
 				}
-				if (num2 != -1)
+				if (matchIndex != -1)
 				{
 					// A clone tagged with mergeGuid is inserted instead of the source link. Revert
 					// removes clones by this tag and never touches the source.
@@ -299,7 +299,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					{
 						MergeCommandLinks(barManager, mergeGuid, barPopupCommandLink2.CommandLinks, ((IBarPopupCommandLink)barCommandLink2).CommandLinks);
 					}
-					targetCommandLinks.Insert(num2, barCommandLink2);
+					targetCommandLinks.Insert(matchIndex, barCommandLink2);
 				}
 				else
 				{
@@ -310,33 +310,33 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				}
 				break;
 			case BarMergeAction.Remove:
-				if (num2 != -1)
+				if (matchIndex != -1)
 				{
-					targetCommandLinks[num2].MergeGuid = mergeGuid;
-					targetCommandLinks[num2].MergeVisible = false;
+					targetCommandLinks[matchIndex].MergeGuid = mergeGuid;
+					targetCommandLinks[matchIndex].MergeVisible = false;
 				}
 				break;
 			case BarMergeAction.Replace:
-				if (num2 != -1)
+				if (matchIndex != -1)
 				{
-					flag = true;
+					addsCommandLink = true;
 					// Replace hides the matched link and inserts the clone at the same index, so
 					// the clone takes the old link's position.
-					targetCommandLinks[num2].MergeGuid = mergeGuid;
-					targetCommandLinks[num2].MergeVisible = false;
+					targetCommandLinks[matchIndex].MergeGuid = mergeGuid;
+					targetCommandLinks[matchIndex].MergeVisible = false;
 					BarCommandLink barCommandLink = sourceCommandLink.CloneForMerge(mergeGuid);
 					if (sourceCommandLink is IBarPopupCommandLink barPopupCommandLink && !(sourceCommandLink is BarExpanderButtonLink))
 					{
 						MergeCommandLinks(barManager, mergeGuid, barPopupCommandLink.CommandLinks, ((IBarPopupCommandLink)barCommandLink).CommandLinks);
 					}
-					targetCommandLinks.Insert(num2, barCommandLink);
+					targetCommandLinks.Insert(matchIndex, barCommandLink);
 				}
 				break;
 			default:
 			{
 				// Links with no action only merge their children, and only when the matched target
 				// link is also a popup.
-				if (sourceCommandLink is IBarPopupCommandLink barPopupCommandLink4 && !(sourceCommandLink is BarExpanderButtonLink) && num2 != -1 && targetCommandLinks[num2] is IBarPopupCommandLink barPopupCommandLink5)
+				if (sourceCommandLink is IBarPopupCommandLink barPopupCommandLink4 && !(sourceCommandLink is BarExpanderButtonLink) && matchIndex != -1 && targetCommandLinks[matchIndex] is IBarPopupCommandLink barPopupCommandLink5)
 				{
 					MergeCommandLinks(barManager, mergeGuid, barPopupCommandLink4.CommandLinks, barPopupCommandLink5.CommandLinks);
 				}
@@ -346,7 +346,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			// Commands that the manager does not own have their shortcuts registered again, so
 			// merged links respond to keys. Removing a shortcut before adding it prevents
 			// duplicate entries.
-			if (flag && barManager != null && !barManager.Commands.Contains(sourceCommandLink.CommandCore))
+			if (addsCommandLink && barManager != null && !barManager.Commands.Contains(sourceCommandLink.CommandCore))
 			{
 				foreach (BarKeyboardShortcut keyboardShortcut in sourceCommandLink.CommandCore.KeyboardShortcuts)
 				{
@@ -357,13 +357,13 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		}
 		for (int j = 0; j < barCommandLinkCollection.Count; j++)
 		{
-			BarCommandLink barCommandLink3 = barCommandLinkCollection[j];
-			BarCommandLink barCommandLink4 = barCommandLink3.CloneForMerge(mergeGuid);
-			if (barCommandLink3 is IBarPopupCommandLink barPopupCommandLink6 && !(barCommandLink3 is BarExpanderButtonLink))
+			BarCommandLink pendingCommandLink = barCommandLinkCollection[j];
+			BarCommandLink clone = pendingCommandLink.CloneForMerge(mergeGuid);
+			if (pendingCommandLink is IBarPopupCommandLink barPopupCommandLink6 && !(pendingCommandLink is BarExpanderButtonLink))
 			{
-				MergeCommandLinks(barManager, mergeGuid, barPopupCommandLink6.CommandLinks, ((IBarPopupCommandLink)barCommandLink4).CommandLinks);
+				MergeCommandLinks(barManager, mergeGuid, barPopupCommandLink6.CommandLinks, ((IBarPopupCommandLink)clone).CommandLinks);
 			}
-			targetCommandLinks.Insert(j, barCommandLink4);
+			targetCommandLinks.Insert(j, clone);
 		}
 	}
 
@@ -382,9 +382,9 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 	private static void RevertMergedCommandLinks(BarManager barManager, string mergeGuid, BarCommandLinkCollection commandLinks)
 	{
 		// The loop runs backwards because links are removed while iterating.
-		for (int num = commandLinks.Count - 1; num >= 0; num--)
+		for (int index = commandLinks.Count - 1; index >= 0; index--)
 		{
-			BarCommandLink barCommandLink = commandLinks[num];
+			BarCommandLink barCommandLink = commandLinks[index];
 			IBarPopupCommandLink barPopupCommandLink = barCommandLink as IBarPopupCommandLink;
 			if (barPopupCommandLink != null && !(barCommandLink is BarExpanderButtonLink))
 			{
@@ -404,7 +404,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			// original that was hidden by Remove or Replace and is shown again.
 			if (barCommandLink.MergeVisible)
 			{
-				commandLinks.RemoveAt(num);
+				commandLinks.RemoveAt(index);
 				if (barManager != null && !barManager.Commands.Contains(barCommandLink.CommandCore))
 				{
 					foreach (BarKeyboardShortcut keyboardShortcut2 in barCommandLink.CommandCore.KeyboardShortcuts)
@@ -439,21 +439,21 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			return;
 		}
 		IBarControl barControl = null;
-		int num = -1;
+		int oldIndex = -1;
 		if (move)
 		{
 			barControl = commandLink.BarControl;
 			if (barControl != null)
 			{
-				num = barControl.CommandLinks.IndexOf(commandLink);
+				oldIndex = barControl.CommandLinks.IndexOf(commandLink);
 				// When the moved link began a group, the separator passes to the next visible
 				// link, so the group boundary is kept.
 				if (commandLink.BeginAGroup)
 				{
-					int num2 = barControl.CommandLinks.FindNextVisibleCommandLink(num);
-					if (num2 != -1)
+					int nextVisibleIndex = barControl.CommandLinks.FindNextVisibleCommandLink(oldIndex);
+					if (nextVisibleIndex != -1)
 					{
-						barControl.CommandLinks[num2].BeginAGroup = true;
+						barControl.CommandLinks[nextVisibleIndex].BeginAGroup = true;
 					}
 				}
 				barControl.CommandLinks.Remove(commandLink);
@@ -469,15 +469,15 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			}
 			return;
 		}
-		int num3 = 0;
+		int insertIndex = 0;
 		if (customizeDropTarget.CommandLink != null)
 		{
 			// The insert index is computed after the removal, because removing from the same
 			// control shifts the indices. With no target link the insert index is 0.
-			num3 = customizeDropTarget.BarControl.CommandLinks.IndexOf(customizeDropTarget.CommandLink);
+			insertIndex = customizeDropTarget.BarControl.CommandLinks.IndexOf(customizeDropTarget.CommandLink);
 			if (!customizeDropTarget.Before)
 			{
-				num3++;
+				insertIndex++;
 			}
 		}
 		if (!move)
@@ -485,8 +485,8 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			OnCustomizeCommandLinkCreated(new BarCommandLinkEventArgs(this, commandLink));
 		}
 		IBarPopupCommandLink barPopupCommandLink2 = customizeDropTarget.BarControl.OwnerCommandLink as IBarPopupCommandLink;
-		barPopupCommandLink2?.CommandLinks.Insert(num3, commandLink);
-		customizeDropTarget.BarControl.CommandLinks.Insert(num3, commandLink);
+		barPopupCommandLink2?.CommandLinks.Insert(insertIndex, commandLink);
+		customizeDropTarget.BarControl.CommandLinks.Insert(insertIndex, commandLink);
 		// A drop before a group start takes over that group's separator, so the new link opens the
 		// group.
 		if (customizeDropTarget.Before && (customizeDropTarget.CommandLink?.BeginAGroup ?? false))

@@ -684,30 +684,30 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		internal void NotifyCategoryItemAdded(BarCommand command, string category) {
 			// Category names are compared case-insensitively, and both lists are kept sorted. The
 			// second list only collects categories from commands that allow customize-create.
-			bool flag1 = command.CanCustomizeCreate;
-			bool flag2 = true;
+			bool addToCustomizeCreateCategories = command.CanCustomizeCreate;
+			bool addToCommandCategories = true;
 			foreach (string str in this.commandCategories)
 				if (str.ToUpper() == category.ToUpper()) {
-					flag2 = false;
+					addToCommandCategories = false;
 					break;
 				}
-			if (flag1) {
+			if (addToCustomizeCreateCategories) {
 				foreach (string str in this.customizeCreateCategories)
 					if (str.ToUpper() == category.ToUpper()) {
-						flag1 = false;
+						addToCustomizeCreateCategories = false;
 						break;
 					}
 			}
-			if (flag2) {
+			if (addToCommandCategories) {
 				this.commandCategories.Add(category);
 				this.commandCategories.Sort();
 			}
-			if (flag1) {
+			if (addToCustomizeCreateCategories) {
 				this.customizeCreateCategories.Add(category);
 				this.customizeCreateCategories.Sort();
 			}
 			// The designer drop-down is rebound only when the main category list gained an entry.
-			if (!flag2)
+			if (!addToCommandCategories)
 				return;
             this.DesignModeCustomizeFormManager?.RebindCommandCategoryDropDownList();
         }
@@ -716,23 +716,23 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		/// </summary>
 		/// <param name="category">The value of the category being removed.</param>
 		internal void NotifyCategoryItemRemoved(string category) {
-			bool flag1 = true;
-			bool flag2 = true;
+			bool removeFromCommandCategories = true;
+			bool removeFromCustomizeCreateCategories = true;
 			// Stops early once the category is known to be still in use, both in general and by a
 			// command that allows customize-create.
 			foreach (BarCommand command in this.commands) {
 				if (command.Category.ToUpper() == category.ToUpper()) {
-					flag1 = false;
+					removeFromCommandCategories = false;
 					if (command.CanCustomizeCreate)
-						flag2 = false;
+						removeFromCustomizeCreateCategories = false;
 				}
-				if (!(flag1) && !(flag2))
+				if (!(removeFromCommandCategories) && !(removeFromCustomizeCreateCategories))
 					break;
 			}
-			if (flag1)
+			if (removeFromCommandCategories)
 				this.commandCategories.Remove(category);
 			
-			if (flag2)
+			if (removeFromCustomizeCreateCategories)
 				this.customizeCreateCategories.Remove(category);
 
             this.DesignModeCustomizeFormManager?.RebindCommandCategoryDropDownList();

@@ -80,75 +80,75 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// Holding Ctrl suppresses docking, so the toolbar stays floating while it is dragged.
 			dragInfo.CanDrop = (Control.ModifierKeys & Keys.Control) != Keys.Control;
 			BarDockArea barDockArea = null;
-			BarDockArea barDockArea2 = null;
-			bool result = true;
-			Rectangle screenRect4 = topBarDockArea.RectangleToScreen(topBarDockArea.ClientRectangle);
+			BarDockArea nearDockArea = null;
+			bool isBeforeLeadingEdge = true;
+			Rectangle screenRect = topBarDockArea.RectangleToScreen(topBarDockArea.ClientRectangle);
 			if (dragInfo.CanDrop)
 			{
-				if (dragInfo.CanDockHostTop && screenRect4.Contains(Control.MousePosition))
+				if (dragInfo.CanDockHostTop && screenRect.Contains(Control.MousePosition))
 				{
 					barDockArea = topBarDockArea;
 				}
 				else
 				{
-					if (dragInfo.CanDockHostTop && barDockArea2 == null)
+					if (dragInfo.CanDockHostTop && nearDockArea == null)
 					{
 						// Records whether the pointer is before the area's leading edge, so a new
 						// row goes first rather than last. The value left by the last edge tested
 						// is the one used below.
-						result = Control.MousePosition.Y <= screenRect4.Top;
+						isBeforeLeadingEdge = Control.MousePosition.Y <= screenRect.Top;
 						// A 30-pixel band outside the area counts as a near hit. An exact hit on a
 						// later area still wins over an earlier near hit.
-						screenRect4.Inflate(0, 30);
-						if (screenRect4.Contains(Control.MousePosition))
+						screenRect.Inflate(0, 30);
+						if (screenRect.Contains(Control.MousePosition))
 						{
-							barDockArea2 = topBarDockArea;
+							nearDockArea = topBarDockArea;
 						}
 					}
-					screenRect4 = bottomBarDockArea.RectangleToScreen(bottomBarDockArea.ClientRectangle);
-					if (dragInfo.CanDockHostBottom && screenRect4.Contains(Control.MousePosition))
+					screenRect = bottomBarDockArea.RectangleToScreen(bottomBarDockArea.ClientRectangle);
+					if (dragInfo.CanDockHostBottom && screenRect.Contains(Control.MousePosition))
 					{
 						barDockArea = bottomBarDockArea;
 					}
 					else
 					{
-						if (dragInfo.CanDockHostBottom && barDockArea2 == null)
+						if (dragInfo.CanDockHostBottom && nearDockArea == null)
 						{
-							result = Control.MousePosition.Y >= screenRect4.Bottom;
-							screenRect4.Inflate(0, 30);
-							if (screenRect4.Contains(Control.MousePosition))
+							isBeforeLeadingEdge = Control.MousePosition.Y >= screenRect.Bottom;
+							screenRect.Inflate(0, 30);
+							if (screenRect.Contains(Control.MousePosition))
 							{
-								barDockArea2 = bottomBarDockArea;
+								nearDockArea = bottomBarDockArea;
 							}
 						}
-						screenRect4 = leftBarDockArea.RectangleToScreen(leftBarDockArea.ClientRectangle);
-						if (dragInfo.CanDockHostLeft && screenRect4.Contains(Control.MousePosition))
+						screenRect = leftBarDockArea.RectangleToScreen(leftBarDockArea.ClientRectangle);
+						if (dragInfo.CanDockHostLeft && screenRect.Contains(Control.MousePosition))
 						{
 							barDockArea = leftBarDockArea;
 						}
 						else
 						{
-							if (dragInfo.CanDockHostLeft && barDockArea2 == null)
+							if (dragInfo.CanDockHostLeft && nearDockArea == null)
 							{
-								result = Control.MousePosition.X <= screenRect4.Left;
-								screenRect4.Inflate(30, 0);
-								if (screenRect4.Contains(Control.MousePosition))
+								isBeforeLeadingEdge = Control.MousePosition.X <= screenRect.Left;
+								screenRect.Inflate(30, 0);
+								if (screenRect.Contains(Control.MousePosition))
 								{
-									barDockArea2 = leftBarDockArea;
+									nearDockArea = leftBarDockArea;
 								}
 							}
-							screenRect4 = rightBarDockArea.RectangleToScreen(rightBarDockArea.ClientRectangle);
-							if (dragInfo.CanDockHostRight && screenRect4.Contains(Control.MousePosition))
+							screenRect = rightBarDockArea.RectangleToScreen(rightBarDockArea.ClientRectangle);
+							if (dragInfo.CanDockHostRight && screenRect.Contains(Control.MousePosition))
 							{
 								barDockArea = rightBarDockArea;
 							}
-							else if (dragInfo.CanDockHostRight && barDockArea2 == null)
+							else if (dragInfo.CanDockHostRight && nearDockArea == null)
 							{
-								result = Control.MousePosition.X >= screenRect4.Right;
-								screenRect4.Inflate(30, 0);
-								if (screenRect4.Contains(Control.MousePosition))
+								isBeforeLeadingEdge = Control.MousePosition.X >= screenRect.Right;
+								screenRect.Inflate(30, 0);
+								if (screenRect.Contains(Control.MousePosition))
 								{
-									barDockArea2 = rightBarDockArea;
+									nearDockArea = rightBarDockArea;
 								}
 							}
 						}
@@ -157,82 +157,82 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				if (barDockArea == null)
 				{
 					// A near hit is used only when no area contains the pointer.
-					barDockArea = barDockArea2;
+					barDockArea = nearDockArea;
 				}
 			}
 			bool isRightToLeft = IsRightToLeft;
 			if (barDockArea != null)
 			{
-				BarDockArea barDockArea4 = null;
-				bool flag = true;
-				bool flag2 = false;
+				BarDockArea previousDockArea = null;
+				bool leavesRowEmpty = true;
+				bool leavesRowEmptyInTargetArea = false;
 				// True when the pointer is only in the band around the area, not inside it.
-				bool flag3 = barDockArea == barDockArea2;
-				int num2 = -1;
+				bool isNearHit = barDockArea == nearDockArea;
+				int ownRowIndex = -1;
 				if (dragToolBar.Row != null)
 				{
 					// A toolbar alone in its row leaves that row empty when it moves, which
 					// changes index arithmetic below.
-					flag = dragToolBar.Row.ToolBars.Count == 1;
-					barDockArea4 = dragToolBar.Row.DockArea;
-					if (barDockArea4 == barDockArea)
+					leavesRowEmpty = dragToolBar.Row.ToolBars.Count == 1;
+					previousDockArea = dragToolBar.Row.DockArea;
+					if (previousDockArea == barDockArea)
 					{
-						num2 = dragToolBar.Row.Index;
-						flag2 = flag;
+						ownRowIndex = dragToolBar.Row.Index;
+						leavesRowEmptyInTargetArea = leavesRowEmpty;
 					}
 				}
-				bool flag4 = false;
-				bool flag5 = dragToolBar.RequiresFullRow;
-				int index2 = 0;
+				bool changesRow = false;
+				bool needsNewRow = dragToolBar.RequiresFullRow;
+				int targetRowIndex = 0;
 				Point point = barDockArea.PointToClient(Control.MousePosition);
 				DockableToolBarRow dockableToolBarRow = (DockableToolBarRow)((HitTestResult)((IUIElement)barDockArea).HitTest(new PointHitTestParameters(point))).Element;
 				if (dockableToolBarRow != null)
 				{
-					index2 = dockableToolBarRow.Index;
+					targetRowIndex = dockableToolBarRow.Index;
 					// Within 4 pixels of a row's leading edge, the drop targets the previous row
 					// boundary. If the toolbar shares its row, it then needs a new row instead of
 					// joining one.
-					if (!flag2 && index2 > 0 && ((barDockArea == topBarDockArea && point.Y <= dockableToolBarRow.Bounds.Top + 4) || (barDockArea == leftBarDockArea && point.X <= dockableToolBarRow.Bounds.Left + 4) || (barDockArea == bottomBarDockArea && point.Y >= dockableToolBarRow.Bounds.Bottom - 4) || (barDockArea == rightBarDockArea && point.X >= dockableToolBarRow.Bounds.Right - 4)))
+					if (!leavesRowEmptyInTargetArea && targetRowIndex > 0 && ((barDockArea == topBarDockArea && point.Y <= dockableToolBarRow.Bounds.Top + 4) || (barDockArea == leftBarDockArea && point.X <= dockableToolBarRow.Bounds.Left + 4) || (barDockArea == bottomBarDockArea && point.Y >= dockableToolBarRow.Bounds.Bottom - 4) || (barDockArea == rightBarDockArea && point.X >= dockableToolBarRow.Bounds.Right - 4)))
 					{
-						index2--;
-						flag5 |= !flag;
+						targetRowIndex--;
+						needsNewRow |= !leavesRowEmpty;
 					}
-					flag4 = index2 != num2;
-					if (!flag5 && barDockArea.Rows[index2].HasFullRowToolBar)
+					changesRow = targetRowIndex != ownRowIndex;
+					if (!needsNewRow && barDockArea.Rows[targetRowIndex].HasFullRowToolBar)
 					{
-						flag5 = true;
+						needsNewRow = true;
 						// A lone toolbar dropped onto a full-row row directly below its own row
 						// would just reinsert at the same place, so no move happens.
-						if (num2 != -1 && flag && num2 == index2 - 1)
+						if (ownRowIndex != -1 && leavesRowEmpty && ownRowIndex == targetRowIndex - 1)
 						{
-							flag4 = false;
+							changesRow = false;
 						}
 					}
 				}
-				else if (dragToolBar.Position == DockableToolBarPosition.Floating || (flag3 && !(flag2 && (result ? num2 == 0 : num2 == barDockArea.Rows.Count - 1))))
+				else if (dragToolBar.Position == DockableToolBarPosition.Floating || (isNearHit && !(leavesRowEmptyInTargetArea && (isBeforeLeadingEdge ? ownRowIndex == 0 : ownRowIndex == barDockArea.Rows.Count - 1))))
 				{
-					flag4 = true;
-					flag5 = true;
-					index2 = result ? 0 : barDockArea.Rows.Count;
+					changesRow = true;
+					needsNewRow = true;
+					targetRowIndex = isBeforeLeadingEdge ? 0 : barDockArea.Rows.Count;
 				}
-				if (flag4)
+				if (changesRow)
 				{
 					ToolBarRemoveDockableToolBarFromDockArea(dragToolBar, false);
 					// Removing the toolbar's own single-toolbar row above the target shifts the
 					// target up by one. For example, moving from row 1 to row 3 becomes index 2.
-					if (num2 != -1 && flag && num2 < index2)
+					if (ownRowIndex != -1 && leavesRowEmpty && ownRowIndex < targetRowIndex)
 					{
-						index2--;
+						targetRowIndex--;
 					}
-					if (flag5)
+					if (needsNewRow)
 					{
 						dockableToolBarRow = new DockableToolBarRow();
-						barDockArea.Rows.InsertInternal(Math.Min(index2, barDockArea.Rows.Count), dockableToolBarRow);
+						barDockArea.Rows.InsertInternal(Math.Min(targetRowIndex, barDockArea.Rows.Count), dockableToolBarRow);
 						dockableToolBarRow.ToolBars.AddInternal(dragToolBar);
 					}
 					else
 					{
-						dockableToolBarRow = barDockArea.Rows[Math.Min(index2, barDockArea.Rows.Count - 1)];
+						dockableToolBarRow = barDockArea.Rows[Math.Min(targetRowIndex, barDockArea.Rows.Count - 1)];
 						dockableToolBarRow.ToolBars.AddInternal(dragToolBar);
 					}
 					DockableToolBarPosition positionForDockableToolBarDockArea = GetDockableToolBarPositionForDockArea(barDockArea);
@@ -241,10 +241,10 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					// with the pointer at x=200, a grab at 25% and a width of 80, the column is
 					// 180.
 					dragToolBar.SetDockedInfo(positionForDockableToolBarDockArea, dockableToolBarRow.Index, (GetOrientationForDockableToolBarPosition(positionForDockableToolBarDockArea) == Orientation.Horizontal) ? ((isRightToLeft ? (((Control)barDockArea).ClientRectangle.Width - point.X) : point.X) - (int)(dragInfo.XOffsetPercentage * dragToolBar.DesiredSize.Width)) : (point.Y - (int)(dragInfo.YOffsetPercentage * dragToolBar.DesiredSize.Height)));
-					if (barDockArea4 != null && barDockArea4 != barDockArea)
+					if (previousDockArea != null && previousDockArea != barDockArea)
 					{
-						barDockArea4.NotifyCommandLinksUseCachedMeasurement();
-						barDockArea4.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
+						previousDockArea.NotifyCommandLinksUseCachedMeasurement();
+						previousDockArea.Invalidate(InvalidationLevels.RecalculateAndUpdateAppearanceAndVisual, InvalidationTypes.ExcludeMeasure | InvalidationTypes.ExcludeParentLayout);
 					}
 					else
 					{
@@ -433,29 +433,29 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				}
 				for (int index = 0; index < toolBarDockedStateInfo.SameRowBefore.Count; index++)
 				{
-					DockableToolBar dockableToolBar2 = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowBefore[index]);
-					if (dockableToolBar2 != null && dockableToolBar2.Active && dockableToolBar2.Row != null && dockableToolBar2.Position == toolBarDockedStateInfo.Position)
+					DockableToolBar dockableToolBar = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.SameRowBefore[index]);
+					if (dockableToolBar != null && dockableToolBar.Active && dockableToolBar.Row != null && dockableToolBar.Position == toolBarDockedStateInfo.Position)
 					{
-						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar2.Row.Index, Math.Min(dockableToolBar2.DockedColumn - 1, toolBarDockedStateInfo.DockedColumn), requiresNewRow: false);
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar.Row.Index, Math.Min(dockableToolBar.DockedColumn - 1, toolBarDockedStateInfo.DockedColumn), requiresNewRow: false);
 						return;
 					}
 				}
 				for (int index = toolBarDockedStateInfo.DifferentRowAfter.Count - 1; index >= 0; index--)
 				{
-					DockableToolBar dockableToolBar3 = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowAfter[index]);
-					if (dockableToolBar3 != null && dockableToolBar3.Active && dockableToolBar3.Row != null && dockableToolBar3.Position == toolBarDockedStateInfo.Position)
+					DockableToolBar dockableToolBar = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowAfter[index]);
+					if (dockableToolBar != null && dockableToolBar.Active && dockableToolBar.Row != null && dockableToolBar.Position == toolBarDockedStateInfo.Position)
 					{
 						// The toolbar is inserted after that neighbour's row.
-						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar3.Row.Index + 1, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar.Row.Index + 1, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
 						return;
 					}
 				}
 				for (int index = 0; index < toolBarDockedStateInfo.DifferentRowBefore.Count; index++)
 				{
-					DockableToolBar dockableToolBar4 = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowBefore[index]);
-					if (dockableToolBar4 != null && dockableToolBar4.Active && dockableToolBar4.Row != null && dockableToolBar4.Position == toolBarDockedStateInfo.Position)
+					DockableToolBar dockableToolBar = dockableToolBars.GetDockableToolBarFromGuid(toolBarDockedStateInfo.DifferentRowBefore[index]);
+					if (dockableToolBar != null && dockableToolBar.Active && dockableToolBar.Row != null && dockableToolBar.Position == toolBarDockedStateInfo.Position)
 					{
-						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar4.Row.Index, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
+						ToolBarDockTo(toolBar, toolBarDockedStateInfo.Position, dockableToolBar.Row.Index, toolBarDockedStateInfo.DockedColumn, requiresNewRow: true);
 						return;
 					}
 				}

@@ -84,7 +84,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
       {
         bool isRightToLeft = this.IsRightToLeft;
         int x1 = isRightToLeft ? finalSize.Width - padding1.Right : padding1.Left;
-        int num1 = isRightToLeft ? padding1.Left : finalSize.Width - padding1.Right;
+        int buttonX = isRightToLeft ? padding1.Left : finalSize.Width - padding1.Right;
         if (((IUIElement) this.GripperElement).Visibility == Visibility.Visible)
         {
           if (isRightToLeft)
@@ -104,24 +104,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         if (!isRightToLeft && ((IUIElement) this.mdiChildSystemMenuLink).Visibility == Visibility.Visible)
           x1 += this.mdiChildSystemMenuLink.DesiredSize.Width + 2;
         // The caption buttons are placed from the far edge inward in the order close, restore,
-        // minimize. In left-to-right layout num1 moves left before each arrange; in right-to-left
+        // minimize. In left-to-right layout buttonX moves left before each arrange; in right-to-left
         // layout it moves right after each arrange. A hidden button does not move the cursor, so
         // the visible ones stay packed against the edge.
         if (!isRightToLeft && this.mdiChildCloseLink.VisibleCore)
-          num1 -= this.mdiChildCloseLink.DesiredSize.Width;
-        this.mdiChildCloseLink.Arrange(new Rectangle(num1, (finalSize.Height - this.mdiChildCloseLink.DesiredSize.Height) / 2, this.mdiChildCloseLink.DesiredSize.Width, this.mdiChildCloseLink.DesiredSize.Height));
+          buttonX -= this.mdiChildCloseLink.DesiredSize.Width;
+        this.mdiChildCloseLink.Arrange(new Rectangle(buttonX, (finalSize.Height - this.mdiChildCloseLink.DesiredSize.Height) / 2, this.mdiChildCloseLink.DesiredSize.Width, this.mdiChildCloseLink.DesiredSize.Height));
         if (isRightToLeft && this.mdiChildCloseLink.VisibleCore)
-          num1 += this.mdiChildCloseLink.DesiredSize.Width;
+          buttonX += this.mdiChildCloseLink.DesiredSize.Width;
         if (!isRightToLeft && this.mdiChildRestoreLink.VisibleCore)
-          num1 -= this.mdiChildRestoreLink.DesiredSize.Width;
-        this.mdiChildRestoreLink.Arrange(new Rectangle(num1, (finalSize.Height - this.mdiChildRestoreLink.DesiredSize.Height) / 2, this.mdiChildRestoreLink.DesiredSize.Width, this.mdiChildRestoreLink.DesiredSize.Height));
+          buttonX -= this.mdiChildRestoreLink.DesiredSize.Width;
+        this.mdiChildRestoreLink.Arrange(new Rectangle(buttonX, (finalSize.Height - this.mdiChildRestoreLink.DesiredSize.Height) / 2, this.mdiChildRestoreLink.DesiredSize.Width, this.mdiChildRestoreLink.DesiredSize.Height));
         if (isRightToLeft && this.mdiChildRestoreLink.VisibleCore)
-          num1 += this.mdiChildRestoreLink.DesiredSize.Width;
+          buttonX += this.mdiChildRestoreLink.DesiredSize.Width;
         if (!isRightToLeft && this.mdiChildMinimizeLink.VisibleCore)
-          num1 -= this.mdiChildMinimizeLink.DesiredSize.Width;
-        this.mdiChildMinimizeLink.Arrange(new Rectangle(num1, (finalSize.Height - this.mdiChildMinimizeLink.DesiredSize.Height) / 2, this.mdiChildMinimizeLink.DesiredSize.Width, this.mdiChildMinimizeLink.DesiredSize.Height));
+          buttonX -= this.mdiChildMinimizeLink.DesiredSize.Width;
+        this.mdiChildMinimizeLink.Arrange(new Rectangle(buttonX, (finalSize.Height - this.mdiChildMinimizeLink.DesiredSize.Height) / 2, this.mdiChildMinimizeLink.DesiredSize.Width, this.mdiChildMinimizeLink.DesiredSize.Height));
         if (isRightToLeft && this.mdiChildMinimizeLink.VisibleCore)
-          num1 += this.mdiChildMinimizeLink.DesiredSize.Width;
+          buttonX += this.mdiChildMinimizeLink.DesiredSize.Width;
         // In right-to-left layout x1 is the right edge of the free space, so the body's width is
         // subtracted to get its left coordinate. For example, with a width of 500, right padding 2
         // and a body width of 300, the body starts at 198.
@@ -148,32 +148,32 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         // In vertical layout the padding is read rotated: Left is the top inset, Right is the
         // bottom inset and Top is the left inset of the body. The caption buttons stack upward
         // from the bottom, and there is no right-to-left handling.
-        int x2 = padding1.Left;
-        int num2 = finalSize.Height - padding1.Right;
+        int y = padding1.Left;
+        int buttonY = finalSize.Height - padding1.Right;
         if (((IUIElement) this.GripperElement).Visibility == Visibility.Visible)
         {
-          this.GripperElement.Arrange(new Rectangle(0, x2, finalSize.Width, alignedExtent1));
-          x2 += alignedExtent1;
+          this.GripperElement.Arrange(new Rectangle(0, y, finalSize.Width, alignedExtent1));
+          y += alignedExtent1;
         }
-        this.mdiChildSystemMenuLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildSystemMenuLink.DesiredSize.Width) / 2, x2 + 1, this.mdiChildSystemMenuLink.DesiredSize.Width, this.mdiChildSystemMenuLink.DesiredSize.Height));
+        this.mdiChildSystemMenuLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildSystemMenuLink.DesiredSize.Width) / 2, y + 1, this.mdiChildSystemMenuLink.DesiredSize.Width, this.mdiChildSystemMenuLink.DesiredSize.Height));
         if (((IUIElement) this.mdiChildSystemMenuLink).Visibility == Visibility.Visible)
-          x2 += this.mdiChildSystemMenuLink.DesiredSize.Height + 2;
+          y += this.mdiChildSystemMenuLink.DesiredSize.Height + 2;
         // Buttons are stacked along the height using their DesiredSize.Width, while
         // MeasureOverride sums their heights. This only lines up when the buttons are square, as
         // the 16x16 measure size makes them.
         if (this.mdiChildCloseLink.VisibleCore)
-          num2 -= this.mdiChildCloseLink.DesiredSize.Width;
-        this.mdiChildCloseLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildCloseLink.DesiredSize.Width) / 2, num2, this.mdiChildCloseLink.DesiredSize.Width, this.mdiChildCloseLink.DesiredSize.Height));
+          buttonY -= this.mdiChildCloseLink.DesiredSize.Width;
+        this.mdiChildCloseLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildCloseLink.DesiredSize.Width) / 2, buttonY, this.mdiChildCloseLink.DesiredSize.Width, this.mdiChildCloseLink.DesiredSize.Height));
         if (this.mdiChildRestoreLink.VisibleCore)
-          num2 -= this.mdiChildRestoreLink.DesiredSize.Width;
-        this.mdiChildRestoreLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildRestoreLink.DesiredSize.Width) / 2, num2, this.mdiChildRestoreLink.DesiredSize.Width, this.mdiChildRestoreLink.DesiredSize.Height));
+          buttonY -= this.mdiChildRestoreLink.DesiredSize.Width;
+        this.mdiChildRestoreLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildRestoreLink.DesiredSize.Width) / 2, buttonY, this.mdiChildRestoreLink.DesiredSize.Width, this.mdiChildRestoreLink.DesiredSize.Height));
         if (this.mdiChildMinimizeLink.VisibleCore)
-          num2 -= this.mdiChildMinimizeLink.DesiredSize.Width;
-        this.mdiChildMinimizeLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildMinimizeLink.DesiredSize.Width) / 2, num2, this.mdiChildMinimizeLink.DesiredSize.Width, this.mdiChildMinimizeLink.DesiredSize.Height));
-        this.Body.Arrange(new Rectangle(padding1.Top, x2, this.Body.DesiredSize.Width, this.Body.DesiredSize.Height));
-        int num3 = x2 + (this.Body.DesiredSize.Height + padding1.Right);
+          buttonY -= this.mdiChildMinimizeLink.DesiredSize.Width;
+        this.mdiChildMinimizeLink.Arrange(new Rectangle((finalSize.Width - this.mdiChildMinimizeLink.DesiredSize.Width) / 2, buttonY, this.mdiChildMinimizeLink.DesiredSize.Width, this.mdiChildMinimizeLink.DesiredSize.Height));
+        this.Body.Arrange(new Rectangle(padding1.Top, y, this.Body.DesiredSize.Width, this.Body.DesiredSize.Height));
+        int quickAddY = y + (this.Body.DesiredSize.Height + padding1.Right);
         if (this.QuickAddVisible)
-          this.QuickAddButton.Arrange(new Rectangle((finalSize.Width - this.QuickAddButton.DesiredSize.Width) / 2, num3, this.QuickAddButton.DesiredSize.Width, this.QuickAddButton.DesiredSize.Height));
+          this.QuickAddButton.Arrange(new Rectangle((finalSize.Width - this.QuickAddButton.DesiredSize.Width) / 2, quickAddY, this.QuickAddButton.DesiredSize.Width, this.QuickAddButton.DesiredSize.Height));
       }
       return finalSize;
     }
