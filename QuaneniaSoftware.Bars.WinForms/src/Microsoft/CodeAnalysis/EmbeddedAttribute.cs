@@ -3,7 +3,7 @@ internal sealed partial class EmbeddedAttribute : System.Attribute {
 private static EmbeddedAttribute instance;
 
 /// <summary>
-/// instancee constructor calls the shared module hook before anything else.
+/// The constructor calls the shared module hook before anything else.
 /// </summary>
 public EmbeddedAttribute() => ModuleSupport.ModuleGuard.Initialize();
 
