@@ -1005,33 +1005,33 @@ public class BarLayoutXmlSerializer
             dockArea = barManager.GetDockAreaForDockableToolBarPosition(DockableToolBarPosition.Top);
             if (dockArea != null)
             {
-                foreach (DockableToolBarRow row2 in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)dockArea.Rows)
+                foreach (DockableToolBarRow row in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)dockArea.Rows)
                 {
-                    foreach (DockableToolBar toolBar2 in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)row2.ToolBars)
+                    foreach (DockableToolBar toolBar in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)row.ToolBars)
                     {
-                        SerializeDockableToolBar(toolBar2);
+                        SerializeDockableToolBar(toolBar);
                     }
                 }
             }
             dockArea = barManager.GetDockAreaForDockableToolBarPosition(DockableToolBarPosition.Right);
             if (dockArea != null)
             {
-                foreach (DockableToolBarRow row3 in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)dockArea.Rows)
+                foreach (DockableToolBarRow row in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)dockArea.Rows)
                 {
-                    foreach (DockableToolBar toolBar3 in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)row3.ToolBars)
+                    foreach (DockableToolBar toolBar in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)row.ToolBars)
                     {
-                        SerializeDockableToolBar(toolBar3);
+                        SerializeDockableToolBar(toolBar);
                     }
                 }
             }
             dockArea = barManager.GetDockAreaForDockableToolBarPosition(DockableToolBarPosition.Bottom);
             if (dockArea != null)
             {
-                foreach (DockableToolBarRow row4 in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)dockArea.Rows)
+                foreach (DockableToolBarRow row in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)dockArea.Rows)
                 {
-                    foreach (DockableToolBar toolBar4 in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)row4.ToolBars)
+                    foreach (DockableToolBar toolBar in (QuaneniaSoftware.UI.WinForms.LogicalTreeNodeCollection)row.ToolBars)
                     {
-                        SerializeDockableToolBar(toolBar4);
+                        SerializeDockableToolBar(toolBar);
                     }
                 }
             }

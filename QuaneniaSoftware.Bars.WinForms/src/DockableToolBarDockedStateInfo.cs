@@ -209,28 +209,28 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			writer.WriteAttributeString("position", mPosition.ToString());
 			writer.WriteAttributeString("row", mDockedRow.ToString());
 			writer.WriteAttributeString("column", mDockedColumn.ToString());
-			foreach (string current in mDifferentRowAfter)
+			foreach (string toolBarGuid in mDifferentRowAfter)
 			{
 				writer.WriteStartElement("diffRowAfter");
-				writer.WriteAttributeString("guid", current);
+				writer.WriteAttributeString("guid", toolBarGuid);
 				writer.WriteEndElement();
 			}
-			foreach (string current2 in mSameRowAfter)
+			foreach (string toolBarGuid in mSameRowAfter)
 			{
 				writer.WriteStartElement("sameRowAfter");
-				writer.WriteAttributeString("guid", current2);
+				writer.WriteAttributeString("guid", toolBarGuid);
 				writer.WriteEndElement();
 			}
-			foreach (string current3 in mSameRowBefore)
+			foreach (string toolBarGuid in mSameRowBefore)
 			{
 				writer.WriteStartElement("sameRow");
-				writer.WriteAttributeString("guid", current3);
+				writer.WriteAttributeString("guid", toolBarGuid);
 				writer.WriteEndElement();
 			}
-			foreach (string current4 in mDifferentRowBefore)
+			foreach (string toolBarGuid in mDifferentRowBefore)
 			{
 				writer.WriteStartElement("diffRow");
-				writer.WriteAttributeString("guid", current4);
+				writer.WriteAttributeString("guid", toolBarGuid);
 				writer.WriteEndElement();
 			}
 		}
@@ -239,24 +239,24 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		{
 			// Discard runs before the new position is copied in, so the comparison sees the stored
 			// and current places.
-			bool flag = mPosition != ownerToolBar.Position || mDockedRow != ownerToolBar.DockedRow || mDockedColumn != ownerToolBar.DockedColumn;
-			this.Discard(ownerToolBar.BarManager, mDifferentRowAfter, flag);
-			this.Discard(ownerToolBar.BarManager, mSameRowAfter, flag);
-			this.Discard(ownerToolBar.BarManager, mSameRowBefore, flag);
-			this.Discard(ownerToolBar.BarManager, mDifferentRowBefore, flag);
+			bool dockableToolBarMoved = mPosition != ownerToolBar.Position || mDockedRow != ownerToolBar.DockedRow || mDockedColumn != ownerToolBar.DockedColumn;
+			this.Discard(ownerToolBar.BarManager, mDifferentRowAfter, dockableToolBarMoved);
+			this.Discard(ownerToolBar.BarManager, mSameRowAfter, dockableToolBarMoved);
+			this.Discard(ownerToolBar.BarManager, mSameRowBefore, dockableToolBarMoved);
+			this.Discard(ownerToolBar.BarManager, mDifferentRowBefore, dockableToolBarMoved);
 			mPosition = ownerToolBar.Position;
 			mDockedRow = ownerToolBar.DockedRow;
 			mDockedColumn = ownerToolBar.DockedColumn;
 			if (ownerToolBar.Row != null && mPosition != DockableToolBarPosition.Floating)
 			{
-				int num = ownerToolBar.Row.ToolBars.IndexOf(ownerToolBar);
+				int indexInRow = ownerToolBar.Row.ToolBars.IndexOf(ownerToolBar);
 				// Note the inversion: toolbars left of this one go to SameRowAfter, since this
 				// toolbar sits after them; those to its right go to SameRowBefore.
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < indexInRow; i++)
 				{
 					this.mSameRowAfter.Add(ownerToolBar.Row.ToolBars[i].Guid);
 				}
-				for (int i = num + 1; i < ownerToolBar.Row.ToolBars.Count; i++)
+				for (int i = indexInRow + 1; i < ownerToolBar.Row.ToolBars.Count; i++)
 				{
 					this.mSameRowBefore.Add(ownerToolBar.Row.ToolBars[i].Guid);
 				}
@@ -273,9 +273,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				}
 				for (int i = index + 1; i < ownerToolBar.Row.DockArea.Rows.Count; i++)
 				{
-					foreach (DockableToolBar dockableToolBar2 in ownerToolBar.Row.DockArea.Rows[i].ToolBars)
+					foreach (DockableToolBar dockableToolBar in ownerToolBar.Row.DockArea.Rows[i].ToolBars)
 					{
-						this.mDifferentRowBefore.Add(dockableToolBar2.Guid);
+						this.mDifferentRowBefore.Add(dockableToolBar.Guid);
 					}
 				}
 			}
