@@ -40,7 +40,7 @@ public partial class BarManager {
     BarPopupManager.Instance.CloseAllPopups(BarPopupCloseReason.CloseCalled, true);
     // Minimized and restored states are handled by separate paths. Popups are closed in both
     // cases, because their screen positions would be stale.
-    if (mdiClientForm.WindowState != FormWindowState.Minimized)
+    if (hostForm.WindowState != FormWindowState.Minimized)
       ResumeBarLayout();
     else
       SuspendBarLayout();
@@ -117,9 +117,9 @@ public partial class BarManager {
   /// <returns>The <see cref="T:System.Windows.Forms.MdiClient" />.</returns>
   private MdiClient GetMdiClient()
   {
-    if (mdiClientForm != null)
+    if (hostForm != null)
     {
-      foreach (Control control in mdiClientForm.Controls)
+      foreach (Control control in hostForm.Controls)
       {
         if (control is MdiClient mdiClient)
           return mdiClient;
@@ -141,20 +141,20 @@ public partial class BarManager {
   {
     // Detach from the previous form first. Otherwise old handlers would keep firing and popups
     // would stay registered to a form no longer hosting this manager.
-    if (mdiClientForm != null)
+    if (hostForm != null)
     {
       SetMdiClient(null);
       BarPopupManager.Instance.RegisterBarManagerHostForm(this, (Form) null);
-      mdiClientForm.ControlAdded -= OnMdiClientControlControlAdded;
-      mdiClientForm.ControlRemoved -= OnFormControlRemoved;
-      mdiClientForm.MdiChildActivate -= OnFormMdiChildActivate;
-      mdiClientForm.Move -= OnFormMove;
-      mdiClientForm.Resize -= OnFormResize;
+      hostForm.ControlAdded -= OnMdiClientControlControlAdded;
+      hostForm.ControlRemoved -= OnFormControlRemoved;
+      hostForm.MdiChildActivate -= OnFormMdiChildActivate;
+      hostForm.Move -= OnFormMove;
+      hostForm.Resize -= OnFormResize;
     }
     hostContainerControl = value;
     // The form can be an ancestor of the host control rather than the control itself, so
     // form-level events are tracked separately from the host.
-    mdiClientForm = hostContainerControl?.FindForm();
+    hostForm = hostContainerControl?.FindForm();
     if (hostContainerControl != null)
     {
       // Reuse any dock areas already placed on the host, one per side. If two share a side, the
@@ -235,15 +235,15 @@ public partial class BarManager {
       RemoveDockAreas();
     // Form-level hooks are attached only when a form is found. A host with no form yet still gets
     // dock areas, but no MDI or popup tracking.
-    if (mdiClientForm != null)
+    if (hostForm != null)
     {
       SetMdiClient(GetMdiClient());
-      BarPopupManager.Instance.RegisterBarManagerHostForm(this, mdiClientForm);
-      mdiClientForm.ControlAdded += OnMdiClientControlControlAdded;
-      mdiClientForm.ControlRemoved += OnFormControlRemoved;
-      mdiClientForm.MdiChildActivate += OnFormMdiChildActivate;
-      mdiClientForm.Move += OnFormMove;
-      mdiClientForm.Resize += OnFormResize;
+      BarPopupManager.Instance.RegisterBarManagerHostForm(this, hostForm);
+      hostForm.ControlAdded += OnMdiClientControlControlAdded;
+      hostForm.ControlRemoved += OnFormControlRemoved;
+      hostForm.MdiChildActivate += OnFormMdiChildActivate;
+      hostForm.Move += OnFormMove;
+      hostForm.Resize += OnFormResize;
     }
   }
 

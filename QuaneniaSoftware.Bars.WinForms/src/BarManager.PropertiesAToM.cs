@@ -81,8 +81,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public System.Windows.Forms.Form ActiveMdiChildForm {
       get {
-        if (mdiClientForm != null)
-          return mdiClientForm.ActiveMdiChild;
+        if (hostForm != null)
+          return hostForm.ActiveMdiChild;
         return null;
       }
     }
@@ -159,14 +159,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
           // only if one exists.
           if (clipboardChangedNotificationEnabled) {
             if (!(DesignMode)) {
-              preClipboardNotification = new ClipboardNotification();
-              preClipboardNotification.ClipboardChanged += new EventHandler(this.OnClipboardChanged);
+              clipboardNotification = new ClipboardNotification();
+              clipboardNotification.ClipboardChanged += new EventHandler(this.OnClipboardChanged);
             }
           } else {
-            if (preClipboardNotification != null) {
-              preClipboardNotification.ClipboardChanged -= new EventHandler(this.OnClipboardChanged);
-              preClipboardNotification.Dispose();
-              preClipboardNotification = null;
+            if (clipboardNotification != null) {
+              clipboardNotification.ClipboardChanged -= new EventHandler(this.OnClipboardChanged);
+              clipboardNotification.Dispose();
+              clipboardNotification = null;
             }
           }
         }
@@ -244,7 +244,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
                   customizeForm = new BarCustomizeForm(this);
                 // An owner makes the dialog stay above the main form; without one it is made
                 // TopMost so it cannot be lost behind the application.
-                customizeForm.Owner = mdiClientForm;
+                customizeForm.Owner = hostForm;
                 if (customizeForm.Owner == null)
                   customizeForm.TopMost = true;
                 // The form is reused when still alive, so entering the mode again does not create
@@ -267,7 +267,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
             IBarDesignModeCustomizeFormManager designModeCustomizeFormManager = this.DesignModeCustomizeFormManager;
             if (designModeCustomizeFormManager != null) {
               if (customizeMode == BarCustomizeMode.DialogCustomize)
-                designModeCustomizeFormManager.Show(mdiClientForm);
+                designModeCustomizeFormManager.Show(hostForm);
               else
                 designModeCustomizeFormManager.Close();
             }

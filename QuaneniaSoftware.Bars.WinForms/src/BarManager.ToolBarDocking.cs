@@ -289,7 +289,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				else
 				{
 					dockableToolBarFloatingContainerForm = new DockableToolBarFloatingContainerForm(this, dragToolBar);
-					dockableToolBarFloatingContainerForm.Owner = mdiClientForm;
+					dockableToolBarFloatingContainerForm.Owner = hostForm;
 					dockableToolBarFloatingContainerForm.RightToLeft = isRightToLeft ? RightToLeft.Yes : RightToLeft.No;
 				}
 				// Places the form so the grab point stays under the cursor. The horizontal
@@ -522,7 +522,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			}
 			DockableToolBarFloatingContainerForm x = new DockableToolBarFloatingContainerForm(this, toolBar);
 			x.Location = toolBar.FloatingLocation;
-			x.Owner = mdiClientForm;
+			x.Owner = hostForm;
 			x.RightToLeft = isRightToLeft ? RightToLeft.Yes : RightToLeft.No;
 			x.Show();
 		}

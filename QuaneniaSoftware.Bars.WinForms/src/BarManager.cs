@@ -60,7 +60,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		private System.Collections.ArrayList preDesignModeBarManagerList = new System.Collections.ArrayList();
 		private System.Collections.Specialized.StringDictionary preDesignModeProperties = new System.Collections.Specialized.StringDictionary();
 		private System.Drawing.Image preImageRunTimeSignature;
-		private ClipboardNotification preClipboardNotification;
+		private ClipboardNotification clipboardNotification;
 		private bool isCustomizeSelectedCommandLinkAssigned;
 		private CommandLinkCollection commandLinks = new CommandLinkCollection();
 		private BarCommandCollection commands;
@@ -93,7 +93,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		private ICommandTarget lastCommandTarget;
 		private bool isLiveDragging;
 		private System.Windows.Forms.Control mdiClientControl;
-		private System.Windows.Forms.Form mdiClientForm;
+		private System.Windows.Forms.Form hostForm;
 		private MdiClientNativeWindow mdiClientNativeWindow;
 		private System.Windows.Forms.ImageList imageList;
 		private bool isLoading;
@@ -321,13 +321,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 					updateTimer = null;
 				}
 
-				if (preClipboardNotification != null)
+				if (clipboardNotification != null)
 				{
 					// The handler is removed before the watcher is disposed so that no clipboard
 					// notification can reach this instance afterwards.
-					preClipboardNotification.ClipboardChanged -= new System.EventHandler(OnClipboardChanged);
-					preClipboardNotification.Dispose();
-					preClipboardNotification = null;
+					clipboardNotification.ClipboardChanged -= new System.EventHandler(OnClipboardChanged);
+					clipboardNotification.Dispose();
+					clipboardNotification = null;
 				}
 
 				if (designModeCustomizeFormManager != null)
