@@ -321,18 +321,18 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 				// test.
 				if (0 <= index && index < barControl.CommandLinks.Count - 1)
 				{
-					IBarPopupCommandLink obj;
+					IBarPopupCommandLink barPopupCommandLink;
 					BarCommandLink item;
-					ProcessOwnerCommandLink(barControl, out obj, out item);
+					ProcessOwnerCommandLink(barControl, out barPopupCommandLink, out item);
 					barControl.CommandLinks.RemoveAt(index);
 					barControl.CommandLinks.Insert(index + 1, this);
 					barControl.Process(new BarProcessEventArgs(BarProcessFlag.Layout, null));
 					// The peer is moved only while index + 1 exists in the owner popup too, so
 					// the mirror never inserts past its end.
-					if (item != null && index < obj.CommandLinks.Count - 1)
+					if (item != null && index < barPopupCommandLink.CommandLinks.Count - 1)
 					{
-						obj.CommandLinks.RemoveAt(index);
-						obj.CommandLinks.Insert(index + 1, item);
+						barPopupCommandLink.CommandLinks.RemoveAt(index);
+						barPopupCommandLink.CommandLinks.Insert(index + 1, item);
 					}
 					return true;
 				}
@@ -436,20 +436,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		{
 			get
 			{
-				bool flag = true;
+				bool fitsOrientation = true;
 				IBarControl barControl = BarControl;
 				if (barControl != null)
 				{
 					if (!command.SupportsVerticalDisplay && barControl.DisplayOrientation == Orientation.Vertical)
 					{
-						flag = false;
+						fitsOrientation = false;
 					}
 					else if (barControl.InDesignMode)
 					{
 						return true;
 					}
 				}
-				return visible && mergeVisible && flag;
+				return visible && mergeVisible && fitsOrientation;
 			}
 		}
 

@@ -543,26 +543,26 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 	internal static BarCustomizeDropTarget CustomizeHitTestForCustomizeDropTarget(IBarControl dropTargetBarControl, BarCommandLink sourceCommandLink, ArrayList commandLinkRowAscents, Rectangle bounds, Point point)
 	{
 		bool isRightToLeft = dropTargetBarControl.IsRightToLeft;
-		int num = 0;
-		int num2 = 0;
+		int rowIndex = 0;
+		int ascentSum = 0;
 		// ascents are summed row by row until the point lies inside a row. The row index is
 		// clamped to the last row when the point is beyond all rows.
-		for (num = 0; num < commandLinkRowAscents.Count; num++)
+		for (rowIndex = 0; rowIndex < commandLinkRowAscents.Count; rowIndex++)
 		{
-			num2 += (int)commandLinkRowAscents[num];
+			ascentSum += (int)commandLinkRowAscents[rowIndex];
 			if (dropTargetBarControl.LayoutOrientation == Orientation.Horizontal)
 			{
-				if (point.Y < bounds.Top + num2)
+				if (point.Y < bounds.Top + ascentSum)
 				{
 					break;
 				}
 			}
-			else if (point.X >= bounds.Right - num2)
+			else if (point.X >= bounds.Right - ascentSum)
 			{
 				break;
 			}
 		}
-		num = Math.Min(commandLinkRowAscents.Count - 1, num);
+		rowIndex = Math.Min(commandLinkRowAscents.Count - 1, rowIndex);
 		BarCommandLink barCommandLink = null;
 		BarCommandLink barCommandLink2 = null;
 		bool before = true;
@@ -572,7 +572,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			{
 				continue;
 			}
-			if (commandLink.LayoutRowIndex == num)
+			if (commandLink.LayoutRowIndex == rowIndex)
 			{
 				Rectangle screenBounds = commandLink.ScreenBounds;
 				// In right-to-left layouts the leading half of a horizontal link is its right
@@ -596,7 +596,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 							break;
 						}
 					}
-					else if (barCommandLink.LayoutRowIndex == num && ((dropTargetBarControl.LayoutOrientation == Orientation.Horizontal && ((isRightToLeft && point.X > screenBounds.Right - (commandLink.Bounds.Left - barCommandLink.Bounds.Right) / 2) || (!isRightToLeft && point.X < screenBounds.Left + (commandLink.Bounds.Left - barCommandLink.Bounds.Right) / 2))) || (dropTargetBarControl.LayoutOrientation == Orientation.Vertical && point.Y < screenBounds.Top - (commandLink.Bounds.Top - barCommandLink.Bounds.Bottom) / 2)))
+					else if (barCommandLink.LayoutRowIndex == rowIndex && ((dropTargetBarControl.LayoutOrientation == Orientation.Horizontal && ((isRightToLeft && point.X > screenBounds.Right - (commandLink.Bounds.Left - barCommandLink.Bounds.Right) / 2) || (!isRightToLeft && point.X < screenBounds.Left + (commandLink.Bounds.Left - barCommandLink.Bounds.Right) / 2))) || (dropTargetBarControl.LayoutOrientation == Orientation.Vertical && point.Y < screenBounds.Top - (commandLink.Bounds.Top - barCommandLink.Bounds.Bottom) / 2)))
 					{
 						barCommandLink2 = barCommandLink;
 						before = false;
@@ -607,7 +607,7 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				before = true;
 				break;
 			}
-			if (commandLink.LayoutRowIndex > num)
+			if (commandLink.LayoutRowIndex > rowIndex)
 			{
 				break;
 			}

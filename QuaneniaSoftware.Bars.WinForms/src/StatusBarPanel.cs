@@ -193,12 +193,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			{
 				// The value is converted back to unscaled units before comparing, so equal-looking
 				// values at another DPI may still count as a change.
-				int num = DpiHelper.DescaleInt32(value, this.GetScaleFactor());
-				if (this.minimumWidth == num)
+				int unscaledMinimumWidth = DpiHelper.DescaleInt32(value, this.GetScaleFactor());
+				if (this.minimumWidth == unscaledMinimumWidth)
 				{
 					return;
 				}
-				this.minimumWidth = num;
+				this.minimumWidth = unscaledMinimumWidth;
 				StatusBar statusBar = this.StatusBar;
 				if (statusBar == null)
 				{
@@ -216,7 +216,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// The click is decided before base handling, because base.OnMouseUp may release
 			// capture; a click needs the release inside the bounds while this panel holds the
 			// capture.
-			bool flag = base.Bounds.Contains(e.X, e.Y) ? this.IsMouseCaptured : false;
+			bool isClick = base.Bounds.Contains(e.X, e.Y) ? this.IsMouseCaptured : false;
 			base.OnMouseUp(e);
 			// Releases closer together than the system double-click time count as one sequence, so
 			// the count gives single, double and triple clicks.
@@ -243,7 +243,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			// release is compared with this one.
 			this.lastMouseUpTime = DateTime.Now;
 			this.lastMouseUpLocation = new Point(e.X, e.Y);
-			if (flag)
+			if (isClick)
 			{
 				statusBar = this.StatusBar;
 				if (statusBar == null)
@@ -393,12 +393,12 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 			{
 				// Input is in current DPI pixels and stored unscaled; for example 150 at scale 1.5
 				// is stored as 100.
-				int num = DpiHelper.DescaleInt32(value, this.GetScaleFactor());
-				if (this.width == num)
+				int unscaledWidth = DpiHelper.DescaleInt32(value, this.GetScaleFactor());
+				if (this.width == unscaledWidth)
 				{
 					return;
 				}
-				this.width = num;
+				this.width = unscaledWidth;
 				StatusBar statusBar = this.StatusBar;
 				if (statusBar == null)
 				{
