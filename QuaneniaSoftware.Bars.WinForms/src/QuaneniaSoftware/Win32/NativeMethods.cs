@@ -263,20 +263,20 @@ namespace QuaneniaSoftware.Win32 {
 			Marshal.StructureToPtr(bi, pixptr, false);
 
 			Int64 size = bi.bV5Size;
-			IntPtr ip1 = new IntPtr(pixptr.ToInt64() + size);	// Source
-			IntPtr ip2;	// Destination
+			IntPtr destinationPixels = new IntPtr(pixptr.ToInt64() + size);
+			IntPtr destination;
 			// A device-independent bitmap with positive height is stored bottom-up, so destination
 			// row i takes source row Height-1-i. For a 4-row image, destination row 0 takes source
 			// row 3.
 			for (int i=0; i<bmdata.Height; i++) {
-				ip2 = new IntPtr(ip1.ToInt64() + (i * bmdata.Stride));
-				IntPtr ip3 = new IntPtr(bmdata.Scan0.ToInt64() + (((bmdata.Height-1) - i) * bmdata.Stride));
+				destination = new IntPtr(destinationPixels.ToInt64() + (i * bmdata.Stride));
+				IntPtr source = new IntPtr(bmdata.Scan0.ToInt64() + (((bmdata.Height-1) - i) * bmdata.Stride));
 				for (int j=0; j<bmdata.Width; j++) {
 					// Each row copies Width * 4 bytes; any padding up to Stride is left as the
 					// zero-filled memory from the allocation.
-					Marshal.WriteInt32(ip2, Marshal.ReadInt32(ip3));
-					ip2 = new IntPtr(ip2.ToInt64()+4);
-					ip3 = new IntPtr(ip3.ToInt64()+4);
+					Marshal.WriteInt32(destination, Marshal.ReadInt32(source));
+					destination = new IntPtr(destination.ToInt64()+4);
+					source = new IntPtr(source.ToInt64()+4);
 				}
 			}
 
@@ -354,10 +354,10 @@ namespace QuaneniaSoftware.Win32 {
 					// The stride is recovered as bV5SizeImage / bV5Height. Example: 160 / 4 = 40.
 					// The pointer starts at the last stored row so that a negative stride walks
 					// upward and turns the bottom-up rows back into top-down order.
-					IntPtr ip1 = new IntPtr(pixptr.ToInt64() + size + ((bi.bV5Height - 1) * (Int32)(bi.bV5SizeImage / bi.bV5Height)));	// Source
+					IntPtr lastStoredRow = new IntPtr(pixptr.ToInt64() + size + ((bi.bV5Height - 1) * (Int32)(bi.bV5SizeImage / bi.bV5Height)));
 					// This bitmap only wraps the locked global memory and owns none of it, so it
 					// must be drawn into a separate bitmap before the memory is unlocked.
-					Bitmap bm = new Bitmap(bi.bV5Width, bi.bV5Height, -(Int32)(bi.bV5SizeImage / bi.bV5Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb, ip1);
+					Bitmap bm = new Bitmap(bi.bV5Width, bi.bV5Height, -(Int32)(bi.bV5SizeImage / bi.bV5Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb, lastStoredRow);
 
 					// Create the output bitmap
 					Bitmap outputBm = new Bitmap(bi.bV5Width, bi.bV5Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
