@@ -1380,8 +1380,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
                 this.arranging = true;
 
 				try {
-					Size size = BarManager.ArrangeMeasureCommandLinks(g, this.ToolBar, new Rectangle(new Point(), availableSize), this.commandLinkRowAscents);
-					return size;
+					return BarManager.ArrangeMeasureCommandLinks(g, this.ToolBar, new Rectangle(new Point(), availableSize), this.commandLinkRowAscents);
 				} finally {
 					this.arranging = false;
 				}
