@@ -15,7 +15,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
         private static BarPopupManager instance = null;
 
         // Message sent to the notification window of a BarManager for key processing
-        private const int KeyDownNotificationMessage = 0x0401;
+        private const int KeyDownNotificationMessage = NativeMethods.WM_ProcessPossibleKeyDownShortcut;
 
         // Fields
         private ArrayList activeBarControls = null;
