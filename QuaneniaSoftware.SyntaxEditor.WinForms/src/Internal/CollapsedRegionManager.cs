@@ -1,839 +1,864 @@
-#define CODE_ANALYSIS
-
-using System;
-using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
-using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Tagging;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-
-namespace QuaneniaSoftware.Internal {
+namespace QuaneniaSoftware.Internal
+{
+	using System;
+	using System.Collections.Generic;
+	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+	using QuaneniaSoftware.Text.Tagging;
 
 	/// <summary>
-	/// Represents a <see cref="ICollapsedRegionManager"/> being implemented on top of <see cref="ITextView"/>.
+	/// Provides an implementation for a manager of collapsed regions.
 	/// </summary>
-	internal partial class CollapsedRegionManager : ICollapsedRegionManager {
-
-		private int currentCollapsedRegionIndex;
-		private int visibleLength;
-		private int lastLineVisibleLength;
-		private int visibleLineCount;
-		private int? lastKnownVisibrleIndexVersionNumber;
-		private LiveTextVersionRangeCollection liveRegions = new LiveTextVersionRangeCollection();
-		private Flags managerFlags = new Flags();
-		private int lastKnownVersionNumber;
-		private QuaneniaSoftware.Text.Tagging.ITagAggregator<QuaneniaSoftware.Text.Tagging.ICollapsedRegionTag> tagAggregator;
-		private EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> regionsChanged;
-		private QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.ITextView view;
+	/// <seealso cref="QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.ICollapsedRegionManager"/>
+	internal class CollapsedRegionManager : ICollapsedRegionManager 
+	{
+		
+		private int cachedCharacterCount;
+		private int cachedCharacterCountInLastLine;
+		private int cachedLineCount;
+		private int? cachedSnapshotVersion;
+		private CollapsedRangeCollection collapsedRanges = new CollapsedRangeCollection();
+		private StateFlagSet stateFlags = new StateFlagSet();
+		private int nextIndex;
+		private int lastSnapshotVersion;
+		private ITagAggregator<ICollapsedRegionTag> tagAggregator;
 
 		/// <summary>
-		/// Event invoked when the collapsible regions change.
+		/// Occurs when the regions have been successfully changed.
 		/// </summary>
-		public event EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> RegionsChanged {
-			// Adds the handler with a compare-and-swap loop so concurrent subscribers are not
-			// lost. If another thread changes the field between the read and the swap, the loop
-			// retries on the newer delegate.
-			add {
-				EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> comparand, originalValue;
-				originalValue = this.regionsChanged;
-				do {
-					comparand = originalValue;
-					EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> newValue = (EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs>)Delegate.Combine(comparand, value);
-					originalValue = System.Threading.Interlocked.CompareExchange(ref this.regionsChanged, newValue, comparand);
-				} while (originalValue != comparand);
-			}
-			// Removes the handler with the same compare-and-swap retry as the add accessor, so a
-			// concurrent add or remove is not overwritten.
-			remove {
-				EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> comparand, originalValue;
-				originalValue = this.regionsChanged;
-				do {
-					comparand = originalValue;
-					EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> newValue = (EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs>)Delegate.Remove(comparand, value);
-					originalValue = System.Threading.Interlocked.CompareExchange(ref this.regionsChanged, newValue, comparand);
-				} while (originalValue != comparand);
-			}
-		}
+		/// <remarks>
+		/// Note that the event arguments will contain a
+		/// <see cref="QuaneniaSoftware.Text.TextSnapshotRange"/> that represents the boundaries of where
+		/// the event fired.
+		/// </remarks>
+		public event EventHandler<TextSnapshotRangeEventArgs> RegionsChanged;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="CollapsedRegionManager"/> class.
 		/// </summary>
-		/// <param name="view">The <see cref="ITextView"/> that contains the regions.</param>
-		/// <exception cref="ArgumentNullException"><paramref name="view"/> is <see langword="null"/>.</exception>
-		[SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
-		public CollapsedRegionManager(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.ITextView view) {
-			// The view is required. The lazy visible-length getters and the scroll conversions use
-			// it to decide whether collapsed regions count.
-			if (view == null) throw new ArgumentNullException(nameof(view));
-			
-			this.view = view;
+		/// <param name="view">An <see cref="ITextView"/> instance.</param>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors")]
+		public CollapsedRegionManager(ITextView view)
+		{
+			if (view == null)
+				throw new ArgumentNullException("view");
 
-			// Mark the manager as open
-			this.managerFlags.SetFlags(ManagerFlags.IsOpen, true);
+			this.TextView = view;
+			this.stateFlags.SetFlag(StateFlags.IsActive, true);
 
-			// Setup fields
-			this.tagAggregator = view.CreateTagAggregator<QuaneniaSoftware.Text.Tagging.ICollapsedRegionTag>();
-			// Both handlers are attached before the first Synchronize. Tag or document changes
-			// raised during or after that call then reach this manager.
-			this.tagAggregator.TagsChanged += this.OnTagsChangedHandler;
-			view.SyntaxEditor.DocumentChanged += this.OnDocumentChangedHandler;
+			// Subscriptions are made before the first update, so tag changes raised later are not
+			// missed. The first update covers the whole current snapshot.
+			this.tagAggregator = view.CreateTagAggregator<ICollapsedRegionTag>();
+			this.tagAggregator.TagsChanged += this.OnTagSourceTagsChanged;
 
-			// Synchronize
-			this.Synchronize(view.CurrentSnapshot.SnapshotRange);
+			view.SyntaxEditor.DocumentChanged += this.OnSyntaxEditorDocumentChanged;
+			// UpdateCollapsedRanges may raise RegionsChanged, which is virtual through
+			// OnRegionsChanged. This is why the CA2214 message is suppressed.
+			this.UpdateCollapsedRanges(view.CurrentSnapshot.SnapshotRange);
 		}
 
 		/// <summary>
-		/// Gets the specified range after a document change.
+		/// Gets the text view that owns the manager.
 		/// </summary>
-		/// <param name="range">The range to normalize.</param>
-		/// <returns>The normalized range.</returns>
-		private QuaneniaSoftware.Text.TextSnapshotRange EscapeChanges(QuaneniaSoftware.Text.TextSnapshotRange range) {
-			if (range.IsDeleted)
-				return range;
+		/// <value>The owning <see cref="ITextView"/>.</value>
+		public ITextView TextView { get; private set; }
 
-			// A range with no snapshot counts as version 0.
-			int versionNumber = (range.Snapshot != null ? range.Snapshot.Version.Number : 0);
-			if (versionNumber < this.lastKnownVersionNumber) {
-				// The range comes from an older snapshot, so translate it to the current snapshot
-				if (versionNumber >= range.Snapshot.Document.CurrentSnapshot.Version.Number)
+		/// <summary>
+		/// Translates the specified range to the current document version when it is older than the last version processed.
+		/// </summary>
+		/// <param name="value">A <see cref="TextSnapshotRange"/>.</param>
+		/// <returns>The range to process.  If the range cannot be translated, the returned range will be marked as deleted.</returns>
+		private TextSnapshotRange GetVersionRange(TextSnapshotRange value)
+		{
+			// A deleted range passes through as is, and the caller then ignores it.
+			if (value.IsDeleted)
+				return value;
+
+			ITextSnapshot snapshot = value.Snapshot;
+			int version = (snapshot != null) ? snapshot.Version.Number : 0;
+			// lastSnapshotVersion is the newest version handled so far. An older range is moved
+			// forward to the document's current snapshot, so tags are asked for against current
+			// text.
+			if (version < this.lastSnapshotVersion)
+			{
+				// The range is older than the last version handled but not older than the current
+				// snapshot. It cannot be moved forward, so it is dropped as deleted.
+				if (version >= value.Snapshot.Document.CurrentSnapshot.Version.Number)
 					return TextSnapshotRange.Deleted;
 
-				range = range.TranslateTo(range.Snapshot.Document.CurrentSnapshot, TextRangeTrackingModes.Default);
+				value = value.TranslateTo(value.Snapshot.Document.CurrentSnapshot, TextRangeTrackingModes.Default);
 			}
 
-			// Remembers the version just handled so the next call can tell whether its range comes
-			// from an older snapshot.
-			this.lastKnownVersionNumber = Math.Max(this.lastKnownVersionNumber, versionNumber);
-			return range;
+			// This records the version of the range after any translation, so an older range never
+			// lowers it.
+			this.lastSnapshotVersion = value.Snapshot.Version.Number;
+			return value;
 		}
 
 		/// <summary>
-		/// Gets the length of the text that is visible when collapsed regions are considered.
+		/// Gets the total number of visible characters.
 		/// </summary>
-		/// <returns>The visible text length.</returns>
-		internal int GetVisibleLength() {
-			if (this.view == null) {
+		/// <returns>The total number of visible characters.</returns>
+		internal int GetCharacterCount()
+		{
+			if (this.TextView == null)
 				return 0;
-			} else {
-				// A null version number means the cache was reset by a snapshot, tag or document
-				// change. It is rebuilt on first use and reused until the next reset.
-				if (this.lastKnownVisibrleIndexVersionNumber == null) {
-					this.UpdateLineCache();
-				}
-				return this.visibleLength;
-			}
+
+			// A null cached version means the cache is stale. Every tag, snapshot or document
+			// change clears it, and the next read rebuilds all three counts together.
+			if (!this.cachedSnapshotVersion.HasValue) // forces initialization of cache
+				this.InitializeLineCounts();
+
+			return this.cachedCharacterCount;
 		}
 
 		/// <summary>
-		/// Gets the visible length of the last line when collapsed regions are considered.
+		/// Gets the number of visible characters in the last line.
 		/// </summary>
-		/// <returns>The visible length of the last line.</returns>
-		internal int GetLastLineVisibleLength() {
-			if (this.view == null) {
+		/// <returns>The number of visible characters in the last line.</returns>
+		internal int GetLastLineCharacterCount()
+		{
+			if (this.TextView == null)
 				return 0;
-			} else {
-				if (this.lastKnownVisibrleIndexVersionNumber == null) {
-					this.UpdateLineCache();
-				}
-				return this.lastLineVisibleLength;
-			}
+
+			if (!this.cachedSnapshotVersion.HasValue) // forces initialization of cache
+				this.InitializeLineCounts();
+
+			return this.cachedCharacterCountInLastLine;
 		}
 
 		/// <summary>
-		/// Gets the number of lines that are visible when collapsed regions are considered.
+		/// Gets the total number of visible lines.
 		/// </summary>
-		/// <returns>The visible line count.</returns>
-		internal int GetVisibleLineCount() {
-			if (this.view == null) {
+		/// <returns>The total number of visible lines.</returns>
+		internal int GetLineCount()
+		{
+			if (this.TextView == null)
 				return 0;
-			} else {
-				if (this.lastKnownVisibrleIndexVersionNumber == null) {
-					this.UpdateLineCache();
-				}
-				return this.visibleLineCount;
-			}
+
+			if (!this.cachedSnapshotVersion.HasValue) // forces initialization of cache
+				this.InitializeLineCounts();
+
+			return this.cachedLineCount;
 		}
 
 		/// <summary>
-		/// Resets cached line values used to improve performance.
+		/// Invalidates the cached line counts.
 		/// </summary>
-		private void ResetVisibleLineCache() {
-			// Only the version marker is cleared. The cached numbers stay stale until a getter
-			// calls UpdateLineCache.
-			this.lastKnownVisibrleIndexVersionNumber = null;
+		private void InitializeLineCountCache()
+		{
+			this.cachedSnapshotVersion = null;
 		}
 
 		/// <summary>
-		/// Gets the visible zero-based line index of a snapshot line index.
+		/// Gets the visible line index of the specified document line.
 		/// </summary>
-		/// <param name="lineIndex">The zero-based snapshot line index.</param>
-		/// <returns>The visible zero-based line index.</returns>
-		internal int GetViewLineIndex(int lineIndex) {
-			// Each collapsed region that starts before the line hides its extra lines. For
-			// example, regions spanning 3 and 2 lines before line 10 give 10 - 2 - 1 = 7.
-			int result = lineIndex;
+		/// <param name="line">The document line index.</param>
+		/// <returns>The line index with the lines hidden in collapsed ranges before it removed.</returns>
+		internal int GetLinesBefore(int line)
+		{
+			int result = line;
+			// With the feature off, document lines map one to one to visible lines.
+			if (!this.ImproveScrollBarBehaviorForCollapsedRanges)
+				return Math.Max(0, result);
 
-			if (this.ConsiderCollapsedRegionsDuringScroll) {
-				ITextSnapshot snapshot = this.view.CurrentSnapshot;
-				int startOffset = snapshot.PositionToOffset(new TextPosition(lineIndex, 0, false));
+			ITextSnapshot snapshot = this.TextView.CurrentSnapshot;
+			int offset = snapshot.PositionToOffset(new TextPosition(line, 0, false));
 
-				// Relies on the regions being sorted by start offset, so the loop stops at the
-				// first region at or after the target.
-				for (int index = 0; index < this.liveRegions.Count; index++) {
-					TextSnapshotRange range = this.liveRegions[index].Translate(snapshot);
-					if (range.StartOffset >= startOffset)
-						break;
+			// Subtract lines for each collapsed range before the line
+			int count = this.collapsedRanges.Count;
+			for (int index = 0; index < count; index++)
+			{
+				TextSnapshotRange range = this.collapsedRanges[index].Translate(snapshot);
+				if (range.StartOffset >= offset)
+					break;
 
-					result -= (range.PositionRange.Lines - 1);
-				}
-			}
-
-			// Clamped to zero so an offset or line inside a hidden region never maps to a negative
-			// view value.
-			return Math.Max(0, result);
-		}
-
-		/// <summary>
-		/// Gets the visible character offset of a snapshot offset.
-		/// </summary>
-		/// <param name="offset">The snapshot offset.</param>
-		/// <returns>The visible character offset.</returns>
-		internal int GetViewOffset(int offset) {
-			int result = offset;
-
-			if (this.ConsiderCollapsedRegionsDuringScroll) {
-				ITextSnapshot snapshot = this.view.CurrentSnapshot;
-
-				for (int index = 0; index < this.liveRegions.Count; index++) {
-					TextSnapshotRange range = this.liveRegions[index].Translate(snapshot);
-					if (range.StartOffset >= offset)
-						break;
-
-					// The full region length is subtracted. For example, offset 100 after a
-					// 30-character region maps to 70.
-					result -= range.AbsoluteLength;
-				}
+				result -= (range.PositionRange.Lines - 1);
 			}
 
 			return Math.Max(0, result);
 		}
 
 		/// <summary>
-		/// Gets the snapshot zero-based line index of a visible line index.
+		/// Gets the visible offset of the specified document offset.
 		/// </summary>
-		/// <param name="lineIndex">The visible zero-based line index.</param>
-		/// <returns>The snapshot zero-based line index.</returns>
-		internal int GetSnapshotLineIndex(int lineIndex) {
-			int result = lineIndex;
-
-			if (this.ConsiderCollapsedRegionsDuringScroll) {
-				ITextSnapshot snapshot = this.view.CurrentSnapshot;
-
-				for (int index = 0; index < this.liveRegions.Count; index++) {
-					TextSnapshotRange range = this.liveRegions[index].Translate(snapshot);
-					// The result grows as regions are passed, so later regions are compared
-					// against the already shifted line. For example, view line 5 after a 4-line
-					// region at line 2 becomes 8, and the next region is tested against 8.
-					if (range.StartPosition.Line >= result)
-						break;
-
-					result += (range.PositionRange.Lines - 1);
-				}
-			}
-
-			return result;
-		}
-
-		/// <summary>
-		/// Gets the snapshot character offset of a visible character offset.
-		/// </summary>
-		/// <param name="offset">The visible character offset.</param>
-		/// <returns>The snapshot character offset.</returns>
-		internal int GetSnapshotOffset(int offset) {
+		/// <param name="offset">The document offset.</param>
+		/// <returns>The offset with the lengths of the collapsed ranges before it removed.</returns>
+		internal int GetCollapsedOffset(int offset)
+		{
 			int result = offset;
-
-			if (this.ConsiderCollapsedRegionsDuringScroll) {
-				ITextSnapshot snapshot = this.view.CurrentSnapshot;
-
-				for (int index = 0; index < this.liveRegions.Count; index++) {
-					TextSnapshotRange range = this.liveRegions[index].Translate(snapshot);
-					if (range.StartOffset >= result)
+			if (this.ImproveScrollBarBehaviorForCollapsedRanges)
+			{
+				ITextSnapshot snapshot = this.TextView.CurrentSnapshot;
+				int count = this.collapsedRanges.Count;
+				for (int index = 0; index < count; index++)
+				{
+					TextSnapshotRange collapsedRange = this.collapsedRanges[index].Translate(snapshot);
+					// Example: with collapsed ranges of 10 and 5 characters starting before
+					// document offset 40, the visible offset is 40 - 10 - 5 = 25.
+					if (collapsedRange.StartOffset >= offset)
 						break;
 
-					// The reverse of GetViewOffset. Each region starting before the running result
-					// pushes it forward by the region's length.
-					result += range.AbsoluteLength;
+					result -= collapsedRange.AbsoluteLength;
 				}
 			}
+			return Math.Max(0, result);
+		}
 
+		/// <summary>
+		/// Gets the document line index of the specified visible line.
+		/// </summary>
+		/// <param name="line">The visible line index.</param>
+		/// <returns>The line index with the lines hidden in collapsed ranges before it added.</returns>
+		internal int GetLinesAfter(int line)
+		{
+			int linesAfter = line;
+			if (this.ImproveScrollBarBehaviorForCollapsedRanges)
+			{
+				ITextSnapshot snapshot = this.TextView.CurrentSnapshot;
+				int count = this.collapsedRanges.Count;
+				for (int index = 0; index < count; index++)
+				{
+					TextSnapshotRange collapsedRange = this.collapsedRanges[index].Translate(snapshot);
+					// Like the offset case, this compares against the running document line, so
+					// later ranges are measured in document lines.
+					if (collapsedRange.StartPosition.Line >= linesAfter)
+						break;
+
+					// Add one for every line break in the range
+					linesAfter += (collapsedRange.PositionRange.Lines - 1);
+				}
+			}
+			return linesAfter;
+		}
+
+		/// <summary>
+		/// Gets the document offset of the specified visible offset.
+		/// </summary>
+		/// <param name="offset">The visible offset.</param>
+		/// <returns>The offset with the lengths of the collapsed ranges before it added.</returns>
+		internal int GetOffsetBefore(int offset)
+		{
+			int result = offset;
+			if (ExperimentalFeatures.ImproveScrollBarBehaviorForCollapsedRanges)
+			{
+				ITextSnapshot snapshot = this.TextView.CurrentSnapshot;
+				int count = this.collapsedRanges.Count;
+				for (int visibleIndex = 0; visibleIndex < count; visibleIndex++)
+				{
+					TextSnapshotRange collapsedRange = this.collapsedRanges[visibleIndex].Translate(snapshot);
+					// The comparison uses the growing result, not the original offset, because
+					// each hidden range pushes later visible text further into the document.
+					// Example: ranges [10,20) and [30,35) with visible offset 25 give 35 after the
+					// first, then 40 after the second.
+					if (collapsedRange.StartOffset >= result)
+						break;
+
+					result += collapsedRange.AbsoluteLength;
+				}
+			}
 			return result;
 		}
 
 		/// <summary>
-		/// Occurs after the parent view has updated its snapshot.
+		/// Invoked whenever the snapshot changes.
 		/// </summary>
-		internal void OnSnapshotChanged(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditorSnapshotChangedEventArgs e) {
-			// Any snapshot change can move lines and regions, so the visible cache is dropped
-			// before resynchronizing.
-			this.ResetVisibleLineCache();
+		internal void OnEditorSnapshotChanged(EditorSnapshotChangedEventArgs e)
+		{
+			// The cache is cleared even when the changed range is deleted and no update follows.
+			this.InitializeLineCountCache();
 
 			TextSnapshotRange range = e.ChangedSnapshotRange;
-			// A deleted changed range means nothing needs resynchronizing.
-			if (!range.IsDeleted) {
-				this.Synchronize(e.ChangedSnapshotRange);
+			if (!range.IsDeleted)
+			{
+				this.UpdateCollapsedRanges(e.ChangedSnapshotRange);
 			}
 		}
 
 		/// <summary>
-		/// Invoked when the document associated with the view has been changed.
+		/// Handles the <c>DocumentChanged</c> event of the editor.
 		/// </summary>
-		/// <param name="sender">The sender of the event.</param>
-		/// <param name="e">An <see cref="EditorDocumentChangedEventArgs"/> that contains event data.</param>
-		private void OnDocumentChangedHandler(object sender, QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditorDocumentChangedEventArgs e) {
-			// Reset this manager
-			this.lastKnownVersionNumber = 0;
-			// A new document invalidates every tracked region and the cached line data. The
-			// version counter restarts at 0 so ranges from the new document are not treated as
-			// old.
-			this.ResetVisibleLineCache();
-			this.liveRegions.Clear();
+		/// <param name="sender">The source of the event.</param>
+		/// <param name="e">The <see cref="EditorDocumentChangedEventArgs"/> instance containing the event data.</param>
+		private void OnSyntaxEditorDocumentChanged(object sender, EditorDocumentChangedEventArgs e)
+		{
+			// A new document starts its version numbers over, so the tracking is reset. This lets
+			// ranges from the new document pass GetVersionRange.
+			this.lastSnapshotVersion = 0;
+			this.InitializeLineCountCache();
 
-			// When the document is removed, the manager stays empty until a new one is set.
-			if (e.NewValue != null) {
-				// Resynchronize all regions
-				this.Synchronize(((ITextDocument)e.NewValue).CurrentSnapshot.SnapshotRange);
-			}
-		}
+			// NOTE: Order is important here because collaspedRanges must be cleared before calling UpdateCollapsedRanges...
+			this.collapsedRanges.Clear();
+			// A null new document leaves the collection empty.
+			if (e.NewValue != null)
+				this.UpdateCollapsedRanges(((ITextDocument)e.NewValue).CurrentSnapshot.SnapshotRange);
+		} 
 
 		/// <summary>
-		/// Invoked when the tags of the tag aggregator have changed.
+		/// Handles the <see cref="ITagAggregatorBase.TagsChanged"/> event.
 		/// </summary>
-		/// <param name="sender">The event sender.</param>
+		/// <param name="sender">The source of the event.</param>
 		/// <param name="e">The <see cref="TagsChangedEventArgs"/> instance containing the event data.</param>
-		private void OnTagsChangedHandler(object sender, QuaneniaSoftware.Text.Tagging.TagsChangedEventArgs e) {
-			this.ResetVisibleLineCache();
-			this.Synchronize(e.SnapshotRange);
+		private void OnTagSourceTagsChanged(object sender, TagsChangedEventArgs e)
+		{
+			this.InitializeLineCountCache();
+
+			this.UpdateCollapsedRanges(e.SnapshotRange);
 		}
 
-		[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-		private void OnTagAggregatorDisposedHandler(object sender, EventArgs e) {
+		/// <summary>
+		/// Handles the visibility change of the editor.
+		///	</summary>
+		/// <param name="sender">The source of the event.</param>
+		/// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		private void OnSyntaxEditorVisibleChanged(object sender, EventArgs e)
+		{
 			this.Close();
 		}
 
 		/// <summary>
-		/// Updates the cached visible length and line values.
+		/// Initializes the cached line counts.
 		/// </summary>
-		private void UpdateLineCache() {
-			// Uses the view's current snapshot. The cache is stamped with this snapshot's version
-			// at the end.
-			ITextSnapshot snapshot = this.view.CurrentSnapshot;
-			int length = snapshot.Length;
-			// Always at least one line is assumed. The last line is indexed as lineCount - 1.
-			int lineCount = ((System.Collections.ICollection)snapshot.Lines).Count;
+		private void InitializeLineCounts()
+		{
+			ITextSnapshot snapshot = this.TextView.CurrentSnapshot;
+			int characterCount = snapshot.Length;
+			int result = snapshot.Lines.Count;
 
-			if (this.ConsiderCollapsedRegionsDuringScroll) {
-				// Determine the visible length of the last line
-				int lastLineStartOffset = snapshot.Lines[lineCount - 1].StartOffset;
-				int collapsedLength = 0;
-				// Walks the regions backwards from the end of the text, summing only those that
-				// reach the last line.
-				for (int index = this.liveRegions.Count - 1; index >= 0; index--) {
-					TextSnapshotRange range = this.liveRegions[index].Translate(snapshot);
-					if (range.EndOffset < lastLineStartOffset)
+			if (this.ImproveScrollBarBehaviorForCollapsedRanges)
+			{
+				// Count lines backwards
+				int startLineOffset = snapshot.Lines[result - 1].StartOffset;
+				int length = 0;						// Total length of virtual collapsed ranges
+				for (int index = this.collapsedRanges.Count - 1; index >= 0; index--)
+				{
+					TextSnapshotRange range = this.collapsedRanges[index].Translate(snapshot);
+
+					// No need to scroll backwards any further
+					if (range.EndOffset < startLineOffset)
 						break;
 
-					collapsedLength += range.AbsoluteLength;
+					// Lengths of ranges touching the last visible line are summed. These
+					// characters are hidden from the last line's character count.
+					length += range.AbsoluteLength;
 
-					// A region that starts on an earlier line joins that line onto the last
-					// visible line. The visible last line then starts where that earlier line
-					// starts. For example, a region from offset 40, on a line starting at 35,
-					// through the end of the text makes the last visible line start at 35.
-					if (range.StartOffset < lastLineStartOffset) {
-						// The last visible line starts on the line where the collapsed range starts
-						int lineIndex = snapshot.Lines.IndexOf(range.StartOffset);
-						if (lineIndex != -1)
-							lastLineStartOffset = snapshot.Lines[lineIndex].StartOffset;
-					}
-				}
-
-				// The last line's text is the offsets from its visible start to the end, minus the
-				// collapsed text. This is clamped at zero.
-				this.lastLineVisibleLength = Math.Max(0, length - lastLineStartOffset - collapsedLength);
-
-				// Subtract all collapsed text and lines
-				for (int index = this.liveRegions.Count - 1; index >= 0; index--) {
-					TextSnapshotRange range = this.liveRegions[index].Translate(snapshot);
-					length -= range.AbsoluteLength;
-					// A region spanning n lines hides n - 1 of them, since its first line stays
-					// visible.
-					lineCount -= (range.PositionRange.Lines - 1);
-				}
-			}
-			else {
-				// Without collapsed-region handling, the last line's real length is used.
-				this.lastLineVisibleLength = snapshot.Lines[lineCount - 1].Length;
-			}
-
-			this.visibleLength = Math.Max(0, length);
-			this.visibleLineCount = Math.Max(0, lineCount);
-			// Stamping the version marks the cache valid until the next reset.
-			this.lastKnownVisibrleIndexVersionNumber = snapshot.Version.Number;
-		}
-
-		/// <summary>
-		/// Synchronizes the collapsible regions within the specified snapshot range.
-		/// </summary>
-		/// <param name="snapshotRange">The range to synchronize.</param>
-		private void Synchronize(QuaneniaSoftware.Text.TextSnapshotRange snapshotRange) {
-			// Brings the range onto the current snapshot first. A deleted result means there is
-			// nothing to synchronize.
-			snapshotRange = this.EscapeChanges(snapshotRange);
-			if (snapshotRange.IsDeleted)
-				return;
-
-			// The region list is locked so lookups on other threads do not see it half-updated.
-			lock (this.liveRegions) {
-				// Get the tags
-				IEnumerable<TagSnapshotRange<ICollapsedRegionTag>> collapsedRegionTags = this.tagAggregator.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { snapshotRange }), this.view);
-				List<TextSnapshotRange> updatedRanges = new List<TextSnapshotRange>();
-				if (collapsedRegionTags != null) {
-					foreach (TagSnapshotRange<ICollapsedRegionTag> tag in collapsedRegionTags) {
-						TextSnapshotRange range = tag.SnapshotRange;
-						// Zero-length tags are dropped. They hide no text and would only add empty
-						// entries.
-						if (!range.IsZeroLength) {
-							updatedRanges.Add(tag.SnapshotRange);
+					// Adjust startLineOffset is needed
+					if (range.StartOffset < startLineOffset)
+					{
+						// Determine which line the range is on
+						int collapsedIndex = snapshot.Lines.IndexOf(range.StartOffset);
+						if (collapsedIndex != -1)
+						{
+							// Set the startLineOffset
+							startLineOffset = snapshot.Lines[collapsedIndex].StartOffset;
 						}
 					}
 				}
+				this.cachedCharacterCountInLastLine = Math.Max(0, characterCount - startLineOffset - length);
 
-				// Normalizing sorts and merges the tag ranges. SynchronizeTo depends on that
-				// order.
-				NormalizedTextSnapshotRangeCollection newRanges = new NormalizedTextSnapshotRangeCollection(updatedRanges, false);
+				// Adjust lines and character count by removing ranges whose length is > 0
+				for (int index = this.collapsedRanges.Count - 1; index >= 0; index--)
+				{
+					TextSnapshotRange range = this.collapsedRanges[index].Translate(snapshot);
+					characterCount -= range.AbsoluteLength;
+					result -= (range.PositionRange.Lines - 1);
+				}
+			}
+			else
+			{
+				// Set basic data
+				this.cachedCharacterCountInLastLine = snapshot.Lines[result - 1].Length;
+			}
 
-				// Synchronize
-				TextSnapshotRange newRange = this.liveRegions.SynchronizeTo(snapshotRange, newRanges);
+			this.cachedCharacterCount = Math.Max(0, characterCount);
+			this.cachedLineCount = Math.Max(0, result);
+			// The version is stored last, so a failure earlier in this method leaves the cache
+			// marked stale.
+			this.cachedSnapshotVersion = snapshot.Version.Number;
+		}
 
-				// Notify that the collapsed regions changed 
-				if (!newRange.IsDeleted)
-					this.OnRegionsChanged(new TextSnapshotRangeEventArgs(newRange));
+		/// <summary>
+		/// Updates collapsed ranges within the specified snapshot location.
+		/// </summary>
+		/// <param name="snapshotRange">A <see cref="TextSnapshotRange"/> indicating the snapshot location containing the ranges to update.</param>
+		private void UpdateCollapsedRanges(TextSnapshotRange snapshotRange)
+		{
+			// Translate the snapshotRange to the latest snapshot version
+			snapshotRange = this.GetVersionRange(snapshotRange);
+			if (snapshotRange.IsDeleted)
+				return;
+
+			bool lockTaken = false;
+			try
+			{
+				// Tag lookup and list changes happen under the collection's lock. This is the same
+				// lock taken by the lookup methods, which also change the list when they prune
+				// deleted ranges.
+				System.Threading.Monitor.Enter(this.collapsedRanges, ref lockTaken);
+
+				IEnumerable<TagSnapshotRange<ICollapsedRegionTag>> taggedRanges = this.tagAggregator.GetTags(new NormalizedTextSnapshotRangeCollection(new TextSnapshotRange[] { snapshotRange }), this.TextView);
+
+				// Get normalized ranges
+				List<TextSnapshotRange> snapshotRanges = new List<TextSnapshotRange>();
+				if (taggedRanges != null)
+				{
+					foreach (TagSnapshotRange<ICollapsedRegionTag> taggedRange in taggedRanges)
+					{
+						TextSnapshotRange taggedSnapshotRange = taggedRange.SnapshotRange;
+						// Zero-length tagged ranges are never stored, so each stored range hides
+						// at least one character.
+						if (!taggedSnapshotRange.IsZeroLength)
+							snapshotRanges.Add(taggedRange.SnapshotRange);
+					}
+				}
+
+				// Make the range set match
+				NormalizedTextSnapshotRangeCollection normalizedRangeList = new NormalizedTextSnapshotRangeCollection(snapshotRanges, false);
+				TextSnapshotRange updatedRange = this.collapsedRanges.UpdateCollapsedRanges(snapshotRange, normalizedRangeList);
+
+				// Notify listeners of changes
+				if (!updatedRange.IsDeleted)
+					this.OnRegionsChanged(new TextSnapshotRangeEventArgs(updatedRange));
+			}
+			finally
+			{
+				if (!lockTaken)
+				{
+				}
+				else
+				{
+					System.Threading.Monitor.Exit(this.collapsedRanges);
+				}
+			}
+		}
+
+		#region ICollapsedRegionManager implementation
+
+		/// <summary>
+		/// Closes the manager.
+		/// </summary>
+		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+		public void Close()
+		{
+			// Close runs its cleanup only once. Later calls do nothing, and the lookups return
+			// empty results.
+			if (this.stateFlags.IsFlagSet(StateFlags.IsActive))
+			{
+				this.stateFlags.SetFlag(StateFlags.IsActive, false);
+				this.OnClosed();
 			}
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether collapsed regions are considered when computing visible offsets and lines.
+		/// Gets the collapsed region whose bounds contain the specified location.
 		/// </summary>
-		/// <value>
-		/// <see langword="true"/> if collapsed regions are considered; otherwise, <see langword="false"/>.
-		/// </value>
-		private bool ConsiderCollapsedRegionsDuringScroll {
-			// The view must exist and the experimental scroll behavior must be enabled. Otherwise
-			// all view and snapshot conversions are identity mappings.
-			get { return this.view != null && ExperimentalFeatures.ImproveScrollBarBehaviorForCollapsedRanges; }
-		}
-
-		#region ICollapsedRegionManager Members
-
-		/// <summary>
-		/// Closes this manager.
-		/// </summary>
-		[SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-		public void Close() {
-			// Ensure only closed once
-			if (!this.managerFlags.GetFlags(ManagerFlags.IsOpen))
-				return;
-			// The flag is cleared before OnClosed, so re-entrant or repeated Close calls return
-			// early.
-			this.managerFlags.SetFlags(ManagerFlags.IsOpen, false);
-
-			this.OnClosed();
-		}
-
-		/// <summary>
-		/// Gets the collapsed range that contains the specified snapshot offset.
-		/// </summary>
-		/// <param name="snapshotOffset">The snapshot offset that is contained within the collapsed range to locate.</param>
+		/// <param name="location">The <see cref="TextSnapshotOffset"/> to use for searching.</param>
 		/// <returns>
-		/// The collapsed range that contains the specified snapshot offset or a deleted range if the offset is not located within a collapsed region.
+		/// A <see cref="TextSnapshotRange"/> representing the collapsed region whose bounds contains
+		/// the specified location.
 		/// </returns>
-		public QuaneniaSoftware.Text.TextSnapshotRange GetCollapsedRange(QuaneniaSoftware.Text.TextSnapshotOffset snapshotOffset) {
-			// After Close no region is reported, even though the list may still hold entries.
-			if (!this.managerFlags.GetFlags(ManagerFlags.IsOpen))
-				return TextSnapshotRange.Deleted;
+		public TextSnapshotRange GetCollapsedRange(TextSnapshotOffset location)
+		{
+			if (this.stateFlags.IsFlagSet(StateFlags.IsActive))
+			{
+				CollapsedRangeCollection ranges = this.collapsedRanges;
+				bool lockTaken = false;
+				try
+				{
+					System.Threading.Monitor.Enter(ranges, ref lockTaken);
+					TextSnapshotRange result; // temporary for return
 
-			lock (this.liveRegions) {
-				// The cached index from the last hit is tried first. Consecutive lookups often
-				// fall in the same region, which skips the binary search.
-				if (this.liveRegions.Count > 0) {
-					// Check the most recently located region first
-					if ((this.currentCollapsedRegionIndex < this.liveRegions.Count) &&
-						(this.liveRegions[this.currentCollapsedRegionIndex].Document == snapshotOffset.Snapshot.Document)) {
-						TextSnapshotRange result = this.liveRegions[this.currentCollapsedRegionIndex].Translate(snapshotOffset.Snapshot);
-						if (result.Contains(snapshotOffset.Offset))
-							return result;
-					}
+					if (this.collapsedRanges.Count > 0)
+					{
+						// Try to find from the cached 'index'
+						if ((this.nextIndex < this.collapsedRanges.Count) && (this.collapsedRanges[this.nextIndex].Document == location.Snapshot.Document))
+						{
+							result = this.collapsedRanges[this.nextIndex].Translate(location.Snapshot);
+							if (result.Contains(location.Offset))
+							{
+								return result;
+							}
+						}
 
-					// IndexOf may drop deleted regions, which shifts indices. The cache is
-					// therefore re-stored from this result.
-					int index = this.liveRegions.IndexOf(snapshotOffset);
-					if (index >= 0) {
-						this.currentCollapsedRegionIndex = index;
-						return this.liveRegions[index].Translate(snapshotOffset.Snapshot);
+						// A negative result is only an insertion point, not a match, so the method
+						// falls through and returns a deleted range.
+						int foundIndex = this.collapsedRanges.IndexOfStart(location);
+						if (foundIndex >= 0)
+						{
+							this.nextIndex = foundIndex;
+							return this.collapsedRanges[foundIndex].Translate(location.Snapshot);
+						}
 					}
+				}
+				finally
+				{
+					if (lockTaken)
+						System.Threading.Monitor.Exit(ranges);
 				}
 			}
 
-			// Return no matching region
 			return TextSnapshotRange.Deleted;
 		}
 
 		/// <summary>
-		/// Gets all the collapsed ranges that overlap the specified range.
+		/// Gets all the collapsed regions which overlap with the specified offset range.
 		/// </summary>
-		/// <param name="snapshotRange">The range to check for overlapping collapsed ranges.</param>
+		/// <param name="offsetRange">A <see cref="TextSnapshotRange"/>.</param>
 		/// <returns>
-		/// A collection containing all the collapsed ranges that overlap the specified range or <see langword="null"/>
-		/// if no such collapsed regions exist.
+		/// A <see cref="NormalizedTextSnapshotRangeCollection"/> representing the collection of ranges in
+		/// the view which overlap the specified area.
+		/// Return <see langword="null"/> if there are no ranges that overlap in the area.
 		/// </returns>
-		public QuaneniaSoftware.Text.NormalizedTextSnapshotRangeCollection GetCollapsedRanges(QuaneniaSoftware.Text.TextSnapshotRange snapshotRange) {
-			if (!this.managerFlags.GetFlags(ManagerFlags.IsOpen))
+		public NormalizedTextSnapshotRangeCollection GetCollapsedRanges(TextSnapshotRange offsetRange)
+		{
+			if (!this.stateFlags.IsFlagSet(StateFlags.IsActive))
 				return null;
 
-			lock (this.liveRegions) {
-				if (this.liveRegions.Count > 0) {
-					// Find the live region
-					int index = this.liveRegions.IndexOf(new TextSnapshotOffset(snapshotRange.Snapshot, snapshotRange.StartOffset));
-					// A negative result is the complement of the first region after the offset.
-					// The scan starts there.
+			CollapsedRangeCollection ranges = this.collapsedRanges;
+			bool lockTaken = false;
+			try
+			{
+				System.Threading.Monitor.Enter(ranges, ref lockTaken);
+				if (this.collapsedRanges.Count > 0)
+				{
+					// First rough cut will be list of collapsed ranges
+					List<TextSnapshotRange> subList = null;
+					TextSnapshotRange range;
+
+					// Find range that is just before the point just before the start of the offset range
+					int index = this.collapsedRanges.IndexOfStart(new TextSnapshotOffset(offsetRange.Snapshot, offsetRange.StartOffset));
 					if (index < 0)
 						index = ~index;
 
-					if (index >= this.liveRegions.Count) {
-						// The range starts beyond any regions
+					// Now walk through the range until we've left the offset range
+					for (; index < this.collapsedRanges.Count; index++)
+					{
+						// Translate tag range to a snapshot range
+						range = this.collapsedRanges[index].Translate(offsetRange.Snapshot);
+
+						// If the range has been deleted, then skip it
+						if (range.IsDeleted)
+							continue;
+
+						// If we have come outside the given range just exit
+						if (!range.OverlapsWith(offsetRange))
+							break;
+
+                        // Add the range as we know it is within the view and does not overlap with any others
+                        if (subList == null)
+                            subList = new List<TextSnapshotRange>();
+                        subList.Add(range);
+                    }
+
+					// If the list is empty then exit
+					if (subList == null)
 						return null;
-					}
 
-					List<TextSnapshotRange> ranges = null;
-					TextSnapshotRange currentRange;
-					while (index < this.liveRegions.Count) {
-						// Get the current range
-						currentRange = this.liveRegions[index].Translate(snapshotRange.Snapshot);
-						// Deleted regions are skipped rather than ending the scan.
-						if (!currentRange.IsDeleted) {
-							// Check for overlap, stop the loop otherwise
-							if (!currentRange.OverlapsWith(snapshotRange))
-								break;
-
-							// Add to the list
-							if (ranges == null)
-								ranges = new List<TextSnapshotRange>();
-							ranges.Add(currentRange);
-						}
-
-						// Move to the next live range
-						index++;
-					}
-
-					// An empty result is returned as null, not an empty collection.
-					if (ranges != null)
-						return new NormalizedTextSnapshotRangeCollection(ranges, false);
+					return new NormalizedTextSnapshotRangeCollection(subList, false);
 				}
 			}
-
+			finally
+			{
+				if (lockTaken)
+					System.Threading.Monitor.Exit(ranges);
+			}
 			return null;
 		}
 
 		/// <summary>
-		/// Gets the visible offset on which a snapshot offset is positioned.
+		/// Gets the visible offset, which corresponds to the specific location if the location is not visible.
 		/// </summary>
-		/// <param name="snapshotOffset">The snapshot offset to normalize.</param>
-		/// <param name="gotoEndOfCollapsedRange">
-		/// <see langword="true"/> to jump to the end of the collapsed range; <see langword="false"/> to jump to the start of the
-		/// collapsed range.
-		/// </param>
-		/// <returns>A visible offset.</returns>
-		/// <remarks>
-		/// This method will translate a collapsed offset into a visible offset.  If a snapshot offset is located inside a collapsed
-		/// range, it will be moved to either the very beginning or the very end of the collapsed range, depending on the function
-		/// argument.  This is useful for normalizing a snapshot offset to make sure the offset is not located inside a collapsible range.
-		/// </remarks>
-		public int GetVisibleOffset(QuaneniaSoftware.Text.TextSnapshotOffset snapshotOffset, bool gotoEndOfCollapsedRange) {
-			// If a snapshot range exists that contains the offset, normalize it
-			int result = snapshotOffset.Offset;
-			// Returns a deleted range when the manager is closed or the offset is not in a region.
-			// The offset is then returned unchanged.
-			TextSnapshotRange range = this.GetCollapsedRange(snapshotOffset);
-			if (!range.IsDeleted) {
-				// Start of range?
-				if (range.StartOffset == result) {
-					// Already at the start of the range
-				} else {
-					// Move the offset to the desired location
-					result = gotoEndOfCollapsedRange ? range.EndOffset : range.StartOffset;
-				}
-			}
-
-			return result;
+		/// <param name="location">The <see cref="TextSnapshotOffset"/> to use for lookup.</param>
+		/// <param name="preferCollapsedRangeEnd">Whether to prefer to place the cursor at the end (instead of beginning) of a collapsed range.</param>
+		/// <returns>An offset which corresponds to the visible area nearest the specified location if the location is not visible.</returns>
+		public int GetVisibleOffset(TextSnapshotOffset location, bool preferCollapsedRangeEnd)
+		{
+			int offset = location.Offset;
+			TextSnapshotRange result = this.GetCollapsedRange(location);
+			// A location exactly at a range's start is treated as visible and kept. Otherwise, a
+			// location inside a range moves to that range's end or start.
+			if (!result.IsDeleted && (result.StartOffset != offset))
+				offset = preferCollapsedRangeEnd ? result.EndOffset : result.StartOffset;
+			return offset;
 		}
 
 		#endregion
 
-		#region Closing
-
 		/// <summary>
-		/// Called when the manager has closed.
+		/// Handles when the manager has been closed.
 		/// </summary>
-		protected virtual void OnClosed() {
-			if (this.view != null) {
-				// The document handler is detached before disposing the aggregator so no callbacks
-				// reach a closed manager.
-				this.view.SyntaxEditor.DocumentChanged -= this.OnDocumentChangedHandler;
-			}
+		protected virtual void OnClosed()
+		{
+			// Remove the event handler from the editor
+			this.TextView.SyntaxEditor.DocumentChanged -= this.OnSyntaxEditorDocumentChanged;
+			this.tagAggregator.TagsChanged -= this.OnTagSourceTagsChanged;
 
-			this.tagAggregator.TagsChanged -= this.OnTagsChangedHandler;
+			// The aggregator is disposed only after its handler is removed, so it raises no
+			// callback into a closed manager.
 			this.tagAggregator.Dispose();
 		}
 
-		#endregion
-
-		#region Events
-
 		/// <summary>
-		/// Called when the collapsible regions changed within the snapshot range.
+		/// Raises the <see cref="RegionsChanged"/> event.
 		/// </summary>
-		/// <param name="e">An <see cref="TextSnapshotRangeEventArgs"/> that contains event information.</param>
-		protected virtual void OnRegionsChanged(TextSnapshotRangeEventArgs e) {
-			// The delegate is copied first, so a concurrent unsubscribe cannot null it between the
-			// check and the call.
-			EventHandler<QuaneniaSoftware.Text.TextSnapshotRangeEventArgs> h = this.regionsChanged;
-			if (h != null) h(this, e);
+		/// <param name="e">A <see cref="TextSnapshotRangeEventArgs"/> that contains the event data.</param>
+		protected virtual void OnRegionsChanged(TextSnapshotRangeEventArgs e)
+		{
+			EventHandler<TextSnapshotRangeEventArgs> eventHandler = this.RegionsChanged;
+			if (eventHandler != null)
+				eventHandler(this, e);
 		}
 
-		#endregion
-
-		#region Properties
-
 		/// <summary>
-		/// Gets the view associated with this manager.
+		/// Verifies whether the 'improve scrollbar behavior for collapsed ranges' experimental editor feature should apply.
 		/// </summary>
-		/// <value>The view associated with this manager.</value>
-		public QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.ITextView View {
-			get { return this.view; }
-		}
-
-		#endregion
-
-		/// <summary>
-		/// Represents a collection of <see cref="QuaneniaSoftware.Text.ITextVersionRange"/> objects.
-		/// </summary>
-		public class LiveTextVersionRangeCollection {
-
-			private const TextRangeTrackingModes CollapsedRegionTrackingModes = (TextRangeTrackingModes)12;
-
-			/// <summary>
-			/// Kept sorted by start offset and non-overlapping. IndexOf and every scan that stops
-			/// early depend on that order.
-			/// </summary>
-			private List<QuaneniaSoftware.Text.ITextVersionRange> ranges = new List<QuaneniaSoftware.Text.ITextVersionRange>();
-
-			/// <summary>
-			/// Gets the index of the range that contains the specified offset.
-			/// </summary>
-			/// <param name="offset">The offset to check against range entities.</param>
-			/// <returns>
-			/// The index of the range that contains the specified offset; otherwise the bitwise complement of the index
-			/// at which such a range would be located.
-			/// </returns>
-			public int IndexOf(QuaneniaSoftware.Text.TextSnapshotOffset offset) {
-				// Binary search over the sorted regions. Regions that translate to deleted are
-				// removed on the way.
-				int left = 0;
-				int right = ranges.Count - 1;
-				while (left <= right) {
-					int mid = (left + right) / 2;
-
-					TextSnapshotRange midRange = TextSnapshotRange.Deleted;
-					if (ranges[mid].Document == offset.Snapshot.Document)
-						midRange = ranges[mid].Translate(offset.Snapshot);
-
-					// Removing mid shifts later items left by one, so right is decremented. The
-					// loop continues on the shortened list.
-					if (midRange.IsDeleted) {
-						// Remove ranges that are no longer valid
-						ranges.RemoveAt(mid);
-						right--;
-					} else if (midRange.Contains(offset.Offset)) {
-						// Include if within range
-						return mid;
-					} else if (midRange.EndOffset <= offset.Offset) {
-						left = mid + 1;
-					} else {
-						right = mid - 1;
-					}
+		/// <value>True if ExperimentalFeatures.ImproveScrollBarBehaviorForCollapsedRanges should be in effect.</value>
+		private bool ImproveScrollBarBehaviorForCollapsedRanges
+		{
+			get
+			{
+				if (this.TextView != null)
+				{
+					return QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.ExperimentalFeatures.ImproveScrollBarBehaviorForCollapsedRanges;
 				}
+				return false;
+			}
+		}
 
-				// When no region lies before the offset, the insertion point is 0. Its complement
-				// is -1.
-				if (right < 0)
-					return -1;
+		/// <summary>
+		/// The state flags of the manager.
+		/// </summary>
+		[Flags]
+		private enum StateFlags
+		{
+			/// <summary>
+			/// The manager has not been closed.
+			/// </summary>
+			IsActive = 0x1,
+		}
 
-				// Decides whether the insertion point is just after or at the last examined
-				// region, by comparing its end with the offset.
-				TextSnapshotRange rightRange = ranges[right].Translate(offset.Snapshot);
-				if (rightRange.EndOffset <= offset.Offset)
-					return ~(right + 1);
+		/// <summary>
+		/// Holds a set of <see cref="StateFlags"/>.
+		/// </summary>
+		private class StateFlagSet
+		{
+			private StateFlags flags;
+
+			/// <summary>
+			/// Returns whether the specified flag is set.
+			/// </summary>
+			internal bool IsFlagSet(StateFlags flag)
+			{
+				return (this.flags & flag) == flag;
+			}
+
+			/// <summary>
+			/// Sets or clears the specified flag.
+			/// </summary>
+			internal void SetFlag(StateFlags flag, bool value)
+			{
+				if (value)
+					this.flags |= flag;
 				else
-					return ~right;
+					this.flags &= ~flag;
+			}
+		}
+
+		/// <summary>
+		/// Holds the collapsed ranges ordered by their position.
+		/// </summary>
+		public class CollapsedRangeCollection
+		{
+			/// <summary>
+			/// Tracking modes given to every stored range, so they follow later edits.
+			/// </summary>
+			private const TextRangeTrackingModes CollapsedRangeTrackingModes = (TextRangeTrackingModes)12;
+
+			private List<ITextVersionRange> ranges = new List<ITextVersionRange>();
+
+			/// <summary>
+			/// Gets the number of ranges.
+			/// </summary>
+			public int Count
+			{
+				get { return this.ranges.Count; }
 			}
 
 			/// <summary>
-			/// Gets the count of items in the collection.
+			/// Gets the range at the specified index.
 			/// </summary>
-			/// <value>The count of items in the collection.</value>
-			public int Count {
-				get {
-					return ranges.Count;
-				}
+			public ITextVersionRange this[int index]
+			{
+				get { return this.ranges[index]; }
 			}
 
 			/// <summary>
-			/// Synchronizes the collection of collapsed ranges to the specified collection of ranges.
+			/// Removes all ranges.
 			/// </summary>
-			/// <param name="range">A range from which the ranges were fetched.</param>
-			/// <param name="updatedRanges">The normalized ranges used to synchronize the collection.</param>
-			/// <returns>A range that represents the union of all changed areas, or a deleted range if nothing changed.</returns>
-			public QuaneniaSoftware.Text.TextSnapshotRange SynchronizeTo(QuaneniaSoftware.Text.TextSnapshotRange range, QuaneniaSoftware.Text.NormalizedTextSnapshotRangeCollection updatedRanges) {
-				// Track the overall change area
-				int totalChangeStartOffset = int.MaxValue;
-				// Change bounds start inverted. A start still at int.MaxValue at the end means
-				// nothing changed.
-				int totalChangeEndOffset = 0;
-
-				// Extend the range so that it covers all updated ranges
-				int rangeStartOffset = Math.Min(range.StartOffset, (updatedRanges.Count > 0 ? updatedRanges[0].StartOffset : range.StartOffset));
-				int rangeEndOffset = Math.Max(range.EndOffset, (updatedRanges.Count > 0 ? updatedRanges[updatedRanges.Count - 1].EndOffset : range.EndOffset));
-				range = new TextSnapshotRange(range.Snapshot, rangeStartOffset, rangeEndOffset);
-
-				// Track the index of the range
-				int index = this.IndexOf(new TextSnapshotOffset(range.Snapshot, range.StartOffset));
-				if (index < 0)
-					index = ~index;
-
-				int updatedRangesIndex = 0;
-				// A merge of two sorted lists. Existing regions are matched against the new tag
-				// ranges by start offset.
-				while ((index < this.ranges.Count) && (updatedRangesIndex < updatedRanges.Count)) {
-					TextSnapshotRange currentRange = this.ranges[index].Translate(range.Snapshot);
-					TextSnapshotRange updatedRange = updatedRanges[updatedRangesIndex];
-
-					if (currentRange.IsDeleted) {
-						// Remove deleted ranges
-						this.ranges.RemoveAt(index);
-						// The index is not advanced after a removal, because the next item has
-						// shifted into it.
-						continue;
-					}
-
-					if (currentRange.StartOffset >= range.EndOffset)
-						break;
-
-					// The same start but a different end counts as a change. The old entry is
-					// removed, and the next pass inserts the new range before the following
-					// region.
-					if (currentRange.StartOffset == updatedRange.StartOffset) {
-						if (currentRange.EndOffset == updatedRange.EndOffset) {
-							// Exact same region
-							index++;
-							updatedRangesIndex++;
-						} else if (currentRange.EndOffset >= updatedRange.EndOffset) {
-							// The region got shorter
-							totalChangeStartOffset = Math.Min(totalChangeStartOffset, updatedRange.EndOffset);
-							totalChangeEndOffset = Math.Max(totalChangeEndOffset, currentRange.EndOffset);
-							this.ranges.RemoveAt(index);
-						} else {
-							// The region got longer
-							totalChangeStartOffset = Math.Min(totalChangeStartOffset, currentRange.EndOffset);
-							totalChangeEndOffset = Math.Max(totalChangeEndOffset, updatedRange.EndOffset);
-							this.ranges.RemoveAt(index);
-						}
-					} else if (currentRange.StartOffset >= updatedRange.EndOffset) {
-						// The updated range is new and located before the current range
-						totalChangeStartOffset = Math.Min(totalChangeStartOffset, updatedRange.StartOffset);
-						totalChangeEndOffset = Math.Max(totalChangeEndOffset, updatedRange.EndOffset);
-						updatedRangesIndex++;
-						this.ranges.Insert(index++, updatedRange.ToVersionRange(CollapsedRegionTrackingModes));
-					} else {
-						// The current range no longer exists
-						totalChangeStartOffset = Math.Min(totalChangeStartOffset, currentRange.StartOffset);
-						totalChangeEndOffset = Math.Max(totalChangeEndOffset, currentRange.EndOffset);
-						this.ranges.RemoveAt(index);
-					}
-				}
-
-				// Remove remaining ranges within the synchronized range
-				while (index < this.ranges.Count) {
-					TextSnapshotRange currentRange = this.ranges[index].Translate(range.Snapshot);
-					if (!currentRange.IsDeleted) {
-						if (currentRange.StartOffset >= range.EndOffset)
-							break;
-
-						totalChangeStartOffset = Math.Min(totalChangeStartOffset, currentRange.StartOffset);
-						totalChangeEndOffset = Math.Max(totalChangeEndOffset, currentRange.EndOffset);
-					}
-
-					this.ranges.RemoveAt(index);
-				}
-
-				// Add remaining updated ranges
-				while (updatedRangesIndex < updatedRanges.Count) {
-					TextSnapshotRange updatedRange = updatedRanges[updatedRangesIndex++];
-					totalChangeStartOffset = Math.Min(totalChangeStartOffset, updatedRange.StartOffset);
-					totalChangeEndOffset = Math.Max(totalChangeEndOffset, updatedRange.EndOffset);
-					this.ranges.Insert(index++, updatedRange.ToVersionRange(CollapsedRegionTrackingModes));
-				}
-
-				if (totalChangeStartOffset == int.MaxValue) {
-					return TextSnapshotRange.Deleted;
-				} else {
-					return new TextSnapshotRange(range.Snapshot, totalChangeStartOffset, totalChangeEndOffset);
-				}
-			}
-
-			/// <summary>
-			/// Clears the list.
-			/// </summary>
-			public void Clear() {
+			public void Clear()
+			{
 				this.ranges.Clear();
 			}
 
 			/// <summary>
-			/// Gets the <see cref="QuaneniaSoftware.Text.ITextVersionRange"/> at the specified index.
+			/// Finds the range that contains the specified location, removing deleted ranges along the way.
 			/// </summary>
-			/// <value>A <see cref="QuaneniaSoftware.Text.ITextVersionRange"/> at the specified location.</value>
-			public QuaneniaSoftware.Text.ITextVersionRange this[int index] {
-				get {
-					return ranges[index];
+			/// <param name="location">The <see cref="TextSnapshotOffset"/> to look for.</param>
+			/// <returns>The index of the containing range, or the bitwise complement of the index where such a range would go.</returns>
+			public int IndexOfStart(TextSnapshotOffset location)
+			{
+				// A binary search over ranges kept sorted by position. Ranges that translate as
+				// deleted, or that belong to another document, are removed from the list during
+				// the search, so this lookup also shrinks the collection.
+				int low = 0;
+				int high = this.ranges.Count - 1;
+				while (low <= high)
+				{
+					int middle = (low + high) / 2;
+					TextSnapshotRange range = (this.ranges[middle].Document == location.Snapshot.Document) ? this.ranges[middle].Translate(location.Snapshot) : TextSnapshotRange.Deleted;
+					if (range.IsDeleted)
+					{
+						// Removing the middle item shifts every later item down by one, so only
+						// the upper bound moves. The same middle slot is then checked again
+						// against the next item.
+						this.ranges.RemoveAt(middle);
+						high--;
+					}
+					else
+					{
+						if (range.Contains(location.Offset))
+							return middle;
+
+						// Ranges do not overlap, so a range ending after the location that does
+						// not contain it must start after it. The search goes left in that case.
+						if (range.EndOffset > location.Offset)
+							high = middle - 1;
+						else
+							low = middle + 1;
+					}
 				}
-			}
-		}
 
-		private class Flags {
-
-			private ManagerFlags flagsValue;
-
-			public bool GetFlags(ManagerFlags whichFlags) {
-				// True only when every requested bit is set.
-				return ((this.flagsValue & whichFlags) == whichFlags);
-			}
-
-			public void SetFlags(ManagerFlags whichFlags, bool value) {
-				if (value) {
-					// Turn on bit
-					this.flagsValue |= whichFlags;
-				} else {
-					// Turn off bit
-					this.flagsValue &= ~(whichFlags);
+				// On a miss, the result is the bitwise complement of the insertion index. Callers
+				// undo it with ~index. For example, with no match before item 2, the result is ~2,
+				// which is -3.
+				if (high >= 0)
+				{
+					if (this.ranges[high].Translate(location.Snapshot).EndOffset > location.Offset)
+						return ~high;
+					return ~(high + 1);
 				}
+				// An empty list, or a location before every range, gives -1, which is ~0, the
+				// insertion point at the front.
+				return -1;
+			}
+
+			/// <summary>
+			/// Makes the ranges within the specified area match the specified ranges.
+			/// </summary>
+			/// <param name="snapshotRange">The area to update.</param>
+			/// <param name="newRanges">The ranges that should be present in the area.</param>
+			/// <returns>The range that changed, or a deleted range if nothing changed.</returns>
+			public TextSnapshotRange UpdateCollapsedRanges(TextSnapshotRange snapshotRange, NormalizedTextSnapshotRangeCollection newRanges)
+			{
+				// int.MaxValue marks "nothing changed yet". If it is still there at the end, a
+				// deleted range is returned and no event is raised.
+				int changedStart = int.MaxValue;
+				int changedEnd = 0;
+
+				// Expand the area to include all the new ranges
+				int startOffset = Math.Min(snapshotRange.StartOffset, (newRanges.Count > 0) ? newRanges[0].StartOffset : snapshotRange.StartOffset);
+				int endOffset = Math.Max(snapshotRange.EndOffset, (newRanges.Count > 0) ? newRanges[newRanges.Count - 1].EndOffset : snapshotRange.EndOffset);
+				snapshotRange = new TextSnapshotRange(snapshotRange.Snapshot, startOffset, endOffset);
+
+				int index = this.IndexOfStart(new TextSnapshotOffset(snapshotRange.Snapshot, snapshotRange.StartOffset));
+				if (index < 0)
+					index = ~index;
+
+				// Merge the existing ranges with the new ones
+				int newIndex = 0;
+				// A merge of two sorted sequences. Equal start and end keeps the existing tracked
+				// range. Any other overlap drops the existing range, and the new one is inserted
+				// later. Each removal or insertion widens the reported changed span.
+				while ((index < this.ranges.Count) && (newIndex < newRanges.Count))
+				{
+					TextSnapshotRange existingRange = this.ranges[index].Translate(snapshotRange.Snapshot);
+					TextSnapshotRange newRange = newRanges[newIndex];
+					if (existingRange.IsDeleted)
+					{
+						this.ranges.RemoveAt(index);
+						continue;
+					}
+
+					if (existingRange.StartOffset >= snapshotRange.EndOffset)
+						break;
+
+					// On a removal, neither index moves. The next existing range is compared
+					// against the same new range.
+					if (existingRange.StartOffset == newRange.StartOffset)
+					{
+						if (existingRange.EndOffset == newRange.EndOffset)
+						{
+							index++;
+							newIndex++;
+						}
+						else if (existingRange.EndOffset < newRange.EndOffset)
+						{
+							changedStart = Math.Min(changedStart, existingRange.EndOffset);
+							changedEnd = Math.Max(changedEnd, newRange.EndOffset);
+							this.ranges.RemoveAt(index);
+						}
+						else
+						{
+							changedStart = Math.Min(changedStart, newRange.EndOffset);
+							changedEnd = Math.Max(changedEnd, existingRange.EndOffset);
+							this.ranges.RemoveAt(index);
+						}
+					}
+					else if (existingRange.StartOffset < newRange.EndOffset)
+					{
+						changedStart = Math.Min(changedStart, existingRange.StartOffset);
+						changedEnd = Math.Max(changedEnd, existingRange.EndOffset);
+						this.ranges.RemoveAt(index);
+					}
+					else
+					{
+						changedStart = Math.Min(changedStart, newRange.StartOffset);
+						changedEnd = Math.Max(changedEnd, newRange.EndOffset);
+						newIndex++;
+						// The new range is inserted before the current existing one, and index
+						// steps past it, so the sorted order is kept.
+						this.ranges.Insert(index++, newRange.ToVersionRange(CollapsedRangeTrackingModes));
+					}
+				}
+
+				// Remove the remaining existing ranges within the area
+				while (index < this.ranges.Count)
+				{
+					TextSnapshotRange existingRange = this.ranges[index].Translate(snapshotRange.Snapshot);
+					if (!existingRange.IsDeleted && (existingRange.StartOffset >= snapshotRange.EndOffset))
+						break;
+
+					if (!existingRange.IsDeleted)
+					{
+						changedStart = Math.Min(changedStart, existingRange.StartOffset);
+						changedEnd = Math.Max(changedEnd, existingRange.EndOffset);
+					}
+					this.ranges.RemoveAt(index);
+				}
+
+				// Add the remaining new ranges
+				while (newIndex < newRanges.Count)
+				{
+					TextSnapshotRange newRange = newRanges[newIndex++];
+					changedStart = Math.Min(changedStart, newRange.StartOffset);
+					changedEnd = Math.Max(changedEnd, newRange.EndOffset);
+					this.ranges.Insert(index++, newRange.ToVersionRange(CollapsedRangeTrackingModes));
+				}
+
+				if (changedStart != int.MaxValue)
+					return new TextSnapshotRange(snapshotRange.Snapshot, changedStart, changedEnd);
+				return TextSnapshotRange.Deleted;
 			}
 		}
 	}

@@ -1,87 +1,57 @@
-using System.Diagnostics.CodeAnalysis;
-using System.Drawing;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementation;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
-
 namespace QuaneniaSoftware.Internal {
+	using System.Diagnostics.CodeAnalysis;
+	using System.Drawing;
+	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Tagging;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implementation;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
+
 	/// <summary>
-	/// Represents an adornment manager that highlights delimiters.
+	/// Manages adornments that highlight matching delimiters.
 	/// </summary>
-	internal partial class DelimiterHighlightAdornmentManager : DecorationAdornmentManagerBase<IEditorView, QuaneniaSoftware.Text.Tagging.IDelimiterHighlightTag> {
+	internal partial class DelimiterHighlightAdornmentManager : DecorationAdornmentManagerBase<IEditorView, IDelimiterHighlightTag> {
+
 		/// <summary>
-		/// Initializes a new instance of the <see cref="DelimiterHighlightAdornmentManager"/> class.
+		/// Draws a delimiter highlight adornment.
 		/// </summary>
-		/// <param name="view">The view whose matching delimiters are highlighted.</param>
-		public DelimiterHighlightAdornmentManager(IEditorView view) : base(view, AdornmentLayerDefinitions.Highlight, false) {
-			IsActive = true;
+		/// <param name="graphicsContext">The <see cref="TextViewDrawContext"/> to use.</param>
+		/// <param name="adornment">The <see cref="IAdornment"/> to draw.</param>
+		private void DrawAdornment(TextViewDrawContext graphicsContext, IAdornment adornment) {
+			var view = this.View!;
+			var textAreaBounds = graphicsContext.TextAreaBounds;
+			// Adornment locations are in unscrolled text coordinates, so the horizontal scroll
+			// amount is subtracted and the text area origin added.
+			var rect = new Rectangle(new Point(textAreaBounds.X + adornment.Location.X - view.ScrollState.HorizontalAmount, textAreaBounds.Y + adornment.Location.Y), adornment.Size);
+			// The matching background is asserted non-null here; a null brush in the draw context
+			// would fail at this call.
+			graphicsContext.FillRectangle(rect, graphicsContext.DelimiterMatchingBackground!);
 		}
 
-
-		/// <summary>
-		/// Adds a new adornment.
-		/// </summary>
-		/// <param name="changeReason">Specifies the reason the adornment is being added.</param>
-		/// <param name="viewLine">The <see cref="ITextViewLine"/> to which the new adornments are associated.</param>
-		/// <param name="tag">The <see cref="IDelimiterHighlightTag"/> containing information about the adornment.</param>
-		/// <param name="trimmedBounds">A <see cref="Rectangle"/> that describes the bounds of the rendered characters and has no extra left or right padding.  The adornment is rendered using these bounds.</param>
-		protected override void AddAdornment(AdornmentChangeReason changeReason, ITextViewLine viewLine, QuaneniaSoftware.Text.Tagging.TagSnapshotRange<QuaneniaSoftware.Text.Tagging.IDelimiterHighlightTag> tag, TextBounds trimmedBounds) {
-			if (View == null)
-				return;
-
-			// A null tag gives no range to track, so no adornment is added rather than failing
-			// inside the layer.
-			if (tag == null)
-				return;
-
-			// The trimmed bounds have no side padding, so the highlight covers exactly the
-			// delimiter glyphs.
-			Rectangle bounds = trimmedBounds.Rect;
-
-			// Draw the adornment
-			AdornmentLayer.AddAdornment(changeReason, new DrawAdornmentCallback(this.OnAdornmentDraw), bounds, tag.Tag, viewLine, tag.SnapshotRange, QuaneniaSoftware.Text.TextRangeTrackingModes.ExpandBothEdges, null);
+		/// <inheritdoc/>
+		protected override void AddAdornment(AdornmentChangeReason reason, ITextViewLine adornmentAnchorLine, TagSnapshotRange<IDelimiterHighlightTag>? highlight, TextBounds adornmentBounds) {
+			// A missing view or highlight silently adds nothing instead of throwing.
+			if ((this.View != null) && (highlight != null))
+				this.AdornmentLayer!.AddAdornment(reason, DrawAdornment, adornmentBounds.Rect, highlight.Tag, adornmentAnchorLine, highlight.SnapshotRange, TextRangeTrackingModes.ExpandBothEdges, null);
 		}
 
 		/// <summary>
-		/// Occurs when the adornment is drawn.
+		/// Initializes a manager for the specified view.
 		/// </summary>
-		/// <param name="drawContext">A <see cref="TextViewDrawContext"/> object used to draw the adornment.</param>
-		/// <param name="adornment">The <see cref="IAdornment"/> instance being drawn.</param>
-		private void OnAdornmentDraw(TextViewDrawContext drawContext, IAdornment adornment) {
-			// Adornment locations are in text-area coordinates, so drawing subtracts the
-			// horizontal scroll and adds the text area origin; at location X 40, scroll 10 and
-			// area X 5 the fill starts at 35.
-			var view = View;
-			Rectangle textAreaBounds = drawContext.TextAreaBounds;
-			Rectangle bounds = new Rectangle(
-				new Point(
-					textAreaBounds.X + adornment.Location.X - view.ScrollState.HorizontalAmount,
-					textAreaBounds.Y + adornment.Location.Y
-				),
-				adornment.Size
-			);
-			// The background colour comes from the draw context, so printing and screen rendering
-			// can differ.
-			drawContext.FillRectangle(bounds, drawContext.DelimiterMatchingBackground);
-		}
-
+		/// <param name="view">The view to manage.</param>
 		[SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", MessageId = "QuaneniaSoftware.Windows.Controls.SyntaxEditor.Adornments.Implementation.DelimiterHighlightAdornmentManager")]
-		public static void MockImpl(IEditorView view) {
-			// The instance is created only for its side effects and the result is discarded on
-			// purpose, which the suppression above covers.
+		public static void InitializeForView(IEditorView view) {
 			new DelimiterHighlightAdornmentManager(view);
 		}
 
-		/// <summary>
-		/// Occurs when the manager has been closed.
-		/// </summary>
+		/// <inheritdoc/>
 		protected override void OnClosed() {
-			// Remove all delimiter highlight adornments
-			AdornmentLayer.RemoveAdornments(AdornmentChangeReason.ManagerClosed, AdornmentLayer.FindAdornments(a => a.Tag is QuaneniaSoftware.Text.Tagging.IDelimiterHighlightTag));
-
-			// Call base class
+			// Only adornments tagged as delimiter highlights are removed, leaving other managers'
+			// adornments on the shared layer.
+			this.AdornmentLayer!.RemoveAdornments(AdornmentChangeReason.ManagerClosed, this.AdornmentLayer.FindAdornments(adornment => adornment.Tag is IDelimiterHighlightTag));
 			base.OnClosed();
 		}
 	}
+	
 }

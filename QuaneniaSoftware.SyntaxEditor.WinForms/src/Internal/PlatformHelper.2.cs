@@ -1,248 +1,237 @@
-namespace QuaneniaSoftware.Internal
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Reflection;
+using System.Windows.Forms;
+using QuaneniaSoftware.UI.WinForms;
+using QuaneniaSoftware.UI.WinForms.Controls;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
+using QuaneniaSoftware.UI.WinForms.Drawing;
+using QuaneniaSoftware.UI.WinForms.Input;
+using QuaneniaSoftware.UI.WinForms.Controls.Commands;
+
+namespace QuaneniaSoftware.Internal;
+
+internal static class PlatformHelper
 {
-    using System;
-    using System.Collections;
-    using System.Collections.Generic;
-    using System.Drawing;
-    using System.Reflection;
-    using System.Windows.Forms;
-    using QuaneniaSoftware.Text;
-    using QuaneniaSoftware.UI.WinForms.Controls;
-    using QuaneniaSoftware.UI.WinForms.Controls.Commands;
-    using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-    using QuaneniaSoftware.UI.WinForms.Input;
+	[System.Runtime.CompilerServices.SpecialName]
+	private static int GetDoubleClickTime()
+	{
+		return SystemInformation.DoubleClickTime;
+	}
 
-    internal static class PlatformHelper
-    {
+	public static void BeginInvokeIfHandleCreated<T>(Control control, Action<T> action, T argument)
+	{
+		if (control == null)
+		{
+			throw new ArgumentNullException(EncodedStrings.Get(223660));
+		}
+		if (action == null)
+		{
+			throw new ArgumentNullException(EncodedStrings.Get(223678));
+		}
+		// BeginInvoke needs a window handle, so before one exists the action runs synchronously on
+		// the calling thread.
+		if (!control.IsHandleCreated)
+		{
+			action(argument);
+		}
+		else
+		{
+			control.BeginInvoke(action, new object[1] { argument });
+		}
+	}
 
-        private static int MultiClickTime
-        {
-            get
-            {
-                return SystemInformation.DoubleClickTime;
-            }
-        }
+	public static void BeginInvokeIfRequired<T>(Control control, Action<T> action, T argument)
+	{
+		if (control == null)
+		{
+			throw new ArgumentNullException(EncodedStrings.Get(223660));
+		}
+		if (action == null)
+		{
+			throw new ArgumentNullException(EncodedStrings.Get(223678));
+		}
+		if (!control.InvokeRequired)
+		{
+			action(argument);
+		}
+		else
+		{
+			control.BeginInvoke(action, new object[1] { argument });
+		}
+	}
 
-        /// <summary>
-        /// Without a window handle BeginInvoke cannot post, so the method runs at once on the
-        /// calling thread. Otherwise it is always queued, even when already on the UI thread.
-        /// </summary>
-        public static void InvokeIfHandleCreated<T>(Control control, Action<T> method, T state)
-        {
-            if (control == null)
-            {
-                throw new ArgumentNullException("control");
-            }
-            if (method == null)
-            {
-                throw new ArgumentNullException("method");
-            }
+	public static Assembly[] GetLoadedAssemblies()
+	{
+		return AppDomain.CurrentDomain.GetAssemblies();
+	}
 
-            if (!control.IsHandleCreated)
-            {
-                method(state);
-                return;
-            }
+	public static IList GetChildren(this IUIElement element)
+	{
+		return ((ILogicalTreeNode)element).Children;
+	}
 
-            control.BeginInvoke(method, new object[] { state });
-        }
+	public static float GetDpiScaleX(this Graphics graphics)
+	{
+		return DpiHelper.GetDpiScale(graphics).Width;
+	}
 
-        /// <summary>
-        /// Runs at once on the control's thread. From other threads it is queued without waiting
-        /// for it to finish.
-        /// </summary>
-        public static void InvokeIfRequired<T>(System.Windows.Forms.Control control, Action<T> method, T state)
-        {
-            if (control == null)
-            {
-                throw new ArgumentNullException("control");
-            }
-            if (method == null)
-            {
-                throw new ArgumentNullException("method");
-            }
+	public static Control GetFocusedControl()
+	{
+		return NDT.KMY();
+	}
 
-            if (!control.InvokeRequired)
-            {
-                method(state);
-                return;
-            }
+	public static Rectangle AsRectangle(this Rectangle rectangle)
+	{
+		return rectangle;
+	}
 
-            control.BeginInvoke(method, new object[] { state });
-        }
+	public static bool IsVisible(this IUIElement element)
+	{
+		return element.Visibility == QuaneniaSoftware.UI.WinForms.Controls.Visibility.Visible;
+	}
 
-        public static Assembly[] GetLoadedAssemblies()
-        {
-            return AppDomain.CurrentDomain.GetAssemblies();
-        }
+	public static Type ResolveType(string typeName)
+	{
+		// Without a comma there is no assembly part to match, so the method returns null and never
+		// tries Type.GetType.
+		int num = typeName.IndexOf(',');
+		if (num == -1)
+		{
+			return null;
+		}
+		string text = typeName.Substring(0, num).Trim();
+		string text2 = typeName.Substring(num + 1).Trim();
+		// An assembly part with no comma has no version or culture, so a fixed suffix is appended
+		// before the prefix match.
+		if (text2.IndexOf(',') == -1)
+		{
+			text2 += EncodedStrings.Get(918);
+		}
+		Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+		for (int i = 0; i < assemblies.Length; i++)
+		{
+			Assembly assembly = assemblies[i];
+			// The first loaded assembly whose full name starts with the assembly part wins. A type
+			// missing from that assembly gives null and never reaches the fallback below.
+			if (assembly.FullName.StartsWith(text2, StringComparison.OrdinalIgnoreCase))
+			{
+				return assembly.GetType(text, throwOnError: false, ignoreCase: true);
+			}
+		}
+		// Reached only when no loaded assembly matched the prefix.
+		return Type.GetType(typeName, throwOnError: false, ignoreCase: true);
+	}
 
-        public static IList GetLogicalChildren(this IUIElement container)
-        {
-            return ((QuaneniaSoftware.UI.WinForms.ILogicalTreeNode)container).Children;
-        }
+	public static bool IsDoubleClick(Point firstLocation, Point secondLocation, DateTime firstTime, DateTime secondTime, bool isTouch)
+	{
+		// Tolerance is 3 px for mouse and 10 px for touch. Rectangle.Contains excludes the right
+		// and bottom edges, so a first click at (100,100) with mouse accepts X from 97 to 102.
+		int num = (isTouch ? 10 : 3);
+		TimeSpan timeSpan = secondTime.Subtract(firstTime);
+		// The time limit is inclusive, and a negative interval also passes.
+		if (timeSpan.TotalMilliseconds <= (double)GetDoubleClickTime())
+		{
+			return new Rectangle(firstLocation.X - num, firstLocation.Y - num, 2 * num, 2 * num).Contains(secondLocation);
+		}
+		return false;
+	}
 
-        public static float GetScaleFactor(this Graphics graphics)
-        {
-            // 96 DPI is the base scale, so 144 DPI gives 1.5.
-            return graphics.DpiX / 96;
-        }
+	public static bool IsDragThresholdExceeded(Point startLocation, Point currentLocation, bool isTouch)
+	{
+		double num = 6.0;
+		// The drag threshold is 6 px for mouse and 24 px for touch. Movement on either axis alone
+		// is enough.
+		int num2 = (isTouch ? 4 : 1);
+		return Math.Abs(currentLocation.X - startLocation.X) >= (double)num2 * num || Math.Abs(currentLocation.Y - startLocation.Y) >= (double)num2 * num;
+	}
 
-        public static Control GetStaticFocusedControl()
-        {
-            return Form.ActiveForm?.ActiveControl;
-        }
+	public static bool IsLowSurrogate(char character)
+	{
+		return char.IsLowSurrogate(character);
+	}
 
-        public static Rectangle GetScaledBounds(this Rectangle rect)
-        {
-            // Returns the rectangle unchanged; no scaling is applied here.
-            return rect;
-        }
+	public static bool ContainsFocus(Control control)
+	{
+		if (control != null)
+		{
+			return control.ContainsFocus;
+		}
+		throw new ArgumentNullException(EncodedStrings.Get(219856));
+	}
 
-        public static bool IsVisible(this IUIElement element)
-        {
-            return element.Visibility == Visibility.Visible;
-        }
+	public static bool IsViewFocused(IEditorView view)
+	{
+		if (view == null)
+		{
+			throw new ArgumentNullException(EncodedStrings.Get(534));
+		}
+		// True only when the editor control has focus and this view is the active one.
+		if (!view.SyntaxEditor.Focused)
+		{
+			return false;
+		}
+		return view.IsActive;
+	}
 
-        /// <summary>
-        /// Only the form "TypeName, AssemblyName" is accepted. A name with no comma returns null.
-        /// </summary>
-        public static Type ResolveType(string typeName)
-        {
-            int idx = typeName.IndexOf(',');
-            if (idx == -1)
-            {
-                return null;
-            }
+	public static bool MatchesKeyGesture(KeyEventArgs keyEventArgs, KeyGesture gesture)
+	{
+		if (keyEventArgs == null || gesture == null)
+		{
+			return false;
+		}
+		// Modifiers come from the current keyboard state, not from the event args. Equality is
+		// exact, so an extra held modifier prevents a match.
+		QuaneniaSoftware.UI.WinForms.Input.ModifierKeys currentModifierKeys = GetCurrentModifierKeys();
+		if (gesture.Modifiers != currentModifierKeys)
+		{
+			return false;
+		}
+		return gesture.Key == keyEventArgs.KeyCode;
+	}
 
-            //Supports the form "TypeName, AssemblyName"
-            string actualTypeName = typeName.Substring(0, idx).Trim();
-            string friendlyName = typeName.Substring(idx + 1).Trim();
-            // A bare assembly name gets a suffix so that its text matches the start of an
-            // assembly's FullName. A name that already has a comma is kept as given.
-            if (friendlyName.IndexOf(',') == -1) friendlyName += ",";
+	[System.Runtime.CompilerServices.SpecialName]
+	public static QuaneniaSoftware.UI.WinForms.Input.ModifierKeys GetCurrentModifierKeys()
+	{
+		return CommandLinkCollection.GetCurrentModifierKeys();
+	}
 
-            //Find matching assembly
-            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-            for (int index = 0; index < assemblies.Length; index++)
-            {
-                Assembly assembly = assemblies[index];
-                // The first loaded assembly whose name starts with the text is searched, ignoring
-                // case. If that assembly lacks the type, null is returned and the remaining
-                // assemblies are not tried.
-                if (assembly.FullName.StartsWith(friendlyName, StringComparison.OrdinalIgnoreCase))
-                {
-                    return assembly.GetType(actualTypeName, false, true);
-                }
-            }
+	[System.Runtime.CompilerServices.SpecialName]
+	public static int GetMouseHoverTime()
+	{
+		// Never less than 300 ms, even if the system setting is lower.
+		return Math.Max(300, SystemInformation.MouseHoverTime);
+	}
 
-            // Used only when no loaded assembly matches.
-            return Type.GetType(typeName, false, true);
-        }
+	public static void SetVisible(this IUIElement element, bool visible)
+	{
+		// Hiding uses Collapsed, so the element gives up its layout space. Measure is invalidated
+		// only when it is shown again.
+		element.Visibility = (visible ? QuaneniaSoftware.UI.WinForms.Controls.Visibility.Visible : QuaneniaSoftware.UI.WinForms.Controls.Visibility.Collapsed);
+		if (visible)
+		{
+			element.InvalidateMeasure();
+		}
+	}
 
-        public static bool WithinSystemDoubleClickTime(Point anchorPoint, Point mouseLocation, DateTime anchorTime, DateTime mouseTime, bool isGreaterDpi)
-        {
-            // The box reaches allowedDistX to the left and above, but only allowedDistX minus one
-            // to the right and below, since Rectangle.Contains excludes the far edges. For
-            // example, with 3 it covers -3 to +2.
-            int allowedDistX = isGreaterDpi ? 10 : 3;
-            if (mouseTime.Subtract(anchorTime).TotalMilliseconds <= MultiClickTime)
-            {
-                return new Rectangle(anchorPoint.X - allowedDistX, anchorPoint.Y - allowedDistX, 2 * allowedDistX, 2 * allowedDistX).Contains(mouseLocation);
-            }
-            
-            return false;
-        }
+	public static GeneralTransform TransformToAncestorOrDefault(IUIElement element, IUIElement ancestor)
+	{
+		// A null element yields a transform with a zero offset instead of throwing.
+		if (element != null)
+		{
+			return element.TransformToAncestor(ancestor);
+		}
+		return new GeneralTransform(new Point(0, 0));
+	}
 
-        public static bool IsMouseOutsideDragBounds(Point anchorPoint, Point mouseLocation, bool isGreaterDpi)
-        {
-            double minimumDragDistance = 6d;
-            // A drag starts at 6 pixels on either axis, or 24 on a high-DPI display.
-            int scale = isGreaterDpi ? 4 : 1;
-
-            //Mouse has exceeded drag bounds if it exceeds either width or height of bounding box around original mouse down location
-            return (Math.Abs(mouseLocation.X - anchorPoint.X) >= scale * minimumDragDistance
-                || Math.Abs(mouseLocation.Y - anchorPoint.Y) >= scale * minimumDragDistance);
-        }
-
-        public static bool IsLowSurrogate(char ch)
-        {
-            return Char.IsLowSurrogate(ch);
-        }
-
-        /// <summary>
-        /// Returns true if the control or one of its children has the input focus.
-        /// </summary>
-        public static bool IsInputFocused(Control control)
-        {
-            if (control == null)
-            {
-                throw new ArgumentNullException("control");
-            }
-            return control.ContainsFocus;
-        }
-
-        public static bool IsKeyboardFocused(IEditorView view)
-        {
-            if(view == null)
-            {
-                throw new ArgumentNullException("view");
-            }
-
-            return view.SyntaxEditor.Focused && view.IsActive;
-        }
-
-        public static bool Matches(KeyEventArgs eventArgs, KeyGesture gesture)
-        {
-            if (eventArgs != null && gesture != null)
-            {
-                if (gesture.Modifiers == PlatformHelper.CurrentModifierKeys)
-                {
-                    return  gesture.Key == eventArgs.KeyCode;
-                }
-            }
-
-            return false;
-        }
-
-        public static ModifierKeys CurrentModifierKeys
-        {
-            get
-            {
-                return CommandLinkCollection.GetCurrentModifierKeys();
-            }
-        }
-
-        public static int HoverTime
-        {
-            get
-            {
-                // The hover delay is never below 300 milliseconds.
-                return Math.Max(300, SystemInformation.MouseHoverTime);
-            }
-        }
-
-        public static void SetVisibility(this IUIElement element, bool visible)
-        {
-            element.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
-            // The element is measured again only when shown, so that its size is up to date before
-            // layout.
-            if (visible == true)
-            {
-                element.InvalidateMeasure();
-            }
-        }
-
-        public static GeneralTransform TransformToVisual(IUIElement source, IUIElement visual)
-        {
-            // A null source gives an identity transform with a zero offset, and no exception is
-            // thrown.
-            return source == null ? new GeneralTransform(new Point()) : source.TransformToAncestor(visual);
-        }
-
-        public static GeneralTransform TransformToSource(IUIElement source, IUIElement visual)
-        {
-            return source == null ? new GeneralTransform(new Point()) : source.TransformToDescendant(visual);
-        }
-
-    }
+	public static GeneralTransform TransformToDescendantOrDefault(IUIElement element, IUIElement descendant)
+	{
+		if (element == null)
+		{
+			return new GeneralTransform(new Point(0, 0));
+		}
+		return element.TransformToDescendant(descendant);
+	}
 }

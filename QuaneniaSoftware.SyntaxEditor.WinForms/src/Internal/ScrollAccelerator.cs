@@ -5,68 +5,74 @@ namespace QuaneniaSoftware.Internal
 {
 	internal class ScrollAccelerator
 	{
-		private ScrollEventType? lastScrollType;
-
+		// Fields
+		private ScrollEventType? scrollType;
 		private int multiplier;
-
 		private int accelerationInterval;
-
 		private int maxMultiplier;
-
-		private DateTime lastEventTime;
-
+		private DateTime lastScrollTime;
 		private DateTime lastAccelerationTime;
-
 		private Orientation orientation;
 
-		public ScrollAccelerator(Orientation orientation, ScrollEventType scrollType, int interval, int maximumMultiplier)
+		// Methods
+		public ScrollAccelerator(Orientation orientation, ScrollEventType scrollType, int accelerationInterval, int maxMultiplier)
 		{
 			this.orientation = orientation;
-			// For example, 100 becomes 250.
-			this.accelerationInterval = Math.Max(250, Math.Min(10000, interval));
-			this.maxMultiplier = Math.Max(1, Math.Min(10, maximumMultiplier));
-			this.lastEventTime = DateTime.Now;
-			this.lastScrollType = scrollType;
+			this.scrollType = new ScrollEventType?(scrollType);
 			this.lastAccelerationTime = DateTime.Now;
+			// Capped to 1 through 10.
+			this.maxMultiplier = Math.Max(1, Math.Min(10, maxMultiplier));
+			this.lastScrollTime = DateTime.Now;
 			this.multiplier = 1;
+			// Kept within 250 to 10000 ms.
+			this.accelerationInterval = Math.Max(250, Math.Min(10000, accelerationInterval));
 		}
 
 		public int Multiplier
 		{
 			get
 			{
-				return multiplier;
+				return this.multiplier;
 			}
 		}
 
 		public bool Update(Orientation orientation, ScrollEventType scrollType)
 		{
 			DateTime now = DateTime.Now;
-			if (this.orientation != orientation)
+			if ((this.orientation != orientation) || (this.scrollType != scrollType))
 			{
 				return false;
 			}
-			if (lastScrollType != scrollType)
-			{
-				return false;
-			}
-			TimeSpan timeSpan = now.Subtract(lastEventTime);
-			// A gap over 250 ms returns false without updating lastEventTime, so every later call
+			TimeSpan span = now.Subtract(this.lastScrollTime);
+			// A gap over 250 ms returns false without touching lastScrollTime, so every later call
 			// also returns false.
-			if (timeSpan.TotalMilliseconds > 250.0)
+			if (span.TotalMilliseconds > 250)
 			{
 				return false;
 			}
-			lastEventTime = now;
-			timeSpan = now.Subtract(lastAccelerationTime);
-			// Steps at most once per call: with a 500 ms interval, steady events reach 2 after 500
-			// ms, 3 after 1000 ms.
-			if (timeSpan.TotalMilliseconds > (double)accelerationInterval)
+			this.lastScrollTime = now;
+			span = now.Subtract(this.lastAccelerationTime);
+			// Grows by at most one per interval: with 500 ms, steady repeats give 2 after about
+			// 0.5 s and 3 after about 1 s.
+			if (span.TotalMilliseconds > this.accelerationInterval)
 			{
-				lastAccelerationTime = now;
-				multiplier = Math.Min(maxMultiplier, multiplier + 1);
+				this.lastAccelerationTime = now;
+				this.multiplier = Math.Min(this.maxMultiplier, this.multiplier + 1);
 			}
 			return true;
 		}
+
+		internal static bool HasNoInstance()
+		{
+			return (Instance == null);
+		}
+
+		internal static ScrollAccelerator GetInstance()
+		{
+			return Instance;
+		}
+
+		// Fields
+		internal static ScrollAccelerator Instance;
 	}
 }

@@ -1,117 +1,107 @@
-using System;
-using QuaneniaSoftware.Text;
-using QuaneniaSoftware.Text.Tagging;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators;
-
 namespace QuaneniaSoftware.Internal
 {
+	using System;
+	using System.Collections.Generic;
+	using QuaneniaSoftware.Text;
+	using QuaneniaSoftware.Text.Tagging;
+	using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Indicators;
+
 	/// <summary>
-	/// Represents a tagger that allows for the storage, retrieval, and management of a single text range indicator.
+	/// Represents a wrapper to an <see cref="IIndicatorManager"/> that provides typed access to a single text range indicator.
 	/// </summary>
-	/// <typeparam name="TTagger">The type of tagger to manage.</typeparam>
-	/// <typeparam name="TTag">The type of tag.</typeparam>
-	/// <threadsafety static="true" instance="true" />
-	internal class SingleTextRangeIndicatorManager<TTagger, TTag> : ISingleTextRangeIndicatorManager<TTagger, TTag> where TTagger : class, ICollectionTagger<TTag> where TTag : IIndicatorTag, new()
+	/// <typeparam name="TCollectionTagger">The type of <see cref="ICollectionTagger{T}"/> that manages the tag collection.</typeparam>
+	/// <typeparam name="TTag">The type of tag managed by the instance.</typeparam>
+	internal class SingleTextRangeIndicatorManager <TCollectionTagger, TTag> : ISingleTextRangeIndicatorManager <TCollectionTagger, TTag>
+		where TCollectionTagger : class, ICollectionTagger <TTag>
+		where TTag : IIndicatorTag, new()
 	{
-		/// <summary>
-		/// All calls are forwarded to this shared manager, keyed by the TTagger and TTag type
-		/// arguments, so this class keeps no tag state of its own.
-		/// </summary>
 		private IIndicatorManager manager;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="SingleTextRangeIndicatorManager{TTagger, TTag}"/> class.
+		/// Initializes a new instance of the <see cref="SingleTextRangeIndicatorManager{TCollectionTagger, TTag}"/> class.
 		/// </summary>
-		/// <param name="tagger">The <see cref="IIndicatorManager"/> to use for storing indicator information.</param>
-		/// <exception cref="ArgumentNullException"><i>tagger</i> is <see langword="null"/>.</exception>
-		public SingleTextRangeIndicatorManager(IIndicatorManager tagger)
+		/// <param name="manager">A manager that provides a common interface for tag operations.</param>
+		/// <exception cref="ArgumentNullException"><paramref name="manager"/> is <see langword="null"/>.</exception>
+		public SingleTextRangeIndicatorManager(IIndicatorManager manager)
 		{
-			// The null check happens before assignment, so a constructed instance never holds a
-			// null manager and later calls need no null guard.
-			if (tagger == null)
+			// Runs before the null check, so it executes even when construction then throws.
+			RuntimeInitializer.Initialize();
+			// A null manager is rejected so the forwarding members never need to check it.
+			if (manager == null)
+				throw new ArgumentNullException(EncodedStrings.Get(218948));
+
+			this.manager = manager;
+		}
+
+		/// <summary>
+		/// Gets the single instance of the manager available, if any exists; or <see langword="null"/>.
+		/// </summary>
+		/// <value>The single instance of the manager available, if any exists; or <see langword="null"/>.</value>
+		public TagVersionRange <TTag> GetInstance()
+		{
+			IEnumerable <TagVersionRange <TTag>> tagInstances = this.manager.GetInstances <TCollectionTagger, TTag>();
+			
+			// Returns the first instance only; if more than one exists, the rest are ignored.
+			foreach (TagVersionRange <TTag> instance in tagInstances)
 			{
-				throw new ArgumentNullException("tagger");
+				return instance;
 			}
-			this.manager = tagger;
-		}
-
-		/// <summary>
-		/// Gets the <see cref="IIndicatorManager"/> used for storing indicator information.
-		/// </summary>
-		/// <value>The <see cref="IIndicatorManager"/> used for storing indicator information.</value>
-		internal IIndicatorManager GetIndicatorManager()
-		{
-			return this.manager;
-		}
-
-		/// <summary>
-		/// Clears the instance.
-		/// </summary>
-		public void Clear()
-		{
-			this.manager.Clear<TTagger, TTag>();
-		}
-
-		/// <summary>
-		/// Returns the instance; or <see langword="null"/> if there is no instance.
-		/// </summary>
-		/// <returns>The instance; or <see langword="null"/> if there if no instance.</returns>
-		public TagVersionRange<TTag> GetInstance()
-		{
-			// Only the first instance enumerated is returned; if more than one exists under this
-			// tagger and tag type, the rest are ignored here.
-			foreach (TagVersionRange<TTag> range in this.manager.GetInstances<TTagger, TTag>())
-			{
-				return range;
-			}
-			// An empty enumeration yields null rather than throwing, so callers must check the
-			// result.
+			
+			// An empty collection yields null rather than throwing.
 			return null;
 		}
 
 		/// <summary>
-		/// Sets the range of the instance.
+		/// Sets the single instance of the manager.
 		/// </summary>
-		/// <param name="range">The new span of the instance.</param>
-		/// <returns>
-		/// A <see cref="TagVersionRange&lt;TTag&gt;"/> that marks the tag range in terms of the snapshot
-		/// in one or more historical versions; or <see langword="null"/> if the tag falls outside the range of the text buffer.
-		/// </returns>
-		public TagVersionRange<TTag> SetInstance(TextSnapshotRange range)
+		/// <param name="snapshotRange">The <see cref="TextSnapshotRange"/> to use for the indicator.</param>
+		/// <returns>The newly set instance.</returns>
+		public TagVersionRange <TTag> SetInstance(TextSnapshotRange snapshotRange)
 		{
-			// A fresh default tag is created on every call, so two calls never share one tag
-			// instance.
-			return SetInstance(range, new TTag());
+			// Each call uses a fresh default tag instance.
+			return this.SetInstance(snapshotRange, new TTag());
 		}
 
 		/// <summary>
-		/// Sets the range of the instance.
+		/// Sets the single instance of the manager.
 		/// </summary>
-		/// <param name="range">The new span of the instance.</param>
-		/// <param name="tag">The tag.</param>
-		/// <returns>
-		/// A <see cref="TagVersionRange&lt;TTag&gt;"/> that marks the tag range in terms of the snapshot
-		/// in one or more historical versions; or <see langword="null"/> if the tag falls outside the range of the text buffer.
-		/// </returns>
-		public TagVersionRange<TTag> SetInstance(TextSnapshotRange range, TTag tag)
+		/// <param name="snapshotRange">The <see cref="TextSnapshotRange"/> to use for the indicator.</param>
+		/// <param name="tag">The tag to use for the indicator.</param> 
+		/// <returns>The newly set instance.</returns>
+		public TagVersionRange <TTag> SetInstance(TextSnapshotRange snapshotRange, TTag tag)
 		{
-			// Clear the instance
+			// Clearing first keeps at most one instance of this tag type; without it each call
+			// would add another range.
 			this.Clear();
-
-			// Add the instance back
-			return this.manager.Add<TTagger, TTag>(range, tag);
+			
+			return this.manager.Add <TCollectionTagger, TTag>(snapshotRange, tag);
 		}
 
 		/// <summary>
-		/// Gets an indexer that allows access to the first instance found that matches the specified tag in zero or more historical versions.
+		/// Removes the instance, if any.
 		/// </summary>
-		/// <value>The first instance found that matches the specified tag in zero or more historical tagger versions.</value>
-		/// <remarks>This indexer looks for more than instance of the tag starting at the specified version, which is compared using the tag's Equals method.</remarks>
-		public TagVersionRange<TTag> this[TTag tag]
+		public void Clear()
 		{
-			// Lookup goes by the tag's equality, so a tag that only equals a stored one still
-			// finds it.
-			get { return this.manager.GetInstance<TTagger, TTag>(tag); }
+			this.manager.Clear <TCollectionTagger, TTag>();
+		}
+
+		/// <summary>
+		/// Returns the tag instance for the specified tag; otherwise, <see langword="null"/>.
+		/// </summary>
+		/// <param name="tag">The tag whose instance is to be returned.</param>
+		/// <returns>The tag instance for the specified tag; otherwise, <see langword="null"/>.</returns>
+		public TagVersionRange <TTag> this[TTag tag] {
+			// Indexed by tag object; a tag replaced by a later SetInstance no longer has an
+			// instance.
+			get { return this.manager.GetInstance <TCollectionTagger, TTag>(tag); }
+		}
+
+		/// <summary>
+		/// Returns the underyling <see cref="IIndicatorManager"/>.
+		/// </summary>
+		/// <value>The underyling <see cref="IIndicatorManager"/> for the instance.</value>
+		internal IIndicatorManager Manager {
+			get { return this.manager; }
 		}
 	}
 }

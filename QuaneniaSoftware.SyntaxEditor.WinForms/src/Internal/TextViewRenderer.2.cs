@@ -1,328 +1,267 @@
-using System;
-using System.Drawing;
-using System.Linq;
+namespace QuaneniaSoftware.Internal;
+
 using QuaneniaSoftware.UI.WinForms.Controls;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
-using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Primitives;
+using System;
+using System.Drawing;
 
-namespace QuaneniaSoftware.Internal {
+/// <summary>
+/// Paints a text view in layers: background fill, fixed margins, scrollable or page margins, then
+/// the renderers clipped to the text area.
+/// </summary>
+internal class TextViewRenderer
+{
+	private TextView view;
+
+	public TextViewRenderer(TextView textView)
+	{
+		view = textView;
+	}
+
 	/// <summary>
-	/// Provides rendering logic for a <see cref="TextView"/>.
+	/// Margins are stacked from the outside in, taken from the end of the collection, so the last
+	/// margin sits at the edge of the bounds.
 	/// </summary>
-	internal class TextViewRenderer {
-		private TextView textView;
+	private void DrawFixedMargins(TextViewDrawContext context)
+	{
+		if (view is not IEditorView editorView
+		    || editorView.Margins is not { } margins)
+			return;
 
-		/// <summary>
-		/// Initializes a new instance of the <see cref="TextViewRenderer"/> class.
-		/// </summary>
-		/// <param name="textView">The <see cref="TextView"/> to be rendered.</param>
-		public TextViewRenderer(TextView textView) {
-			this.textView = textView;
-		}
-
-		private static Rectangle GetArrangedBounds(TextViewDrawContext context, IUIElement marginContent) {
-			Rectangle arranged = marginContent.Bounds;
-			return new Rectangle(context.Bounds.X + arranged.X, context.Bounds.Y + arranged.Y, arranged.Width, arranged.Height);
-		}
-
-		/// <summary>
-		/// Draws all the fixed <see cref="IEditorViewMargin"/> objects registered with the text view.
-		/// </summary>
-		/// <param name="context">The <see cref="TextViewDrawContext"/>.</param>
-		private void DrawFixedMargins(TextViewDrawContext context) {
-			// Only an IEditorView exposes this margin collection. Any other view draws no fixed
-			// margins.
-			if (this.textView is IEditorView editorView) {
-				// Get the collection of margins
-				IEditorViewMarginCollection margins = editorView.Margins;
-				if (margins != null) {
-					// These offsets record the space already taken on each edge, so each margin
-					// stacks inward from the ones placed before it. The loop runs from last to
-					// first, which puts the last margin outermost. For example, if the last margin
-					// is FixedLeft with width 20 and the one before it is FixedLeft with width 30,
-					// they occupy X..X+20 and X+20..X+50.
-					int startOffset = 0, endOffset = 0, topOffset = 0, bottomOffset = 0;
-					Rectangle bounds = context.Bounds;
-
-					// Go through each margin in reverse order and draw it
-					for (int index = margins.Count - 1; index >= 0; index--) {
-						IEditorViewMargin margin = margins[index];
-						if (margin.Visibility == Visibility.Visible) {
-							IUIElement marginContent = margin.VisualElement;
-							if (marginContent != null) {
-								Rectangle? marginBounds = null;
-								switch (margin.Placement) {
-									case EditorViewMarginPlacement.FixedBottom:
-										// Bottom margins stack upward from the bottom edge. Their
-										// width leaves out the left and right margins placed so
-										// far, and Math.Max stops the width going negative when
-										// those margins together exceed the view width.
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Bottom - bottomOffset - marginContent.DesiredSize.Height, Math.Max(0, bounds.Width - startOffset - endOffset), Math.Max(0, marginContent.DesiredSize.Height));
-										bottomOffset += marginContent.DesiredSize.Height;
-										break;
-									case EditorViewMarginPlacement.FixedLeft:
-										// Side margins span only the height left between the top
-										// and bottom margins placed before them.
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Y + topOffset, Math.Max(0, marginContent.DesiredSize.Width), Math.Max(0, bounds.Height - topOffset - bottomOffset));
-										startOffset += marginContent.DesiredSize.Width;
-										break;
-									case EditorViewMarginPlacement.FixedRight:
-										marginBounds = new Rectangle(bounds.Right - endOffset - marginContent.DesiredSize.Width, bounds.Y + topOffset, Math.Max(0, marginContent.DesiredSize.Width), Math.Max(0, bounds.Height - topOffset - bottomOffset));
-										endOffset += marginContent.DesiredSize.Width;
-										break;
-									case EditorViewMarginPlacement.FixedTop:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Y + topOffset, Math.Max(0, bounds.Width - startOffset - endOffset), Math.Max(0, marginContent.DesiredSize.Height));
-										topOffset += marginContent.DesiredSize.Height;
-										break;
-								}
-
-								// The view has arranged the margin where it draws it (the side margins span the text
-								// area's height, so that their lines meet the text's lines)
-								if (marginBounds != null)
-									marginBounds = GetArrangedBounds(context, marginContent);
-
-								// If there are margin bounds available, draw it
-								if (marginBounds != null) {
-									Rectangle clipBounds = marginBounds.Value;
-									// The clip is the margin rectangle cut to the view bounds, so
-									// a margin whose desired size exceeds the space left cannot
-									// paint outside the view.
-									clipBounds.Intersect(bounds);
-
-									// Setup translation and clipping for the margin's draw method
-									context.PushBounds(marginBounds.Value);
-									context.PushClip(clipBounds);
-
-									// Draw the margin
-									margin.Draw(context);
-
-									// Restore the original bounds and clipping values
-									context.PopClip();
-									context.PopBounds();
-								}
-							}
-						}
-					}
+		// Running thicknesses already used on the left, top, right and bottom; each new margin
+		// starts inside them.
+		var num = 0;
+		var num2 = 0;
+		var num3 = 0;
+		var num4 = 0;
+		for (var i = margins.Count - 1; i >= 0; i--)
+		{
+			var textViewMargin = margins[i];
+			if (textViewMargin.Visibility == Visibility.Visible)
+			{
+				var visualElement = textViewMargin.VisualElement;
+				if (visualElement == null)
+					continue;
+				Rectangle? rectangle = null;
+				switch (textViewMargin.Placement)
+				{
+					case EditorViewMarginPlacement.FixedLeft:
+						// A left margin spans only the height left over by top and bottom margins
+						// placed before it, clamped so it never goes negative.
+						rectangle = new Rectangle(context.Bounds.X + num, context.Bounds.Y + num2, Math.Max(0, visualElement.DesiredSize.Width), Math.Max(0, context.Bounds.Height - num2 - num4));
+						num += visualElement.DesiredSize.Width;
+						break;
+					case EditorViewMarginPlacement.FixedTop:
+						rectangle = new Rectangle(context.Bounds.X + num, context.Bounds.Y + num2, Math.Max(0, context.Bounds.Width - num - num3), Math.Max(0, visualElement.DesiredSize.Height));
+						num2 += visualElement.DesiredSize.Height;
+						break;
+					case EditorViewMarginPlacement.FixedRight:
+						// Right margins grow inward from the right edge, e.g. with Right 500, used
+						// 20 and width 30 the margin starts at x 450.
+						rectangle = new Rectangle(context.Bounds.Right - num3 - visualElement.DesiredSize.Width, context.Bounds.Y + num2, Math.Max(0, visualElement.DesiredSize.Width), Math.Max(0, context.Bounds.Height - num2 - num4));
+						num3 += visualElement.DesiredSize.Width;
+						break;
+					case EditorViewMarginPlacement.FixedBottom:
+						rectangle = new Rectangle(context.Bounds.X + num, context.Bounds.Bottom - num4 - visualElement.DesiredSize.Height, Math.Max(0, context.Bounds.Width - num - num3), Math.Max(0, visualElement.DesiredSize.Height));
+						num4 += visualElement.DesiredSize.Height;
+						break;
 				}
+
+				if (!rectangle.HasValue)
+					continue;
+				var rectangleValue = rectangle.Value;
+				// Bounds keep the full margin size for layout, while the clip is cut to the view
+				// so a wide margin cannot paint outside it.
+				var rectangle2 = rectangleValue;
+				rectangle2.Intersect(context.Bounds);
+				context.PushBounds(rectangleValue);
+				context.PushClip(rectangle2);
+				// Each Push must be matched by a Pop in reverse order, or later margins inherit
+				// the wrong bounds and clip.
+				textViewMargin.Draw(context);
+				context.PopClip();
+				context.PopBounds();
 			}
 		}
+	}
 
-		/// <summary>
-		/// Draws all the scrollable <see cref="IEditorViewMargin"/> objects registered with the text view.
-		/// </summary>
-		/// <param name="context">The current <see cref="TextViewDrawContext"/>.</param>
-		/// <param name="zoomLevel">The current zoom level.</param>
-		private void DrawScrollableMargins(TextViewDrawContext context, int zoomLevel) {
-			if (this.textView is IEditorView editorView) {
-				// Get the collection of margins
-				IEditorViewMarginCollection margins = editorView.Margins;
-				if (margins != null) {
-					int startOffset = 0, endOffset = 0, topOffset = 0, bottomOffset = 0;
+	/// <summary>
+	/// Editor views place scrollable margins around the scrolled content host; printer views place
+	/// page margins. Only one branch ever runs.
+	/// </summary>
+	private void DrawScrollableMargins(TextViewDrawContext context, int zoomLevel)
+	{
+		if (view is IEditorView editorView)
+		{
+			if (editorView.Margins is not { } editorMargins)
+				return;
 
-					// Use scrollable bounds adjusted by the current zoom level
-					Rectangle bounds = this.textView.ScrollableContentHostBounds;
-					// The host bounds are divided by the zoom level, with integer truncation, and
-					// then offset from the context origin. For example, a host X of 41 at zoom
-					// level 2 gives context X plus 20.
-					bounds = new Rectangle(context.Bounds.X + bounds.X / zoomLevel, context.Bounds.Y + bounds.Y / zoomLevel, bounds.Width / zoomLevel, bounds.Height / zoomLevel);
+			var left = 0;
+			var top = 0;
+			var right = 0;
+			var bottom = 0;
+			var contentBounds = view.ScrollableContentHostBounds;
+			var bounds = context.Bounds;
+			// The host bounds are divided by the zoom level and offset by the draw bounds, e.g.
+			// host X 200 at zoom 2 inside bounds X 10 gives X 110. A zoom level of zero would
+			// throw here.
+			contentBounds = new Rectangle(bounds.X + contentBounds.X / zoomLevel, bounds.Y + contentBounds.Y / zoomLevel, contentBounds.Width / zoomLevel, contentBounds.Height / zoomLevel);
+			for (var i = editorMargins.Count - 1; i >= 0; i--)
+			{
+				var editorViewMargin = editorMargins[i];
+				if (editorViewMargin.Visibility != Visibility.Visible)
+					continue;
+				var visualElement = editorViewMargin.VisualElement;
+				if (visualElement == null)
+					continue;
 
-					// Go through each margin in reverse order and draw it
-					for (int index = margins.Count - 1; index >= 0; index--) {
-						IEditorViewMargin margin = margins[index];
-						if (margin.Visibility == Visibility.Visible) {
-							IUIElement marginContent = margin.VisualElement;
-							if (marginContent != null) {
-								Rectangle? marginBounds = null;
-								switch (margin.Placement) {
-									case EditorViewMarginPlacement.ScrollableBottom:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Bottom - bottomOffset - marginContent.DesiredSize.Height, Math.Max(0, bounds.Width - startOffset - endOffset), Math.Max(0, marginContent.DesiredSize.Height));
-										bottomOffset += marginContent.DesiredSize.Height;
-										break;
-									case EditorViewMarginPlacement.ScrollableLeft:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Y + topOffset, Math.Max(0, marginContent.DesiredSize.Width), Math.Max(0, bounds.Height - topOffset - bottomOffset));
-										startOffset += marginContent.DesiredSize.Width;
-										break;
-									case EditorViewMarginPlacement.ScrollableRight:
-										marginBounds = new Rectangle(bounds.Right - endOffset - marginContent.DesiredSize.Width, bounds.Y + topOffset, Math.Max(0, marginContent.DesiredSize.Width), Math.Max(0, bounds.Height - topOffset - bottomOffset));
-										endOffset += marginContent.DesiredSize.Width;
-										break;
-									case EditorViewMarginPlacement.ScrollableTop:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Y + topOffset, Math.Max(0, bounds.Width - startOffset - endOffset), Math.Max(0, marginContent.DesiredSize.Height));
-										topOffset += marginContent.DesiredSize.Height;
-										break;
-								}
-
-								// The view has arranged the margin where it draws it (the side margins span the text
-								// area's height, so that their lines meet the text's lines)
-								if (marginBounds != null)
-									marginBounds = GetArrangedBounds(context, marginContent);
-
-								// If there are margin bounds available, draw it
-								if (marginBounds != null) {
-									Rectangle clipBounds = marginBounds.Value;
-									clipBounds.Intersect(bounds);
-
-									// Setup translation and clipping for the margin's draw method
-									context.PushBounds(marginBounds.Value);
-									context.PushClip(clipBounds);
-
-									// Draw the margin
-									margin.Draw(context);
-
-									// Restore the original bounds and clipping values
-									context.PopClip();
-									context.PopBounds();
-								}
-							}
-						}
-					}
+				Rectangle? rectangle = null;
+				switch (editorViewMargin.Placement)
+				{
+					case EditorViewMarginPlacement.ScrollableLeft:
+						rectangle = new Rectangle(contentBounds.X + left, contentBounds.Y + top, Math.Max(0, visualElement.DesiredSize.Width), Math.Max(0, contentBounds.Height - top - bottom));
+						left += visualElement.DesiredSize.Width;
+						break;
+					case EditorViewMarginPlacement.ScrollableTop:
+						rectangle = new Rectangle(contentBounds.X + left, contentBounds.Y + top, Math.Max(0, contentBounds.Width - left - right), Math.Max(0, visualElement.DesiredSize.Height));
+						top += visualElement.DesiredSize.Height;
+						break;
+					case EditorViewMarginPlacement.ScrollableRight:
+						rectangle = new Rectangle(contentBounds.Right - right - visualElement.DesiredSize.Width, contentBounds.Y + top, Math.Max(0, visualElement.DesiredSize.Width), Math.Max(0, contentBounds.Height - top - bottom));
+						right += visualElement.DesiredSize.Width;
+						break;
+					case EditorViewMarginPlacement.ScrollableBottom:
+						rectangle = new Rectangle(contentBounds.X + left, contentBounds.Bottom - bottom - visualElement.DesiredSize.Height, Math.Max(0, contentBounds.Width - left - right), Math.Max(0, visualElement.DesiredSize.Height));
+						bottom += visualElement.DesiredSize.Height;
+						break;
 				}
-			} else {
-				// Printer views keep a separate margin collection with their own placements. No
-				// visibility check applies here, so every margin that has a visual element is
-				// drawn.
-				IPrinterView printerView = this.textView as IPrinterView;
-				if (printerView != null) {
-					// Get the collection of margins
-					IPrinterViewMarginCollection margins = printerView.Margins;
-					if (margins != null) {
-						int startOffset = 0, endOffset = 0, topOffset = 0, bottomOffset = 0;
 
-						// Use scrollable bounds adjusted by the current zoom level
-						Rectangle bounds = this.textView.ScrollableContentHostBounds;
-						// This uses the same zoom-scaled host bounds as the editor branch, so
-						// printed margins line up with the scaled text area.
-						bounds = new Rectangle(context.Bounds.X + bounds.X / zoomLevel, context.Bounds.Y + bounds.Y / zoomLevel, bounds.Width / zoomLevel, bounds.Height / zoomLevel);
-
-						// Go through each margin and draw it
-						for (int index = margins.Count - 1; index >= 0; index--) {
-							IPrinterViewMargin margin = margins[index];
-							IUIElement marginContent = margin.VisualElement;
-							if (marginContent != null) {
-								Rectangle? marginBounds = null;
-								switch (margin.Placement) {
-									case PrinterViewMarginPlacement.Bottom:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Bottom - bottomOffset - marginContent.DesiredSize.Height, Math.Max(0, bounds.Width - startOffset - endOffset), Math.Max(0, marginContent.DesiredSize.Height));
-										bottomOffset += marginContent.DesiredSize.Height;
-										break;
-									case PrinterViewMarginPlacement.Left:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Y + topOffset, Math.Max(0, marginContent.DesiredSize.Width), Math.Max(0, bounds.Height - topOffset - bottomOffset));
-										startOffset += marginContent.DesiredSize.Width;
-										break;
-									case PrinterViewMarginPlacement.Right:
-										marginBounds = new Rectangle(bounds.Right - endOffset - marginContent.DesiredSize.Width, bounds.Y + topOffset, Math.Max(0, marginContent.DesiredSize.Width), Math.Max(0, bounds.Height - topOffset - bottomOffset));
-										endOffset += marginContent.DesiredSize.Width;
-										break;
-									case PrinterViewMarginPlacement.Top:
-										marginBounds = new Rectangle(bounds.X + startOffset, bounds.Y + topOffset, Math.Max(0, bounds.Width - startOffset - endOffset), Math.Max(0, marginContent.DesiredSize.Height));
-										topOffset += marginContent.DesiredSize.Height;
-										break;
-								}
-
-								// The printer view has arranged the margin where it draws it, the side margins beside the text area
-								if (marginBounds != null)
-									marginBounds = GetArrangedBounds(context, marginContent);
-
-								// If there are margin bounds available, draw it
-								if (marginBounds != null) {
-									Rectangle clipBounds = marginBounds.Value;
-									clipBounds.Intersect(bounds);
-
-									// Setup translation and clipping for the margin's draw method
-									context.PushBounds(marginBounds.Value);
-									context.PushClip(clipBounds);
-
-									// Draw the margin
-									margin.Draw(context);
-
-									// Restore the original bounds and clipping values
-									context.PopClip();
-									context.PopBounds();
-								}
-							}
-						}
-					}
-				}
+				if (!rectangle.HasValue)
+					continue;
+				var clip = rectangle.Value;
+				// Scrollable margins are clipped to the content host, not to the whole view.
+				clip.Intersect(contentBounds);
+				context.PushBounds(rectangle.Value);
+				context.PushClip(clip);
+				editorViewMargin.Draw(context);
+				context.PopClip();
+				context.PopBounds();
 			}
+			return;
 		}
 
-		/// <summary>
-		/// Draws all the adornments registered with the text view.
-		/// </summary>
-		/// <param name="context">The <see cref="TextViewDrawContext"/>.</param>
-		private void DrawAdornments(TextViewDrawContext context) {
-			// When this is null, no adornments are drawn.
-			if (this.textView.ExtensionHost != null) {
-				foreach (var adornment in this.textView.ExtensionHost.Layers)
-					adornment.Draw(context);
+		if (view is not IPrinterView printerView
+		    || printerView.Margins is not { } printerMargins)
+			return;
+
+		var num = 0;
+		var num2 = 0;
+		var num3 = 0;
+		var num4 = 0;
+		var pageBounds = view.ScrollableContentHostBounds;
+		var outerBounds = context.Bounds;
+		pageBounds = new Rectangle(outerBounds.X + pageBounds.X / zoomLevel, outerBounds.Y + pageBounds.Y / zoomLevel, pageBounds.Width / zoomLevel, pageBounds.Height / zoomLevel);
+		for (var i = printerMargins.Count - 1; i >= 0; i--)
+		{
+			// Printer margins have no visibility check; every margin with a visual element is
+			// drawn.
+			var printerViewMargin = printerMargins[i];
+			var visualElement = printerViewMargin.VisualElement;
+			if (visualElement == null)
+				continue;
+
+			Rectangle? rectangle = null;
+			switch (printerViewMargin.Placement)
+			{
+				case PrinterViewMarginPlacement.Left:
+					rectangle = new Rectangle(pageBounds.X + num, pageBounds.Y + num2, Math.Max(0, visualElement.DesiredSize.Width), Math.Max(0, pageBounds.Height - num2 - num4));
+					num += visualElement.DesiredSize.Width;
+					break;
+				case PrinterViewMarginPlacement.Top:
+					rectangle = new Rectangle(pageBounds.X + num, pageBounds.Y + num2, Math.Max(0, pageBounds.Width - num - num3), Math.Max(0, visualElement.DesiredSize.Height));
+					num2 += visualElement.DesiredSize.Height;
+					break;
+				case PrinterViewMarginPlacement.Right:
+					rectangle = new Rectangle(pageBounds.Right - num3 - visualElement.DesiredSize.Width, pageBounds.Y + num2, Math.Max(0, visualElement.DesiredSize.Width), Math.Max(0, pageBounds.Height - num2 - num4));
+					num3 += visualElement.DesiredSize.Width;
+					break;
+				case PrinterViewMarginPlacement.Bottom:
+					rectangle = new Rectangle(pageBounds.X + num, pageBounds.Bottom - num4 - visualElement.DesiredSize.Height, Math.Max(0, pageBounds.Width - num - num3), Math.Max(0, visualElement.DesiredSize.Height));
+					num4 += visualElement.DesiredSize.Height;
+					break;
 			}
-		}
 
-		/// <summary>
-		/// Renders the text view.
-		/// </summary>
-		/// <param name="e">A <see cref="CanvasDrawEventArgs"/> that contains the event data.</param>
-		internal void Render(CanvasDrawEventArgs e) {
-			// Check for required values
-			if (e == null) return;
-
-			textView.ExtensionHost.EnsureLayerOrder();
-
-			// Calculate the TextArea's bounds
-			TextViewDrawContext context = (TextViewDrawContext)e.Context;
-			Rectangle viewportBounds = this.textView.TextAreaViewportBounds;
-			Size textAreaSize = this.textView.TextAreaSize;
-			int zoomLevel = this.textView.ZoomLevel;
-			_ = this.textView.VisibleViewLines;
-
-			// Calculate the x/y offset compensation
-			int xOffset = (context.Bounds.X + ((viewportBounds.X - this.textView.BorderPadding.Left) / zoomLevel)) - viewportBounds.X;
-			int yOffset = (context.Bounds.Y + ((viewportBounds.Y - this.textView.BorderPadding.Top) / zoomLevel)) - viewportBounds.Y;
-			// Only the position is adjusted for zoom. The width and height are the unscaled
-			// TextAreaSize.
-			context.TextAreaBounds = new Rectangle(viewportBounds.X + xOffset, viewportBounds.Y + yOffset, textAreaSize.Width, textAreaSize.Height);
-
-			// Set native rendering flag
-			context.IsNativeRendering = true;
-
-			// Fill the background
-			context.FillRectangle(context.Bounds, context.PlainTextBackground);
-
-			// Draw all the fixed margins for the editor
-			this.DrawFixedMargins(context);
-
-			// Draw all the margins that are scrollable for the editor
-			this.DrawScrollableMargins(context, zoomLevel);
-
-			// Setup clipping on the text area only
-			context.PushBounds(context.TextAreaBounds);
-			// Adornments are limited both to the existing clip and to the text area, so they never
-			// paint over the margins.
-			context.PushClip(Rectangle.Intersect(context.ClipBounds, context.TextAreaBounds));
-
-			// Draw the adornments
-			this.DrawAdornments(context);
-
-			// Remove clipping
+			if (!rectangle.HasValue)
+				continue;
+			var rectangleValue = rectangle.Value;
+			rectangleValue.Intersect(pageBounds);
+			context.PushBounds(rectangle.Value);
+			context.PushClip(rectangleValue);
+			printerViewMargin.Draw(context);
 			context.PopClip();
 			context.PopBounds();
-
-			// Clear native rendering flag
-			context.IsNativeRendering = false;
-
-			// Notify
-			this.textView.OnRendered();
 		}
+	}
 
-		internal static TextViewRenderer defaultInstance;
-		internal static bool HasNoInstance() {
-			return defaultInstance == null;
+	private void DrawRenderers(TextViewDrawContext context)
+	{
+		if (view.IOj() is not { } editorViewRendererCollection)
+			return;
+
+		// The enumerator is disposed in finally so it is released even when a renderer throws.
+		var enumerator = editorViewRendererCollection.KOF().GetEnumerator();
+		try
+		{
+			while (enumerator.MoveNext())
+			{
+				enumerator.Current.Draw(context);
+			}
 		}
-		internal static TextViewRenderer GetInstance() {
-			return defaultInstance;
+		finally
+		{
+			enumerator?.Dispose();
 		}
+	}
+
+	internal void Render(CanvasDrawEventArgs e)
+	{
+		if (e == null)
+			return;
+
+		// Brought up to date before reading the view bounds below.
+		view.pOe().Nkr();
+		var context = (TextViewDrawContext)e.Context;
+		var viewportBounds = view.TextAreaViewportBounds;
+		var textAreaSize = view.TextAreaSize;
+		var zoomLevel = view.ZoomLevel;
+		_ = view.VisibleViewLines;
+		var b = context.Bounds;
+		// The text area origin is the viewport position minus the scroll offset, scaled by zoom;
+		// width and height come unscaled from the text area size.
+		var x = b.X + (viewportBounds.X - view.JOU().Left) / zoomLevel;
+		b = context.Bounds;
+		var y = b.Y + (viewportBounds.Y - view.JOU().Top) / zoomLevel;
+		context.TextAreaBounds = new Rectangle(x, y, textAreaSize.Width, textAreaSize.Height);
+		// The flag is set only for this pass and reset after the renderers finish.
+		context.IsNativeRendering = true;
+		// The whole surface is filled first so gaps between margins show the plain text
+		// background.
+		context.FillRectangle(context.Bounds, context.PlainTextBackground);
+		DrawFixedMargins(context);
+		DrawScrollableMargins(context, zoomLevel);
+		context.PushBounds(context.TextAreaBounds);
+		// Renderers are clipped both to the existing clip and to the text area, so they cannot
+		// paint over the margins drawn before them.
+		context.PushClip(Rectangle.Intersect(context.ClipBounds, context.TextAreaBounds));
+		DrawRenderers(context);
+		context.PopClip();
+		context.PopBounds();
+		context.IsNativeRendering = false;
+		// Raised only after every layer has been drawn.
+		view.OnRendered();
 	}
 }
