@@ -54,10 +54,10 @@ namespace QuaneniaSoftware.Tests.Bars
 			return (IBarControl)popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null);
 		}
 
-		private static Control TopDockArea(Form form)
+		private static Control DockArea(Form form, DockStyle dock)
 		{
 			foreach (Control control in form.Controls)
-				if ((control is BarDockArea) && (control.Dock == DockStyle.Top))
+				if ((control is BarDockArea) && (control.Dock == dock))
 					return control;
 			return null;
 		}
@@ -72,7 +72,7 @@ namespace QuaneniaSoftware.Tests.Bars
 				manager.CommandClick += (sender, e) => clicked = e;
 
 				// The top dock area grows to the docked toolbar, which holds the button.
-				var dockArea = TopDockArea(form);
+				var dockArea = DockArea(form, DockStyle.Top);
 				Assert.True(dockArea.Height >= toolBar.Bounds.Height);
 				var link = toolBar.CommandLinks[0];
 				var point = new Point(link.Bounds.Left + 4, link.Bounds.Top + 3);
@@ -120,7 +120,7 @@ namespace QuaneniaSoftware.Tests.Bars
 			using (var form = CreateHost(out var manager, out var toolBar, left, right))
 			{
 				var rightLink = toolBar.CommandLinks[1];
-				Click(TopDockArea(form), new Point(rightLink.Bounds.Left + 20, rightLink.Bounds.Top + 8));
+				Click(DockArea(form, DockStyle.Top), new Point(rightLink.Bounds.Left + 20, rightLink.Bounds.Top + 8));
 				Assert.False(left.Checked);
 				Assert.True(right.Checked);
 
@@ -161,7 +161,7 @@ namespace QuaneniaSoftware.Tests.Bars
 				// The menu bar takes the first row, so the toolbar and its button lie below it, in the dock area's
 				// client coordinates, and the dock area is as high as both rows.
 				var link = toolBar.CommandLinks[0];
-				var dockArea = TopDockArea(form);
+				var dockArea = DockArea(form, DockStyle.Top);
 				Assert.Equal(1, toolBar.ActualDockedRow);
 				Assert.True(link.Bounds.Top >= toolBar.Bounds.Top);
 				Assert.True(dockArea.ClientSize.Height >= toolBar.Bounds.Bottom);
@@ -194,10 +194,7 @@ namespace QuaneniaSoftware.Tests.Bars
 				Application.DoEvents();
 
 				// The second row stands beside the first, a row spacing away, and the dock area takes in both.
-				Control dockArea = null;
-				foreach (Control control in form.Controls)
-					if ((control is BarDockArea) && (control.Dock == DockStyle.Left))
-						dockArea = control;
+				Control dockArea = DockArea(form, DockStyle.Left);
 				Assert.Equal(1, toolBars[1].ActualDockedRow);
 				Assert.True(toolBars[1].Bounds.Left > toolBars[0].Bounds.Right);
 				Assert.True(dockArea.ClientSize.Width >= toolBars[1].Bounds.Right);
@@ -296,7 +293,7 @@ namespace QuaneniaSoftware.Tests.Bars
 				BarCommand clicked = null;
 				manager.CommandClick += (sender, e) => clicked = e.Command;
 
-				Click(TopDockArea(form), new Point(menuBar.Bounds.Left + 20, menuBar.Bounds.Top + 8));
+				Click(DockArea(form, DockStyle.Top), new Point(menuBar.Bounds.Left + 20, menuBar.Bounds.Top + 8));
 				Application.DoEvents();
 
 				// The popup menu shows a link to the command of the menu item; a click on it runs the command.
@@ -318,7 +315,7 @@ namespace QuaneniaSoftware.Tests.Bars
 			using (var form = CreateHost(out var manager, out var toolBar, command))
 			{
 				// The options button stands at the toolbar's end; its popup begins with Add or Remove Buttons.
-				Click(TopDockArea(form), new Point(toolBar.Bounds.Right - 4, toolBar.Bounds.Top + toolBar.Bounds.Height / 2));
+				Click(DockArea(form, DockStyle.Top), new Point(toolBar.Bounds.Right - 4, toolBar.Bounds.Top + toolBar.Bounds.Height / 2));
 				var options = ActivePopup();
 				Assert.Equal(3, options.CommandLinks.Count);
 				var addRemove = options.CommandLinks[0];
@@ -349,7 +346,7 @@ namespace QuaneniaSoftware.Tests.Bars
 				Application.DoEvents();
 				Func<int, bool> shown = index => ((IUIElement)toolBar.CommandLinks[index]).Visibility == Visibility.Visible;
 				var ran = toolBar.CommandLinks[1];
-				Click(TopDockArea(form), new Point(ran.Bounds.Left + 10, ran.Bounds.Top + ran.Bounds.Height / 2));
+				Click(DockArea(form, DockStyle.Top), new Point(ran.Bounds.Left + 10, ran.Bounds.Top + ran.Bounds.Height / 2));
 
 				// The button just run stays; those never run go from the end until the toolbar fits.
 				form.ClientSize = new Size(130, 200);
