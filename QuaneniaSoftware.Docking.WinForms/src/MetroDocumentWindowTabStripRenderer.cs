@@ -485,13 +485,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Resets the <see cref="TabStripTabHotBackgroundFill" /> property to its default value.</summary>
 		public virtual void ResetTabStripTabHotBackgroundFill()
 		{
-			// A non-null default goes through the property setter. A null default clears the fill
-			// here, with the same event wiring and change notification.
-			BackgroundFill fill = this.CreateDefaultTabStripTabHotBackgroundFill();
-			if (fill != null)
-				this.TabStripTabHotBackgroundFill = fill;
-			else
-				this.ClearFill(ref this.m_tabStripTabHotBackgroundFill);
+			// The default may be null, which the setter refuses, so the field is set directly.
+			this.SetFill(ref this.m_tabStripTabHotBackgroundFill, this.CreateDefaultTabStripTabHotBackgroundFill());
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabHotBackgroundFill" /> property should be serialized by a designer.</summary>
@@ -531,11 +526,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Resets the <see cref="TabStripTabSelectedUnfocusedBackgroundFill" /> property to its default value.</summary>
 		public virtual void ResetTabStripTabSelectedUnfocusedBackgroundFill()
 		{
-			BackgroundFill fill = this.CreateDefaultTabStripTabSelectedUnfocusedBackgroundFill();
-			if (fill != null)
-				this.TabStripTabSelectedUnfocusedBackgroundFill = fill;
-			else
-				this.ClearFill(ref this.m_tabStripTabSelectedUnfocusedBackgroundFill);
+			this.SetFill(ref this.m_tabStripTabSelectedUnfocusedBackgroundFill, this.CreateDefaultTabStripTabSelectedUnfocusedBackgroundFill());
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabSelectedUnfocusedBackgroundFill" /> property should be serialized by a designer.</summary>

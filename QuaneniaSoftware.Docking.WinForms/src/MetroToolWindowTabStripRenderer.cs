@@ -265,13 +265,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// <summary>Resets the <see cref="TabStripTabHotBackgroundFill" /> property to its default value.</summary>
 		public virtual void ResetTabStripTabHotBackgroundFill()
 		{
-			// A non-null default goes through the setter, so the event wiring and notification
-			// apply to the default fill too. An empty default clears the fill.
-			BackgroundFill defaultFill = this.CreateDefaultTabStripTabHotBackgroundFill();
-			if (defaultFill != null)
-				this.TabStripTabHotBackgroundFill = defaultFill;
-			else
-				this.ClearFill(ref this.m_tabStripTabHotBackgroundFill);
+			// The default may be null, which the setter refuses, so the field is set directly.
+			this.SetFill(ref this.m_tabStripTabHotBackgroundFill, this.CreateDefaultTabStripTabHotBackgroundFill());
 		}
 
 		/// <summary>Determines if the <see cref="TabStripTabHotBackgroundFill" /> property should be serialized by a designer.</summary>

@@ -898,15 +898,20 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		}
 
 		/// <summary>
-		/// Unhooks and clears a fill whose default is <see langword="null"/>, which its property setter refuses, and
-		/// notifies the change. A fill that is already <see langword="null"/> is left as it is.
+		/// Sets the field of a fill as its property setter does, but also to <see langword="null"/>, which a fill whose
+		/// default is <see langword="null"/> is reset to and its setter refuses: the old fill is unhooked, the new one
+		/// hooked, and the change notified. The same fill again changes nothing.
 		/// </summary>
 		/// <param name="fill">The field that holds the fill.</param>
-		internal void ClearFill(ref BackgroundFill fill) {
-			if (fill == null)
+		/// <param name="value">The new fill, or <see langword="null"/>.</param>
+		internal void SetFill(ref BackgroundFill fill, BackgroundFill value) {
+			if (fill == value)
 				return;
-			fill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
-			fill = null;
+			if (fill != null)
+				fill.PropertyChanged -= new EventHandler(this.NotifyPropertyChanged);
+			fill = value;
+			if (fill != null)
+				fill.PropertyChanged += new EventHandler(this.NotifyPropertyChanged);
 			this.OnPropertyChanged(EventArgs.Empty);
 		}
 
@@ -1811,11 +1816,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 		/// Resets the <see cref="TabStripTabSelectedBackgroundFill"/> property to its default value.
 		/// </summary>
 		public virtual void ResetTabStripTabSelectedBackgroundFill() {
-			var fill = this.CreateDefaultTabStripTabSelectedBackgroundFill();
-			if (fill != null)
-				this.TabStripTabSelectedBackgroundFill = fill;
-			else
-				this.ClearFill(ref _tabStripTabSelectedBackgroundFill);
+			this.SetFill(ref _tabStripTabSelectedBackgroundFill, this.CreateDefaultTabStripTabSelectedBackgroundFill());
 		}
 
 		/// <summary>
