@@ -398,14 +398,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
         private void PositionAndResize()
         {
             // Calculate sizes
-            var borderGuideImage = this.GetImage(DockStyle.Left, false, this.OuterGuide, false, colorScheme, DpiScaleFactor);
-            // 40x40 matches the unscaled button size used by GetImage.
-            var borderGuideSize = borderGuideImage?.Size ?? new Size(40, 40);
-            var verticalGuideSize = new Size(borderGuideSize.Width, borderGuideSize.Height);
+            // Every button is the 40x40 bitmap of GetImage, scaled by the DPI factor.
+            var buttonSize = DpiHelper.ScaleSize(new Size(40, 40), DpiScaleFactor);
+            var verticalGuideSize = new Size(buttonSize.Width, buttonSize.Height);
             // Vertical and horizontal sizes are the same image size with width and height swapped,
             // so non-square buttons would rotate between the side arms and the top and bottom
             // arms.
-            var horizontalGuideSize = new Size(borderGuideSize.Height, borderGuideSize.Width);
+            var horizontalGuideSize = new Size(buttonSize.Height, buttonSize.Width);
 
             Size size;
             Point location;
@@ -453,9 +452,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
             }
             else
             {
-                var centerGuideImage = this.GetImage(DockStyle.Fill, false, false, false, colorScheme, DpiScaleFactor);
-                var centerGuideSize = centerGuideImage?.Size ?? new Size(40, 40);
-
                 this.enableAttachInGuide = ((this.guideTypes & DockGuideTypes.Attach) == DockGuideTypes.Attach);
                 this.enableLeftInGuide = ((this.guideTypes & DockGuideTypes.LeftInner) == DockGuideTypes.LeftInner);
                 this.enableTopInGuide = ((this.guideTypes & DockGuideTypes.TopInner) == DockGuideTypes.TopInner);
@@ -468,7 +464,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                 this.imageRightOutRect = new Rectangle(new Point(this.imageTopOutRect.Right, this.imageLeftOutRect.Top), verticalGuideSize);
                 this.imageBottomOutRect = new Rectangle(new Point(this.imageTopOutRect.Left, this.imageLeftOutRect.Bottom), horizontalGuideSize);
                 size = new Size(this.imageRightOutRect.Right, this.imageBottomOutRect.Bottom);
-                this.imageCenterRect = new Rectangle(new Point((size.Width - centerGuideSize.Width) / 2, (size.Height - centerGuideSize.Height) / 2), centerGuideSize);
+                this.imageCenterRect = new Rectangle(new Point((size.Width - buttonSize.Width) / 2, (size.Height - buttonSize.Height) / 2), buttonSize);
 
                 // Set the position
                 location = new Point(this.screenBounds.Left + ((this.screenBounds.Width - size.Width) / 2), this.screenBounds.Top + ((this.screenBounds.Height - size.Height) / 2));
