@@ -622,7 +622,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 			}
 
 			// Test whether in the middle and too small to attach to
-			innerClientBounds.Inflate(-25, -25);
+			innerClientBounds.Inflate(-DockManager.DefaultDockContainerDockTolerance, -DockManager.DefaultDockContainerDockTolerance);
 			if ((innerClientBounds.Width <= 0) || (innerClientBounds.Height <= 0))
 				return DockStyle.None;
 			if (innerClientBounds.Contains(point))
