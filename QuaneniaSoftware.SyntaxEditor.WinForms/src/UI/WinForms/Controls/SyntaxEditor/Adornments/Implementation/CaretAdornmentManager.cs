@@ -18,8 +18,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 		private List<IAdornment> caretAdornments;
 		private bool isCaretVisible;
 		/// <summary>
-		/// Index into the current range collection of the primary range, then of its caret
-		/// adornment once carets are placed (-1 if not shown); it picks the full-strength caret.
+		/// Index of the primary range's caret adornment among the carets placed (-1 if not shown);
+		/// it picks the full-strength caret.
 		/// </summary>
 		private int primaryIndex;
 
@@ -189,7 +189,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 									break;
 
 								Rectangle caretBounds = caretInfo.GetCaretBounds(viewLine, position);
-								if (rangeIndex == primaryIndex)
+								if (rangeIndex == ranges.PrimaryIndex)
 									primaryCaretIndex = caretIndex;
 								IAdornment adornment = GetCaretAdornment(caretInfo, caretIndex++);
 								// Caret bounds are relative to the line, so the line's top is
@@ -280,7 +280,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.Implemen
 					ITextPositionRangeCollection ranges = (position.HasValue)
 						? TextPositionRange.CreateCollection(new TextPositionRange[] { new TextPositionRange(position.Value) }, 0)
 						: view.Selection.Ranges;
-					primaryIndex = ranges.PrimaryIndex;
 					UpdateCaretAdornments(ranges, viewLines);
 				}
 			}
