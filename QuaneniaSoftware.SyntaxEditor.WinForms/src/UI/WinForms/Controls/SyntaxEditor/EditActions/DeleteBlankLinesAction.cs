@@ -163,7 +163,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 					foreach (QuaneniaSoftware.Text.TextRange textRange in textRangeList)
 					{
 						if (bufferReader.Offset < textRange.StartOffset)
-							bufferReader = currentSnapshot.GetReader(textRange.StartOffset).BufferReader;
+							bufferReader.Offset = textRange.StartOffset;
 						DeleteBlankLines(bufferReader, textRange, textChange);
 					}
 					// Nothing blank was found, so no change is applied and the selection is left
