@@ -368,11 +368,11 @@ public class SearchResultHighlightTagger : CollectionTagger<IClassificationTag> 
                 }
             }
 
-            if (searchResults != null) {
+            if ((searchResults != null) && (this.view != null)) {
                 foreach (var searchResult in searchResults) {
                     // Results from an older snapshot are skipped, so a search that finished after
                     // an edit adds nothing.
-                    if ((this.view != null) && (searchResult != null) && !searchResult.FindSnapshotRange.IsDeleted && (searchResult.FindSnapshotRange.Snapshot == this.view.CurrentSnapshot)) {
+                    if ((searchResult != null) && !searchResult.FindSnapshotRange.IsDeleted && (searchResult.FindSnapshotRange.Snapshot == this.view.CurrentSnapshot)) {
                         // Zero-length matches are dropped below, so empty matches never get a tag.
                         var resultRange = searchResult.FindSnapshotRange.TranslateTo(this.view.CurrentSnapshot, TextRangeTrackingModes.DeleteWhenZeroLength | TextRangeTrackingModes.ExpandBothEdges);
                         if (!resultRange.IsZeroLength)
