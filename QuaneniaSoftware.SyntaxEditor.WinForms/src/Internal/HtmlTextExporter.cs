@@ -159,30 +159,20 @@ internal abstract class HtmlTextExporter : TextExporterBase, IHtmlTextExporter, 
     // code, giving a valid class name.
     if (!string.IsNullOrEmpty(key))
     {
-      System.Text.StringBuilder selectorBuilder = new System.Text.StringBuilder();
       System.Text.StringBuilder classNameBuilder = new System.Text.StringBuilder();
       for (int index = 0; index < key.Length; ++index)
       {
         char c = key[index];
         if (c >= 'A' && c <= 'Z' || c >= 'a' && c <= 'z' || c >= '0' && c <= '9' || c == '-')
-        {
-          selectorBuilder.Append(c);
           classNameBuilder.Append(c);
-        }
         else
-        {
-          selectorBuilder.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
           classNameBuilder.Append("_" + ((int) c).ToString("x4", (IFormatProvider) CultureInfo.InvariantCulture));
-        }
       }
-      // The first form becomes a style sheet selector and the second is written into span class
-      // attributes. The entry is keyed by style, so a later key with the same style overwrites it.
-      cssClasses[highlightingStyle] = new string[2]
-      {
-        selectorBuilder.ToString(),
-        classNameBuilder.ToString()
-      };
-      return classNameBuilder.ToString();
+      // The same name serves as the style sheet selector and in span class attributes. The entry is
+      // keyed by style, so a later key with the same style overwrites it.
+      string className = classNameBuilder.ToString();
+      cssClasses[highlightingStyle] = new string[2] { className, className };
+      return className;
     }
     return (string) null;
   }
