@@ -76,10 +76,6 @@ namespace QuaneniaSoftware.Text.Parsing.LLParser.Debugging.Implementation
 			// Paused.
 			this.Mode = DebuggerMode.Running;
 			this.state.GetSession().Run(this);
-			if (this.state.ParserState != null)
-			{
-				bool isAtEnd = this.state.ParserState.TokenReader.IsAtEnd;
-			}
 		}
 
 		/// <summary>
