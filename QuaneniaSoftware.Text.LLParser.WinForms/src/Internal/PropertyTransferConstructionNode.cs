@@ -228,7 +228,7 @@ namespace QuaneniaSoftware.Internal {
 		private void ProcessAsFlagsEnum(TAstNode targetAstNode, IAstNodeMatchCollection matches) {
 			// The accumulated bits are ORed into the existing property value, so matches can add
 			// flags but never clear any.
-			int? newValue = null;
+			long? newValue = null;
 
 			// Find a collection of IAstNode instances by starting with all matches that that are created by the ITreeConstructionNode
 			foreach (ITreeConstructionNode node in this.children) {
@@ -260,10 +260,8 @@ namespace QuaneniaSoftware.Internal {
 										// exactly, or be a numeric string equal to a defined
 										// value, to be accepted.
 										if (Enum.IsDefined(typeof(TProperty), childNode.Value)) {
-											// The unboxing casts to int here and below require the
-											// enum's underlying type to be int, and any other
-											// underlying type throws InvalidCastException.
-											int result = (int)Enum.Parse(typeof(TProperty), childNode.Value, true);
+											// The value is widened to a long, which holds any underlying type.
+											long result = Convert.ToInt64(Enum.Parse(typeof(TProperty), childNode.Value, true));
 											if (newValue != null)
 												newValue = newValue | result;
 											else
@@ -275,7 +273,7 @@ namespace QuaneniaSoftware.Internal {
 						} else if (astNode.Value != null) {
 							if (Enum.IsDefined(typeof(TProperty), astNode.Value)) {
 								// Match a single value
-								int result = (int)Enum.Parse(typeof(TProperty), astNode.Value, true);
+								long result = Convert.ToInt64(Enum.Parse(typeof(TProperty), astNode.Value, true));
 								if (newValue != null)
 									newValue = newValue | result;
 								else
@@ -289,7 +287,7 @@ namespace QuaneniaSoftware.Internal {
 			// Apply new value?
 			if (newValue != null) {
 				// OR (apply new value to existing value)
-				TProperty value = (TProperty)(Object)((int)(Object)valueGetterDelegate(targetAstNode) | (int)newValue);
+				TProperty value = (TProperty)Enum.ToObject(typeof(TProperty), Convert.ToInt64(valueGetterDelegate(targetAstNode)) | (long)newValue);
 
 				// Set the property value
 				valueSetterDelegate(targetAstNode, value);

@@ -77,6 +77,7 @@ namespace QuaneniaSoftware.Tests.LLParser
 					.SetProperty(a => a.Name, Grammar.AstFrom("name"))
 					.SetProperty(a => a.Letter, Grammar.AstFrom("name"))
 					.SetProperty(a => a.Letters, Grammar.AstFrom("name"))
+					.AppendToProperty(a => a.Letters, Grammar.AstFrom("name"))
 					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"))
 					.AppendToProperty(a => a.Text, Grammar.AstFrom("name"))
 					.AddToCollectionProperty(a => a.Operands, Grammar.AstFrom("first"), Grammar.AstChildrenFrom("more"))
