@@ -568,20 +568,20 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
     private static void ProcessDefaultToken(FormatState ctx, IToken token) {
       switch (token.Id) {
-        case 13013: {
+        case JavaScriptTokenId.Colon: {
             if (ctx.GetIndentStack().Count > 0) {
               ctx.GetIndentStack()[0].SetActive(true);
             }
             break;
           }
-        case 13014: {
+        case JavaScriptTokenId.SemiColon: {
             if (ctx.GetIndentStack().Count > 0) {
               ctx.GetIndentStack()[0].SetActive(false);
             }
             break;
           }
-        case 13037:
-        case 13043: {
+        case JavaScriptTokenId.KeywordCase:
+        case JavaScriptTokenId.KeywordDefault: {
             // A new case or default label ends the unbraced body of the one before it, so that
             // body's ImpliedOpen is popped before the label is indented.
             if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.ImpliedOpen) {
@@ -590,7 +590,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
             }
             break;
           }
-        case 13063: {
+        case JavaScriptTokenId.KeywordSwitch: {
             var entry = new IndentEntry();
             entry.SetKind(IndentKind.Switch);
             ctx.GetIndentStack().Insert(0, entry);
@@ -632,8 +632,8 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       }
 
       switch (token.Id) {
-        case 13037:
-        case 13043: {
+        case JavaScriptTokenId.KeywordCase:
+        case JavaScriptTokenId.KeywordDefault: {
             // A label opens an implied body only when it sits directly in a switch body and is not
             // followed by a block of its own; a braced case body is indented by its own brace
             // instead.
@@ -715,24 +715,24 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 
       if (JavaScriptTokenId.IsKeywordClassificationType(prevType)) {
         switch (prevType) {
-          case 13036:
-          case 13042:
-          case 13043:
-          case 13049:
-          case 13059:
-          case 13064:
-          case 13066:
+          case JavaScriptTokenId.KeywordBreak:
+          case JavaScriptTokenId.KeywordDebugger:
+          case JavaScriptTokenId.KeywordDefault:
+          case JavaScriptTokenId.KeywordFalse:
+          case JavaScriptTokenId.KeywordNull:
+          case JavaScriptTokenId.KeywordThis:
+          case JavaScriptTokenId.KeywordTrue:
             {
               switch (newType) {
-                case 13001:
-                case 13005:
-                case 13006:
-                case 13007:
-                case 13008:
-                case 13009:
-                case 13012:
-                case 13013:
-                case 13014:
+                case JavaScriptTokenId.LineTerminator:
+                case JavaScriptTokenId.OpenSquareBrace:
+                case JavaScriptTokenId.CloseSquareBrace:
+                case JavaScriptTokenId.OpenParenthesis:
+                case JavaScriptTokenId.CloseParenthesis:
+                case JavaScriptTokenId.Dot:
+                case JavaScriptTokenId.Comma:
+                case JavaScriptTokenId.Colon:
+                case JavaScriptTokenId.SemiColon:
                   break;
                 default:
                   text = " ";
@@ -740,7 +740,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
               }
               break;
             }
-          case 13090:
+          case JavaScriptTokenId.OperatorSubtraction:
             {
               // No space is inserted between this keyword and a number that follows it.
               if (JavaScriptTokenId.IsNumberClassificationType(newType))
@@ -756,10 +756,10 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       }
       else if (JavaScriptTokenId.IsOperatorClassificationType(prevType)) {
         switch (prevType) {
-          case 13095:
-          case 13096:
-          case 13103:
-          case 13104:
+          case JavaScriptTokenId.OperatorIncrement:
+          case JavaScriptTokenId.OperatorDecrement:
+          case JavaScriptTokenId.OperatorNegation:
+          case JavaScriptTokenId.OperatorOnesComplement:
             break;
           default: {
               text = " ";
@@ -769,29 +769,29 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       }
       else {
         switch (prevType) {
-          case 13005:
-          case 13007:
-          case 13009:
+          case JavaScriptTokenId.OpenSquareBrace:
+          case JavaScriptTokenId.OpenParenthesis:
+          case JavaScriptTokenId.Dot:
             break;
-          case 13012:
-          case 13014:
-          case 13015:
+          case JavaScriptTokenId.Comma:
+          case JavaScriptTokenId.SemiColon:
+          case JavaScriptTokenId.QuestionMark:
             text = " ";
             break;
-          case 13006:
-          case 13008:
+          case JavaScriptTokenId.CloseSquareBrace:
+          case JavaScriptTokenId.CloseParenthesis:
             {
               switch (newType) {
-                case 13001:
-                case 13005:
-                case 13006:
-                case 13007:
-                case 13008:
-                case 13009:
-                case 13012:
-                case 13014:
-                case 13095:
-                case 13096:
+                case JavaScriptTokenId.LineTerminator:
+                case JavaScriptTokenId.OpenSquareBrace:
+                case JavaScriptTokenId.CloseSquareBrace:
+                case JavaScriptTokenId.OpenParenthesis:
+                case JavaScriptTokenId.CloseParenthesis:
+                case JavaScriptTokenId.Dot:
+                case JavaScriptTokenId.Comma:
+                case JavaScriptTokenId.SemiColon:
+                case JavaScriptTokenId.OperatorIncrement:
+                case JavaScriptTokenId.OperatorDecrement:
                   break;
                 default:
                   text = " ";
@@ -799,30 +799,30 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
               }
               break;
             }
-          case 13023:
-          case 13025:
-          case 13026:
-          case 13030:
-          case 13031:
-          case 13032:
-          case 13034:
+          case JavaScriptTokenId.LiteralDecimalInteger:
+          case JavaScriptTokenId.LiteralDoubleQuoteString:
+          case JavaScriptTokenId.LiteralHexadecimalInteger:
+          case JavaScriptTokenId.LiteralReal:
+          case JavaScriptTokenId.LiteralRegularExpression:
+          case JavaScriptTokenId.LiteralSingleQuoteString:
+          case JavaScriptTokenId.Identifier:
             {
               switch (newType) {
-                case 13013:
-                case 13015:
-                case 13081:
-                case 13082:
+                case JavaScriptTokenId.Colon:
+                case JavaScriptTokenId.QuestionMark:
+                case JavaScriptTokenId.OperatorLessThan:
+                case JavaScriptTokenId.OperatorGreaterThan:
                   return;
-                case 13001:
-                case 13005:
-                case 13006:
-                case 13007:
-                case 13008:
-                case 13009:
-                case 13012:
-                case 13014:
-                case 13095:
-                case 13096:
+                case JavaScriptTokenId.LineTerminator:
+                case JavaScriptTokenId.OpenSquareBrace:
+                case JavaScriptTokenId.CloseSquareBrace:
+                case JavaScriptTokenId.OpenParenthesis:
+                case JavaScriptTokenId.CloseParenthesis:
+                case JavaScriptTokenId.Dot:
+                case JavaScriptTokenId.Comma:
+                case JavaScriptTokenId.SemiColon:
+                case JavaScriptTokenId.OperatorIncrement:
+                case JavaScriptTokenId.OperatorDecrement:
                   break;
                 default:
                   text = " ";
@@ -848,16 +848,16 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         int[] statementContainerNodeTypes = null;
 
         switch (ctx.GetPreviousTokenId().Value) {
-          case 13008:
-            statementContainerNodeTypes = new int[] { 13025, 13026, 13027, 13034, 13069, 13068 };
+          case JavaScriptTokenId.CloseParenthesis:
+            statementContainerNodeTypes = new int[] { JavaScriptAstNodeId.ForInStatement, JavaScriptAstNodeId.ForOfStatement, JavaScriptAstNodeId.ForStatement, JavaScriptAstNodeId.IfStatement, JavaScriptAstNodeId.WithStatement, JavaScriptAstNodeId.WhileStatement };
             break;
 
-          case 13045:
-            statementContainerNodeTypes = new int[] { 13019 };
+          case JavaScriptTokenId.KeywordDo:
+            statementContainerNodeTypes = new int[] { JavaScriptAstNodeId.DoStatement };
             break;
 
-          case 13046:
-            statementContainerNodeTypes = new int[] { 13034 };
+          case JavaScriptTokenId.KeywordElse:
+            statementContainerNodeTypes = new int[] { JavaScriptAstNodeId.IfStatement };
             break;
         }
 
@@ -876,20 +876,20 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
 
             if (statement != null && node != null && statementContainerNodeTypes.Contains(node.Id)) {
               switch (node.Id) {
-                case 13019:
+                case JavaScriptAstNodeId.DoStatement:
                   return (((DoStatement)node).ChildStatement == statement);
-                case 13025:
+                case JavaScriptAstNodeId.ForInStatement:
                   return (((ForInStatement)node).ChildStatement == statement);
-                case 13026:
+                case JavaScriptAstNodeId.ForOfStatement:
                   return (((ForOfStatement)node).ChildStatement == statement);
-                case 13027:
+                case JavaScriptAstNodeId.ForStatement:
                   return (((ForStatement)node).ChildStatement == statement);
-                case 13034:
+                case JavaScriptAstNodeId.IfStatement:
                   var ifStatement = (IfStatement)node;
                   return ((ifStatement.TrueStatement == statement) || (ifStatement.FalseStatement == statement));
-                case 13069:
+                case JavaScriptAstNodeId.WithStatement:
                   return (((WithStatement)node).ChildStatement == statement);
-                case 13068:
+                case JavaScriptAstNodeId.WhileStatement:
                   return (((WhileStatement)node).ChildStatement == statement);
               }
             }
@@ -908,7 +908,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
       // Whitespace and line terminators are skipped, so the peek yields the next significant
       // token; the offset is restored afterward so the main loop is unaffected.
       ctx.GoToNextToken(delegate(IToken t) {
-        return (t != null) && (t.Id != 13000) && (t.Id != 13001); 
+        return (t != null) && (t.Id != JavaScriptTokenId.Whitespace) && (t.Id != JavaScriptTokenId.LineTerminator); 
       });
       IToken token = ctx.Token;
       ctx.Offset = offset;
@@ -930,27 +930,27 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         // Read the next token
         for (IToken token = ctx.ReadToken(); token != null; token = ctx.ReadToken()) {
           switch (token.Id) {
-            case 13000:
-            case 13001:
-            case 13009:
-            case 13018:
-            case 13019:
-            case 13023:
-            case 13025:
-            case 13026:
-            case 13030:
-            case 13031:
-            case 13032:
-            case 13034:
+            case JavaScriptTokenId.Whitespace:
+            case JavaScriptTokenId.LineTerminator:
+            case JavaScriptTokenId.Dot:
+            case JavaScriptTokenId.CommentSingleLine:
+            case JavaScriptTokenId.CommentMultiLine:
+            case JavaScriptTokenId.LiteralDecimalInteger:
+            case JavaScriptTokenId.LiteralDoubleQuoteString:
+            case JavaScriptTokenId.LiteralHexadecimalInteger:
+            case JavaScriptTokenId.LiteralReal:
+            case JavaScriptTokenId.LiteralRegularExpression:
+            case JavaScriptTokenId.LiteralSingleQuoteString:
+            case JavaScriptTokenId.Identifier:
               continue;
-            case 13013:
+            case JavaScriptTokenId.Colon:
               // A second token of this kind before any opening brace means the label is not
               // directly followed by a block.
               if (hasOccurred)
                 return false;
               hasOccurred = true;
               continue;
-            case 13003:
+            case JavaScriptTokenId.OpenCurlyBrace:
               return hasOccurred;
             default:
               return false;
@@ -970,14 +970,14 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
     private static bool IsPendingIndentToken(FormatState ctx, int nonWhitespaceId) {
       // After this token, the pending indent follows the innermost brace's active flag, which is
       // set and cleared by the tokens handled in ProcessDefaultToken.
-      if (nonWhitespaceId == 13012) {
+      if (nonWhitespaceId == JavaScriptTokenId.Comma) {
         if (ctx.GetIndentStack().Count > 0 && ctx.GetIndentStack()[0].GetKind() == IndentKind.Open)
           return ctx.GetIndentStack()[0].IsActive();
       }
 
       switch (nonWhitespaceId) {
-        case 13013:
-        case 13014:
+        case JavaScriptTokenId.Colon:
+        case JavaScriptTokenId.SemiColon:
           return true;
       }
 
