@@ -231,7 +231,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation {
         if (GetReader() != null) {
           // The document start or an offset directly after a line break counts as line start; any
           // other start offset is treated as mid-line until a line terminator is read.
-          bool startsLine = (GetReader().Offset == 0) || (GetReader().Snapshot[GetReader().Offset - 1] == '\n');
+          bool startsLine = GetReader().IsAtSnapshotLineStart;
           SetAtLineStart(startsLine);
           SetPendingIndent(startsLine);
         }

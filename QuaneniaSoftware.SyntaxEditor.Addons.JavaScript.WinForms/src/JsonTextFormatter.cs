@@ -71,7 +71,7 @@ namespace QuaneniaSoftware.Text.Languages.JavaScript.Implementation
 				worker = new FormatContext(change, range);
 				// A range that starts a line takes the line break before it as pending whitespace,
 				// so its first token is indented as on a new line.
-				if ((range.StartOffset > 0) && (snapshot[range.StartOffset - 1] == '\n'))
+				if ((range.StartOffset > 0) && worker.GetReader().IsAtSnapshotLineStart)
 				{
 					worker.SetPendingOffset(range.StartOffset - 1);
 					worker.SetNeedsNewLine(true);
