@@ -130,7 +130,6 @@ namespace QuaneniaSoftware.Internal {
 					// When the editor supplies a position, a single caret is drawn there in place
 					// of the view's selection carets.
 					ITextPositionRangeCollection ranges = position.HasValue ? TextPositionRange.CreateCollection(new TextPositionRange[] { new TextPositionRange(position.Value) }, 0) : view.Selection.Ranges;
-					this.primaryIndex = ranges.PrimaryIndex;
 					this.UpdateCaretPositions(ranges, lines);
 				}
 			}

@@ -30,7 +30,7 @@ namespace QuaneniaSoftware.Internal {
 		// Fields
 		private List<IAdornment> lastAdornments;
 		private bool isShowing;
-		private int lastPrimaryRangeIndex;
+		private int lastPrimaryAdornmentIndex;
 
 		#region GetAdornment
 
@@ -128,7 +128,7 @@ namespace QuaneniaSoftware.Internal {
 				for (int index = lastAdornments.Count - 1; index >= 0; index--) {
 					var element = lastAdornments[index].VisualElement as CaretAdornmentManager.CaretElement;
 					if (element != null)
-						element.Opacity = ((index == this.lastPrimaryRangeIndex ? 1d : 0.4d) * this.GetOpacity(parentView));
+						element.Opacity = ((index == this.lastPrimaryAdornmentIndex ? 1d : 0.4d) * this.GetOpacity(parentView));
 				}
 			}
 		}
@@ -230,7 +230,7 @@ namespace QuaneniaSoftware.Internal {
 									break;
 
 								Rectangle columnBounds = caretLayer.Np1(viewLine, normalizedRangePosition);
-								if (rangeIndex == this.lastPrimaryRangeIndex)
+								if (rangeIndex == rangeCollection.PrimaryIndex)
 									primaryAdornmentIndex = adornmentCount;
 								var adornment = this.GetAdornment(caretLayer, adornmentCount++);
 								// Np1 gives bounds relative to the view line, so the line's text Y
@@ -261,9 +261,9 @@ namespace QuaneniaSoftware.Internal {
 			}
 
 			// Cleanup runs before the opacity update so that only adornments still in use are
-			// refreshed, including the primary one at lastPrimaryRangeIndex.
+			// refreshed, including the primary one at lastPrimaryAdornmentIndex.
 			this.InternalCleanAdornments(adornmentCount);
-			this.lastPrimaryRangeIndex = primaryAdornmentIndex;
+			this.lastPrimaryAdornmentIndex = primaryAdornmentIndex;
 			this.InternalUpdateDisplay(this.View.SyntaxEditor.T89());
 		}
 		#endregion
@@ -310,9 +310,6 @@ namespace QuaneniaSoftware.Internal {
 				? TextPositionRange.CreateCollection(new TextPositionRange[] { new TextPositionRange(caretPosition.Value) }, 0)
 				: view.Selection.Ranges);
 
-			// Stored before UpdateDisplay, because that method's final opacity pass reads it to
-			// pick the full-strength caret.
-			lastPrimaryRangeIndex = ranges.PrimaryIndex;
 			this.UpdateDisplay(ranges, visibleViewLines);
 		}
 		#endregion
