@@ -94,8 +94,8 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 			// it.
 			if (selectedMode != null)
 			{
-				Hashtable selectedModeMap = (Hashtable)keyboardShortcutMap[selectedMode];
-				if (selectedModeMap != null && selectedModeMap[key] != null)
+				Hashtable chordKeyMap = (Hashtable)keyboardShortcutMap[selectedMode];
+				if (chordKeyMap != null && chordKeyMap[key] != null)
 				{
 					BarKeyTypedEventArgs e = new BarKeyTypedEventArgs(key, Keys.None, null);
 					OnKeyTyped(e);
@@ -109,8 +109,8 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 					return false;
 				}
 			}
-			Hashtable defaultScopeMap = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
-			if (defaultScopeMap != null && defaultScopeMap[key] != null)
+			Hashtable defaultChordKeyMap = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
+			if (defaultChordKeyMap != null && defaultChordKeyMap[key] != null)
 			{
 				BarKeyTypedEventArgs e2 = new BarKeyTypedEventArgs(key, Keys.None, null);
 				OnKeyTyped(e2);
@@ -126,12 +126,12 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 		// scopes runs the selectedMode command.
 		if (selectedMode != null)
 		{
-			Hashtable selectedModeMap = (Hashtable)keyboardShortcutMap[selectedMode];
-			if (selectedModeMap != null)
+			Hashtable chordKeyMap = (Hashtable)keyboardShortcutMap[selectedMode];
+			if (chordKeyMap != null)
 			{
 				// The inner table is keyed by lastKeyDown, which is None for a single-key shortcut. The
 				// same lookup therefore serves both plain shortcuts and the second key of a chord.
-				Hashtable keyMap = (Hashtable)selectedModeMap[lastKeyDown];
+				Hashtable keyMap = (Hashtable)chordKeyMap[lastKeyDown];
 				if (keyMap != null)
 				{
 					BarCommand barCommand = (BarCommand)keyMap[key];
@@ -172,10 +172,10 @@ public partial class BarManager : Component, ICommandTarget, ISupportInitialize,
 				}
 			}
 		}
-		Hashtable defaultMap = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
-		if (defaultMap != null)
+		Hashtable defaultScopeChordKeyMap = (Hashtable)keyboardShortcutMap[ResourceStrings.GetString(7140)];
+		if (defaultScopeChordKeyMap != null)
 		{
-			Hashtable defaultKeyMap = (Hashtable)defaultMap[lastKeyDown];
+			Hashtable defaultKeyMap = (Hashtable)defaultScopeChordKeyMap[lastKeyDown];
 			if (defaultKeyMap != null)
 			{
 				BarCommand barCommand = (BarCommand)defaultKeyMap[key];
