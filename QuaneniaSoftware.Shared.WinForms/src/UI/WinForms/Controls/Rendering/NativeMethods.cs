@@ -324,7 +324,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Rendering
         {
             public int lbStyle;
             public int lbColor;
-            public int lbHatch;
+            public IntPtr lbHatch;
         }
 
 		public struct SCRIPT_ANALYSIS
