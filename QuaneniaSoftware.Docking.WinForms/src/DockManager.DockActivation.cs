@@ -54,14 +54,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
 					dockContainer.Size = GetDesiredSizeFromDragAction(dockContainer.DesiredContainerSize, dockContainer.Dock);
 
 					this.HostContainerControl.Controls.Add(dockContainer);
-					// Outer docks take the lowest index of the dock range and inner docks the
-					// highest. This decides which side of the existing docked controls the
-					// container sits on.
+					// Outer docks take the highest index of the dock range and inner docks the
+					// lowest. Docked children lay out from the highest index inwards, so this
+					// decides which side of the existing docked controls the container sits on.
 					this.HostContainerControl.Controls.SetChildIndex(
 						dockContainer, 
 						IsValidOuterDockOperationType(dockType) ? 
-							hostControlDockControlIndexRange.Min : 
-							hostControlDockControlIndexRange.Max
+							hostControlDockControlIndexRange.Max : 
+							hostControlDockControlIndexRange.Min
 					);
 					dockContainer.Visible = true;
 

@@ -312,10 +312,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
                 }
 
                 // Fall back and just dock off the main window
-                toolWindow.DockTo(this, this.GetDockOperationTypeFromDockStyle(stateInfo.RootDock, false));
+                toolWindow.DockTo(this, this.GetDockOperationTypeFromDockStyle(stateInfo.RootDock, true));
                 // If no saved neighbour was usable, no container docked outside the window is left,
-                // so it docks outside all the others on its saved root edge: at the highest index of
-                // the host's dock range, where an inner dock operation puts it.
+                // so it docks outside all the others on its saved root edge, as an outer dock does.
                 return;
             }
 

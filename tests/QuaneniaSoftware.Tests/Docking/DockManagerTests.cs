@@ -175,6 +175,26 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
+		public void AToolWindowDockedToAnOuterEdgeGoesOutsideTheWindowsDockedThereAndToAnInnerEdgeInside()
+		{
+			using (MainForm form = ShowMainForm())
+			{
+				DockManager dockManager = form.DockManager;
+				ToolWindowContainer colors = dockManager.ToolWindows["colors"].ToolWindowContainer;
+				ToolWindow output = dockManager.ToolWindows["output"];
+				// Output, docked to the bottom edge after Colors to the left one, runs under Colors.
+				Assert.Equal(colors.Bottom, output.ToolWindowContainer.Top);
+				output.DockTo(dockManager, DockOperationType.LeftOuter);
+				Pump();
+				Assert.Equal(output.ToolWindowContainer.Right, colors.Left);
+				output.DockTo(dockManager, DockOperationType.LeftInner);
+				Pump();
+				Assert.Equal(colors.Right, output.ToolWindowContainer.Left);
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void ToolAndDocumentWindowsFloatInFormsOfTheirOwnAndDockBack()
 		{
 			using (MainForm form = ShowMainForm())
@@ -239,7 +259,7 @@ namespace QuaneniaSoftware.Tests.Docking
 				ClickTitleBarButton(container, DockManager.AutoHideCommand);
 				Assert.Equal(ToolWindowState.DockableInsideHost, colors.State);
 				Assert.Equal(DockStyle.Left, colors.ToolWindowContainer.Dock);
-				// Back where it was in the host's dock order: outside Output, at its full height.
+				// Back where it was in the host's dock order: inside Output, above it.
 				Assert.Equal(colorsBounds, colors.ToolWindowContainer.Bounds);
 				form.Close();
 			}
