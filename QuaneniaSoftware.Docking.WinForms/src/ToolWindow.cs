@@ -900,7 +900,6 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
             if (disposing && this.dockManager != null)
             {
                 var manager = this.dockManager;
-                this.dockManager = null;
 
                 if (this.Active)
                     manager.CloseTabbedMdiWindows(new ToolWindow[] { this }, true, TabbedMdiWindowCloseReason.User);
@@ -908,6 +907,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking
                 if (this.Active)
                     return;
 
+                this.dockManager = null;
                 manager.NotifyToolWindowDisposed(this);
             }
 

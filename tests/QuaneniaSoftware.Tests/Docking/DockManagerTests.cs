@@ -195,6 +195,23 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
+		public void DisposingAnOpenToolWindowClosesItWhileItStillBelongsToItsDockManager()
+		{
+			using (MainForm form = ShowMainForm())
+			{
+				DockManager dockManager = form.DockManager;
+				ToolWindow output = dockManager.ToolWindows["output"];
+				var managers = new List<DockManager>();
+				dockManager.WindowClosing += (sender, e) => managers.Add(e.TabbedMdiWindow.DockManager);
+				dockManager.WindowClosed += (sender, e) => managers.Add(e.TabbedMdiWindow.DockManager);
+				output.Dispose();
+				Assert.Equal(new[] { dockManager, dockManager }, managers);
+				Assert.True(output.IsDisposed);
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void ToolAndDocumentWindowsFloatInFormsOfTheirOwnAndDockBack()
 		{
 			using (MainForm form = ShowMainForm())
