@@ -484,10 +484,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 					this.imageList = value;
 
 					// Update dock containers in the host container control
-					foreach (Control control in this.parentContainer.Controls) {
-						if (control is DockContainer)
-							((DockContainer)control).UpdateImageList();
-					}
+					if (this.parentContainer != null)
+						foreach (Control control in this.parentContainer.Controls) {
+							if (control is DockContainer)
+								((DockContainer)control).UpdateImageList();
+						}
 
 					// Floating forms are not children of the host, so their dock containers are
 					// refreshed separately. Other forms in the collection, and floating forms

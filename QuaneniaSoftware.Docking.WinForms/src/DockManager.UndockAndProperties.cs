@@ -306,12 +306,14 @@
 						// Changing the value refreshes the tab strips of docked containers,
 						// floating containers and tabbed MDI containers so the new drag-over
 						// behaviour takes effect at once; setting the same value does nothing.
-						IEnumerator enumerator = parentContainer.Controls.GetEnumerator();
-						using (enumerator as IDisposable) {
-							while (enumerator.MoveNext()) {
-								object obj = enumerator.Current;
-								if (obj is DockContainer) {
-									((DockContainer)obj).UpdateTabStrip();
+						if (parentContainer != null) {
+							IEnumerator enumerator = parentContainer.Controls.GetEnumerator();
+							using (enumerator as IDisposable) {
+								while (enumerator.MoveNext()) {
+									object obj = enumerator.Current;
+									if (obj is DockContainer) {
+										((DockContainer)obj).UpdateTabStrip();
+									}
 								}
 							}
 						}

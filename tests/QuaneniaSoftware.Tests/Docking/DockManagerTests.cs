@@ -212,6 +212,19 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
+		public void TheImageListAndTheDragOverTabSelectionCanBeSetBeforeTheHostIs()
+		{
+			// A form's designer code can set these before it sets the host.
+			using (var imageList = new ImageList())
+			using (var dockManager = new DockManager())
+			{
+				dockManager.AutoSelectTabOnDragOver = false;
+				dockManager.ImageList = imageList;
+				Assert.Same(imageList, dockManager.ImageList);
+			}
+		}
+
+		[Fact]
 		public void ToolAndDocumentWindowsFloatInFormsOfTheirOwnAndDockBack()
 		{
 			using (MainForm form = ShowMainForm())
