@@ -391,8 +391,8 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Docking {
 				// The serializer wrote from the start of the stream. Loading only works after the
 				// stream has been rewound to position 0.
 				document.Load(stream);
-				// The writer is never flushed or closed before the load. Any output it still
-				// buffers is not part of what the document reads.
+				// The writer is not closed before the load, but the serializer flushes it at its
+				// end, so the document reads the whole layout.
 				stream.Close();
 			}
 
