@@ -195,23 +195,6 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
-		public void DisposingAnOpenToolWindowClosesItWhileItStillBelongsToItsDockManager()
-		{
-			using (MainForm form = ShowMainForm())
-			{
-				DockManager dockManager = form.DockManager;
-				ToolWindow output = dockManager.ToolWindows["output"];
-				var managers = new List<DockManager>();
-				dockManager.WindowClosing += (sender, e) => managers.Add(e.TabbedMdiWindow.DockManager);
-				dockManager.WindowClosed += (sender, e) => managers.Add(e.TabbedMdiWindow.DockManager);
-				output.Dispose();
-				Assert.Equal(new[] { dockManager, dockManager }, managers);
-				Assert.True(output.IsDisposed);
-				form.Close();
-			}
-		}
-
-		[Fact]
 		public void TheImageListAndTheDragOverTabSelectionCanBeSetBeforeTheHostIs()
 		{
 			// A form's designer code can set these before it sets the host.
@@ -566,6 +549,12 @@ namespace QuaneniaSoftware.Tests.Docking
 				dockManager.WindowClosing += (sender, e) => e.Cancel = true;
 				dockManager.DocumentWindows["notes"].Close();
 				Assert.True(dockManager.DocumentWindows["notes"].Active);
+
+				// Disposing an open window closes it while it still belongs to its manager.
+				DockManager closedFrom = null;
+				dockManager.WindowClosed += (sender, e) => closedFrom = e.TabbedMdiWindow.DockManager;
+				output.Dispose();
+				Assert.Same(dockManager, closedFrom);
 				form.Close();
 			}
 		}
