@@ -175,6 +175,39 @@ namespace QuaneniaSoftware.Tests.Docking
 		}
 
 		[Fact]
+		public void AToolWindowDockedToAnOuterEdgeGoesOutsideTheWindowsDockedThereAndToAnInnerEdgeInside()
+		{
+			using (MainForm form = ShowMainForm())
+			{
+				DockManager dockManager = form.DockManager;
+				ToolWindowContainer colors = dockManager.ToolWindows["colors"].ToolWindowContainer;
+				ToolWindow output = dockManager.ToolWindows["output"];
+				// Output, docked to the bottom edge after Colors to the left one, runs under Colors.
+				Assert.Equal(colors.Bottom, output.ToolWindowContainer.Top);
+				output.DockTo(dockManager, DockOperationType.LeftOuter);
+				Pump();
+				Assert.Equal(output.ToolWindowContainer.Right, colors.Left);
+				output.DockTo(dockManager, DockOperationType.LeftInner);
+				Pump();
+				Assert.Equal(colors.Right, output.ToolWindowContainer.Left);
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void TheImageListAndTheDragOverTabSelectionCanBeSetBeforeTheHostIs()
+		{
+			// A form's designer code can set these before it sets the host.
+			using (var imageList = new ImageList())
+			using (var dockManager = new DockManager())
+			{
+				dockManager.AutoSelectTabOnDragOver = false;
+				dockManager.ImageList = imageList;
+				Assert.Same(imageList, dockManager.ImageList);
+			}
+		}
+
+		[Fact]
 		public void ToolAndDocumentWindowsFloatInFormsOfTheirOwnAndDockBack()
 		{
 			using (MainForm form = ShowMainForm())
@@ -239,7 +272,7 @@ namespace QuaneniaSoftware.Tests.Docking
 				ClickTitleBarButton(container, DockManager.AutoHideCommand);
 				Assert.Equal(ToolWindowState.DockableInsideHost, colors.State);
 				Assert.Equal(DockStyle.Left, colors.ToolWindowContainer.Dock);
-				// Back where it was in the host's dock order: outside Output, at its full height.
+				// Back where it was in the host's dock order: inside Output, above it.
 				Assert.Equal(colorsBounds, colors.ToolWindowContainer.Bounds);
 				form.Close();
 			}
@@ -516,6 +549,12 @@ namespace QuaneniaSoftware.Tests.Docking
 				dockManager.WindowClosing += (sender, e) => e.Cancel = true;
 				dockManager.DocumentWindows["notes"].Close();
 				Assert.True(dockManager.DocumentWindows["notes"].Active);
+
+				// Disposing an open window closes it while it still belongs to its manager.
+				DockManager closedFrom = null;
+				dockManager.WindowClosed += (sender, e) => closedFrom = e.TabbedMdiWindow.DockManager;
+				output.Dispose();
+				Assert.Same(dockManager, closedFrom);
 				form.Close();
 			}
 		}
