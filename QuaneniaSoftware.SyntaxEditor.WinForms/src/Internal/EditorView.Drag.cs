@@ -173,7 +173,7 @@ namespace QuaneniaSoftware.Internal {
         /// <returns><c>true</c> if the data did not originate from the view's document; otherwise, <c>false</c>.</returns>
         private static bool UseSourceEditor(IEditorView view, IDataStore e) {
             string docId = view.SyntaxEditor.Document.UniqueId.ToString();
-            return (e.GetData(DataStoreFormats.Text) as string) != docId;
+            return (e.GetData("SyntaxEditorSource") as string) != docId;
         }
 
         /// <summary>
