@@ -38,7 +38,6 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 		{
 			// Any earlier listener is detached before a new one is made, so at most one is ever
 			// attached.
-			SyntaxEditor.Hav(closeRequestListener.OnEvent);
 			closeRequestListener.Detach();
 			closeRequestListener = null;
 		}
@@ -60,6 +59,7 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 			{
 				SyntaxEditor.mam(weakEventListener.OnEvent);
 			});
+			SyntaxEditor.Hav(closeRequestListener.OnEvent);
 		}
 	}
 
