@@ -107,10 +107,6 @@ namespace QuaneniaSoftware.Internal
 				throw new ArgumentNullException("item");
 			}
 			item.Closed += this.OnOverlayPaneClosed;
-			if (this.Count == 0)
-			{
-				this.UpdateCloseRequestListener(true);
-			}
 			// A pane with no key is never subject to the one-per-view or one-per-editor rules.
 			if (!string.IsNullOrEmpty(item.Key))
 			{
@@ -125,6 +121,10 @@ namespace QuaneniaSoftware.Internal
 					// holds two of them.
 					this.Remove(item.Key);
 				}
+			}
+			if (this.Count == 0)
+			{
+				this.UpdateCloseRequestListener(true);
 			}
 			base.InsertItem(index, item);
 			VlS vlS = this.view.wHe().wHB(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<tll>(() => new VlS())) as VlS;

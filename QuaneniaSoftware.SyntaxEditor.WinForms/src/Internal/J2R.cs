@@ -120,12 +120,6 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 			throw new ArgumentNullException("item");
 		}
 		item.Closed += OnOverlayPaneClosed;
-		// The close request listener is attached when the first pane arrives and detached when the
-		// last leaves.
-		if (base.Count == 0)
-		{
-			SetListening(listen: true);
-		}
 		if (!string.IsNullOrEmpty(item.Key))
 		{
 			switch (item.InstanceKind)
@@ -139,6 +133,12 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 				Remove(item.Key);
 				break;
 			}
+		}
+		// The close request listener is attached when the first pane arrives and detached when the
+		// last leaves.
+		if (base.Count == 0)
+		{
+			SetListening(listen: true);
 		}
 		base.InsertItem(index, item);
 		if (editorView.hmv().tvQ(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<m2c>(() => new A29())) is A29 overlayPaneLayer)

@@ -95,11 +95,6 @@ namespace QuaneniaSoftware.Internal
 			// OverlayPane_Closed.
 			item.Closed += this.OverlayPane_Closed;
 
-			// This runs before base.InsertItem, so a Count of zero here means the collection is
-			// going from empty to one pane.
-			if (this.Count == 0) // First overlay
-				this.ListenToVisualElementTransparencyManager(true);
-
 			// Panes with a null or empty key never displace other panes.
 			if (!string.IsNullOrEmpty(item.Key))
 			{
@@ -117,6 +112,11 @@ namespace QuaneniaSoftware.Internal
 						break;
 				}
 			}
+
+			// This runs before base.InsertItem, so a Count of zero here means the collection is
+			// going from empty to one pane.
+			if (this.Count == 0) // First overlay
+				this.ListenToVisualElementTransparencyManager(true);
 
 			base.InsertItem(index, item);
 
