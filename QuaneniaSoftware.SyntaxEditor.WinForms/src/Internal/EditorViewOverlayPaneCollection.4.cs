@@ -126,7 +126,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				this.UpdateCloseRequestListener(true);
 			}
-			base.InsertItem(index, item);
+			base.InsertItem(Math.Min(index, this.Count), item);
 			VlS vlS = this.view.wHe().wHB(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<tll>(() => new VlS())) as VlS;
 			if (vlS != null)
 			{

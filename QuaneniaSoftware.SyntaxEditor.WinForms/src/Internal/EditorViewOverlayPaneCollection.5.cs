@@ -143,7 +143,7 @@ namespace QuaneniaSoftware.Internal
 			{
 				this.UpdateCloseRequestListener(true);
 			}
-			base.InsertItem(index, item);
+			base.InsertItem(System.Math.Min(index, this.Count), item);
 			QuaneniaSoftware.Internal.OverlayPaneAdornmentManager adornmentManager = this.view.GetAdornmentManagers().GetOrCreate(QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments.AdornmentLayerDefinitions.OverlayPanes.Key, new System.Lazy<QuaneniaSoftware.Internal.AdornmentManagerBase>(() => new QuaneniaSoftware.Internal.OverlayPaneAdornmentManager())) as QuaneniaSoftware.Internal.OverlayPaneAdornmentManager;
 			if (adornmentManager != null)
 			{

@@ -175,11 +175,11 @@ namespace QuaneniaSoftware.Internal
 				if (instanceKind == OverlayPaneInstanceKind.SingleGlobal) {
 					// Close all overlay panes with this key
 					SyntaxEditor.CloseOverlayPanes(item.Key);
-					base.InsertItem(index, item);
+					base.InsertItem(Math.Min(index, this.Count), item);
 				} else if (instanceKind == OverlayPaneInstanceKind.SinglePerView) {
 					// Close the overlay pane with this key in this view
 					this.Remove(item.Key);
-					base.InsertItem(index, item);
+					base.InsertItem(Math.Min(index, this.Count), item);
 				} else {
 					base.InsertItem(index, item);
 				}

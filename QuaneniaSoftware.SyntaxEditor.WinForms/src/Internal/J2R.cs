@@ -140,7 +140,7 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 		{
 			SetListening(listen: true);
 		}
-		base.InsertItem(index, item);
+		base.InsertItem(Math.Min(index, base.Count), item);
 		if (editorView.hmv().tvQ(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<m2c>(() => new A29())) is A29 overlayPaneLayer)
 		{
 			overlayPaneLayer.KD1(item);

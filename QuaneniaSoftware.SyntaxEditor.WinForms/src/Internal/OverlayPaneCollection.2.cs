@@ -118,7 +118,7 @@ namespace QuaneniaSoftware.Internal
 			if (this.Count == 0) // First overlay
 				this.ListenToVisualElementTransparencyManager(true);
 
-			base.InsertItem(index, item);
+			base.InsertItem(Math.Min(index, this.Count), item);
 
 			// The layer is created on demand. The as cast leaves it null, and skips tracking, if
 			// the layer under that key is of another type.

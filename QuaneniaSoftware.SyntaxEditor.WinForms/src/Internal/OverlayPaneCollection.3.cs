@@ -158,7 +158,7 @@ namespace QuaneniaSoftware.Internal
 			if (this.Count == 0)
 				DoAttachSyntaxEditorEvents(true);
 			
-			base.InsertItem(index, value);
+			base.InsertItem(Math.Min(index, this.Count), value);
 			
 			// The lazy factory creates the overlay layer the first time it is requested.
 			OverlayPanesAdornmentLayer overlayPanesAdornmentLayer = _editorView.Adornments.GetAdornmentLayer(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<AdornmentLayer>(() => new OverlayPanesAdornmentLayer())) as OverlayPanesAdornmentLayer;
