@@ -134,9 +134,6 @@ namespace QuaneniaSoftware.Internal {
 			// Listen for the pane closing
 			item.Closed += OnOverlayPaneClosed;
 
-			// Listen for close requests once the first pane is added
-			if (this.Count == 0) ListenForCloseRequests(true);
-
 			// Close other panes with the same key
 			if (!string.IsNullOrEmpty(item.Key)) {
 				// Same-key panes are removed before the base insert, so the new pane is never
@@ -155,6 +152,9 @@ namespace QuaneniaSoftware.Internal {
 						break;
 				}
 			}
+
+			// Listen for close requests once the first pane is added
+			if (this.Count == 0) ListenForCloseRequests(true);
 
 			// Base implementation
 			base.InsertItem(index, item);

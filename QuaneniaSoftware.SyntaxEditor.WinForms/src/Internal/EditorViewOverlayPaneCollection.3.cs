@@ -98,11 +98,6 @@ namespace QuaneniaSoftware.Internal {
 				throw new ArgumentNullException(EncodedStrings.Get(29726));
 			}
 			item.Closed += this.OnOverlayPaneClosed;
-			// The editor-wide close listener is attached only while the collection holds panes.
-			if (this.Count == 0)
-			{
-				this.AttachCloseOverlayPanesListener(true);
-			}
 			if (!string.IsNullOrEmpty(item.Key))
 			{
 				OverlayPaneInstanceKind overlayPaneInstanceKind = item.InstanceKind;
@@ -116,6 +111,11 @@ namespace QuaneniaSoftware.Internal {
 				{
 					this.Remove(item.Key);
 				}
+			}
+			// The editor-wide close listener is attached only while the collection holds panes.
+			if (this.Count == 0)
+			{
+				this.AttachCloseOverlayPanesListener(true);
 			}
 			// Removing an existing pane with the same key can shrink the collection, so the
 			// requested index may now be past the end.
