@@ -107,10 +107,6 @@ namespace QuaneniaSoftware.Internal
 				throw new ArgumentNullException("item");
 			}
 			item.Closed += this.OnOverlayPaneClosed;
-			if (this.Count == 0)
-			{
-				this.UpdateCloseRequestListener(true);
-			}
 			// A pane with no key is never subject to the one-per-view or one-per-editor rules.
 			if (!string.IsNullOrEmpty(item.Key))
 			{
@@ -126,7 +122,11 @@ namespace QuaneniaSoftware.Internal
 					this.Remove(item.Key);
 				}
 			}
-			base.InsertItem(index, item);
+			if (this.Count == 0)
+			{
+				this.UpdateCloseRequestListener(true);
+			}
+			base.InsertItem(Math.Min(index, this.Count), item);
 			VlS vlS = this.view.wHe().wHB(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<tll>(() => new VlS())) as VlS;
 			if (vlS != null)
 			{

@@ -38,7 +38,6 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 		{
 			// Any earlier listener is detached before a new one is made, so at most one is ever
 			// attached.
-			SyntaxEditor.Hav(closeRequestListener.OnEvent);
 			closeRequestListener.Detach();
 			closeRequestListener = null;
 		}
@@ -60,6 +59,7 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 			{
 				SyntaxEditor.mam(weakEventListener.OnEvent);
 			});
+			SyntaxEditor.Hav(closeRequestListener.OnEvent);
 		}
 	}
 
@@ -120,12 +120,6 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 			throw new ArgumentNullException("item");
 		}
 		item.Closed += OnOverlayPaneClosed;
-		// The close request listener is attached when the first pane arrives and detached when the
-		// last leaves.
-		if (base.Count == 0)
-		{
-			SetListening(listen: true);
-		}
 		if (!string.IsNullOrEmpty(item.Key))
 		{
 			switch (item.InstanceKind)
@@ -140,7 +134,13 @@ internal class J2R : ObservableCollection<IOverlayPane>, IEditorViewOverlayPaneC
 				break;
 			}
 		}
-		base.InsertItem(index, item);
+		// The close request listener is attached when the first pane arrives and detached when the
+		// last leaves.
+		if (base.Count == 0)
+		{
+			SetListening(listen: true);
+		}
+		base.InsertItem(Math.Min(index, base.Count), item);
 		if (editorView.hmv().tvQ(AdornmentLayerDefinitions.OverlayPanes.Key, new Lazy<m2c>(() => new A29())) is A29 overlayPaneLayer)
 		{
 			overlayPaneLayer.KD1(item);

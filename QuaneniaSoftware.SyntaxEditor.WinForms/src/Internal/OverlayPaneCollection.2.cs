@@ -95,11 +95,6 @@ namespace QuaneniaSoftware.Internal
 			// OverlayPane_Closed.
 			item.Closed += this.OverlayPane_Closed;
 
-			// This runs before base.InsertItem, so a Count of zero here means the collection is
-			// going from empty to one pane.
-			if (this.Count == 0) // First overlay
-				this.ListenToVisualElementTransparencyManager(true);
-
 			// Panes with a null or empty key never displace other panes.
 			if (!string.IsNullOrEmpty(item.Key))
 			{
@@ -118,7 +113,12 @@ namespace QuaneniaSoftware.Internal
 				}
 			}
 
-			base.InsertItem(index, item);
+			// This runs before base.InsertItem, so a Count of zero here means the collection is
+			// going from empty to one pane.
+			if (this.Count == 0) // First overlay
+				this.ListenToVisualElementTransparencyManager(true);
+
+			base.InsertItem(Math.Min(index, this.Count), item);
 
 			// The layer is created on demand. The as cast leaves it null, and skips tracking, if
 			// the layer under that key is of another type.
