@@ -671,11 +671,11 @@ namespace QuaneniaSoftware.Internal
 		/// <returns><c>true</c> if the modifier key combination is down; otherwise <c>false</c>.</returns>
 		private static bool IsControlDown()
 		{
-			// True only when Alt is held and Shift is not.
+			// True only when Ctrl is held and Shift is not.
 			ModifierKeys											modifierKeys					= Keyboard.GetModifierKeys();
-			bool													isAltKeyDown					= ( ( modifierKeys & ModifierKeys.Alt ) == ModifierKeys.Alt );
+			bool													isCtrlKeyDown					= ( ( modifierKeys & ModifierKeys.Control ) == ModifierKeys.Control );
 			bool													isShiftKeyDown					= ( ( modifierKeys & ModifierKeys.Shift ) == ModifierKeys.Shift );
-			return ( ( isAltKeyDown ) && ( !isShiftKeyDown ) );
+			return ( ( isCtrlKeyDown ) && ( !isShiftKeyDown ) );
 		}
 		
 		/// <summary>
