@@ -130,14 +130,11 @@ namespace QuaneniaSoftware.Internal
 			{
 				return;
 			}
-			// Only children that have children of their own are passed to ApplyTheme, so a child
-			// with no children is never themed here.
+			// Every child is passed to ApplyTheme, so leaf controls are themed as well as the
+			// containers.
 			foreach (Control child in control.Controls)
 			{
-				if (child.Controls.Count != 0)
-				{
-					ApplyTheme(child, isDark, includeChildren);
-				}
+				ApplyTheme(child, isDark, includeChildren);
 			}
 		}
 
