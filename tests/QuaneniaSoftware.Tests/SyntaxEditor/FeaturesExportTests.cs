@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using QuaneniaSoftware.Text;
 using QuaneniaSoftware.Text.Exporters;
@@ -40,6 +43,21 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			ITextExporter clipboard = factory.CreateHtmlClipboard();
 			Assert.Equal(DataFormats.Html, clipboard.DataFormat);
 			Assert.StartsWith("Version:0.9\r\nStartHTML:", clipboard.Export(document.CurrentSnapshot, ranges));
+		}
+
+		[Fact]
+		public void ClipboardHtmlOffsetsCountTheUtf8BytesOfTextWithAccents()
+		{
+			var registry = new HighlightingStyleRegistry();
+			var document = new CodeDocument { Language = FeaturesLanguageDefinitionTests.LoadSimpleBasic(registry) };
+			document.SetText("Print \"Café über\"");
+			string html = new TextExporterFactory(registry).CreateHtmlClipboard().Export(document.CurrentSnapshot, new[] { document.CurrentSnapshot.SnapshotRange.TextRange });
+			byte[] bytes = Encoding.UTF8.GetBytes(html);
+			Func<string, int> offset = name => int.Parse(Regex.Match(html, name + ":(\\d+)").Groups[1].Value);
+			Assert.Equal(bytes.Length, offset("EndHTML"));
+			string fragment = Encoding.UTF8.GetString(bytes, offset("StartFragment"), offset("EndFragment") - offset("StartFragment"));
+			Assert.Contains("Café über", fragment);
+			Assert.EndsWith("<!--EndFragment-->\r\n", fragment);
 		}
 
 	}
