@@ -37,9 +37,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 			IOutliningManager outliningManager = view.SyntaxEditor.Document.OutliningManager;
 			if (outliningManager == null)
 				return;
-			// Outlining is switched to automatic before expanding, so the defaults are applied
-			// with automatic outlining active.
-			if (outliningManager.ActiveMode != OutliningMode.Automatic)
+			// Where the document allows it, outlining is switched to automatic before expanding, so
+			// the defaults are applied with automatic outlining active.
+			if ((outliningManager.ActiveMode != OutliningMode.Automatic) && (view.SyntaxEditor.Document.OutliningMode == OutliningMode.Automatic))
 				outliningManager.ActiveMode = OutliningMode.Automatic;
 			outliningManager.ApplyDefaultOutliningExpansion();
 		}

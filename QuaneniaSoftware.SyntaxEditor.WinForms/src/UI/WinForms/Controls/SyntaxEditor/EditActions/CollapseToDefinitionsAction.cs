@@ -37,9 +37,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 			IOutliningManager outliningManager = view.SyntaxEditor.Document.OutliningManager;
 			if (outliningManager == null)
 				return;
-			// Automatic mode is forced first, so collapsing to definitions runs with automatic
-			// outlining active.
-			if (outliningManager.ActiveMode != OutliningMode.Automatic)
+			// Where the document allows it, automatic mode is forced first, so collapsing to
+			// definitions runs with automatic outlining active.
+			if ((outliningManager.ActiveMode != OutliningMode.Automatic) && (view.SyntaxEditor.Document.OutliningMode == OutliningMode.Automatic))
 				outliningManager.ActiveMode = OutliningMode.Automatic;
 			outliningManager.CollapseToDefinitions();
 		}
