@@ -3,13 +3,17 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using QuaneniaSoftware.Tests.Shared;
+using QuaneniaSoftware.Text;
 using QuaneniaSoftware.UI.WinForms;
 using QuaneniaSoftware.UI.WinForms.Controls;
 using QuaneniaSoftware.UI.WinForms.Controls.Rendering;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Adornments;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Highlighting;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Implementation;
 using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Margins;
+using QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.Outlining;
 using QuaneniaSoftware.UI.WinForms.Drawing;
 using Xunit;
 using ScrollBar = QuaneniaSoftware.UI.WinForms.Controls.ScrollBar;
@@ -358,6 +362,27 @@ namespace QuaneniaSoftware.Tests.SyntaxEditor
 			finally
 			{
 				UIRendererManager.ColorScheme = original;
+			}
+		}
+
+		[Fact]
+		public void TheOutliningActionsKeepTheManualNodesOfADocumentSetToManualOutliningUntilStopOutliningRemovesThem()
+		{
+			ISyntaxLanguage language = FeaturesLanguageDefinitionTests.LoadSimpleBasic(new HighlightingStyleRegistry());
+			QuaneniaSoftware.Example.SimpleBasicFeatures.Register(language);
+			var editor = new Editor { Document = new EditorDocument { Language = language, OutliningMode = OutliningMode.Manual } };
+			using (Form form = Show(editor, Lines(6)))
+			{
+				IEditorView view = editor.ActiveView;
+				IOutliningManager manager = editor.Document.OutliningManager;
+				view.Selection.SelectRange(new TextPosition(1, 0), new TextPosition(3, 0), SelectionModes.ContinuousStream);
+				view.ExecuteEditAction(new HideSelectionAction());
+				view.ExecuteEditAction(new ApplyDefaultOutliningExpansionAction());
+				view.ExecuteEditAction(new CollapseToDefinitionsAction());
+				Assert.Equal(OutliningMode.Manual, manager.ActiveMode);
+				Assert.Equal(1, manager.RootNode.Count);
+				view.ExecuteEditAction(new StopOutliningAction());
+				Assert.Equal(0, manager.RootNode.Count);
 			}
 		}
 

@@ -23,11 +23,9 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.SyntaxEditor.EditActions
 
 			var document = view.SyntaxEditor.Document;
 			// Disabled with no manager, when manual mode has no root nodes left to remove, or when
-			// the document setting is Off or Manual, since outlining could not be switched to
-			// automatic later.
+			// the document setting is Off.
 			if ((document == null) || (document.OutliningManager == null) || ((document.OutliningManager.ActiveMode == OutliningMode.Manual) &&
-				(document.OutliningManager.RootNode.Count == 0)) || (document.OutliningMode == OutliningMode.Off) ||
-				(document.OutliningMode == OutliningMode.Manual))
+				(document.OutliningManager.RootNode.Count == 0)) || (document.OutliningMode == OutliningMode.Off))
 					return false;
 
 			return true;
