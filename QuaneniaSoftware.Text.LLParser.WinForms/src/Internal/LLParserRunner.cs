@@ -86,11 +86,10 @@ internal class LLParserRunner
 							DebuggableNonTerminal debuggableNonTerminal = breakpoint.Symbol as DebuggableNonTerminal;
 							if (debuggableNonTerminal != null && (object)debuggableNonTerminal.NonTerminal == (object)ebnfSymbol.Symbol)
 							{
-								// A matching rule breakpoint sets the level to int.MaxValue, so
-								// the level test at the top makes every later check break until
-								// the debugger lowers it. The current check does not break because
-								// of this.
-								debugContext.BreakTermStackLevel = int.MaxValue;
+								// A matching rule breakpoint breaks at this check, as the rule
+								// is entered. A check of whether it can match is not its entry:
+								// the entry's own check follows it when it matches.
+								shouldBreak = !isBreakForCanMatch;
 								break;
 							}
 						}

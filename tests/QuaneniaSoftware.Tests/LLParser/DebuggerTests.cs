@@ -42,6 +42,28 @@ namespace QuaneniaSoftware.Tests.LLParser
 			Assert.Null(debugger.State.TokenReader);
 		}
 
+		[Fact]
+		public void DebuggerPausesOnEnteringTheBreakpointRule()
+		{
+			var debugger = AttachCalc("a = 1;\nb = 2;");
+			debugger.State.AddBreakpoint(debugger.State.NonTerminals.Single(n => n.Key == "Expression"));
+
+			// Paused where the first statement enters the rule, so stepping out leaves that statement.
+			debugger.Start();
+			Assert.Equal(4, debugger.State.TokenReader.LookAheadToken.StartOffset);
+			debugger.StepOut();
+			Assert.Equal(7, debugger.State.TokenReader.LookAheadToken.StartOffset);
+		}
+
+		private static Debugger AttachCalc(string text)
+		{
+			var language = new SyntaxLanguage("Calc");
+			language.RegisterParser(new CalcParser(new CalcGrammar()));
+			var debugger = new Debugger();
+			Assert.True(debugger.Attach(new CodeDocument(text) { Language = language }));
+			return debugger;
+		}
+
 	}
 
 }
