@@ -23,9 +23,9 @@ namespace QuaneniaSoftware.Internal
             // be shown.
             CompilationContext compilationContext = grammar.GetCompiledGrammar() ?? grammar.BuildUncompiled();
             this.Append("/**********************************");
-            // The header's own line breaks are not counted, so recorded line numbers run two lower
-            // than the physical lines of the text.
+            // Append advances only the column, so the header's two line breaks are counted here.
             Append(grammar.Key + "\r\n**********************************/\r\n");
+            _line += 2;
             foreach (NonTerminal nonTerminal in compilationContext.GetNonTerminals())
             {
                 this.AppendLine();

@@ -55,6 +55,15 @@ namespace QuaneniaSoftware.Tests.LLParser
 			Assert.Equal(7, debugger.State.TokenReader.LookAheadToken.StartOffset);
 		}
 
+		[Fact]
+		public void EbnfRangeOfARuleStartsOnTheLineOfItsName()
+		{
+			var debugger = AttachCalc("a = 1;");
+			string[] lines = debugger.State.Ebnf.Replace("\r\n", "\n").Split('\n');
+			var statement = debugger.State.NonTerminals.Single(n => n.Key == "Statement");
+			Assert.Equal("Statement", lines[statement.EbnfPositionRange.StartPosition.Line]);
+		}
+
 		private static Debugger AttachCalc(string text)
 		{
 			var language = new SyntaxLanguage("Calc");
