@@ -367,11 +367,11 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 		// otherwise be set with no type parameter collection behind them.
 		if (!methodDeclaration.HasTypeParameters) throw new ArgumentNullException(nameof(methodDeclaration));
 
-		// The generic flags are set before ConvertMethodDeclaration runs, because that method
-		// reads IsGenericMethodDefinition to decide whether to push type parameter scope.
+		// The generic flags and type parameters are set before ConvertMethodDeclaration runs,
+		// because that method reads IsGenericMethodDefinition to decide whether to push the type
+		// parameters as a scope.
 		method.Flags |= TypeMember.MemberFlags.IsGeneric;
 		method.Flags |= TypeMember.MemberFlags.IsGenericMethodDefinition;
-		ConvertMethodDeclaration(method, declaringType, methodDeclaration);
 
 		// Type parameters
 		method.TypeParametersCore = new TypeParameterCollection();
@@ -383,6 +383,7 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 			method.TypeParametersCore.Add(typeParameter);
 		}
 		method.TypeParametersCore.SetReadOnly(true);
+		ConvertMethodDeclaration(method, declaringType, methodDeclaration);
 	}
 
 	/// <summary>
