@@ -431,6 +431,11 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 			method.Flags |= TypeMember.MemberFlags.IsAsync;
 
 		method.NameCore = methodDeclaration.Name == null ? null : methodDeclaration.Name.Text;
+		// A generic method's type parameters are pushed for its return type and parameter list, so
+		// types such as "T" resolve to the method's parameters. The Pop at the end of this method
+		// pairs with this push.
+		if (method.IsGenericMethodDefinition)
+			ConvertTypeParameters(method.TypeParameters);
 		method.ReturnTypeCore = methodDeclaration.ReturnType == null || methodDeclaration.ReturnType.Type == null ? null : ConvertType(methodDeclaration.ReturnType.Type);
 		method.SourceFileLocationCore = GetSourceFileLocation(methodDeclaration, methodDeclaration.Name);
 		if (methodDeclaration.ReturnType != null && methodDeclaration.ReturnType.Type != null && methodDeclaration.ReturnType.Type.IsDynamic)
@@ -438,12 +443,6 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 
 		// Parameters
 		if (methodDeclaration.HasParameters) {
-			// A generic method's type parameters are pushed for the parameter list only, so
-			// parameter types such as "T" resolve to the method's parameters. The Pop inside this
-			// same block keeps the push and the pop paired.
-			if (method.IsGenericMethodDefinition)
-				ConvertTypeParameters(method.TypeParameters);
-
 			bool isFirstParameter = true;
 			method.ParametersCore = new ParameterCollection();
 			foreach (var parameterDeclaration in methodDeclaration.Parameters) {
@@ -461,12 +460,9 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 				isFirstParameter = false;
 			}
 			method.ParametersCore.SetReadOnly(true);
-
-			// This pop pairs with the push above. A method without parameters never pushes, and so
-			// never pops.
-			if (method.IsGenericMethodDefinition)
-				Pop();
 		}
+		if (method.IsGenericMethodDefinition)
+			Pop();
 	}
 
 	/// <summary>
