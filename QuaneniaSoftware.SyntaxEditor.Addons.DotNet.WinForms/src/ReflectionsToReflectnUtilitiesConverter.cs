@@ -720,24 +720,22 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 				break;
 		}
 
+		// The type's own type parameters are pushed before base types and members are converted,
+		// so references such as "T" inside the body resolve. The pop near the end of the method
+		// pairs with this push.
+		if (memberType.IsGenericTypeDefinition)
+			ConvertTypeParameters(memberType.TypeParameters);
+
 		// Set results
 		if (baseTypes != null || implicitBase is not null) {
 			memberType.BaseTypes = new TypeReferenceCollection();
 			if (baseTypes is not null) {
-				// Base types are converted before the type parameter scope is pushed, so a base
-				// like "List<T>" does not resolve "T" to this type's parameter.
 				foreach (QualifiedName baseType in baseTypes) memberType.BaseTypes.Add(ConvertType(baseType));
 			}
 			if (implicitBase is not null)
 				memberType.BaseTypes.Add(ConvertType(implicitBase));
 			memberType.BaseTypes.SetReadOnly(true);
 		}
-
-		// The type's own type parameters are pushed before base types and members are converted,
-		// so references such as "T" inside the body resolve. The pop near the end of the method
-		// pairs with this push.
-		if (memberType.IsGenericTypeDefinition)
-			ConvertTypeParameters(memberType.TypeParameters);
 
 		bool hasExtensionMethod = false;
 		if (createEmptyConstructor || bodyMembers != null) {
