@@ -606,6 +606,12 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 		memberType.SourceFileLocations.Add(sourceFileLocation);
 		memberType.SourceFileLocations.SetReadOnly(true);
 
+		// The type's own type parameters are pushed before base types, a delegate's Invoke method
+		// and members are converted, so references such as "T" inside the body resolve. The pop
+		// near the end of the method pairs with this push.
+		if (memberType.IsGenericTypeDefinition)
+			ConvertTypeParameters(memberType.TypeParameters);
+
 		// Base types
 		IList<QualifiedName> baseTypes = null;
 		QualifiedName implicitBase = null;
@@ -719,12 +725,6 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 				}
 				break;
 		}
-
-		// The type's own type parameters are pushed before base types and members are converted,
-		// so references such as "T" inside the body resolve. The pop near the end of the method
-		// pairs with this push.
-		if (memberType.IsGenericTypeDefinition)
-			ConvertTypeParameters(memberType.TypeParameters);
 
 		// Set results
 		if (baseTypes != null || implicitBase is not null) {
