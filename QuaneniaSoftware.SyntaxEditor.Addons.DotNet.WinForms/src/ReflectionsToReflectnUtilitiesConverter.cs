@@ -626,10 +626,10 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 						baseTypes = classDeclaration.BaseTypes;
 						if (baseTypes is not null) {
 							foreach (var baseType in baseTypes) {
-								// A class already listing a base whose last identifier is "Type"
+								// A class already listing a base whose last identifier is "Object"
 								// does not get the implicit base added a second time. The test
 								// compares the simple name only, with case-sensitive equality.
-								if (baseType != null && baseType.HasIdentifiers && baseType.Identifiers.Count > 0 && baseType.Identifiers.Last().Text == "Type") {
+								if (baseType != null && baseType.HasIdentifiers && baseType.Identifiers.Count > 0 && baseType.Identifiers.Last().Text == "Object") {
 									hasTypeBase = true;
 									break;
 								}
@@ -639,7 +639,7 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 					if (!hasTypeBase) {
 						implicitBase = new QualifiedName() { IsGlobal = true };
 						implicitBase.Identifiers.Add(new SimpleName() { Text = "System" });
-						implicitBase.Identifiers.Add(new SimpleName() { Text = "Type" });
+						implicitBase.Identifiers.Add(new SimpleName() { Text = "Object" });
 					}
 					if (classDeclaration.Body != null && classDeclaration.Body.HasMembers)
 						bodyMembers = classDeclaration.Body.Members;
@@ -687,7 +687,7 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 				if (enumerationDeclaration != null) {
 					implicitBase = new QualifiedName() { IsGlobal = true };
 					implicitBase.Identifiers.Add(new SimpleName() { Text = "System" });
-					implicitBase.Identifiers.Add(new SimpleName() { Text = "Type" });
+					implicitBase.Identifiers.Add(new SimpleName() { Text = "Enum" });
 					if (enumerationDeclaration.Body != null && enumerationDeclaration.Body.HasMembers) {
 						// The enumeration's members are copied into a fresh array. Any loop
 						// direction fills the same positions.
