@@ -367,11 +367,11 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 		// otherwise be set with no type parameter collection behind them.
 		if (!methodDeclaration.HasTypeParameters) throw new ArgumentNullException(nameof(methodDeclaration));
 
-		// The generic flags are set before ConvertMethodDeclaration runs, because that method
-		// reads IsGenericMethodDefinition to decide whether to push type parameter scope.
+		// The generic flags and type parameters are set before ConvertMethodDeclaration runs,
+		// because that method reads IsGenericMethodDefinition to decide whether to push the type
+		// parameters as a scope.
 		method.Flags |= TypeMember.MemberFlags.IsGeneric;
 		method.Flags |= TypeMember.MemberFlags.IsGenericMethodDefinition;
-		ConvertMethodDeclaration(method, declaringType, methodDeclaration);
 
 		// Type parameters
 		method.TypeParametersCore = new TypeParameterCollection();
@@ -383,6 +383,7 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 			method.TypeParametersCore.Add(typeParameter);
 		}
 		method.TypeParametersCore.SetReadOnly(true);
+		ConvertMethodDeclaration(method, declaringType, methodDeclaration);
 	}
 
 	/// <summary>
@@ -430,6 +431,11 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 			method.Flags |= TypeMember.MemberFlags.IsAsync;
 
 		method.NameCore = methodDeclaration.Name == null ? null : methodDeclaration.Name.Text;
+		// A generic method's type parameters are pushed for its return type and parameter list, so
+		// types such as "T" resolve to the method's parameters. The Pop at the end of this method
+		// pairs with this push.
+		if (method.IsGenericMethodDefinition)
+			ConvertTypeParameters(method.TypeParameters);
 		method.ReturnTypeCore = methodDeclaration.ReturnType == null || methodDeclaration.ReturnType.Type == null ? null : ConvertType(methodDeclaration.ReturnType.Type);
 		method.SourceFileLocationCore = GetSourceFileLocation(methodDeclaration, methodDeclaration.Name);
 		if (methodDeclaration.ReturnType != null && methodDeclaration.ReturnType.Type != null && methodDeclaration.ReturnType.Type.IsDynamic)
@@ -437,12 +443,6 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 
 		// Parameters
 		if (methodDeclaration.HasParameters) {
-			// A generic method's type parameters are pushed for the parameter list only, so
-			// parameter types such as "T" resolve to the method's parameters. The Pop inside this
-			// same block keeps the push and the pop paired.
-			if (method.IsGenericMethodDefinition)
-				ConvertTypeParameters(method.TypeParameters);
-
 			bool isFirstParameter = true;
 			method.ParametersCore = new ParameterCollection();
 			foreach (var parameterDeclaration in methodDeclaration.Parameters) {
@@ -460,12 +460,9 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 				isFirstParameter = false;
 			}
 			method.ParametersCore.SetReadOnly(true);
-
-			// This pop pairs with the push above. A method without parameters never pushes, and so
-			// never pops.
-			if (method.IsGenericMethodDefinition)
-				Pop();
 		}
+		if (method.IsGenericMethodDefinition)
+			Pop();
 	}
 
 	/// <summary>
@@ -609,6 +606,12 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 		memberType.SourceFileLocations.Add(sourceFileLocation);
 		memberType.SourceFileLocations.SetReadOnly(true);
 
+		// The type's own type parameters are pushed before base types, a delegate's Invoke method
+		// and members are converted, so references such as "T" inside the body resolve. The pop
+		// near the end of the method pairs with this push.
+		if (memberType.IsGenericTypeDefinition)
+			ConvertTypeParameters(memberType.TypeParameters);
+
 		// Base types
 		IList<QualifiedName> baseTypes = null;
 		QualifiedName implicitBase = null;
@@ -623,10 +626,10 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 						baseTypes = classDeclaration.BaseTypes;
 						if (baseTypes is not null) {
 							foreach (var baseType in baseTypes) {
-								// A class already listing a base whose last identifier is "Type"
+								// A class already listing a base whose last identifier is "Object"
 								// does not get the implicit base added a second time. The test
 								// compares the simple name only, with case-sensitive equality.
-								if (baseType != null && baseType.HasIdentifiers && baseType.Identifiers.Count > 0 && baseType.Identifiers.Last().Text == "Type") {
+								if (baseType != null && baseType.HasIdentifiers && baseType.Identifiers.Count > 0 && baseType.Identifiers.Last().Text == "Object") {
 									hasTypeBase = true;
 									break;
 								}
@@ -636,7 +639,7 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 					if (!hasTypeBase) {
 						implicitBase = new QualifiedName() { IsGlobal = true };
 						implicitBase.Identifiers.Add(new SimpleName() { Text = "System" });
-						implicitBase.Identifiers.Add(new SimpleName() { Text = "Type" });
+						implicitBase.Identifiers.Add(new SimpleName() { Text = "Object" });
 					}
 					if (classDeclaration.Body != null && classDeclaration.Body.HasMembers)
 						bodyMembers = classDeclaration.Body.Members;
@@ -684,7 +687,7 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 				if (enumerationDeclaration != null) {
 					implicitBase = new QualifiedName() { IsGlobal = true };
 					implicitBase.Identifiers.Add(new SimpleName() { Text = "System" });
-					implicitBase.Identifiers.Add(new SimpleName() { Text = "Type" });
+					implicitBase.Identifiers.Add(new SimpleName() { Text = "Enum" });
 					if (enumerationDeclaration.Body != null && enumerationDeclaration.Body.HasMembers) {
 						// The enumeration's members are copied into a fresh array. Any loop
 						// direction fills the same positions.
@@ -727,20 +730,12 @@ internal class ReflectionsToReflectnUtilitiesConverter {
 		if (baseTypes != null || implicitBase is not null) {
 			memberType.BaseTypes = new TypeReferenceCollection();
 			if (baseTypes is not null) {
-				// Base types are converted before the type parameter scope is pushed, so a base
-				// like "List<T>" does not resolve "T" to this type's parameter.
 				foreach (QualifiedName baseType in baseTypes) memberType.BaseTypes.Add(ConvertType(baseType));
 			}
 			if (implicitBase is not null)
 				memberType.BaseTypes.Add(ConvertType(implicitBase));
 			memberType.BaseTypes.SetReadOnly(true);
 		}
-
-		// The type's own type parameters are pushed before base types and members are converted,
-		// so references such as "T" inside the body resolve. The pop near the end of the method
-		// pairs with this push.
-		if (memberType.IsGenericTypeDefinition)
-			ConvertTypeParameters(memberType.TypeParameters);
 
 		bool hasExtensionMethod = false;
 		if (createEmptyConstructor || bodyMembers != null) {
