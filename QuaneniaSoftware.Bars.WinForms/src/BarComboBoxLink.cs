@@ -193,15 +193,15 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars
 		{
 			if (disposing)
 			{
-				// Hides the popup before detaching the handler, so hiding here does not run the
+				// Detaches the handler before hiding the popup, so hiding here does not run the
 				// commit logic in the Hidden handler.
 				if (dropDownPopup != null)
 				{
+					dropDownPopup.Hidden -= OnDropDownPopupHidden;
 					if (dropDownPopup.Visible)
 					{
 						dropDownPopup.HidePopup();
 					}
-					dropDownPopup.Hidden -= OnDropDownPopupHidden;
 					dropDownPopup.Dispose();
 					dropDownPopup = null;
 				}

@@ -248,6 +248,24 @@ namespace QuaneniaSoftware.Tests.Bars
 		}
 
 		[Fact]
+		public void AComboBoxLinkIsDisposedWithItsDropDownListOpen()
+		{
+			var command = new BarComboBoxCommand("Edit", "Zoom", "Zoom", -1) { Style = BarComboBoxCommandStyle.DropDownList };
+			command.Items.AddRange(new object[] { "50%", "100%" });
+			using (var form = CreateHost(out var manager, out var toolBar, command))
+			{
+				var link = (BarComboBoxLink)toolBar.CommandLinks[0];
+				Click(DockArea(form, DockStyle.Top), new Point(link.Bounds.Left + 10, link.Bounds.Top + link.Bounds.Height / 2), "OnMouseMove", "OnMouseDown");
+				Assert.True(link.DropDownDisplayed);
+
+				// A link taken off its toolbar and disposed hides its open list first.
+				toolBar.CommandLinks.Remove(link);
+				link.Dispose();
+				Assert.False(link.DropDownDisplayed);
+			}
+		}
+
+		[Fact]
 		public void RendererFollowsTheColorScheme()
 		{
 			var command = new BarButtonCommand("File", "Open", "Open", -1);
