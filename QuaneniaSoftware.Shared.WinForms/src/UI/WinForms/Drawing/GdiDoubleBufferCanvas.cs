@@ -170,7 +170,7 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing
             {
                 if (this.graphicsHdc != IntPtr.Zero)
                 {
-                    QuaneniaSoftware.Win32.NativeMethods.DeleteObject(this.graphicsHdc);
+                    QuaneniaSoftware.Win32.NativeMethods.DeleteDC(this.graphicsHdc);
                     this.graphicsHdc = IntPtr.Zero;
                 }
             }
