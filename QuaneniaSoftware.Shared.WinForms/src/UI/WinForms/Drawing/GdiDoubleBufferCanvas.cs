@@ -146,8 +146,9 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing
         public void Reset()
         {
             // Each handle is released in its own try so that one failure does not leave the others
-            // held. Graphics is disposed first because it was created on graphicsHdc. After this,
-            // graphics is null and the next PrepareGraphics rebuilds the buffer.
+            // held. Graphics is disposed first because it was created on graphicsHdc, and the
+            // memory DC is deleted before its bitmap, which cannot be deleted while selected into
+            // it. After this, graphics is null and the next PrepareGraphics rebuilds the buffer.
             try
             {
                 if (this.graphics != null)
@@ -159,19 +160,19 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing
             catch { }
             try
             {
-                if (this.graphicsHBmp != IntPtr.Zero)
+                if (this.graphicsHdc != IntPtr.Zero)
                 {
-                    QuaneniaSoftware.Win32.NativeMethods.DeleteObject(this.graphicsHBmp);
-                    this.graphicsHBmp = IntPtr.Zero;
+                    QuaneniaSoftware.Win32.NativeMethods.DeleteDC(this.graphicsHdc);
+                    this.graphicsHdc = IntPtr.Zero;
                 }
             }
             catch { }
             try
             {
-                if (this.graphicsHdc != IntPtr.Zero)
+                if (this.graphicsHBmp != IntPtr.Zero)
                 {
-                    QuaneniaSoftware.Win32.NativeMethods.DeleteDC(this.graphicsHdc);
-                    this.graphicsHdc = IntPtr.Zero;
+                    QuaneniaSoftware.Win32.NativeMethods.DeleteObject(this.graphicsHBmp);
+                    this.graphicsHBmp = IntPtr.Zero;
                 }
             }
             catch { }
