@@ -420,9 +420,8 @@ namespace QuaneniaSoftware.Win32 {
 
 			if (recurse) {
 				foreach (var childControl in control.Controls) {
-					// Only children that have children of their own are visited, so a child with
-					// no controls inside it is not themed by this loop.
-					if (childControl is Control _childControl && _childControl.Controls.Count != 0) {
+					// Every child is visited, so leaf controls such as combo boxes are themed too.
+					if (childControl is Control _childControl) {
 						SetDarkTheme(_childControl, isEnabled, recurse);
 					}
 				}
