@@ -46,13 +46,16 @@ namespace QuaneniaSoftware.Tests.Bars
 				typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 		}
 
-		/// <summary>Returns the bar control that is active on a popup, or <c>null</c>.</summary>
-		private static IBarControl ActivePopup()
+		/// <summary>Calls a method of the bars' popup manager.</summary>
+		private static object CallPopupManager(string name, Type[] types, params object[] args)
 		{
 			var popupManager = typeof(BarManager).Assembly.GetType("QuaneniaSoftware.UI.WinForms.Controls.Bars.BarPopupManager");
 			var instance = popupManager.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).GetValue(null);
-			return (IBarControl)popupManager.GetMethod("GetActiveBarControl", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(instance, null);
+			return popupManager.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, types, null).Invoke(instance, args);
 		}
+
+		/// <summary>Returns the bar control that is active on a popup, or <c>null</c>.</summary>
+		private static IBarControl ActivePopup() => (IBarControl)CallPopupManager("GetActiveBarControl", Type.EmptyTypes);
 
 		private static Control DockArea(Form form, DockStyle dock)
 		{
@@ -255,13 +258,15 @@ namespace QuaneniaSoftware.Tests.Bars
 			using (var form = CreateHost(out var manager, out var toolBar, command))
 			{
 				var link = (BarComboBoxLink)toolBar.CommandLinks[0];
-				Click(DockArea(form, DockStyle.Top), new Point(link.Bounds.Left + 10, link.Bounds.Top + link.Bounds.Height / 2), "OnMouseMove", "OnMouseDown");
+				Click(DockArea(form, DockStyle.Top), new Point(link.Bounds.Left + 10, link.Bounds.Top + link.Bounds.Height / 2));
 				Assert.True(link.DropDownDisplayed);
 
 				// A link taken off its toolbar and disposed hides its open list first.
 				toolBar.CommandLinks.Remove(link);
 				link.Dispose();
 				Assert.False(link.DropDownDisplayed);
+				// The manager of a closed form closes every popup and leaves no bar active.
+				CallPopupManager("CloseAllPopups", new[] { typeof(BarPopupCloseReason), typeof(bool) }, BarPopupCloseReason.CloseCalled, true);
 			}
 		}
 
