@@ -46,9 +46,6 @@ namespace QuaneniaSoftware.Win32 {
 		[DllImport("gdi32.dll")]
 		internal static extern IntPtr CreateCompatibleDC(IntPtr hDC);
 
-		[DllImport("gdi32.dll")]
-		internal static extern bool DeleteDC(IntPtr hDC);
-
 		[DllImport("gdi32.dll", CharSet = CharSet.Auto)]
 		internal static extern bool DeleteObject(IntPtr hGdiObj);
 

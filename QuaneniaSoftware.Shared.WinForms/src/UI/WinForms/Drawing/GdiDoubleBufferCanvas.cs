@@ -162,7 +162,7 @@ namespace QuaneniaSoftware.UI.WinForms.Drawing
             {
                 if (this.graphicsHdc != IntPtr.Zero)
                 {
-                    QuaneniaSoftware.Win32.NativeMethods.DeleteDC(this.graphicsHdc);
+                    QuaneniaSoftware.UI.WinForms.Controls.Rendering.NativeMethods.DeleteDC(this.graphicsHdc);
                     this.graphicsHdc = IntPtr.Zero;
                 }
             }
