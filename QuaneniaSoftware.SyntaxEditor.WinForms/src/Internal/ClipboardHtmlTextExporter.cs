@@ -24,16 +24,19 @@ internal class ClipboardHtmlTextExporter : InlineCssHtmlFragmentTextExporter
     string header = "Version:0.9\r\nStartHTML:0000000000\r\nEndHTML:0000000000\r\n" + "StartFragment:0000000000\r\nEndFragment:0000000000\r\n";
     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
     stringBuilder.Append(header);
-    // The offsets are UTF-8 byte counts taken at each boundary, as the format requires.
-    int startHtml = Encoding.UTF8.GetByteCount(stringBuilder.ToString());
+    // The offsets are UTF-8 byte counts taken at each boundary, as the format requires. Only the
+    // fragment can hold characters of more than one byte, so the offsets after it add its extra bytes
+    // to the StringBuilder length.
+    int startHtml = stringBuilder.Length;
     stringBuilder.Append(prefix);
-    int startFragment = Encoding.UTF8.GetByteCount(stringBuilder.ToString());
+    int startFragment = stringBuilder.Length;
+    int fragmentExtraBytes = Encoding.UTF8.GetByteCount(fragment) - fragment.Length;
     // The fragment is wrapped in the StartFragment/EndFragment comment markers that the clipboard
     // HTML format uses.
     stringBuilder.Append(string.Format((IFormatProvider) CultureInfo.InvariantCulture, "<!--StartFragment-->{0}<!--EndFragment-->\r\n", (object) fragment));
-    int endFragment = Encoding.UTF8.GetByteCount(stringBuilder.ToString());
+    int endFragment = stringBuilder.Length + fragmentExtraBytes;
     stringBuilder.Append(suffix);
-    int endHtml = Encoding.UTF8.GetByteCount(stringBuilder.ToString());
+    int endHtml = stringBuilder.Length + fragmentExtraBytes;
     // Offsets are zero-padded to ten digits, for example 105 becomes "0000000105".
     stringBuilder.Replace("StartHTML:0000000000", "StartHTML:" + string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) startHtml), 0, header.Length);
     stringBuilder.Replace("EndHTML:0000000000", "EndHTML:" + string.Format((IFormatProvider) CultureInfo.InvariantCulture, "{0:0000000000}", (object) endHtml), 0, header.Length);
