@@ -178,8 +178,9 @@ public class BarComboBoxCommand : BarCustomControlCommand
 
 		// Copy the properties
 		barComboBoxCommand._DropDownWidth = this._DropDownWidth;
-		// Selected index, width and style are copied field by field, so the clone raises no change
-		// events. Items are not copied here.
+		// Items, selected index, width and style are copied field by field, so the clone raises no
+		// change events, and the selected index points into the copied items.
+		barComboBoxCommand.Items.AddRange(this.Items);
 		barComboBoxCommand._SelectedIndex = this._SelectedIndex;
 		barComboBoxCommand._Style = this._Style;
 

@@ -515,13 +515,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
       System.Collections.ArrayList checkGroupNames = null;
       // Get a list of all check group names
       checkGroupNames = new System.Collections.ArrayList();
-      // Every checkable command with a non-null group name adds an entry, so a group shared by
-      // several commands appears once per command; the result is sorted but not made unique.
+      // Every checkable command with a non-null group name adds its name once, so a group shared
+      // by several commands appears once; the result is sorted.
       foreach (BarCommand barCommand in commands) {
         IBarCheckableCommand checkableCommand = barCommand as IBarCheckableCommand;
         if ((checkableCommand != null) && (checkableCommand.Checkable)) {
           // Add the name to the array
-          if (checkableCommand.CheckGroupName != null)
+          if ((checkableCommand.CheckGroupName != null) && (!checkGroupNames.Contains(checkableCommand.CheckGroupName)))
             checkGroupNames.Add(checkableCommand.CheckGroupName);
         }
       }
@@ -571,14 +571,14 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Bars {
       }
       set {
         if (hostContainerControl != value) {
-          // In quiet mode the field is simply replaced, with no prompt and no setup; otherwise a
-          // non-null value goes through the full setup path.
+          // In quiet mode the field is simply replaced, with no prompt and no setup; otherwise the
+          // first host goes through the full setup path.
           if (isLoading) {
             hostContainerControl = value;
-          } else if (value != null) {
+          } else if (hostContainerControl == null) {
             SetHostContainerControlCore(value);
           } else {
-            // Only reached when clearing the host control outside quiet mode; the prompt is
+            // Reached when changing or clearing the host control outside quiet mode; the prompt is
             // asynchronous, so the property is unchanged when the setter returns.
             UserPromptService.ShowMessageBoxAsync(
               "The host container control has already been set and can't be changed unless QuietMode is set to true.  You must explicitly unhook and re-add hosted bars to force a new parent host container control to be used for docking.\n\nDo you want to attempt to set QuietMode to true and change the host container control?",

@@ -126,6 +126,7 @@ namespace QuaneniaSoftware.Tests.Bars
 				Click(DockArea(form, DockStyle.Top), new Point(rightLink.Bounds.Left + 20, rightLink.Bounds.Top + 8));
 				Assert.False(left.Checked);
 				Assert.True(right.Checked);
+				Assert.Equal(new[] { "Align" }, manager.GetCheckGroupNames());
 
 				// With a delay, the manager raises CommandUpdate for the links of the active toolbars on a timer.
 				int updates = 0;
@@ -137,6 +138,40 @@ namespace QuaneniaSoftware.Tests.Bars
 					Application.DoEvents();
 				}
 				Assert.True(updates >= 2);
+			}
+		}
+
+		/// <summary>A container whose components get a prompt service that answers No to each message box.</summary>
+		private class RefusingPromptContainer : System.ComponentModel.Container
+		{
+			public readonly System.Collections.Generic.List<string> Captions = new System.Collections.Generic.List<string>();
+
+			private class RefusingUserPromptService : QuaneniaSoftware.UI.WinForms.Services.Implementation.UserPromptService
+			{
+				public RefusingPromptContainer Owner;
+
+				protected override void ShowMessageBoxAsync(string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, Action<DialogResult> handler)
+				{
+					this.Owner.Captions.Add(caption);
+					handler(DialogResult.No);
+				}
+			}
+
+			protected override object GetService(Type service)
+				=> (service == typeof(QuaneniaSoftware.UI.WinForms.Services.IDesignerSafeUserPromptService)) ? new RefusingUserPromptService { Owner = this } : base.GetService(service);
+		}
+
+		[Fact]
+		public void AHostContainerControlAlreadySetIsNotChangedOutsideQuietMode()
+		{
+			using (var form = CreateHost(out var manager, out var toolBar))
+			using (var other = new Form())
+			{
+				var container = new RefusingPromptContainer();
+				container.Add(manager);
+				manager.HostContainerControl = other;
+				Assert.Same(form, manager.HostContainerControl);
+				Assert.Equal(new[] { "Set Host Container Control" }, container.Captions);
 			}
 		}
 
