@@ -213,6 +213,17 @@ namespace QuaneniaSoftware.Tests.Wizard
 					Assert.Equal(0, CountDark(shot, new Rectangle(16, 9, 200, 16)));
 					Assert.Equal(0, CountDark(shot, new Rectangle(32, 27, 200, 16)));
 				}
+
+				// A header not attached to a wizard is drawn with the renderer's defaults and no text
+				using (var shot = new Bitmap(500, 58))
+				using (var g = Graphics.FromImage(shot))
+				{
+					var header = new WizardInteriorPageHeader();
+					var e = new PaintEventArgs(g, new Rectangle(0, 0, 500, 58));
+					renderer.DrawWizardInteriorPageHeaderBackground(e, e.ClipRectangle, header);
+					renderer.DrawWizardInteriorPageHeaderForeground(e, e.ClipRectangle, header);
+					Assert.Equal(0, CountDark(shot, new Rectangle(16, 9, 200, 16)));
+				}
 			}
 		}
 

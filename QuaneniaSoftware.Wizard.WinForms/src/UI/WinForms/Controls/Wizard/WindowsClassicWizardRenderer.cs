@@ -712,7 +712,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 
 			SizeF dpiScaleFactor = header.DpiScaleFactor;
 
-			WizardPage wizardPage = header.Wizard.SelectedPage;
+			WizardPage wizardPage = header.Wizard?.SelectedPage;
 			// A page's own header image takes priority over the renderer's default image. Both may
 			// be null, in which case no image is drawn.
 			System.Drawing.Image headerImage = ((wizardPage != null) ? wizardPage.InteriorPageHeaderImage : null) ?? this.WizardInteriorPageHeaderDefaultImage;
@@ -751,11 +751,11 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 				Rectangle pageCaptionBounds = new Rectangle(DpiHelper.ScaleInt32(16, dpiScaleFactor), DpiHelper.ScaleInt32(9, dpiScaleFactor), imageBounds.Left - DpiHelper.ScaleInt32(this.WizardPageCaptionOffset, dpiScaleFactor) - DpiHelper.ScaleInt32(5, dpiScaleFactor), (int)(pageCaptionFont.GetHeight() + (0.2f * pageCaptionFont.GetHeight())));
 				// The caption rectangle is computed even with no selected page, because the
 				// description layout below depends on its bottom edge.
-				if (header.Wizard.SelectedPage != null) {
+				if (wizardPage != null) {
 
 					using (StringFormat captionStringFormat = DrawingHelper.GetStringFormat(StringAlignment.Near, StringAlignment.Near, StringTrimming.None, true, false)) {
 
-						DrawingHelper.DrawString(e.Graphics, header.Wizard.SelectedPage.PageCaption, pageCaptionFont, this.WizardPageCaptionForeColor, pageCaptionBounds, captionStringFormat);
+						DrawingHelper.DrawString(e.Graphics, wizardPage.PageCaption, pageCaptionFont, this.WizardPageCaptionForeColor, pageCaptionBounds, captionStringFormat);
 					}
 				}
 
@@ -766,13 +766,13 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 				// extends down to the header's bottom. With a caption bottom of 27, an offset of
 				// 32 and a scale of 1, it starts at (32, 25) and is 447 - 32 - 5 = 410 wide.
 				Rectangle pageDescriptionBounds = new Rectangle(scaledDescriptionOffset, pageCaptionBounds.Bottom - DpiHelper.ScaleInt32(2, dpiScaleFactor), imageBounds.Left - scaledDescriptionOffset - DpiHelper.ScaleInt32(5, dpiScaleFactor), header.Bounds.Bottom - pageCaptionBounds.Bottom);
-				if (header.Wizard.SelectedPage != null) {
+				if (wizardPage != null) {
 
 					using (Font pageDescriptionFont = DpiHelper.AutoScaleFont(this.WizardPageDescriptionFont, dpiScaleFactor)) {
 
 						using (StringFormat descriptionStringFormat = DrawingHelper.GetStringFormat(StringAlignment.Near, StringAlignment.Near, StringTrimming.None, true, false)) {
 
-							DrawingHelper.DrawString(e.Graphics, header.Wizard.SelectedPage.PageDescription, pageDescriptionFont, this.WizardPageDescriptionForeColor, pageDescriptionBounds, descriptionStringFormat);
+							DrawingHelper.DrawString(e.Graphics, wizardPage.PageDescription, pageDescriptionFont, this.WizardPageDescriptionForeColor, pageDescriptionBounds, descriptionStringFormat);
 						}
 					}
 				}
@@ -788,7 +788,7 @@ namespace QuaneniaSoftware.UI.WinForms.Controls.Wizard {
 				
 				// The dashed outline appears only when there is no header image and IsInDesignModeInternal is
 				// true for the wizard.
-				if (header.Wizard.IsInDesignModeInternal) {
+				if ((header.Wizard != null) && header.Wizard.IsInDesignModeInternal) {
 
 					// Draw the image placeholder in designer
 					using (Pen dummyImagePen = new Pen(this.ColorScheme.GetKnownColor(KnownColor.ControlDark))) {
