@@ -317,9 +317,12 @@ internal class RegexInterpreter {
 					}
 					break;
 				case 34:
-					this.MoveNext();
-					this.Advance(1);
-					continue;
+					if ( this.GetRemainingLength() > 0 ) {
+						this.MoveNext();
+						this.Advance(1);
+						continue;
+					}
+					break;
 				// This opcode always fails, which forces a backtrack.
 				case 35:
 					break;
