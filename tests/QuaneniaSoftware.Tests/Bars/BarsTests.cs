@@ -141,24 +141,25 @@ namespace QuaneniaSoftware.Tests.Bars
 			}
 		}
 
-		/// <summary>A container whose components get a prompt service that answers No to each message box.</summary>
-		private class RefusingPromptContainer : System.ComponentModel.Container
+		/// <summary>A prompt service that answers No to each message box and keeps its caption.</summary>
+		private class RefusingUserPromptService : QuaneniaSoftware.UI.WinForms.Services.Implementation.UserPromptService
 		{
 			public readonly System.Collections.Generic.List<string> Captions = new System.Collections.Generic.List<string>();
 
-			private class RefusingUserPromptService : QuaneniaSoftware.UI.WinForms.Services.Implementation.UserPromptService
+			protected override void ShowMessageBoxAsync(string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, Action<DialogResult> handler)
 			{
-				public RefusingPromptContainer Owner;
-
-				protected override void ShowMessageBoxAsync(string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, Action<DialogResult> handler)
-				{
-					this.Owner.Captions.Add(caption);
-					handler(DialogResult.No);
-				}
+				this.Captions.Add(caption);
+				handler(DialogResult.No);
 			}
+		}
+
+		/// <summary>A container whose components get its prompt service.</summary>
+		private class PromptContainer : System.ComponentModel.Container
+		{
+			public readonly RefusingUserPromptService Prompts = new RefusingUserPromptService();
 
 			protected override object GetService(Type service)
-				=> (service == typeof(QuaneniaSoftware.UI.WinForms.Services.IDesignerSafeUserPromptService)) ? new RefusingUserPromptService { Owner = this } : base.GetService(service);
+				=> (service == typeof(QuaneniaSoftware.UI.WinForms.Services.IDesignerSafeUserPromptService)) ? this.Prompts : base.GetService(service);
 		}
 
 		[Fact]
@@ -167,11 +168,11 @@ namespace QuaneniaSoftware.Tests.Bars
 			using (var form = CreateHost(out var manager, out var toolBar))
 			using (var other = new Form())
 			{
-				var container = new RefusingPromptContainer();
+				var container = new PromptContainer();
 				container.Add(manager);
 				manager.HostContainerControl = other;
 				Assert.Same(form, manager.HostContainerControl);
-				Assert.Equal(new[] { "Set Host Container Control" }, container.Captions);
+				Assert.Equal(new[] { "Set Host Container Control" }, container.Prompts.Captions);
 			}
 		}
 
