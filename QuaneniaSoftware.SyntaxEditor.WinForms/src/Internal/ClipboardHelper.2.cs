@@ -42,7 +42,7 @@ using System.Windows.Forms;
     public static IDataStore CreateDataStore()
     {
         if (CanAccessClipboard())
-            return (IDataStore) new ClipboardDataStore();
+            return (IDataStore) new ClipboardDataStore(new DataObject());
         return (IDataStore) new InMemoryDataStore();
     }
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
